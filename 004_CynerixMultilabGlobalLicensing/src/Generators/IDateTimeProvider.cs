@@ -1,0 +1,9 @@
+using System;
+
+namespace Cynerix.MultilabGlobal.Licensing.Generators
+{
+    public interface IDateTimeProvider
+    {
+        DateTime GetCurrent();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Cynerix.MultilabGlobal.Licensing.Generators
+{
+    public interface IHardwareIdGenerator
+    {
+        HardwareIdResult TryGetHardwareId();
+    }
+}

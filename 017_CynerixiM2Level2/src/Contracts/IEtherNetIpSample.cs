@@ -1,0 +1,15 @@
+using Cynerix.iM2.Level2.PhysicalLayer.Cip.Encapsulation;
+using Cynerix.iM2.Level2.PhysicalLayer.Cip.Encapsulation.ExplicitMessaging;
+
+namespace Cynerix.iM2.Level2.Contracts
+{
+    /// <summary>
+    /// Error details reported for an EtherNet/IP sample.
+    /// </summary>
+    public interface IEtherNetIpSample
+    {
+        string ErrorState { get; }
+
+        byte ErrorPresent { get; }
+    }
+}

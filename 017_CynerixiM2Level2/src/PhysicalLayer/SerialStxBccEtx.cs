@@ -1,0 +1,30 @@
+using System.IO.Ports;
+using Cynerix.iM2.Level2.PhysicalLayer.Protocols;
+
+namespace Cynerix.iM2.Level2.PhysicalLayer
+{
+    /// <summary>
+    /// Retransmits everything passed
+    /// </summary>
+    public sealed class SerialStxBccEtx : SerialBase
+    {
+        /// <summary>
+        /// Uses the StxBccEtx framing with a read buffer of 4096 bytes, and disposes itself
+        /// completely on CloseAndCleanUp.
+        /// </summary>
+        public SerialStxBccEtx(SerialPort serialPort)
+            : base(ProtocolId.StxBccEtx, serialPort, 4 * 1024)
+        {
+        }
+
+        public override void CloseAndCleanUp()
+        {
+            this.Dispose();
+        }
+
+        protected override void OnWrite(byte[] data)
+        {
+            Protocol.Write(data);
+        }
+    }
+}

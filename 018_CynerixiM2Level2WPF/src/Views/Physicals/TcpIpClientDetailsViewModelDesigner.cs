@@ -1,0 +1,25 @@
+#region - Using Directives -
+
+using System.Linq;
+using Cynerix.iM2.Level2.Entities;
+
+#endregion - Using Directives -
+
+namespace Cynerix.iM2.Level2.WPF.Views.Physicals
+{
+	/// <summary>
+	/// Designer sample that shows the first TCP/IP client configuration in the designer model.
+	/// </summary>
+	public class TcpIpClientDetailsViewModelDesigner
+		: TcpIpClientDetailsViewModel
+	{
+        #region - Constructor -
+		public TcpIpClientDetailsViewModelDesigner()
+			: base(new PhysicalsListViewModelDesigner(), null, Common.ObjectAccessLevel.View)
+		{
+            // Physical stays null if the sample model has none.
+            this.Physical = (TcpIpClientConfiguration)this.ParentViewModel.Model.PhysicalConfigurations.FirstOrDefault(a => a is TcpIpClientConfiguration);
+		} 
+        #endregion - Constructor -
+	}
+}

@@ -1,0 +1,19 @@
+namespace Cynerix.MultilabGlobal.Clients.Classes.IO
+{
+    public class DataBuffer
+    {
+        /// <summary>
+        /// Data is held by reference, so Offset and Lenght describe the valid slice of a possibly
+        /// shared array.
+        /// </summary>
+        public byte[] Data { get; private set; }
+        public int Offset { get; private set; }
+        public int Lenght { get; private set; }
+        public DataBuffer(byte[] data, int offset, int length)
+        {
+            Data = data;
+            Offset = offset;
+            Lenght = length;
+        }
+    }
+}

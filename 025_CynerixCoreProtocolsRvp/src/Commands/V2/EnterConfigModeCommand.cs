@@ -1,0 +1,174 @@
+using Cynerix.Core.Protocols.Rvp.CommandFactory;
+using Cynerix.Core.Protocols.Rvp.Commands.Elements;
+using Cynerix.Core.Protocols.Rvp.Commands.V2.Model;
+using Cynerix.Core.Protocols.Rvp.Exceptions;
+
+namespace Cynerix.Core.Protocols.Rvp.Commands.V2
+{    
+    /// <summary>
+    ///     This command is used to indicate that the assets needs to be in the configuration mode. This mode must be activated by the remote viewer before any configuration views in the asset are shown.
+    ///     In normal mode (config mode is not activated) the asset will allow a start of the individual measurements.
+    ///     Important: The measurement can only be started when there is no channel / placed in the configuration mode. So it is required to exit the configuration mode for every place / channel before 
+    ///     the start of a measurement can be issued.
+    ///     In case an error is thrown while the config mode is active the measurement will also not be allowed.
+    /// </summary>
+    [CommandIdentifier(RemoteViewerCommand.EnterConfigMode)]
+    [InteractionLevelSupport(InteractionLevel.Normal, InteractionLevel.Slim)]
+    public sealed class EnterConfigModeCommand : IRvpDeserializableCommand, ILoggableCommand, IRvpPlaceInputData, IRvpSerializableCommand, System.IEquatable<EnterConfigModeCommand>
+    {
+        /// <summary>
+        /// Frame layout: command id, length byte 0x01, place id, for 3 bytes in total.
+        /// </summary>
+        private const RemoteViewerCommand CommandId = RemoteViewerCommand.EnterConfigMode;
+
+        /// <summary>
+        ///     Only used by the <see cref="CommandFactory" />.
+        /// </summary>
+        internal EnterConfigModeCommand()
+        {
+        }
+
+        /// <summary>
+        ///     Creates a enter config mode command with the specified parameters.
+        /// </summary>
+        /// <param name="placeId">Place ID.</param>
+        public EnterConfigModeCommand(byte placeId)
+        {
+            PlaceId = placeId;
+        }
+
+        /// <summary>
+        ///     Checks weather the command byte array provides enough bytes to conduct parsing.
+        /// </summary>
+        /// <param name="networkBytes">Command content</param>
+        /// <returns>True if the received network bytes are long enough, otherwise False.</returns>
+        /// <exception cref="RvpProtocolViolationException">
+        ///     Thrown if the data length does not match the expectations.
+        /// </exception>
+        bool IRvpDeserializableCommand.CanAccept(byte[] networkBytes)
+        {
+            // Three bytes are needed for the id, length and place id. Fewer yields false rather
+            // than an exception.
+            if (networkBytes.Length < 3)
+            {
+                return false;
+            }
+
+            var telegramLength = networkBytes[1];
+            // The declared length must be exactly 1. Any other value is a protocol violation.
+            if (telegramLength != 1)
+            {
+                throw new RvpProtocolViolationException(string.Format("Command length of command 0x{0:X2} ({1}) was {2}.", CommandId.AsByte(), CommandId, telegramLength))
+                {
+                    Data =
+                        {
+                            { "CommandId", string.Format("{0:X2}", CommandId.AsByte()) },
+                            { "CommandName", string.Format("{0}", CommandId) },
+                            { "ExpectedCommandLength", 1 },
+                            { "ActualCommandLength", telegramLength },
+                        }
+                };
+            }
+            return true;
+        }
+
+        /// <summary>
+        ///     Processes received network bytes.
+        /// </summary>
+        /// <param name="networkBytes">Command content</param>
+        /// <returns>Byte count parsed from command content.</returns>
+        /// <exception cref="RvpProtocolViolationException">
+        ///     Thrown if the data does not match the expectations.
+        /// </exception>
+        ushort IRvpDeserializableCommand.Accept(byte[] networkBytes)
+        {
+            // Offset 2 skips the command id and length bytes, so the returned offset is 3 on
+            // success.
+            ushort offset = 2;
+
+            PlaceId = RvByte.Deserialize(networkBytes, ref offset);
+
+            return offset;
+        }
+
+        /// <summary>
+        ///     Returns a string representation including all received values for logging purposes.
+        /// </summary>
+        /// <returns>
+        ///     A string that represents the command including all received values.
+        /// </returns>
+        public string RetrievePayloadInformation()
+        {
+            return string.Format("{0} -> placeId:{1}", GetType().Name, PlaceId);
+        }
+
+        /// <summary>
+        /// Place ID of the place/channel of the IM.
+        /// </summary>
+        public byte PlaceId { get; private set; }
+
+        /// <summary>
+        ///     Returns the command serialized as a byte array.
+        /// </summary>
+        /// <returns>Byte array containing the command.</returns>
+        byte[] IRvpSerializableCommand.GetNetworkBytes()
+        {
+            // The length byte must stay in step with CanAccept, which accepts only 1.
+            return new byte[]
+                       {
+                           CommandId.AsByte(),
+                           0x01,
+                           PlaceId
+                       };
+        }
+
+        public bool Equals(EnterConfigModeCommand other)
+        {
+            if (other == null)
+            {
+                return false;
+            }
+            if (ReferenceEquals(this, other))
+            {
+                return true;
+            }
+
+            // Only the place id takes part in equality, so two commands for the same place are
+            // equal.
+            return PlaceId == other.PlaceId;
+        }
+
+        public override bool Equals(object obj)
+        {
+            if (obj == null)
+            {
+                return false;
+            }
+            if (ReferenceEquals(this, obj))
+            {
+                return true;
+            }
+            if (obj.GetType() != this.GetType())
+            {
+                return false;
+            }
+            return Equals((EnterConfigModeCommand)obj);
+        }
+
+        public override int GetHashCode()
+        {
+            // This is consistent with Equals, which compares only PlaceId.
+            return PlaceId.GetHashCode();
+        }
+
+        public static bool operator ==(EnterConfigModeCommand left, EnterConfigModeCommand right)
+        {
+            return Equals(left, right);
+        }
+
+        public static bool operator !=(EnterConfigModeCommand left, EnterConfigModeCommand right)
+        {
+            return Equals(left, right) == false;
+        }
+    }
+}

@@ -1,0 +1,104 @@
+using Cynerix.Core.Protocols.Rvp.Commands;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+
+namespace Cynerix.Core.Protocols.Rvp.Generation
+{
+    internal class InputProcessor : IInputProcessor
+    {
+        private readonly IPhysicalRvp _physical;
+        private readonly IRvpInputProcessor _dataProcessor;
+        private readonly IRvpLogger _logger;
+        /// <summary>
+        /// Keeps partial bytes across DataReceived calls so a command split over packets can be
+        /// completed later.
+        /// </summary>
+        private readonly List<byte> _inputBuffer;
+
+        public InputProcessor(IPhysicalRvp physical, ICommandFactory commandFactory, IRvpInputProcessor dataProcessor, IRvpLogger logger)
+        {
+            CommandFactory = commandFactory;
+            _physical = physical;
+            _dataProcessor = dataProcessor;
+            _logger = logger;
+
+            _inputBuffer = new List<byte>();
+        }
+
+        public ICommandFactory CommandFactory { get; }
+
+        /// <summary>
+        /// Attach more than once and each chunk is handled repeatedly; Dispose detaches only one
+        /// subscription.
+        /// </summary>
+        public void Attach()
+        {
+            _physical.DataReceived += _physical_DataReceived;
+        }
+
+        public void ClearBuffer()
+        {
+            _inputBuffer.Clear();
+        }
+
+        /// <summary>
+        /// Exceptions are logged and swallowed so one bad chunk does not break the physical receive
+        /// event; buffered bytes remain.
+        /// </summary>
+        private void _physical_DataReceived(byte[] data)
+        {
+            try
+            {
+                _inputBuffer.AddRange(data);
+                HandleInput(_inputBuffer);
+            }
+            catch (Exception ex)
+            {
+                _logger.LogData(TraceEventType.Error, $"{ex.ToString()}");
+            }
+        }
+
+        private void HandleInput(List<byte> networkData)
+        {
+            var go = true;
+            // Parses as many complete commands as the buffer holds, stopping when the factory
+            // cannot build another.
+            while (go)
+            {
+                go = ParseNext(networkData, out IRvpDeserializableCommand command);
+
+                if (command != null)
+                {
+                    _dataProcessor.Process(command);
+                }
+            }
+        }
+
+        private bool ParseNext(List<byte> networkData, out IRvpDeserializableCommand command)
+        {
+            command = null;
+
+            if (!networkData.Any())
+            {
+                return false;
+            }
+
+            // The first buffered byte selects the command type; the factory is expected to remove
+            // consumed bytes, or the loop would not end.
+            var reply = networkData[0];
+            if (!CommandFactory.TryCreate(reply, networkData, _logger, out command))
+            {
+                return false;
+            }
+
+            return true;
+        }
+
+        public void Dispose()
+        {
+            _physical.DataReceived -= _physical_DataReceived;
+        }
+    }
+}

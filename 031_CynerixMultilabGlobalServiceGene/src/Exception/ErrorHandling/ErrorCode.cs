@@ -1,0 +1,21 @@
+namespace Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling
+{
+    using System;
+    
+    /// <summary>
+    /// NO_ERROR is 1, not 0, so default(ErrorCode), 0, matches no member.
+    /// </summary>
+    [Serializable]
+    public enum ErrorCode
+    {
+        NO_ERROR = 1,
+        WIRE_BREAK = 2,
+        NO_EVALUATION = 3,
+        LINK_BROKEN = 4,
+        LINK_BAD = 5,
+        UNSUPPORTED_PROBE = 6,
+        NO_STEEL = 7,
+        NO_CJC = 8,
+        SIMULATION_DATA_ERROR = 99,        
+    }
+}

@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Management;
+
+namespace Cynerix.MultilabGlobal.Service.General.LAN
+{
+    /// <summary>
+    /// Typed wrapper over one Win32_NetworkAdapterConfiguration row; each property reads the live
+    /// object on every call.
+    /// </summary>
+    public class AdapterInfoWMI
+    {
+        private ManagementObject nativeObject;
+
+        /// <summary>
+        /// Properties cast directly, so a null WMI value throws for value types; callers wrap reads
+        /// in a try or fallback.
+        /// </summary>
+        public bool ArpAlwaysSourceRoute { get { return (bool)NativeObject["ArpAlwaysSourceRoute"]; } }
+        public bool ArpUseEtherSNAP { get { return (bool)NativeObject["ArpUseEtherSNAP"]; } }
+        public string Caption { get { return (string)NativeObject["Caption"]; } }
+        public string DatabasePath { get { return (string)NativeObject["DatabasePath"]; } }
+        public bool DeadGWDetectEnabled { get { return (bool)NativeObject["DeadGWDetectEnabled"]; } }
+        /// <summary>
+        /// Null when WMI reports no gateway; AdapterInfo checks this before indexing.
+        /// </summary>
+        public string[] DefaultIPGateway { get { return (string[])NativeObject["DefaultIPGateway"]; } }
+        public ushort DefaultTOS { get { return (ushort)NativeObject["DefaultTOS"]; } }
+        public ushort DefaultTTL { get { return (ushort)NativeObject["DefaultTTL"]; } }
+        public string Description { get { return (string)NativeObject["Description"]; } }
+        public bool DHCPEnabled { get { return (bool)NativeObject["DHCPEnabled"]; } }
+        /// <summary>
+        /// Throws if WMI returns the raw datetime string rather than a DateTime.
+        /// </summary>
+        public DateTime DHCPLeaseExpires { get { return (DateTime)NativeObject["DHCPLeaseExpires"]; } }
+        public DateTime DHCPLeaseObtained { get { return (DateTime)NativeObject["DHCPLeaseObtained"]; } }
+        public string DHCPServer { get { return (string)NativeObject["DHCPServer"]; } }
+        public string DNSDomain { get { return (string)NativeObject["DNSDomain"]; } }
+        public string[] DNSDomainSuffixSearchOrder { get { return (string[])NativeObject["DNSDomainSuffixSearchOrder"]; } }
+        public bool DNSEnabledForWINSResolution { get { return (bool)NativeObject["DNSEnabledForWINSResolution"]; } }
+        public string DNSHostName { get { return (string)NativeObject["DNSHostName"]; } }
+        public string[] DNSServerSearchOrder { get { return (string[])NativeObject["DNSServerSearchOrder"]; } }
+        public bool DomainDNSRegistrationEnabled { get { return (bool)NativeObject["DomainDNSRegistrationEnabled"]; } }
+        public uint ForwardBufferMemory { get { return (uint)NativeObject["ForwardBufferMemory"]; } }
+        public bool FullDNSRegistrationEnabled { get { return (bool)NativeObject["FullDNSRegistrationEnabled"]; } }
+        public ushort GatewayCostMetric { get { return (ushort)NativeObject["GatewayCostMetric"]; } }
+        public byte IGMPLevel { get { return (byte)NativeObject["IGMPLevel"]; } }
+        public uint Index { get { return (uint)NativeObject["Index"]; } }
+        public uint InterfaceIndex { get { return (uint)NativeObject["InterfaceIndex"]; } }
+        /// <summary>
+        /// May be null or empty for adapters without IP configured.
+        /// </summary>
+        public string[] IPAddress { get { return (string[])NativeObject["IPAddress"]; } }
+        public uint IPConnectionMetric { get { return (uint)NativeObject["IPConnectionMetric"]; } }
+        public bool IPEnabled { get { return (bool)NativeObject["IPEnabled"]; } }
+        public bool IPFilterSecurityEnabled { get { return (bool)NativeObject["IPFilterSecurityEnabled"]; } }
+        public bool IPPortSecurityEnabled { get { return (bool)NativeObject["IPPortSecurityEnabled"]; } }
+        public string[] IPSecPermitIPProtocols { get { return (string[])NativeObject["IPSecPermitIPProtocols"]; } }
+        public string[] IPSecPermitTCPPorts { get { return (string[])NativeObject["IPSecPermitTCPPorts"]; } }
+        public string[] IPSecPermitUDPPorts { get { return (string[])NativeObject["IPSecPermitUDPPorts"]; } }
+        public string[] IPSubnet { get { return (string[])NativeObject["IPSubnet"]; } }
+        public bool IPUseZeroBroadcast { get { return (bool)NativeObject["IPUseZeroBroadcast"]; } }
+        public string IPXAddress { get { return (string)NativeObject["IPXAddress"]; } }
+        public bool IPXEnabled { get { return (bool)NativeObject["IPXEnabled"]; } }
+        public uint[] IPXFrameType { get { return (uint[])NativeObject["IPXFrameType"]; } }
+        public uint IPXMediaType { get { return (uint)NativeObject["IPXMediaType"]; } }
+        public string[] IPXNetworkNumber { get { return (string[])NativeObject["IPXNetworkNumber"]; } }
+        public string IPXVirtualNetNumber { get { return (string)NativeObject["IPXVirtualNetNumber"]; } }
+        public uint KeepAliveInterval { get { return (uint)NativeObject["KeepAliveInterval"]; } }
+        public uint KeepAliveTime { get { return (uint)NativeObject["KeepAliveTime"]; } }
+        public string MACAddress { get { return (string)NativeObject["MACAddress"]; } }
+        public uint MTU { get { return (uint)NativeObject["MTU"]; } }
+        public uint NumForwardPackets { get { return (uint)NativeObject["NumForwardPackets"]; } }
+        public bool PMTUBHDetectEnabled { get { return (bool)NativeObject["PMTUBHDetectEnabled"]; } }
+        public bool PMTUDiscoveryEnabled { get { return (bool)NativeObject["PMTUDiscoveryEnabled"]; } }
+        public string ServiceName { get { return (string)NativeObject["ServiceName"]; } }
+        /// <summary>
+        /// Adapter GUID string, matched against the registry service AdapterId.
+        /// </summary>
+        public string SettingID { get { return (string)NativeObject["SettingID"]; } }
+        public uint TcpipNetbiosOptions { get { return (uint)NativeObject["TcpipNetbiosOptions"]; } }
+        public uint TcpMaxConnectRetransmissions { get { return (uint)NativeObject["TcpMaxConnectRetransmissions"]; } }
+        public uint TcpMaxDataRetransmissions { get { return (uint)NativeObject["TcpMaxDataRetransmissions"]; } }
+        public uint TcpNumConnections { get { return (uint)NativeObject["TcpNumConnections"]; } }
+        public bool TcpUseRFC1122UrgentPointer { get { return (bool)NativeObject["TcpUseRFC1122UrgentPointer"]; } }
+        public ushort TcpWindowSize { get { return (ushort)NativeObject["TcpWindowSize"]; } }
+        public bool WINSEnableLMHostsLookup { get { return (bool)NativeObject["WINSEnableLMHostsLookup"]; } }
+        public string WINSHostLookupFile { get { return (string)NativeObject["WINSHostLookupFile"]; } }
+        public string WINSPrimaryServer { get { return (string)NativeObject["WINSPrimaryServer"]; } }
+        public string WINSScopeID { get { return (string)NativeObject["WINSScopeID"]; } }
+        public string WINSSecondaryServer { get { return (string)NativeObject["WINSSecondaryServer"]; } }
+
+        public AdapterInfoWMI(ManagementObject nativeObject)
+        {
+            this.nativeObject = nativeObject;
+        }
+
+        public ManagementObject NativeObject
+        {
+            get { return nativeObject; }
+        }
+
+        /// <summary>
+        /// whereClause is appended verbatim after the class name, for example "WHERE IPEnabled =
+        /// TRUE"; null lists every configuration.
+        /// </summary>
+        public static List<AdapterInfoWMI> FindAll(string whereClause = null)
+        {
+            List<AdapterInfoWMI> ret = new List<AdapterInfoWMI>();
+
+            // TrimEnd drops the trailing space left when no clause is given.
+            ManagementObjectSearcher searcher = new ManagementObjectSearcher(string.Format(CultureInfo.InvariantCulture, "SELECT * FROM Win32_NetworkAdapterConfiguration {0}", whereClause ?? string.Empty).TrimEnd());
+            foreach (ManagementObject nativeObject in searcher.Get())
+            {
+                ret.Add(new AdapterInfoWMI(nativeObject));
+            }
+
+            return ret;
+        }
+    }
+}

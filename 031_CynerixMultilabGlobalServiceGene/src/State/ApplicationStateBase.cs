@@ -1,0 +1,9 @@
+namespace Cynerix.MultilabGlobal.Service.General.State
+{
+    /// <summary>
+    /// ApplicationStateBase base class
+    /// </summary>
+    public abstract class ApplicationStateBase
+    {
+    }
+}

@@ -1,0 +1,64 @@
+using Cynerix.MultilabGlobal.Service.General.DataEntities;
+using Cynerix.MultilabGlobal.Service.General.Exception;
+using Cynerix.MultilabGlobal.Service.General.Instrument.State;
+using System.Threading;
+
+namespace Cynerix.MultilabGlobal.Service.Instrument.Component
+{
+    public class WirelessFirmwareUpdater
+    {
+        /// <summary>
+        /// Puts the instrument into the wireless update state for the whole call and always returns
+        /// it to Idle.
+        /// </summary>
+        public string UpdateModule(WirelessModule module)
+        {
+            try
+            {
+                InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.WirelessUpdate, "ActionWirelessUpdate");
+                Thread.Sleep(200);
+
+                return new Ads.WirelessFirmwareUpdater().UpdateModule(module.AdsPort, module.ID);
+            }
+            catch (InvalidHardwareState ex)
+            {
+                throw ex;
+            }
+            catch
+            {
+                return "WirelessUpdateError";
+            }
+            finally
+            {
+                InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.Idle, "");
+            }
+        }
+
+        /// <summary>
+        /// Follows the same state handling as UpdateModule, but waits 1000 ms after entering the
+        /// update state instead of 200 ms.
+        /// </summary>
+        public string RecoverModules()
+        {
+            try
+            {
+                InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.WirelessUpdate, "ActionWirelessRecover");
+                Thread.Sleep(1000);
+
+                return new Ads.WirelessFirmwareUpdater().RecoverModule();
+            }
+            catch (InvalidHardwareState ex)
+            {
+                throw ex;
+            }
+            catch
+            {
+                return "WirelessUpdateError";
+            }
+            finally
+            {
+                InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.Idle, "");
+            }
+        }
+    }
+}

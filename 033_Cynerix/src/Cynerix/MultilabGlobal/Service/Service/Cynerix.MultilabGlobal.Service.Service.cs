@@ -1,0 +1,1208 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.Configuration;
+using System.Configuration.Install;
+using System.Data.SqlClient;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Management;
+using System.Management.Instrumentation;
+using System.Reflection;
+using System.Security.AccessControl;
+using System.Security.Principal;
+using System.ServiceProcess;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml;
+using Cynerix.MultilabGlobal.Service.DataEngine;
+using Cynerix.MultilabGlobal.Service.General.Deployment;
+using Cynerix.MultilabGlobal.Service.General.Deployment.CustomActions;
+using Cynerix.MultilabGlobal.Service.General.Deployment.CustomActions.Base;
+using Cynerix.MultilabGlobal.Service.General.Dialogs;
+using Cynerix.MultilabGlobal.Service.General.Utils;
+using Microsoft.Win32;
+
+namespace Cynerix.MultilabGlobal.Service.Service
+{
+	[RunInstaller(true)]
+	public class ProjectInstaller : CustomInstallerExt
+	{
+		private sealed class PrivateCustomActionConfigureHttpPermissions : CustomAction
+		{
+			private enum UserAction
+			{
+				add,
+				delete
+			}
+
+			internal PrivateCustomActionConfigureHttpPermissions(Installer installer)
+				: base(installer, "PrivateConfigureHttpPermissions", "Configures http permissions.", applyAfterInstall: false)
+			{
+			}
+
+			protected sealed override bool OnShouldExecute(IDictionary state)
+			{
+				if (base.OnShouldExecute(state))
+				{
+					string value = GetValue<string>(state, "ServerType");
+					if (value.Length > 0 && "Viewer".ToLower().Equals(value.ToLower()))
+					{
+						return true;
+					}
+				}
+				return false;
+			}
+
+			protected override void OnExecute(IDictionary state)
+			{
+				string arg = "Everyone";
+				try
+				{
+					DeleteUrlReservation("http://+:80/");
+				}
+				catch
+				{
+				}
+				Log("Authorizing " + arg + " to http://+:80/");
+				try
+				{
+					AddUrlReservation("http://+:80/", arg);
+					Log(arg + " authorized to http://+:80/");
+				}
+				catch (Exception ex)
+				{
+					Log("failure authorizing " + arg + " to http://+:80/: " + ex.Message);
+				}
+			}
+
+			private static List<string> GetCynerixUsers()
+			{
+				List<string> list = new List<string>();
+				foreach (ManagementObject item in new ManagementObjectSearcher(new SelectQuery("Win32_SystemUsers")).Get())
+				{
+					IEnumerator enumerator2 = Regex.Matches(item["PartComponent"].ToString(), "[\"].*?[\"]").GetEnumerator();
+					while (enumerator2.MoveNext())
+					{
+						string text = (enumerator2.Current as Match).Value.Trim('"');
+						if (Regex.IsMatch(text, "^(a|ext|oth)[0-9]+$"))
+						{
+							enumerator2.MoveNext();
+							list.Add($"{(enumerator2.Current as Match).Value.Trim('"')}\\{text}");
+						}
+					}
+				}
+				return list;
+			}
+
+			private static void AddUrlReservation(string url, string user)
+			{
+				Execute(UserAction.add, $"url={url} user={user}");
+			}
+
+			private static void DeleteUrlReservation(string url)
+			{
+				Execute(UserAction.delete, $"url={url}");
+			}
+
+			private static void Execute(UserAction action, string parameter)
+			{
+				string arguments = $"netsh http {action} urlacl {parameter}";
+				Process process = new Process();
+				process.StartInfo = new ProcessStartInfo("cmd", "/c" + arguments)
+				{
+					RedirectStandardOutput = true,
+					UseShellExecute = false,
+					CreateNoWindow = true
+				};
+				process.Start();
+				process.WaitForExit();
+				if (process.ExitCode != 0)
+				{
+					string text = process.StandardOutput.ReadToEnd();
+					if (!text.ToLower().Contains("error: 183"))
+					{
+						throw new ApplicationException("failure executing netsh command: " + text);
+					}
+				}
+			}
+		}
+
+		private sealed class PrivateCustomActionConfigureApplicationPresets : CustomActionConfigurationFileAware
+		{
+			internal PrivateCustomActionConfigureApplicationPresets(Installer installer)
+				: base(installer, "PrivateConfigureApplicationPresets", "Configures the presets of the application.", applyAfterInstall: false)
+			{
+			}
+
+			protected sealed override bool OnShouldExecute(IDictionary state)
+			{
+				if (base.OnShouldExecute(state))
+				{
+					if (GetValue<string>(state, Properties.AssemblyPath).Length == 0)
+					{
+						throw new InvalidOperationException("AssemblyPath not properly set");
+					}
+					return true;
+				}
+				return false;
+			}
+
+			protected sealed override void OnExecute(IDictionary state)
+			{
+				string configFile = GetConfigFile(state);
+				Path.GetDirectoryName(GetValue<string>(state, Properties.AssemblyPath));
+				Configuration configuration = OpenConfigFile(configFile);
+				EnsureAppSetting(configuration, "EnableMissingSamples", "true");
+				string value = GetValue<string>(state, "ServerType");
+				if (value.Length > 0 && "Viewer".ToLower().Equals(value.ToLower()))
+				{
+					EnsureAppSetting(configuration, "ConnectDAQ", "false");
+					EnsureAppSetting(configuration, "EnableSerial", "false");
+					EnsureAppSetting(configuration, "BothPlacesFixedSerialCOM7", "false");
+					EnsureAppSetting(configuration, "EnableTCP", "false");
+					EnsureAppSetting(configuration, "EnableProfibus", "false");
+					EnsureAppSetting(configuration, "EnableEthernetIp", "false");
+					EnsureAppSetting(configuration, "EnableModbusTcp", "false");
+					EnsureAppSetting(configuration, "WaitForDebugger", "false");
+					EnsureAppSetting(configuration, "DBAutoUpdate", "true");
+					EnsureAppSetting(configuration, "LogDir", "Log");
+					EnsureAppSetting(configuration, "LogEnabled", "true");
+				}
+				configuration.Save(ConfigurationSaveMode.Modified);
+			}
+
+			private void EnsureAppSetting(Configuration config, string key, string value)
+			{
+				bool flag = true;
+				KeyValueConfigurationElement keyValueConfigurationElement = config.AppSettings.Settings[key];
+				if (keyValueConfigurationElement == null)
+				{
+					flag = false;
+					keyValueConfigurationElement = new KeyValueConfigurationElement(key, value);
+					config.AppSettings.Settings.Add(keyValueConfigurationElement);
+					Log("Default {0} preset added to settings: {1}", key, value);
+				}
+				if (flag)
+				{
+					string value2 = keyValueConfigurationElement.Value;
+					string value3 = (keyValueConfigurationElement.Value = value);
+					Log("{0} preset configured: OLD VALUE = {1} ; NEW VALUE = {2}", key, value2, value3);
+				}
+			}
+		}
+
+		private sealed class PrivateCustomActionConfigureRelativePaths : CustomActionConfigurationFileAware
+		{
+			private const string SETTING_DB_CATALOG = "DBCatalog";
+
+			private const string DEFAULT_DB_CATALOG = "MLGDB";
+
+			private const string SETTING_DB_LOCATION = "DBLocation";
+
+			private const string SETTING_LOGS_DIR = "LogDir";
+
+			private const string DEFAULT_LOGS_DIR = "Log";
+
+			internal PrivateCustomActionConfigureRelativePaths(Installer installer)
+				: base(installer, "PrivateConfigureRelativePaths", "Configures relative paths.", applyAfterInstall: false)
+			{
+			}
+
+			protected sealed override bool OnShouldExecute(IDictionary state)
+			{
+				if (base.OnShouldExecute(state))
+				{
+					if (GetValue<string>(state, Properties.AssemblyPath).Length == 0)
+					{
+						throw new InvalidOperationException("AssemblyPath not properly set");
+					}
+					return true;
+				}
+				return false;
+			}
+
+			protected sealed override void OnExecute(IDictionary state)
+			{
+				string configFile = GetConfigFile(state);
+				string directoryName = Path.GetDirectoryName(GetValue<string>(state, Properties.AssemblyPath));
+				Configuration configuration = OpenConfigFile(configFile);
+				bool flag = true;
+				KeyValueConfigurationElement keyValueConfigurationElement = configuration.AppSettings.Settings[SETTING_DB_LOCATION];
+				string text = "(local)\\SqlExpress";
+				if (keyValueConfigurationElement == null)
+				{
+					flag = false;
+					keyValueConfigurationElement = new KeyValueConfigurationElement(SETTING_DB_LOCATION, text);
+					configuration.AppSettings.Settings.Add(keyValueConfigurationElement);
+					Log("Default database path added to settings: {0}", text);
+				}
+				if (flag)
+				{
+					string value = keyValueConfigurationElement.Value;
+					string value2 = (keyValueConfigurationElement.Value = text);
+					Log("Database path configured: OLD PATH = {0} ; NEW PATH = {1}", value, value2);
+				}
+				bool flag2 = true;
+				KeyValueConfigurationElement keyValueConfigurationElement2 = configuration.AppSettings.Settings[SETTING_LOGS_DIR];
+				string text2 = Path.Combine(directoryName, "Log");
+				if (!Directory.Exists(text2))
+				{
+					Directory.CreateDirectory(text2);
+				}
+				if (keyValueConfigurationElement2 == null)
+				{
+					flag2 = false;
+					keyValueConfigurationElement2 = new KeyValueConfigurationElement(SETTING_LOGS_DIR, text2);
+					configuration.AppSettings.Settings.Add(keyValueConfigurationElement2);
+					Log("Default logs path added to settings: {0}", text2);
+				}
+				if (flag2)
+				{
+					string value = keyValueConfigurationElement2.Value;
+					string value2 = (keyValueConfigurationElement2.Value = text2);
+					Log("Logs path configured: OLD PATH = {0} ; NEW PATH = {1}", value, value2);
+				}
+				bool flag3 = true;
+				KeyValueConfigurationElement keyValueConfigurationElement3 = configuration.AppSettings.Settings[SETTING_DB_CATALOG];
+				string text3 = "MLGDB";
+				if (keyValueConfigurationElement3 == null)
+				{
+					flag3 = false;
+					keyValueConfigurationElement3 = new KeyValueConfigurationElement(SETTING_DB_CATALOG, text3);
+					configuration.AppSettings.Settings.Add(keyValueConfigurationElement3);
+					Log("Default db catalog added to settings: {0}", text3);
+				}
+				if (flag3)
+				{
+					string value = keyValueConfigurationElement3.Value;
+					string value2 = (keyValueConfigurationElement3.Value = text3);
+					Log("Default db catalog configured: OLD PATH = {0} ; NEW PATH = {1}", value, value2);
+				}
+				configuration.Save(ConfigurationSaveMode.Modified);
+			}
+		}
+
+		private sealed class PrivateCustomActionConfigureDatabase : CustomActionConfigurationFileAware
+		{
+			private const string MLG_DATABASE = "MLGDB";
+
+			private const string MLG_DATABASE_MDF = "MLGDB.mdf";
+
+			private const string MLG_DATABASE_LDF = "MLGDB_log.ldf";
+
+			private const string MLG_DATABASE_BAK = "MLGDB.bak";
+
+			private const string MLG_DATABASE_SUCCESS_BAK = "MLGDB_success.bak";
+
+			private const string SETTING_DB_LOCATION = "DBLocation";
+
+			private const string PATH_BACKUP = "Backup";
+
+			private const string PATH_DATA = "Data";
+
+			private const string FILENAME_MSI = "Cynerix.MultilabGlobal.Service.Setup.msi";
+
+			private bool _logFileProbed;
+
+			private string MsiPath { get; set; }
+
+			private string AssemblyPath { get; set; }
+
+			private string AssemblyFolder { get; set; }
+
+			private string BackupFolder { get; set; }
+
+			private string DataFolder { get; set; }
+
+			private string DataDbLocation { get; set; }
+
+			private string DataLogLocation { get; set; }
+
+			private string BackupDbBackupLocation { get; set; }
+
+			private string BackupDbBackupSuccessLocation { get; set; }
+
+			private string BackupMsiLocation { get; set; }
+
+			private string MasterConnectionString { get; set; }
+
+			private string ConnectionString { get; set; }
+
+			private string SqlHost { get; set; }
+
+			private string ConfigurationFileLocation { get; set; }
+
+			private Configuration Configuration { get; set; }
+
+			private string LogFilename { get; set; }
+
+			private bool PromptCleanDatabase { get; set; }
+
+			internal PrivateCustomActionConfigureDatabase(Installer installer)
+				: base(installer, "PrivateConfigureDatabase", "Configures the database.", applyAfterInstall: true)
+			{
+			}
+
+			protected override void OnLog(string message)
+			{
+				base.OnLog(message);
+				if (_logFileProbed)
+				{
+					LogToFile(message);
+				}
+			}
+
+			private void LogToFile(string message)
+			{
+				if (!(LogFilename == ""))
+				{
+					try
+					{
+						TextWriter textWriter = new StreamWriter(LogFilename, append: true);
+						try
+						{
+							textWriter.WriteLine(message);
+						}
+						finally
+						{
+							textWriter.Close();
+						}
+					}
+					catch (Exception ex)
+					{
+						base.OnLog("Failed logging to File. " + Environment.NewLine + ex.Message);
+					}
+				}
+			}
+
+			protected sealed override bool OnShouldExecute(IDictionary state)
+			{
+				if (base.OnShouldExecute(state))
+				{
+					string value = GetValue<string>(state, "ServerType");
+					if (value.Length > 0 && "Viewer".ToLower().Equals(value.ToLower()))
+					{
+						return false;
+					}
+					if (GetValue<string>(state, Properties.OriginalDatabase).Length == 0)
+					{
+						throw new InvalidOperationException("OriginalDatabase not properly set");
+					}
+					if (GetValue<string>(state, Properties.AssemblyPath).Length == 0)
+					{
+						throw new InvalidOperationException("AssemblyPath not properly set");
+					}
+					string configFile = GetConfigFile(state);
+					if (OpenConfigFile(configFile).AppSettings.Settings["DBLocation"] == null)
+					{
+						throw new InvalidOperationException("DBLocation not available in app.config");
+					}
+					return true;
+				}
+				return false;
+			}
+
+			protected sealed override void OnExecute(IDictionary state)
+			{
+				ConfigurationFileLocation = GetConfigFile(state);
+				Configuration = OpenConfigFile(ConfigurationFileLocation);
+				MsiPath = GetValue<string>(state, Properties.OriginalDatabase);
+				AssemblyPath = GetValue<string>(state, Properties.AssemblyPath);
+				AssemblyFolder = Path.GetDirectoryName(AssemblyPath);
+				DataFolder = Path.Combine(AssemblyFolder, "Data");
+				DataDbLocation = Path.Combine(DataFolder, "MLGDB.mdf");
+				DataLogLocation = Path.Combine(DataFolder, "MLGDB_log.ldf");
+				BackupFolder = Path.Combine(AssemblyFolder, "Backup");
+				BackupDbBackupLocation = Path.Combine(BackupFolder, "MLGDB.bak");
+				BackupDbBackupSuccessLocation = Path.Combine(BackupFolder, "MLGDB_success.bak");
+				BackupMsiLocation = Path.Combine(BackupFolder, "Cynerix.MultilabGlobal.Service.Setup.msi");
+				XmlDocument xmlDocument = new XmlDocument();
+				xmlDocument.XmlResolver = null;
+				LogFilename = "";
+				PromptCleanDatabase = false;
+				try
+				{
+					xmlDocument.Load(Path.Combine(Directory.GetParent(Directory.GetParent(Path.GetDirectoryName(MsiPath)).FullName).FullName, "DeployAgent.exe.config"));
+					foreach (XmlNode selectNode in xmlDocument.SelectNodes("/configuration/loggingConfiguration/listeners/add"))
+					{
+						if (selectNode.Attributes["name"].Value == "Deploy File Trace Listener")
+						{
+							LogFilename = selectNode.Attributes["fileName"].Value;
+							Log("filename for logging found: {0}", LogFilename);
+							break;
+						}
+					}
+					foreach (XmlNode selectNode2 in xmlDocument.SelectNodes("/configuration/appSettings/add"))
+					{
+						if (selectNode2.Attributes["key"].Value == "PromptCleanDatabase")
+						{
+							PromptCleanDatabase = selectNode2.Attributes["value"].Value == "1";
+							Log("PromptCleanDatabase value: {0}", PromptCleanDatabase.ToString());
+							break;
+						}
+					}
+				}
+				catch (Exception ex)
+				{
+					Log("failure reading properties from DeployAgent.exe.config: {0}", ex.Message);
+				}
+				LogFilename = LogFilename.Replace(".log", "_Service.log");
+				_logFileProbed = true;
+				Log("filename for logging edited: {0}", LogFilename);
+				LogToFile("Started session at: " + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString());
+				if (!Directory.Exists(DataFolder))
+				{
+					FolderUtils.TryCreatePath(DataFolder);
+				}
+				if (!Directory.Exists(BackupFolder))
+				{
+					FolderUtils.TryCreatePath(BackupFolder);
+				}
+				string value = Configuration.AppSettings.Settings["DBLocation"].Value;
+				SqlHost = value;
+				ConnectionString = $"Data Source={SqlHost};Initial Catalog=MLGDB;Persist Security Info=True;User ID=mlgdb_user;Password='<database-password>'";
+				MasterConnectionString = $"Data Source={SqlHost};Initial Catalog=master;Integrated Security=True";
+				Log("User account: {0}", WindowsIdentity.GetCurrent().Name);
+				EnsureAuthenticationRegistrySettings();
+				EnsureIdentitiyIsSqlAdmin();
+				EnsureUserCanCleanDb();
+				EnsureDbExists();
+				EnsureDbRestoration();
+				EnsureDbCompatibility();
+				EnsureDbBackupCleaned();
+				EnsureSelfBackup();
+			}
+
+			private void EnsureUserCanCleanDb()
+			{
+				if (PromptCleanDatabase)
+				{
+					Log("PromptCleanDatabase flag set to 1");
+					bool flag = EngineHelper.DatabaseExists("MLGDB", MasterConnectionString);
+					bool flag2 = new FileInfo(BackupDbBackupLocation).Exists;
+					if (flag || flag2)
+					{
+						Log("There is a database available or a previous installation failed.");
+						string text = null;
+						if (flag && flag2)
+						{
+							text = "Updating the database failed during previous installation.";
+						}
+						else if (flag)
+						{
+							text = "There is already a database available.";
+						}
+						else if (flag2)
+						{
+							text = "Creating the database failed during previous installation.";
+						}
+						text += " Do you wish to clean the database?";
+						if (Prompt.Popup(text, "Database management", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes)
+						{
+							Log("The user opted for cleaning the database.");
+							try
+							{
+								if (flag2)
+								{
+									DeleteFile(BackupDbBackupLocation);
+								}
+								EnsureDbDeleted();
+							}
+							catch (Exception ex)
+							{
+								Log("failure cleaning database: {0}", ex.Message);
+								throw new InvalidOperationException("failure cleaning database: " + ex.Message, ex);
+							}
+						}
+					}
+				}
+			}
+
+			private void EnsureCorruptDbBackup()
+			{
+				if (File.Exists(DataDbLocation) || File.Exists(DataLogLocation))
+				{
+					Prompt.Popup("Database is corrupted, a new database will be created. Please contact Cynerix to retreive the corrupted data.", "Database management", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+					string text = Path.Combine(DataFolder, "CorruptBackup");
+					string text2 = Path.Combine(text, "MLGDB.mdf");
+					string text3 = Path.Combine(text, "MLGDB_log.ldf");
+					FolderUtils.TryCreatePath(text);
+					if (Directory.Exists(text))
+					{
+						Log("Creating backup of corrupted database files");
+						if (File.Exists(DataDbLocation))
+						{
+							try
+							{
+								Log("Creating backup of corrupted database file");
+								File.Copy(DataDbLocation, text2, overwrite: true);
+							}
+							catch (Exception ex)
+							{
+								Log("Failed creating backup of corrupted database file with message: " + ex.Message);
+							}
+						}
+						if (File.Exists(DataLogLocation))
+						{
+							try
+							{
+								Log("Creating backup of corrupted database log file");
+								File.Copy(DataLogLocation, text3, overwrite: true);
+							}
+							catch (Exception ex2)
+							{
+								Log("Failed creating backup of corrupted database log file with message: " + ex2.Message);
+							}
+						}
+					}
+					else
+					{
+						Log("Unable to create directory to save backup of corrupted database files");
+					}
+				}
+			}
+
+			private void EnsureDbExists()
+			{
+				Log("Checking master database for {0} ..", "MLGDB");
+				if (!EngineHelper.DatabaseExists("MLGDB", MasterConnectionString))
+				{
+					EnsureCorruptDbBackup();
+					DeleteFile(DataDbLocation);
+					DeleteFile(DataLogLocation);
+					string sqlScriptFile = EngineHelper.CreateTempScript("CreateDatabaseAndUser.sql");
+					string sqlScriptFile2 = EngineHelper.CreateTempScript("CreateTable.sql");
+					string sqlScriptFile3 = EngineHelper.CreateTempScript("InitialData.sql");
+					string sqlScriptFile4 = EngineHelper.CreateTempScript("InitialDataTelegrams.sql");
+					Log("{0} is not available. Creating database ..", "MLGDB");
+					try
+					{
+						MonitorProcess("sqlcmd.exe", $"-S \"{SqlHost}\" -i \"{sqlScriptFile}\"");
+						MonitorProcess("sqlcmd.exe", $"-S \"{SqlHost}\" -i \"{sqlScriptFile2}\"");
+						MonitorProcess("sqlcmd.exe", $"-S \"{SqlHost}\" -i \"{sqlScriptFile3}\"");
+						MonitorProcess("sqlcmd.exe", $"-S \"{SqlHost}\" -i \"{sqlScriptFile4}\"");
+						Log("Database created");
+					}
+					catch (Exception ex)
+					{
+						Log("failure creating database: {0}", ex.Message);
+						throw new InvalidOperationException("failure creating database: " + ex.Message, ex);
+					}
+					finally
+					{
+						DeleteFile(sqlScriptFile);
+						DeleteFile(sqlScriptFile2);
+						DeleteFile(sqlScriptFile3);
+						DeleteFile(sqlScriptFile4);
+					}
+					if (!EngineHelper.DatabaseExists("MLGDB", MasterConnectionString))
+					{
+						throw new InvalidOperationException($"{"MLGDB"} did not get properly created");
+					}
+				}
+				else if (!File.Exists(DataDbLocation) || !File.Exists(DataLogLocation))
+				{
+					Log("{0} is available in master, but the database file or its log file could not be located.", "MLGDB");
+					Prompt.Popup("Database is corrupted, a new database will be created. All data will be lost.", "Database management", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+					EnsureDbDeleted();
+					EnsureDbExists();
+				}
+				else
+				{
+					Log("{0} is available in master and the database exists on disk", "MLGDB");
+				}
+			}
+
+			private void EnsureDbRestoration()
+			{
+				if (File.Exists(BackupDbBackupLocation))
+				{
+					Log("A database backup script is found. This means a previous installation failed during update of the database.");
+					DialogResult dialogResult = Prompt.Popup("A previous installation failed during update of the database. Before continueing installation, the database must be restored. Do you wish to restore the database ? Press Yes to restore, No to create a new database or Cancel to abort installation.", "Database warning", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation);
+					if (dialogResult == DialogResult.Cancel)
+					{
+						Log("The user opted for aborting the installation.");
+						throw new InvalidOperationException("user aborted installation");
+					}
+					if (dialogResult == DialogResult.No)
+					{
+						Log("The user opted not to restore the database, instead to create a new database.");
+						EnsureDbDeleted();
+						EnsureDbBackupCleaned();
+						EnsureDbExists();
+						return;
+					}
+					string sqlScriptFile = EngineHelper.CreateTempScript("RestoreDatabase.sql");
+					Log("Restoring database ..");
+					try
+					{
+						MonitorProcess("sqlcmd.exe", $"-S \"{SqlHost}\" -i \"{sqlScriptFile}\"");
+						Log("Database restored");
+						EnsureDbBackupCleaned();
+						SqlConnection.ClearPool(new SqlConnection(ConnectionString));
+					}
+					catch (Exception ex)
+					{
+						Log("failure restoring database: {0}", ex.Message);
+						throw new InvalidOperationException("failure restoring database: " + ex.Message, ex);
+					}
+					finally
+					{
+						DeleteFile(sqlScriptFile);
+					}
+				}
+			}
+
+			private void EnsureDbCompatibility()
+			{
+				Log("Checking database and software compatibility ..");
+				Version dbVersion = EngineHelper.GetDbVersion(ConnectionString);
+				Version engineVersion = EngineHelper.GetEngineVersion();
+				Log("Database version = {0}", dbVersion.ToString());
+				Log("Engine version = {0}", engineVersion.ToString());
+				switch (CompareVersion(dbVersion, engineVersion))
+				{
+				case -1:
+					EnsureDbUpgraded();
+					break;
+				case 1:
+					EnsureDbDowngraded();
+					break;
+				case 0:
+					Log("The database and software are compatible.");
+					break;
+				}
+				dbVersion = EngineHelper.GetDbVersion(ConnectionString);
+				engineVersion = EngineHelper.GetEngineVersion();
+				if (CompareVersion(dbVersion, engineVersion) != 0)
+				{
+					throw new InvalidOperationException($"Database not compliant with software: Engine = {engineVersion}, Database = {dbVersion}");
+				}
+			}
+
+			private void EnsureDbUpgraded()
+			{
+				EnsureDbBackup();
+				try
+				{
+					Log("Upgrading database ..");
+					EngineHelper.UpdateDatabaseExt(ConnectionString, SqlHost, Assembly.GetAssembly(typeof(EngineHelper)), Log);
+					Log("Database upgraded.");
+				}
+				catch (Exception ex)
+				{
+					Log("Failure upgrading database: " + ex.Message);
+					throw new InvalidOperationException("Failure upgrading database: " + ex.Message, ex);
+				}
+			}
+
+			private void EnsureDbDowngraded()
+			{
+				if (Prompt.Popup("The software is not forward-compliant to the database. A downgrade of the database or an upgrade of the software is required. This installation can only downgrade the database. However, all your data will be lost. Do you wish to downgrade the database ? Press No or Cancel to keep your data, but installation will fail.", "Database warning", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation) != DialogResult.Yes)
+				{
+					Log("The user opted for aborting the installation.");
+					throw new InvalidOperationException("The user aborted installation. Run a more recent installation of the software if you don't want to lose data.");
+				}
+				EnsureDbBackup();
+				EnsureDbDeleted();
+				EnsureDbExists();
+				EnsureDbCompatibility();
+			}
+
+			private void EnsureDbBackup()
+			{
+				if (!File.Exists(BackupDbBackupLocation))
+				{
+					string sqlScriptFile = EngineHelper.CreateTempScript("BackupDatabase.sql");
+					Log("Creating database backup ..");
+					try
+					{
+						MonitorProcess("sqlcmd.exe", $"-S \"{SqlHost}\" -i \"{sqlScriptFile}\"");
+						Log("Database backup created");
+					}
+					catch (Exception ex)
+					{
+						Log("failure creating database backup: {0}", ex.Message);
+						throw new InvalidOperationException("failure creating database backup: " + ex.Message, ex);
+					}
+					finally
+					{
+						DeleteFile(sqlScriptFile);
+					}
+					if (!File.Exists(BackupDbBackupLocation))
+					{
+						throw new FileNotFoundException($"Backup script not found: {BackupDbBackupLocation}");
+					}
+				}
+			}
+
+			private void EnsureDbBackupCleaned()
+			{
+				try
+				{
+					if (new FileInfo(BackupDbBackupLocation).Exists)
+					{
+						if (new FileInfo(BackupDbBackupSuccessLocation).Exists)
+						{
+							DeleteFile(BackupDbBackupSuccessLocation);
+						}
+						File.Move(BackupDbBackupLocation, BackupDbBackupSuccessLocation);
+					}
+				}
+				catch (Exception ex)
+				{
+					Log("EnsureDbBackupCleaned Failed: {0}", ex.Message);
+				}
+			}
+
+			private void EnsureDbDeleted()
+			{
+				if (EngineHelper.DatabaseExists("MLGDB", MasterConnectionString))
+				{
+					string sqlScriptFile = EngineHelper.CreateTempScript("DropDatabaseAndUser.sql");
+					Log("Dropping database ..");
+					try
+					{
+						MonitorProcess("sqlcmd.exe", $"-S \"{SqlHost}\" -i \"{sqlScriptFile}\"");
+						Log("Database dropped");
+					}
+					catch (Exception ex)
+					{
+						Log("failure dropping database: {0}", ex.Message);
+						throw new InvalidOperationException("failure dropping database: " + ex.Message, ex);
+					}
+					finally
+					{
+						DeleteFile(sqlScriptFile);
+					}
+					if (EngineHelper.DatabaseExists("MLGDB", MasterConnectionString))
+					{
+						throw new InvalidOperationException($"{"MLGDB"} did not get properly dropped");
+					}
+					DeleteFile(DataDbLocation);
+					DeleteFile(DataLogLocation);
+				}
+			}
+
+			private void EnsureIdentitiyIsSqlAdmin()
+			{
+			}
+
+			private void EnsureSelfBackup()
+			{
+				if (File.Exists(BackupMsiLocation))
+				{
+					if (new FileInfo(BackupMsiLocation).IsReadOnly)
+					{
+						new FileInfo(BackupMsiLocation).IsReadOnly = false;
+					}
+					File.Delete(BackupMsiLocation);
+					Log("MSI of previous version deleted: {0}", BackupMsiLocation);
+				}
+				File.Copy(MsiPath, BackupMsiLocation);
+				Log("MSI backup created: FROM {0} ; TO {1}", MsiPath, BackupMsiLocation);
+			}
+
+			private void EnsureAuthenticationRegistrySettings()
+			{
+				RegistryKey registryKey = null;
+				try
+				{
+					Log("Editing HKEY_LOCALMACHINE\\Software\\Microsoft\\MSSQLServer\\MSSQLServer#LoginMode=2");
+					registryKey = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\MSSQLServer\\MSSQLServer", writable: true);
+					registryKey?.SetValue("LoginMode", 2, RegistryValueKind.DWord);
+					Log("Registry key edited.");
+				}
+				catch (Exception ex)
+				{
+					Log("Failure editing registry key: " + ex.Message);
+				}
+				finally
+				{
+					registryKey?.Close();
+				}
+			}
+
+			private void MonitorProcess(string command, string args)
+			{
+				Log("Executing {0} with {1}", command, args);
+				System.Diagnostics.Process process = new System.Diagnostics.Process();
+				process.StartInfo = new ProcessStartInfo(command);
+				process.StartInfo.Arguments = args;
+				process.StartInfo.UseShellExecute = false;
+				process.StartInfo.CreateNoWindow = true;
+				process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+				process.StartInfo.RedirectStandardError = true;
+				process.StartInfo.RedirectStandardOutput = true;
+				process.StartInfo.Verb = "runas";
+				process.Start();
+				string text;
+				while ((text = process.StandardOutput.ReadLine()) != null)
+				{
+					Log(text);
+				}
+				string text2 = process.StandardError.ReadToEnd();
+				process.WaitForExit();
+				int exitCode = process.ExitCode;
+				if (exitCode != 0)
+				{
+					throw new System.ComponentModel.Win32Exception(exitCode, text2);
+				}
+			}
+
+			private bool DeleteFile(string file)
+			{
+				try
+				{
+					FileInfo fileInfo = new FileInfo(file);
+					if (fileInfo.IsReadOnly)
+					{
+						fileInfo.IsReadOnly = false;
+					}
+					if (fileInfo.Exists)
+					{
+						fileInfo.Delete();
+					}
+					return true;
+				}
+				catch
+				{
+					return false;
+				}
+			}
+
+			private int CompareVersion(Version x, Version y)
+			{
+				return NormalizeVersion(x).CompareTo(NormalizeVersion(y));
+			}
+
+			private Version NormalizeVersion(Version value)
+			{
+				string str = value.ToString();
+				switch (CountCharacterOccurence(str, '.'))
+				{
+				case 0:
+					str += ".0.0.0";
+					break;
+				case 1:
+					str += ".0.0";
+					break;
+				case 2:
+					str += ".0";
+					break;
+				}
+				return new Version(str);
+			}
+
+			private static int CountCharacterOccurence(string value, char character)
+			{
+				int num = 0;
+				if (value != null)
+				{
+					string text = value;
+					for (int i = 0; i < text.Length; i++)
+					{
+						if (text[i] == character)
+						{
+							num++;
+						}
+					}
+				}
+				return num;
+			}
+		}
+
+		private sealed class PrivateCustomActionRunService : CustomActionServiceInstallerAware
+		{
+			public PrivateCustomActionRunService(Installer installer, ServiceInstaller serviceInstaller)
+				: base(installer, serviceInstaller, "PrivateRunService", "Runs a service.", applyAfterCommit: false)
+			{
+			}
+
+			protected sealed override bool OnShouldExecute(IDictionary state)
+			{
+				string value = GetValue<string>(state, "ServerType");
+				if (value.Length > 0 && "Viewer".ToLower().Equals(value.ToLower()))
+				{
+					return false;
+				}
+				ServiceController serviceController = new ServiceController(base.ServiceInstaller.ServiceName);
+				ServiceControllerStatus status = serviceController.Status;
+				if (status != ServiceControllerStatus.Stopped)
+				{
+					throw new InvalidOperationException($"Unable to start service because it is not in the 'stopped' state: {base.ServiceInstaller.ServiceName} [state = {status.ToString()}]");
+				}
+				return base.OnShouldExecute(state);
+			}
+
+			protected sealed override void OnExecute(IDictionary state)
+			{
+				ServiceController serviceController = new ServiceController(base.ServiceInstaller.ServiceName);
+				serviceController.Start();
+			}
+		}
+
+		private sealed class PrivateCustomActionAllowFirewallServicePorts : CustomActionAllowFirewallServicePorts
+		{
+			public PrivateCustomActionAllowFirewallServicePorts(Installer installer)
+				: base(installer)
+			{
+			}
+
+			protected sealed override bool OnShouldExecute(IDictionary state)
+			{
+				if (base.OnShouldExecute(state))
+				{
+					string value = GetValue<string>(state, "ServerType");
+					if (value.Length > 0 && "Viewer".ToLower().Equals(value.ToLower()))
+					{
+						return false;
+					}
+					return true;
+				}
+				return false;
+			}
+		}
+
+		private sealed class PrivateCustomActionAllowFirewallRemoteDesktop : CustomActionAllowFirewallRemoteDesktop
+		{
+			public PrivateCustomActionAllowFirewallRemoteDesktop(Installer installer)
+				: base(installer)
+			{
+			}
+
+			protected sealed override bool OnShouldExecute(IDictionary state)
+			{
+				if (base.OnShouldExecute(state))
+				{
+					string value = GetValue<string>(state, "ServerType");
+					if (value.Length > 0 && "Viewer".ToLower().Equals(value.ToLower()))
+					{
+						return false;
+					}
+					return true;
+				}
+				return false;
+			}
+		}
+
+		private sealed class PrivateCustomActionAllowFirewallExecutable : CustomActionAllowFirewallExecutable
+		{
+			public PrivateCustomActionAllowFirewallExecutable(Installer installer)
+				: base(installer)
+			{
+			}
+
+			protected sealed override bool OnShouldExecute(IDictionary state)
+			{
+				if (base.OnShouldExecute(state))
+				{
+					string value = GetValue<string>(state, "ServerType");
+					if (value.Length > 0 && "Viewer".ToLower().Equals(value.ToLower()))
+					{
+						return false;
+					}
+					return true;
+				}
+				return false;
+			}
+		}
+
+		private sealed class PrivateCustomActionAuthorizeFolders : CustomAction
+		{
+			public PrivateCustomActionAuthorizeFolders(Installer installer)
+				: base(installer, "PrivateAuthorizeFolders", "Configures folders", applyAfterInstall: false)
+			{
+			}
+
+			protected sealed override bool OnShouldExecute(IDictionary state)
+			{
+				if (base.OnShouldExecute(state))
+				{
+					if (GetValue<string>(state, Properties.AssemblyPath).Length == 0)
+					{
+						throw new InvalidOperationException("AssemblyPath not properly set");
+					}
+					return true;
+				}
+				return false;
+			}
+
+			protected override void OnExecute(IDictionary state)
+			{
+				string directoryName = Path.GetDirectoryName(GetValue<string>(state, Properties.AssemblyPath));
+				string[] obj = new string[2]
+				{
+					directoryName,
+					Path.Combine(directoryName, "Log")
+				};
+				string[] array = obj;
+				foreach (string folder in array)
+				{
+					ConfigureFolder(folder);
+				}
+			}
+
+			private void ConfigureFolder(string folder)
+			{
+				try
+				{
+					CreateFolder(folder);
+					ConfigureFolderFullControlGuests(folder);
+				}
+				catch (Exception ex)
+				{
+					Log("failure configuring folder: " + ex);
+				}
+			}
+
+			public static void CreateFolder(string folder)
+			{
+				DirectoryInfo directoryInfo = new DirectoryInfo(folder);
+				string text = Path.GetPathRoot(directoryInfo.FullName);
+				if (text != null)
+				{
+					text = text.TrimEnd('\\');
+				}
+				if (!directoryInfo.FullName.TrimEnd('\\').Equals(text))
+				{
+					CreateFolder(Directory.GetParent(directoryInfo.FullName).FullName);
+					if (!directoryInfo.Exists)
+					{
+						directoryInfo.Create();
+					}
+				}
+			}
+
+			public static void ConfigureFolderFullControlGuests(string folder)
+			{
+				DirectorySecurity accessControl = Directory.GetAccessControl(folder);
+				SecurityIdentifier identity = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
+				accessControl.AddAccessRule(new FileSystemAccessRule(identity, FileSystemRights.FullControl, InheritanceFlags.ObjectInherit | InheritanceFlags.ContainerInherit, PropagationFlags.None, AccessControlType.Allow));
+				Directory.SetAccessControl(folder, accessControl);
+			}
+		}
+
+		internal const string SERVER_TYPE = "ServerType";
+
+		internal const string SERVER_TYPE_VIEWER = "Viewer";
+
+		private static readonly string _serviceName = "MLGService";
+
+		private static readonly string _serviceDescription = "Multilab Global Service";
+
+		private static readonly string _installerName = "MLGService Installer";
+
+		private ServiceProcessInstaller _process;
+
+		private ServiceInstaller _service;
+
+		public sealed override string Name => _installerName;
+
+		protected sealed override void OnRegisterCustomActions()
+		{
+			base.OnRegisterCustomActions();
+			_actionsBeforeInstall.Add(new Cynerix.MultilabGlobal.Service.General.Deployment.CustomActions.CustomActionConfigureServiceDisplayName(this, _service));
+			_actionsAfterInstall.Add(new PrivateCustomActionConfigureRelativePaths(this));
+			_actionsAfterInstall.Add(new PrivateCustomActionConfigureApplicationPresets(this));
+			_actionsAfterInstall.Add(new PrivateCustomActionConfigureDatabase(this));
+			_actionsAfterInstall.Add(new PrivateCustomActionConfigureHttpPermissions(this));
+			_actionsAfterInstall.Add(new PrivateCustomActionAllowFirewallServicePorts(this));
+			_actionsAfterInstall.Add(new PrivateCustomActionAllowFirewallRemoteDesktop(this));
+			_actionsAfterInstall.Add(new PrivateCustomActionAllowFirewallExecutable(this));
+			_actionsAfterInstall.Add(new PrivateCustomActionAuthorizeFolders(this));
+			_actionsCommitted.Add(new Cynerix.MultilabGlobal.Service.General.Deployment.CustomActions.CustomActionConfigureProductDisplayName(this));
+			_actionsCommitted.Add(new Cynerix.MultilabGlobal.Service.General.Deployment.CustomActions.CustomActionConfigureProductInstallLocation(this));
+			_actionsCommitted.Add(new PrivateCustomActionRunService(this, _service));
+		}
+
+		public ProjectInstaller()
+		{
+			InitializeServiceProcessInstaller();
+			InitializeServiceInstaller();
+			OnRegisterCustomActions();
+		}
+
+		private void InitializeServiceInstaller()
+		{
+			_service = new ServiceInstaller();
+			_service.StartType = ServiceStartMode.Automatic;
+			_service.ServiceName = _serviceName;
+			_service.DisplayName = _serviceName;
+			_service.Description = _serviceDescription;
+			base.Installers.Add(_process);
+			base.Installers.Add(_service);
+			_service.ServicesDependedOn = new string[2]
+			{
+				"TwinCAT System Service",
+				"MSSQL$SQLEXPRESS"
+			};
+		}
+
+		private void InitializeServiceProcessInstaller()
+		{
+			_process = new ServiceProcessInstaller();
+			_process.Account = ServiceAccount.User;
+			_process.Username = ".\\ServiceAccount";
+			_process.Password = "<service-account-password>";
+		}
+
+		private void ProcessWinServiceInterop(IDictionary cache)
+		{
+			if (GetValue<string>(cache, "ServerType").ToLower().Equals("Viewer".ToLower()))
+			{
+				if (base.Installers.Contains(_process))
+				{
+					base.Installers.Remove(_process);
+				}
+				if (base.Installers.Contains(_service))
+				{
+					base.Installers.Remove(_service);
+				}
+			}
+		}
+
+		protected override void OnInstall(IDictionary cache)
+		{
+			ProcessWinServiceInterop(cache);
+			base.OnInstall(cache);
+		}
+
+		protected override void OnRollback(IDictionary cache)
+		{
+			ProcessWinServiceInterop(cache);
+			base.OnRollback(cache);
+		}
+
+		protected override void OnCommit(IDictionary cache)
+		{
+			ProcessWinServiceInterop(cache);
+			base.OnCommit(cache);
+		}
+
+		protected override void OnUninstall(IDictionary cache)
+		{
+			ProcessWinServiceInterop(cache);
+			base.OnUninstall(cache);
+		}
+
+		protected sealed override void CacheParameters(StringDictionary parameters, IDictionary cache)
+		{
+			base.CacheParameters(parameters, cache);
+			SaveValue(cache, "ConfigFile", GetParameterValue(parameters, Properties.AssemblyPath) + ".config");
+			try
+			{
+				SaveValue(cache, "ServerType", GetParameterValue(parameters, "ServerType"));
+			}
+			catch (KeyNotFoundException)
+			{
+				SaveValue(cache, "ServerType", string.Empty);
+			}
+		}
+	}
+}

@@ -1,0 +1,34 @@
+using Cynerix.MultilabGlobal.Service.General.Enums;
+using Cynerix.MultilabGlobal.Service.General.Lamp;
+using Cynerix.MultilabGlobal.Service.General.State;
+using Cynerix.MultilabGlobal.Service.General.Utils;
+using Cynerix.MultilabGlobal.Service.TapTipApplication.Application;
+
+namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
+{
+    public class EndWithErrorState : TapTipState
+    {
+        public override void OnEnter(Application.TapTipApplication Application)
+        {
+            // When the end was already signalled on entry to cool-down, nothing is sent and the
+            // state is left unchanged here.
+            if (!Application.MeasurementEndAlreadySignaled)
+            {
+                // Although named for the horn, this reads the lamp signal duration parameter.
+                double lDurationOfHornSignal = SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, Cynerix.MultilabGlobal.Service.General.Utils.ParameterName.MEAS_END_LAMP_SIGNAL_DURATION);
+
+                Application.ApplicationErrorOccured(Application.Propagator.SendLampState,
+                    Application.Propagator.SendMeasurementErrorToWirelessDisplay,
+                    Application.Propagator.SendRedBlinking,
+                    lDurationOfHornSignal,
+                    OnOffState.OFF,
+                    OnOffState.OFF,
+                    false
+                );
+
+                // Only reached when the end was not yet signalled.
+                Application.State = new WaitForProbeRemovalState();
+            }
+        }
+    }
+}

@@ -1,0 +1,36 @@
+namespace Cynerix.MultilabGlobal.Telegrams.Enums
+{
+    /// <summary>
+    /// Members use implicit values from 0 to 25 in declaration order, so inserting one in the
+    /// middle renumbers every member after it.
+    /// </summary>
+    public enum TelegramBlockTypes
+    {
+        Calculated,
+        CalculatedType,
+        ControlCharacter,
+        Evaluated,
+        EvaluatedType,
+        HeatNumber,
+        MeasurementTime,
+        PlaceId,
+        PlaceName,
+        ProbeType,
+        Resistance,
+        SendTime,
+        Status,
+        Text,
+        When,
+        ErrorBlock,
+        EvaluationByte,
+        Result,
+        ResultType,
+        Samples,
+        Sample,
+        SampleIndex,
+        WirelessRssi,
+        QubeBatteryPercentage,
+        ColdJunctionTemperature,
+        BathLevelEmfInfo
+    }
+}

@@ -1,0 +1,19 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Cynerix.MultilabGlobal.Wpf.Client
+{
+    /// <summary>
+    /// Interaction logic for ButtonBackground.xaml
+    /// </summary>
+    public partial class ButtonBackground : UserControl
+    {
+        /// <summary>
+        /// Only loads the layout, an empty Grid, with no properties of its own.
+        /// </summary>
+        public ButtonBackground()
+        {
+            InitializeComponent();
+        }
+    }
+}

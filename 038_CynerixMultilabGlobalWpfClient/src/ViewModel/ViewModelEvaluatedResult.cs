@@ -1,0 +1,31 @@
+#region Imports
+
+using Cynerix.MultilabGlobal.Service.General.DataEntities;
+using Cynerix.MultilabGlobal.Service.Logging.Results;
+using Cynerix.MultilabGlobal.Wpf.Client.Assets.Commands;
+using Cynerix.MultilabGlobal.Wpf.Client.Model;
+using Cynerix.MultilabGlobal.Wpf.Client.ViewModel.Base;
+using Cynerix.MultilabGlobal.Winforms.Controls;
+
+#endregion
+
+namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
+{
+    /// <summary>
+    /// Result holder. A new ModelEvaluatedResult is created during initialization, and the class
+    /// adds no commands.
+    /// </summary>
+    public class ViewModelEvaluatedResult : ViewModelBase
+    {
+        #region Properties
+
+        public ModelEvaluatedResult ModelEvaluatedResult { get; set; }
+
+        #endregion
+
+        protected override void InitializeViewModel()
+        {
+            ModelEvaluatedResult = new ModelEvaluatedResult();
+        }
+    }
+}
