@@ -63,11 +63,11 @@ namespace Cynerix.Core.Extensions.CLR
 										 {
 											 var currentIntfMethod = map.TargetMethods[index];
 
-											 // Setters return void, so only setter targets are
+											 // Only the target of this property's own setter is
 											 // matched to an implementing property; get-only
 											 // interface properties keep the interface's
 											 // PropertyInfo.
-											 if (currentIntfMethod.ReturnType == typeof(void))
+											 if (map.InterfaceMethods[index] == pi.SetMethod)
 											 {
 												 // SingleOrDefault throws if two instance properties
 												 // share the same setter.
@@ -101,12 +101,8 @@ namespace Cynerix.Core.Extensions.CLR
 
 											for (var index = 0; index < map.InterfaceMethods.Length; index++)
 											{
-												var intfMethod = map.TargetMethods[index];
-
-												var targetMethod = interfaceMethods.SingleOrDefault(p => p == intfMethod);
-
-												if (targetMethod is not null)
-													return targetMethod;
+												if (map.InterfaceMethods[index] == pi)
+													return map.TargetMethods[index];
 											}
 
 											return pi;
@@ -136,7 +132,7 @@ namespace Cynerix.Core.Extensions.CLR
 										 {
 											 var currentIntfMethod = map.TargetMethods[index];
 
-											 if (currentIntfMethod.ReturnType == typeof(void))
+											 if (map.InterfaceMethods[index] == pi.SetMethod)
 											 {
 												 var instanceProperty = instanceProperties.SingleOrDefault(p => p.SetMethod == currentIntfMethod);
 

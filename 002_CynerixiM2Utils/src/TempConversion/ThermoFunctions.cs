@@ -102,7 +102,7 @@ namespace Cynerix.iM2.Utils.TempConversion
                 ThermoRange[] inverseRanges = new ThermoRange[]
                 {
                     new ThermoRange( -210,  760, 9, new double[] { 0.0, 5.0381187815e+01, 3.047583693e-02, -8.568106572e-05, 1.3228195295e-07, -1.7052958337e-10, 2.0948090697e-13, -1.2538395336e-16, 1.5631725697e-20 }),
-                    new ThermoRange(  760, 1200, 6, new double[] { 2.9645625681e+05, -1.4976127786e+03, 3.1787103924e+00, -3.1847686701e-03, -4.84279180996, -3.0691369056e-10 })
+                    new ThermoRange(  760, 1200, 6, new double[] { 2.9645625681e+05, -1.4976127786e+03, 3.1787103924e+00, -3.1847686701e-03, 1.5720819004e-06, -3.0691369056e-10 })
                 };
 
                 return new ThermoFunction(numberOfRanges, _underflowTreshold, ranges, inverseNumberOfRanges, inverseRanges, null, null);
@@ -289,7 +289,7 @@ namespace Cynerix.iM2.Utils.TempConversion
                     new ThermoRange(    0,  5940, 5, new double[] { 0.760503, 9.84821e-2, -1.21269e-5, 1.68105e-9, -9.659e-14 }),
                     new ThermoRange( 5940, 25693, 4, new double[] { 70.9258, 5.69227e-2, -5.9336e-7, 1.4671e-11 }),
                     new ThermoRange(25693, 34989, 3, new double[] { 465.652, 1.83762e-2, 6.86467e-7 }),
-                    new ThermoRange(34989, 34989, 4, new double[] { -25647.5, 2.21188, -6.08321e-5, 5.76119e-10 })
+                    new ThermoRange(34989, 39506, 4, new double[] { -25647.5, 2.21188, -6.08321e-5, 5.76119e-10 })
                 };
 
                 // A zero count goes with a null inverse table, so this type offers only the

@@ -8,7 +8,7 @@ namespace Cynerix.iM2.Wireless.CommandParser.Command
   /// </summary>
   public class ProgramGetSanityCommand : WirelessCommand
   {
-    public ProgramGetSanityCommand() : base(CommandCode.ProgramFirst)
+    public ProgramGetSanityCommand() : base(CommandCode.ProgramGetSanity)
     {
       this.Request.Data = new byte[0];
     }

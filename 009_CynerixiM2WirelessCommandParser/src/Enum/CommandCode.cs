@@ -20,12 +20,8 @@ namespace Cynerix.iM2.Wireless.CommandParser.Enum
         ProgramHeader = 0x30,
         Program = 0x32,
         ProgramGetResult = 0x34,
-        /// <summary>
-        /// ProgramFirst and ProgramGetSanity share 0x36, so parsing a byte to this enum cannot tell
-        /// them apart.
-        /// </summary>
         ProgramFirst = 0x36,
-        ProgramGetSanity = 0x36,
+        ProgramGetSanity = 0x38,
         SetUserId = 0x3E,
         GetCalibrationData = 0x44,
         /// <summary>

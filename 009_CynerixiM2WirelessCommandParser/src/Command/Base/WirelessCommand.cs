@@ -39,11 +39,10 @@ namespace Cynerix.iM2.Wireless.CommandParser.Command.Base
     private Boolean _ignoreSequenceNumber;
 
     /// <summary>
-    /// Requires a sequence number to exist first, and marks the reply as already matched.
+    /// The sequence number created later is marked as already matched by its reply.
     /// </summary>
     protected void DisableSequenceNumber()
     {
-      SequenceNumber.Response = SequenceNumber.Request;
       _ignoreSequenceNumber = true;
     }
     
@@ -93,6 +92,10 @@ namespace Cynerix.iM2.Wireless.CommandParser.Command.Base
     public void CreateRequestSequenceNumber(byte sequenceNumber)
     {
       SequenceNumber = new SequenceNumber(sequenceNumber);
+      if (_ignoreSequenceNumber)
+      {
+        SequenceNumber.Response = sequenceNumber;
+      }
     }
   }
 }
