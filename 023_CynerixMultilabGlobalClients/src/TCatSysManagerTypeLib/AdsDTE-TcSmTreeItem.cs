@@ -13,6 +13,15 @@ namespace TCatSysManagerTypeLib
     public interface ITcSmTreeItem : System.Collections.IEnumerable
     {
 
+        [DispId(1)]
+        string Name { [MethodImpl(MethodImplOptions.InternalCall)]
+            [DispId(1)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get; [MethodImpl(MethodImplOptions.InternalCall)]
+            [DispId(1)]
+            [param: In, MarshalAs(UnmanagedType.BStr)]
+            set; }
+
         /// <summary>
         ///  Property ItemType.
         /// </summary>
@@ -31,6 +40,12 @@ namespace TCatSysManagerTypeLib
             [DispId(3)]
             [param: In]
             set; }
+
+        [DispId(4)]
+        string ItemSubTypeName { [MethodImpl(MethodImplOptions.InternalCall)]
+            [DispId(4)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get; }
 
         /// <summary>
         /// Returns the item's configuration as an XML string; with the default of true, child items

@@ -23,7 +23,7 @@ Description:
 Version = {0}
 
 Help Text:
-    DeployAgent -[h|help|?]
+    TwinCATActivate -[h|help|?]
 
 Parameter List:
     -c  <fullPathToTSM>      activates the TwinCAT TSM file specified in the path", Assembly.GetAssembly(typeof(Program)).GetName().Version.ToString());
