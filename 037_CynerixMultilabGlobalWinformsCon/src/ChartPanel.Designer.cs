@@ -600,8 +600,8 @@ namespace Cynerix.MultilabGlobal.Winforms.Controls
             | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
             this.chart1.AxesFont = new System.Drawing.Font("Arial Unicode MS", 10F);
-            this.chart1.AxisLeft = Cynerix.MultilabGlobal.Winforms.Controls.Chart.AxisNumber.Axis0;
-            this.chart1.AxisRight = Cynerix.MultilabGlobal.Winforms.Controls.Chart.AxisNumber.Axis1;
+            this.chart1.AxisLeft = 0;
+            this.chart1.AxisRight = 1;
             this.chart1.BackColor = System.Drawing.SystemColors.Control;
             this.chart1.CursorColor = System.Drawing.Color.Turquoise;
             this.chart1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
