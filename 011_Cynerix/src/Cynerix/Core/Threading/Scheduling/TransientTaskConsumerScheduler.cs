@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using Cynerix.Core.Extensions.CLR;
 using Cynerix.Core.Threading.Exceptions;
 
 namespace Cynerix.Core.Threading.Scheduling;
@@ -8,14 +9,17 @@ namespace Cynerix.Core.Threading.Scheduling;
 internal class TransientTaskConsumerScheduler : IScheduler
 {
     /// <summary>
-    /// One permit. It guards _taskRunning in NotifyOfNewWork and lets only one DoWork drain the
-    /// queue at a time.
+    /// One permit. It guards _taskRunning and _newWork, held only for short checks, never for a
+    /// drain.
     /// </summary>
     private readonly SemaphoreSlim _taskRunningLock = new SemaphoreSlim(1, 1);
     private readonly AsyncManualResetEvent _idleIndicator = new AsyncManualResetEvent(true);
 
     // Task running indicator. The flag is used to indicate a running task processing the consumer workload.
     private bool _taskRunning;
+
+    // Set when work is added while a task drains, so that task drains once more before it ends.
+    private bool _newWork;
 
     // Thread id of the internal scheduler task processing the consumer workload.
     private int? _taskId;
@@ -43,17 +47,19 @@ internal class TransientTaskConsumerScheduler : IScheduler
 
     public void NotifyOfNewWork()
     {
-        _idleIndicator.Reset();
-        // Blocks the caller while a running DoWork holds the permit, since DoWork keeps it for its
-        // whole drain.
+        // The permit is held only for this check, so work added from a running item, or while
+        // the consumer holds its queue guard, never waits for a drain.
         using (_taskRunningLock.AccessBlocking(_cancellationToken))
         {
+            _idleIndicator.Reset();
             if (!_taskRunning)
             {
                 _taskRunning = true;
-                // Started while the permit is held. The new task then waits in AccessAsync until
-                // NotifyOfNewWork releases it.
                 Task.Factory.StartNew(DoWork, _cancellationToken);
+            }
+            else
+            {
+                _newWork = true;
             }
         }
     }
@@ -63,12 +69,8 @@ internal class TransientTaskConsumerScheduler : IScheduler
         // Recorded before the first await, so after a resume on another pool thread the id may not
         // match the thread actually running the work.
         _taskId = Thread.CurrentThread.ManagedThreadId;
-        IDisposable? taskRunLock = null;
-
         try
         {
-            taskRunLock = await _taskRunningLock.AccessAsync(_cancellationToken).ConfigureAwait(false);
-
             var infinit = true;
             while (infinit)
             {
@@ -76,24 +78,29 @@ internal class TransientTaskConsumerScheduler : IScheduler
                 while (repeat)
                     repeat = await _customWorkDelegate().ConfigureAwait(false);
 
-                infinit = false;
-                // Cleared while the permit is still held, so the next NotifyOfNewWork starts a
-                // fresh task instead of assuming this one will see the new item.
-                _taskRunning = false;
-                _idleIndicator.Set();
+                using (await _taskRunningLock.Access(_cancellationToken).ConfigureAwait(false))
+                {
+                    // Work added during the drain runs in another round. Otherwise the flag is
+                    // cleared under the permit, so the next NotifyOfNewWork starts a fresh task.
+                    infinit = _newWork;
+                    _newWork = false;
+                    if (!infinit)
+                    {
+                        // A pool thread that later calls in is not this consumer's thread.
+                        _taskId = null;
+                        _taskRunning = false;
+                        _idleIndicator.Set();
+                    }
+                }
             }
         }
         catch (Exception e)
         {
-            // Work delegate failures and lock failures after cancellation both end here. The
-            // finally block still releases waiters.
+            // Work delegate failures and lock failures after cancellation both end here.
             Log.Critical(e, "Consumer {0} crashed. Major logic error.", _uid);
-        }
-        finally
-        {
-            taskRunLock?.Dispose();
 
             // If the task crashes, let others know and get out processing
+            _taskId = null;
             _taskRunning = false;
             _idleIndicator.Set();
         }

@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Threading.Tasks;
+using Cynerix.Core.Threading.Exceptions;
 
 namespace Cynerix.Core.Threading.Work
 {
@@ -77,9 +78,10 @@ namespace Cynerix.Core.Threading.Work
                 catch (Exception e)
                 {
                     // Tags the exception with the consumer so handlers above can tell where it
-                    // came from.
+                    // came from. It faults Source, so the awaiting caller gets it wrapped as a
+                    // sync Execute does; rethrown, it would leave the caller waiting for ever.
                     e.Data["ConsumerId"] = _consumerId;
-                    throw;
+                    Source.TrySetException(new ConsumeException("An exception occurred while invoking a consumer work registration.", e));
                 }
             }
         }
