@@ -24,7 +24,7 @@ namespace Cynerix.iM2.Logging
         /// The chained constructor already sets every field; this body sets them again and resets
         /// the start time a moment later.
         /// </summary>
-        public ExecutionLogger(string description, CategorySource categorySource)
+        public ExecutionLogger(string description, CategorySource categorySource = CategorySource.General)
             : this(description, categorySource, TraceEventType.Information)
         {
             _description = description ?? "<NO DESC>";

@@ -51,6 +51,11 @@ namespace Cynerix.iM2.Logging
         private volatile bool _logEnabled = true;
 
         /// <summary>
+        /// Priority of the component data entries (measurement recorder).
+        /// </summary>
+        public const PriorityFilter FilterComponentData = PriorityFilter.Low;
+
+        /// <summary>
         /// Logging is on by default and turned off only when the LogEnabled app setting parses as
         /// false; an unparsable value leaves logging enabled.
         /// </summary>
@@ -77,13 +82,13 @@ namespace Cynerix.iM2.Logging
         #region WriteLogEntryAssync
 
         [EventLogPermissionAttribute(SecurityAction.Demand, PermissionAccess = EventLogPermissionAccess.Administer, MachineName = ".")]
-        public void WriteLogEntryAssync(Exception exception, string message, TraceEventType traceEventType, PriorityFilter priority, bool logInnerExceptions = false)
+        public void WriteLogEntryAssync(Exception exception, string message, TraceEventType traceEventType = TraceEventType.Error, PriorityFilter priorityFilter = PriorityFilter.High, bool logInnerExceptions = false)
         {
-            WriteLogEntryAssync(exception, message, CategorySource.Error, traceEventType, priority, logInnerExceptions);
+            WriteLogEntryAssync(exception, message, CategorySource.Error, traceEventType, priorityFilter, logInnerExceptions);
         }
 
         [EventLogPermissionAttribute(SecurityAction.Demand, PermissionAccess = EventLogPermissionAccess.Administer, MachineName = ".")]
-        public void WriteLogEntryAssync(Exception exception, string message, CategorySource category, TraceEventType traceEventType, PriorityFilter priority, bool logInnerExceptions = false)
+        public void WriteLogEntryAssync(Exception exception, string message, CategorySource category, TraceEventType traceEventType = TraceEventType.Error, PriorityFilter priority = PriorityFilter.High, bool logInnerExceptions = false)
         {
             // The whole exception chain is skipped when logging is disabled, and a null exception
             // throws before anything is queued.
@@ -133,7 +138,7 @@ namespace Cynerix.iM2.Logging
         }
 
         [EventLogPermissionAttribute(SecurityAction.Demand, PermissionAccess = EventLogPermissionAccess.Administer, MachineName = ".")]
-        public void WriteLogEntryAssync(string logMessage, CategorySource category, TraceEventType traceEventType, PriorityFilter priority)
+        public void WriteLogEntryAssync(string logMessage, CategorySource category = CategorySource.General, TraceEventType traceEventType = TraceEventType.Information, PriorityFilter priority = PriorityFilter.Low)
         {
             void action()
             {
@@ -143,6 +148,12 @@ namespace Cynerix.iM2.Logging
             {
                 Task.Factory.StartNew(action);
             }
+        }
+
+        [EventLogPermissionAttribute(SecurityAction.Demand, PermissionAccess = EventLogPermissionAccess.Administer, MachineName = ".")]
+        public void WriteLogEntryAssync(string logMessage, TraceEventType traceEventType, PriorityFilter priority = PriorityFilter.Low)
+        {
+            WriteLogEntryAssync(logMessage, CategorySource.General, traceEventType, priority);
         }
 
         #endregion WriteLogEntryAssync

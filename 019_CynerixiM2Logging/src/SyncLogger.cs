@@ -406,7 +406,7 @@ namespace Cynerix.iM2.Logging
         /// <param name="traceEventType"></param>
         /// <param name="priority"></param>
         [EventLogPermissionAttribute(System.Security.Permissions.SecurityAction.Demand, PermissionAccess = EventLogPermissionAccess.Administer, MachineName = ".")]
-        public static void WriteLogEntry(System.Exception exception, string message, System.Diagnostics.TraceEventType traceEventType, PriorityFilter priority, bool logInnerExceptions = false)
+        public static void WriteLogEntry(System.Exception exception, string message, System.Diagnostics.TraceEventType traceEventType = System.Diagnostics.TraceEventType.Error, PriorityFilter priority = PriorityFilter.High, bool logInnerExceptions = false)
         {
             WriteLogEntry(exception, message, CategorySource.Error, traceEventType, priority, logInnerExceptions);
         }

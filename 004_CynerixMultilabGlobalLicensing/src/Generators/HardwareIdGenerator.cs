@@ -8,6 +8,12 @@ namespace Cynerix.MultilabGlobal.Licensing.Generators
     {
         public HardwareIdResult TryGetHardwareId()
         {
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                // WMI is not available on Mono; read the disk serial from the kernel instead.
+                return LinuxDiskSerial.TryGet();
+            }
+
             string serial = string.Empty;
 
             try

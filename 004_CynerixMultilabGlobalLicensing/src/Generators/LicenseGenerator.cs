@@ -1,6 +1,6 @@
 using Cynerix.MultilabGlobal.Licensing.Contracts;
 using Cynerix.MultilabGlobal.Licensing.Encryption;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using System;
 using System.Diagnostics;
 using System.IO;
