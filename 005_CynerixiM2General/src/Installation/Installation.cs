@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using Microsoft.Win32;
 using System.Configuration.Install;
-using System.ServiceProcess;
 using System.Collections;
 using System.Text;
 using System.Security.Permissions;

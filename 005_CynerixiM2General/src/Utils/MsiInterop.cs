@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Text;
+using MsiInterop = Cynerix.MultilabGlobal.Service.General.Utils.MsiInterop;
 
 namespace Cynerix.iM2.General.Utils
 {
