@@ -543,7 +543,7 @@ namespace Cynerix.iM2.WPF.FileFolderDialog
             }
 
             bool selectFirst = false;
-            if (parent.FolderChildType == FolderChildType.ParentFolder)
+            if (parent.FolderChildType == FolderChildType.Parent)
             {
                 // A parent-folder entry lists the folder above it. The loop then reselects the row
                 // whose path matches the entry, so going up highlights where the user came from.

@@ -32,8 +32,8 @@ namespace Cynerix.iM2.WPF.FileFolderDialog.Classes {
         public static Predicate<FolderChildWrapper> DenySpecialFoldersFilter(params Environment.SpecialFolder[] specialFolders) {
             return delegate(FolderChildWrapper entry) {
                 // Paths must match exactly as strings, so casing or a trailing separator prevents
-                // a match. A null array gives false for every entry.
-                return ((specialFolders != null) && (specialFolders.ToList().Where(specialFolder => (Environment.GetFolderPath(specialFolder) == entry.FolderChildFullPath)).Count() > 0));
+                // a match. A null array denies nothing.
+                return !((specialFolders != null) && (specialFolders.ToList().Where(specialFolder => (Environment.GetFolderPath(specialFolder) == entry.FolderChildFullPath)).Count() > 0));
             };
         }
 
