@@ -315,7 +315,7 @@ namespace Cynerix.iM2.Wireless.Driver
             get
             {
                 // Stuck modules count as connected.
-                return _modules.Modules.Count(m => m.ModuleState == ModuleState.Connected || m.ModuleState == ModuleState.Stuck);
+                return _modules.Modules.Count(m => m.ModuleState == ModuleState.Accepted || m.ModuleState == ModuleState.Stuck);
             }
         }
 

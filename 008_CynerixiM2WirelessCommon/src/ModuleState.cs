@@ -28,6 +28,10 @@ namespace Cynerix.iM2.Wireless.Common
         /// <summary>
         /// The module is currently being updated.
         /// </summary>
-        FirmwareUpdate
+        FirmwareUpdate,
+        /// <summary>
+        /// The module no longer leaves its state; the driver still counts it as connected.
+        /// </summary>
+        Stuck
     }
 }

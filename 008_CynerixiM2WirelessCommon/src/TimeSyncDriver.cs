@@ -151,17 +151,17 @@ namespace Cynerix.iM2.Wireless.Common
 			}
 			m_lastTb = Tp.Tb;
 			// o Skip if measured roundtrip time <0 or >documented length
-			if (pc_roundtrip.Milliseconds < 0) {
-				logLine ( String.Format ("{0}: ERROR Timeprobe with roundtrip {1}ms (<0ms) SKIPPED", pc.ToString(DATETIME_LONG), pc_roundtrip.Milliseconds) );
+			if (pc_roundtrip.TotalMilliseconds < 0) {
+				logLine ( String.Format ("{0}: ERROR Timeprobe with roundtrip {1}ms (<0ms) SKIPPED", pc.ToString(DATETIME_LONG), pc_roundtrip.TotalMilliseconds) );
 				m_lock.ReleaseMutex();
 				return -3;
 			}
-			if (pc_roundtrip.Milliseconds > m_maxRoundtrip) {
-				logLine ( String.Format ("{0}: WARNING Timeprobe with roundtrip {1}ms (>{2}ms) SKIPPED", pc.ToString(DATETIME_LONG), pc_roundtrip.Milliseconds, m_maxRoundtrip) );
+			if (pc_roundtrip.TotalMilliseconds > m_maxRoundtrip) {
+				logLine ( String.Format ("{0}: WARNING Timeprobe with roundtrip {1}ms (>{2}ms) SKIPPED", pc.ToString(DATETIME_LONG), pc_roundtrip.TotalMilliseconds, m_maxRoundtrip) );
 				m_lock.ReleaseMutex();
 				return -4;
 			}
-			logLine ( String.Format ("{0}: Timeprobe with roundtrip {1}ms", pc.ToString(DATETIME_LONG), pc_roundtrip.Milliseconds) );
+			logLine ( String.Format ("{0}: Timeprobe with roundtrip {1}ms", pc.ToString(DATETIME_LONG), pc_roundtrip.TotalMilliseconds) );
 			// Add value pair
 			long module_ts = m_overflowDetections * 2147483648L + Tp.Tb;
 			// o Ignore oldest time sample	

@@ -32,7 +32,7 @@ namespace Cynerix.iM2.Wireless.Driver.Modules
 		/// </summary>
 		public override int NumberOfSupportedChannels { get { return 1; } }
 
-        public override ProductIdentifier ProductId { get { return ProductIdentifier.Blue; } }
+        public override ProductIdentifier ProductId { get { return ProductIdentifier.BlueModule; } }
 
 	    /// <summary>
 	    /// Provides access to the configuration of the gains.

@@ -17,7 +17,7 @@ namespace Cynerix.iM2.Wireless.Driver.Modules
         public string UserID { get; private set; }
         public CastModuleParameters Parameters { get; private set; }
         
-        public override ProductIdentifier ProductId { get { return ProductIdentifier.Cast; } }
+        public override ProductIdentifier ProductId { get { return ProductIdentifier.CastModule; } }
 
 		public override int NumberOfSupportedChannels { get { return 1; } }
 

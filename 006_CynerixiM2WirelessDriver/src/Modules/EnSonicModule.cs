@@ -14,7 +14,7 @@ namespace Cynerix.iM2.Wireless.Driver.Modules
 		{
 		}
 
-        public override ProductIdentifier ProductId { get { return ProductIdentifier.EnSonic; } }
+        public override ProductIdentifier ProductId { get { return ProductIdentifier.EnSonicModule; } }
 
 		public override double InternalResistance { get { return 374000.0; } }
 

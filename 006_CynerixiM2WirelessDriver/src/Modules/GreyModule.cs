@@ -17,7 +17,7 @@ namespace Cynerix.iM2.Wireless.Driver.Modules
 
 		public override double InternalResistance { get { return 374000.0; } }
 
-		public override ProductIdentifier ProductId { get { return ProductIdentifier.Grey; } }
+		public override ProductIdentifier ProductId { get { return ProductIdentifier.GreyModule; } }
 
 	}
 }

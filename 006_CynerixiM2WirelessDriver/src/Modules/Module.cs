@@ -9,7 +9,6 @@ using System.Timers;
 using Cynerix.iM2.Wireless.CommandParser;
 using Cynerix.iM2.Wireless.CommandParser.Argument;
 using Cynerix.iM2.Wireless.CommandParser.Enum;
-using Cynerix.iM2.Wireless.CommandParser.Exception;
 using Cynerix.iM2.Wireless.Common;
 using Cynerix.iM2.Wireless.Common.Modules;
 using Cynerix.iM2.Wireless.Driver.Modules.State;
@@ -243,7 +242,7 @@ namespace Cynerix.iM2.Wireless.Driver.Modules
          DateTime returnValue = new DateTime();
          // A negative result means the timestamp could not be translated; callers then get
          // DateTime.MinValue.
-         int result = _timeSyncDriver.TranslateTimestamp(timeStamp, ref returnValue);
+         int result = _timeSyncDriver.TranslateTimestamp(timeStamp, out returnValue);
          WirelessLogger.LogWirelessTimeSyncInfo(String.Format("TranslateTimestamp {0} Result: {1} ReturnValue: {2:HH:mm:ss.fffffff}", timeStamp, result, returnValue));
          return result < 0 ? DateTime.MinValue : returnValue; 
       }
@@ -291,10 +290,10 @@ namespace Cynerix.iM2.Wireless.Driver.Modules
       {
          // The product identifier is written via a debug command, which needs debug run mode. The
          // device reset afterwards makes the new identifier take effect.
-         this.HandleRequest(new Command.SetRunModeCommand(RunMode.ApplicationDebug));
+         this.HandleRequest(new Command.SetRunModeCommand(RunMode.Debug));
          this.HandleRequest(new Command.DebugCommand(24, new byte[] { (byte)identifier }));
          Thread.Sleep(1000);
-         this.HandleRequest(new Command.ResetCommand(ResetCommon.DeviceReset));
+         this.HandleRequest(new Command.ResetCommand(ResetCommon.ColdReset));
       }
 
       public virtual void SetDLL(Boolean enable, Int32 thresholdCh0, Int32 thresholdCh1)
@@ -625,14 +624,14 @@ namespace Cynerix.iM2.Wireless.Driver.Modules
       {
          // Same sequence as ConfigureProductIdentifier, but with pauses so the module can switch
          // modes before the next command.
-         this.HandleRequest(new Command.SetRunModeCommand(RunMode.ApplicationDebug));
+         this.HandleRequest(new Command.SetRunModeCommand(RunMode.Debug));
          Thread.Sleep(1000);
          this.HandleRequest(new Command.DebugCommand(22, new byte[] { (byte)transmissionPower }));
          Thread.Sleep(1000);
          try
          {
             // The reset drops the connection, so its failure is expected and swallowed.
-            this.HandleRequest(new Command.ResetCommand(ResetCommon.DeviceReset));
+            this.HandleRequest(new Command.ResetCommand(ResetCommon.ColdReset));
          }
          catch
          {
@@ -652,9 +651,9 @@ namespace Cynerix.iM2.Wireless.Driver.Modules
       {
          // Relies on CurrentRunMode, which is kept elsewhere; this method itself does not update
          // it.
-         if (this.CurrentRunMode == RunMode.ApplicationDebug)
+         if (this.CurrentRunMode == RunMode.Debug)
             return;
-         this.HandleRequest(new Command.SetRunModeCommand(RunMode.ApplicationDebug));
+         this.HandleRequest(new Command.SetRunModeCommand(RunMode.Debug));
          Thread.Sleep(1000);
       }
 

@@ -19,7 +19,7 @@ namespace Cynerix.iM2.Wireless.Driver.Modules
 
         public override ProductIdentifier ProductId
         {
-            get { return ProductIdentifier.Orange; }
+            get { return ProductIdentifier.OrangeModule; }
         }
     }
 }

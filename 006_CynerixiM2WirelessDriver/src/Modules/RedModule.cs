@@ -18,7 +18,7 @@ namespace Cynerix.iM2.Wireless.Driver.Modules
 
         public override ProductIdentifier ProductId
         {
-            get { return ProductIdentifier.Red; }
+            get { return ProductIdentifier.RedModule; }
         }
     }
 }

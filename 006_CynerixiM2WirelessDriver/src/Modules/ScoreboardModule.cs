@@ -37,7 +37,7 @@ namespace Cynerix.iM2.Wireless.Driver.Modules
 
         public override ProductIdentifier ProductId
         {
-            get { return ProductIdentifier.Scoreboard; }
+            get { return ProductIdentifier.ScoreboardModule; }
         }
 
         #endregion DipModule implementation

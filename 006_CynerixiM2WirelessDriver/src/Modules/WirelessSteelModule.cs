@@ -43,7 +43,7 @@ namespace Cynerix.iM2.Wireless.Driver.Modules
         {
             get
             {
-                return ProductIdentifier.Steel;
+                return ProductIdentifier.WirelessSteelModule;
             }
         }
 

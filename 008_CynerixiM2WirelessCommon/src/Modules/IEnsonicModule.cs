@@ -1,4 +1,3 @@
-using Cynerix.iM2.Wireless.Common.Communication;
 using Cynerix.iM2.Wireless.CommandParser.Argument;
 using Cynerix.iM2.Wireless.CommandParser.Enum;
 

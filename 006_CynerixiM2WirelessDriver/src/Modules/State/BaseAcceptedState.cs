@@ -157,7 +157,7 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State
             {
                 command.ReceivedData = response.Data;
 
-                switch (command.CommandCode)
+                switch ((SpontaneousCommandCode)command.CommandCode)
                 {
                     case SpontaneousCommandCode.Status:
                         HandleStatusCommand((((command as StatusCommand)).Parse()));
@@ -185,16 +185,12 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State
                         var e = ((command as EventCommand)).Parse();
                         _module.OnNewEvent(new OccurredEventExtended(e, _module.TranslateTimeStamp(e.TimeStamp)));
                         break;
-                    case SpontaneousCommandCode.VariableDataIn:
+                    case SpontaneousCommandCode.VariableData:
                         {
                             var paylaod = ((command as VariableDataInCommand)).Parse();
                             _module.OnVariableDataReceived(paylaod);
                             break;
                         }
-                    // Recognised, but only logged here.
-                    case SpontaneousCommandCode.BatteryShutdownNotification:
-                    case SpontaneousCommandCode.FirmwareUpdateRequired:
-                        break;
                 }
 
                 WirelessLogger.LogMessage(string.Format("{0}({1:X}) -> Handle {2}({3} = {4}), Rssi={5}.", typeof(WirelessDriver).Name, _module.MAC, command.GetType().Name, (byte)command.CommandCode, BitConverter.ToString(command.Data), Rssi.ConvertToPercentage(response.Rssi)));
@@ -207,20 +203,20 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State
                     {
                         // A reply whose code does not match the pending command is logged and
                         // dropped, so the request keeps waiting until its timeout.
-                        if (_command.Response.CommandCode == response.CommandCode)
+                        if ((byte)_command.Response.CommandCode == response.CommandCode)
                         {
                             HandleResponseCommand(response.Data);
                             return;
                         }
                         else
                         {
-                            WirelessLogger.LogMessage(string.Format("{0}({1:X}) -> Expected {2} as response code but received {3} instead. ({4})", typeof(WirelessDriver).Name, _module.MAC, _command.Response.CommandCode, response.CommandCode, CommandFailure.ResponseCodeMismatch.GetDisplayName()));
+                            WirelessLogger.LogMessage(string.Format("{0}({1:X}) -> Expected {2} as response code but received {3} instead. ({4})", typeof(WirelessDriver).Name, _module.MAC, _command.Response.CommandCode, response.CommandCode, CommandFailure.InvalidResponseCode.GetDisplayName()));
                         }
                     }
                 }
                 else
                 {
-                    WirelessLogger.LogMessage(string.Format("{0}({1:X}) -> Command response received that was not intended for this module. ({2})", typeof(WirelessDriver).Name, _module.MAC, CommandFailure.NoRequest.GetDisplayName()));
+                    WirelessLogger.LogMessage(string.Format("{0}({1:X}) -> Command response received that was not intended for this module. ({2})", typeof(WirelessDriver).Name, _module.MAC, CommandFailure.UnexpectedResponse.GetDisplayName()));
                 }
             }
         }
@@ -266,7 +262,7 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State
             }
             else
             {
-                WirelessLogger.LogMessage(string.Format("{0}({1:X}) -> Handle {2} expected sequence number {3} but was {4} instead. ({5})", typeof(WirelessDriver).Name, _module.MAC, _command.GetType().Name, _command.SequenceNumber.Request, _command.SequenceNumber.Response, CommandFailure.SequenceMismatch.GetDisplayName()));
+                WirelessLogger.LogMessage(string.Format("{0}({1:X}) -> Handle {2} expected sequence number {3} but was {4} instead. ({5})", typeof(WirelessDriver).Name, _module.MAC, _command.GetType().Name, _command.SequenceNumber.Request, _command.SequenceNumber.Response, CommandFailure.InvalidSequenceNumber.GetDisplayName()));
             }
         }
 

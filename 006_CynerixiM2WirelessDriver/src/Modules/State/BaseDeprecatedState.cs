@@ -22,7 +22,7 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State
             _isIdle = true;
 
         public BaseDeprecatedState(Module module)
-            : base(module, ModuleState.NotResponding)
+            : base(module, ModuleState.Deprecated)
         {
             _idleTimer = new Timer(1000)
             {

@@ -140,11 +140,10 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State
             WirelessLogger.LogMessage(string.Format("{0}({1}) -> Handle {2}({3} = {4}) request.",
                 typeof(WirelessDriver).Name, _module.MAC, _command.GetType().Name, (byte)_command.Request.CommandCode, BitConverter.ToString(_command.Request.Data)));
 
-            _module.Driver.HandleRequest(_module.MAC, (byte)_command.Request.CommandCode, _command.DataToSend, _command.NumberOfRetries);
-            // The handle is created after the driver call. A response that arrives before this
-            // line finds _waitHandle null and is not signalled, so that request can time out even
-            // though the reply came.
+            // The handle is created before the driver call, so a response that arrives at once
+            // still finds it and is signalled.
             _waitHandle = new AutoResetEvent(false);
+            _module.Driver.HandleRequest(_module.MAC, (byte)_command.Request.CommandCode, _command.DataToSend, _command.NumberOfRetries);
             bool value = _waitHandle.WaitOne(RequestTimeout);
 
             // Clears _command under the same lock HandleResponse takes, so a late response cannot
@@ -212,7 +211,7 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State
                 WirelessLogger.LogMessage(string.Format("{0}({1}) -> State changed to {2}.", GetType().Name, _module.MAC, _module.State.GetType().Name));
                 _module.OnGoingToSleep();
             }
-            else if (status.RunMode == RunMode.ProgrammingFirmware)
+            else if (status.RunMode == RunMode.FirmwareUpdate)
             {
                 // Null outside step 0. A ProgrammingFirmware status that arrives when no start is
                 // pending is ignored.
@@ -319,7 +318,7 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State
 
         private bool ProgramStart()
         {
-            SetRunModeCommand setRunModeCommand = _module.FirmwareUpdateFactory.GetSetRunModeCommand(RunMode.ProgrammingFirmware);
+            SetRunModeCommand setRunModeCommand = _module.FirmwareUpdateFactory.GetSetRunModeCommand(RunMode.FirmwareUpdate);
             HandleRequest(setRunModeCommand);
             // The send result is ignored. Success needs the module's ProgrammingFirmware status
             // within RequestTimeout, not the command's reply.
@@ -433,7 +432,7 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State
         /// </summary>
         private bool ProgramEnd()
         {
-            ResetCommand resetCommand = _module.FirmwareUpdateFactory.GetResetCommand(ResetCommon.ResetModule);
+            ResetCommand resetCommand = _module.FirmwareUpdateFactory.GetResetCommand(ResetCommon.ColdReset);
             try
             {
                 HandleRequest(resetCommand);
@@ -473,7 +472,7 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State
             else
             {
                 WirelessLogger.LogMessage(String.Format("{0}({1:X}) -> Handle {2} expected sequence number {3} but was {4} instead. ({5})",
-                    typeof(WirelessDriver).Name, _module.MAC, _command.GetType().Name, _command.SequenceNumber.Request, _command.SequenceNumber.Response, CommandFailure.SequenceNumberMismatch.GetDisplayName()));
+                    typeof(WirelessDriver).Name, _module.MAC, _command.GetType().Name, _command.SequenceNumber.Request, _command.SequenceNumber.Response, CommandFailure.InvalidSequenceNumber.GetDisplayName()));
             }
         }
 
@@ -501,6 +500,21 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State
                 _attempts = attempts;
             }
 
+            /// <summary>
+            /// Runs the step up to the given number of attempts until it returns the expected value;
+            /// throws when no attempt does.
+            /// </summary>
+            public void Until(T expected, Func<T> step)
+            {
+                for (int attempt = 0; attempt < _attempts; attempt++)
+                {
+                    if (Equals(step(), expected))
+                    {
+                        return;
+                    }
+                }
+                throw new WirelessDriverException(string.Format("Firmware update step failed after {0} attempts", _attempts));
+            }
 
         }
 

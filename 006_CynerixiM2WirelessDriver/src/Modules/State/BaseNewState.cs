@@ -1,5 +1,8 @@
 using Cynerix.iM2.Wireless.Common;
+using Cynerix.iM2.Wireless.CommandParser.Argument;
+using Cynerix.iM2.Wireless.CommandParser.Command;
 using Cynerix.iM2.Wireless.CommandParser.Command.Base;
+using Cynerix.iM2.Wireless.CommandParser.Enum;
 
 namespace Cynerix.iM2.Wireless.Driver.Modules.State
 {
@@ -18,7 +21,7 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State
         : BaseState
     {
         public BaseNewState(Module module)
-            : base(module, ModuleState.NewModule)
+            : base(module, ModuleState.New)
         {
         }
 

@@ -1,6 +1,8 @@
 using Cynerix.iM2.Wireless.Common;
 using Cynerix.iM2.Wireless.CommandParser.Command.Base;
 using Cynerix.iM2.Wireless.CommandParser.Command;
+using Cynerix.iM2.Wireless.CommandParser.Argument;
+using Cynerix.iM2.Wireless.CommandParser.Enum;
 using System.Linq;
 
 namespace Cynerix.iM2.Wireless.Driver.Modules.State

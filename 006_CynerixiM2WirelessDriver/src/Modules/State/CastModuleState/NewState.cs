@@ -52,7 +52,7 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State.CastModuleState
 
                 ExecuteCommand(delegate
                 {
-                    _module.HandleRequest(new SetPanIdCommand(PanCoordinator.Ena, panId));
+                    _module.HandleRequest(new SetPanIdCommand(PanCoordinator.NonVolatileMemory, panId));
                 });
 
                 // Recorded only after the PAN id command succeeded, since a failure there throws
@@ -69,7 +69,7 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State.CastModuleState
 
                 ExecuteCommand(delegate
                 {
-                    _module.HandleRequest(new SetRunModeCommand(RunMode.RunApplication));
+                    _module.HandleRequest(new SetRunModeCommand(RunMode.Normal));
                 });
             }
             catch

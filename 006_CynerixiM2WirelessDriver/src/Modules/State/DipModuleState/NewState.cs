@@ -34,9 +34,10 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State.DipModuleState
                 // the Cast module can have a hot device connected then the process will be send
                 // and when the driver request the run mode standby will respond with a process command instead
                 // of sending SetRunModeResponseCommand
-                if (_module.CurrentRunMode != RunMode.Standby && _module.CurrentRunMode != RunMode.Process)
+                // The status run mode field has no "process" value, so only Normal (standby) skips the request.
+                if (_module.CurrentRunMode != RunMode.Normal)
                 {
-                    _module.HandleRequest(new SetRunModeCommand(RunMode.Standby));
+                    _module.HandleRequest(new SetRunModeCommand(RunMode.Normal));
                 }
             }
             catch

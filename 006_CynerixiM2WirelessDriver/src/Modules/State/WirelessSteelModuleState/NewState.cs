@@ -30,9 +30,9 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State.WirelessSteelModuleState
             // which will convert into the module and then close the module state (this one).
             // This SetRunModeObsoleteCommand will return a response faster and the probability that a spontaneous
             // command could arrive between the response is sent and the command is not implemented yet.
-            if (_module.CurrentRunMode != RunMode.Standby)
+            if (_module.CurrentRunMode != RunMode.Normal)
             {
-                _module.HandleRequest(new SetRunModeObsoleteCommand(RunMode.Standby));
+                _module.HandleRequest(new SetRunModeObsoleteCommand(RunMode.Normal));
             }
         }
     }
