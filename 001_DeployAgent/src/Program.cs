@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.Reflection;
 using System.Security.Principal;
 
+using Cynerix.iM2.General.Utils;
 using DeployAgent.Core;
 using DeployAgent.Logging;
 using DeployAgent.Utils;

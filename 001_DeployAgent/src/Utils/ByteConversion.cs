@@ -1,3 +1,4 @@
+using Cynerix.iM2.Level2.Utils;
 using Cynerix.MultilabGlobal.CustomCollections;
 using System;
 using System.Collections.Generic;

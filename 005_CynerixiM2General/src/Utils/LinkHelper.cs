@@ -80,7 +80,7 @@ namespace Cynerix.iM2.General.Utils
 		/// Only the file-name part of link is kept: "sub\App" in "C:\Desk" gives "C:\Desk\App.lnk".
 		/// The extension test is case-sensitive.
 		/// </summary>
-		internal static String GetFullLinkPath(String directory, String link)
+		public static String GetFullLinkPath(String directory, String link)
 		{
 			var directoryInfo = new DirectoryInfo(directory);
 			var fileInfo = new FileInfo(link);

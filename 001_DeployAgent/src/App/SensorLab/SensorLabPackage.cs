@@ -90,6 +90,7 @@ namespace DeployAgent.App.SensorLab
             Instrument = 0,
             HMI = 1,
             Other = 2,
+            Unknown = 3,
         }
 
         public static string TWINCATSERVICENAME = "TwinCAT System Service";

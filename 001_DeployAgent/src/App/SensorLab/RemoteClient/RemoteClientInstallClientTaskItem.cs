@@ -186,7 +186,7 @@ namespace DeployAgent.App.SensorLab.RemoteClient
                 Logger.Instance.Log(LogPrefix + @"unable to probe the install location of the version to copy from", Priority.Medium, Severity.Information);
                 throw new InvalidOperationException(@"unable to probe the install location of the version to copy from");
             }
-            var oldInstalledExe = Directory.Exists(oldInstallPath) ? Path.Combine(oldInstallPath, productExe) : currentInstallPath;
+            var oldInstalledExe = Directory.Exists(oldInstallPath) ? Path.Combine(oldInstallPath, productExe) : oldInstallPath;
 
             var configFileOldExe = new FileInfo(oldInstalledExe.Replace(".EXE", ".exe") + @".config");
             if (!configFileOldExe.Exists)

@@ -13,7 +13,7 @@ namespace DeployAgent.App.SensorLab.RemoteClient
         public override void Execute()
         {
             var version = Environment.Version;
-            if (version.Major != 4 && version.Minor != 0)
+            if (version.Major != 4 || version.Minor != 0)
             {
                 throw new PlatformNotSupportedException(@"CLR v" + version.ToString() + @" is not supported. Please install v4.0.*");
             }

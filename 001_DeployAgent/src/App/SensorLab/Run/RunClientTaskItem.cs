@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using DeployAgent.Logging;
-using DeployAgent.Parser;
 using DeployAgent.Utils;
 
 namespace DeployAgent.App.SensorLab.Run

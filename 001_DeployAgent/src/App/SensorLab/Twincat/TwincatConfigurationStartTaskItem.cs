@@ -7,7 +7,7 @@ using DeployAgent.Utils;
 
 using TCatSysManagerLib;
 using System.Windows.Forms;
-using DeployAgent.App.SensorLab.MessageFilterHandler;
+using MessageFilterHandler;
 
 namespace DeployAgent.App.SensorLab.Twincat
 {
