@@ -45,7 +45,7 @@ namespace Cynerix.Core.Protocols.Rvp.Generation
 
         /// <summary>
         /// Exceptions are logged and swallowed so one bad chunk does not break the physical receive
-        /// event; buffered bytes remain.
+        /// event. A malformed frame is dropped in ParseNext, so it does not block later input.
         /// </summary>
         private void _physical_DataReceived(byte[] data)
         {
@@ -88,12 +88,18 @@ namespace Cynerix.Core.Protocols.Rvp.Generation
             // The first buffered byte selects the command type; the factory is expected to remove
             // consumed bytes, or the loop would not end.
             var reply = networkData[0];
-            if (!CommandFactory.TryCreate(reply, networkData, _logger, out command))
+            try
             {
-                return false;
+                return CommandFactory.TryCreate(reply, networkData, _logger, out command);
             }
-
-            return true;
+            catch (Exception ex)
+            {
+                // A frame that breaks the protocol is skipped by its length byte, as unknown
+                // commands are, so the frames after it can still be read.
+                _logger.LogData(TraceEventType.Warning, $"Dropped malformed frame 0x{reply:X2}: {ex.Message}");
+                networkData.RemoveRange(0, Math.Min(networkData.Count, 2 + networkData[1]));
+                return true;
+            }
         }
 
         public void Dispose()

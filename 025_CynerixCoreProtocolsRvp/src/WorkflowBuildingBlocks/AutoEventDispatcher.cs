@@ -19,12 +19,19 @@ namespace Cynerix.Core.Protocols.Rvp.WorkflowBuildingBlocks
 
         /// <summary>
         /// Runs the dispatcher after every queued event, so each event is processed immediately,
-        /// not batched.
+        /// not batched. Events that arrive once the dispatcher is disposed (a pinger thread ending
+        /// while the driver shuts down) are dropped.
         /// </summary>
         public void Dispatch(IEvent eventToDispatch)
         {
-            _eventDispatcher.Dispatch(eventToDispatch);
-            _eventDispatcher.Run();
+            try
+            {
+                _eventDispatcher.Dispatch(eventToDispatch);
+                _eventDispatcher.Run();
+            }
+            catch (System.ObjectDisposedException) when (_eventDispatcher.IsDisposed)
+            {
+            }
         }
     }
 }

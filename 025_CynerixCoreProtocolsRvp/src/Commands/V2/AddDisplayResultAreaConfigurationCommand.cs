@@ -2,7 +2,6 @@ namespace Cynerix.Core.Protocols.Rvp.Commands.V2
 {
     using System;
     using System.Linq;
-    using CommandFactory;
     using Elements;
     using Model;
     using Utilities;
@@ -11,11 +10,11 @@ namespace Cynerix.Core.Protocols.Rvp.Commands.V2
     /// Wire layout: command id, payload length, place id, area id, item count, then a name and unit
     /// string for each item.
     /// </summary>
-    [CommandIdentifier(RemoteViewerCommand.AddDisplayResultAreaConfiguration)]
+    [CommandFactory.CommandIdentifier(RemoteViewerCommand.AddDisplayResultAreaConfiguration)]
     [InteractionLevelSupport(
         InteractionLevel.Normal,
         InteractionLevel.Slim)]
-    public sealed class AddDisplayResultAreaConfigurationCommand : IRvpDeserializableCommand, ILoggableCommand, IRvpPlaceInputData, IEquatable<AddDisplayResultAreaConfigurationCommand>
+    public sealed class AddDisplayResultAreaConfigurationCommand : IRvpDeserializableCommand, ILoggableCommand, IRvpPlaceInputData, IRvpSerializableCommand, IEquatable<AddDisplayResultAreaConfigurationCommand>
     {
         private const RemoteViewerCommand CommandId = RemoteViewerCommand.AddDisplayResultAreaConfiguration;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using CommandFactory;
 using Cynerix.Core.Protocols.Rvp.Commands.Elements;
 using Cynerix.Core.Protocols.Rvp.Commands.V2.Model;
 using Cynerix.Core.Protocols.Rvp.Exceptions;
@@ -11,9 +10,9 @@ namespace Cynerix.Core.Protocols.Rvp.Commands.V2
 	/// <summary>
 	/// Implements the RVP command for transmitting the configuration of a display text area.
 	/// </summary>
-	[CommandIdentifier(RemoteViewerCommand.AddDisplayTextAreaConfiguration)]
+	[CommandFactory.CommandIdentifier(RemoteViewerCommand.AddDisplayTextAreaConfiguration)]
 	[InteractionLevelSupport(InteractionLevel.Normal, InteractionLevel.Slim)]
-	public sealed class AddDisplayTextAreaConfigurationCommand : IRvpDeserializableCommand, ILoggableCommand, IEquatable<AddDisplayTextAreaConfigurationCommand>
+	public sealed class AddDisplayTextAreaConfigurationCommand : IRvpDeserializableCommand, ILoggableCommand, IRvpPlaceInputData, IRvpSerializableCommand, IEquatable<AddDisplayTextAreaConfigurationCommand>
 	{
 		#region Private fields 
 		private const RemoteViewerCommand CommandId = RemoteViewerCommand.AddDisplayTextAreaConfiguration;

@@ -1,5 +1,4 @@
 using System;
-using Cynerix.Core.Protocols.Rvp.CommandFactory;
 using Cynerix.Core.Protocols.Rvp.Commands.Elements;
 using Cynerix.Core.Protocols.Rvp.Commands.V2.Model;
 using Cynerix.Core.Protocols.Rvp.Exceptions;
@@ -10,7 +9,7 @@ namespace Cynerix.Core.Protocols.Rvp.Commands.V2
     /// <summary>
     ///     Command to annotate a interactive chart in 
     /// </summary>
-    [CommandIdentifier(RemoteViewerCommand.ChartResultAnnotation)]
+    [CommandFactory.CommandIdentifier(RemoteViewerCommand.ChartResultAnnotation)]
     [InteractionLevelSupport(InteractionLevel.Normal)]
     public sealed class ChartResultAnnotationCommand : IRvpDeserializableCommand, ILoggableCommand, IRvpPlaceInputData, IRvpSerializableCommand, IEquatable<ChartResultAnnotationCommand>
     {

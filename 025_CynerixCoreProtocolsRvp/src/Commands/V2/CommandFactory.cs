@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using Cynerix.Core.Protocols.Rvp.Commands.Management;
 
 namespace Cynerix.Core.Protocols.Rvp.Commands.V2
 {

@@ -1,4 +1,3 @@
-using Cynerix.Core.Protocols.Rvp.CommandFactory;
 using Cynerix.Core.Protocols.Rvp.Commands.Elements;
 using Cynerix.Core.Protocols.Rvp.Commands.V2.Model;
 using Cynerix.Core.Protocols.Rvp.Exceptions;
@@ -9,7 +8,7 @@ namespace Cynerix.Core.Protocols.Rvp.Commands.V2
     /// <summary>
     ///     This command is used to notify the remote viewer that the measurement run with a specific place has finished and whether an error happened or not.
     /// </summary>
-    [CommandIdentifier(RemoteViewerCommand.EndOfMeasurement)]
+    [CommandFactory.CommandIdentifier(RemoteViewerCommand.EndOfMeasurement)]
     [InteractionLevelSupport(InteractionLevel.Normal,InteractionLevel.Slim)]
     public sealed class EndMeasurementCommand : IRvpDeserializableCommand, ILoggableCommand, IRvpPlaceInputData, IRvpSerializableCommand, System.IEquatable<EndMeasurementCommand>
     {

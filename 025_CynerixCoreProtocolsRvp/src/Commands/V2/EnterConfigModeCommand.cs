@@ -1,4 +1,3 @@
-using Cynerix.Core.Protocols.Rvp.CommandFactory;
 using Cynerix.Core.Protocols.Rvp.Commands.Elements;
 using Cynerix.Core.Protocols.Rvp.Commands.V2.Model;
 using Cynerix.Core.Protocols.Rvp.Exceptions;
@@ -12,7 +11,7 @@ namespace Cynerix.Core.Protocols.Rvp.Commands.V2
     ///     the start of a measurement can be issued.
     ///     In case an error is thrown while the config mode is active the measurement will also not be allowed.
     /// </summary>
-    [CommandIdentifier(RemoteViewerCommand.EnterConfigMode)]
+    [CommandFactory.CommandIdentifier(RemoteViewerCommand.EnterConfigMode)]
     [InteractionLevelSupport(InteractionLevel.Normal, InteractionLevel.Slim)]
     public sealed class EnterConfigModeCommand : IRvpDeserializableCommand, ILoggableCommand, IRvpPlaceInputData, IRvpSerializableCommand, System.IEquatable<EnterConfigModeCommand>
     {

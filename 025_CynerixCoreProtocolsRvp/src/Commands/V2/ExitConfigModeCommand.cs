@@ -1,4 +1,3 @@
-using Cynerix.Core.Protocols.Rvp.CommandFactory;
 using Cynerix.Core.Protocols.Rvp.Commands.Elements;
 using Cynerix.Core.Protocols.Rvp.Commands.V2.Model;
 using Cynerix.Core.Protocols.Rvp.Exceptions;
@@ -9,7 +8,7 @@ namespace Cynerix.Core.Protocols.Rvp.Commands.V2
     ///     This command is used to exit the configuration mode. After the configuration mode is exited the place/channel will return back to the normal mode.
     ///     Important: The configuration mode needs to be exited after any configuration commands has been edited or the asset remains in config mode for the place.
     /// </summary>
-    [CommandIdentifier(RemoteViewerCommand.ExitConfigMode)]
+    [CommandFactory.CommandIdentifier(RemoteViewerCommand.ExitConfigMode)]
     [InteractionLevelSupport(InteractionLevel.Normal, InteractionLevel.Slim)]
     public sealed class ExitConfigModeCommand : IRvpDeserializableCommand, ILoggableCommand, IRvpPlaceInputData, IRvpSerializableCommand, System.IEquatable<ExitConfigModeCommand>
     {

@@ -1,4 +1,3 @@
-using Cynerix.Core.Protocols.Rvp.CommandFactory;
 using Cynerix.Core.Protocols.Rvp.Commands.Elements;
 using Cynerix.Core.Protocols.Rvp.Commands.V2.Model;
 using Cynerix.Core.Protocols.Rvp.Exceptions;
@@ -11,7 +10,7 @@ namespace Cynerix.Core.Protocols.Rvp.Commands.V2
     ///     Any received sample frame with the "ignored" flag set will be automatically discarded by the receiver.
     ///     Once measurement has ended all sample frames will be received for statistical purpose again.
     /// </summary>
-    [CommandIdentifier(RemoteViewerCommand.IgnoreSamples)]
+    [CommandFactory.CommandIdentifier(RemoteViewerCommand.IgnoreSamples)]
     [InteractionLevelSupport(InteractionLevel.Normal)]
     public sealed class IgnoreSamplesCommand : IRvpDeserializableCommand, ILoggableCommand, IRvpPlaceInputData, IRvpSerializableCommand, System.IEquatable<IgnoreSamplesCommand>
     {

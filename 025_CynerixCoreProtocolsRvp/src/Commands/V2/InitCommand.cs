@@ -1,5 +1,4 @@
 using System.Linq;
-using Cynerix.Core.Protocols.Rvp.CommandFactory;
 using Cynerix.Core.Protocols.Rvp.Commands.Elements;
 using Cynerix.Core.Protocols.Rvp.Commands.V2.Model;
 using Cynerix.Core.Protocols.Rvp.Exceptions;
@@ -12,7 +11,7 @@ namespace Cynerix.Core.Protocols.Rvp.Commands.V2
     ///     It is required to send the init command to ensure a smooth communication between the asset and the remote viewer. Many times the "init" command may also be send by the asset to the remote viewer at the beginning of the communication as well to ensure the version match from the beginning on. Nevertheless the mobile or stationary device is required to send the init-command to the asset before any commands will be executed.
     ///     The required response from the asset is a pong=>command. This "pong" command has a field with a boolean return value. If the init command was received with a version that is not matching the asset protocol then this return value is "FALSE" otherwise it is "TRUE". It is required to check if the pong response value to ensure the asset is working correct.
     /// </summary>
-    [CommandIdentifier(RemoteViewerCommand.Init)]
+    [CommandFactory.CommandIdentifier(RemoteViewerCommand.Init)]
     [InteractionLevelSupport(InteractionLevel.Normal, InteractionLevel.Slim)]
     public sealed class InitCommand : IRvpDeserializableCommand, ILoggableCommand, IRvpSerializableCommand, System.IEquatable<InitCommand>
     {

@@ -1,5 +1,4 @@
 using System;
-using CommandFactory;
 using Cynerix.Core.Protocols.Rvp.Commands.Elements;
 using Cynerix.Core.Protocols.Rvp.Commands.V2.Model;
 using Cynerix.Core.Protocols.Rvp.Utilities;
@@ -9,9 +8,9 @@ namespace Cynerix.Core.Protocols.Rvp.Commands.V2
 	/// <summary>
 	/// Implements the RVP command that communicates the statistical view of the next instance of the LANCE system (place).
 	/// </summary>
-	[CommandIdentifier(RemoteViewerCommand.LanceInfo)]
+	[CommandFactory.CommandIdentifier(RemoteViewerCommand.LanceInfo)]
 	[InteractionLevelSupport(InteractionLevel.Normal, InteractionLevel.Slim)]
-	public sealed class LanceInfoCommand : IRvpDeserializableCommand, ILoggableCommand, IEquatable<LanceInfoCommand>
+	public sealed class LanceInfoCommand : IRvpDeserializableCommand, ILoggableCommand, IRvpPlaceInputData, IRvpSerializableCommand, IEquatable<LanceInfoCommand>
 	{
 		#region Private fields 
 		private const RemoteViewerCommand CommandId = RemoteViewerCommand.LanceInfo;

@@ -1,4 +1,3 @@
-using Cynerix.Core.Protocols.Rvp.CommandFactory;
 using Cynerix.Core.Protocols.Rvp.Commands.Elements;
 using Cynerix.Core.Protocols.Rvp.Commands.V2.Model;
 using Cynerix.Core.Protocols.Rvp.Exceptions;
@@ -8,7 +7,7 @@ namespace Cynerix.Core.Protocols.Rvp.Commands.V2
     /// <summary>
     ///     This command is used to ping the remote viewer to get feedback containing the validity of previous commands as well as the version of the remote viewer.
     /// </summary>
-    [CommandIdentifier(RemoteViewerCommand.Ping)]
+    [CommandFactory.CommandIdentifier(RemoteViewerCommand.Ping)]
     [InteractionLevelSupport(InteractionLevel.Normal, InteractionLevel.Slim)]
     public sealed class PingCommand : IRvpDeserializableCommand, ILoggableCommand, IRvpPlaceInputData, IRvpSerializableCommand, System.IEquatable<PingCommand>
     {

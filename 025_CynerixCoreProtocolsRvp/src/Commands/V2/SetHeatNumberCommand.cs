@@ -1,5 +1,4 @@
 using System;
-using CommandFactory;
 using Cynerix.Core.Protocols.Rvp.Commands.Elements;
 using Cynerix.Core.Protocols.Rvp.Commands.V2.Model;
 using Cynerix.Core.Protocols.Rvp.Utilities;
@@ -9,9 +8,9 @@ namespace Cynerix.Core.Protocols.Rvp.Commands.V2
 	/// <summary>
 	/// Implements the RVP command that sets the heat number value in the viewer.
 	/// </summary>
-	[CommandIdentifier(RemoteViewerCommand.HeatNumber)]
+	[CommandFactory.CommandIdentifier(RemoteViewerCommand.HeatNumber)]
 	[InteractionLevelSupport(InteractionLevel.Normal, InteractionLevel.Slim)]
-	public sealed class SetHeatNumberCommand : IRvpDeserializableCommand, ILoggableCommand, IEquatable<SetHeatNumberCommand>
+	public sealed class SetHeatNumberCommand : IRvpDeserializableCommand, ILoggableCommand, IRvpPlaceInputData, IRvpSerializableCommand, IEquatable<SetHeatNumberCommand>
 	{
 		#region Private fields 
 

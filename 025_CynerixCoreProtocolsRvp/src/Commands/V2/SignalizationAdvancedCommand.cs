@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Linq;
-using CommandFactory;
 using Cynerix.Core.Protocols.Rvp.Commands.Elements;
 using Cynerix.Core.Protocols.Rvp.Commands.V2.Model;
 using Cynerix.Core.Protocols.Rvp.Exceptions;
@@ -12,9 +11,9 @@ namespace Cynerix.Core.Protocols.Rvp.Commands.V2
 	/// <summary>
 	/// Implements the RVP command that updates the signalization elements. Utilize this command to advance the viewer's signalization state.
 	/// </summary>
-	[CommandIdentifier(RemoteViewerCommand.SignalizationAdvanced)]
+	[CommandFactory.CommandIdentifier(RemoteViewerCommand.SignalizationAdvanced)]
 	[InteractionLevelSupport(InteractionLevel.Normal, InteractionLevel.Slim)]
-	public sealed class SignalizationAdvancedCommand : IRvpDeserializableCommand, ILoggableCommand, IEquatable<SignalizationAdvancedCommand>
+	public sealed class SignalizationAdvancedCommand : IRvpDeserializableCommand, ILoggableCommand, IRvpPlaceInputData, IRvpSerializableCommand, IEquatable<SignalizationAdvancedCommand>
 	{
 		/// <summary>
 		/// The command ID associated with the prototype.

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Linq;
 using Cynerix.Core.Protocols.Rvp.Commands.Elements;
-using Cynerix.Core.Protocols.Rvp.Commands.Exceptions;
 using Cynerix.Core.Protocols.Rvp.Commands.V2.Model;
 using Cynerix.Core.Protocols.Rvp.Exceptions;
 using Cynerix.Core.Protocols.Rvp.Utilities;

@@ -265,8 +265,11 @@ namespace Cynerix.Core.Protocols.Rvp.Generation.V2
                 _connectionManagement.RvpInitializedChanged   -= ConnectionManagement_RvpInitializedChanged;
             }
 
-            _workflowHost?.Dispose();
+            // The place drivers (disposed with the process) go first: their pingers still report to
+            // the workflow while they stop, so the workflow host is disposed after them.
             _connectionManagement?.Dispose();
+            _workflowHost?.Dispose();
+            _commandExecutorProcessor?.Dispose();
             // The driver owns the physical link and disposes it, even though the link was passed
             // in.
             _physical.Dispose();

@@ -21,7 +21,7 @@ namespace Cynerix.Core.Protocols.Rvp.WorkflowBuildingBlocks.Events
 
         public EventPriority Priority
         {
-            get { return EventPriority.Normal; }
+            get { return EventPriority.Medium; }
         }
 
         public IRvpInputData Payload { get; protected set; }

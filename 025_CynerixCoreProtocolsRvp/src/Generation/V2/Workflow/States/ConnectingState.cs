@@ -75,7 +75,7 @@ namespace Cynerix.Core.Protocols.Rvp.Generation.V2.Workflow.States
                     if (place.DisplayConfiguration.ClearTextAreas)
                     {
                         var removeCommand = new RemoveDisplayConfigurationsCommand(place.Information.Id,
-                            RemoveDisplayConfigurationsCommand.AreaTypes.TextArea);
+                            RemoveDisplayConfigurationsCommand.AreaTypes.TextAreas);
                         StateMachine.CommandExecutor.Send(removeCommand);
                     }
 

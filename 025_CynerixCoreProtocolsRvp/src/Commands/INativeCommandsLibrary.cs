@@ -1,0 +1,7 @@
+namespace Cynerix.Core.Protocols.Rvp.Commands
+{
+    internal interface INativeCommandsLibrary
+    {
+        bool IsNative(IRvpSerializableCommand command);
+    }
+}

@@ -1,0 +1,9 @@
+namespace Cynerix.Core.Protocols.Rvp
+{
+    public enum ConnectionState
+    {
+        NotConnected,
+        PhysicallyConnected,
+        ActiveRvpConnection,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Cynerix.Core.Protocols.Rvp
+{
+    public interface IRvpConfiguration
+    {
+        RvpVersion RvpVersion { get; }
+    }
+}

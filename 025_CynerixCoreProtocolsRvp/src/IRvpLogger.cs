@@ -1,0 +1,9 @@
+using System.Diagnostics;
+
+namespace Cynerix.Core.Protocols.Rvp
+{
+    public interface IRvpLogger
+    {
+        void LogData(TraceEventType eventType, string message);
+    }
+}

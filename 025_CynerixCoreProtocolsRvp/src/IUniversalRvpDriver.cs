@@ -1,0 +1,9 @@
+namespace Cynerix.Core.Protocols.Rvp
+{
+    public interface IUniversalRvpDriver
+    {
+        IUniversalOutputProxy Output { get; }
+
+        IRvpConfiguration RvpConfiguration { get; }
+    }
+}

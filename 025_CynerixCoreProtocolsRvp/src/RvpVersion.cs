@@ -1,0 +1,8 @@
+namespace Cynerix.Core.Protocols.Rvp
+{
+    public enum RvpVersion
+    {
+        Version1,
+        Version2,
+    }
+}
