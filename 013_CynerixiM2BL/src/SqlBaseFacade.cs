@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Entity;
-using System.Data.Metadata.Edm;
+using System.Data.Entity.Core.Metadata.Edm;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Reflection;
@@ -44,8 +44,9 @@ namespace Cynerix.iM2.BL
                 }
                 catch (Exception exception)
                 {
-                    // Any failure at any depth undoes every table written in this call.
-                    transaction.Rollback();
+                    // Any failure at any depth undoes every table written in this call; when
+                    // BeginTransaction itself failed there is nothing to undo.
+                    transaction?.Rollback();
                     exceptionMessage = string.Format("Error on bulk inserting samples in DB. {0}, {1}", exception.Message, exception.InnerException);
                     SyncLogger.WriteLogEntry(exception, "Error on bulk inserting samples in DB");
                 }
@@ -87,7 +88,7 @@ namespace Cynerix.iM2.BL
                     var columnType = member.TypeUsage.EdmType;
                     if (columnType is ComplexType)
                     {
-                        foreach (var complexProperty in ((System.Data.Metadata.Edm.ComplexType)columnType).Properties)
+                        foreach (var complexProperty in ((ComplexType)columnType).Properties)
                         {
                             // Complex properties are flattened into columns named Member_Property,
                             // which matches the flattening set up on the reader above.
@@ -141,8 +142,7 @@ namespace Cynerix.iM2.BL
                             int count = 0;
 
                             // A non-collection navigation value has no Count, and the catch wraps
-                            // it as a one-item list. The count stays 0 in that case, so the loop
-                            // below adds nothing from it.
+                            // it as a one-item list.
                             try
                             {
                                 count = list.Count;
@@ -152,6 +152,7 @@ namespace Cynerix.iM2.BL
                                 object singleObject = list;
                                 list = new List<object>();
                                 list.Add(singleObject);
+                                count = 1;
                             }
 
                             for (int i = 0; i < count; i++)

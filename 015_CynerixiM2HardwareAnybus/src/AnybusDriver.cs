@@ -149,7 +149,7 @@ namespace Cynerix.iM2.Hardware.Anybus
             if (bufferSize > 256)
             {
                 throw new AnybusSetupException(
-                    "Input buffer size cannot be greater than 256 bytes.");
+                    "Output buffer size cannot be greater than 256 bytes.");
             }
 
             _outputData = new ProcessDataContainer(bufferSize);

@@ -74,6 +74,14 @@ namespace Cynerix.iM2.General.Tasks
 			Queue(defaultedD, state);
 		}
 
+		/// <summary>
+		/// Typed form of Post: the state reaches the callback as a T.
+		/// </summary>
+		public void Post<T>(Action<T> d, T state)
+		{
+			Post(new SendOrPostCallback(o => d((T)o)), state);
+		}
+
 		public override void Send(SendOrPostCallback d, Object state)
 		{
 			if (_disposed)

@@ -3,7 +3,6 @@ using Cynerix.iM2.Hardware.Anybus.Communication.Protocol;
 using Cynerix.iM2.Hardware.Anybus.Communication.TelegramFrame.Contracts;
 using Cynerix.iM2.Hardware.Anybus.Configurations;
 using Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects;
-using Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.Identification;
 using Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.Network;
 using Cynerix.iM2.Hardware.Anybus.Utils;
 

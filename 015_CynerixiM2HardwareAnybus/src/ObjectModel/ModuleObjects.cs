@@ -35,7 +35,7 @@ namespace Cynerix.iM2.Hardware.Anybus.ObjectModel
         /// </summary>
         internal ModuleObjects()
         {
-            // An object left out of this table is answered with InvalidObjectNumber even though
+            // An object left out of this table is answered with UnsupportedObject even though
             // its property still returns it.
             _objectCollection = new Dictionary<ObjectId, IObjectBase>
             {
@@ -98,7 +98,7 @@ namespace Cynerix.iM2.Hardware.Anybus.ObjectModel
             try
             {
                 // The object id is checked before the instance id, so an unknown object reports
-                // InvalidObjectNumber even if the instance id is also bad.
+                // UnsupportedObject even if the instance id is also bad.
                 if (ObjectCollection.ContainsKey(message.Command.ObjectId))
                 {
                     var objectBase = ObjectCollection[message.Command.ObjectId];
@@ -113,9 +113,9 @@ namespace Cynerix.iM2.Hardware.Anybus.ObjectModel
                     }
                     // The error code is sent as the single data byte of a response with the error
                     // flag set.
-                    return new ObjectMessage(message.Command, ObjectMessageType.Response, true, new[] {(byte) ErrorCode.InvalidInstanceNumber});
+                    return new ObjectMessage(message.Command, ObjectMessageType.Response, true, new[] {(byte) CommandErrorCode.UnsupportedInstance});
                 }
-                return new ObjectMessage(message.Command, ObjectMessageType.Response, true, new[] {(byte) ErrorCode.InvalidObjectNumber});
+                return new ObjectMessage(message.Command, ObjectMessageType.Response, true, new[] {(byte) CommandErrorCode.UnsupportedObject});
             }
             catch (Exception exception)
             {
@@ -124,7 +124,7 @@ namespace Cynerix.iM2.Hardware.Anybus.ObjectModel
                 AnybusLogger.Exception(exception, $"An error occured while getting the response for {message.Command}.");
                 // Exceptions are reported to the module with the generic error code, not with a
                 // specific one.
-                return new ObjectMessage(message.Command, ObjectMessageType.Response, true, new[] {(byte) ErrorCode.AnErrorOccurredThatDoesNotFitInOtherErrorCodes});
+                return new ObjectMessage(message.Command, ObjectMessageType.Response, true, new[] {(byte) CommandErrorCode.ObjectSpecificError});
             }
         }
     }

@@ -60,10 +60,10 @@ namespace Cynerix.iM2.Hardware.Anybus.Communication.Components
         public void Start()
         {
             // check whether given port name exists in the list of all available serialports in this machine
-            var currentPorts = SerialPort.GetPortNames().Select(pn => pn.ToUpperInvariant()).ToArray();
-            // The comparison is case sensitive against upper-cased system names, so the port name
-            // must be given in upper case, e.g. "COM3".
-            if (currentPorts.All(cp => cp != _portName))
+            var currentPorts = SerialPort.GetPortNames();
+            // The comparison ignores case, so "com3" finds COM3, and a name such as /dev/ttyS0
+            // keeps its case for opening.
+            if (currentPorts.All(cp => !string.Equals(cp, _portName, StringComparison.OrdinalIgnoreCase)))
             {
                 throw new InvalidOperationException(
                     $"Port '{_portName}' is not found on this machine. The available ports are {string.Join(", ", currentPorts)}.");

@@ -1,5 +1,4 @@
 using Cynerix.iM2.Hardware.Anybus.Communication.Protocol;
-using Cynerix.iM2.Hardware.Anybus.Components.DataHandling;
 using Cynerix.iM2.Hardware.Anybus.Utils;
 
 namespace Cynerix.iM2.Hardware.Anybus.Communication.States

@@ -135,7 +135,7 @@ namespace Cynerix.iM2.Hardware.Anybus.Communication.States
             // The module objects build the reply; anything that is not a response type stops the
             // exchange with an exception.
             var response = Provider.ModuleObjects.GetResponse(request);
-            if (response.MessageType != ObjectMessage.Type.Response)
+            if (response.MessageType != ObjectMessageType.Response)
             {
                 throw new ArgumentException("Message must be a response!");
             }

@@ -1,6 +1,5 @@
 using Cynerix.iM2.Hardware.Anybus.Configurations;
 using Cynerix.iM2.Hardware.Anybus.Communication.TelegramFrame.Contracts;
-using Cynerix.iM2.Hardware.Anybus.Messages;
 using Cynerix.iM2.Hardware.Anybus.DataHandling;
 using Cynerix.iM2.Hardware.Anybus.Message;
 using Cynerix.iM2.Hardware.Anybus.Utils;

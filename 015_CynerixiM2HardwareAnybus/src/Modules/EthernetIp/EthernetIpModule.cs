@@ -11,8 +11,8 @@ namespace Cynerix.iM2.Hardware.Anybus.Modules.EthernetIp
     {
         public EthernetIpModule()
         {
-            M30 = new Modules.EthernetIp.M30.EthernetIpM30Module();
-            M40 = new Modules.EthernetIp.M40.DualEthernetIpModule();
+            M30 = new global::Cynerix.iM2.Hardware.Anybus.Modules.EthernetIp.M30.EthernetIpM30Module();
+            M40 = new global::Cynerix.iM2.Hardware.Anybus.Modules.EthernetIp.M40.DualEthernetIpModule();
         }
 
         public IEthernetIpM30Module M30 { get; }

@@ -9,7 +9,7 @@ namespace Cynerix.iM2.Hardware.Anybus.Modules.ModbusTcp
     {
         public ModbusTcpModule()
         {
-            M40 = new Modules.ModbusTcp.M40.ModbusTcpM40Module();
+            M40 = new global::Cynerix.iM2.Hardware.Anybus.Modules.ModbusTcp.M40.ModbusTcpM40Module();
         }
 
         public IModbusTcpM40Module M40 { get; }

@@ -3,6 +3,7 @@ using Cynerix.iM2.Hardware.Anybus.Exceptions;
 using Cynerix.iM2.Hardware.Anybus.Message;
 using Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects;
 using Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.Network;
+using Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.NetworkEthernet;
 using Cynerix.iM2.Hardware.Anybus.ObjectModel.HostApplicationObjects.EthernetIp;
 using Cynerix.iM2.Hardware.Anybus.Provider;
 using Cynerix.iM2.Hardware.Anybus.Structural.Configurators;
@@ -193,7 +194,7 @@ namespace Cynerix.iM2.Hardware.Anybus.Modules.EthernetIp.M40
 
         public byte[] GetMacAddressPort2()
         {
-            var message = Provider.ModuleObjects.NetworkEthernetObject.GetInstance(1).GetAttribute(NetworkEthernetInstance.AttributeNumber.MACAddress);
+            var message = Provider.ModuleObjects.NetworkEthernetObject.GetInstance(1).GetAttribute(NetworkEthernetInstance.AttributeNumber.Port2MACAddress);
             return Provider.CommunicationManager.GetResponse(message);
         }
 

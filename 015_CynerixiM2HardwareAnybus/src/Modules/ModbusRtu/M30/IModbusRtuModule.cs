@@ -1,8 +1,6 @@
 using Cynerix.iM2.Hardware.Anybus.Configurations;
 using Cynerix.iM2.Hardware.Anybus.Utils;
-using Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.Identification;
 using Cynerix.iM2.Hardware.Anybus.Message;
-using Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.ModbusRtu;
 using Cynerix.iM2.Hardware.Anybus.Modules.EthernetIp.M30;
 using Cynerix.iM2.Hardware.Anybus.DataHandling;
 using System.Runtime.ExceptionServices;

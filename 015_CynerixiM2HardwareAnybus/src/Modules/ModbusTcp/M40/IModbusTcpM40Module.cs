@@ -1,6 +1,5 @@
 using Cynerix.iM2.Hardware.Anybus.Configurations;
 using Cynerix.iM2.Hardware.Anybus.Message;
-using Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.Identification;
 using Cynerix.iM2.Hardware.Anybus.Utils;
 using System.Runtime.ExceptionServices;
 using Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects;

@@ -2,6 +2,7 @@ using Cynerix.iM2.Hardware.Anybus.Configurations;
 using Cynerix.iM2.Hardware.Anybus.Exceptions;
 using Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects;
 using Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.Network;
+using Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.NetworkEthernet;
 using Cynerix.iM2.Hardware.Anybus.Provider;
 using Cynerix.iM2.Hardware.Anybus.Structural.Configurators;
 using Cynerix.iM2.Hardware.Anybus.Utils;
@@ -119,14 +120,14 @@ namespace Cynerix.iM2.Hardware.Anybus.Modules.ModbusTcp.M40
         public byte[] GetMacAddressPort1()
         {
             // Reads the MAC address attribute of network Ethernet instance 1.
-            var request = Provider.ModuleObjects.NetworkEthernetObject.GetInstance(1).GetAttribute(NetworkEthernetAttribute.MacAddress);
+            var request = Provider.ModuleObjects.NetworkEthernetObject.GetInstance(1).GetAttribute(NetworkEthernetInstance.AttributeNumber.MACAddress);
             return Provider.CommunicationManager.GetResponse(request);
         }
 
         public byte[] GetMacAddressPort2()
         {
-            // Sends the same request as port 1, to instance 1.
-            var request = Provider.ModuleObjects.NetworkEthernetObject.GetInstance(1).GetAttribute(NetworkEthernetAttribute.MacAddress);
+            // Reads the port 2 MAC address attribute of network Ethernet instance 1.
+            var request = Provider.ModuleObjects.NetworkEthernetObject.GetInstance(1).GetAttribute(NetworkEthernetInstance.AttributeNumber.Port2MACAddress);
             return Provider.CommunicationManager.GetResponse(request);
         }
 

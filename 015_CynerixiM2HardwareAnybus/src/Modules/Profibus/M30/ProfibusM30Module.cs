@@ -1,7 +1,6 @@
 using Cynerix.iM2.Hardware.Anybus.Configurations;
 using Cynerix.iM2.Hardware.Anybus.Exceptions;
 using Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects;
-using Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.Abstractions;
 using Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.Network;
 using Cynerix.iM2.Hardware.Anybus.ObjectModel.HostApplicationObjects.Profibus;
 using Cynerix.iM2.Hardware.Anybus.Provider;
@@ -39,14 +38,14 @@ namespace Cynerix.iM2.Hardware.Anybus.Modules.Profibus.M30
         /// </summary>
         public ProfibusM30Module()
         {
-            // Default shares the 152 limit of Mode_152_152. A mode missing from this table makes
+            // StandardMode shares the 152 limit of StandardMode2. A mode missing from this table makes
             // validation throw KeyNotFoundException rather than AnybusSetupException.
             _maxBufferSizes = new Dictionary<BufferMode, ushort>
             {
-                {BufferMode.Default,   152},
-                {BufferMode.Mode_152_152,  152},
-                {BufferMode.Mode_56_56, 56},
-                {BufferMode.Mode_368_368, 368},
+                {BufferMode.StandardMode,   152},
+                {BufferMode.StandardMode2,  152},
+                {BufferMode.ParameterDataMode2, 56},
+                {BufferMode.ProcessDataMode2, 368},
             };
         }
 

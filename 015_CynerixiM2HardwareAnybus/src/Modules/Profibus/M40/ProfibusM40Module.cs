@@ -1,7 +1,6 @@
 using Cynerix.iM2.Hardware.Anybus.Configurations;
 using Cynerix.iM2.Hardware.Anybus.Exceptions;
 using Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects;
-using Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.Abstractions;
 using Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.Network;
 using Cynerix.iM2.Hardware.Anybus.ObjectModel.HostApplicationObjects.Profibus;
 using Cynerix.iM2.Hardware.Anybus.Provider;

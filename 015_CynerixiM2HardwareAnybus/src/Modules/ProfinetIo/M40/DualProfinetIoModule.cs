@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Text;
 using Cynerix.iM2.Hardware.Anybus.Configurations;
 using Cynerix.iM2.Hardware.Anybus.Exceptions;
-using Cynerix.iM2.Hardware.Anybus.JobEngine.Base.Basic;
 using Cynerix.iM2.Hardware.Anybus.Message;
 using Cynerix.iM2.Hardware.Anybus.ObjectModel;
 using Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.Network;

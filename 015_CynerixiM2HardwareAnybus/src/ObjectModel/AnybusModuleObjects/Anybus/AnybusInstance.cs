@@ -1,6 +1,5 @@
 using Cynerix.iM2.Hardware.Anybus.Identification;
 using Cynerix.iM2.Hardware.Anybus.Message;
-using Cynerix.iM2.General.DataStreamHelpers.ByteConverters;
 using System;
 using System.Linq;
 
@@ -97,7 +96,7 @@ namespace Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.Anybus
             // Two-byte little-endian parse cast to ModuleType. A value with no matching enum
             // member still casts without error. A reply shorter than two bytes throws.
             return new ObjectMessageDataParserWrapper<ModuleType>(
-                this.CreateCommand((byte)Command.GetAttribute, (byte)Attribute.ModuleType),
+                this.CreateCommand((byte)ObjectCommandCode.GetAttribute, (byte)Attribute.ModuleType),
                 (responeMessageData) => { return (ModuleType)BitConverter.ToUInt16(responeMessageData, 0); });
         }
 
@@ -113,7 +112,7 @@ namespace Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.Anybus
             // BitConverter's dashes. The reply { 0x78, 0x56, 0x34, 0x12 } becomes "12345678". An
             // empty reply gives an empty string.
             return new ObjectMessageDataParserWrapper<String>(
-                this.CreateCommand((byte)Command.GetAttribute, (byte)Attribute.SerialNumber),
+                this.CreateCommand((byte)ObjectCommandCode.GetAttribute, (byte)Attribute.SerialNumber),
                 (responeMessageData) => { return BitConverter.ToString(responeMessageData.Reverse().ToArray()).Replace("-", String.Empty); });                
         }
 
@@ -124,7 +123,7 @@ namespace Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.Anybus
         public ObjectMessageDataParserWrapper<ExceptionCode> GetExceptionCode()
         {
             return new ObjectMessageDataParserWrapper<ExceptionCode>(
-                this.CreateCommand((byte)Command.GetAttribute, (byte)Attribute.ExceptionCode),
+                this.CreateCommand((byte)ObjectCommandCode.GetAttribute, (byte)Attribute.ExceptionCode),
                 (responeMessageData) => { return (ExceptionCode)responeMessageData.First(); });
         }
 
@@ -134,7 +133,7 @@ namespace Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.Anybus
         public ObjectMessageDataParserWrapper<UInt16> GetApplicationWatchDogTimeout()
         {
             return new ObjectMessageDataParserWrapper<UInt16>(
-                this.CreateCommand((byte)Command.GetAttribute, (byte)Attribute.ApplicationWatchdogTimeout),
+                this.CreateCommand((byte)ObjectCommandCode.GetAttribute, (byte)Attribute.ApplicationWatchdogTimeout),
                 (responeMessageData) => { return BitConverter.ToUInt16(responeMessageData, 0); });
         }
 
@@ -149,7 +148,7 @@ namespace Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.Anybus
             // Each byte is formatted as a decimal number with no padding, so { 1, 5 } gives "1.5"
             // and { 12, 34 } gives "12.34". Fewer than two bytes throws IndexOutOfRangeException.
             return new ObjectMessageDataParserWrapper<String>(
-                this.CreateCommand((byte)Command.GetAttribute, (byte)Attribute.FirmwareVersion),
+                this.CreateCommand((byte)ObjectCommandCode.GetAttribute, (byte)Attribute.FirmwareVersion),
                 (responeMessageData) => { return String.Format("{0}.{1}", responeMessageData[0], responeMessageData[1]); });
         }
 
@@ -159,14 +158,14 @@ namespace Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.Anybus
         /// </summary>
         public ObjectMessage SetApplicationWatchDogTimeout(UInt16 timeout)
         {
-            return this.CreateCommand((byte)Command.SetAttribute, (byte)Attribute.ApplicationWatchdogTimeout, BitConverter.GetBytes(timeout));
+            return this.CreateCommand((byte)ObjectCommandCode.SetAttribute, (byte)Attribute.ApplicationWatchdogTimeout, BitConverter.GetBytes(timeout));
         }
 
         public ObjectMessage SetSetupComplete()
         {
             // BitConverter.GetBytes(true) yields the single byte 0x01, which is the TRUE value of
             // the BOOL attribute. No overload sends FALSE.
-            return this.CreateCommand((byte)Command.SetAttribute, (byte)Attribute.SetupComplete, BitConverter.GetBytes(true));
+            return this.CreateCommand((byte)ObjectCommandCode.SetAttribute, (byte)Attribute.SetupComplete, BitConverter.GetBytes(true));
         }
     }
 }

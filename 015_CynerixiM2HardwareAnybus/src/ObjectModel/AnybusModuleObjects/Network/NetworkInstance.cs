@@ -74,7 +74,7 @@ namespace Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.Network
             // on x86. The reply bytes 0x85 0x00 therefore become 0x0085. A reply shorter than two
             // bytes throws ArgumentException inside the parser.
             return new ObjectMessageDataParserWrapper<UniqueModuleIdentifier>(
-                this.CreateCommand((byte)Command.GetAttribute, (byte)NetworkInstance.Attribute.NetworkType),
+                this.CreateCommand((byte)ObjectCommandCode.GetAttribute, (byte)NetworkInstance.Attribute.NetworkType),
                 (responeMessageData) => { return (UniqueModuleIdentifier)BitConverter.ToUInt16(responeMessageData, 0); });
         }
 
@@ -86,7 +86,7 @@ namespace Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.Network
             // Same two-byte parse as GetNetworkType, giving the size in bytes. A zero reply yields
             // 0, not an error.
             return new ObjectMessageDataParserWrapper<UInt16>(
-                this.CreateCommand((byte)Command.GetAttribute, (byte)NetworkInstance.Attribute.WriteProcessDataSize),
+                this.CreateCommand((byte)ObjectCommandCode.GetAttribute, (byte)NetworkInstance.Attribute.WriteProcessDataSize),
                 (responeMessageData) => { return BitConverter.ToUInt16(responeMessageData, 0); });
         }
 
@@ -98,7 +98,7 @@ namespace Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.Network
             // Mirrors GetWriteProcessDataSize for the opposite direction. The two must not be
             // swapped, because attribute 0x06 is the read side.
             return new ObjectMessageDataParserWrapper<UInt16>(
-                this.CreateCommand((byte)Command.GetAttribute, (byte)NetworkInstance.Attribute.ReadProcessDataSize),
+                this.CreateCommand((byte)ObjectCommandCode.GetAttribute, (byte)NetworkInstance.Attribute.ReadProcessDataSize),
                 (responeMessageData) => { return BitConverter.ToUInt16(responeMessageData, 0); });
         }
 
@@ -111,7 +111,7 @@ namespace Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.Network
             // Unlike the typed getters, the result is not cast to an enum, so callers get the raw
             // code.
             return new ObjectMessageDataParserWrapper<byte>(
-                this.CreateCommand((byte)Command.GetAttribute, (byte)NetworkInstance.Attribute.ExceptionInformation),
+                this.CreateCommand((byte)ObjectCommandCode.GetAttribute, (byte)NetworkInstance.Attribute.ExceptionInformation),
                 (responeMessageData) => { return responeMessageData.First(); });
         }
 

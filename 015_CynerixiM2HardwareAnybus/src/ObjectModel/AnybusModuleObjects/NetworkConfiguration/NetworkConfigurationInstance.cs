@@ -54,7 +54,7 @@ namespace Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.NetworkCon
             // Returns the raw bytes in network byte order. Interpreting them depends on the
             // configured network, so no conversion is done here.
             return new ObjectMessageDataParserWrapper<Byte[]>(
-                this.CreateCommand((byte)Command.GetAttribute, (byte)Attribute.Value),
+                this.CreateCommand((byte)ObjectCommandCode.GetAttribute, (byte)Attribute.Value),
                 (responeMessageData) => { return responeMessageData; });
         }
 
@@ -67,7 +67,7 @@ namespace Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.NetworkCon
         {
             // The value bytes are sent as given. The caller must already have them in network byte
             // order and of the length the attribute expects.
-            return this.CreateCommand((byte)Command.SetAttribute, (byte)Attribute.Value, value);
+            return this.CreateCommand((byte)ObjectCommandCode.SetAttribute, (byte)Attribute.Value, value);
         }
     }
 }

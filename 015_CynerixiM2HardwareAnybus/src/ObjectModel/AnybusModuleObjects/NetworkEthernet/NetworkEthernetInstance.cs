@@ -14,6 +14,15 @@ namespace Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.NetworkEth
         /// </summary>
         /// <param name="instanceId">The instance identifier.</param>
         /// <param name="parent">The parent <see cref="NetworkEthernetObject"/>.</param>
+        /// <summary>
+        /// Attribute numbers of the network Ethernet instance, as the ushort GetAttribute takes.
+        /// </summary>
+        internal static class AttributeNumber
+        {
+            public const ushort MACAddress = 1;
+            public const ushort Port2MACAddress = 3;
+        }
+
         public NetworkEthernetInstance(UInt16 instanceId, INetworkEthernetObject parent)
             : base(instanceId, parent)
         {
@@ -31,7 +40,7 @@ namespace Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.NetworkEth
             // The attribute number is passed as UInt16, unlike the byte casts used elsewhere. The
             // reply bytes are returned unchanged, with no length or byte-order handling.
             return new ObjectMessageDataParserWrapper<Byte[]>(
-              this.CreateCommand((byte)Command.GetAttribute, attributeToRetrieve),
+              this.CreateCommand((byte)ObjectCommandCode.GetAttribute, attributeToRetrieve),
               (responeMessageData) => { return responeMessageData; });
         }
     }

@@ -1,5 +1,4 @@
 using System;
-using Cynerix.iM2.Hardware.Anybus.General;
 using Cynerix.iM2.Hardware.Anybus.Message;
 using Cynerix.iM2.Hardware.Anybus.Utils;
 using Cynerix.iM2.General.Tasks;
@@ -10,7 +9,7 @@ namespace Cynerix.iM2.Hardware.Anybus.ObjectModel.HostApplicationObjects.Etherne
     /// Raises network status updates on the consumer's thread, not on the thread that delivered the
     /// message.
     /// </summary>
-    internal sealed class EthernetInstance : InstanceBase, IEthernetInstance
+    internal sealed class EthernetInstance : InstanceBase, IEthernetInstance, IDisposable
     {
         /// <summary>
         /// Queues event handlers so that subscriber code does not run on the thread that delivered

@@ -153,7 +153,7 @@ namespace Cynerix.iM2.Hardware.Anybus.ObjectModel.HostApplicationObjects.Profibu
                     if (msgData == null || msgData.Length == 0)
                     {
                         AnybusLogger.Info("Rejecting empty Configuration Data from PROFIBUS master.");
-                        return CommandErrorCode.IllegalExpectedConfiguration;
+                        return CommandErrorCode.ObjectSpecificError;
                     }
                     // BitConverter.ToString throws on a null array, so ConfigurationData must be
                     // set before a master writes this attribute.
@@ -161,7 +161,7 @@ namespace Cynerix.iM2.Hardware.Anybus.ObjectModel.HostApplicationObjects.Profibu
                     return null;
 
                 default:
-                    return CommandErrorCode.UnsettableAttribute;
+                    return CommandErrorCode.AttributeNotSetAble;
 
             }
         }

@@ -3,6 +3,7 @@ using Cynerix.iM2.Hardware.Anybus.Exceptions;
 using Cynerix.iM2.Hardware.Anybus.Message;
 using Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects;
 using Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.Network;
+using Cynerix.iM2.Hardware.Anybus.ObjectModel.AnybusModuleObjects.NetworkEthernet;
 using Cynerix.iM2.Hardware.Anybus.ObjectModel.HostApplicationObjects.EthernetIp;
 using Cynerix.iM2.Hardware.Anybus.Provider;
 using Cynerix.iM2.Hardware.Anybus.Structural.Configurators;
