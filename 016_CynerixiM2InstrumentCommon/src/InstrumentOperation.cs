@@ -13,6 +13,10 @@ namespace Cynerix.iM2.Instrument.Common
         OnMeasurementStopped,
         OnPropertyChanged,
         OnAnyChange,
-        OnDemand
+        OnDemand,
+        /// <summary>
+        /// Calculation of a result has begun (Level2 register telegrams wait for the finished data).
+        /// </summary>
+        OnCalculationStart
     }
 }

@@ -45,6 +45,9 @@ namespace Cynerix.iM2.Instrument.Common
         /// <summary>
         /// The only negative member, kept apart from the 1 to 4 result codes.
         /// </summary>
-        Unkown = -1
+        Unkown = -1,
+        AboveRange = 5,
+        BelowRange = 6,
+        Exception = 7
     }
 }

@@ -242,7 +242,7 @@ namespace Cynerix.iM2.Level2
             dataManager.SetProperty(property);
 
             // send the data
-            sendManager.SendData(InstrumentOperation.PropertyChanged, property.PlaceID);
+            sendManager.SendData(InstrumentOperation.OnPropertyChanged, property.PlaceID);
         }
 
         protected void NewSample(object sender, InstrumentSampleEventArgs instrumentSample)
@@ -251,7 +251,7 @@ namespace Cynerix.iM2.Level2
             dataManager.AddSample(instrumentSample);
 
             // send the data
-            sendManager.SendData(InstrumentOperation.NewSample, instrumentSample.PlaceID);
+            sendManager.SendData(InstrumentOperation.OnNewSample, instrumentSample.PlaceID);
         }
 
         protected void NewResult(object sender, InstrumentResultEventArgs instrumentResult)
@@ -260,7 +260,7 @@ namespace Cynerix.iM2.Level2
             dataManager.AddResult(instrumentResult);
 
             // send the data
-            sendManager.SendData(InstrumentOperation.NewResult, instrumentResult.PlaceID);
+            sendManager.SendData(InstrumentOperation.OnNewResult, instrumentResult.PlaceID);
         }
 
         /// <summary>
@@ -272,7 +272,7 @@ namespace Cynerix.iM2.Level2
             dataManager.InitialiseData(args.PlaceID);
 
             // send the state
-            sendManager.SendData(InstrumentOperation.NewApplication, args.PlaceID);
+            sendManager.SendData(InstrumentOperation.OnNewApplication, args.PlaceID);
         }
 
         /// <summary>
@@ -281,7 +281,7 @@ namespace Cynerix.iM2.Level2
         protected void MeasurementStopped(object sender, InstrumentEventArgs args)
         {
             // send the state
-            sendManager.SendData(InstrumentOperation.MeasurementStopped, args.PlaceID);
+            sendManager.SendData(InstrumentOperation.OnMeasurementStopped, args.PlaceID);
         }
 
         /// <summary>
@@ -293,7 +293,7 @@ namespace Cynerix.iM2.Level2
             dataManager.ResetData(args.PlaceID);
 
             // send the state
-            sendManager.SendData(InstrumentOperation.MeasurementStarted, args.PlaceID);
+            sendManager.SendData(InstrumentOperation.OnMeasurementStarted, args.PlaceID);
         }
     }
 }

@@ -147,7 +147,7 @@ namespace Cynerix.iM2.Level2.WPF
             }
 
             // Must be non-null before the Count check below that may prepend
-            // InstrumentOperation.None.
+            // InstrumentOperation.Notset.
             if (InstrumentOperations == null)
             {
                 InstrumentOperations =
@@ -175,16 +175,16 @@ namespace Cynerix.iM2.Level2.WPF
             //make sure the empty option is offered as well
             if (InstrumentOperations.Count > 1)
             {
-                // None goes first so it heads the list. With exactly one operation the list stays
-                // as it is, so a new channel can take that operation as its default.
+                // Notset (the empty option) goes first so it heads the list. With exactly one operation
+                // the list stays as it is, so a new channel can take that operation as its default.
                 if (!InstrumentOperations
-                    .Any(i => i == InstrumentOperation.None))
+                    .Any(i => i == InstrumentOperation.Notset))
                 {
-                    // For example, {Default, OnlineOperation} becomes {None, Default,
-                    // OnlineOperation}.
+                    // For example, {OnNewSample, OnNewResult} becomes {Notset, OnNewSample,
+                    // OnNewResult}.
                     List<InstrumentOperation> operations =
                         new List<InstrumentOperation>() { 
-                            InstrumentOperation.None };
+                            InstrumentOperation.Notset };
                     operations.AddRange(InstrumentOperations);
                     // Assigned through the property so PropertyChanged reaches the views; the
                     // collection itself is read-only.

@@ -150,7 +150,7 @@ namespace Cynerix.iM2.Level2.WPF
                                                     {
                                                         ID = 1,
                                                         Name = "Binding 1",
-                                                        WhenToSendOutTelegram = InstrumentOperation.Running,
+                                                        WhenToSendOutTelegram = InstrumentOperation.OnNewSample,
                                                         Telegram = Telegrams.First(a => a.ID == 1),
                                                         PhysicalConfiguration = PhysicalConfigurations.First(a => a.ID == 1)
                                                     });
@@ -158,7 +158,7 @@ namespace Cynerix.iM2.Level2.WPF
                                                     {
                                                         ID = 2,
                                                         Name = "Binding 2",
-                                                        WhenToSendOutTelegram = InstrumentOperation.Presence,
+                                                        WhenToSendOutTelegram = InstrumentOperation.OnMeasurementStarted,
                                                         Telegram = Telegrams.First(a => a.ID == 2),
                                                         PhysicalConfiguration = PhysicalConfigurations.First(a => a.ID == 2)
                                                     });
@@ -166,7 +166,7 @@ namespace Cynerix.iM2.Level2.WPF
                                                     {
                                                         ID = 3,
                                                         Name = "Binding 3",
-                                                        WhenToSendOutTelegram = InstrumentOperation.Presence,
+                                                        WhenToSendOutTelegram = InstrumentOperation.OnMeasurementStarted,
                                                         Telegram = Telegrams.First(a => a.ID == 3),
                                                         PhysicalConfiguration = PhysicalConfigurations.First(a => a.ID == 3)
                                                     });
@@ -174,16 +174,16 @@ namespace Cynerix.iM2.Level2.WPF
                                                     {
                                                         ID = 4,
                                                         Name = "Binding 4",
-                                                        WhenToSendOutTelegram = InstrumentOperation.Analysis | InstrumentOperation.Calibration,
+                                                        WhenToSendOutTelegram = InstrumentOperation.OnNewResult,
                                                         Telegram = Telegrams.First(a => a.ID == 4),
                                                         PhysicalConfiguration = PhysicalConfigurations.First(a => a.ID == 4)
                                                     });
             // Marks every sample entity Unmodified only after all collections are built and
             // linked, so the designer starts with no pending changes; adding samples after these
             // lines would leave them in whatever state construction gave them.
-            Telegrams.ToList().ForEach(item => item.MarkEntityAs(ObjectState.Unmodified));
-            PhysicalConfigurations.ToList().ForEach(item => item.MarkEntityAs(ObjectState.Unmodified));
-            ChannelConfigurations.ToList().ForEach(item => item.MarkEntityAs(ObjectState.Unmodified));
+            Telegrams.ToList().ForEach(item => item.MarkEntityAs(ObjectState.Unchanged));
+            PhysicalConfigurations.ToList().ForEach(item => item.MarkEntityAs(ObjectState.Unchanged));
+            ChannelConfigurations.ToList().ForEach(item => item.MarkEntityAs(ObjectState.Unchanged));
         }
 
         /// <summary>

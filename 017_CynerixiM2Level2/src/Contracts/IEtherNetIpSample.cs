@@ -1,5 +1,3 @@
-using Cynerix.iM2.Level2.PhysicalLayer.Cip.Encapsulation;
-using Cynerix.iM2.Level2.PhysicalLayer.Cip.Encapsulation.ExplicitMessaging;
 
 namespace Cynerix.iM2.Level2.Contracts
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using Cynerix.iM2.BL;
 using Cynerix.iM2.Dal;
 using Cynerix.iM2.Level2.Entities;
-using System.Data.Objects;
+using System.Data.Entity.Core.Objects;
 using ChannelConfiguration = Cynerix.iM2.Level2.Entities.ChannelConfiguration;
 using ObjectState = Cynerix.iM2.Dal.ObjectState;
 

@@ -4,9 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Runtime.Serialization;
 
-using Cynerix.iM2.BL.ValidationTaskEngine;
 using Cynerix.iM2.Dal;
-using Cynerix.iM2.General;
 using Cynerix.iM2.Level2.PhysicalLayer;
 using Cynerix.iM2.Level2.PhysicalLayer.Beckhoff;
 using Cynerix.iM2.Level2.Service;

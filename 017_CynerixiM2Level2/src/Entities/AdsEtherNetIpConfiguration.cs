@@ -1,10 +1,7 @@
-using System.Runtime.Serialization;
-
 using Cynerix.iM2.Level2.PhysicalLayer;
 using Cynerix.iM2.Level2.PhysicalLayer.Beckhoff;
 
 namespace Cynerix.iM2.Level2.Entities {
-    [DataContract(IsReference = true)]
     public partial class AdsEtherNetIpConfiguration : AdsBusConfiguration {
 
         #region Data members

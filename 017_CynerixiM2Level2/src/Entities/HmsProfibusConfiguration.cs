@@ -253,10 +253,10 @@ namespace Cynerix.iM2.Level2.Entities
             switch ((Level2.PhysicalLayer.Hms.HmsProfibusType)(ushort)Type)
             {
                 case PhysicalLayer.Hms.HmsProfibusType.M30:
-                    physical.IdentNumber = Hardware.Anybus.ObjectModel.HostApplicationObjects.Profibus.ProfibusIdentNumber.HMS_50M30;
+                    physical.IdentNumber = Hardware.Anybus.ObjectModel.HostApplicationObjects.Profibus.ProfibusIdentNumber.M30;
                     break;
                 case PhysicalLayer.Hms.HmsProfibusType.M40:
-                    physical.IdentNumber = Hardware.Anybus.ObjectModel.HostApplicationObjects.Profibus.ProfibusIdentNumber.HMS_50M40;
+                    physical.IdentNumber = Hardware.Anybus.ObjectModel.HostApplicationObjects.Profibus.ProfibusIdentNumber.M40;
                     break;
             }
             return physical;

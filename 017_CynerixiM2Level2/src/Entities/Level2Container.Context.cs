@@ -1,9 +1,9 @@
 namespace Cynerix.iM2.Level2.Entities
 {
     #region Using
-    using System.Data.EntityClient;
-    using System.Data.Objects;
-    using System.Data.Objects.DataClasses;
+    using System.Data.Entity.Core.EntityClient;
+    using System.Data.Entity.Core.Objects;
+    using System.Data.Entity.Core.Objects.DataClasses;
 
     using Cynerix.iM2.Dal;
     #endregion

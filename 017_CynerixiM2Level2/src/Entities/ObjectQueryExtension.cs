@@ -3,8 +3,8 @@ namespace Cynerix.iM2.Level2.Entities
     #region Using
     using System;
     using System.Collections.Generic;
-    using System.Data.Objects;
-    using System.Data.Objects.DataClasses;
+    using System.Data.Entity.Core.Objects;
+    using System.Data.Entity.Core.Objects.DataClasses;
     using System.Linq;
     using System.Linq.Expressions;
     using System.Reflection;
@@ -42,11 +42,32 @@ namespace Cynerix.iM2.Level2.Entities
 
             Expression deserializedExpression = deserialize.Deserialize(clientQuery.XmlExpression);
 
-            var deserializedQuery = System.Data.Objects.CompiledQuery.Compile(
-                    Expression.Lambda<Func<Level2Container, IQueryable<TEntity>>>(deserializedExpression,
-                        sourceExpressionVisitor.ContextParameterExpression));
+            // EF6 has no CompiledQuery (it caches query plans itself): the context parameter is bound to this
+            // context and the query provider builds the query from the expression.
+            var deserializedQuery = new ContextParameterBinder(sourceExpressionVisitor.ContextParameterExpression,
+                Expression.Constant((Level2Container)source.Context)).Visit(deserializedExpression);
 
-            return (ObjectQuery<TEntity>)deserializedQuery.Invoke((Level2Container)source.Context);
+            return (ObjectQuery<TEntity>)((IQueryable)source).Provider.CreateQuery<TEntity>(deserializedQuery);
+        }
+    }
+
+    /// <summary>
+    /// Puts the context in place of the context parameter of a query expression.
+    /// </summary>
+    internal class ContextParameterBinder : ExpressionVisitor
+    {
+        private readonly ParameterExpression _parameter;
+        private readonly Expression _context;
+
+        public ContextParameterBinder(ParameterExpression parameter, Expression context)
+        {
+            _parameter = parameter;
+            _context = context;
+        }
+
+        protected override Expression VisitParameter(ParameterExpression node)
+        {
+            return node == _parameter ? _context : base.VisitParameter(node);
         }
     }
 

@@ -303,9 +303,8 @@ namespace Cynerix.iM2.Level2.Entities
         protected override byte[] OnGetData(Data level2Data)
         {                  
             List<string> valueList = new List<string>();
-            // This reads TelegramValues, not TelegramConfigurations. Nothing in this class fills
-            // TelegramValues apart from the constructor, which leaves it empty.
-            foreach (TelegramConfiguration conf in this.TelegramValues)
+            // The values are those of the mapped TelegramConfigurations.
+            foreach (TelegramConfiguration conf in this.TelegramConfigurations)
             {
                 switch (conf.LookUpTypeEnum)
                 {
@@ -355,7 +354,7 @@ namespace Cynerix.iM2.Level2.Entities
 
             }
 
-            // Values are joined in TelegramValues order, so the receiver can only match a value to
+            // Values are joined in TelegramConfigurations order, so the receiver can only match a value to
             // its configuration by position. Every Sample or Result entry adds exactly one slot,
             // even an empty one, and that keeps the positions stable. Entries of any other type
             // add no slot and so shift every later value. The text is encoded as UTF-16

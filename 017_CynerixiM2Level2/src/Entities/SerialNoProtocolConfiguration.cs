@@ -3,7 +3,6 @@ namespace Cynerix.iM2.Level2.Entities
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
-    using System.Data.Objects.DataClasses;
     using System.Linq;
     using System.Runtime.Serialization;
 

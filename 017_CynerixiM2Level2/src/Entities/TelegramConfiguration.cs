@@ -34,7 +34,7 @@ namespace Cynerix.iM2.Level2.Entities
                 {
                     // The key may change only while tracking is off or the entity is Added;
                     // otherwise the tracker would lose which row it refers to.
-                    if (ChangeTracker.ChangeTrackingEnabled && ChangeTracker.State != Dal.ObjectState.Added)
+                    if (ChangeTracker.ChangeTrackingEnabled && ChangeTracker.State != Cynerix.iM2.Dal.ObjectState.Added)
                     {
                         throw new InvalidOperationException("The property 'ID' is part of the object's key and cannot be" +
                              " changed. Changes to key properties can only be made when the object is not being tracked" +
@@ -104,10 +104,10 @@ namespace Cynerix.iM2.Level2.Entities
         {
             // Every raise moves an Unchanged entity to Modified, including raises from AddError,
             // ClearErrors and the Selected setter; Added and Deleted are kept as they are.
-            if (ChangeTracker.State != Dal.ObjectState.Added
-                && ChangeTracker.State != Dal.ObjectState.Deleted)
+            if (ChangeTracker.State != Cynerix.iM2.Dal.ObjectState.Added
+                && ChangeTracker.State != Cynerix.iM2.Dal.ObjectState.Deleted)
             {
-                ChangeTracker.State = Dal.ObjectState.Modified;
+                ChangeTracker.State = Cynerix.iM2.Dal.ObjectState.Modified;
             }
             if (_propertyChanged != null)
             {
@@ -159,13 +159,13 @@ namespace Cynerix.iM2.Level2.Entities
         #region ChangeTracking
 
         [DataMember]
-        public Dal.ObjectChangeTracker ChangeTracker
+        public Cynerix.iM2.Dal.ObjectChangeTracker ChangeTracker
         {
             get
             {
                 if (_changeTracker == null)
                 {
-                    _changeTracker = new Dal.ObjectChangeTracker();
+                    _changeTracker = new Cynerix.iM2.Dal.ObjectChangeTracker();
                     _changeTracker.SetParentObject(this);
                     _changeTracker.ObjectStateChanging += HandleObjectStateChanging;
                     _changeTracker.ObjectStateChanged += HandleObjectStateChanged;
@@ -193,7 +193,7 @@ namespace Cynerix.iM2.Level2.Entities
                 }
             }
         }
-        private Dal.ObjectChangeTracker _changeTracker;
+        private Cynerix.iM2.Dal.ObjectChangeTracker _changeTracker;
 
         /// <summary>
         /// Starts true, so a new entity counts as changed until the tracker reports otherwise.
@@ -202,33 +202,33 @@ namespace Cynerix.iM2.Level2.Entities
 
         public bool SuspendValidation;
 
-        private void HandleObjectStateChanging(object sender, Dal.ObjectStateChangingEventArgs e)
+        private void HandleObjectStateChanging(object sender, Cynerix.iM2.Dal.ObjectStateChangingEventArgs e)
         {
             // Links are cleared before the state becomes Deleted, so the telegram's collection
             // drops this entity.
-            if (e.NewState == Dal.ObjectState.Deleted)
+            if (e.NewState == Cynerix.iM2.Dal.ObjectState.Deleted)
             {
                 ClearNavigationProperties();
             }
         }
 
-        private void HandleObjectStateChanged(object sender, Dal.ObjectStateChangedEventArgs e)
+        private void HandleObjectStateChanged(object sender, Cynerix.iM2.Dal.ObjectStateChangedEventArgs e)
         {
             // && binds tighter than ||, so an Added entity always has changes; any other state
             // counts only while tracking is enabled and the state is not Unchanged or a collection
             // has pending adds or removes.
-            HasChanges = ChangeTracker.State == Dal.ObjectState.Added
+            HasChanges = ChangeTracker.State == Cynerix.iM2.Dal.ObjectState.Added
                         || ChangeTracker.ChangeTrackingEnabled
-                        && (ChangeTracker.State != Dal.ObjectState.Unchanged
+                        && (ChangeTracker.State != Cynerix.iM2.Dal.ObjectState.Unchanged
                             || ChangeTracker.ObjectsAddedToCollectionProperties.Count != 0
                             || ChangeTracker.ObjectsRemovedFromCollectionProperties.Count != 0);
         }
 
         private void HandleUpdateHasChanges(object sender, EventArgs e)
         {
-            HasChanges = ChangeTracker.State == Dal.ObjectState.Added
+            HasChanges = ChangeTracker.State == Cynerix.iM2.Dal.ObjectState.Added
                         || ChangeTracker.ChangeTrackingEnabled
-                        && (ChangeTracker.State != Dal.ObjectState.Unchanged
+                        && (ChangeTracker.State != Cynerix.iM2.Dal.ObjectState.Unchanged
                             || ChangeTracker.ObjectsAddedToCollectionProperties.Count != 0
                             || ChangeTracker.ObjectsRemovedFromCollectionProperties.Count != 0);
         }
@@ -873,7 +873,7 @@ namespace Cynerix.iM2.Level2.Entities
             }
         }
 
-        public Dal.IObjectWithChangeTracker GetObjectGraphChanges()
+        public Cynerix.iM2.Dal.IObjectWithChangeTracker GetObjectGraphChanges()
         {
             Dictionary<INodeLevel, int> nodeLevelDictionary;
             TelegramConfiguration telegramConfiguration;
@@ -954,7 +954,7 @@ namespace Cynerix.iM2.Level2.Entities
 
         void System.ComponentModel.IChangeTracking.AcceptChanges()
         {
-            ((Dal.IObjectWithChangeTracker)this).AcceptChanges();
+            ((Cynerix.iM2.Dal.IObjectWithChangeTracker)this).AcceptChanges();
         }
 
         bool System.ComponentModel.IChangeTracking.IsChanged
@@ -968,7 +968,7 @@ namespace Cynerix.iM2.Level2.Entities
 
         void System.ComponentModel.IRevertibleChangeTracking.RejectChanges()
         {
-            ((Dal.IObjectWithChangeTracker)this).RejectChanges();
+            ((Cynerix.iM2.Dal.IObjectWithChangeTracker)this).RejectChanges();
         }
 
         #endregion
@@ -1147,7 +1147,7 @@ namespace Cynerix.iM2.Level2.Entities
                     
                         this.ReflectionTelegram = (ReflectionTelegram)this._cache["ReflectionTelegram"];
                         
-                    this.ChangeTracker = (Dal.ObjectChangeTracker)this._cache["ChangeTracker"];
+                    this.ChangeTracker = (Cynerix.iM2.Dal.ObjectChangeTracker)this._cache["ChangeTracker"];
                     // Reapplies the flag captured before StopTracking, overriding whatever flag
                     // the cached clone carried.
                     ChangeTracker.ChangeTrackingEnabled = changeTrackingEnabled;

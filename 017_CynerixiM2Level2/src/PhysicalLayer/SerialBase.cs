@@ -41,7 +41,7 @@ namespace Cynerix.iM2.Level2.PhysicalLayer
 
         private void Protocol_Read(byte[] data)
         {
-            ProcessData(data);
+            ProcessData(data, null);
         }
 
         public override string ToString()

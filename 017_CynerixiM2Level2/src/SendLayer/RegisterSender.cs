@@ -17,7 +17,7 @@ namespace Cynerix.iM2.Level2.SendLayer
         private readonly List<RegisterTelegram> _telegrams = new List<RegisterTelegram>();
 
         public RegisterSender(DataManager dataManager)
-            : base(dataManager, InstrumentOperation.OnAssayOutput)
+            : base(dataManager, InstrumentOperation.OnAnyChange)
         {
         }
 

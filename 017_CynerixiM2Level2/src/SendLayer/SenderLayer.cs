@@ -32,7 +32,7 @@ namespace Cynerix.iM2.Level2.SendLayer
         /// <param name="dataManager">
         /// An instance of <see cref="DataManager" />.
         /// </param>
-        public OnDemandSender(DataManager dataManager) : base(dataManager, InstrumentOperation.ReadRegister)
+        public OnDemandSender(DataManager dataManager) : base(dataManager, InstrumentOperation.OnDemand)
         {
         }
 
@@ -98,7 +98,7 @@ namespace Cynerix.iM2.Level2.SendLayer
         /// </summary>
         /// <param name="dataManager">An instance of <see cref="DataManager"/>.</param>
         public OnPropertyChangedSender(DataManager dataManager)
-            : base(dataManager, InstrumentOperation.EventChange)
+            : base(dataManager, InstrumentOperation.OnPropertyChanged)
         {
         }
 
@@ -118,7 +118,7 @@ namespace Cynerix.iM2.Level2.SendLayer
         /// </summary>
         /// <param name="dataManager">An instance of <see cref="DataManager"/>.</param>
         public OnResultSender(DataManager dataManager)
-            : base(dataManager, InstrumentOperation.Result)
+            : base(dataManager, InstrumentOperation.OnNewResult)
         {
         }
 
@@ -138,7 +138,7 @@ namespace Cynerix.iM2.Level2.SendLayer
         /// </summary>
         /// <param name="dataManager">An instance of <see cref="DataManager"/>.</param>
         public OnNewApplicationSender(DataManager dataManager)
-            : base(dataManager, InstrumentOperation.NewApplication)
+            : base(dataManager, InstrumentOperation.OnNewApplication)
         {
         }
 
@@ -158,7 +158,7 @@ namespace Cynerix.iM2.Level2.SendLayer
         /// </summary>
         /// <param name="dataManager">An instance of <see cref="DataManager"/>.</param>
         public OnMeasurementEndSender(DataManager dataManager)
-            : base(dataManager, InstrumentOperation.MeasurementEnd)
+            : base(dataManager, InstrumentOperation.OnMeasurementStopped)
         {
         }
 
@@ -178,7 +178,7 @@ namespace Cynerix.iM2.Level2.SendLayer
         /// </summary>
         /// <param name="dataManager">An instance of <see cref="DataManager"/>.</param>
         public OnMeasurementStartedSender(DataManager dataManager)
-            : base(dataManager, InstrumentOperation.MeasurementStart)
+            : base(dataManager, InstrumentOperation.OnMeasurementStarted)
         {
         }
 
@@ -198,7 +198,7 @@ namespace Cynerix.iM2.Level2.SendLayer
         /// </summary>
         /// <param name="dataManager">An instance of <see cref="DataManager"/>.</param>
         public OnSampleSender(DataManager dataManager)
-            : base(dataManager, InstrumentOperation.StoreSample)
+            : base(dataManager, InstrumentOperation.OnNewSample)
         {
         }
 

@@ -4,13 +4,11 @@ namespace Cynerix.iM2.Level2.Service
     using System.ServiceModel.Channels;
     using System.ServiceModel.Description;
 
-    using Cynerix.iM2.Communication.Eventing.Common.Adapters;
-
     /// <summary>
-    /// A thin pass-through to the WCF channel that ClientAdapter provides; faults and communication
+    /// A thin pass-through to the WCF channel that ClientBase provides; faults and communication
     /// errors reach the caller unchanged.
     /// </summary>
-    public class Level2ServiceClient : ClientAdapter<ILevel2Service>, ILevel2Service
+    public class Level2ServiceClient : ClientBase<ILevel2Service>, ILevel2Service
     {
         public Level2ServiceClient(string endpointConfigurationName) : base(endpointConfigurationName)
         {

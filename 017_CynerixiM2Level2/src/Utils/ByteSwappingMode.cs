@@ -19,6 +19,10 @@ namespace Cynerix.iM2.Level2.Utils
         /// <summary>
         /// Bytes swapping in groups byte of four.
         /// </summary>
-        Quad
+        Quad,
+        /// <summary>
+        /// Bytes are not swapped and each changed item is sent on its own.
+        /// </summary>
+        FirstPass
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Cynerix.MultilabGlobal.CustomCollections;
 
 namespace Cynerix.iM2.Level2.Utils
 {

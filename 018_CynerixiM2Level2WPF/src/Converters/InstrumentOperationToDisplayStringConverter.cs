@@ -36,32 +36,32 @@ namespace Cynerix.iM2.Level2.WPF.Converters
                     InstrumentOperation operation = (InstrumentOperation)value;
                     switch (operation)
                     {
-                        case InstrumentOperation.MeasurementStarted:
+                        case InstrumentOperation.OnMeasurementStarted:
                             displayString = "Measurement started";
                             break;
-                        case InstrumentOperation.MeasurementStopped:
+                        case InstrumentOperation.OnMeasurementStopped:
                             displayString = "Measurement stopped";
                             break;
-                        case InstrumentOperation.ApplicationSet:
+                        case InstrumentOperation.OnNewApplication:
                             displayString = "Application set";
                             break;
-                        case InstrumentOperation.NewResult:
+                        case InstrumentOperation.OnNewResult:
                             displayString = "New result";
                             break;
-                        case InstrumentOperation.NewSample:
+                        case InstrumentOperation.OnNewSample:
                             displayString = "New sample";
                             break;
-                        case InstrumentOperation.PropertyChanged:
+                        case InstrumentOperation.OnPropertyChanged:
                             displayString = "Property changed";
                             break;
-                        case InstrumentOperation.AnyChange:
+                        case InstrumentOperation.OnAnyChange:
                             displayString = "Any change";
                             break;
                         case InstrumentOperation.OnDemand:
                             displayString = "On demand";
                             break;
-                        // Undefined shows as blank rather than as its name.
-                        case InstrumentOperation.Undefined:
+                        // Notset shows as blank rather than as its name.
+                        case InstrumentOperation.Notset:
                             displayString = string.Empty;
                             break;
                         // Members without a label show their enum name, and numbers matching no

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using Cynerix.iM2.Dal;
 using Cynerix.iM2.Level2.Entities;
 using Cynerix.iM2.Level2.WPF.Common;
-using Cynerix.iM2.Level2.WPF.Common.ValidationRules;
 
 namespace Cynerix.iM2.Level2.WPF.ValidationRules
 {

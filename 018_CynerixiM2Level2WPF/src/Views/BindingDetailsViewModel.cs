@@ -60,11 +60,11 @@ namespace Cynerix.iM2.Level2.WPF.Views
             this.parentViewModel = parentViewModel;
             this.telegrams = new ReadOnlyCollection<Telegram>(
                 parentViewModel.Model.Telegrams
-                .Where(t => !(t.ChangeTracker.State == Dal.ObjectState.Deleted))
+                .Where(t => !(t.ChangeTracker.State == Cynerix.iM2.Dal.ObjectState.Deleted))
                 .ToList());
             this.physicalConfigurations = new ReadOnlyCollection<PhysicalConfiguration>(
                 parentViewModel.Model.PhysicalConfigurations
-                .Where(t => !(t.ChangeTracker.State == Dal.ObjectState.Deleted))
+                .Where(t => !(t.ChangeTracker.State == Cynerix.iM2.Dal.ObjectState.Deleted))
                 .ToList());
             // Set before BeginEdit so that OnBeginEdit takes the memento of this exact binding.
             this.Binding = binding;
@@ -84,7 +84,7 @@ namespace Cynerix.iM2.Level2.WPF.Views
             // the user has to pick.
             ChannelConfiguration channelConfiguration = new ChannelConfiguration();
 
-            // In BindingsModel.Validate, None is added only when there are two or more operations,
+            // In BindingsModel.Validate, Notset is added only when there are two or more operations,
             // so a single operation stays the only choice here.
             if (parentViewModel.Model.InstrumentOperations.Count == 1)
             {
@@ -246,13 +246,13 @@ namespace Cynerix.iM2.Level2.WPF.Views
                     {
                         //Network protocols support online telegram sent only
                         channelConfiguration.WhenToSendOutTelegram
-                                = Instrument.Common.InstrumentOperation.OnlineOperation;
+                                = Instrument.Common.InstrumentOperation.OnNewSample;
                     }
                     else if (physicalConfiguration is SerialConfiguration)
                     {
                         //Serial connections are too slow for online telegrams
                         channelConfiguration.WhenToSendOutTelegram
-                                = Instrument.Common.InstrumentOperation.Default;
+                                = Instrument.Common.InstrumentOperation.OnNewResult;
                     }
                 }
             }

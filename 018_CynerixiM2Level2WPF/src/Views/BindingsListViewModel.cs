@@ -189,7 +189,7 @@ namespace Cynerix.iM2.Level2.WPF.Views
 				channelConfiguration.Selected = false;
 				// New items have never been stored, so they are simply removed; stored items are
 				// only marked deleted so the save can remove them.
-				if (channelConfiguration.ChangeTracker.State == ObjectState.New)
+				if (channelConfiguration.ChangeTracker.State == ObjectState.Added)
 				{
 					DataSource.Remove(channelConfiguration);
 				}

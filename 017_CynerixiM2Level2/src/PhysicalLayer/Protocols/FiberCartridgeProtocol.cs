@@ -65,15 +65,14 @@ namespace Cynerix.iM2.Level2.PhysicalLayer.Protocols
                 }
                 nrOfTries++;
                 Thread.Sleep(5);
-                // Nothing is read until the whole reply is buffered, so partial data stays in the
-                // port buffer until it reaches numBytesToRead.
-                if (SerialPort.BytesToRead >= numBytesToRead)
+                // Nothing is read until the rest of the reply is buffered.
+                if (SerialPort.BytesToRead >= numBytesToRead - bytesReceived)
                 {
                     try
                     {                                           
-                        // The return value replaces the count instead of adding to it; a short
-                        // Read leaves bytesReceived below the target, and the polling continues.
-                        bytesReceived = SerialPort.Read(buffer,
+                        // A short Read leaves bytesReceived below the target, and the polling
+                        // continues for the rest.
+                        bytesReceived += SerialPort.Read(buffer,
                             bytesReceived,
                             (int)(numBytesToRead - bytesReceived));
                     }

@@ -4,7 +4,7 @@ namespace Cynerix.iM2.Level2.WPF.Common.Helpers
 {
     public static class EntityHelper
     {
-        public static void MarkEntityAs(IObjectWithChangeTracker entity, ObjectState objectState)
+        public static void MarkEntityAs(this IObjectWithChangeTracker entity, ObjectState objectState)
         {
             // Does nothing when the state already matches, so no change notification is raised.
             if (entity.ChangeTracker.State != objectState)

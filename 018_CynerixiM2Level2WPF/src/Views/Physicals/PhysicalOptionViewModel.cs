@@ -4,7 +4,6 @@ using System;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Cynerix.iM2.Level2.PhysicalLayer.Communications;
 using Cynerix.iM2.Level2.PhysicalLayer.Protocols;
 using Cynerix.iM2.Level2.WPF.Common;
 
@@ -39,9 +38,9 @@ namespace Cynerix.iM2.Level2.WPF.Views.Physicals
             this.Selected = this.DataSource.FirstOrDefault();
 
             this.Protocols = new ObservableCollection<ProtocolId>(this.model.PhysicalProtocols);
-            // First throws InvalidOperationException if HvpBasic is missing from the model's
+            // First throws InvalidOperationException if NoProtocol is missing from the model's
             // protocols.
-            this.SelectedProtocol = this.Protocols.First(p => p == ProtocolId.HvpBasic);
+            this.SelectedProtocol = this.Protocols.First(p => p == ProtocolId.NoProtocol);
         }
 
         #endregion - Construtor -

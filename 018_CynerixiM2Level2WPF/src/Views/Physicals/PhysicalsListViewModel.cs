@@ -105,10 +105,10 @@ namespace Cynerix.iM2.Level2.WPF.Views.Physicals
                 item.Selected = false;
                 // A link added in this session has never been stored, so it is simply removed. A
                 // stored link is only marked Deleted and stays in the collection until saved.
-                if (item.ChangeTracker.State == Dal.ObjectState.New) 
+                if (item.ChangeTracker.State == Cynerix.iM2.Dal.ObjectState.Added) 
                     DataSource.Remove(item);
                 else
-                    EntityHelper.MarkEntityAs(item, Dal.ObjectState.Deleted);
+                    EntityHelper.MarkEntityAs(item, Cynerix.iM2.Dal.ObjectState.Deleted);
             }
             UpdateDataSourceBindings();
         }

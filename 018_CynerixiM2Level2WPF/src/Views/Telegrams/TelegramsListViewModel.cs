@@ -141,7 +141,7 @@ namespace Cynerix.iM2.Level2.WPF.Views.Telegrams
 
 				// New telegrams are removed outright; stored ones are marked deleted so the save
 				// can remove them.
-				if (contextItem.ChangeTracker.State == ObjectState.New)
+				if (contextItem.ChangeTracker.State == ObjectState.Added)
 				{
 					DataSource.Remove(contextItem);
 				}

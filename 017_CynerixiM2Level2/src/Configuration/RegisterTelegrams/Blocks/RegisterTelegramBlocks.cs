@@ -5,7 +5,6 @@ using Cynerix.iM2.Instrument.Common;
 using Cynerix.iM2.Level2.DataLayer;
 using Cynerix.iM2.Level2.Utils;
 using Cynerix.iM2.Logging;
-using Level2;
 
 namespace Cynerix.iM2.Level2.Configuration.RegisterTelegrams.Blocks
 {
@@ -572,13 +571,13 @@ namespace Cynerix.iM2.Level2.Configuration.RegisterTelegrams.Blocks
             {
                 switch (result.State)
                 {
-                    case ResultState.OK:
+                    case ResultState.Valid:
                         return result.Value;
 
                     // Below range and unknown results are sent as unused, while above range and
                     // exceptions count as invalid.
                     case ResultState.BelowRange:
-                    case ResultState.Unknown:
+                    case ResultState.Unkown:
                         return DataState.Unused;
                     case ResultState.AboveRange:
                         return DataState.Invalid;

@@ -68,7 +68,7 @@ namespace Cynerix.iM2.Level2.WPF.Views.Telegrams.Registers
 
             // Default DataCollection settings for register telegrams
             telegram.DataCollection.Capacity = 128;
-            telegram.DataCollection.ByteOrder = Utils.ByteOrder.LowByteFirst;
+            telegram.DataCollection.ByteOrder = Utils.ByteOrder.LittleEndian;
             telegram.DataCollection.ByteSwappingMode = Utils.ByteSwappingMode.None;
             telegram.DataCollection.IsCollating = false;
             telegram.DataCollection.IsGuarding = true;
