@@ -54,10 +54,14 @@ namespace Cynerix.iM2.Localization
                     if (targetObject == null)
                         continue;
 
-                    string text = LocalizationManager.GetTranslatedText(t.Item3);
-                    targetObject.Dispatcher.Invoke(new Action(() => targetObject.SetValue(t.Item2, text)));
+                    SetText(targetObject, t.Item2, LocalizationManager.GetTranslatedText(t.Item3));
                 }
             }
+        }
+
+        private static void SetText(DependencyObject targetObject, DependencyProperty property, string text)
+        {
+            targetObject.Dispatcher.Invoke(new Action(() => targetObject.SetValue(property, text)));
         }
     }
 }

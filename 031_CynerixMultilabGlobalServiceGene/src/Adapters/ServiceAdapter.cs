@@ -3,7 +3,7 @@ using System.ServiceModel;
 using System.ServiceModel.Channels;
 using Cynerix.MultilabGlobal.Service.General.Aspects;
 using Cynerix.MultilabGlobal.Service.General.Aspects.Interception;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.General.Adapters
 {

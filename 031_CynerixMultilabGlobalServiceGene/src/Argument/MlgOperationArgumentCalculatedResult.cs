@@ -1,5 +1,4 @@
 using Cynerix.MultilabGlobal.Service.General.Place;
-using Cynerix.MultilabGlobal.Service.General.Processing.Calculation;
 using Cynerix.MultilabGlobal.Service.General.Result;
 using System.Collections.Generic;
 using System.Xml.Serialization;

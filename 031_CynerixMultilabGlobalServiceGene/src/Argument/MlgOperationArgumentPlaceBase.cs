@@ -1,7 +1,6 @@
 namespace Cynerix.MultilabGlobal.Service.General.Argument
 {
     using Cynerix.MultilabGlobal.Service.General.Place;
-    using Cynerix.MultilabGlobal.Service.General.Start;
 
     // ReSharper disable once CheckNamespace
     public abstract class MlgOperationArgumentPlaceBase : MlgOperationArgumentBase

@@ -1,6 +1,5 @@
 using Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling;
 using Cynerix.MultilabGlobal.Service.General.Place;
-using Cynerix.MultilabGlobal.Service.General.Start;
 using System.Runtime.Serialization;
 
 namespace Cynerix.MultilabGlobal.Service.General.Argument

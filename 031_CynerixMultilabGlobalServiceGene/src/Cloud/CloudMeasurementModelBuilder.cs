@@ -9,13 +9,14 @@ using Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling;
 using Cynerix.MultilabGlobal.Service.General.Module;
 using Cynerix.MultilabGlobal.Service.General.Result;
 using Cynerix.MultilabGlobal.Service.General.State;
-using Channel = Cynerix.MultilabGlobal.Service.General.DataEntities.Channel;
 using Measurement = Cynerix.MultilabGlobal.Service.General.DataEntities.Measurement;
 using CloudChannel = Cynerix.IoT.CloudMessages.MeasurementData.Channel;
 using CloudMeasurement = Cynerix.IoT.CloudMessages.MeasurementData.Measurement;
 
 namespace Cynerix.MultilabGlobal.Service.General.Cloud
 {
+    using Channel = Cynerix.MultilabGlobal.Service.General.DataEntities.Channel;
+
     public class CloudMeasurementModelBuilder
     {
         public class Metadata
@@ -134,7 +135,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Cloud
                            {
                                Id = _measurementId,
                                Name = name,
-                               Outcome = _measurement.MeasurementErrorCode == ErrorCode.NO_ERROR ? OutcomeType.None : OutcomeType.Invalid,
+                               Outcome = _measurement.MeasurementErrorCode == ErrorCode.NO_ERROR ? OutcomeType.Success : OutcomeType.Failed,
                                StartDateTime = _measurement.Timestamp.ToUniversalTime(),
                                EndDateTime = CalculateEndMeasurementTime(),
                                Channels = channels,
@@ -249,7 +250,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Cloud
                 {
                     Id = cachedChannelInfo.ChannelSetupId, 
                     ChangedDateTime = measurementTimestamp.ToUniversalTime(),
-                    Unit = string.IsNullOrEmpty(mapping.Unit) ? null : new Unit{ ShortName = mapping.Unit},
+                    Unit = string.IsNullOrEmpty(mapping.Unit) ? null : new Cynerix.IoT.CloudMessages.Common.Unit{ ShortName = mapping.Unit},
                     Precision = mapping.Precision,
                     Data = channelDataModel
                 };
@@ -379,7 +380,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Cloud
             // unit abbreviation is kept.
             var info = NumericResultHelper.Create(result.Value, result.NumberOfDecimals);
 
-            var unit = new Unit{ShortName = result.Unit.Abbreviation};
+            var unit = new Cynerix.IoT.CloudMessages.Common.Unit{ShortName = result.Unit.Abbreviation};
 
             var output = new ConverterOutputModel(info.Value, unit, info.NumberOfDecimals, info.ValueDataType);
 

@@ -74,7 +74,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Cloud
             // Reached for whole values outside the int range, for example 3e9.
             if (TryConvertToLong(d, out long l))
             {
-                return new NumericResultInfo(ValueDataType.Long, 0, l);
+                return new NumericResultInfo(ValueDataType.Int64, 0, l);
             }
 
             // Hope we don't get here!

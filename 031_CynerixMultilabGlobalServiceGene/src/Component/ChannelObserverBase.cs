@@ -1,6 +1,6 @@
 using System;
 using Cynerix.MultilabGlobal.Service.General.Result;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.General.Component
 {

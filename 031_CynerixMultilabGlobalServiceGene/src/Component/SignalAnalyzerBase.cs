@@ -3,7 +3,7 @@ using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Exception;
 using Cynerix.MultilabGlobal.Service.General.Result;
 using Cynerix.MultilabGlobal.Service.General.Sample;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using System.Collections.Generic;
 using System.Linq;
 using Cynerix.MultilabGlobal.Service.General.State;
@@ -184,9 +184,9 @@ namespace Cynerix.MultilabGlobal.Service.General.Component
                 ThrowException("Signal analyzer is not properly initialized (Unit is not set.).");
             }
 
-            // None is the sentinel for "not set", so an analyzer cannot be configured with quality
-            // None.
-            if (_evaluationQuality == EvaluatedResultQuality.None)
+            // Undefined is the sentinel for "not set", so an analyzer cannot be configured with quality
+            // Undefined.
+            if (_evaluationQuality == EvaluatedResultQuality.Undefined)
             {
                 ThrowException("Signal analyzer is not properly initialized (Evaluation Quality is not set.).");
             }

@@ -29,9 +29,8 @@ namespace Cynerix.MultilabGlobal.Service.General.Cryptography
 
             var result = BitConverter.GetBytes(crc);
             // Only the low 16 bits of the 32-bit CRC are returned, least significant byte first.
-            // The big-endian branch picks the same two bytes, so both branches give the same
-            // output.
-            return BitConverter.IsLittleEndian ? new byte[] {result[0], result[1]} : new byte[] {result[3], result[2]};
+            // The CRC is a 64-bit value, so on a big-endian host these bytes are the last two.
+            return BitConverter.IsLittleEndian ? new byte[] {result[0], result[1]} : new byte[] {result[7], result[6]};
         }
     }
 }

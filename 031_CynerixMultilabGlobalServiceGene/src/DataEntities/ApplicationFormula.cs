@@ -6,8 +6,6 @@ using Cynerix.MultilabGlobal.Expressions.Extensions;
 using Cynerix.MultilabGlobal.Service.DataEngine;
 using Cynerix.MultilabGlobal.Service.General.DataEntities.Validation.Attributes;
 using Cynerix.MultilabGlobal.Service.General.Enums;
-using Cynerix.MultilabGlobal.Service.Logging.Logging;
-using Cynerix.MultilabGlobal.Service.Logging.Scope;
 
 namespace Cynerix.MultilabGlobal.Service.General.DataEntities
 {

@@ -9,8 +9,6 @@ using Cynerix.MultilabGlobal.Service.DataEngine;
 using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Enums;
-using Cynerix.MultilabGlobal.Service.Logging.Logging;
-using Cynerix.MultilabGlobal.Service.Logging.Scope;
 using Cynerix.MultilabGlobal.CustomCollections;
 
 namespace Cynerix.MultilabGlobal.Service.General.DataEntities
@@ -239,15 +237,16 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
                 // the next line then throws.
                 EthernetSetting det = communication.DetailSettings as EthernetSetting;
                 retVal.AdditionalData = new System.Dynamic.ExpandoObject();
-                retVal.AdditionalData.IPAddress = det.IPAddress;
-                retVal.AdditionalData.Port = det.Port;
-                retVal.AdditionalData.Mode = det.Mode == TCPMode.ModeServer ? MlgOperationArgumentOutputSettingsTCP.TCPMode.Server : MlgOperationArgumentOutputSettingsTCP.TCPMode.Client;
+                IDictionary<string, object> data = retVal.AdditionalData;
+                data["IPAddress"] = det.IPAddress;
+                data["Port"] = det.Port;
+                data["Mode"] = det.Mode == EthernetMode.Server ? MlgOperationArgumentOutputSettingsTCP.TCPMode.Server : MlgOperationArgumentOutputSettingsTCP.TCPMode.Client;
             }
             else if (communication.CommunicationType == CommunicationType.Serial)
             {
                 SerialSetting det = communication.DetailSettings as SerialSetting;
                 retVal.AdditionalData = new System.Dynamic.ExpandoObject();
-                retVal.AdditionalData.COMPort = det.COMPort;
+                ((IDictionary<string, object>)retVal.AdditionalData)["COMPort"] = det.COMPort;
             }
 
             return retVal;

@@ -60,7 +60,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
         /// <summary>
         /// The range matches the TCP/UDP port range, 0 to 65535.
         /// </summary>
-        [IsInRange(minimum: 0, maximum: ushort.MaxValue)]
+        [IsInRange(minValue: 0, maxValue: ushort.MaxValue)]
         public int GatewayPort
         {
             get { return _gatewayPort; }

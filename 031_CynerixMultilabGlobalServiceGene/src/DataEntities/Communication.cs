@@ -13,7 +13,7 @@ using Cynerix.MultilabGlobal.Service.General.DataEntities.Validation.Attributes;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Hardware;
 using Cynerix.MultilabGlobal.Service.General.Place;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.iM2.Level2.Utils;
 
 namespace Cynerix.MultilabGlobal.Service.General.DataEntities
@@ -241,7 +241,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
             builder.Append("FROM Communication ");
             builder.Append("ORDER BY Name ");
             using (var dataManager = new DataManager())
-                result = dataManager.ExecuteSelect<Communication>(builder.ToString(), sqlTransaction: null);
+                result = dataManager.ExecuteSelect<Communication>(builder.ToString(), transaction: null);
             return result;
         }
 
@@ -479,7 +479,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
                     });
 
                 //if this is a telegram out communication, save the link to the telegram register
-                if (c.OutputTelegramType != TelegramOutputType.None)
+                if (c.OutputTelegramType != TelegramOutputType.NotSupported)
                     executer.ExecuteSave(linkRegister.ToString(), new SerializableDictionary<string, object>
                     {
                         {"@communicationid", c.CommunicationId},
@@ -530,7 +530,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
             // The telegram register is compared only for telegram-out communications, and only
             // when both sides have one. If either register is null this check is skipped and does
             // not make the two unequal.
-            if (cast._outputTelegramType != TelegramOutputType.None)
+            if (cast._outputTelegramType != TelegramOutputType.NotSupported)
                 if ((_register != null) && (cast._register != null))
                 {
                     if (!_register.CustomEquals(cast._register, compareParameters))
@@ -648,85 +648,85 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
         /// Takes the install and operational state for this communication from the detected
         /// hardware component that matches its CommunicationType.
         /// </summary>
-        public void MapHardwareResults(List<HardwareComponent> components)
+        public void MapHardwareResults(List<Hardware.HardwareComponent> components)
         {
-            HardwareComponent hardwareComponent = null;
+            Hardware.HardwareComponent hardwareComponent = null;
             switch (CommunicationType)
             {
                 // Ethernet binds to the EtherCAT adapter when the ETHERNET_0 component is present
                 // and installed. Otherwise it binds to the plain LAN adapter.
                 case CommunicationType.Ethernet:
-                    HardwareComponent c =
-                        components.Where(c1 => c1.HardwareComponentType == HardwareComponentType.ETHERNET_0).FirstOrDefault();
+                    Hardware.HardwareComponent c =
+                        components.Where(c1 => c1.HardwareComponentType == Hardware.HardwareComponentType.ETHERNET_0).FirstOrDefault();
                     if (c != null && c.InstallState == InstallState.Installed)
                     {
                         hardwareComponent =
-                            components.Where(c1 => c1.HardwareComponentType == HardwareComponentType.EthercatAdapter)
+                            components.Where(c1 => c1.HardwareComponentType == Hardware.HardwareComponentType.EthercatAdapter)
                                       .FirstOrDefault();
                     }
                     else
                     {
                         hardwareComponent =
-                            components.Where(c1 => c1.HardwareComponentType == HardwareComponentType.LanAdapter)
+                            components.Where(c1 => c1.HardwareComponentType == Hardware.HardwareComponentType.LanAdapter)
                                       .FirstOrDefault();
                     }
                     break;
                 case CommunicationType.Profibus1:
                     hardwareComponent =
-                        components.Where(c => c.HardwareComponentType == HardwareComponentType.PROFIBUS_0).FirstOrDefault();
+                        components.Where(c => c.HardwareComponentType == Hardware.HardwareComponentType.PROFIBUS_0).FirstOrDefault();
                     break;
                 case CommunicationType.Profibus2:
                     hardwareComponent =
-                        components.Where(c => c.HardwareComponentType == HardwareComponentType.PROFIBUS_1).FirstOrDefault();
+                        components.Where(c => c.HardwareComponentType == Hardware.HardwareComponentType.PROFIBUS_1).FirstOrDefault();
                     break;
                 case CommunicationType.Serial:
                     hardwareComponent =
-                        components.Where(c => c.HardwareComponentType == HardwareComponentType.RS232_0).FirstOrDefault();
+                        components.Where(c => c.HardwareComponentType == Hardware.HardwareComponentType.RS232_0).FirstOrDefault();
                     break;
                 case CommunicationType.EthernetIp:
                     hardwareComponent =
-                        components.Where(c => c.HardwareComponentType == HardwareComponentType.ETHERNET_0).FirstOrDefault();
+                        components.Where(c => c.HardwareComponentType == Hardware.HardwareComponentType.ETHERNET_0).FirstOrDefault();
                     break;
                 case CommunicationType.ModbusTcp:
                     hardwareComponent =
-                        components.Where(c => c.HardwareComponentType == HardwareComponentType.MODBUSTCP_0).FirstOrDefault();
+                        components.Where(c => c.HardwareComponentType == Hardware.HardwareComponentType.MODBUSTCP_0).FirstOrDefault();
                     break;
                 case CommunicationType.MaOut1:
                     hardwareComponent =
-                        components.Where(c => c.HardwareComponentType == HardwareComponentType.MAOUT_0).FirstOrDefault();
+                        components.Where(c => c.HardwareComponentType == Hardware.HardwareComponentType.MAOUT_0).FirstOrDefault();
                     break;
                 case CommunicationType.MaOut2:
                     hardwareComponent =
-                        components.Where(c => c.HardwareComponentType == HardwareComponentType.MAOUT_1).FirstOrDefault();
+                        components.Where(c => c.HardwareComponentType == Hardware.HardwareComponentType.MAOUT_1).FirstOrDefault();
                     break;
                 case CommunicationType.ModbusRtu1:
                     hardwareComponent =
-                        components.Where(c => c.HardwareComponentType == HardwareComponentType.MODBUSRTU_0)
+                        components.Where(c => c.HardwareComponentType == Hardware.HardwareComponentType.MODBUSRTU_0)
                                   .FirstOrDefault();
                     break;
                 case CommunicationType.Profinet1:
                     hardwareComponent =
-                        components.Where(c => c.HardwareComponentType == HardwareComponentType.PROFINET_0).FirstOrDefault();
+                        components.Where(c => c.HardwareComponentType == Hardware.HardwareComponentType.PROFINET_0).FirstOrDefault();
                     break;
                 case CommunicationType.Profinet2:
                     hardwareComponent =
-                        components.Where(c => c.HardwareComponentType == HardwareComponentType.PROFINET_1).FirstOrDefault();
+                        components.Where(c => c.HardwareComponentType == Hardware.HardwareComponentType.PROFINET_1).FirstOrDefault();
                     break;
                 case CommunicationType.BCD1:
                     hardwareComponent =
-                        components.Where(c => c.HardwareComponentType == HardwareComponentType.BCD_GROUP1_0).FirstOrDefault();
+                        components.Where(c => c.HardwareComponentType == Hardware.HardwareComponentType.BCD_GROUP1_0).FirstOrDefault();
                     break;
                 case CommunicationType.BCD2:
                     hardwareComponent =
-                        components.Where(c => c.HardwareComponentType == HardwareComponentType.BCD_GROUP2_0).FirstOrDefault();
+                        components.Where(c => c.HardwareComponentType == Hardware.HardwareComponentType.BCD_GROUP2_0).FirstOrDefault();
                     break;
                 case CommunicationType.MaIn1:
                     hardwareComponent =
-                        components.Where(c => c.HardwareComponentType == HardwareComponentType.MA_IN_0).FirstOrDefault();
+                        components.Where(c => c.HardwareComponentType == Hardware.HardwareComponentType.MA_IN_0).FirstOrDefault();
                     break;
                 case CommunicationType.DigitalIn:
                     hardwareComponent =
-                        components.Where(c => c.HardwareComponentType == HardwareComponentType.DIN_0).FirstOrDefault();
+                        components.Where(c => c.HardwareComponentType == Hardware.HardwareComponentType.DIN_0).FirstOrDefault();
                     break;
             }
             // If no matching component is found, or the type has no case, the current install and

@@ -90,7 +90,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
         /// A byte cannot leave 0 to 255, so the range check always holds for the address blocks.
         /// </summary>
         [Cynerix.MultilabGlobal.Service.General.DataEntities.Validation.Attributes.IsRequired]
-        [Cynerix.MultilabGlobal.Service.General.DataEntities.Validation.Attributes.IsInRange(min: 0, max: 255)]
+        [Cynerix.MultilabGlobal.Service.General.DataEntities.Validation.Attributes.IsInRange(minValue: 0, maxValue: 255)]
         public byte FirstAddressBlock
         {
             get
@@ -109,7 +109,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
 
         private byte _secondAddressBlock;
         [Cynerix.MultilabGlobal.Service.General.DataEntities.Validation.Attributes.IsRequired]
-        [Cynerix.MultilabGlobal.Service.General.DataEntities.Validation.Attributes.IsInRange(min: 0, max: 255)]
+        [Cynerix.MultilabGlobal.Service.General.DataEntities.Validation.Attributes.IsInRange(minValue: 0, maxValue: 255)]
         public byte SecondAddressBlock
         {
             get
@@ -128,7 +128,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
 
         private byte _thirdAddressBlock;
         [Cynerix.MultilabGlobal.Service.General.DataEntities.Validation.Attributes.IsRequired]
-        [Cynerix.MultilabGlobal.Service.General.DataEntities.Validation.Attributes.IsInRange(min: 0, max: 255)]
+        [Cynerix.MultilabGlobal.Service.General.DataEntities.Validation.Attributes.IsInRange(minValue: 0, maxValue: 255)]
         public byte ThirdAddressBlock
         {
             get
@@ -147,7 +147,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
 
         private byte _lastAddressBlock;
         [Cynerix.MultilabGlobal.Service.General.DataEntities.Validation.Attributes.IsRequired]
-        [Cynerix.MultilabGlobal.Service.General.DataEntities.Validation.Attributes.IsInRange(min: 0, max: 255)]
+        [Cynerix.MultilabGlobal.Service.General.DataEntities.Validation.Attributes.IsInRange(minValue: 0, maxValue: 255)]
         public byte LastAddressBlock
         {
             get
@@ -166,7 +166,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
 
         private int _port;
         [Cynerix.MultilabGlobal.Service.General.DataEntities.Validation.Attributes.IsRequired]
-        [Cynerix.MultilabGlobal.Service.General.DataEntities.Validation.Attributes.IsInRange(min: 1000, max: 65535)]
+        [Cynerix.MultilabGlobal.Service.General.DataEntities.Validation.Attributes.IsInRange(minValue: 1000, maxValue: 65535)]
         public int Port
         {
             get

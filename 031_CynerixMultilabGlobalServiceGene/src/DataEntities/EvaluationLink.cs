@@ -5,9 +5,8 @@ using System.Linq;
 using System.Text;
 using System.Windows.Documents;
 using Cynerix.MultilabGlobal.Service.DataEngine;
-using Cynerix.MultilabGlobal.Service.General.BusinessEntities.Parameters;
 using Cynerix.MultilabGlobal.CustomCollections;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.DataEntities.Validation.Attributes;
 
@@ -99,7 +98,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
                 });
 
             }
-            catch (Exception exception)
+            catch (System.Exception exception)
             {
 
                 // Rethrowing with "throw exception" resets the stack trace to this line.

@@ -1,7 +1,5 @@
 namespace Cynerix.MultilabGlobal.Service.General.DataEntities
 {
-    using Cynerix.MultilabGlobal.Service.General.DataAccessObjects.Config;
-    using Cynerix.MultilabGlobal.Service.General.DataAccessObjects.Core;
 
     public interface IApplicationConfigurationWithPreset
     {

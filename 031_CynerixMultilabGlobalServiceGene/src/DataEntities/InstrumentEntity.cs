@@ -178,7 +178,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
                 executer.ExecuteSave(sqlUpdate.ToString(), parameters);
                 executer.Commit();
             }
-            catch (Exception)
+            catch (System.Exception)
             {
                 executer.Rollback();
                 throw;
@@ -209,7 +209,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
                 executer.ExecuteSave(sqlUpdate.ToString(), parameters);
                 executer.Commit();
             }
-            catch (Exception)
+            catch (System.Exception)
             {
                 executer.Rollback();
                 throw;
@@ -256,7 +256,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
                 executer.ExecuteSave(sqlUpdate.ToString(), parameters);
                 executer.Commit();
             }
-            catch (Exception)
+            catch (System.Exception)
             {
                 executer.Rollback();
                 throw;

@@ -1,7 +1,6 @@
 using System.Text;
 using Cynerix.MultilabGlobal.CustomCollections;
 using Cynerix.MultilabGlobal.Service.DataEngine;
-using Cynerix.MultilabGlobal.Service.DataEngine.Attributes;
 using Cynerix.MultilabGlobal.Service.General.DataEntities.Validation.Attributes;
 
 namespace Cynerix.MultilabGlobal.Service.General.DataEntities

@@ -7,7 +7,7 @@ using Cynerix.MultilabGlobal.Service.General.Probe;
 using Cynerix.MultilabGlobal.Service.General.Result;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.MultilabGlobal.Service.General.Utils.Xml;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.iM2.Shared;
 using System;
 using System.Collections.Generic;
@@ -387,7 +387,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
         {
             try
             {
-                MeasurementXmlModel model = XmlExport.ConvertToXmlModel(this);
+                Utils.Xml.Model.XmlMeasurement model = XmlExport.ConvertToXmlModel(this);
                 XmlExport.Serialize(model);
             }
             catch (System.Exception ex)
@@ -594,7 +594,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
                     String evalTypeToAdd = (dr[0].ToString().Length > 6 ? dr[0].ToString().Substring(0, 6) : dr[0].ToString()) + "(" + dr[1].ToString() + ")";
                     // Every formula is tagged with the Calculated family, whatever family its type
                     // has.
-                    KeyValuePair<string, Int32> evalTypeAndFamilyToAdd = new KeyValuePair<string, int>(evalTypeToAdd, (Int32)EvaluationTypeFamily.Calculated);
+                    KeyValuePair<string, Int32> evalTypeAndFamilyToAdd = new KeyValuePair<string, int>(evalTypeToAdd, (Int32)EvaluationFamily.Calculated);
 
 
                     if (!familyTypeMeas.Contains(evalTypeAndFamilyToAdd) && !familyTypeSlac.Contains(evalTypeAndFamilyToAdd))
@@ -1169,7 +1169,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
             if (PreviewFeatureManager.IsFeatureEnabled(Features.BathLevelEmfRecordHighFrequencySamples))
             {
                 maximumNumberOfMeasurements = 500;
-                Cynerix.MultilabGlobal.Service.Logging.MlgLogger.Instance.WriteLogEntryAssync(string.Format("Cleanup measurements: 'Record250hz' enabled -> Limit number of measurements to {0}", maximumNumberOfMeasurements), CategorySource.General);
+                Cynerix.iM2.Logging.MlgLogger.Instance.WriteLogEntryAssync(string.Format("Cleanup measurements: 'Record250hz' enabled -> Limit number of measurements to {0}", maximumNumberOfMeasurements), CategorySource.General);
             }
             else
             {

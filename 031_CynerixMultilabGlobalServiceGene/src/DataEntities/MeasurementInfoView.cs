@@ -8,7 +8,7 @@ using Cynerix.MultilabGlobal.Service.General.Probe;
 using Cynerix.MultilabGlobal.Service.General.Result;
 using Cynerix.MultilabGlobal.Service.General.State;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -461,9 +461,12 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
                     // The stream must be rewound after the final flush, or the zip entry would be
                     // read from the end and come out empty.
                     stream.Seek(0, SeekOrigin.Begin);
-                    ZipStorer thisZip = ZipStorer.Create(zipoutputStream, string.Empty);
-                    thisZip.AddStream(ZipStorer.Compression.Deflate, "output.csv", stream, DateTime.Now, string.Empty);
-                    thisZip.Close();
+                    using (Ionic.Zip.ZipFile thisZip = new Ionic.Zip.ZipFile())
+                    {
+                        thisZip.CompressionMethod = Ionic.Zip.CompressionMethod.Deflate;
+                        thisZip.AddEntry("output.csv", stream).LastModified = DateTime.Now;
+                        thisZip.Save(zipoutputStream);
+                    }
                     result = zipoutputStream.ToArray();
                 }
                 return result;
@@ -473,9 +476,9 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
                 MlgLogger.Instance.WriteLogEntryAssync(oEx, "Export measurements", System.Diagnostics.TraceEventType.Error, PriorityFilter.Analysis);
                 // Running out of memory is reported under the fixed message "TooMuchDataExported",
                 // which the caller can match on; the original exception is logged first.
-                throw new Exception("TooMuchDataExported");
+                throw new System.Exception("TooMuchDataExported");
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 MlgLogger.Instance.WriteLogEntryAssync(ex, "Export measurements", System.Diagnostics.TraceEventType.Error, PriorityFilter.Analysis);
                 throw;
@@ -492,7 +495,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
             {
                 StringBuilder measurementIdsCommand = new StringBuilder();
 
-                Dictionary<string, object> parameters = new SerializableDictionary<string, object>();
+                SerializableDictionary<string, object> parameters = new SerializableDictionary<string, object>();
                 measurementIdsCommand.Append(
                         @"SELECT    top(" + step.ToString() + @")    m.MeasurementId
 								 FROM            Measurement AS m INNER JOIN

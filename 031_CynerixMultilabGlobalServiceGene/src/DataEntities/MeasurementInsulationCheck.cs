@@ -2,7 +2,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
 {
     using Cynerix.MultilabGlobal.CustomCollections;
     using Cynerix.MultilabGlobal.Service.DataEngine;
-    using Cynerix.MultilabGlobal.Service.Logging;
+    using Cynerix.iM2.Logging;
     using System;
     using System.Collections.Generic;
     using System.Diagnostics;

@@ -3,7 +3,6 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
     using Cynerix.MultilabGlobal.CustomCollections;
     using Cynerix.MultilabGlobal.Service.DataEngine;
     using Cynerix.MultilabGlobal.Service.General.Application;
-    using Cynerix.MultilabGlobal.Service.General.Configuration;
     using Cynerix.MultilabGlobal.Service.General.Temperature;
     using System.Collections.Generic;
     using System.Runtime.Serialization;

@@ -2,7 +2,6 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
 {
     using Cynerix.MultilabGlobal.CustomCollections;
     using Cynerix.MultilabGlobal.Service.DataEngine;
-    using Cynerix.MultilabGlobal.Service.General.Configuration;
     using Cynerix.MultilabGlobal.Service.General.Place;
     using System;
     using System.Collections.Generic;

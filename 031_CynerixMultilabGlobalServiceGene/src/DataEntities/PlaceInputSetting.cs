@@ -149,8 +149,8 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
         public void BeginEdit(SerializableDictionary<int, UsedParameter> parameters)
         {
             base.BeginEdit();
-            parameters[(int)ParameterId.HeatNumberMode].BeginEdit();
-            HeatNumberMode = parameters[(int)ParameterId.HeatNumberMode].ParamIntegerValue.Value;
+            parameters[(int)Utils.ParameterName.HeatNumberMode].BeginEdit();
+            HeatNumberMode = parameters[(int)Utils.ParameterName.HeatNumberMode].ParamIntegerValue.Value;
         }
 
         /// <summary>
@@ -160,8 +160,8 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
         public void EndEdit(SerializableDictionary<int, UsedParameter> parameters)
         {
             base.EndEdit();
-            parameters[(int)ParameterId.HeatNumberMode].ParamIntegerValue = HeatNumberMode;
-            parameters[(int)ParameterId.HeatNumberMode].EndEdit();
+            parameters[(int)Utils.ParameterName.HeatNumberMode].ParamIntegerValue = HeatNumberMode;
+            parameters[(int)Utils.ParameterName.HeatNumberMode].EndEdit();
         }
 
         /// <summary>
@@ -170,7 +170,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
         public void CancelEdit(SerializableDictionary<int, UsedParameter> parameters)
         {
             base.CancelEdit();
-            parameters[(int)ParameterId.HeatNumberMode].CancelEdit();
+            parameters[(int)Utils.ParameterName.HeatNumberMode].CancelEdit();
         }
 
         #endregion

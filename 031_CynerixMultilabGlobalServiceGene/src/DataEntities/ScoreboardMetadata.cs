@@ -154,7 +154,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
                     }
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 // Rethrowing with throw ex resets the exception's stack trace to this line.
                 throw ex;

@@ -366,7 +366,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
         /// <summary>
         /// Must lie between 1 and 256.
         /// </summary>
-        [IsInRange(1, 256, Level2Type.DecimalDecimal, false)]
+        [IsInRange(1, 256)]
         public int SendDBNr
         {
             get { return _sendDBNr; }
@@ -380,7 +380,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
         /// <summary>
         /// Must lie between 1 and 256, the same as SendDBNr.
         /// </summary>
-        [IsInRange(1, 256, Level2Type.DecimalDecimal, false)]
+        [IsInRange(1, 256)]
         public int RemoteDBNr
         {
             get { return _remoteDBNr; }

@@ -6,7 +6,6 @@ using Cynerix.MultilabGlobal.Service.DataEngine;
 using System.Data.SqlClient;
 using System.Data;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.DataEngine.EntityHelpers;
 using Cynerix.MultilabGlobal.CustomCollections;
 
 namespace Cynerix.MultilabGlobal.Service.General.DataEntities

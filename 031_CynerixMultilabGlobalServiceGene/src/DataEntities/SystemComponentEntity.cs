@@ -7,7 +7,7 @@ using System.Text;
 using Cynerix.MultilabGlobal.CustomCollections;
 using Cynerix.MultilabGlobal.Service.DataEngine;
 using Cynerix.MultilabGlobal.Service.General.Enums;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.General.DataEntities
 {
@@ -64,7 +64,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
                 // see the table half-emptied.
                 ex.Commit();
             }
-            catch (Exception ex1)
+            catch (System.Exception ex1)
             {
                 MlgLogger.Instance.WriteLogEntryAssync(ex1, " SaveCurrentList(List<SystemComponentEntity> components) ", TraceEventType.Error, PriorityFilter.LicenseService);
                 ex.Rollback();

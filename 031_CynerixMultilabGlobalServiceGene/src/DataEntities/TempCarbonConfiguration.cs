@@ -1,8 +1,6 @@
 using Cynerix.MultilabGlobal.CustomCollections;
 using Cynerix.MultilabGlobal.Service.General.DataEntities.Base;
-using Cynerix.MultilabGlobal.Service.General.DataEntities.Py;
 using Cynerix.MultilabGlobal.Service.General.DataEntities.Validation.Attributes;
-using Cynerix.MultilabGlobal.Service.General.Helpers;
 using System.Drawing;
 using System.Linq.Expressions;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Cynerix.MultilabGlobal.CustomCollections;
 using Cynerix.MultilabGlobal.Service.DataEngine;
 using Cynerix.MultilabGlobal.Service.General.MultiLanguage;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using System.Text;
 
 namespace Cynerix.MultilabGlobal.Service.General.DataEntities

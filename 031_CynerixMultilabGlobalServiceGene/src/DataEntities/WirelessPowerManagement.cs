@@ -213,8 +213,8 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
             MotionDetectionTimeDefault = 1;
             ThresholdWidthDefault = 3;
             EnsonicBatteryFullThreshold = 3100;
-            UltrasonicGainPlace1 = UsGain.Gain255;
-            UltrasonicGainPlace2 = UsGain.Gain255;
+            UltrasonicGainPlace1 = UsGain.AutoGain;
+            UltrasonicGainPlace2 = UsGain.AutoGain;
         }
 
         /// <summary>

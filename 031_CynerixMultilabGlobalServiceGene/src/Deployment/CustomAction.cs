@@ -7,7 +7,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Deployment
 	using System.Configuration.Install;
     using System.Diagnostics;
 
-    using Cynerix.MultilabGlobal.Service.Logging;
+    using Cynerix.iM2.Logging;
 
     /// <remarks />
     public class CustomAction : Component

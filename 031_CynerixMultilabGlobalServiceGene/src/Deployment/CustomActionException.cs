@@ -28,7 +28,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Deployment
         }
 
         // Constructor which takes a message and inner exception.
-        public CustomActionException(string message, Exception inner) :
+        public CustomActionException(string message, System.Exception inner) :
             base(message, inner)
         {
         }

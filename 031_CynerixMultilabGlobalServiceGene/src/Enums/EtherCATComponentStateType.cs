@@ -6,6 +6,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Enums
     /// </summary>
     public enum EtherCATComponentStateType
     {
+        EC_COMPONENT_STATE_UNDEFINED = 0x00,
         SLAVE_INIT_STATE = 0x01,
         SLAVE_PREOP_STATE = 0x02,
         SLAVE_BOOT_STATE = 0x03,

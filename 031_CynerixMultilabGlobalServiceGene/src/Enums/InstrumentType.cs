@@ -11,5 +11,6 @@ namespace Cynerix.MultilabGlobal.Service.General.Enums
         Unknown = 0,
         Sensorlab = 1,
         SensorlabSteel = 2,
+        MCI = 3,
     }
 }

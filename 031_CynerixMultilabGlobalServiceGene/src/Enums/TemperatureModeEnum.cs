@@ -9,6 +9,8 @@ namespace Cynerix.MultilabGlobal.Service.General.Enums
     public enum TemperatureModeEnum
     {
         Celsius = 1,
-        Fahrenheit = 2
+        Fahrenheit = 2,
+        APPLICATION = 3,
+        CUSTOM = 4
     }
 }

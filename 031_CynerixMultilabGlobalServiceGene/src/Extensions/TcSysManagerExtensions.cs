@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 using TCatSysManagerTypeLib;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Service.General.Extensions;
 
 namespace Cynerix.MultilabGlobal.Service.General.Extensions

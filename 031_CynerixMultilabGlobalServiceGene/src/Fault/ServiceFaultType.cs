@@ -29,6 +29,14 @@ namespace Cynerix.MultilabGlobal.Service.General.Fault
 
         UnsuportedModule,
 
-        DispatchCustomerInfoChangedFailure
+        DispatchCustomerInfoChangedFailure,
+
+        Recoverable,
+
+        Unrecoverable,
+
+        BeckhoffError,
+
+        Occupied
     }
 }

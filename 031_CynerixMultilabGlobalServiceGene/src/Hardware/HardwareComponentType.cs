@@ -166,6 +166,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Hardware
 		/// <summary>
 		/// Represents the Twincat Modbus TCP Server service component.
 		/// </summary>
-		TwincatModbusTcpServer = 10008
+		TwincatModbusTcpServer = 10008,
+		ThermoStirrer = 10009
 	}
 }

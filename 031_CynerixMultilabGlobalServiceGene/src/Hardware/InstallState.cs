@@ -21,6 +21,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Hardware
 		/// <summary>
 		/// The instrument is installed and configured.
 		/// </summary>
-		Installed
+		Installed,
+		IncorrectlyInstalled
 	}
 }

@@ -46,6 +46,9 @@ namespace Cynerix.MultilabGlobal.Service.General.Hardware
 		/// <summary>
 		/// The configuration file is corrupted.
 		/// </summary>
-		CorruptedConfigurationFile = 7
+		CorruptedConfigurationFile = 7,
+		Warning = 8,
+		RestartRequired = 9,
+		NotSupported = 10
 	}
 }

@@ -3,7 +3,7 @@ using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Fault;
 using Cynerix.MultilabGlobal.Service.General.Instrument.State;
 using Cynerix.MultilabGlobal.Service.General.Place;
-using Cynerix.MultilabGlobal.Service.General.Utils.PlaceFirmwareVersions;
+using static Cynerix.MultilabGlobal.Service.General.Utils.PlaceFirmwareVersions;
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;

@@ -11,7 +11,6 @@ using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling;
 using Cynerix.MultilabGlobal.Service.General.Fault;
-using Cynerix.MultilabGlobal.Service.General.Global;
 using Cynerix.MultilabGlobal.Service.General.Hardware;
 using Cynerix.MultilabGlobal.Service.General.HeatNumber;
 using Cynerix.MultilabGlobal.Service.General.ImportExportDatabase;

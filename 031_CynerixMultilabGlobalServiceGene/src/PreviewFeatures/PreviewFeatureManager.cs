@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Cynerix.MultilabGlobal.Service.General.PreviewFeatures.Serialization;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Newtonsoft.Json;
 
 namespace Cynerix.MultilabGlobal.Service.General.PreviewFeatures
@@ -100,7 +100,7 @@ namespace Cynerix.MultilabGlobal.Service.General.PreviewFeatures
                 // with defaults for all features.
                 fileStoredFeatures = JsonConvert.DeserializeObject<StoredPreviewFeatures>(File.ReadAllText(Store));
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 // A corrupt file is only logged, not rewritten; it is replaced on the next Save
                 // that changes a value.

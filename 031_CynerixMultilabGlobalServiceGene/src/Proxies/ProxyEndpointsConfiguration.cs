@@ -55,7 +55,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Proxies
                 {
                     StartInfo =
                     {
-                        FileName = Application.ExecutablePath,
+                        FileName = System.Windows.Forms.Application.ExecutablePath,
                         Arguments = "--target " + _cachedHostname
                     }
                 };
@@ -113,7 +113,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Proxies
         private static string GetWcfServiceAddress(ServiceName serviceName)
         {
             //client endpoints shall be included within the client configuration, not in the main MlgService config
-            return GetWcfServiceAddress(Application.ExecutablePath.Replace("EXE", "exe") + ".config", serviceName);
+            return GetWcfServiceAddress(System.Windows.Forms.Application.ExecutablePath.Replace("EXE", "exe") + ".config", serviceName);
         }
 
         private static string GetWcfServiceAddress(string configFile, ServiceName serviceName)

@@ -6,7 +6,7 @@ using System.Data.SqlClient;
 using System.Xml.Serialization;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.DataEngine;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.CustomCollections;
 using Cynerix.MultilabGlobal.Service.General.State;
 using System.Runtime.Serialization;

@@ -41,6 +41,8 @@ namespace Cynerix.MultilabGlobal.Service.General.Result
         #endregion
 
         #region Properties
+        public Cynerix.MultilabGlobal.Service.General.Place.Places Place { get; set; }
+
         public long Timestamp
         {
             get { return _timestamp; }

@@ -13,5 +13,6 @@ namespace Cynerix.MultilabGlobal.Service.General.Result
       QualityTwo,
       QualityThree,
       QualityFour,
+      Error,
   }
 }

@@ -7,6 +7,7 @@ namespace Cynerix.MultilabGlobal.Service.General.State
   {
     On,
     Off,
-    UnChanged
+    UnChanged,
+    Blinking
   }
 }

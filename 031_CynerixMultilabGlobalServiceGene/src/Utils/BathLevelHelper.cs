@@ -1,3 +1,4 @@
+using Cynerix.iM2.General.Utils;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using System.Collections.Generic;
 

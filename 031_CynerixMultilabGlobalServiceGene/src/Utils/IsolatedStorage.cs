@@ -76,8 +76,8 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
           objToString = obj.ToString();
         });
 
-        Logging.MlgLogger.Instance.WriteLogEntryAssync(excep, "failure serializing object: " + objToString,
-            System.Diagnostics.TraceEventType.Error, Logging.PriorityFilter.IsaChemGeneral);
+        Cynerix.iM2.Logging.MlgLogger.Instance.WriteLogEntryAssync(excep, "failure serializing object: " + objToString,
+            System.Diagnostics.TraceEventType.Error, Cynerix.iM2.Logging.PriorityFilter.IsaChemGeneral);
 
         // The original exception is kept as the inner exception after it has been logged.
         throw new Exception("IsolatedStorage SerializeObject failed", excep);

@@ -407,6 +407,19 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
 
     //Task 9891-#-v1.6
     QuiKTapEmfStopThreshold=286,
+
+    /// <summary>
+    /// Read by the measurement applications with no id of their own in the settings database;
+    /// numbered from 1000 so they stay clear of the database ids.
+    /// </summary>
+    SCConfAppEnableSecondaryChannelMinMax = 1000,
+    SCConfAppBathLevelEmfLoggingTime = 1001,
+    DefaultApplicationType = 1002,
+    PeriodBeforeProbeWithdrawalWarningIndicatorInSec = 1003,
+    PeriodBeforeHornInSec = 1004,
+    DurationOfRedLampInSeconds = 1005,
+    SlacApplicationEvalDelayTime = 1006,
+    ShortCircuitMaximumVoltage = 1007,
   }
 
 }

@@ -1,7 +1,7 @@
+using Cynerix.iM2.General.Utils;
 using Cynerix.MultilabGlobal.CustomCollections;
 using Cynerix.MultilabGlobal.Service.DataEngine;
-using Cynerix.MultilabGlobal.Service.Logging;
-using Cynerix.MultilabGlobal.Service.General.Calibration;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Exception;
 using Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling;

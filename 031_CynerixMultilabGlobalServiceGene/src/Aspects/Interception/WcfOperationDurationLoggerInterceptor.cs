@@ -9,7 +9,7 @@ using System.ServiceModel;
 using System.Reflection;
 
 using Cynerix.MultilabGlobal.CustomCollections;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using System.Globalization;
 
 namespace Cynerix.MultilabGlobal.Service.General.Aspects.Interception

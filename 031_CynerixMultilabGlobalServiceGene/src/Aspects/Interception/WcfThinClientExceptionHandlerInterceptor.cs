@@ -34,7 +34,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Aspects.Interception
             }
         }
 
-        private void HandleException(MethodBase method, Exception exception)
+        private void HandleException(MethodBase method, System.Exception exception)
         {
             bool interruptExecution = true;
             string message = null;

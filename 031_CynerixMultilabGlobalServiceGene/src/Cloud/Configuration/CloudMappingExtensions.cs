@@ -3,6 +3,8 @@ using Cynerix.MultilabGlobal.Service.General.DataEntities;
 
 namespace Cynerix.MultilabGlobal.Service.General.Cloud.Configuration
 {
+    using Channel = Cynerix.MultilabGlobal.Service.General.DataEntities.Channel;
+
     public static class CloudMappingExtensions
     {
         public static CloudChannelMapping GetMapping(this ICloudMeasurementTypeMapping mapping, Channel channel)

@@ -1,6 +1,7 @@
 namespace Cynerix.MultilabGlobal.Service.General.Deployment.CustomActions
 {
     using System;
+    using Cynerix.iM2.General.Utils;
     using System.Collections;
     using System.Collections.Generic;
     using System.Configuration.Install;

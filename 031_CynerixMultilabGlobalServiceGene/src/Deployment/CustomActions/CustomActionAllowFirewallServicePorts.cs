@@ -1,3 +1,4 @@
+using Cynerix.iM2.General.Utils;
 using Cynerix.MultilabGlobal.Service.General.Deployment.CustomActions.Base;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using System;

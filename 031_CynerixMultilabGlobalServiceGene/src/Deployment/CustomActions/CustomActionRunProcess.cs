@@ -93,7 +93,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Deployment.CustomActions
 
                 Log("Process running ..");
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {               
                 // The user sees a warning box, and the exception is rethrown so the caller still
                 // sees the failure.
@@ -116,11 +116,11 @@ namespace Cynerix.MultilabGlobal.Service.General.Deployment.CustomActions
                 // checks every 500 ms.
                 while (!process.HasExited)
                 {
-                    Application.DoEvents();
+                    System.Windows.Forms.Application.DoEvents();
                     Thread.Sleep(500);
                 }
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 PromptWarning(string.Format("Failed to monitor {0}. Custom action aborted.\r\n\r\nDetails:\r\nPath = {1}\r\nCommandline = {2}\r\nFailure = {3} [{4}]",
                     Path.GetFileName(ProcessPath),

@@ -11,7 +11,7 @@ using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Result;
 using Cynerix.MultilabGlobal.Service.General.Sample;
 using Cynerix.MultilabGlobal.Service.General.Utils.Xml.Model;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.General.Utils.Xml
 {
@@ -35,7 +35,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils.Xml
                     // All() is true for an empty sequence, so a lance channel with no
                     // lance-position samples is also skipped, as is one where no sample reached
                     // the Ok state.
-                    if (lancePositionSampleValues.All(s => s.State != LancePositionSampleValue.LancePositionState.Ok))
+                    if (lancePositionSampleValues.All(s => s.State != State.LancePositionState.IsValid))
                     {
                         // Lance was not positioned correctly. Don't export.
                         continue;
@@ -177,7 +177,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils.Xml
                     }
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 MlgLogger.Instance.WriteLogEntryAssync(ex, "Unable to save diagnostic measurement data",
                                                        CategorySource.SystemAdministration, TraceEventType.Error, PriorityFilter.Administration);

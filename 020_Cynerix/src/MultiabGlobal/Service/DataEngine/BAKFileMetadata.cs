@@ -1,6 +1,6 @@
 using System;
 
-namespace Cynerix.MultiabGlobal.Service.DataEngine
+namespace Cynerix.MultilabGlobal.Service.DataEngine
 {
     public class BakFileMetadata
     {

@@ -8,7 +8,7 @@ using System.Text;
 
 using Cynerix.MultilabGlobal.CustomCollections;
 using Cynerix.MultilabGlobal.Service.DataEngine.Map;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.DataEngine
 {
@@ -457,6 +457,19 @@ namespace Cynerix.MultilabGlobal.Service.DataEngine
     }
 
     /// <summary>
+    /// Like the overload taking the key property's name, with the key taken from each mapped row.
+    /// </summary>
+    public SerializableDictionary<K, V> ExecuteSelect<K, V>(string command, Func<V, K> keySelector, SerializableDictionary<string, object> parameters = null)
+    {
+      SerializableDictionary<K, V> result = new SerializableDictionary<K, V>();
+      foreach (V row in ExecuteSelect<V>(command, parameters))
+      {
+        result.Add(keySelector(row), row);
+      }
+      return result;
+    }
+
+    /// <summary>
     /// Execute the provided command
     /// </summary>
     /// <param name="command"></param>
@@ -624,7 +637,7 @@ namespace Cynerix.MultilabGlobal.Service.DataEngine
     /// <param name="parameters"></param>
     /// <param name="conn"></param>
     /// <param name="transaction"></param>
-    public object ExecuteScalar(string command, SerializableDictionary<string, object> parameters, SqlConnection conn, SqlTransaction transaction)
+    public object ExecuteScalar(string command, SerializableDictionary<string, object> parameters, SqlConnection conn, SqlTransaction transaction = null)
     {
       try
       {

@@ -57,7 +57,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Cloud.Configuration.Mapping
             // The ticks are taken as local time and shifted to UTC, so the result depends on the
             // machine's time zone.
             var timestamp = new DateTime(timestampLong).ToUniversalTime();
-            var valueType = ValueDataType.DateTime;
+            var valueType = ValueDataType.Timestamp;
 
             // A timestamp carries no unit and no decimals.
             return new ConverterOutputModel(timestamp, null, null, valueType);

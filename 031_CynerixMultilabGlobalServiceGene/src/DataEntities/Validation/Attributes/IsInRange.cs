@@ -64,7 +64,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities.Validation.Attribu
         /// Initializes a new instance of the <see cref="IsInRange"/> class.
         /// </summary>
         /// <param name="ranges">Multiple ranges to evaluate.</param>
-        public IsInRange(double[] ranges)
+        public IsInRange(params double[] ranges)
         {          
             // Setup the ranges by pairs.
             Ranges = new List<Tuple<decimal, decimal>>();

@@ -47,7 +47,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities.Validation.Attribu
         /// <param name="fieldResourceKey">The field resource key.</param>
         /// <param name="canExecuteFieldName">Name of the can execute field.</param>
         /// <param name="canExecuteExpectedValue">if set to <c>true</c> [can execute expected value].</param>
-        public IsValidRelation(EquationMethod method, string fieldName, string fieldResourceKey, string canExecuteFieldName, bool canExecuteExpectedValue)
+        public IsValidRelation(EquationMethod method, string fieldName, string fieldResourceKey, string canExecuteFieldName, bool canExecuteExpectedValue = true)
         {
             // FieldResourceKey is stored next to FieldName. Omitting it elsewhere leaves it null.
             this.FieldName = fieldName;

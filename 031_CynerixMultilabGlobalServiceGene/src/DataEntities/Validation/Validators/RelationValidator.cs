@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Cynerix.iM2.Localization;
 using Cynerix.MultilabGlobal.Service.General.DataEntities.Validation.Attributes;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.General.DataEntities.Validation.Validators
 {
@@ -61,9 +61,9 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities.Validation.Validat
                     }
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
-                MlgLogger.Instance.WriteLogEntryAssync(ex, " Validate(Object Value, DataEntityBase instance, IsValidRelation att) ", System.Diagnostics.TraceEventType.Error, Cynerix.MultilabGlobal.Service.Logging.PriorityFilter.DataEntities);
+                MlgLogger.Instance.WriteLogEntryAssync(ex, " Validate(Object Value, DataEntityBase instance, IsValidRelation att) ", System.Diagnostics.TraceEventType.Error, Cynerix.iM2.Logging.PriorityFilter.DataEntities);
                 error = "";
             }
             return error;

@@ -83,7 +83,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Deployment.CustomActions.Base
             {
                 configPath = GetValue<string>(state, PROPERTY_CONFIG_FILE);
             }
-            catch (Exception e)
+            catch (System.Exception e)
             { 
                 /*
                  * old config has no property

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Data;
 using System.Reflection;
 using Cynerix.MultilabGlobal.CustomCollections; 
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 namespace Cynerix.MultilabGlobal.Service.DataEngine.Map
 {
     /// <summary>

@@ -8,7 +8,7 @@ using Cynerix.MultilabGlobal.Service.General.Interface;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Proxies;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.General.Utils.PlaceFirmwareVersions;
+using static Cynerix.MultilabGlobal.Service.General.Utils.PlaceFirmwareVersions;
 
 namespace Cynerix.MultilabGlobal.Wpf.Client.Proxies
 {

@@ -1,0 +1,12 @@
+-- Drops the MLGDB database and the login of the service.
+USE [master]
+GO
+IF DB_ID(N'MLGDB') IS NOT NULL
+BEGIN
+    ALTER DATABASE [MLGDB] SET SINGLE_USER WITH ROLLBACK IMMEDIATE
+    DROP DATABASE [MLGDB]
+END
+GO
+IF SUSER_ID(N'mlgdb_user') IS NOT NULL
+    DROP LOGIN [mlgdb_user]
+GO

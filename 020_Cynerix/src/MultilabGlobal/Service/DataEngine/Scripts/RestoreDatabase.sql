@@ -1,0 +1,10 @@
+-- Puts back the MLGDB that BackupDatabase.sql saved, after a failed update.
+USE [master]
+GO
+IF DB_ID(N'MLGDB') IS NOT NULL
+    ALTER DATABASE [MLGDB] SET SINGLE_USER WITH ROLLBACK IMMEDIATE
+GO
+RESTORE DATABASE [MLGDB] FROM DISK = N'$(InstallFolder)\Backup\MLGDB.bak' WITH REPLACE
+GO
+ALTER DATABASE [MLGDB] SET MULTI_USER
+GO

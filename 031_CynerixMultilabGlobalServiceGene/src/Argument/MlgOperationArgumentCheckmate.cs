@@ -1,0 +1,10 @@
+namespace Cynerix.MultilabGlobal.Service.General.Argument
+{
+    /// <summary>
+    /// The measurement at Place is a checkmate measurement for HeatNumber.
+    /// </summary>
+    public class MlgOperationArgumentCheckmate : MlgOperationArgumentPlaceBase
+    {
+        public string HeatNumber { get; set; }
+    }
+}

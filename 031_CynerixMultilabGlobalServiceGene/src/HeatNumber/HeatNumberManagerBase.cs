@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using System.Linq;
+using Cynerix.MultilabGlobal.Service.General.Place;
+
+namespace Cynerix.MultilabGlobal.Service.General.HeatNumber
+{
+    /// <summary>
+    /// Keeps the next heat number per place; derived managers pass every update on.
+    /// </summary>
+    public abstract class HeatNumberManagerBase
+    {
+        private readonly Dictionary<Places, HeatNumberInfo> _heatNumbers = new Dictionary<Places, HeatNumberInfo>();
+
+        public void UpdateNextHeatNumber(Places place, string heatNumber)
+        {
+            var info = new HeatNumberInfo { Place = place, HeatNumber = heatNumber };
+            lock (_heatNumbers)
+            {
+                _heatNumbers[place] = info;
+            }
+            OnHeatNumberUpdated(info);
+        }
+
+        public List<HeatNumberInfo> GetAllHeatNumbers()
+        {
+            lock (_heatNumbers)
+            {
+                return _heatNumbers.Values.ToList();
+            }
+        }
+
+        protected virtual void OnHeatNumberUpdated(HeatNumberInfo value)
+        {
+        }
+    }
+}
