@@ -14,8 +14,8 @@ using Cynerix.MultilabGlobal.Service.General.Channel;
 using Cynerix.MultilabGlobal.Service.General.Instrument;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Sample;
-using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.General.Utils;
+using Cynerix.iM2.Logging;
 using TwinCAT.Ads;
 
 namespace Cynerix.MultilabGlobal.Ads
@@ -461,7 +461,7 @@ namespace Cynerix.MultilabGlobal.Ads
             foreach (BeckhoffSample sample in beckhoffSampleList.FindAll(b => b.ChannelNumber == 0))
             {
                 Sample s = new Sample() {Timestamp = sample.Timestamp};
-                DdlSampleValue ddlSampleValue = (DdlSampleValue)SampleValue.NewInstance(ChannelType.TemperatureDdl);
+                DdlSampleValue ddlSampleValue = (DdlSampleValue)SampleValue.NewInstance(ChannelType.Ddl);
                 // The DDL value is the voltage divided by 110 and scaled by 1000. For example,
                 // 0.011 V gives 0.1.
                 ddlSampleValue.Value = (sample.Voltage / 110.0) * 1000;
@@ -479,7 +479,7 @@ namespace Cynerix.MultilabGlobal.Ads
                 if (matchingSampleFromChannelOne.Timestamp != 0)
                 {
 
-                    DdlSampleValue ddlCompanion = (DdlSampleValue)SampleValue.NewInstance(ChannelType.TemperatureDdl);
+                    DdlSampleValue ddlCompanion = (DdlSampleValue)SampleValue.NewInstance(ChannelType.Ddl);
                     ddlCompanion.Value = matchingSampleFromChannelOne.Voltage;
                     ddlCompanion.Voltage = matchingSampleFromChannelOne.Voltage;
                     ddlCompanion.VoltageValue = matchingSampleFromChannelOne.Voltage;
@@ -691,7 +691,7 @@ namespace Cynerix.MultilabGlobal.Ads
             return reader.ReadPlcString(length);
         }
 
-        public static object ReadAny(int portNumber, long indexGroup, long offset, Type type, int[] args)
+        public static object ReadAny(int portNumber, long indexGroup, long offset, Type type, params int[] args)
         {
             return GetBeckhoffClientChannel(portNumber).ReadAny(indexGroup, offset, type, args);
         }
@@ -731,7 +731,7 @@ namespace Cynerix.MultilabGlobal.Ads
             GetBeckhoffClientChannel(portNumber).WriteAny(indexGroup, offset, value);
         }
 
-        public static void WriteAny(int portNumber, String variableName, string value, int[] characters)
+        public static void WriteAny(int portNumber, String variableName, string value, params int[] characters)
         {
             Int32 variableHandle = CreateVariableHandle(portNumber, variableName);
             GetBeckhoffClientChannel(portNumber).WriteAny(variableHandle, value, characters);
@@ -885,7 +885,7 @@ namespace Cynerix.MultilabGlobal.Ads
             {
                 using (var reader = new AdsBinaryReader(stream))
                 {
-                    MlgLogger.Instance.WriteLogEntryAssync($"Creating variable handle on port ${plcPort} for variable ${variableName}", CategorySource.Beckhoff, TraceEventType.Information, PriorityFilter.Diagnostics);
+                    MlgLogger.Instance.WriteLogEntryAssync($"Creating variable handle on port {plcPort} for variable {variableName}", CategorySource.Beckhoff, TraceEventType.Information, PriorityFilter.Diagnostics);
                     var variableHandle = CreateVariableHandle(plcPort, variableName);
                     ClientFactory.Instance.RetrieveClient(plcPort).Read(variableHandle, stream);
                     stream.Position = 0;

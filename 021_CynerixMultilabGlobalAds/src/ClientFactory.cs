@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Cynerix.MultilabGlobal.CustomCollections;
-using Cynerix.MultilabGlobal.Service.General.Utils;
+using Cynerix.iM2.General.Utils;
 using TwinCAT;
 using TwinCAT.Ads;
 

@@ -1,4 +1,4 @@
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -29,6 +29,8 @@ namespace Cynerix.MultilabGlobal.Ads
         /// </summary>
         public string UpdateModule(int AdsPort, int indexGroup)
         {
+            // Reset so a reused instance does not return at once after an earlier run.
+            _isFinished = false;
             FirmwareUpdateLib.FirmwareUpdater updater = new FirmwareUpdateLib.FirmwareUpdater(AdsPort, true);
             updater.MinBatteryLevel = 20;
             updater.MinRSSI = 20;

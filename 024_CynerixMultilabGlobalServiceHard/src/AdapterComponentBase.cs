@@ -3,10 +3,10 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
-using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Hardware;
+using HardwareComponent = Cynerix.MultilabGlobal.Service.General.Hardware.HardwareComponent;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.Hardware.Components {
 	
@@ -34,17 +34,17 @@ namespace Cynerix.MultilabGlobal.Service.Hardware.Components {
 		}
 
 		protected override InstallState GetInstallState() {
-			return Adapter.HasValue ? InstallState.Ok : InstallState.NotFound;
+			return Adapter.HasValue ? InstallState.Installed : InstallState.NotInstalled;
 		}
 
 		protected override OperationalState GetOperationalState() {
 			// Read once so every check below works on the same snapshot.
 			var adapter = Adapter;
-			if (!adapter.HasValue) return OperationalState.Ko;
-			if (adapter.Value.AdminState != "Enabled") return OperationalState.Ko;
+			if (!adapter.HasValue) return OperationalState.NotOperational;
+			if (adapter.Value.AdminState != "Enabled") return OperationalState.NotOperational;
 			// Without the TwinCAT system file the driver cannot be judged, so the state is left
 			// undefined.
-			if(!File.Exists(PATH_SYSTEM_PROPERTIES)) return OperationalState.Undefined;
+			if(!File.Exists(PATH_SYSTEM_PROPERTIES)) return OperationalState.Unspecified;
 			try {
 				var xml = new XmlDocument();
   			xml.Load(PATH_SYSTEM_PROPERTIES);
@@ -56,10 +56,10 @@ namespace Cynerix.MultilabGlobal.Service.Hardware.Components {
   			bool result = false;
   			// Text that does not parse as a boolean leaves false and yields Warning.
   			Boolean.TryParse (state, out result);
-  			return result ? OperationalState.Ok : OperationalState.Warning;
+  			return result ? OperationalState.Operational : OperationalState.Warning;
 			} catch(Exception ex) {
 				MlgLogger.Instance.WriteLogEntryAssync(ex, "failure checking operationability of " + LanAdapterName, System.Diagnostics.TraceEventType.Warning, PriorityFilter.Logfile | PriorityFilter.Error);
-				return OperationalState.Failure;
+				return OperationalState.NotOperational;
 			}
 		}
 

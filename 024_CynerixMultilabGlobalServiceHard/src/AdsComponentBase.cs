@@ -1,8 +1,9 @@
 using Cynerix.MultilabGlobal.Ads;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Hardware;
-using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using HardwareComponentType = Cynerix.MultilabGlobal.Service.General.Hardware.HardwareComponentType;
+using Cynerix.iM2.General.Utils;
+using Cynerix.iM2.Logging;
 
 using System.Xml;
 using TCatSysManagerTypeLib;
@@ -38,12 +39,12 @@ namespace Cynerix.MultilabGlobal.Service.Hardware.Components {
     /// <returns></returns>
     protected override InstallState GetInstallState() {
       for (int i = 0; i < NumberOfRetries; i++) {
-        if (!IsComponentInState(EtherCATComponentStateType.EC_COMPONENT_STATE_UNDEFINED)) return InstallState.Ok;
+        if (!IsComponentInState(EtherCATComponentStateType.EC_COMPONENT_STATE_UNDEFINED)) return InstallState.Installed;
         // With more than one attempt, waits 5 s after each miss, including the last, so three
         // misses block for 15 s.
         Thread.Sleep(5000 * (NumberOfRetries == 1 ? 0 : 1));
       }
-      return InstallState.NotFound;
+      return InstallState.NotInstalled;
     }
 
     /// <summary>
@@ -57,14 +58,14 @@ namespace Cynerix.MultilabGlobal.Service.Hardware.Components {
   
     protected override OperationalState GetOperationalState() {
       for (int i = 0; i < NumberOfRetries; i++) {
-        if (IsComponentInState(EtherCATComponentStateType.EC_COMPONENT_STATE_OP)) return OperationalState.Ok;
+        if (IsComponentInState(EtherCATComponentStateType.SLAVE_OP_STATE)) return OperationalState.Operational;
         Thread.Sleep(5000 * (NumberOfRetries == 1 ? 0 : 1));
       }
-      return OperationalState.Ko;
+      return OperationalState.NotOperational;
     }
 
     protected override string GetHardwareVersion() {
-      if (InstallState != InstallState.Ok) return string.Empty;
+      if (InstallState != InstallState.Installed) return string.Empty;
       try {
         // Both byte arrays give the same Int32 on either byte order. Any read failure gives an
         // empty version.
@@ -75,7 +76,7 @@ namespace Cynerix.MultilabGlobal.Service.Hardware.Components {
     }
     
     protected override string GetSoftwareVersion() {
-      if (InstallState != InstallState.Ok) return string.Empty;
+      if (InstallState != InstallState.Installed) return string.Empty;
       try {
         return (String)AdsManager.ReadString(_masterNetId, (int)HardwareComponentType, 0xF342, BitConverter.IsLittleEndian ? BitConverter.ToInt32(new byte[] { 0x01, 0x00, 0x0A, 0x10 }, 0) : BitConverter.ToInt32(new byte[] { 0x10, 0x0A, 0x00, 0x01 }, 0), typeof(String), 30);
       } catch {

@@ -1,11 +1,10 @@
-using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Hardware;
 
 namespace Cynerix.MultilabGlobal.Service.Hardware.Components {
 	/// <summary>
 	/// Gets information about the physical ethercat apadapter
 	/// </summary>
-	[HardwareComponentDirective(Type = HardwareComponentType.Ethercat)]
+	[HardwareComponentDirective(Type = HardwareComponentType.EthercatAdapter)]
 	public class EthercatAdapterComponent : AdapterComponentBase {
 		/// <summary>
 		/// Must match the Windows name of the EtherCAT interface exactly, including case.

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Service.General.Hardware;
-using Mlg = Cynerix.MultilabGlobal.Service.Logging;
+using HardwareComponentType = Cynerix.MultilabGlobal.Service.General.Hardware.HardwareComponentType;
+using HardwareTestResults = Cynerix.MultilabGlobal.Service.General.DataEntities.HardwareTestResults;
+using Mlg = Cynerix.iM2.Logging;
 using Data = Cynerix.MultilabGlobal.Service.General.DataEntities;
 using System.Diagnostics;
 
@@ -247,7 +249,7 @@ namespace Cynerix.MultilabGlobal.Service.Hardware.Components
             {
                 // The ExecutionLogger scope covers the refresh, the add to results and the event,
                 // tagged with the component and the calling thread.
-                using (var logger = new Cynerix.MultilabGlobal.Service.Logging.ExecutionLogger(string.Format("Refresh HW Component {0} from thread {1}", component.ToString(), Thread.CurrentThread.ManagedThreadId.ToString()), Mlg.CategorySource.UIApplication))
+                using (var logger = new Cynerix.iM2.Logging.ExecutionLogger(string.Format("Refresh HW Component {0} from thread {1}", component.ToString(), Thread.CurrentThread.ManagedThreadId.ToString()), Mlg.CategorySource.UIApplication))
                 {
                     component.Refresh(settings);
                     results.Components.Add(component.CastToGeneric());

@@ -1,11 +1,10 @@
-using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Hardware;
 
 namespace Cynerix.MultilabGlobal.Service.Hardware.Components {  
 	///<summary>
 	/// Gets information about the physical lan apadapter
 	///</summary>
-	[HardwareComponentDirective(Type = HardwareComponentType.Lan)]
+	[HardwareComponentDirective(Type = HardwareComponentType.LanAdapter)]
 	public class LanAdapterComponent : AdapterComponentBase {
 		/// <summary>
 		/// Must match the Windows name of the LAN interface exactly, including case.

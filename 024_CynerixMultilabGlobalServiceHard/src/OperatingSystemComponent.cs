@@ -1,7 +1,7 @@
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
-using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Hardware;
-using Cynerix.MultilabGlobal.Service.Logging;
+using HardwareComponent = Cynerix.MultilabGlobal.Service.General.Hardware.HardwareComponent;
+using Cynerix.iM2.Logging;
 
 using Microsoft.Win32;
 
@@ -17,7 +17,7 @@ namespace Cynerix.MultilabGlobal.Service.Hardware.Components {
   [HardwareComponentDirective(Type = HardwareComponentType.OperatingSystem)]
   public class OperatingSystemComponent : HardwareComponent {
     protected override InstallState GetInstallState() {
-      return InstallState.Ok;
+      return InstallState.Installed;
     }
 
     protected override OperationalState GetOperationalState() {
@@ -34,7 +34,7 @@ namespace Cynerix.MultilabGlobal.Service.Hardware.Components {
                                                    TraceEventType.Warning,  PriorityFilter.Error | PriorityFilter.Logfile);
 					operational = false;
 			  }
-			  return operational ? OperationalState.Ok : OperationalState.NotConfigured;
+			  return operational ? OperationalState.Operational : OperationalState.NotFinalized;
     	}
       // Here the WMI IsEnabled result decides; a failed query gives Unknown rather than not
       // configured.
@@ -42,7 +42,7 @@ namespace Cynerix.MultilabGlobal.Service.Hardware.Components {
         try {
           using (var cimClass = new ManagementClass("\\\\localhost\\root\\standardcimv2\\embedded:WESL_UserSetting")) {
             ManagementBaseObject outputParameters = cimClass.InvokeMethod("IsEnabled", null, null);
-            return ((bool)outputParameters["Enabled"]) ? OperationalState.Ok : OperationalState.NotConfigured;
+            return ((bool)outputParameters["Enabled"]) ? OperationalState.Operational : OperationalState.NotFinalized;
           }
         }
         catch (Exception ex) {
@@ -50,7 +50,7 @@ namespace Cynerix.MultilabGlobal.Service.Hardware.Components {
                                                    "failure checking operationability of OS Component",
                                                    TraceEventType.Warning,
                                                    PriorityFilter.Error | PriorityFilter.Logfile);
-          return OperationalState.Unknown;
+          return OperationalState.Unspecified;
         }
       }
 			// Any other system is not checked.

@@ -1,7 +1,6 @@
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
-using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Hardware;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 using System;
 using System.Diagnostics;
@@ -26,13 +25,13 @@ namespace Cynerix.MultilabGlobal.Service.Hardware.Components {
         var tcatService = new ServiceController("TwinCAT System Service");
         // Only Running counts as Ok; a missing service throws and is logged as Ko.
         return tcatService.Status == ServiceControllerStatus.Running
-          ? OperationalState.Ok
-          : OperationalState.Ko;
+          ? OperationalState.Operational
+          : OperationalState.NotOperational;
       } catch(Exception ex) {
 				MlgLogger.Instance.WriteLogEntryAssync(ex,
                                                    "failure checking operationability of TwinCAT",
                                                    TraceEventType.Warning,  PriorityFilter.Error | PriorityFilter.Logfile);
-				return OperationalState.Ko;
+				return OperationalState.NotOperational;
       }
     }
 

@@ -5,7 +5,7 @@ using Cynerix.MultilabGlobal.Service.General.Utils;
 using System;
 using System.Linq;
 using System.ServiceProcess;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 
 namespace Cynerix.MultilabGlobal.Service.Hardware.Components {  
@@ -18,9 +18,9 @@ namespace Cynerix.MultilabGlobal.Service.Hardware.Components {
     /// </summary>
     protected override InstallState GetInstallState() {
       if (ProductManager.FindProducts().Any(x => String.Equals(ProductName, x.DisplayName, StringComparison.OrdinalIgnoreCase))) {
-        return InstallState.Ok;
+        return InstallState.Installed;
       }
-      return InstallState.NotFound;
+      return InstallState.NotInstalled;
     }
 
     protected override string GetSoftwareVersion() {

@@ -7,6 +7,7 @@ using System.Xml;
 namespace Cynerix.MultilabGlobal.Service.Hardware.Components
 {
     using Cynerix.MultilabGlobal.Service.General.Enums;
+    using HardwareComponentType = Cynerix.MultilabGlobal.Service.General.Hardware.HardwareComponentType;
 
     /// <summary>
     /// Component to monitor the hardware status of the TwinCat EthernetIp Slave.
@@ -96,7 +97,7 @@ namespace Cynerix.MultilabGlobal.Service.Hardware.Components
             // not in use, so a broken settings object never marks this component as faulty.
             try
             {
-                return settings.CommunicationSettings.ToList().FindAll(c => c.CommunicationType == CommunicationType.EthernetIP && c.IsActive == true).Count > 0;
+                return settings.CommunicationSettings.ToList().FindAll(c => c.CommunicationType == CommunicationType.EthernetIp && c.IsActive == true).Count > 0;
             }
             catch
             {

@@ -82,7 +82,7 @@ namespace Cynerix.MultilabGlobal.Service.Hardware.Components
                 // setting exists. A null anywhere in the chain is caught below and read as not in
                 // use.
                 return settings.BasicInstrumentSetup.PlaceInputSettings.Where(p => p.Value.DataSource.PlaceInputPreset.WiredWireless == Service.General.Place.PlaceType.Wired).Count() > 0
-                    || settings.CommunicationSettings.ToList().FindAll(c => c.CommunicationType == Service.General.Enums.CommunicationType.RS232 && c.IsActive == true).Count > 0;
+                    || settings.CommunicationSettings.ToList().FindAll(c => c.CommunicationType == Service.General.Enums.CommunicationType.Serial && c.IsActive == true).Count > 0;
             }
             catch
             {
@@ -112,7 +112,7 @@ namespace Cynerix.MultilabGlobal.Service.Hardware.Components
                     // through.
                     try
                     {
-                        var serialSettings = settings.CommunicationSettings.ToList().FindAll(c => c.CommunicationType == Service.General.Enums.CommunicationType.RS232 && c.IsActive == true);
+                        var serialSettings = settings.CommunicationSettings.ToList().FindAll(c => c.CommunicationType == Service.General.Enums.CommunicationType.Serial && c.IsActive == true);
                         foreach (var setting in serialSettings)
                         {
                             // A DetailSettings that is not a SerialSetting gives null here; the

@@ -171,7 +171,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
 
         private bool SampleIsValid(Sample sample)
         {
-            if ((sample.Values[ChannelNumber] is General.Sample.TmpSampleValue) && ((General.Sample.TmpSampleValue)sample.Values[ChannelNumber]).State != TmpSampleState.Nan)
+            if ((sample.Values[ChannelNumber] is General.Sample.TmpSampleValue) && ((General.Sample.TmpSampleValue)sample.Values[ChannelNumber]).State != TmpSampleState.Valid)
             {
                 return false;
             }

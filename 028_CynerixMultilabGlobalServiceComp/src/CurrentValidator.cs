@@ -6,7 +6,7 @@ using System.Linq;
 using Cynerix.MultilabGlobal.Service.General.Component;
 using Cynerix.MultilabGlobal.Service.General.Exception;
 using Cynerix.MultilabGlobal.Service.General.Sample;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.Components
 {

@@ -6,7 +6,7 @@ using Cynerix.MultilabGlobal.Service.General.Result;
 using Cynerix.MultilabGlobal.Service.General.Sample;
 using Cynerix.MultilabGlobal.Service.General.State;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.Components
 {
@@ -140,7 +140,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
                            ChannelNumber = ChannelNumber,
                            EndIndex = interpolatedX.Value,
                            BeginIndex = interpolatedX.Value,
-                           Quality = EvaluatedResultQuality.Ok,
+                           Quality = EvaluatedResultQuality.Undefined,
                            EvaluationType = EvaluationType,
                            NumberOfDecimals = NumberOfDecimals,
                            DrawOnGraph = DrawOnGraph,
@@ -231,9 +231,9 @@ namespace Cynerix.MultilabGlobal.Service.Components
                            ChannelNumber = ChannelNumber,
                            EndIndex = -1,
                            BeginIndex = -1,
-                           Quality = EvaluatedResultQuality.Ok,
+                           Quality = EvaluatedResultQuality.Undefined,
                            EvaluationType = EvaluationType,
-                           State = ResultState.NoEvaluation,
+                           State = ResultState.NoCalculation,
                            NumberOfDecimals = NumberOfDecimals,
                            DisplayName = EvaluationType.Description,
                            DisplayPosition = -1

@@ -9,7 +9,7 @@ using Cynerix.MultilabGlobal.Service.General.Exception;
 using Cynerix.MultilabGlobal.Service.General.Result;
 using Cynerix.MultilabGlobal.Service.General.Sample;
 using Cynerix.MultilabGlobal.Service.General.State;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.Components
 {
@@ -76,7 +76,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
         /// </summary>
         protected override void OnDeactivating()
         {
-            if (State == ComponentState.Deactivated)
+            if (State == ComponentState.Inactive)
             {
                 return;
             }
@@ -176,7 +176,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
                                EvaluationType = _evalType,
                                Unit = _unit,
                                NumberOfDecimals = NumberOfDecimals,
-                               State = double.IsNaN(lancePosition) || lancePosition == _lancePositionNotFound || lancePosition == -99998d ? ResultState.NoEvaluation : ResultState.Valid
+                               State = double.IsNaN(lancePosition) || lancePosition == _lancePositionNotFound || lancePosition == -99998d ? ResultState.NoCalculation : ResultState.Valid
                            };
                 Result = eval;
                 Result.DisplayPosition = GetDisplayPosition(Result);
@@ -224,7 +224,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
             _previousLancePosition = null;
             // With ConnectDAQ false, sample handling and deactivation never produce a result. Only
             // GenerateNoCalcEvaluation still reports.
-            _connectedToDaq = General.Utils.ConfigurationFile.readBool("ConnectDAQ", true);
+            _connectedToDaq = Cynerix.iM2.General.Utils.ConfigurationFile.readBool("ConnectDAQ", true);
         }
 
         /// <summary>

@@ -73,9 +73,9 @@ namespace Cynerix.MultilabGlobal.Service.Components
 
         #region Public methods
 
-        public void SendStatus(MeasurementState state, DateTime timestamp, ErrorCode measurementErrorCode = ErrorCode.NoError)
+        public void SendStatus(MeasurementState state, DateTime timestamp, ErrorCode measurementErrorCode = ErrorCode.NO_ERROR)
         {
-            if (_place != Places.PlaceNotPresent)
+            if (_place != Places.Simulation)
             {
                 var argument = new MlgOperationArgumentMeasurement { Place = _place, State = state, Timestamp = DateTime.SpecifyKind(timestamp, DateTimeKind.Utc), MeasurementFinallyErrorCode = measurementErrorCode };
                 MlgClientManager.Instance.Execute(argument);
@@ -85,7 +85,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
         public void SendEvaluatedResult(EvaluatedResult evaluatedResult)
         {
             // A result is forwarded only for channels this propagator owns.
-            if (_place != Places.PlaceNotPresent && _channelNumber.Contains(evaluatedResult.ChannelNumber))
+            if (_place != Places.Simulation && _channelNumber.Contains(evaluatedResult.ChannelNumber))
             {
                 // Error-quality results still reach clients but do not update the evaluation byte
                 // or the status word.
@@ -103,7 +103,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
 
         public void SendCalculatedResult(List<CalculatedResult> calculatedResultList)
         {
-            if (_place != Places.PlaceNotPresent && calculatedResultList.Any())
+            if (_place != Places.Simulation && calculatedResultList.Any())
             {
                 var argument = new MlgOperationArgumentCalculatedResult { Place = _place, CalculatedResultList = calculatedResultList};
                 MlgClientManager.Instance.Execute(argument);
@@ -112,7 +112,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
 
         public void SendTransmissionComplete()
         {
-            if (_place != Places.PlaceNotPresent)
+            if (_place != Places.Simulation)
             {
                 // The status word is updated before the DIO transmission-complete trigger is sent.
                 StatusWord.Instance.SetValue(_place, StatusWord.DataCompleteSection, true);
@@ -128,7 +128,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
 
         public void SendApplicationError(ErrorCode errCode)
         {
-            if (_place != Places.PlaceNotPresent)
+            if (_place != Places.Simulation)
             {
                 var applicationErrorArg = new MlgOperationArgumentApplicationError { Place = _place, Error = errCode };
                 MlgClientManager.Instance.Execute(applicationErrorArg);
@@ -147,7 +147,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
 
         public void SendRedBlinking(OnOffState blinking)
         {
-            if (_place == Places.PlaceNotPresent)
+            if (_place == Places.Simulation)
             {
                 return;
             }
@@ -159,7 +159,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
 
         public DateTime SendLampStateWithTimeStamp(Lamps lamp, OnOffState horn, AutomationDataMode mode, bool waitForCommandToFinish = false)
         {
-            if (_place != Places.PlaceNotPresent)
+            if (_place != Places.Simulation)
             {
                 var args = new MlgOperationArgumentAutomationData
                 {
@@ -190,7 +190,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
 
         public void SendApplicationInfo(ApplicationInfo info)
         {
-            if (_place != Places.PlaceNotPresent)
+            if (_place != Places.Simulation)
             {
                 var argument = new MlgOperationArgumentApplicationInfo { Place = _place, ApplicationInformation = info };
                 MlgClientManager.Instance.Execute(argument);

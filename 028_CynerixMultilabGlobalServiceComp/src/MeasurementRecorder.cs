@@ -8,7 +8,7 @@ using Cynerix.MultilabGlobal.Service.General.Result;
 using Cynerix.MultilabGlobal.Service.General.Sample;
 using Cynerix.MultilabGlobal.Service.General.State;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.Components
 {
@@ -111,7 +111,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
             // High-frequency sub-samples are used only once recording has started and the sample
             // carries some. In every other case the sample itself is stored.
             if (RecordHighFrequencySamplesBathLevelEmf &&
-                _measurementState != MeasurementRecorderState.WaitingForStart &&
+                _measurementState != MeasurementRecorderState.PreBuffering &&
                 sample.Samples != null && sample.Samples.Any())
             {
                 foreach (var sample250Hz in sample.Samples)
@@ -177,7 +177,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
         {
             MlgLogger.Instance.WriteLogEntryAssync($"Measurement recorder StopRecording",
                 CategorySource.Component, TraceEventType.Information, MlgLogger.FilterComponentData);
-            _measurementState = MeasurementRecorderState.Stopped;
+            _measurementState = MeasurementRecorderState.PostBuffering;
         }
 
         public void AddCalculatedResult(CalculatedResult calulatedResult)
@@ -206,7 +206,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
 
             // Evaluations that arrive before the start are held back and replayed in
             // StartRecording.
-            if (_measurementState == MeasurementRecorderState.WaitingForStart)
+            if (_measurementState == MeasurementRecorderState.PreBuffering)
             {
                 _preBufferEvaluations.Add(evaluatedResult);
             }
@@ -246,7 +246,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
 
             switch (_measurementState)
             {
-                case MeasurementRecorderState.WaitingForStart:
+                case MeasurementRecorderState.PreBuffering:
                 {
                     // The pre-buffer acts as a sliding window. Once it is full, the oldest sample
                     // is dropped for each new one. A length of 0 or less keeps nothing.
@@ -263,7 +263,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
                 case MeasurementRecorderState.Recording:
                     AddSample(sample);
                     break;
-                case MeasurementRecorderState.Stopped:
+                case MeasurementRecorderState.PostBuffering:
                 {
                     // After the stop, recording continues for _postBufferLength more samples.
                     // MeasurementEnd is raised only once, on the first sample after that. Later

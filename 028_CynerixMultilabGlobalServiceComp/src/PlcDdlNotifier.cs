@@ -14,7 +14,8 @@ namespace Cynerix.MultilabGlobal.Service.Components
 	using Cynerix.MultilabGlobal.Service.General.Sample;
 	using Cynerix.MultilabGlobal.Service.General.State;
 	using Cynerix.MultilabGlobal.Service.General.Utils;
-	using Cynerix.MultilabGlobal.Service.Logging;
+	using Cynerix.iM2.General.Utils;
+	using Cynerix.iM2.Logging;
 
 	[SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "The suppression of 'AvoidExcessiveClassCoupling' is approved by Core Team leader Alex Doe (2011/10/17).")]
 	public class PlcDdlNotifier : ComponentBase
@@ -231,7 +232,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
 						   EvaluationType = _evalType,
 						   Name = _evalType.Name,
 						   NumberOfDecimals = NumberOfDecimals,
-						   Quality = EvaluatedResultQuality.Valid,
+						   Quality = EvaluatedResultQuality.Undefined,
 						   Timestamp = sample.Timestamp,
 						   Unit = _unit,
 						   Value = _evaluatedValue,
@@ -294,7 +295,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
 				return;
 			}
 
-			this._notifyId = AdsManager.AddDeviceNotification(801, this.NotifierField, 8, TransferMode.OnChange, 4, 0);
+			this._notifyId = AdsManager.AddDeviceNotification(801, this.NotifierField, 8, TransferMode.OnChange, 4, 0, null);
 
 			// The handler reacts only to this instance's own notification handle and only when the
 			// flag reads true.

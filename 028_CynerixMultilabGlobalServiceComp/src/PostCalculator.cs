@@ -6,7 +6,7 @@ using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Result;
 using Cynerix.MultilabGlobal.Service.General.State;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -238,7 +238,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
             foreach (EvaluatedResult evr in _evaluatedResults)
             {
                 // if evaluation is successful, add to expressions
-                if (evr.State == ResultState.Ok)
+                if (evr.State == ResultState.Valid)
                 {
                     // Successful results are keyed by EvaluationTypeId. Values are written with 16
                     // fixed decimals in en-US format, so the evaluator sees "1.5000000000000000"
@@ -308,7 +308,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
             foreach (EvaluatedResult evr in _evaluatedResults)
             {
                 // if evaluation is not successful, hold it for processing from depedent formulas 
-                if (evr.State != ResultState.Ok)
+                if (evr.State != ResultState.Valid)
                 {
                     depResults.Add(evr);
                 }
@@ -327,7 +327,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
                     EvaluationType = f.EvaluationType,
                     Unit = f.Unit,
                     NumberOfDecimals = f.NumberOfDecimals,
-                    State = ResultState.NotCalculated,
+                    State = ResultState.NoCalculation,
                     ErrorString = "No calculation",
                     DisplayName = f.DisplayName,
                     DisplayPosition = GetDisplayPosition(f)
@@ -348,7 +348,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
                     {
                         // Formulas whose family is MeasuredValue are not turned into calculated
                         // results here.
-                        formula = _formulas.FirstOrDefault(item => (item.EvaluationTypeId == id) && (item.EvaluationType.Family != EvaluationFamily.MeasuredValue));
+                        formula = _formulas.FirstOrDefault(item => (item.EvaluationTypeId == id) && (item.EvaluationType.Family != EvaluationFamily.Evaluated));
                     }
 
                     if (formula != null)
@@ -369,17 +369,17 @@ namespace Cynerix.MultilabGlobal.Service.Components
                         // reported as NotExecuted, not as an error.
                         if (typeof(bool).IsInstanceOfType(obj) && (bool)obj == false)
                         {
-                            calc.State = ResultState.NotExecuted;
+                            calc.State = ResultState.ConditionNotSatisfied;
                             calc.ErrorString = "Failed to pass condition";
                         }
                         else if (typeof(ExpressionEvaluator.EvaluationResultCodes).IsInstanceOfType(obj) && (ExpressionEvaluator.EvaluationResultCodes)obj == ExpressionEvaluator.EvaluationResultCodes.FormattingError)
                         {
-                            calc.State = ResultState.ExceptionWhenCalculating;
+                            calc.State = ResultState.Error;
                             calc.ErrorString = "Failed to parse or evaluate the expression";
                         }
                         else if (typeof(ExpressionEvaluator.EvaluationResultCodes).IsInstanceOfType(obj) && (ExpressionEvaluator.EvaluationResultCodes)obj == ExpressionEvaluator.EvaluationResultCodes.ReferenceError)
                         {
-                            calc.State = ResultState.NotExecuted;
+                            calc.State = ResultState.ConditionNotSatisfied;
                             calc.ErrorString = "Reference failure in the expression";
                         }
                         else
@@ -388,11 +388,11 @@ namespace Cynerix.MultilabGlobal.Service.Components
                             {
                                 bool isInstanceOfType = typeof(double).IsInstanceOfType(pair.Value);
                                 calc.Value = isInstanceOfType ? ((double)pair.Value) : Convert.ToDouble(pair.Value);
-                                calc.State = ResultState.Ok;
+                                calc.State = ResultState.Valid;
                             }
                             catch
                             {
-                                calc.State = ResultState.ExceptionWhenCalculating;
+                                calc.State = ResultState.Error;
                                 calc.ErrorString = "Failed mapping the expression result to System.Double";
                             }
                         }
@@ -448,7 +448,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
                 if (CalculationType.Intermediate == calculationType)
                 {
                     var successfullyCalculatedIntermediateResult = calcList
-                        .Where(r => r.State == ResultState.Ok)
+                        .Where(r => r.State == ResultState.Valid)
                         .Where(r => !_alreadyCalculatedExpressions.Contains(r.EvaluationType.EvaluationTypeId))
                         .ToArray();
 

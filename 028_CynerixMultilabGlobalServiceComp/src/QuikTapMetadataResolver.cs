@@ -68,7 +68,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
             result.ChannelNumber = 0;
             result.EndIndex = -1;
             result.BeginIndex = -1;
-            result.Quality = EvaluatedResultQuality.Ok;
+            result.Quality = EvaluatedResultQuality.Undefined;
             result.State = ResultState.Valid;
             result.EvaluationType = evaluationTypeEntity;
             result.NumberOfDecimals = 0;

@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cynerix.MultilabGlobal.Service.General.Exception;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.Components
 {

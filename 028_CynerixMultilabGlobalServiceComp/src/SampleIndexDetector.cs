@@ -8,7 +8,7 @@ using Cynerix.MultilabGlobal.Service.General.Result;
 using Cynerix.MultilabGlobal.Service.General.Sample;
 using Cynerix.MultilabGlobal.Service.General.State;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.Components
 {
@@ -125,15 +125,13 @@ namespace Cynerix.MultilabGlobal.Service.Components
         public double? FindSampleIndexForSampleTimestamp(long timestamp, string resultName)
         {
             MlgLogger.Instance.WriteLogEntryAssync(
-                $"Finding SampleIndex for {resultName} (TS={timestamp})", CategorySource.Algorithm, TraceEventType.Verbose, PriorityFilter.Algorithm,
-                null, null, AdditionalLogInfoTypes.ComponentInstanceNumber, null);
+                $"Finding SampleIndex for {resultName} (TS={timestamp})", CategorySource.Algorithm, TraceEventType.Verbose, PriorityFilter.Algorithm);
 
             var exactMatch = _sampleBuffer.FirstOrDefault(s => s.Timestamp == timestamp);
             if (exactMatch != null)
             {
                 MlgLogger.Instance.WriteLogEntryAssync(
-                    $"Detected {resultName} exact SampleIndex={exactMatch.SampleIndex}|TS={exactMatch.Timestamp} for TimeStamp '{timestamp}'", CategorySource.Algorithm, TraceEventType.Information, PriorityFilter.Algorithm,
-                    null, null, AdditionalLogInfoTypes.ComponentInstanceNumber, null);
+                    $"Detected {resultName} exact SampleIndex={exactMatch.SampleIndex}|TS={exactMatch.Timestamp} for TimeStamp '{timestamp}'", CategorySource.Algorithm, TraceEventType.Information, PriorityFilter.Algorithm);
                 return exactMatch.SampleIndex;
             }
 
@@ -144,8 +142,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
             if (timestamp > maxTimeStamp || timestamp < minTimeStamp)
             {
                 MlgLogger.Instance.WriteLogEntryAssync(
-                    $"Detection failed for {resultName}: '{timestamp}' not within the min '{minTimeStamp}' and max '{maxTimeStamp}'", CategorySource.Algorithm, TraceEventType.Information, PriorityFilter.Algorithm,
-                    null, null, AdditionalLogInfoTypes.ComponentInstanceNumber, loggingClass : string.Empty);
+                    $"Detection failed for {resultName}: '{timestamp}' not within the min '{minTimeStamp}' and max '{maxTimeStamp}'", CategorySource.Algorithm, TraceEventType.Information, PriorityFilter.Algorithm);
                 return null;
             }
 
@@ -166,8 +163,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
             // positions 10 and 11 give 10.5 for 150.
             var value = LinearInterpolation.CalculateY(coordinate1, coordinate2, timestamp);
             MlgLogger.Instance.WriteLogEntryAssync(
-                $"Detected {resultName} interpolated SampleIndex={value} for TimeStamp '{timestamp}'", CategorySource.Algorithm, TraceEventType.Information, PriorityFilter.Algorithm,
-                null, null, AdditionalLogInfoTypes.ComponentInstanceNumber, null);
+                $"Detected {resultName} interpolated SampleIndex={value} for TimeStamp '{timestamp}'", CategorySource.Algorithm, TraceEventType.Information, PriorityFilter.Algorithm);
             return value;
         }
 
@@ -194,7 +190,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
                 BeginIndex = -1,
                 Quality = Quality,
                 EvaluationType = EvaluationType,
-                State = ResultState.EvaluationNotPerformed,
+                State = ResultState.NoCalculation,
                 NumberOfDecimals = NumberOfDecimals,
                 DisplayName = EvaluationType.Description,
                 DisplayPosition = -1

@@ -2,7 +2,7 @@ using Cynerix.MultilabGlobal.Service.General.Component;
 using Cynerix.MultilabGlobal.Service.General.Exception;
 using Cynerix.MultilabGlobal.Service.General.Sample;
 using Cynerix.MultilabGlobal.Service.General.State;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using System;
 
 namespace Cynerix.MultilabGlobal.Service.Components
@@ -59,7 +59,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
                 // the old value is still NaN.
                 if (_numberOfSeconds < value)
                 {
-                    if (_sampleCounter > _totalSamples && this.State == ComponentState.Idle && SampleTimerElapsed != null)
+                    if (_sampleCounter > _totalSamples && this.State == ComponentState.Inactive && SampleTimerElapsed != null)
                     {
                         SampleTimerElapsed();
                     }

@@ -33,7 +33,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
             }
 
             //If the sample is not valid, clear the internal buffer and restart evaluation
-            if (((sample.Values[ChannelNumber]).GetType() == typeof(TmpSampleValue)) && ((TmpSampleValue)sample.Values[ChannelNumber]).State != TmpSampleState.Nan || (!(sample.Values[ChannelNumber].Value >= MinimumValidValue)  || !(sample.Values[ChannelNumber].Value <= MaximumValidValue)))
+            if (((sample.Values[ChannelNumber]).GetType() == typeof(TmpSampleValue)) && ((TmpSampleValue)sample.Values[ChannelNumber]).State != TmpSampleState.Valid || (!(sample.Values[ChannelNumber].Value >= MinimumValidValue)  || !(sample.Values[ChannelNumber].Value <= MaximumValidValue)))
             {
                 // Any invalid or out-of-range sample restarts the window, so a result needs
                 // NumberOfSamplesInWindow consecutive good samples.

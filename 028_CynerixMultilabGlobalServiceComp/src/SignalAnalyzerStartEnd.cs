@@ -27,7 +27,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
 
             // A sample with a non-Ok temporary state clears the window, so a window only holds
             // consecutive valid samples.
-            if (sample.Values[ChannelNumber].GetType() == typeof(TmpSampleValue) && ((TmpSampleValue)sample.Values[ChannelNumber]).State != TmpSampleState.Ok)
+            if (sample.Values[ChannelNumber].GetType() == typeof(TmpSampleValue) && ((TmpSampleValue)sample.Values[ChannelNumber]).State != TmpSampleState.Valid)
             {
                 SamplesBuffer.Clear();
             }

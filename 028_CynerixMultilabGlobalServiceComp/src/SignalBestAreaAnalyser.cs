@@ -2,7 +2,7 @@ using Cynerix.MultilabGlobal.Service.General.Component;
 using Cynerix.MultilabGlobal.Service.General.Result;
 using Cynerix.MultilabGlobal.Service.General.Sample;
 using Cynerix.MultilabGlobal.Service.General.State;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using System;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
@@ -144,7 +144,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
             var result = DoBestAreaWindow();
 
 
-            if (result != null && result.State == General.State.ResultState.VALID)
+            if (result != null && result.State == General.State.ResultState.Valid)
             {
                 MlgLogger.Instance.WriteLogEntryAssync(
                     String.Format(
@@ -191,7 +191,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
         /// <returns></returns>
         private EvaluatedResult DoBestAreaWindow()
         {
-            var result = new EvaluatedResult() { State = General.State.ResultState.FAILURE };
+            var result = new EvaluatedResult() { State = General.State.ResultState.Error };
 
             // Index of the last sample; it is -1 for an empty buffer, which the following check
             // catches before it is used.
@@ -388,7 +388,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
                                             result.EndIndex = plateau.EndsAtIdx;
                                             result.ChannelNumber = this._channel;
                                             result.Quality = (General.Result.EvaluatedResultQuality)plateau.Quality;
-                                            result.State = General.State.ResultState.VALID;
+                                            result.State = General.State.ResultState.Valid;
                                             result.Timestamp = this._samples[plateau.EndsAtIdx].Timestamp;
                                             result.Value = plateau.Value;
                                             result.WindowHeight = this._plateauHeight;
@@ -400,8 +400,8 @@ namespace Cynerix.MultilabGlobal.Service.Components
                                             result.BeginIndex = plateau.BeginsAtIdx;
                                             result.EndIndex = plateau.EndsAtIdx;
                                             result.ChannelNumber = this._channel;
-                                            result.Quality = General.Result.EvaluatedResultQuality.Poor;
-                                            result.State = General.State.ResultState.VALID;
+                                            result.Quality = General.Result.EvaluatedResultQuality.QualityFour;
+                                            result.State = General.State.ResultState.Valid;
                                             result.Timestamp = this._samples[plateau.EndsAtIdx].Timestamp;
                                             result.Value = smoothedSamples[plateau.EndsAtIdx];
                                             result.WindowHeight = this._plateauHeight;

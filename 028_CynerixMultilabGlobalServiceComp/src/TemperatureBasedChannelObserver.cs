@@ -65,7 +65,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
                 // && binds tighter than ||, so a voltage below the minimum counts as open even for
                 // a non-temperature value.
                 if (sample.Values[ChannelNumber] is TmpSampleValue &&
-                    ((TmpSampleValue)sample.Values[ChannelNumber]).State != TmpSampleState.Ok
+                    ((TmpSampleValue)sample.Values[ChannelNumber]).State != TmpSampleState.Valid
                     || sample.Values[ChannelNumber].VoltageValue < this.MinimumValidVoltage)
                 {
                     this._numberOpenSamplesCounter++;

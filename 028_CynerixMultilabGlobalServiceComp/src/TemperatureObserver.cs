@@ -133,7 +133,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
                 BeginIndex = -1,
                 Quality = General.Result.EvaluatedResultQuality.Undefined,
                 EvaluationType = EvaluationType,
-                State = ResultState.FAILURE,
+                State = ResultState.Error,
                 NumberOfDecimals = 1,
                 DisplayName = EvaluationType.Description,
                 DrawOnGraph = false

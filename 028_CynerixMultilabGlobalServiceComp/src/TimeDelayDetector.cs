@@ -176,8 +176,8 @@ namespace Cynerix.MultilabGlobal.Service.Components
 					res.EvaluationType = _evalType;
 					res.Name = _evalType.Name;
 					res.NumberOfDecimals = this.NumberOfDecimals;
-					res.Quality = EvaluatedResultQuality.Unknown;
-					res.State = ResultState.Info;
+					res.Quality = EvaluatedResultQuality.Undefined;
+					res.State = ResultState.Valid;
 					res.Timestamp = sample.Timestamp;
 					res.Unit = _unit;
 					res.Value = diff;
@@ -194,8 +194,8 @@ namespace Cynerix.MultilabGlobal.Service.Components
 					res.EvaluationType = _evalType;
 					res.Name = _evalType.Name;
 					res.NumberOfDecimals = this.NumberOfDecimals;
-					res.Quality = EvaluatedResultQuality.Unknown;
-					res.State = ResultState.NotFound;
+					res.Quality = EvaluatedResultQuality.Undefined;
+					res.State = ResultState.NoCalculation;
 					res.Timestamp = sample.Timestamp;
 					res.Unit = _unit;
 					res.Value = 0;

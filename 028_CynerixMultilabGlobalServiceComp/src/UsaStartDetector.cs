@@ -222,7 +222,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
             // Non-temperature values pass the state check and are rejected only when NaN;
             // temperature values must also report the Ok state.
             return ((sample.Values[_channelNumber].GetType() != typeof(TmpSampleValue))
-              || (((TmpSampleValue)(sample.Values[_channelNumber])).State == TmpSampleState.Ok))
+              || (((TmpSampleValue)(sample.Values[_channelNumber])).State == TmpSampleState.Valid))
                 && (!double.IsNaN(sample.Values[_channelNumber].Value));
         }
 

@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.Linq;
 using Cynerix.MultilabGlobal.Service.Components;
 using Cynerix.MultilabGlobal.Service.DdlApplication.State;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Service.General.Application;
 using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.Component;
@@ -19,21 +19,13 @@ using Cynerix.MultilabGlobal.Service.General.Sample;
 using Cynerix.MultilabGlobal.Service.General.Channel;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging.Interface;
-using Cynerix.MultilabGlobal.Service.General.Extension;
-using Cynerix.MultilabGlobal.Service.General.Command;
-using Cynerix.MultilabGlobal.Service.General.DataEntities.PostCalculator;
-using Cynerix.MultilabGlobal.Clients.Enums;
 using Cynerix.MultilabGlobal.Clients.Classes;
 using Cynerix.MultilabGlobal.CustomCollections;
 using Cynerix.MultilabGlobal.Service.General.State;
 using Cynerix.MultilabGlobal.Service.General.Lamp;
 using Cynerix.MultilabGlobal.Service.DataEngine;
-using Cynerix.MultilabGlobal.Service.UserWarnings.UserWarningBuffer;
 using Cynerix.MultilabGlobal.Service.UserWarnings;
-using Cynerix.MultilabGlobal.Service.UserWarnings.DataEntities;
 using Cynerix.MultilabGlobal.Ads;
-using Cynerix.MultilabGlobal.Service.General.Hardware.Device;
 
 namespace Cynerix.MultilabGlobal.Service.DdlApplication
 {

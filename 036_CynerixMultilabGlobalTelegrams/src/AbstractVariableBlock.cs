@@ -64,7 +64,7 @@ namespace Cynerix.MultilabGlobal.Telegrams
                         // none is OK, the last looked-up value is used, even if it is null or not
                         // OK.
                         toUse = data.GetVar(VariableReferences[idx]);
-                        if (toUse != null && (toUse == null || toUse.State == ResultState.OK)) { break; }
+                        if (toUse != null && (toUse == null || toUse.State == ResultState.Valid)) { break; }
                     }
                 }
                 // The formatter receives the whole result object, or null when there are no

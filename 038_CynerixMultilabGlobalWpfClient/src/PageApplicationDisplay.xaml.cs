@@ -207,20 +207,20 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                 {
                     this._viewModelApplicationDisplay.SaveEditLogic(this.PageDialogResult);
                     // Parameters for the selected place, passed by ref to EndEdit or CancelEdit.
-                    SerializableDictionary<int, Service.General.DataEntities.UsedParameter> parameters = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace];
+                    SerializableDictionary<int, MultilabGlobal.Service.General.DataEntities.UsedParameter> parameters = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace];
 
                     if (this.PageDialogResult)
                     {
                         // The preset id is copied into the place parameters before EndEdit, so
                         // EndEdit receives it in the same dictionary.
-                        if (SettingEditor.CurrentEditedApplicationConfiguration is Service.General.DataEntities.CeloxOxygenConfiguration)
+                        if (SettingEditor.CurrentEditedApplicationConfiguration is MultilabGlobal.Service.General.DataEntities.CeloxOxygenConfiguration)
                         {
-                            SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace][(int)Service.General.DataEntities.DefaultParameters.CELOXOXYGENFORMATID].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.PresetId;
+                            SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace][(int)MultilabGlobal.Service.General.DataEntities.DefaultParameters.CELOXOXYGENFORMATID].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.PresetId;
                         }
 
-                        if (SettingEditor.CurrentEditedApplicationConfiguration is Service.General.DataEntities.TempCarbonConfiguration)
+                        if (SettingEditor.CurrentEditedApplicationConfiguration is MultilabGlobal.Service.General.DataEntities.TempCarbonConfiguration)
                         {
-                            SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace][(int)Service.General.DataEntities.DefaultParameters.CARBONTIMEMODE].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.TempCarbonConfiguration.PresetId;
+                            SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace][(int)MultilabGlobal.Service.General.DataEntities.DefaultParameters.CARBONTIMEMODE].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.TempCarbonConfiguration.PresetId;
                         }
 
                         SettingEditor.CurrentEditedApplicationConfiguration.EndEdit(ref parameters);
@@ -264,18 +264,18 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                 this.ButtonBackOnce_Click(sender, e);
                 if (this.bCanContinue)
                 {
-                    SerializableDictionary<int, Service.General.DataEntities.UsedParameter> parameters = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace];
+                    SerializableDictionary<int, MultilabGlobal.Service.General.DataEntities.UsedParameter> parameters = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace];
 
                     if (this.PageDialogResult)
                     {
-                        if (SettingEditor.CurrentEditedApplicationConfiguration is Service.General.DataEntities.CeloxOxygenConfiguration)
+                        if (SettingEditor.CurrentEditedApplicationConfiguration is MultilabGlobal.Service.General.DataEntities.CeloxOxygenConfiguration)
                         {
-                            SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace][(int)Service.General.DataEntities.DefaultParameters.CELOXOXYGENFORMATID].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.PresetId;
+                            SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace][(int)MultilabGlobal.Service.General.DataEntities.DefaultParameters.CELOXOXYGENFORMATID].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.PresetId;
                         }
 
-                        if (SettingEditor.CurrentEditedApplicationConfiguration is Service.General.DataEntities.TempCarbonConfiguration)
+                        if (SettingEditor.CurrentEditedApplicationConfiguration is MultilabGlobal.Service.General.DataEntities.TempCarbonConfiguration)
                         {
-                            SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace][(int)Service.General.DataEntities.DefaultParameters.CARBONTIMEMODE].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.TempCarbonConfiguration.PresetId;
+                            SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace][(int)MultilabGlobal.Service.General.DataEntities.DefaultParameters.CARBONTIMEMODE].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.TempCarbonConfiguration.PresetId;
                         }
 
                         SettingEditor.CurrentEditedApplicationConfiguration.EndEdit(ref parameters);
@@ -354,13 +354,13 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                 _viewModelApplicationDisplay.Model.OnPropertyChanged("DisplayValue");
             }
 
-            Service.General.DataEntities.DisplayVariableType comboalt = new Service.General.DataEntities.DisplayVariableType();
+            MultilabGlobal.Service.General.DataEntities.DisplayVariableType comboalt = new MultilabGlobal.Service.General.DataEntities.DisplayVariableType();
 
             List<ComboBox> DisplayValuesCombos = new List<ComboBox>() { Combo0, Combo1, Combo2, Combo3, Combo4, Combo5 };
 
             // The selection is read by index, not from the sender, so the order of this list must
             // match the indices passed by the six handlers and the combo columns in the XAML.
-            comboalt = DisplayValuesCombos[DisplayValuesIdx].SelectedItem as Service.General.DataEntities.DisplayVariableType;
+            comboalt = DisplayValuesCombos[DisplayValuesIdx].SelectedItem as MultilabGlobal.Service.General.DataEntities.DisplayVariableType;
 
             // A null selection or an empty slot leaves the list and the other combos untouched.
             if (comboalt != null && this._viewModelApplicationDisplay.ModelApplicationDisplay.DisplayValues[DisplayValuesIdx] != null)

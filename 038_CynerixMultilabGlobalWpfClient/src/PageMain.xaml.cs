@@ -1,3 +1,4 @@
+using Place = Cynerix.MultilabGlobal.Service.General.Place;
 using System;
 using System.Windows;
 using System.Windows.Controls;

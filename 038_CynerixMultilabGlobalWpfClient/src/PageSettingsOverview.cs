@@ -1,3 +1,4 @@
+using Place = Cynerix.MultilabGlobal.Service.General.Place;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -12,7 +13,6 @@ using Cynerix.MultilabGlobal.Wpf.Client.View.Base;
 using Cynerix.MultilabGlobal.Wpf.Client.View.Interface;
 using Cynerix.MultilabGlobal.Wpf.Client.View.Mockup;
 using System.Threading;
-using Cynerix.MultilabGlobal.Wpf.Client.View.Dialogs;
 using System.Windows.Navigation;
 
 namespace Cynerix.MultilabGlobal.Wpf.Client

@@ -5,16 +5,12 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Cynerix.MultilabGlobal.Service.General.Configurateables;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
-using Cynerix.MultilabGlobal.Service.General.Interfaces;
-using Cynerix.MultilabGlobal.Service.General.Measurement;
 using Cynerix.MultilabGlobal.Service.General.Place;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Enums;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers;
 using Cynerix.MultilabGlobal.Wpf.Client.Converters;
-using Cynerix.MultilabGlobal.Wpf.Client.View.Helpers;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel;
 
 namespace Cynerix.MultilabGlobal.Wpf.Client

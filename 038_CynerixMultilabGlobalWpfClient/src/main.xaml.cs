@@ -1,5 +1,4 @@
 using Cynerix.iM2.Level2;
-using Cynerix.iM2.Level2.WPF.Classes;
 using Cynerix.iM2.Level2.WPF.Controls;
 using Cynerix.iM2.Localization;
 using System;
@@ -24,7 +23,7 @@ using Cynerix.MultilabGlobal.Wpf.Client.Classes;
 using Cynerix.MultilabGlobal.Wpf.Client.Service;
 using Cynerix.MultilabGlobal.Service.General.Hardware;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Wpf.Client.Classes.Wrapper;
 using Cynerix.MultilabGlobal.Service.General.Place;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Cynerix.MultilabGlobal.Service.General.Sample;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using TwinCAT.Ads;
 using Cynerix.MultilabGlobal.Ads.SampleBufferParsers.Converter;
 using System.Diagnostics;
@@ -33,7 +33,7 @@ namespace Cynerix.MultilabGlobal.Ads.SampleBufferParsers
             {
                 using (var reader = new AdsBinaryReader(adsStream))
                 {
-                    MlgLogger.Instance.WriteLogEntryAssync($"Creating variable handle on port ${plcPort} for variable ${variableName}",
+                    MlgLogger.Instance.WriteLogEntryAssync($"Creating variable handle on port {plcPort} for variable {variableName}",
                         CategorySource.Ads, TraceEventType.Information, PriorityFilter.LowestPriority);
                     var variable = AdsManager.CreateVariableHandle(plcPort, variableName);
                     // Uses the shared client for the port, so the connection is not closed here.

@@ -9,7 +9,7 @@ using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.Client;
 using Cynerix.MultilabGlobal.Service.General.Interface;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Clients.Classes
 {
@@ -402,7 +402,7 @@ namespace Cynerix.MultilabGlobal.Clients.Classes
           }
           catch (Exception e)
           {
-            _clientFailed = false;
+            _clientFailed = true;
             MlgLogger.Instance.WriteLogEntryAssync(e, "Processing arg failed: " + arg.GetType().Name,
                                                   CategorySource.Component, TraceEventType.Error);
 

@@ -1,6 +1,6 @@
 using Cynerix.MultilabGlobal.Clients.Classes.Base;
 using Cynerix.MultilabGlobal.Clients.Interfaces;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using System;
 using System.Diagnostics;
 

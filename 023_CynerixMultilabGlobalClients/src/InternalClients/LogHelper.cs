@@ -1,5 +1,5 @@
 using System.Diagnostics;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Clients.InternalClients
 {

@@ -1,7 +1,7 @@
 using Cynerix.MultilabGlobal.Clients.Classes;
 using Cynerix.MultilabGlobal.Clients.Classes.Base;
 using Cynerix.MultilabGlobal.Service.General.Argument;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;

@@ -1,7 +1,7 @@
 using Cynerix.MultilabGlobal.Ads.EventsArgs;
 using Cynerix.MultilabGlobal.Service.General;
 using Cynerix.MultilabGlobal.Service.General.Argument;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Telegrams.Data;
 using System.Dynamic;
 using System;

@@ -1,7 +1,7 @@
 using System;
 using System.IO.Ports;
 using Cynerix.MultilabGlobal.Service.General.Argument;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Ads;
 using Cynerix.MultilabGlobal.Ads.Enums;
 using Cynerix.MultilabGlobal.Service.General.Enums;

@@ -8,7 +8,6 @@ using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Extensions;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
 using System;
 using System.IO;
 using System.Xml;

@@ -5,7 +5,7 @@ using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Hardware;
 using Cynerix.MultilabGlobal.Service.General.Place;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using System;
 using System.Collections.Generic;
 

@@ -11,7 +11,7 @@ using Cynerix.MultilabGlobal.Service.General.Status;
 using Cynerix.MultilabGlobal.Service.General.State;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.MultilabGlobal.Service.General.DigitalInputVariables;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -7,7 +7,7 @@ using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.MultilabGlobal.Service.General;
 using System.Diagnostics;
-using HIL = Cynerix.MultilabGlobal.Service.Logging;
+using HIL = Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Common;
 

@@ -11,7 +11,7 @@ using Cynerix.MultilabGlobal.Service.General;
 using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.MultilabGlobal.Telegrams.Input;
-using HIL = Cynerix.MultilabGlobal.Service.Logging;
+using HIL = Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Common;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;

@@ -6,7 +6,7 @@ using Cynerix.MultilabGlobal.Clients.Classes.IO;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using System.Diagnostics;
 using Cynerix.MultilabGlobal.Service.General.Argument;
-using HIL = Cynerix.MultilabGlobal.Service.Logging;
+using HIL = Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Common;
 

@@ -20,7 +20,7 @@ using Cynerix.MultilabGlobal.Telegrams.Input;
 using System.Runtime.Remoting.Messaging;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Telegrams;
-using HIL = Cynerix.MultilabGlobal.Service.Logging;
+using HIL = Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Service.General.Common;
 
 namespace Cynerix.MultilabGlobal.Clients.InternalClients

@@ -10,7 +10,7 @@ using Cynerix.MultilabGlobal.Service.General.Module;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Sample;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -15,7 +15,6 @@ using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.iM2.Wireless.Common;
 using Cynerix.MultilabGlobal.Clients.InternalClients.Scoreboards;
 using Cynerix.MultilabGlobal.Service.General;
-using Cynerix.MultilabGlobal.Service.Logging;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using System.IO;
 using System.Reflection;

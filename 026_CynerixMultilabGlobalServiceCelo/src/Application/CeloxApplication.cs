@@ -5,8 +5,6 @@ using System.Dynamic;
 using System.Linq;
 using Cynerix.MultilabGlobal.Clients.Classes;
 using Cynerix.MultilabGlobal.Service.CeloxApplication.Helpers;
-using Cynerix.MultilabGlobal.Service.CeloxApplication.Interfaces;
-using Cynerix.MultilabGlobal.Service.CeloxApplication.Properties;
 using Cynerix.MultilabGlobal.Service.CeloxApplication.State;
 using Cynerix.MultilabGlobal.Service.Components;
 using Cynerix.MultilabGlobal.Service.Components.BathLevelEmf;
@@ -21,25 +19,15 @@ using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Exception;
 using Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling;
-using Cynerix.MultilabGlobal.Service.General.Helper;
-using Cynerix.MultilabGlobal.Service.General.Icons;
 using Cynerix.MultilabGlobal.Service.General.Interface;
 using Cynerix.MultilabGlobal.Service.General.Lamp;
 using Cynerix.MultilabGlobal.Service.General.MultiLanguage;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.PreviewFeatures;
 using Cynerix.MultilabGlobal.Service.General.Result;
-using Cynerix.MultilabGlobal.Service.General.Resources;
-using Cynerix.MultilabGlobal.Service.General.ShortMsg;
 using Cynerix.MultilabGlobal.Service.General.State;
-using Cynerix.MultilabGlobal.Service.General.States;
-using Cynerix.MultilabGlobal.Service.General.Types;
-using Cynerix.MultilabGlobal.Service.General.User;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.General.UserWarnings;
-using Cynerix.MultilabGlobal.Service.Helpers;
-using Cynerix.MultilabGlobal.Service.Instrument.State;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
 {
@@ -48,7 +36,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
     {
         #region constants
         /// <summary>
-        /// These preset-mode values are compared with SCConfAppApplicationPresetMode.
+        /// These preset-mode values are compared with CeloxParameterPresetMode.
         /// </summary>
         internal const int MultiLanceTsoPresetMode = 5;
         internal const int QuikTapPresetMode = 8;
@@ -153,11 +141,11 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
         public CeloxApplication(Cynerix.MultilabGlobal.Service.General.Place.Places place, string heatNumber) : base(place)
         {
             MeasurementData.HeatNumber = heatNumber;
-            MeasurementData.ApplicationDisplayName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.SCConfAppApplicationName);
+            MeasurementData.ApplicationDisplayName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.CeloxApplicationDisplayName);
 
             LogEmfForTempOnlyMeasurements = PreviewFeatureManager.IsFeatureEnabled(Features.LogEmfSignalsDuringTemperatureMeasurements);
 
-            CeloxPresetMode = SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.SCConfAppApplicationPresetMode);
+            CeloxPresetMode = SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.CeloxParameterPresetMode);
 
             //Init celox units
             using (DataManager dm = new DataManager())
@@ -195,15 +183,15 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
               $"Place {Place} InitializeComponents in {this}", CategorySource.Service,
               TraceEventType.Information, PriorityFilter.CeloxApplication);
 
-            DiscardEmfOnTempProbe = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.SCConfAppDiscardEmfDataForTemperatureMeasurement);
+            DiscardEmfOnTempProbe = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.DiscardEmfForTempProbes);
 
             //Create new components and initialize them
             StartDetectorPrimaryChannel = new UsaStartDetector
             {
                 ChannelNumber = 0,
-                MaximumTreshold = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppStartDetectorMaximumTreshold),
-                MinimumTreshold = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppStartDetectorMinimumTreshold),
-                StartDebounce = SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.SCConfAppStartDetectorDebounce),
+                MaximumTreshold = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxTmpMaximumTreshold),
+                MinimumTreshold = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxTmpMinimumTreshold),
+                StartDebounce = SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.CeloxTmpStartDebounce),
                 FireOnEnd = true
             };
             StartDetectorPrimaryChannel.InitializeComponent();
@@ -219,9 +207,9 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             Recorder = new MeasurementRecorder
             {
                 Measurement = MeasurementData,
-                PostBufferSize = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppDataRecorderPostBuffer),
-                PreBufferSize = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppDataRecorderPreBuffer),
-                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfSampleInterval),
+                PostBufferSize = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.PostBufferSize),
+                PreBufferSize = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.PreBufferSize),
+                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval),
                 ChannelNumberToRecord = new List<int> { 0, 1, 2 },//PrimaryChannel, SecondaryChannel, CJC
                 RecordHighFrequencySamplesBathLevelEmf = PreviewFeatureManager.IsFeatureEnabled(Features.BathLevelEmf)
                     && BathLevelEmfEnabled, //Only record EMF for bath level dango on celox if EMF preview feature and bath level emf is True
@@ -229,9 +217,9 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             Recorder.InitializeComponent();
 
             EvaluationType evalPrimaryCanal = SystemConfigurator.Instance.GetParameterValue<EvaluationType>(Place,
-                ParameterName.SCConfAppEvaluationPrimaryChannel);
+                ParameterName.EvalutionType);
             EvaluationType evalSecondaryCanal = SystemConfigurator.Instance.GetParameterValue<EvaluationType>(Place,
-                ParameterName.SCConfAppEvaluationSecondaryChannel);
+                ParameterName.CeloxSecondaryChannelEvaluationType);
             // Calibration overrides both configured evaluation types with BeginEnd. Every analyzer
             // of both channels is then a SignalAnalyzerStartEnd.
             if (QuikTapCalibrationMode)
@@ -285,14 +273,14 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             AdcGainBurnoutConfig primaryAdcGainBurnoutConfig;
             using (DataManager dm = new DataManager())
             {
-                evalType1 = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.SCResultCh1Eval1Type), dm);
-                evalType2 = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.SCResultCh2Eval1Type), dm);
+                evalType1 = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EvaluationNameFirstChannel), dm);
+                evalType2 = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EvaluationNameSecondChannel), dm);
 
-                unitCh1 = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.SCResultCh1Eval1Unit), LanguageEnum.en, dm);
-                unitCh2 = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.SCResultCh2Eval1Unit), LanguageEnum.en, dm);
+                unitCh1 = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EvaluationUnitFirstChannel), LanguageEnum.en, dm);
+                unitCh2 = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EvaluationUnitSecondChannel), LanguageEnum.en, dm);
                 primaryAdcGainBurnoutConfig = SystemConfigurator.Instance.GetAdcGainBurnoutConfigByType(
                     ((ThermoCoupleType)SystemConfigurator.Instance.GetParameterValue<int>(
-                        Place, ParameterName.SCConfAppTemperatureType)).ThermoCoupleTypeToAdcType());
+                        Place, ParameterName.UsedThermocoupleType)).ThermoCoupleTypeToAdcType());
                 // Bath-level delay and sample-index results are in milliseconds, unlike the
                 // class-level UnitSeconds.
                 unitSeconds = Unit.GetUnitByAbbreviation("ms", LanguageEnum.en);
@@ -310,67 +298,67 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
 
             QualityOneSignalAnalyzerPrimaryChannel.ChannelNumber = 0;
             QualityOneSignalAnalyzerPrimaryChannel.EvaluationType = evalType1;
-            QualityOneSignalAnalyzerPrimaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfSampleInterval);
+            QualityOneSignalAnalyzerPrimaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval);
             QualityOneSignalAnalyzerPrimaryChannel.Unit = unitCh1;
-            QualityOneSignalAnalyzerPrimaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppPrimaryQualityOneWindowHeight);
-            QualityOneSignalAnalyzerPrimaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppPrimaryQualityOneWindowDuration);
+            QualityOneSignalAnalyzerPrimaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowHeightFirstChannel);
+            QualityOneSignalAnalyzerPrimaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowLenghtFirstChannel);
             QualityOneSignalAnalyzerPrimaryChannel.EvaluationQuality = EvaluatedResultQuality.Quality1;
             // The primary analyzers accept only values inside the primary start-detector limits.
-            QualityOneSignalAnalyzerPrimaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppStartDetectorMinimumTreshold);
-            QualityOneSignalAnalyzerPrimaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppStartDetectorMaximumTreshold);
+            QualityOneSignalAnalyzerPrimaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxTmpMinimumTreshold);
+            QualityOneSignalAnalyzerPrimaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxTmpMaximumTreshold);
             QualityOneSignalAnalyzerPrimaryChannel.DisplayPositions = _displayPositions;
             QualityOneSignalAnalyzerPrimaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityOneSignalAnalyzerPrimaryChannel.EvaluationType.EvaluationTypeId, Place).NumberOfDecimals;
             QualityOneSignalAnalyzerPrimaryChannel.InitializeComponent();
 
             QualityTwoSignalAnalyzerPrimaryChannel.ChannelNumber = 0;
             QualityTwoSignalAnalyzerPrimaryChannel.EvaluationType = evalType1;
-            QualityTwoSignalAnalyzerPrimaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfSampleInterval);
+            QualityTwoSignalAnalyzerPrimaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval);
             QualityTwoSignalAnalyzerPrimaryChannel.Unit = unitCh1;
-            QualityTwoSignalAnalyzerPrimaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppPrimaryQualityTwoWindowHeight);
-            QualityTwoSignalAnalyzerPrimaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppPrimaryQualityTwoWindowDuration);
+            QualityTwoSignalAnalyzerPrimaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowHeightFirstChannelQualityTwo);
+            QualityTwoSignalAnalyzerPrimaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowLenghtFirstChannelQualityTwo);
             QualityTwoSignalAnalyzerPrimaryChannel.EvaluationQuality = EvaluatedResultQuality.Quality2;
-            QualityTwoSignalAnalyzerPrimaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppStartDetectorMinimumTreshold);
-            QualityTwoSignalAnalyzerPrimaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppStartDetectorMaximumTreshold);
+            QualityTwoSignalAnalyzerPrimaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxTmpMinimumTreshold);
+            QualityTwoSignalAnalyzerPrimaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxTmpMaximumTreshold);
             QualityTwoSignalAnalyzerPrimaryChannel.DisplayPositions = _displayPositions;
             QualityTwoSignalAnalyzerPrimaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityTwoSignalAnalyzerPrimaryChannel.EvaluationType.EvaluationTypeId, Place).NumberOfDecimals;
             QualityTwoSignalAnalyzerPrimaryChannel.InitializeComponent();
 
             QualityThreeSignalAnalyzerPrimaryChannel.ChannelNumber = 0;
             QualityThreeSignalAnalyzerPrimaryChannel.EvaluationType = evalType1;
-            QualityThreeSignalAnalyzerPrimaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfSampleInterval);
+            QualityThreeSignalAnalyzerPrimaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval);
             QualityThreeSignalAnalyzerPrimaryChannel.Unit = unitCh1;
-            QualityThreeSignalAnalyzerPrimaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppPrimaryQualityThreeWindowHeight);
-            QualityThreeSignalAnalyzerPrimaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppPrimaryQualityThreeWindowDuration);
+            QualityThreeSignalAnalyzerPrimaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowHeightFirstChannelQualityThree);
+            QualityThreeSignalAnalyzerPrimaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowLenghtFirstChannelQualityThree);
             QualityThreeSignalAnalyzerPrimaryChannel.EvaluationQuality = EvaluatedResultQuality.Quality3;
-            QualityThreeSignalAnalyzerPrimaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppStartDetectorMinimumTreshold);
-            QualityThreeSignalAnalyzerPrimaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppStartDetectorMaximumTreshold);
+            QualityThreeSignalAnalyzerPrimaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxTmpMinimumTreshold);
+            QualityThreeSignalAnalyzerPrimaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxTmpMaximumTreshold);
             QualityThreeSignalAnalyzerPrimaryChannel.DisplayPositions = _displayPositions;
             QualityThreeSignalAnalyzerPrimaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityThreeSignalAnalyzerPrimaryChannel.EvaluationType.EvaluationTypeId, Place).NumberOfDecimals;
             QualityThreeSignalAnalyzerPrimaryChannel.InitializeComponent();
 
             QualityFourSignalAnalyzerPrimaryChannel.ChannelNumber = 0;
             QualityFourSignalAnalyzerPrimaryChannel.EvaluationType = evalType1;
-            QualityFourSignalAnalyzerPrimaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfSampleInterval);
+            QualityFourSignalAnalyzerPrimaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval);
             QualityFourSignalAnalyzerPrimaryChannel.Unit = unitCh1;
-            QualityFourSignalAnalyzerPrimaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppPrimaryQualityFourWindowHeight);
-            QualityFourSignalAnalyzerPrimaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppPrimaryQualityFourWindowDuration);
+            QualityFourSignalAnalyzerPrimaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowHeightFirstChannelQualityFour);
+            QualityFourSignalAnalyzerPrimaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowLenghtFirstChannelQualityFour);
             QualityFourSignalAnalyzerPrimaryChannel.EvaluationQuality = EvaluatedResultQuality.Quality4;
-            QualityFourSignalAnalyzerPrimaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppStartDetectorMinimumTreshold);
-            QualityFourSignalAnalyzerPrimaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppStartDetectorMaximumTreshold);
+            QualityFourSignalAnalyzerPrimaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxTmpMinimumTreshold);
+            QualityFourSignalAnalyzerPrimaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxTmpMaximumTreshold);
             QualityFourSignalAnalyzerPrimaryChannel.DisplayPositions = _displayPositions;
             QualityFourSignalAnalyzerPrimaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityFourSignalAnalyzerPrimaryChannel.EvaluationType.EvaluationTypeId, Place).NumberOfDecimals;
             QualityFourSignalAnalyzerPrimaryChannel.InitializeComponent();
 
             QualityOneSignalAnalyzerSecondaryChannel.ChannelNumber = 1;
             QualityOneSignalAnalyzerSecondaryChannel.EvaluationType = evalType2;
-            QualityOneSignalAnalyzerSecondaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfSampleInterval);
+            QualityOneSignalAnalyzerSecondaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval);
             QualityOneSignalAnalyzerSecondaryChannel.Unit = unitCh2;
-            QualityOneSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppSecondaryQualityOneWindowHeight);
-            QualityOneSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppSecondaryQualityOneWindowDuration);
+            QualityOneSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowHeightSecondChannel);
+            QualityOneSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowLenghtSecondChannel);
             QualityOneSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.Quality1;
             // The secondary analyzers accept only values inside the secondary thermo limits.
-            QualityOneSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppSecondaryMinimumThermoTreshold);
-            QualityOneSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppSecondaryMaximumThermoTreshold);
+            QualityOneSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxEmfMinimumTreshold);
+            QualityOneSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxEmfMaximumTreshold);
             QualityOneSignalAnalyzerSecondaryChannel.DisplayPositions = _displayPositions;
             QualityOneSignalAnalyzerSecondaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityOneSignalAnalyzerSecondaryChannel.EvaluationType.EvaluationTypeId, Place).NumberOfDecimals;
             // EvaluationDelay exists only on SignalBestAreaAnalyser, so it is set only on that
@@ -378,45 +366,45 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             // Quality1 is ever activated.
             if (QualityOneSignalAnalyzerSecondaryChannel is SignalBestAreaAnalyser)
             {
-                ((SignalBestAreaAnalyser)QualityOneSignalAnalyzerSecondaryChannel).EvaluationDelay = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppEvaluationDelaySecondaryChannel);
+                ((SignalBestAreaAnalyser)QualityOneSignalAnalyzerSecondaryChannel).EvaluationDelay = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EvaluationDelaySecondChannel);
             }
             QualityOneSignalAnalyzerSecondaryChannel.InitializeComponent();
 
             QualityTwoSignalAnalyzerSecondaryChannel.ChannelNumber = 1;
             QualityTwoSignalAnalyzerSecondaryChannel.EvaluationType = evalType2;
-            QualityTwoSignalAnalyzerSecondaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfSampleInterval);
+            QualityTwoSignalAnalyzerSecondaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval);
             QualityTwoSignalAnalyzerSecondaryChannel.Unit = unitCh2;
-            QualityTwoSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppSecondaryQualityTwoWindowHeight);
-            QualityTwoSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppSecondaryQualityTwoWindowDuration);
+            QualityTwoSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowHeightSecondChannelQualityTwo);
+            QualityTwoSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowLenghtSecondChannelQualityTwo);
             QualityTwoSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.Quality2;
-            QualityTwoSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppSecondaryMinimumThermoTreshold);
-            QualityTwoSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppSecondaryMaximumThermoTreshold);
+            QualityTwoSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxEmfMinimumTreshold);
+            QualityTwoSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxEmfMaximumTreshold);
             QualityTwoSignalAnalyzerSecondaryChannel.DisplayPositions = _displayPositions;
             QualityTwoSignalAnalyzerSecondaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityTwoSignalAnalyzerSecondaryChannel.EvaluationType.EvaluationTypeId, Place).NumberOfDecimals;
             QualityTwoSignalAnalyzerSecondaryChannel.InitializeComponent();
 
             QualityThreeSignalAnalyzerSecondaryChannel.ChannelNumber = 1;
             QualityThreeSignalAnalyzerSecondaryChannel.EvaluationType = evalType2;
-            QualityThreeSignalAnalyzerSecondaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfSampleInterval);
+            QualityThreeSignalAnalyzerSecondaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval);
             QualityThreeSignalAnalyzerSecondaryChannel.Unit = unitCh2;
-            QualityThreeSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppSecondaryQualityThreeWindowHeight);
-            QualityThreeSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppSecondaryQualityThreeWindowDuration);
+            QualityThreeSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowHeightSecondChannelQualityThree);
+            QualityThreeSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowLenghtSecondChannelQualityThree);
             QualityThreeSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.Quality3;
-            QualityThreeSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppSecondaryMinimumThermoTreshold);
-            QualityThreeSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppSecondaryMaximumThermoTreshold);
+            QualityThreeSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxEmfMinimumTreshold);
+            QualityThreeSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxEmfMaximumTreshold);
             QualityThreeSignalAnalyzerSecondaryChannel.DisplayPositions = _displayPositions;
             QualityThreeSignalAnalyzerSecondaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityThreeSignalAnalyzerSecondaryChannel.EvaluationType.EvaluationTypeId, Place).NumberOfDecimals;
             QualityThreeSignalAnalyzerSecondaryChannel.InitializeComponent();
 
             QualityFourSignalAnalyzerSecondaryChannel.ChannelNumber = 1;
             QualityFourSignalAnalyzerSecondaryChannel.EvaluationType = evalType2;
-            QualityFourSignalAnalyzerSecondaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfSampleInterval);
+            QualityFourSignalAnalyzerSecondaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval);
             QualityFourSignalAnalyzerSecondaryChannel.Unit = unitCh2;
-            QualityFourSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppSecondaryQualityFourWindowHeight);
-            QualityFourSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppSecondaryQualityFourWindowDuration);
+            QualityFourSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowHeightSecondChannelQualityFour);
+            QualityFourSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowLenghtSecondChannelQualityFour);
             QualityFourSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.Quality4;
-            QualityFourSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppSecondaryMinimumThermoTreshold);
-            QualityFourSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppSecondaryMaximumThermoTreshold);
+            QualityFourSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxEmfMinimumTreshold);
+            QualityFourSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxEmfMaximumTreshold);
             QualityFourSignalAnalyzerSecondaryChannel.DisplayPositions = _displayPositions;
             QualityFourSignalAnalyzerSecondaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityFourSignalAnalyzerSecondaryChannel.EvaluationType.EvaluationTypeId, Place).NumberOfDecimals;
             QualityFourSignalAnalyzerSecondaryChannel.InitializeComponent();
@@ -430,13 +418,13 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             StartDetectorSecondaryChannel = new UsaStartDetector
             {
                 MaximumTreshold = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.SCConfAppEnableSecondaryChannelMinMax)
-                ? SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppSecondaryChannelStartThreshold)
+                ? SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EmfStartThreshold)
                 : Int32.MaxValue - 1,
                 MinimumTreshold = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.SCConfAppEnableSecondaryChannelMinMax)
                 ? Int32.MinValue + 1
-                : SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppSecondaryChannelStartThreshold),
+                : SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EmfStartThreshold),
                 ChannelNumber = 1,
-                StartDebounce = SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.SCConfAppStartDetectorDebounceSecondaryChannel),
+                StartDebounce = SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.CeloxEmfStartDebounce),
                 FireOnEnd = true
             };
             StartDetectorSecondaryChannel.InitializeComponent();
@@ -444,8 +432,8 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             EmfEvaluationDetectorSecondaryChannel = new UsaStartDetector
             {
                 ChannelNumber = 1,
-                MaximumTreshold = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppSecondaryMaximumThermoTreshold),
-                MinimumTreshold = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppSecondaryMinimumThermoTreshold),
+                MaximumTreshold = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxEmfMaximumTreshold),
+                MinimumTreshold = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxEmfMinimumTreshold),
                 StartDebounce = 1
             };
             EmfEvaluationDetectorSecondaryChannel.InitializeComponent();
@@ -453,7 +441,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             Calculator = new PostCalculator
             {
                 Formulas = SystemConfigurator.Instance.GetFormulas(SystemConfigurator.Instance.GetParameterValue
-                <int>(Place, ParameterName.SCConfAppApplicationResultSetId), Place),
+                <int>(Place, ParameterName.CeloxApplicationFormulaId), Place),
                 DisplayPositions = _displayPositions,
                 Place = Place
             };
@@ -461,42 +449,42 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
 
             Indexer = new SampleIndexer
             {
-                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfSampleInterval)
+                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval)
             };
             Indexer.InitializeComponent();
 
             SecondaryChannelWaitTimer = new SampleTimer
             {
                 NumberOfSeconds = SecondaryChannelTime,
-                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfSampleInterval)
+                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval)
             };
             SecondaryChannelWaitTimer.InitializeComponent();
 
             EmfEvaluationTimer = new SampleTimer
             {
-                NumberOfSeconds = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppSecondaryEmfEvaluationTimerExpiredTime),
-                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfSampleInterval)
+                NumberOfSeconds = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EmfSignalEvalutionToDiscardEmfForTempProbes),
+                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval)
             };
             EmfEvaluationTimer.InitializeComponent();
 
             MaxMeasurementTimer = new SampleTimer
             {
                 NumberOfSeconds = MaxTemperatureMeasurementTime,
-                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfSampleInterval)
+                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval)
             };
             MaxMeasurementTimer.InitializeComponent();
 
             SignalAnalyzerFirstChannelDelay = new SampleTimer
             {
-                NumberOfSeconds = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppDelayEvaluationPrimaryChannel),
-                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfSampleInterval)
+                NumberOfSeconds = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EvaluationDelayFirstChannel),
+                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval)
             };
             SignalAnalyzerFirstChannelDelay.InitializeComponent();
 
             SignalAnalyzerSecondChannelDelay = new SampleTimer
             {
-                NumberOfSeconds = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppEvaluationDelaySecondaryChannel),
-                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfSampleInterval)
+                NumberOfSeconds = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EvaluationDelaySecondChannel),
+                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval)
             };
             SignalAnalyzerSecondChannelDelay.InitializeComponent();
 
@@ -506,8 +494,8 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             PrimaryChannelObserver = new VoltageBasedChannelObserver
             {
                 ChannelNumber = 0,
-                DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppStartDetectorBreakDetectionWireBreakTime),
-                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfSampleInterval),
+                DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxFirstChannelObserverDebounce),
+                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval),
                 MaximumValidVoltage = primaryAdcGainBurnoutConfig.MaxValidVoltage,
                 MinimumValidVoltage = primaryAdcGainBurnoutConfig.MinValidVoltage
             };
@@ -532,10 +520,10 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                 PrimaryChannelCheckmateDetector = new CheckmateMeasurementDetector()
                 {
                     ChannelNumber = 0,
-                    CheckmateThreshold = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppCheckmateDetectorCheckmateThreshold),
-                    NumberOfSeconds = SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.SCConfAppCheckmateDetectorNumberOfSeconds),
-                    SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfSampleInterval),
-                    NumberOfSamplesDebounce = SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.SCConfAppStartDetectorDebounce)
+                    CheckmateThreshold = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CheckmateDetectionTempThreshold),
+                    NumberOfSeconds = SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.CheckmateDetectionTimeperiod),
+                    SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval),
+                    NumberOfSamplesDebounce = SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.CeloxTmpStartDebounce)
                 };
             }
             PrimaryChannelCheckmateDetector.InitializeComponent();
@@ -545,13 +533,13 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             {
                 ChannelNumber = 0,
                 EvaluationType = evalType1,
-                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfSampleInterval),
+                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval),
                 Unit = unitCh1,
-                WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfHotMetalMeasurementTimeWindowHeight),
-                WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfHotMetalMeasurementTimeWindowLength),
+                WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.ProportionalTimeBasedWindowHeight),
+                WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.ProportionalTimeBasedWindowLength),
                 EvaluationQuality = EvaluatedResultQuality.Quality1,
-                MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppStartDetectorMinimumTreshold),
-                MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppStartDetectorMaximumTreshold),
+                MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxTmpMinimumTreshold),
+                MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxTmpMaximumTreshold),
                 DisplayPositions = _displayPositions,
                 NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityOneSignalAnalyzerPrimaryChannel.EvaluationType.EvaluationTypeId, Place).NumberOfDecimals
             };
@@ -601,7 +589,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             EmfBathLevelLogTimer = new SampleTimer()
             {
                 NumberOfSeconds = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppBathLevelEmfLoggingTime),
-                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfSampleInterval),
+                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval),
             };
             EmfBathLevelLogTimer.InitializeComponent();
 
@@ -681,12 +669,12 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
 
             BathLevelEmfStartDelayTimer = new SampleTimer()
             {
-                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfSampleInterval)
+                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval)
             };
 
             BathLevelEmfActiveTimer = new SampleTimer()
             {
-                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfSampleInterval)
+                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval)
             };
 
             //This is the 'normal' evaluation from the analyzer
@@ -708,22 +696,22 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                 {
                     TmpChannelNumber = 0,
                     TmpFilterLength =
-                    SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.SCConfAppEmfDetect250HzTempFilterLength)
+                    SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.BathLevelEmf_FilterLengthTmp)
                         .RecalculateTo50HzSamples(),
-                    TmpRiseThreshold = SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.SCConfAppEmfDetect250HzTempTriggerThreshold),
+                    TmpRiseThreshold = SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.BathLevelEmf_RiseDetectionTmp_Threshold),
                     TmpPreviousSampleOffset =
                     SystemConfigurator.Instance.GetParameterValue<int>(Place,
-                        ParameterName.SCConfAppEmfDetect250HzTempTimestampPreviousSampleOffset).RecalculateTo50HzSamples(),
+                        ParameterName.BathlevelEmf_RiseDetectionTmp_NrOfSamples).RecalculateTo50HzSamples(),
                     EmfFilterLength =
-                    SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.SCConfAppEmfDetect250HzEmfFilterLength)
+                    SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.BathLevelEmf_FilterLengthEmf)
                         .RecalculateTo50HzSamples(),
                     EmfPreviousSampleOffset =
                     SystemConfigurator.Instance.GetParameterValue<int>(Place,
-                        ParameterName.SCConfAppEmfDetect250HzEmfTimestampPreviousSampleOffset).RecalculateTo50HzSamples(),
+                        ParameterName.BathlevelEmf_RiseDetectionEmf_NrOfSamples).RecalculateTo50HzSamples(),
                     EmfChannelNumber = 1,
-                    EmfRiseThreshold = SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.SCConfAppEmfDetect250HzEmfTriggerThreshold),
+                    EmfRiseThreshold = SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.BathLevelEmf_RiseDetectionEmf_Threshold),
                     MaxSamplesBetweenTriggerPoints =
-                    SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.SCConfAppEmfDetect250HzMaxSamplesBetweenTriggerPoints).RecalculateTo50HzSamples()
+                    SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.BathLevelEmf_MaxSamplesBetweenEvaluations).RecalculateTo50HzSamples()
                 }
             };
             // The Quality1 detector's filter lengths, offsets and the max gap are configured as
@@ -770,7 +758,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                 {
                     EmfPreviousSampleOffset = 1,
                     EmfChannelNumber = 1,
-                    EmfRiseThreshold = SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.SCConfAppEmfDetectEvaluation2EmfJumpThreshold)
+                    EmfRiseThreshold = SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.BathLevelEmf_EmfOnlyDetectionThreshold)
                 }
             };
             BathLevelEmfAnalyzerQualityTwo.InitializeComponent();
@@ -850,14 +838,14 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             QuikTapSecondaryChannelDelayTimerForStopThresholdDetector = new SampleTimer()
             {
                 NumberOfSeconds = 0.5, //Safety timeout: If QuikTap calibration is still running after 0.5 sec, stop it with a safety timeout
-                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfSampleInterval)
+                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval)
             };
             QuikTapSecondaryChannelDelayTimerForStopThresholdDetector.InitializeComponent();
 
             QuikTapSecondaryChannelStopDetector = new QuikTapSecondaryChannelStopDetector()
                 {
                     NumberOfSamples = 3, //Wait for 3 consecutive samples during QuikTap calibration
-                    Threshold = SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.SCConfAppEmfStopThreshold)
+                    Threshold = SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.QuiKTapEmfStopThreshold)
                 };
             QuikTapSecondaryChannelStopDetector.InitializeComponent();
 
@@ -992,10 +980,10 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             {
                 SignalAnalyzerFirstChannelDelay.Deactivate();
                 QualityOneSignalAnalyzerPrimaryChannel.Activate();
-                // SCConfAppActiveEvaluation is read when the delay elapses, not at initialization.
+                // CeloxCurveGradingEnabled is read when the delay elapses, not at initialization.
                 // A change before that moment still takes effect. With the flag off, only Quality1
                 // runs.
-                if(SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.SCConfAppActiveEvaluation))
+                if(SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.CeloxCurveGradingEnabled))
                 {
                     QualityTwoSignalAnalyzerPrimaryChannel.Activate();
                     QualityThreeSignalAnalyzerPrimaryChannel.Activate();
@@ -1010,7 +998,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                 // With a best-area secondary evaluation, only the Quality1 analyzer runs, even
                 // when active evaluation is on. Qualities 2 to 4 of the secondary channel are then
                 // never activated.
-                if(SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.SCConfAppActiveEvaluation) && !(QualityOneSignalAnalyzerSecondaryChannel is SignalBestAreaAnalyser))
+                if(SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.CeloxCurveGradingEnabled) && !(QualityOneSignalAnalyzerSecondaryChannel is SignalBestAreaAnalyser))
                 {
                     QualityTwoSignalAnalyzerSecondaryChannel.Activate();
                     QualityThreeSignalAnalyzerSecondaryChannel.Activate();
@@ -1026,7 +1014,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                      // For a checkmate measurement, the heat number is replaced by the configured
                      // one before the clients are told. The detector then stops, so this happens
                      // only once.
-                     MeasurementData.HeatNumber = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.SCUSHeatNumber);
+                     MeasurementData.HeatNumber = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.CheckmateHeatNumberIdentifier);
                      MeasurementData.IsCheckmateMeasurement = true;
 
                      MlgClientManager.Instance.Execute(new MlgOperationArgumentCheckmate(Place)
@@ -1440,13 +1428,13 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
         {
             var info = new ApplicationInfo
             {
-                ApplicationName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.SCConfAppApplicationName),//Name of Celox Preset Mode
+                ApplicationName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.CeloxApplicationDisplayName),//Name of Celox Preset Mode
                 ProbeType = Probe,
                 XAxisFormat = "0",
-                XAxisMinLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppXAxisMinimumMeasurementTimespan),
-                XAxisMaxLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppXAxisMaximumMeasurementTimespan),
+                XAxisMinLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxMinXAxixValue),
+                XAxisMaxLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxMaxXAxisValue),
                 HeatNumber = MeasurementData.HeatNumber,
-                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfSampleInterval),
+                SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval),
                 BathLevelTemp = BathLevelHelper.GetValue(Place),
                 BathLevelAbbr = SystemConfigurator.Instance.GetCurrentTemperatureMode().Unit.Abbreviation,
             };
@@ -1455,16 +1443,16 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             {
                 AxisType = ChannelAxisType.Thermo,
                 ChannelNumber = 0,
-                DisplayName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.SCConfAppApplicationGuiDisplayNameCh1),
+                DisplayName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.CeloxFirstChannelDisplayName),
                 Format = "0.0",
-                MaxLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppThermoYAxisMaximumLevel),
-                MinLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppThermoYAxisMinimumLevel),
-                UnitName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.SCConfAppApplicationGuiDisplayUnitCh1)
+                MaxLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxFirstChannelMaxAxisValue),
+                MinLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxFirstChannelMinAxisValue),
+                UnitName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.CeloxFirstChannelUnitName)
             });
 
             //Add for infos for main and bath level probe
             var conf = SystemConfigurator.Instance.CurrentCommunicationSettings.ToArray();
-            bool isSCT = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.SCConfAppSctEnabled);
+            bool isSCT = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.VisualizeLancePositionCurve);
             // The lance curve is visualized only for the place settings and SCT state passed here.
             info.VisualizeLancePositionCurve = ApplicationInfo.ShouldVisualizeLancePositionCurve(Place, conf, isSCT);
 
@@ -1483,14 +1471,14 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             {
                 AxisType = ChannelAxisType.Lance, //Secondary Channel, but still add to color subscription
                 ChannelNumber = 1,
-                DisplayName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.SCConfAppApplicationGuiDisplayNameCh2),
+                DisplayName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.CeloxSecondChannelDisplayName),
                 Format = "0.0",
-                MaxLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppSecondaryYAxisMaximumLevel),
-                MinLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SCConfAppSecondaryYAxisMinimumLevel),
-                UnitName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.SCConfAppApplicationGuiDisplayUnitCh2)
+                MaxLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxSecondChannelMaxAxisValue),
+                MinLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxSecondChannelMinAxisValue),
+                UnitName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.CeloxSecondChannelUnitName)
             });
 
-            List<Formula> formulas = SystemConfigurator.Instance.GetFormulas(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.SCConfAppApplicationResultSetId), Place);
+            List<Formula> formulas = SystemConfigurator.Instance.GetFormulas(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.CeloxApplicationFormulaId), Place);
 
             Unit unitNone, unitChan1, unitChan2, unitMs, lancePositionUnit;
             EvaluationTypeEntity evalChan1, evalChan2, bathLevelSampleIndexEvalType, lancePositionEvalType, bathLevelTimeStampEvalType,
@@ -1500,10 +1488,10 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             using (DataManager dm = new DataManager())
             {
                 unitNone = Unit.GetUnitByAbbreviation("", LanguageEnum.en);
-                evalChan1 = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.SCResultCh1Eval1Type), dm);
-                evalChan2 = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.SCResultCh2Eval1Type), dm);
-                unitChan1 = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.SCResultCh1Eval1Unit), LanguageEnum.en, dm);
-                unitChan2 = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.SCResultCh2Eval1Unit), LanguageEnum.en, dm);
+                evalChan1 = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EvaluationNameFirstChannel), dm);
+                evalChan2 = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EvaluationNameSecondChannel), dm);
+                unitChan1 = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EvaluationUnitFirstChannel), LanguageEnum.en, dm);
+                unitChan2 = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EvaluationUnitSecondChannel), LanguageEnum.en, dm);
 
                 //Bath Level
                 bathLevelSampleIndexEvalType = EvaluationTypeEntity.SelectByName("BLTS");
@@ -1632,27 +1620,27 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                     {
                         ChannelId = 0,
                         tcType = (ThermoCoupleType) SystemConfigurator.Instance.GetParameterValue<int>(Place,
-                            ParameterName.SCConfAppTemperatureType),
+                            ParameterName.UsedThermocoupleType),
                         scale = (TemperatureScale)SystemConfigurator.Instance.GetParameterValue<int>(Place,
-                            ParameterName.SCConfAppTemperatureScale),
+                            ParameterName.UsedTemperatureScale),
                         ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(Place,
-                            ParameterName.SCConfAppStartDetectorBreakDetectionBurnout),
+                            ParameterName.Burnout),
                         adcType =
                             ((ThermoCoupleType) SystemConfigurator.Instance.GetParameterValue<int>(Place,
-                                ParameterName.SCConfAppTemperatureType)).ThermoCoupleTypeToAdcType(),
+                                ParameterName.UsedThermocoupleType)).ThermoCoupleTypeToAdcType(),
                         TempMode =
                             (TemperatureModeEnum) SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
-                        CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.CJCModuleEnable)
+                        CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.ColdjunctionCompensationEnabled)
                     },
                     new MlgOperationArgumentConfigADC.AdcConfiguration
                     {
                        ChannelId = 1,
-                       tcType = (ThermoCoupleType) SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.SCConfAppTemperatureType),
-                       scale = (TemperatureScale)SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.SCConfAppTemperatureScale),
-                       ChannelBurnout = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.SCConfAppEnableSecondaryChannelMinMax) ? Burnout.Negative : (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.SCConfAppStartDetectorBreakDetectionBurnout),
+                       tcType = (ThermoCoupleType) SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.UsedThermocoupleType),
+                       scale = (TemperatureScale)SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.UsedTemperatureScale),
+                       ChannelBurnout = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.SCConfAppEnableSecondaryChannelMinMax) ? Burnout.Negative : (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.Burnout),
                        adcType = AdcType.Thermocouple1800Deg,
                        TempMode = (TemperatureModeEnum) SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
-                       CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.CJCModuleEnable)
+                       CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.ColdjunctionCompensationEnabled)
                     }
                 },
                     EnableSuppressionFilter = enable50HzSuppression,
@@ -1687,10 +1675,10 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                             tcType = ThermoCoupleType.S_Type,
                             scale = TemperatureScale.Degree,
                             ChannelBurnout = (Burnout) SystemConfigurator.Instance.GetParameterValue<int>(Place,
-                                ParameterName.SCConfAppStartDetectorBreakDetectionBurnout),
+                                ParameterName.Burnout),
                             adcType = AdcType.Thermocouple1800Deg,
                             TempMode = (TemperatureModeEnum)SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
-                            CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.CJCModuleEnable)
+                            CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.ColdjunctionCompensationEnabled)
                         },
                         new MlgOperationArgumentConfigADC.AdcConfiguration
                         {
@@ -1698,10 +1686,10 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                             tcType = ThermoCoupleType.S_Type,
                             scale = TemperatureScale.Degree,
                             ChannelBurnout = (Burnout) SystemConfigurator.Instance.GetParameterValue<int>(Place,
-                                ParameterName.SCConfAppStartDetectorBreakDetectionBurnout),
+                                ParameterName.Burnout),
                             adcType = AdcType.Thermocouple1800Deg,
                             TempMode = (TemperatureModeEnum) SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
-                            CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.CJCModuleEnable)
+                            CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.ColdjunctionCompensationEnabled)
                         }
                     },
                     EnableSuppressionFilter = true, //Best Effort: Always suppress filter on celox when SC is switched off

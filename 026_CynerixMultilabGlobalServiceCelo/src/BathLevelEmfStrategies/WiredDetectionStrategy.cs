@@ -5,7 +5,7 @@ using Cynerix.MultilabGlobal.Service.CeloxApplication.Application;
 using Cynerix.MultilabGlobal.Service.CeloxApplication.Helpers;
 using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.State;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.CeloxApplication.BathLevelEmfStrategies
 {

@@ -4,7 +4,7 @@ using Cynerix.MultilabGlobal.Service.CeloxApplication.Application;
 using Cynerix.MultilabGlobal.Service.CeloxApplication.State;
 using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.CeloxApplication.BathLevelEmfStrategies
 {

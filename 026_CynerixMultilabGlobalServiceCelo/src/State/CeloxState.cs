@@ -4,10 +4,9 @@ using Cynerix.MultilabGlobal.Service.General.Component;
 using Cynerix.MultilabGlobal.Service.General.Exception;
 using Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling;
 using Cynerix.MultilabGlobal.Service.General.Result;
-using Cynerix.MultilabGlobal.Service.General.RtTemp;
 using Cynerix.MultilabGlobal.Service.General.State;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using System;
 using System.Diagnostics;
 
@@ -189,7 +188,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State {
             this._application = application;
             // The log entry is written before OnEnterState runs, so it marks the point at which
             // the derived state's entry action starts.
-            MlgLogger.Instance.WriteLogEntryAssync(String.Format("place {0} Before OnEnterState from {1}", Application.Place, this.ToString()), Logging.CategorySource.State, TraceEventType.Information, PriorityFilter.Debug);
+            MlgLogger.Instance.WriteLogEntryAssync(String.Format("place {0} Before OnEnterState from {1}", Application.Place, this.ToString()), CategorySource.State, TraceEventType.Information, PriorityFilter.Debug);
             // OnEnterState is a virtual call made from the base constructor, so it runs before the
             // derived constructor body. A derived OnEnterState must not depend on fields that the
             // derived constructor sets.
@@ -198,19 +197,19 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State {
         #endregion
         /// <summary>
         /// Sets the maximum measurement timer from the bath temperature found by a signal analyzer.
-        /// Temperature runs from HotMetalBathTempMin to HotMetalBathTempMax, and the timeout runs
-        /// from HotMetalBathMinTimeOut to HotMetalBathMaxTimeOut.
+        /// Temperature runs from HotMetalMinTempThreshold to HotMetalMaxTempThreshold, and the timeout runs
+        /// from HotMetalMaxMeasurementTimeAt1250 to HotMetalMaxMeasurementTimeAt1400.
         /// </summary>
         public void HotMetalBathTempFound(SignalAnalyzerBase sender, EvaluatedResult result) {
-            Double HMBTemp_min = SystemConfigurator.Instance.GetParameterValue<Double>(this.Application.Place,ParameterName.HotMetalBathTempMin);
-            Double HMBTemp_max = SystemConfigurator.Instance.GetParameterValue<Double>(this.Application.Place, ParameterName.HotMetalBathTempMax);
+            Double HMBTemp_min = SystemConfigurator.Instance.GetParameterValue<Double>(this.Application.Place,ParameterName.HotMetalMinTempThreshold);
+            Double HMBTemp_max = SystemConfigurator.Instance.GetParameterValue<Double>(this.Application.Place, ParameterName.HotMetalMaxTempThreshold);
             Double currentTemp = result.Value;
             // The interpolation inputs are paired as the points (xMin, xMax) and (yMin, yMax),
             // that is (temperature, timeout). The x names do not mean the x axis alone.
             Double xMin = HMBTemp_min;
-            Double xMax = SystemConfigurator.Instance.GetParameterValue<Double>(this.Application.Place, ParameterName.HotMetalBathMinTimeOut);
+            Double xMax = SystemConfigurator.Instance.GetParameterValue<Double>(this.Application.Place, ParameterName.HotMetalMaxMeasurementTimeAt1250);
             Double yMin = HMBTemp_max;
-            Double yMax = SystemConfigurator.Instance.GetParameterValue<Double>(this.Application.Place, ParameterName.HotMetalBathMaxTimeOut);
+            Double yMax = SystemConfigurator.Instance.GetParameterValue<Double>(this.Application.Place, ParameterName.HotMetalMaxMeasurementTimeAt1400);
             try {
                 // For example, with points (1300, 60) and (1500, 120) and a bath temperature of
                 // 1400, the result is 90 seconds.

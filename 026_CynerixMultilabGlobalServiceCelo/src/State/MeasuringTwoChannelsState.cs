@@ -13,7 +13,7 @@ using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Probe;
 using Cynerix.MultilabGlobal.Service.General.Result;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
 {
@@ -48,7 +48,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
 			    }
                 Application.Probe = ProbeType.WireProbe;
 
-				Application.MeasurementData.ApplicationDisplayName = SystemConfigurator.Instance.GetParameterValue<string>(Application.Place, ParameterName.ApplicationDisplayName);
+				Application.MeasurementData.ApplicationDisplayName = SystemConfigurator.Instance.GetParameterValue<string>(Application.Place, ParameterName.CeloxApplicationDisplayName);
 
 				var applicationDisplayNameChanged = new MlgOperationArgumentApplicationDisplayNameChanged
 				{
@@ -83,7 +83,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
 
                 // The hot metal time analyzer runs only when the place is configured for hot
                 // metal.
-                if (SystemConfigurator.Instance.GetParameterValue<bool>(Application.Place, ParameterName.HotMetalUsage))
+                if (SystemConfigurator.Instance.GetParameterValue<bool>(Application.Place, ParameterName.HotMetalMaxMeasurementProportionalTimeEnabled))
 			    {
 			        Application.HotMetalMeasurementTimeAnalyzer.Activate();
 			    }

@@ -134,7 +134,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
                 }
             }
 
-            if (SystemConfigurator.Instance.GetParameterValue<bool>(Application.Place, ParameterName.CheckmateEnabled))
+            if (SystemConfigurator.Instance.GetParameterValue<bool>(Application.Place, ParameterName.EnableCheckmateDetection))
             {
                 Application.PrimaryChannelCheckmateDetector.Activate();
             }
@@ -172,22 +172,22 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
 
         public override CeloxState WireBreakChannel0()
         {
-            Logging.MlgLogger.Instance.WriteLogEntryAssync(
+            MlgLogger.Instance.WriteLogEntryAssync(
                 String.Format("Place {0} WireBreakChannel0 in {1}", Application.Place, ToString()),
-                Logging.CategorySource.CoreProcessing,
+                CategorySource.CoreProcessing,
                 System.Diagnostics.TraceEventType.Information,
-                Logging.PriorityFilter.Low);
+                PriorityFilter.Low);
 
             return InterruptMeasurement(ErrorCode.WireBreakDetected);
         }
 
         public override CeloxState CjcFailure()
         {
-            Logging.MlgLogger.Instance.WriteLogEntryAssync(
+            MlgLogger.Instance.WriteLogEntryAssync(
                 String.Format("Place {0} CjcFailure in {1}", Application.Place, ToString()),
-                Logging.CategorySource.CoreProcessing,
+                CategorySource.CoreProcessing,
                 System.Diagnostics.TraceEventType.Information,
-                Logging.PriorityFilter.Low);
+                PriorityFilter.Low);
 
             return InterruptMeasurement(ErrorCode.CJCFailure);
         }
@@ -246,11 +246,11 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
 
         public override CeloxState EvaluationFound(int channelNumber)
         {
-            Logging.MlgLogger.Instance.WriteLogEntryAssync(
+            MlgLogger.Instance.WriteLogEntryAssync(
                 String.Format("Place {0} EvaluationFound in {1}", Application.Place, ToString()),
-                Logging.CategorySource.CoreProcessing,
+                CategorySource.CoreProcessing,
                 System.Diagnostics.TraceEventType.Information,
-                Logging.PriorityFilter.Low);
+                PriorityFilter.Low);
 
             // Only channel 0 sets the flag; results on other channels are ignored here.
             if (channelNumber == 0)
@@ -264,11 +264,11 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
 
         public override CeloxState AbortApplication(ErrorCode errorCode)
         {
-            Logging.MlgLogger.Instance.WriteLogEntryAssync(
+            MlgLogger.Instance.WriteLogEntryAssync(
                 String.Format("Place {0} AbortApplication in {1}", Application.Place, ToString()),
-                Logging.CategorySource.CoreProcessing,
+                CategorySource.CoreProcessing,
                 System.Diagnostics.TraceEventType.Information,
-                Logging.PriorityFilter.Low);
+                PriorityFilter.Low);
 
             // Both channels get the error, unlike InterruptMeasurement, which marks only channel
             // 0.

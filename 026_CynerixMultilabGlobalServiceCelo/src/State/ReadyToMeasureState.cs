@@ -8,7 +8,7 @@ using Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling;
 using Cynerix.MultilabGlobal.Service.General.Lamp;
 using Cynerix.MultilabGlobal.Service.General.State;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
 {
@@ -60,11 +60,11 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
 
         public override CeloxState StartDetectedPrimaryChannel()
         {
-            Logging.MlgLogger.Instance.WriteLogEntryAssync(
+            MlgLogger.Instance.WriteLogEntryAssync(
                 String.Format("Place {0} StartDetectedPrimaryChannel in {1}", Application.Place, ToString()),
-                Logging.CategorySource.CoreProcessing,
+                CategorySource.CoreProcessing,
                 System.Diagnostics.TraceEventType.Information,
-                Logging.PriorityFilter.Low);
+                PriorityFilter.Low);
 
             return new ProbeEvaluationState(Application);
         }
@@ -79,22 +79,22 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
                 return this;
             }
 
-            Logging.MlgLogger.Instance.WriteLogEntryAssync(
+            MlgLogger.Instance.WriteLogEntryAssync(
                 String.Format("Place {0} StartDetectedExternalPulse in {1}", Application.Place, this),
-                Logging.CategorySource.CoreProcessing,
+                CategorySource.CoreProcessing,
                 System.Diagnostics.TraceEventType.Information,
-                Logging.PriorityFilter.Low);
+                PriorityFilter.Low);
 
             return new ProbeEvaluationState(Application);
         }
 
         public override CeloxState WireBreakChannel0()
         {
-            Logging.MlgLogger.Instance.WriteLogEntryAssync(
+            MlgLogger.Instance.WriteLogEntryAssync(
                 String.Format("Place {0} WireBreakChannel0 in {1}", Application.Place, ToString()),
-                Logging.CategorySource.CoreProcessing,
+                CategorySource.CoreProcessing,
                 System.Diagnostics.TraceEventType.Information,
-                Logging.PriorityFilter.Low);
+                PriorityFilter.Low);
 
             Application.StopProcessingSamples();
             Application.Propagator.SendStatus(MeasurementState.Cancelled, DateTime.Now, ErrorCode.Success);
@@ -151,11 +151,11 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
 
         public override CeloxState CjcFailure()
         {
-            Logging.MlgLogger.Instance.WriteLogEntryAssync(
+            MlgLogger.Instance.WriteLogEntryAssync(
                 String.Format("Place {0} CjcFailure in {1}", Application.Place, ToString()),
-                Logging.CategorySource.CoreProcessing,
+                CategorySource.CoreProcessing,
                 System.Diagnostics.TraceEventType.Information,
-                Logging.PriorityFilter.Low);
+                PriorityFilter.Low);
 
             // A CJC failure is handled the same as a wire break on channel 0.
             return WireBreakChannel0();
@@ -163,11 +163,11 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
 
         public override CeloxState DataAquisitionStopped()
         {
-            Logging.MlgLogger.Instance.WriteLogEntryAssync(
+            MlgLogger.Instance.WriteLogEntryAssync(
                 String.Format("Place {0} DataAquisitionStopped in {1}", Application.Place, ToString()),
-                Logging.CategorySource.CoreProcessing,
+                CategorySource.CoreProcessing,
                 System.Diagnostics.TraceEventType.Information,
-                Logging.PriorityFilter.Low);
+                PriorityFilter.Low);
 
             Application.StopProcessingSamples();
 

@@ -5,9 +5,7 @@ using Cynerix.MultilabGlobal.Service.CeloxApplication.Application;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling;
 using Cynerix.MultilabGlobal.Service.General.Probe;
-using Cynerix.MultilabGlobal.Service.General.StateMachineUserWarning;
-using Cynerix.MultilabGlobal.Service.Logging;
-using Cynerix.MultilabGlobal.Service.UserWarning;
+using Cynerix.iM2.Logging;
 using System.Collections.Generic;
 
 namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State

@@ -15,7 +15,7 @@ using Cynerix.MultilabGlobal.Service.General.State;
 using Cynerix.MultilabGlobal.Service.General.Status;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.MultilabGlobal.Service.UserWarnings;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Clients.Classes;
 using Cynerix.MultilabGlobal.Service.CeloxApplication.Helpers;
 

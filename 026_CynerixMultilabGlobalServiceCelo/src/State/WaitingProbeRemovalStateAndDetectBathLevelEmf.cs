@@ -3,20 +3,17 @@ using System.Collections.Generic;
 using System.Linq;
 using Cynerix.MultilabGlobal.Service.CeloxApplication.Application;
 using Cynerix.MultilabGlobal.Service.CeloxApplication.BathLevelEmfStrategies;
-using Cynerix.MultilabGlobal.Service.CeloxApplication.SessionSettings;
 using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling;
 using Cynerix.MultilabGlobal.Service.General.Result;
 using Cynerix.MultilabGlobal.Service.General.Sample;
 using Cynerix.MultilabGlobal.Service.General.State;
-using Cynerix.MultilabGlobal.Service.General.StateMachineUserWarning;
 using Cynerix.MultilabGlobal.Service.General.Status;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
-using Cynerix.MultilabGlobal.Service.UserWarning;
+using Cynerix.iM2.Logging;
 using JetBrains.Annotations;
-using Cynerix.MultilabGlobal.Service.Components.PostCalculator;
+using static Cynerix.MultilabGlobal.Service.Components.PostCalculator;
 using System.Diagnostics.CodeAnalysis;
 using Cynerix.MultilabGlobal.Clients.Classes;
 
@@ -96,7 +93,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
 
             // log the configuration
 
-            var totalDetectionTime = SystemConfigurator.Instance.GetParameterValue<double>(Application.Place, ParameterName.BathLevelEmfDetectionDuration);
+            var totalDetectionTime = SystemConfigurator.Instance.GetParameterValue<double>(Application.Place, ParameterName.BathLevelEmf_DetectionDuration);
             MlgLogger.Instance.WriteLogEntryAssync(string.Format("BathLevelEmf configuration: TotalDetectionDuration={0}s", totalDetectionTime), CategorySource.ComponentsPlaces, System.Diagnostics.TraceEventType.Information, PriorityFilter.InitOrConfig);
 
             // configuration for restricted bath level detection
@@ -106,8 +103,8 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
                 // seconds-based window parameters.
                 double currentIndex = Application.Indexer.CurrentSample.SampleIndex;
 
-                var limitedWindowStart = SystemConfigurator.Instance.GetParameterValue<double>(Application.Place, ParameterName.RestrictedBathLevelEmfStartDelay);
-                var limitedWindowEnd = SystemConfigurator.Instance.GetParameterValue<double>(Application.Place, ParameterName.RestrictedBathLevelEmfEndPoint);
+                var limitedWindowStart = SystemConfigurator.Instance.GetParameterValue<double>(Application.Place, ParameterName.BathLevelEmf_MultilanceSearchWindow_Start);
+                var limitedWindowEnd = SystemConfigurator.Instance.GetParameterValue<double>(Application.Place, ParameterName.BathLevelEmf_MultilanceSearchWindow_End);
                 // The window end is clamped so detection ends no later than the total duration
                 // counted from now. Example: index 10, total 30, end 50 gives 40.
                 var recalculatedLimitedWindowEnd = Math.Min(limitedWindowEnd, currentIndex + totalDetectionTime);

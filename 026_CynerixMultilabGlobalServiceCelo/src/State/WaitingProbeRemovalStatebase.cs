@@ -14,7 +14,7 @@ using Cynerix.MultilabGlobal.Service.General.Result;
 using Cynerix.MultilabGlobal.Service.General.State;
 using Cynerix.MultilabGlobal.Service.General.Status;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Service.UserWarnings;
 
 namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
@@ -203,14 +203,14 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
             if (Application.MeasurementData.MeasurementErrorCode == ErrorCode.NoError)
             {
                 // The configured values are read as int and widened to double for the lamp call.
-                double blinkFrequency = SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.MeasuringReadyLampFrequency);
-                double blinkDuration = SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.MeasuringReadyLampDuration);
+                double blinkFrequency = SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.HornTime);
+                double blinkDuration = SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.DurationOfRedLampInSeconds);
 
                 Application.ApplicationEndLamp(blinkDuration, blinkFrequency, Application.Propagator.SendLampState, AutomationDataMode.All);
             }
             else
             {
-                Application.ApplicationErrorOccured(Application.Propagator.SendLampState, Application.Propagator.SendMeasurementErrorToWirelessDisplay, Application.Propagator.SendRedBlinking, SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.LampErrorBlinkingTAFrequency), OnOffState.On, OnOffState.Off, false);
+                Application.ApplicationErrorOccured(Application.Propagator.SendLampState, Application.Propagator.SendMeasurementErrorToWirelessDisplay, Application.Propagator.SendRedBlinking, SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.DurationOfRedLampInSeconds), OnOffState.On, OnOffState.Off, false);
             }
         }
         #endregion

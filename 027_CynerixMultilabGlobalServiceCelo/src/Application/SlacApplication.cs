@@ -26,7 +26,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
     using Cynerix.MultilabGlobal.Service.General.Result;
     using Cynerix.MultilabGlobal.Service.General.State;
     using Cynerix.MultilabGlobal.Service.General.Utils;
-    using Cynerix.MultilabGlobal.Service.Logging;
+    using Cynerix.iM2.Logging;
 
     /// <summary> The SLAC application.</summary>
     public class SlacApplication : ApplicationBase
@@ -105,7 +105,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
             this.MeasurementData.HeatNumber = heatNumber;
             this.MeasurementData.ApplicationDisplayName = SystemConfigurator.Instance.GetParameterValue<string>(
                 this.Place,
-                ParameterName.SlacApplicationApplicationDisplayName);
+                ParameterName.SlacApplicationDisplayName);
 
             this.Flow = new Analysis.Flow();
             _analysisLocation = analysisLocation;
@@ -375,19 +375,19 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
 
             info.ApplicationName = SystemConfigurator.Instance.GetParameterValue<string>(
                 this.Place,
-                ParameterName.SlacApplicationApplicationDisplayName);
+                ParameterName.SlacApplicationDisplayName);
             info.ProbeType = this.Probe;
             info.XAxisFormat = "0";
             info.XAxisMinLevel = SystemConfigurator.Instance.GetParameterValue<double>(
                 this.Place,
-                ParameterName.SlacApplicationXAxisMinLevel);
+                ParameterName.SlacMinXAxisValue);
             info.XAxisMaxLevel = SystemConfigurator.Instance.GetParameterValue<double>(
                 this.Place,
-                ParameterName.SlacApplicationXAxisMaxLevel);
+                ParameterName.SlacMaxXAxisValue);
             info.HeatNumber = this.MeasurementData.HeatNumber;
             info.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(
                 this.Place,
-                ParameterName.MeasurementRate);
+                ParameterName.SampleInterval);
             info.Channels.Add(
                 new ChannelInfo
                     {
@@ -397,30 +397,30 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
                             SystemConfigurator.Instance.GetParameterValue<string>(
                                 this.Place,
                                 ParameterName
-                                    .SlacApplicationChannelDisplayName),
+                                    .SlacChannelDisplayName),
                         Format = "0.0",
                         MaxLevel =
                             SystemConfigurator.Instance.GetParameterValue<double>(
                                 this.Place,
                                 ParameterName
-                                    .SlacApplicationYAxisMaxLevel),
+                                    .SlacChannelMaxAxisValue),
                         MinLevel =
                             SystemConfigurator.Instance.GetParameterValue<double>(
                                 this.Place,
                                 ParameterName
-                                    .SlacApplicationYAxisMinLevelAreaValue),
+                                    .SlacChannelMinAxisValue),
                         UnitName =
                             SystemConfigurator.Instance.GetParameterValue<string>(
                                 this.Place,
                                 ParameterName
-                                    .SlacApplicationChannelUnit)
+                                    .SlacChannelUnitName)
                     });
 
             var formulas =
                 SystemConfigurator.Instance.GetFormulas(
                     SystemConfigurator.Instance.GetParameterValue<int>(
                         this.Place,
-                        ParameterName.SlacMeasurementResultTarget), this.Place);
+                        ParameterName.SlacApplicationFormulaId), this.Place);
 
             EvaluationTypeEntity evaluationTypeEntity = null;
             Unit unit = null;
@@ -428,10 +428,10 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
             {
                 evaluationTypeEntity = EvaluationTypeEntity.SelectById(
                     SystemConfigurator.Instance.GetParameterValue<int>(this.Place,
-                        General.Utils.ParameterName.SlacApplicationEvaluationTypeId), dataManager);
+                        General.Utils.ParameterName.SlacEvaluationName), dataManager);
                 unit = Unit.GetUnitById(
                     SystemConfigurator.Instance.GetParameterValue<int>(this.Place,
-                        General.Utils.ParameterName.SlacApplicationYAxisUnitId),
+                        General.Utils.ParameterName.SlacEvaluationUnit),
                     LanguageEnum.English,
                     dataManager);
             }
@@ -519,7 +519,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
                                                                            GetCurrentTemperatureMode().
                                                                            TemperatureModeId,
                                                                    CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(
-                                                                       this.Place, ParameterName.EnableCJC)
+                                                                       this.Place, ParameterName.ColdjunctionCompensationEnabled)
                                                                },
                                                                new MlgOperationArgumentConfigADC.AdcConfiguration
                                                                    {
@@ -533,7 +533,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
                                                                            SystemConfigurator.Instance.GetCurrentTemperatureMode(
                                                                                ).TemperatureModeId,
                                                                        CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(
-                                                                           this.Place, ParameterName.EnableCJC)
+                                                                           this.Place, ParameterName.ColdjunctionCompensationEnabled)
                                                                    }
                                                        }
                               };
@@ -570,7 +570,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
                                                                        SystemConfigurator.Instance.GetParameterValue
                                                                        <int>(
                                                                            this.Place,
-                                                                           ParameterName.SlacBurnOutType),
+                                                                           ParameterName.Burnout),
                                                                    adcType = AdcType.ADC_ADAM_6K,
                                                                    TempMode =
                                                                        (TemperatureModeEnum)
@@ -578,7 +578,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
                                                                            GetCurrentTemperatureMode().
                                                                            TemperatureModeId,
                                                                    CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(
-                                                                       this.Place, ParameterName.EnableCJC)
+                                                                       this.Place, ParameterName.ColdjunctionCompensationEnabled)
                                                                },
                                                                new MlgOperationArgumentConfigADC.AdcConfiguration
                                                                    {
@@ -590,14 +590,14 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
                                                                            SystemConfigurator.Instance.GetParameterValue
                                                                            <int>(
                                                                                this.Place,
-                                                                               ParameterName.SlacBurnOutType),
+                                                                               ParameterName.Burnout),
                                                                        adcType = AdcType.ADC_ADAM_6K,
                                                                        TempMode =
                                                                            (TemperatureModeEnum)
                                                                            SystemConfigurator.Instance.GetCurrentTemperatureMode(
                                                                                ).TemperatureModeId,
                                                                        CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(
-                                                                           this.Place, ParameterName.EnableCJC)
+                                                                           this.Place, ParameterName.ColdjunctionCompensationEnabled)
                                                                    }
                                                        }
                               };
@@ -722,7 +722,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
             this.MaxSlacMeasurementTimer = new SampleTimer { NumberOfSeconds = this.MaxSlacMeasurementTime };
             this.MaxSlacMeasurementTimer.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(
                 this.Place,
-                ParameterName.MeasurementRate);
+                ParameterName.SampleInterval);
             this.MaxSlacMeasurementTimer.InitializeComponent();
 
             // When filtering is off, a NullFilter takes the filter's place, so the chain always
@@ -733,7 +733,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
                 ((InfiniteImpulseResponseFilter)this.PrimarySampleFilter).CoëfficientPercentage =
                     SystemConfigurator.Instance.GetParameterValue<int>(
                         this.Place,
-                        ParameterName.SlacApplicationInfiniteImpulseResponseFilterCoefficient);
+                        ParameterName.SlacFilterCoefficient);
                 ((InfiniteImpulseResponseFilter)this.PrimarySampleFilter).ChannelNumber = ChannelNumber;
             }
             else
@@ -763,14 +763,14 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
                     this.StartDetector.ChannelNumber = ChannelNumber;
                     ((UsaStartDetector)this.StartDetector).MaximumTreshold = SystemConfigurator.Instance.GetParameterValue<double>(
                         this.Place,
-                        ParameterName.SlacApplicationMaximumStartSlopeThreshold);
+                        ParameterName.SlacMaximumStartValue);
                     ((UsaStartDetector)this.StartDetector).MinimumTreshold = SystemConfigurator.Instance.GetParameterValue<double>(
                         this.Place,
-                        ParameterName.SlacApplicationMinimumStartSlopeThreshold);
+                        ParameterName.SlacMinimumStartValue);
                     ((UsaStartDetector)this.StartDetector).StartDebounce
                         = SystemConfigurator.Instance.GetParameterValue<int>(
                             this.Place,
-                            ParameterName.SlacApplicationStartDebounceTimeISlope);
+                            ParameterName.SlacStartDebounce);
                     ((UsaStartDetector)this.StartDetector).FireOnEnd = true;
                     break;
 
@@ -779,17 +779,17 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
                     this.StartDetector.ChannelNumber = ChannelNumber;
                     ((EuropeStartDetector)this.StartDetector).InclinePercentage = EURO_STARTDETECTION_THRESHOLD_PERCENTAGE;
                     ((EuropeStartDetector)this.StartDetector).MinimumSlope = SystemConfigurator.Instance.GetParameterValue<double>(
-                        this.Place, ParameterName.SlacSlope);
+                        this.Place, ParameterName.SlacMinimumSlope);
                     ((EuropeStartDetector)this.StartDetector).StartDebounce =
                         Convert.ToInt32(
                             Math.Ceiling(
                                 SystemConfigurator.Instance.GetParameterValue<double>(
                                     this.Place,
-                                    ParameterName.SlacApplicationStartDebounceTimeAmph)
+                                    ParameterName.SlacStartWindowLength)
                                 * (1.0
                                    / SystemConfigurator.Instance.GetParameterValue<double>(
                                        this.Place,
-                                       ParameterName.MeasurementRate))));
+                                       ParameterName.SampleInterval))));
                     ((EuropeStartDetector)this.StartDetector).FireOnEnd = true;
                     break;
             }
@@ -799,17 +799,17 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
             this.Indexer = new SampleIndexer();
             this.Indexer.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(
                 this.Place,
-                ParameterName.MeasurementRate);
+                ParameterName.SampleInterval);
             this.Indexer.InitializeComponent();
 
             this.ChannelObserver = new VoltageBasedChannelObserver();
             this.ChannelObserver.ChannelNumber = ChannelNumber;
             this.ChannelObserver.DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(
                 this.Place,
-                ParameterName.ProbeDetectionDebounceTime);
+                ParameterName.SlacChannelObserverDebounce);
             this.ChannelObserver.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(
                 this.Place,
-                ParameterName.MeasurementRate);
+                ParameterName.SampleInterval);
             this.ChannelObserver.MaximumValidVoltage = config.MaxValidVoltage;
             this.ChannelObserver.MinimumValidVoltage = config.MinValidVoltage;
             this.ChannelObserver.InitializeComponent();
@@ -824,7 +824,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
             this.SlacAnalyzer.EvaluationType = EvaluationTypeEntity.SelectById(
                 SystemConfigurator.Instance.GetParameterValue<int>(
                     this.Place,
-                    ParameterName.SlacApplicationEvaluationTypeId));
+                    ParameterName.SlacEvaluationName));
             // These three evaluation types are looked up by name with no data manager passed.
             // GetApplicationInfo later uses them as dictionary keys.
             this.SlacAnalyzer.MaxShapeEvaluationType = EvaluationTypeEntity.SelectByName("S_4", null);
@@ -833,19 +833,19 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
             this.SlacAnalyzer.MaximumNoise =
                 SystemConfigurator.Instance.GetParameterValue<double>(
                     this.Place,
-                    ParameterName.SlacApplicationApplicationSlacMaxNoise);
+                    ParameterName.SlacMaximumNoise);
             this.SlacAnalyzer.MaximumSlope =
                 SystemConfigurator.Instance.GetParameterValue<double>(
                     this.Place,
-                    ParameterName.SlacApplicationApplicationSlacMaxSlope);
+                    ParameterName.SlacMaximumSlope);
             this.SlacAnalyzer.MinimumShape =
                 SystemConfigurator.Instance.GetParameterValue<double>(
                     this.Place,
-                    ParameterName.SlacApplicationApplicationMinShape);
+                    ParameterName.SlacMinimumShape);
             this.SlacAnalyzer.MaximumShape =
                 SystemConfigurator.Instance.GetParameterValue<double>(
                     this.Place,
-                    ParameterName.SlacApplicationApplicationMaxShape);
+                    ParameterName.SlacMaximumShape);
             // The sample rate is samples per second, rounded up. An interval of 0.1 s gives 10,
             // and an interval of 0.3 s gives ceil(3.33), which is 4.
             this.SlacAnalyzer.SampleRate = Convert.ToInt32(
@@ -853,11 +853,11 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
                     1.0
                     / SystemConfigurator.Instance.GetParameterValue<double>(
                         this.Place,
-                        ParameterName.MeasurementRate)));
+                        ParameterName.SampleInterval)));
             this.SlacAnalyzer.Unit = Unit.GetUnitById(
                 SystemConfigurator.Instance.GetParameterValue<int>(
                     this.Place,
-                    ParameterName.SlacApplicationYAxisUnitId),
+                    ParameterName.SlacEvaluationUnit),
                 LanguageEnum.English);
             this.SlacAnalyzer.DisplayPositions = displayPositions;
             this.SlacAnalyzer.NumberOfDecimals =
@@ -875,15 +875,15 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
             this.Recorder.PostBufferSize =
                 SystemConfigurator.Instance.GetParameterValue<double>(
                     this.Place,
-                    ParameterName.SlacApplicationPostBufferTimeSlope);
+                    ParameterName.SlacPostbufferSize);
             this.Recorder.PreBufferSize =
                 SystemConfigurator.Instance.GetParameterValue<double>(
                     this.Place,
-                    ParameterName.SlacApplicationPreBufferTimeSlope);
+                    ParameterName.SlacPrebufferSize);
             this.Recorder.SampleInterval =
                 SystemConfigurator.Instance.GetParameterValue<double>(
                     this.Place,
-                    ParameterName.MeasurementRate);
+                    ParameterName.SampleInterval);
             // The recorder stores both the probe channel and the short circuit channel, while the
             // propagator sends only the probe channel to clients.
             this.Recorder.ChannelNumberToRecord = new List<int> { ChannelNumber, OpenChannelNumber };
@@ -900,7 +900,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
                 SystemConfigurator.Instance.GetFormulas(
                     SystemConfigurator.Instance.GetParameterValue<int>(
                         this.Place,
-                        ParameterName.SlacMeasurementResultTarget), this.Place);
+                        ParameterName.SlacApplicationFormulaId), this.Place);
             this.Calculator.DisplayPositions = displayPositions;
             this.Calculator.Place = this.Place;
             this.Calculator.Initialize();
@@ -911,17 +911,17 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
             this.StartDelayTimer.SampleInterval =
                 SystemConfigurator.Instance.GetParameterValue<double>(
                     this.Place,
-                    ParameterName.MeasurementRate);
+                    ParameterName.SampleInterval);
             this.StartDelayTimer.InitializeComponent();
 
             this._shortCircuitChannelObserver = new VoltageBasedChannelObserver();
             this._shortCircuitChannelObserver.ChannelNumber = OpenChannelNumber;
             this._shortCircuitChannelObserver.DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(
                 this.Place,
-                ParameterName.ProbeDetectionDebounceTime);
+                ParameterName.SlacChannelObserverDebounce);
             this._shortCircuitChannelObserver.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(
                 this.Place,
-                ParameterName.MeasurementRate);
+                ParameterName.SampleInterval);
             // Europe mode only checks a lower limit, the negated configured voltage, with no upper
             // limit. Other modes only check an upper limit, the configured voltage itself.
             if (this.SlacMode == SlacMode.Europe)

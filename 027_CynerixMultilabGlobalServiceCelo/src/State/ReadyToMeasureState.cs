@@ -7,7 +7,7 @@ using Cynerix.MultilabGlobal.Service.General.Lamp;
 using Cynerix.MultilabGlobal.Service.General.Measurement;
 using Cynerix.MultilabGlobal.Service.General.State;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State 
 {
@@ -179,7 +179,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
 
             // The delay parameter is in seconds and Timer takes milliseconds, e.g. 3 becomes 3000
             // ms. With AutoReset false the timer fires once.
-            var redLampTimer = new System.Timers.Timer(SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.WIRE_BREAK_REDLAMP_DELAY_SECONDS) * 1000);
+            var redLampTimer = new System.Timers.Timer(SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.PeriodBeforeProbeWithdrawalWarningIndicatorInSec) * 1000);
             redLampTimer.AutoReset = false;
             redLampTimer.Elapsed += (sender, args) =>
             {
@@ -204,7 +204,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
             redLampTimer.Start();
 
             // Horn starts (independent from lamp master)
-            var hornTimer = new System.Timers.Timer(SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.WIRE_BREAK_HORN_DELAY_SECONDS) * 1000);
+            var hornTimer = new System.Timers.Timer(SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.PeriodBeforeHornInSec) * 1000);
             hornTimer.AutoReset = false;
             hornTimer.Elapsed += (sender, args) =>
             {

@@ -115,7 +115,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
 
             var errorLampDurationMs = (double)SystemConfigurator.Instance.GetParameterValue<int>(
                 this.Application.Place,
-                ParameterName.MeasurementErrorLampDurationMs);
+                ParameterName.DurationOfRedLampInSeconds);
 
             // The error code is read again after a possible downgrade. Only a measurement that
             // remained TIMER_EXPIRED gets the end lamp sequence; every other code, including
@@ -124,7 +124,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
             {
                 var finishedLampDurationMs = (double)SystemConfigurator.Instance.GetParameterValue<int>(
                     this.Application.Place,
-                    ParameterName.MeasurementFinishedLampDurationMs);
+                    ParameterName.HornTime);
 
                 this.Application.ApplicationEndLamp(
                     errorLampDurationMs,

@@ -22,7 +22,7 @@ namespace Cynerix.MultilabGlobal.Service.Components.BathLevelEmf
         protected override void Initialize()
         {
             _counter = 0;
-            if (Place == Places.InitialOrUndefined)
+            if (Place == Places.Undefined)
             { 
                 throw new ArgumentException("Parameter not initialized", nameof(Place));
             }

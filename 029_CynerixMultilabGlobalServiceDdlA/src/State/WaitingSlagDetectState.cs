@@ -9,7 +9,7 @@ using Cynerix.MultilabGlobal.Service.General.Interfaces;
 using Cynerix.MultilabGlobal.Service.General.Lamp;
 using Cynerix.MultilabGlobal.Service.General.State;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.DdlApplication.State
 {

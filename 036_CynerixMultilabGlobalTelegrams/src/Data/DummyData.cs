@@ -36,7 +36,7 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
             new EvaluationTypeEntity()
             {
               EvaluationTypeId = 1,
-              Family = EvaluationFamily.Temperature,
+              Family = EvaluationFamily.Evaluated,
               Name = "TEMP"
             },
           NumberOfDecimals = 1
@@ -58,7 +58,7 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
           EvaluationType = new EvaluationTypeEntity()
           {
             EvaluationTypeId = 2,
-            Family = EvaluationFamily.Temperature,
+            Family = EvaluationFamily.Evaluated,
             Name = "EMF"
           },
           NumberOfDecimals = 1
@@ -81,7 +81,7 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
           EvaluationType = new EvaluationTypeEntity()
           {
             EvaluationTypeId = 1,
-            Family = EvaluationFamily.Temperature,
+            Family = EvaluationFamily.Evaluated,
             Name = "TEMP"
           },
           NumberOfDecimals = 1
@@ -117,8 +117,8 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
       var measurement = new MlgOperationArgumentMeasurement
       {
         Place = Places.Place1,
-        State = MeasurementState.Finished,
-        Timestamp = DateTime.Now
+        State = MeasurementState.PostCalculationFinished,
+        Timestamp = System.DateTime.Now
       };
       telegramDataPlace.Save(measurement);
 
@@ -128,8 +128,8 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
       var measurementFalseParse = new MlgOperationArgumentMeasurement
       {
         Place = Places.Place1,
-        State = MeasurementState.Finished,
-        Timestamp = DateTime.MaxValue
+        State = MeasurementState.PostCalculationFinished,
+        Timestamp = System.DateTime.MaxValue
       };
       telegramDataPlace.Save(measurementFalseParse);
 
@@ -155,7 +155,7 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
                                                                            }
                                                            };
       telegramDataPlace.IsCheckmateMeasurement = true;
-      telegramDataPlace.Timestamp = new DateTime(2012, 1, 1, 12, 30, 01);
+      telegramDataPlace.Timestamp = new System.DateTime(2012, 1, 1, 12, 30, 01);
 
       return telegramDataPlace;
     }

@@ -61,7 +61,7 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
 
                 if ((automation != null) && (automation.Green == OnOffState.Off))
                 {
-                    if ((this[place].LastKnownState != MeasurementState.Start || this[place].LastKnownState != MeasurementState.Ready))
+                    if ((this[place].LastKnownState != MeasurementState.StartMeasuring && this[place].LastKnownState != MeasurementState.ReadyToMeasure))
                     {
                         if (this[place].Variables == null)
                         {
@@ -73,7 +73,7 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
 
                 // A Start measurement clears the place before the argument is saved, so the new
                 // measurement keeps only its own data.
-                if ((measurement != null) && measurement.State == MeasurementState.Start)
+                if ((measurement != null) && measurement.State == MeasurementState.StartMeasuring)
                 {
                     this[place].Clear();
                 }

@@ -412,7 +412,7 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
 
             // This is set through the field because LastKnownState has no setter, so no
             // PropertyChanged is raised for it.
-            this._lastKnownState = MeasurementState.Idle;
+            this._lastKnownState = MeasurementState.NoMeasurement;
         }
 
         /// <summary>
@@ -517,7 +517,7 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
             {
                 this.Variables.Add(arg.EvaluatedResult);
                 // The result is kept even with NoQuality. It only leaves State as it was.
-                if (arg.EvaluatedResult.Quality != EvaluatedResultQuality.NoQuality)
+                if (arg.EvaluatedResult.Quality != EvaluatedResultQuality.Undefined)
                 {
                     this.State = StateEnum.evaluationFound;
                 }
@@ -578,7 +578,7 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
         {
             // Only Finished sets the timestamp and calculationsDone. Every state, Finished
             // included, is recorded as the last known state.
-            if (arg.State == MeasurementState.Finished)
+            if (arg.State == MeasurementState.PostCalculationFinished)
             {
                 this.Timestamp = arg.Timestamp;
                 this.State = StateEnum.calculationsDone;
@@ -697,7 +697,6 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
                                             {
                                                 ChannelNumber = v.ChannelNumber,
                                                 ChannelType = v.ChannelType,
-                                                Error = v.Error,
                                                 SampleId = v.SampleId,
                                                 SampleIndex = v.SampleIndex,
                                                 SampleValueValidState = v.SampleValueValidState,
@@ -729,7 +728,7 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
             result.HeatNumber = "000001";
             result.Resistance = new ObservableCollection<DoubleValue> { new DoubleValue { Value = 20 }, new DoubleValue { Value = 15 } };
             result.Timestamp = new DateTime(2012, 1, 1, 12, 30, 1);
-            result.PlaceName = Places.Ladle.ToString();
+            result.PlaceName = Places.Place1.ToString();
             result.PlaceID = 1;
             result.WirelessRssi = 84;
             result.QubeBatteryPercentage = 96;
@@ -751,7 +750,7 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
                                                    EvaluationType = new EvaluationTypeEntity
                                                        {
                                                            EvaluationTypeId = 1,
-                                                           Family = EvaluationFamily.Result,
+                                                           Family = EvaluationFamily.Evaluated,
                                                            Name =
                                                                "TMP",
                                                            Description =
@@ -785,7 +784,7 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
                                                    EvaluationType = new EvaluationTypeEntity
                                                        {
                                                            EvaluationTypeId = 2,
-                                                           Family = EvaluationFamily.Result,
+                                                           Family = EvaluationFamily.Evaluated,
                                                            Name =
                                                                "EMF",
                                                            Description =
@@ -811,7 +810,7 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
                                                    EvaluationType = new EvaluationTypeEntity
                                                        {
                                                            EvaluationTypeId = 3,
-                                                           Family = EvaluationFamily.Result,
+                                                           Family = EvaluationFamily.Evaluated,
                                                            Name =
                                                                "SLAG",
                                                            Description =
@@ -837,7 +836,7 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
                                                    EvaluationType = new EvaluationTypeEntity
                                                        {
                                                            EvaluationTypeId = 4,
-                                                           Family = EvaluationFamily.Result,
+                                                           Family = EvaluationFamily.Evaluated,
                                                            Name =
                                                                "STEEL",
                                                            Description =
@@ -863,7 +862,7 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
                                                    EvaluationType = new EvaluationTypeEntity
                                                        {
                                                            EvaluationTypeId = 5,
-                                                           Family = EvaluationFamily.Result,
+                                                           Family = EvaluationFamily.Evaluated,
                                                            Name =
                                                                "LT",
                                                            Description =
@@ -897,7 +896,7 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
                                                    EvaluationType = new EvaluationTypeEntity
                                                        {
                                                            EvaluationTypeId = 9,
-                                                           Family = EvaluationFamily.Result,
+                                                           Family = EvaluationFamily.Evaluated,
                                                            Name =
                                                                "BLTS",
                                                            Description =
@@ -923,7 +922,7 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
                                                    EvaluationType = new EvaluationTypeEntity
                                                        {
                                                            EvaluationTypeId = 10,
-                                                           Family = EvaluationFamily.Result,
+                                                           Family = EvaluationFamily.Evaluated,
                                                            Name =
                                                                "BlLp",
                                                            Description =
@@ -949,7 +948,7 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
                                                    EvaluationType = new EvaluationTypeEntity
                                                        {
                                                            EvaluationTypeId = 11,
-                                                           Family = EvaluationFamily.Result,
+                                                           Family = EvaluationFamily.Evaluated,
                                                            Name =
                                                                "SLG_LP",
                                                            Description =
@@ -975,7 +974,7 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
                                                    EvaluationType = new EvaluationTypeEntity
                                                        {
                                                            EvaluationTypeId = 12,
-                                                           Family = EvaluationFamily.Result,
+                                                           Family = EvaluationFamily.Evaluated,
                                                            Name =
                                                                "STL_LP",
                                                            Description =
@@ -1001,7 +1000,7 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
                                                    EvaluationType = new EvaluationTypeEntity
                                                        {
                                                            EvaluationTypeId = 13,
-                                                           Family = EvaluationFamily.Result,
+                                                           Family = EvaluationFamily.Evaluated,
                                                            Name =
                                                                "SLG_DL",
                                                            Description =
@@ -1027,7 +1026,7 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
                                                    EvaluationType = new EvaluationTypeEntity
                                                        {
                                                            EvaluationTypeId = 14,
-                                                           Family = EvaluationFamily.Result,
+                                                           Family = EvaluationFamily.Evaluated,
                                                            Name =
                                                                "STL_DL",
                                                            Description =
@@ -1053,7 +1052,7 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
                                                    EvaluationType = new EvaluationTypeEntity
                                                        {
                                                            EvaluationTypeId = 15,
-                                                           Family = EvaluationFamily.Result,
+                                                           Family = EvaluationFamily.Evaluated,
                                                            Name =
                                                                "Bl_DL",
                                                            Description =
@@ -1082,7 +1081,7 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
             // key matches the channel number passed in.
             samples.Add(
                 0,
-                GenerateSamples(100, 1500, 1700, 0, ChannelType.Temperature));
+                GenerateSamples(100, 1500, 1700, 0, ChannelType.Tmp));
 
             // Channel 1 gets 100 EMF samples rising from -300 toward 5.
             samples.Add(

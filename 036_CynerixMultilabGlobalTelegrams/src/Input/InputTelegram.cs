@@ -172,12 +172,12 @@ namespace Cynerix.MultilabGlobal.Telegrams.Input
                         case '1':
                         case 'A':
                         case 'a':
-                            m_InputData.RequestedPlace = Place.Places.One;
+                            m_InputData.RequestedPlace = Place.Places.Place1;
                             break;
                         case '2':
                         case 'B':
                         case 'b':
-                            m_InputData.RequestedPlace = Place.Places.Two;
+                            m_InputData.RequestedPlace = Place.Places.Place2;
                             break;
                         default:
                             m_InputData.RequestedPlace = Place.Places.All;

@@ -1,4 +1,4 @@
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using System.Text.RegularExpressions;
 
 namespace Cynerix.MultilabGlobal.Telegrams.Input

@@ -3,7 +3,7 @@ using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.DigitalInputVariables;
 using Cynerix.MultilabGlobal.Service.General.HeatNumber;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Telegrams.Input.TelegramData;
 using System;
 using System.Diagnostics;

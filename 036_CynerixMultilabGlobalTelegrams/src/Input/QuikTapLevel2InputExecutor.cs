@@ -1,12 +1,11 @@
 using System;
 using System.Diagnostics;
 using Cynerix.MultilabGlobal.Clients.Classes;
-using Cynerix.MultilabGlobal.CustomCollections.Enum;
 using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Telegrams.Input.TelegramData;
 
 namespace Cynerix.MultilabGlobal.Telegrams.Input
@@ -39,7 +38,7 @@ namespace Cynerix.MultilabGlobal.Telegrams.Input
         /// <summary>
         /// Starts as Normal, so a first Normal report raises no change event.
         /// </summary>
-        private ProbeTypeChar _probeType = ProbeTypeChar.Normal;
+        private ProbeTypeChar _probeType = ProbeTypeChar.N;
 
         private QuikTapLevel2InputExecutor()
         {
@@ -66,7 +65,7 @@ namespace Cynerix.MultilabGlobal.Telegrams.Input
             MlgLogger.Instance.WriteLogEntryAssync($"DateTimeSync: Updating system DateTime (Days={days}|Milliseconds={milliseconds}ms)", CategorySource.Level2, TraceEventType.Information, PriorityFilter.High);
 
             // Days count from 1 Jan 1990; days=1 with milliseconds=3600000 gives 2 Jan 1990 01:00.
-            var baseDateTime = new DateTime(1990, 1, 1);
+            var baseDateTime = new System.DateTime(1990, 1, 1);
 
             Utils.SetSystemTime(baseDateTime.AddDays(days).AddMilliseconds(milliseconds));
         }
@@ -78,8 +77,8 @@ namespace Cynerix.MultilabGlobal.Telegrams.Input
             if (heatNumber.Trim() == string.Empty) return;
 
             // The heat number is always applied to the left place.
-            HeatNumberServerManager.Instance.UpdateNextHeatNumber(Places.Left, heatNumber);
-            MlgLogger.Instance.WriteLogEntryAssync($"{Places.Left}.HeatNumber changed to {heatNumber} over level2", CategorySource.Level2, TraceEventType.Information, PriorityFilter.Normal);
+            HeatNumberServerManager.Instance.UpdateNextHeatNumber(Places.Place1, heatNumber);
+            MlgLogger.Instance.WriteLogEntryAssync($"{Places.Place1}.HeatNumber changed to {heatNumber} over level2", CategorySource.Level2, TraceEventType.Information, PriorityFilter.Normal);
         }
 
         /// <summary>

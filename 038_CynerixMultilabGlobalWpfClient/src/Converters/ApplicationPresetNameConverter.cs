@@ -1,5 +1,4 @@
 using Cynerix.MultilabGlobal.Service.General;
-using Cynerix.MultilabGlobal.Service.General.ApplicationAreaSettings;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Wpf.Client.Classes;
 using Cynerix.MultilabGlobal.Wpf.Client.Service;

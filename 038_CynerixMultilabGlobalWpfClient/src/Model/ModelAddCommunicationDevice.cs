@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
-using Cynerix.MultilabGlobal.Service.General.Test;
 using Cynerix.MultilabGlobal.Wpf.Client.Model.Base;
 
 namespace Cynerix.MultilabGlobal.Wpf.Client.Model

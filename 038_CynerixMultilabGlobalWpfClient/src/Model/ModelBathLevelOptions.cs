@@ -5,7 +5,6 @@ using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Wpf.Client.Model.Base;
-using Microsoft.Practices.EnterpriseLibrary.Common.Utility;
 
 namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 {

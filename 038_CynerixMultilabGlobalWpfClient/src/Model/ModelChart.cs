@@ -12,23 +12,19 @@ using Cynerix.MultilabGlobal.Service.General.Channel;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling;
-using Cynerix.MultilabGlobal.Service.General.Measurement.Event;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Result;
 using Cynerix.MultilabGlobal.Service.General.State;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Wpf.Client.Model.Base;
 using Cynerix.MultilabGlobal.Wpf.Client.Service;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel.Base;
-using Cynerix.MultilabGlobal.Wpf.Client.ViewModel.EventArguments;
 using Cynerix.MultilabGlobal.Winforms.Controls;
 using WinformsColor = System.Drawing.Color;
 using Cynerix.MultilabGlobal.Service.General.Instrument;
 using Size = System.Drawing.Size;
-using Cynerix.MultilabGlobal.Service.General.DataEntities.Request;
-using Cynerix.MultilabGlobal.Service.General.Clients.Enum;
 
 namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 {

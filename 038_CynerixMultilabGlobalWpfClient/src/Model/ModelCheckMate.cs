@@ -1,5 +1,4 @@
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
-using Cynerix.MultilabGlobal.Service.General.Test;
 using Cynerix.MultilabGlobal.Wpf.Client.Model.Base;
 
 namespace Cynerix.MultilabGlobal.Wpf.Client.Model

@@ -1,21 +1,14 @@
 using System.Linq.Expressions;
-using Cynerix.MultilabGlobal.Service.General.Telegram;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Enums;
 using Cynerix.MultilabGlobal.Wpf.Client.Model.Base;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Client;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.General.Components;
 using Cynerix.MultilabGlobal.Wpf.Client.Service;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel;
-using Cynerix.MultilabGlobal.Service.General.Measurement.Controller;
-using Cynerix.MultilabGlobal.Service.General.Modification;
 using Cynerix.MultilabGlobal.Service.General.Enums;
-using Cynerix.MultilabGlobal.Service.General.Reporting;
 using System.Xml.Serialization;
-using Cynerix.MultilabGlobal.Service.General.Report;
-using Cynerix.MultilabGlobal.Service.General.Unicode;
 
 namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 {

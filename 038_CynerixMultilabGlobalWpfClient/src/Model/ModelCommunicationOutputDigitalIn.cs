@@ -4,7 +4,6 @@ using System.Linq;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Wpf.Client.Classes.Wrapper;
 using Cynerix.MultilabGlobal.Wpf.Client.Model.Base;
-using Cynerix.MultilabGlobal.Wpf.Client.Utils;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 

@@ -8,7 +8,6 @@ using Cynerix.MultilabGlobal.Wpf.Client.Classes.Wrapper;
 using Cynerix.MultilabGlobal.Wpf.Client.Converters;
 using Cynerix.MultilabGlobal.Wpf.Client.Model.Base;
 using Cynerix.MultilabGlobal.Wpf.Client.Service;
-using Cynerix.MultilabGlobal.Wpf.Client.ViewModel.Dialogs;
 using Cynerix.MultilabGlobal.Service.General.Hardware;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Utils;

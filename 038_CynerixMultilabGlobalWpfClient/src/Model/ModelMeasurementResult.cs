@@ -5,7 +5,7 @@ using Cynerix.MultilabGlobal.Service.General.Application;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Result;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Wpf.Client.Model.Base;
 using Cynerix.MultilabGlobal.Wpf.Client.Service;
 

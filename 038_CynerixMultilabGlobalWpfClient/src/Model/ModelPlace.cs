@@ -1,12 +1,10 @@
 using Cynerix.MultilabGlobal.CustomCollections;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
-using Cynerix.MultilabGlobal.Service.General.Qualification;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Wpf.Client.Classes;
 using Cynerix.MultilabGlobal.Wpf.Client.Model.Base;
 using Cynerix.MultilabGlobal.Wpf.Client.Service;
-using Cynerix.MultilabGlobal.Wpf.Client.Service.DisconnectHandling;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel.Base;
 using System;
 using System.Collections.Generic;

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
-using Cynerix.MultilabGlobal.Service.General.Telegram;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Enums;
 using Cynerix.MultilabGlobal.Wpf.Client.Model.Base;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Client;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.General.Components;
 using Cynerix.MultilabGlobal.Wpf.Client.Service;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel;

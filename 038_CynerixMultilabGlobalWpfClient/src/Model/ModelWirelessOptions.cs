@@ -4,7 +4,6 @@ using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.MultilabGlobal.Wpf.Client.Model.Base;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.iM2.Localization;
-using Cynerix.iM2.Level2.Gui;
 using Microsoft.Win32;
 
 namespace Cynerix.MultilabGlobal.Wpf.Client.Model

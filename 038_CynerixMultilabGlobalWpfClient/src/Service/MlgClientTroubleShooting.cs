@@ -12,7 +12,7 @@ using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.State;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.MultilabGlobal.Service.General.WirelessScoreboard;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Wpf.Client.Classes;
 using Cynerix.MultilabGlobal.Wpf.Client.Classes.Export;
 using Cynerix.MultilabGlobal.Wpf.Client.Model;
@@ -235,13 +235,13 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Service
             // Lamps holds.
             ModelTroubleShoot.TroubleShootList.Find(x => x.Place == operationArgument.Place).LampState = new Lamps
                                                                                                           {
-                                                                                                              Green = ls.Green == OnOffState.Unchanged ?
+                                                                                                              Green = ls.Green == OnOffState.UnChanged ?
                                                                                                               ModelTroubleShoot.TroubleShootList.Find(x => x.Place == operationArgument.Place).LampState.Green : ls.Green,
-                                                                                                              Red = ls.Red == OnOffState.Unchanged ?
+                                                                                                              Red = ls.Red == OnOffState.UnChanged ?
                                                                                                               ModelTroubleShoot.TroubleShootList.Find(x => x.Place == operationArgument.Place).LampState.Red : ls.Red,
-                                                                                                              Yellow = ls.Yellow == OnOffState.Unchanged ?
+                                                                                                              Yellow = ls.Yellow == OnOffState.UnChanged ?
                                                                                                               ModelTroubleShoot.TroubleShootList.Find(x => x.Place == operationArgument.Place).LampState.Yellow : ls.Yellow,
-                                                                                                              Blue = ls.Blue == OnOffState.Unchanged ?
+                                                                                                              Blue = ls.Blue == OnOffState.UnChanged ?
                                                                                                               ModelTroubleShoot.TroubleShootList.Find(x => x.Place == operationArgument.Place).LampState.Blue : ls.Blue
                                                                                                           };
         }
@@ -252,15 +252,15 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Service
             // Unchanged keeps the current value.
             ModelTroubleShoot.TroubleShootList.Find(x => x.Place == operationArgument.Place).LampState = new Lamps
             {
-                Green = operationArgument.Green == OnOffState.Unchanged ?
+                Green = operationArgument.Green == OnOffState.UnChanged ?
                 ModelTroubleShoot.TroubleShootList.Find(x => x.Place == operationArgument.Place).LampState.Green : operationArgument.Green,
-                Red = operationArgument.Red == OnOffState.Unchanged ?
+                Red = operationArgument.Red == OnOffState.UnChanged ?
                 ModelTroubleShoot.TroubleShootList.Find(x => x.Place == operationArgument.Place).LampState.Red : operationArgument.Red,
-                Yellow = operationArgument.Yellow == OnOffState.Unchanged ?
+                Yellow = operationArgument.Yellow == OnOffState.UnChanged ?
                 ModelTroubleShoot.TroubleShootList.Find(x => x.Place == operationArgument.Place).LampState.Yellow : operationArgument.Yellow,
-                Blue = operationArgument.Blue == OnOffState.Unchanged ?
+                Blue = operationArgument.Blue == OnOffState.UnChanged ?
                 ModelTroubleShoot.TroubleShootList.Find(x => x.Place == operationArgument.Place).LampState.Blue : operationArgument.Blue,
-                HornOrBlueLamp = operationArgument.Horn == OnOffState.Unchanged ?
+                HornOrBlueLamp = operationArgument.Horn == OnOffState.UnChanged ?
                 ModelTroubleShoot.TroubleShootList.Find(x => x.Place == operationArgument.Place).LampState.HornOrBlueLamp : operationArgument.Horn,
             };
         }

@@ -1,6 +1,4 @@
 using Cynerix.MultilabGlobal.CustomCollections;
-using Cynerix.MultilabGlobal.Service.Configuration;
-using Cynerix.MultilabGlobal.Service.Configuration.Results;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using System;
 using TelSeg=Cynerix.MultilabGlobal.Telegrams.SimpleTelegrams.Segment;

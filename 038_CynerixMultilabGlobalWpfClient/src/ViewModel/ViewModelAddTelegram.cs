@@ -6,7 +6,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
-using Microsoft.Practices.EnterpriseLibrary.Caching.Configuration;
 using Cynerix.MultilabGlobal.Wpf.Client.Model;
 using Cynerix.iM2.Localization;
 using Cynerix.MultilabGlobal.Wpf.Client.View.Windows;
@@ -109,7 +108,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                             bool nameAlreadyExists = false;
                             bool isW1250 = false;
                             //Check to see if the name does already exist
-                            nameAlreadyExists = this.Model.Telegrams.Where<Service.General.DataEntities.Telegram>(w => w.Name.ToUpper().Trim() == this.Model.TelegramToAdd.Name.ToUpper().Trim()).Count() == 0;
+                            nameAlreadyExists = this.Model.Telegrams.Where<MultilabGlobal.Service.General.DataEntities.Telegram>(w => w.Name.ToUpper().Trim() == this.Model.TelegramToAdd.Name.ToUpper().Trim()).Count() == 0;
                             // The blank check trims but the 30 limit does not: 30 letters plus a
                             // trailing space (31) fails.
                             isW1250 = this.Model.TelegramToAdd.Name.Trim().Length > 0 && this.Model.TelegramToAdd.Name.Length <= _MAXLENGHT;

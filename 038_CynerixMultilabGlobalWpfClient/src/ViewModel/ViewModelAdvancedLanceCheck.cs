@@ -42,8 +42,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             // is set (for example in the designer)
             AvailablePlaces = new ObservableCollection<PlaceInformationWrapper>()
             {
-                new PlaceInformationWrapper(new Service.General.Place.PlaceInformation(){PlaceName = Places.BC1.ToString(), Place = Places.BC1}),
-                new PlaceInformationWrapper(new Service.General.Place.PlaceInformation(){PlaceName = Places.BC2.ToString(), Place = Places.BC2})                
+                new PlaceInformationWrapper(new MultilabGlobal.Service.General.Place.PlaceInformation(){PlaceName = Places.BC1.ToString(), Place = Places.BC1}),
+                new PlaceInformationWrapper(new MultilabGlobal.Service.General.Place.PlaceInformation(){PlaceName = Places.BC2.ToString(), Place = Places.BC2})                
             };
 
             // With an application context, only places that are present and enabled in the
@@ -54,19 +54,19 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                 SettingsDetails setupMain = Utils.GetSettingsDetailsByVersionId(Utils.GetCurrentVersionId());
                 if (setupMain.BasicInstrumentSetup.PlaceInputSettings.ContainsKey(Places.BC1) && setupMain.BasicInstrumentSetup.PlaceInputSettings[Places.BC1].Enabled)
                 {
-                    AvailablePlaces.Add(new PlaceInformationWrapper(new Service.General.Place.PlaceInformation() { PlaceName = Places.BC1.ToString(), Place = Places.BC1 }));
+                    AvailablePlaces.Add(new PlaceInformationWrapper(new MultilabGlobal.Service.General.Place.PlaceInformation() { PlaceName = Places.BC1.ToString(), Place = Places.BC1 }));
                 }
                 if (setupMain.BasicInstrumentSetup.PlaceInputSettings.ContainsKey(Places.BC2) && setupMain.BasicInstrumentSetup.PlaceInputSettings[Places.BC2].Enabled)
                 {
-                    AvailablePlaces.Add(new PlaceInformationWrapper(new Service.General.Place.PlaceInformation() { PlaceName = Places.BC2.ToString(), Place = Places.BC2 }));
+                    AvailablePlaces.Add(new PlaceInformationWrapper(new MultilabGlobal.Service.General.Place.PlaceInformation() { PlaceName = Places.BC2.ToString(), Place = Places.BC2 }));
                 }
             }
             else
             {
                 AvailablePlaces = new ObservableCollection<PlaceInformationWrapper>()
                 {
-                    new PlaceInformationWrapper(new Service.General.Place.PlaceInformation(){PlaceName = Places.BC1.ToString(), Place = Places.BC1}),
-                    new PlaceInformationWrapper(new Service.General.Place.PlaceInformation(){PlaceName = Places.BC2.ToString(), Place = Places.BC2})                
+                    new PlaceInformationWrapper(new MultilabGlobal.Service.General.Place.PlaceInformation(){PlaceName = Places.BC1.ToString(), Place = Places.BC1}),
+                    new PlaceInformationWrapper(new MultilabGlobal.Service.General.Place.PlaceInformation(){PlaceName = Places.BC2.ToString(), Place = Places.BC2})                
                 };
             }
 

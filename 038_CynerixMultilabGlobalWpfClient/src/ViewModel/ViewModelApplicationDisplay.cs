@@ -10,7 +10,6 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
     using Cynerix.MultilabGlobal.Service.General.DataEntities;
     using Cynerix.MultilabGlobal.Service.General.Enums;
     using Cynerix.MultilabGlobal.Wpf.Client.Assets;
-    using Cynerix.MultilabGlobal.Wpf.Client.Interfaces;
     using Cynerix.MultilabGlobal.Wpf.Client.Model;
     using Cynerix.MultilabGlobal.Wpf.Client.View.Mockup;
     using Cynerix.MultilabGlobal.Wpf.Client.ViewModel.Base;
@@ -18,7 +17,6 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
     using Cynerix.MultilabGlobal.Wpf.Client.Assets.Commands;
     using Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers;
     using Cynerix.MultilabGlobal.Wpf.Client.Classes;
-    using Cynerix.MultilabGlobal.Wpf.Client.Controls.MultilabWpfControls;
     using Cynerix.MultilabGlobal.Wpf.Client.Properties;
     using Cynerix.MultilabGlobal.Wpf.Client.Validation;
     using Cynerix.MultilabGlobal.Service.General.Utils;

@@ -4,7 +4,7 @@ using System.Linq;
 using Cynerix.iM2.Localization;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Enums;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Commands;

@@ -1,7 +1,6 @@
 #region Imports
 
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
-using Cynerix.MultilabGlobal.Service.Logging.Results;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Commands;
 using Cynerix.MultilabGlobal.Wpf.Client.Model;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel.Base;

@@ -4,7 +4,7 @@ using System.Windows.Input;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Commands;
 using Cynerix.MultilabGlobal.Wpf.Client.Model;
 using Cynerix.MultilabGlobal.Wpf.Client.View.Mockup;

@@ -123,11 +123,11 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                     {
                         Model.Communication.UseForLanceInput = true;
                         if ((UseForLanceInputPlace1 == true) && (UseForLanceInputPlace2 == true))
-                            Model.Communication.LanceInputStation = Service.General.Place.CommunicationPlace.Both;
+                            Model.Communication.LanceInputStation = MultilabGlobal.Service.General.Place.CommunicationPlace.Both;
                         else if (UseForLanceInputPlace1 == true) 
-                            Model.Communication.LanceInputStation = Service.General.Place.CommunicationPlace.One;
+                            Model.Communication.LanceInputStation = MultilabGlobal.Service.General.Place.CommunicationPlace.One;
                         else if (UseForLanceInputPlace2 == true) 
-                            Model.Communication.LanceInputStation = Service.General.Place.CommunicationPlace.Two;
+                            Model.Communication.LanceInputStation = MultilabGlobal.Service.General.Place.CommunicationPlace.Two;
 
                     }
                     else

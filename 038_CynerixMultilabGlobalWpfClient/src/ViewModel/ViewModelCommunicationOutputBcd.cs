@@ -10,7 +10,7 @@ using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Input;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Commands;
-using Cynerix.MultilabGlobal.Wpf.Client.Classes.SettingEditor;
+using static Cynerix.MultilabGlobal.Wpf.Client.Classes.SettingEditor;
 
 namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
 {
@@ -42,7 +42,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
         private void PopulateDisplayNames()
         {
             // The list is read from the settings details of the owner model.
-            DisplayNames = Service.General.Utils.Utils.GetAvailableDisplayNames(((ModelSettingsOverview)OwnerModel).SettingsDetails);
+            DisplayNames = MultilabGlobal.Service.General.Utils.Utils.GetAvailableDisplayNames(((ModelSettingsOverview)OwnerModel).SettingsDetails);
 
             // The blank first entry gives a "no selection" choice ahead of the real names.
             DisplayNames.Insert(0, string.Empty);
@@ -50,8 +50,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             // One and Two are offered.
             Places = new Dictionary<Places, string>
                      { 
-                         { Service.General.Place.Places.One, CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Service.General.Place.Places.One].Name }, 
-                         { Service.General.Place.Places.Two, CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Service.General.Place.Places.Two].Name }
+                         { MultilabGlobal.Service.General.Place.Places.One, CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[MultilabGlobal.Service.General.Place.Places.One].Name }, 
+                         { MultilabGlobal.Service.General.Place.Places.Two, CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[MultilabGlobal.Service.General.Place.Places.Two].Name }
                      };
         }
 

@@ -8,10 +8,8 @@ using Cynerix.MultilabGlobal.Wpf.Client.Assets.Commands;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel.Base;
 using Cynerix.MultilabGlobal.Wpf.Client.View;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
-using Cynerix.MultilabGlobal.Wpf.Client.Classes.SettingEditor;
+using static Cynerix.MultilabGlobal.Wpf.Client.Classes.SettingEditor;
 using Cynerix.MultilabGlobal.Wpf.Client.Model;
-using Cynerix.MultilabGlobal.Wpf.Client.ServiceReference;
-using Cynerix.MultilabGlobal.Service.General.Components;
 using Cynerix.MultilabGlobal.Wpf.Client.Validation;
 using Cynerix.iM2.Localization;
 

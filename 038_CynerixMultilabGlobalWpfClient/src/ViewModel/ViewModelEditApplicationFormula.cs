@@ -4,7 +4,6 @@ using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Commands;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers;
-using Cynerix.MultilabGlobal.Wpf.Client.Localization;
 using Cynerix.MultilabGlobal.Wpf.Client.Service;
 using Cynerix.MultilabGlobal.Wpf.Client.Validation;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel.Base;

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Forms;
 
-using Cynerix.MultilabGlobal.Wpf.Client.Localization;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel.Base;
 using Resources = Cynerix.MultilabGlobal.Wpf.Client.Properties.Resources;
 

@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
-using Cynerix.MultilabGlobal.Wpf.Client.Controller;
 using System.Windows.Input;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Commands;
 using Cynerix.MultilabGlobal.Wpf.Client.View;
 using System.Windows;
 using Cynerix.iM2.Localization;
-using Cynerix.MultilabGlobal.Service.General.Utilities;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers;
 using Cynerix.MultilabGlobal.Wpf.Client.Model;
 using Cynerix.MultilabGlobal.Service.General;
@@ -16,10 +14,7 @@ using Cynerix.MultilabGlobal.Service.General.Probe;
 using Cynerix.MultilabGlobal.Wpf.Client.View.Windows;
 using System.Windows.Controls;
 using Cynerix.MultilabGlobal.Wpf.Client.View.Mockup;
-using Cynerix.MultilabGlobal.Wpf.Client.Controller.Events;
-using Cynerix.MultilabGlobal.Service.General.Assets.Helpers;
 using System.Windows.Interop;
-using Cynerix.MultilabGlobal.Service.General.Data.DataTypes;
 
 namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
 {

@@ -1,10 +1,8 @@
-using Cynerix.MultilabGlobal.Service.Configuration.Instrument;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.LAN;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Commands;
-using Cynerix.MultilabGlobal.Wpf.Client.Common;
 using Cynerix.MultilabGlobal.Wpf.Client.Model;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel.Base;
 using Cynerix.MultilabGlobal.Wpf.Client.View.Mockup;

@@ -3,7 +3,7 @@ using Cynerix.iM2.WPF.FileFolderDialog;
 using Cynerix.MultilabGlobal.Licensing.Contracts;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Commands;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers;
 using Cynerix.MultilabGlobal.Wpf.Client.Classes;
@@ -120,7 +120,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                     // Any failure while reading, updating or re-reading is logged with its
                     // message. The user sees only a generic translated error.
                     MlgLogger.Instance.WriteLogEntryAssync(ex, ex.Message,
-                    Cynerix.MultilabGlobal.Service.Logging.CategorySource.Internal, TraceEventType.Error, PriorityFilter.DebugC);
+                    Cynerix.iM2.Logging.CategorySource.Internal, TraceEventType.Error, PriorityFilter.DebugC);
 
                     WindowGeneralConfirmation.Show(LocalizationManager.GetTranslatedText("ErrorWhileUpdatingLicense"),
                         LocalizationManager.GetTranslatedText("Error"), System.Windows.Forms.MessageBoxButtons.OK,

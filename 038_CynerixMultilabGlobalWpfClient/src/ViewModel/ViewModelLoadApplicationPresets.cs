@@ -1,6 +1,5 @@
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Commands;
-using Cynerix.MultilabGlobal.Wpf.Client.Common;
 using Cynerix.MultilabGlobal.Wpf.Client.Model;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel.Base;
 using System.Windows.Input;

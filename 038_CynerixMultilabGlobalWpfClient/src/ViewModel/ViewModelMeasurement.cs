@@ -1,18 +1,11 @@
 using System.Windows;
 using System.Windows.Input;
 using System.Xml.Serialization;
-using Cynerix.iM2.ScreenshotMachine.Output_Targets;
-using Cynerix.iM2.ScreenshotMachine.Output_Targets.Print.Attribution;
-using Cynerix.MultilabGlobal.Service.General.DataEntities.Content.Trend;
-using Cynerix.MultilabGlobal.Service.General.Expressions;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Commands;
 using Cynerix.MultilabGlobal.Wpf.Client.Model;
 using Cynerix.MultilabGlobal.Wpf.Client.View.Mockup;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel.Base;
-using Cynerix.MultilabGlobal.Wpf.Client.Resources;
-using Formatter = Cynerix.MultilabGlobal.Service.General.Results.Formatter;
-using Cynerix.MultilabGlobal.Service.General.Results;
 namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
 {
     /// <summary>

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Extensions;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Commands;
-using Cynerix.MultilabGlobal.Wpf.Client.Classes.SettingEditor;
+using static Cynerix.MultilabGlobal.Wpf.Client.Classes.SettingEditor;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel.Base;
 using System;
 using System.Linq;

@@ -263,8 +263,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                 // is read after DoWork threw.
                 if (e.Error != null)
                 {
-                    Cynerix.MultilabGlobal.Service.Logging.MlgLogger.Instance.WriteLogEntryAssync(e.Error, "Error while generating PDF with measurements", 
-                        Cynerix.MultilabGlobal.Service.Logging.CategorySource.Service, System.Diagnostics.TraceEventType.Error, Cynerix.MultilabGlobal.Service.Logging.PriorityFilter.Low | Cynerix.MultilabGlobal.Service.Logging.PriorityFilter.Medium);
+                    Cynerix.iM2.Logging.MlgLogger.Instance.WriteLogEntryAssync(e.Error, "Error while generating PDF with measurements", 
+                        Cynerix.iM2.Logging.CategorySource.Service, System.Diagnostics.TraceEventType.Error, Cynerix.iM2.Logging.PriorityFilter.Low | Cynerix.iM2.Logging.PriorityFilter.Medium);
 
                     View.Mockup.WindowGeneralConfirmation.Show(Properties.Resources.UnhandledException, 
                         Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, null);

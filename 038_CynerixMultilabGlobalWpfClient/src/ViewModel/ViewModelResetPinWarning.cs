@@ -3,12 +3,11 @@ using System.Diagnostics;
 using System.Linq;
 using System.Windows.Input;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Commands;
 using Cynerix.MultilabGlobal.Wpf.Client.Classes;
 using Cynerix.MultilabGlobal.Wpf.Client.Model;
 using Cynerix.MultilabGlobal.Wpf.Client.Properties;
-using Cynerix.MultilabGlobal.Wpf.Client.Utils;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel.Base;
 using Utils = Cynerix.MultilabGlobal.Service.General.Utils.Utils;
 

@@ -9,7 +9,6 @@ using Cynerix.MultilabGlobal.Telegrams;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Commands;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers;
-using Cynerix.MultilabGlobal.Wpf.Client.Assets.Languages;
 using Cynerix.MultilabGlobal.Wpf.Client.Converters;
 using Cynerix.MultilabGlobal.Wpf.Client.Model;
 using Cynerix.MultilabGlobal.Wpf.Client.Properties;

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Windows.Input;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Commands;
-using Cynerix.MultilabGlobal.Wpf.Client.Assets.Languages;
 using Cynerix.MultilabGlobal.Wpf.Client.Model;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel.Base;
 

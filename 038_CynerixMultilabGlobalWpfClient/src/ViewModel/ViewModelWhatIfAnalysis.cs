@@ -383,7 +383,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                         &&
                         SecurityInstance.Instance.SecurityManager != null
                         &&
-                        SecurityInstance.Instance.SecurityManager.Current.IsAuthorized(Service.General.Enums.Tasks.ViewSettings));
+                        SecurityInstance.Instance.SecurityManager.Current.IsAuthorized(MultilabGlobal.Service.General.Enums.Tasks.ViewSettings));
                 return _overViewCommand;
             }
         }

@@ -157,7 +157,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                 wirelessPowerManagement.MinAllowedBatteryPercentage = this.ModelWirelessPowerSettings.WirelessPowerManagementSettings.MinAllowedBatteryPercentage;
                 wirelessPowerManagement.DisplaySaverTime = this.ModelWirelessPowerSettings.WirelessPowerManagementSettings.DisplaySaverTime;
 
-                Service.General.Utils.Utils.SaveCurrentPowermanagementSettings(wirelessPowerManagement);
+                MultilabGlobal.Service.General.Utils.Utils.SaveCurrentPowermanagementSettings(wirelessPowerManagement);
             }
             else
                 this.ModelWirelessPowerSettings.WirelessPowerManagementSettings.CancelEdit();

@@ -18,8 +18,8 @@ namespace Cynerix.MultilabGlobal.Ads.SampleBufferParsers.Converter
             foreach (var sSample in sourceSamples)
             {
                 var s = new Service.General.Sample.Sample {Timestamp = sSample.Timestamp};
-                var t = (TmpSampleValue)SampleValue.NewInstance(ChannelType.Temperature);
-                var e = (EmfSampleValue)SampleValue.NewInstance(ChannelType.EMF);
+                var t = (TmpSampleValue)SampleValue.NewInstance(ChannelType.Tmp);
+                var e = (EmfSampleValue)SampleValue.NewInstance(ChannelType.Emf);
                 var h = (LancePositionSampleValue)SampleValue.NewInstance(ChannelType.LancePosition);
                 
 

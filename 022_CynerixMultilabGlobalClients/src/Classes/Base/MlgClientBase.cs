@@ -10,7 +10,7 @@ using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.Dialogs;
 using Cynerix.MultilabGlobal.Service.General.Fault;
 using Cynerix.MultilabGlobal.Service.General.Interface;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Wpf.Client.Proxies;
 
 namespace Cynerix.MultilabGlobal.Clients.Classes.Base

@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using LogHelper = Cynerix.MultilabGlobal.Clients.InternalClients.LogHelper;
 
 namespace Cynerix.MultilabGlobal.Clients.Classes.IO

@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Threading;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using LogHelper = Cynerix.MultilabGlobal.Clients.InternalClients.LogHelper;
 
 namespace Cynerix.MultilabGlobal.Clients.Classes.IO

@@ -18,7 +18,7 @@ using Cynerix.MultilabGlobal.Service.General.Cloud.Configuration.Mapping;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Timer = System.Timers.Timer;
 
 namespace Cynerix.MultilabGlobal.Clients.InternalClients.Cloud

@@ -141,7 +141,7 @@ namespace Cynerix.MultilabGlobal.Service.Components.BathLevelEmf.WirelessDetecti
                         BeginIndex = -1,
                         Quality = Quality,
                         EvaluationType = EvaluationTypeRealTime,
-                        State = ResultState.NotEvaluated,
+                        State = ResultState.NoCalculation,
                         NumberOfDecimals = PostCalcNumberOfDecimals,
                         DisplayName = EvaluationTypeRealTime.Description,
                         DisplayPosition = -1
@@ -225,7 +225,7 @@ namespace Cynerix.MultilabGlobal.Service.Components.BathLevelEmf.WirelessDetecti
                 BeginIndex = -1,
                 Quality = Quality,
                 EvaluationType = EvaluationTypeRealTime,
-                State = ResultState.NotEvaluated,
+                State = ResultState.NoCalculation,
                 NumberOfDecimals = PostCalcNumberOfDecimals,
                 DisplayName = EvaluationTypeRealTime.Description,
                 DisplayPosition = -1
@@ -245,7 +245,7 @@ namespace Cynerix.MultilabGlobal.Service.Components.BathLevelEmf.WirelessDetecti
                 BeginIndex = -1,
                 Quality = Quality,
                 EvaluationType = EvaluationTypePostCalc,
-                State = ResultState.NotEvaluated,
+                State = ResultState.NoCalculation,
                 NumberOfDecimals = PostCalcNumberOfDecimals,
                 DisplayName = EvaluationTypePostCalc.Description,
                 DisplayPosition = -1
@@ -265,7 +265,7 @@ namespace Cynerix.MultilabGlobal.Service.Components.BathLevelEmf.WirelessDetecti
                 EndIndex = -1,
                 BeginIndex = -1,
                 Quality = Quality,
-                State = ResultState.NotEvaluated,
+                State = ResultState.NoCalculation,
                 EvaluationType = EvaluationTypeEmfJump,
                 NumberOfDecimals = EmfJumpNumberOfDecimals,
                 DrawOnGraph = false

@@ -2,7 +2,7 @@ using Cynerix.MultilabGlobal.Service.General.Component;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Result;
 using Cynerix.MultilabGlobal.Service.General.Sample;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.Components.BathLevelEmf.WirelessDetection
 {

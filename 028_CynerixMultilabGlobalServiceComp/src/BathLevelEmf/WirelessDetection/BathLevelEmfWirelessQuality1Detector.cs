@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Cynerix.MultilabGlobal.Service.General.Extensions;
 using Cynerix.MultilabGlobal.Service.General.Sample;
+using static MoreLinq.Extensions.TakeLastExtension;
 
 namespace Cynerix.MultilabGlobal.Service.Components.BathLevelEmf.WirelessDetection
 {

@@ -1,4 +1,4 @@
-using Cynerix.MultilabGlobal.Service.General;
+using Place = Cynerix.MultilabGlobal.Service.General.Place;
 
 namespace Cynerix.MultilabGlobal.Telegrams.Input.TelegramData
 {

@@ -2,8 +2,6 @@ using Cynerix.iM2.Level2.Entities;
 using Cynerix.MultilabGlobal.Service.General;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Enums;
-using Cynerix.MultilabGlobal.Service.General.LocalData.HelperEntities;
-using Cynerix.MultilabGlobal.Watchdog.Client.Common.Enums;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Enums;
 using Cynerix.MultilabGlobal.Wpf.Client.Properties;
 using Cynerix.MultilabGlobal.Wpf.Client.Service;

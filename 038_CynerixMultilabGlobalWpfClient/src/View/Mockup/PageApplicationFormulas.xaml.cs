@@ -109,7 +109,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
 					// edited formula as well.
 					if(currentFormula.EvaluationTypeId == 0)
 					{
-						currentFormula.EvaluationTypeId = Service.General.Utils.Utils.GetEvaluationTypeId(currentFormula.Name, currentFormula.DisplayName);
+						currentFormula.EvaluationTypeId = MultilabGlobal.Service.General.Utils.Utils.GetEvaluationTypeId(currentFormula.Name, currentFormula.DisplayName);
 					}
 
 					newFormula.EvaluationType.EvaluationTypeId = currentFormula.EvaluationTypeId;
@@ -117,7 +117,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
 					newFormula.ApplicationTypeName = currentFormula.Application.Name;
 					newFormula.ApplicationFormulaTypeId = currentFormula.Application.ApplicationFormulaTypeId;
 					newFormula.FormulaString = currentFormula.Expression;
-					newFormula.EvaluationType.Family = Service.General.Enums.EvaluationFamily.Evaluation;
+					newFormula.EvaluationType.Family = MultilabGlobal.Service.General.Enums.EvaluationFamily.Evaluation;
 					newFormula.DisplayName = currentFormula.DisplayName;
 					formulas.Add(newFormula);
 				}
@@ -324,14 +324,14 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
 				newFormula.EvaluationType.Name = currentFormula.Name;
 				if(currentFormula.EvaluationTypeId == 0)
 				{
-					currentFormula.EvaluationTypeId = Service.General.Utils.Utils.GetEvaluationTypeId(currentFormula.Name, currentFormula.DisplayName);
+					currentFormula.EvaluationTypeId = MultilabGlobal.Service.General.Utils.Utils.GetEvaluationTypeId(currentFormula.Name, currentFormula.DisplayName);
 				}
 				newFormula.EvaluationType.EvaluationTypeId = currentFormula.EvaluationTypeId;
 				newFormula.NumberOfDecimals = currentFormula.Precision;
 				newFormula.ApplicationTypeName = currentFormula.Application.Name;
 				newFormula.ApplicationFormulaTypeId = currentFormula.Application.ApplicationFormulaTypeId;
 				newFormula.FormulaString = currentFormula.Expression;
-				newFormula.EvaluationType.Family = Service.General.Enums.EvaluationFamily.Evaluation;
+				newFormula.EvaluationType.Family = MultilabGlobal.Service.General.Enums.EvaluationFamily.Evaluation;
 				newFormula.DisplayName = currentFormula.DisplayName;
 				formulas.Add(newFormula);
 			}

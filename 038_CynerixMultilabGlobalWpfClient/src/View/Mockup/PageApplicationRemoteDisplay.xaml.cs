@@ -9,7 +9,6 @@ using System.Windows.Navigation;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers;
 using Cynerix.MultilabGlobal.Wpf.Client.Classes;
 using Cynerix.MultilabGlobal.Wpf.Client.CustomEventArgs;
-using Cynerix.MultilabGlobal.Wpf.Client.EnumValues;
 using Cynerix.MultilabGlobal.Wpf.Client.Properties;
 using Cynerix.MultilabGlobal.Wpf.Client.View.Base;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel;

@@ -8,9 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Effects;
 using Cynerix.MultilabGlobal.Wpf.Client.Classes;
-using Cynerix.MultilabGlobal.Wpf.Client.XC.CustomControls;
-using Cynerix.MultilabGlobal.Wpf.Client.LC.CustomControls;
-using Cynerix.MultilabGlobal.Wpf.Client.TC.CustomControls;
 using Cynerix.MultilabGlobal.Wpf.Client.CustomEventArgs;
 
 namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup

@@ -7,7 +7,6 @@ using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel;
 using Cynerix.MultilabGlobal.Wpf.Client.View.Base;
-using Cynerix.MultilabGlobal.Service.General.BusinessEntities;
 using Cynerix.MultilabGlobal.Wpf.Client.Classes;
 using Cynerix.MultilabGlobal.Wpf.Client.CustomEventArgs;
 using System.Collections.Generic;

@@ -8,7 +8,7 @@ using Cynerix.MultilabGlobal.Wpf.Client.ViewModel;
 using Cynerix.MultilabGlobal.Wpf.Client.View.Interface;
 using Cynerix.MultilabGlobal.Wpf.Client.View.Base;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
-using Cynerix.MultilabGlobal.Wpf.Client.Classes.SettingEditor;
+using static Cynerix.MultilabGlobal.Wpf.Client.Classes.SettingEditor;
 
 namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
 {

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Linq;
-using Cynerix.MultilabGlobal.Service.General.DataEntities.Enums;
 using Cynerix.MultilabGlobal.Wpf.Client.View.Base;
 using Cynerix.MultilabGlobal.Wpf.Client.View.Interface;
 using Cynerix.MultilabGlobal.Wpf.Client.Classes;

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers;
-using Cynerix.MultilabGlobal.Wpf.Client.Assets.Localization.WPF;
 using Cynerix.MultilabGlobal.Wpf.Client.Classes;
 using Cynerix.MultilabGlobal.Wpf.Client.CustomEventArgs;
 using Cynerix.MultilabGlobal.Wpf.Client.View.Base;
@@ -12,7 +11,6 @@ using Cynerix.MultilabGlobal.Wpf.Client.View.Interface;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel.Helpers;
 using HorizontalAlignment = System.Windows.HorizontalAlignment;
-using MessageBox = Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers.LightBox.MessageBox;
 
 namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
 {

@@ -5,7 +5,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
     using ViewModel;
     using Assets.Helpers;
     using CustomEventArgs;
-    using Service.General.DataEntities;
+    using MultilabGlobal.Service.General.DataEntities;
     using System.Windows;
     using System.Windows.Controls;
     using Interface;

@@ -1,4 +1,4 @@
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Service.General;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling;
@@ -37,7 +37,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
         public PageWhatIfAnalysis()
         {
             // A missing or empty saved list falls back to the default headers below.
-            _columns = Service.General.Utils.IsolatedStorage.DeSerializeObject<List<IsolatedStorageColumn>>(IsolatedStorageLocations.WhatIfColumns.ToString());
+            _columns = MultilabGlobal.Service.General.Utils.IsolatedStorage.DeSerializeObject<List<IsolatedStorageColumn>>(IsolatedStorageLocations.WhatIfColumns.ToString());
 
             if (_columns == null || _columns.Count() == 0)
             {
@@ -135,7 +135,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
         private void AddDinamicColumns()
         {
             columnMovingIdle = false;
-            List<string> columns = Service.General.Utils.Utils.GetAllDisplayValues();
+            List<string> columns = MultilabGlobal.Service.General.Utils.Utils.GetAllDisplayValues();
 
             if (columns.Count > 0)
             {
@@ -293,8 +293,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
 
                             // Falls back to the grid's own item when the model holds no selection.
                             MeasurementInfoView _selectedMeasurementInfoView = _viewModel.Model.SelectedMeasurementInfoView == null ? (MeasurementInfoView)DataGridHistorySelection.SelectedItem : _viewModel.Model.SelectedMeasurementInfoView;
-                            Measurement measurement = Service.General.Utils.Utils.GetFullMeasurementById(_selectedMeasurementInfoView.MeasurementId);
-                            ((ViewModelChart)PreviewUserControlChart.DataContext).ModelChart.SendApplicationInfo(Service.General.Utils.Utils.GetApplicationInfoByMeasurementId(measurement.MeasurementId));
+                            Measurement measurement = MultilabGlobal.Service.General.Utils.Utils.GetFullMeasurementById(_selectedMeasurementInfoView.MeasurementId);
+                            ((ViewModelChart)PreviewUserControlChart.DataContext).ModelChart.SendApplicationInfo(MultilabGlobal.Service.General.Utils.Utils.GetApplicationInfoByMeasurementId(measurement.MeasurementId));
 
                             foreach (Channel channel in measurement.Channels)
                             {
@@ -420,7 +420,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                     });
                 }
             }
-            Service.General.Utils.IsolatedStorage.SerializeObject<List<IsolatedStorageColumn>>(_columns, IsolatedStorageLocations.WhatIfColumns.ToString());
+            MultilabGlobal.Service.General.Utils.IsolatedStorage.SerializeObject<List<IsolatedStorageColumn>>(_columns, IsolatedStorageLocations.WhatIfColumns.ToString());
         }
 
         private void DataGridHistorySelection_ScrollChanged(object sender, ScrollChangedEventArgs e)

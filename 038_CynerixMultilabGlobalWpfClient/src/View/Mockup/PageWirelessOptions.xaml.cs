@@ -1,8 +1,6 @@
 using System;
-using Cynerix.MultilabGlobal.Wpf.Client.Assets.Classes;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers;
 using Cynerix.MultilabGlobal.Wpf.Client.Classes;
-using Cynerix.MultilabGlobal.Wpf.Client.DataTransferObject;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel;
 using Cynerix.MultilabGlobal.Wpf.Client.CustomEventArgs;
 using Cynerix.MultilabGlobal.Wpf.Client.View.Interface;

@@ -1,6 +1,5 @@
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.DigitalInputVariables;
-using Cynerix.MultilabGlobal.Service.General.Managers;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.MultilabGlobal.Wpf.Client.Model;
 using Cynerix.MultilabGlobal.Wpf.Client.View.Base;

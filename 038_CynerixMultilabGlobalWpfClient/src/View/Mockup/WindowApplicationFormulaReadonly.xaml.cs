@@ -1,6 +1,4 @@
-using Cynerix.MultilabGlobal.Expressions.Values;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
-using Cynerix.MultilabGlobal.Wpf.Client.Converter;
 using Cynerix.MultilabGlobal.Wpf.Client.View.Base;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel.Base;

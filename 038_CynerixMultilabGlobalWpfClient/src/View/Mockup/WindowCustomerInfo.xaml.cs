@@ -1,5 +1,4 @@
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
-using Cynerix.MultilabGlobal.Wpf.Client.Appearance;
 using Cynerix.MultilabGlobal.Wpf.Client.View.Base;
 using Cynerix.MultilabGlobal.Wpf.Client.View.UserControls;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel;

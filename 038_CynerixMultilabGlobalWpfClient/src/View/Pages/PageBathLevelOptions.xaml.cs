@@ -8,8 +8,6 @@ using Cynerix.MultilabGlobal.Wpf.Client.View.Base;
 using Cynerix.MultilabGlobal.Wpf.Client.View.Interface;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel;
 using Cynerix.MultilabGlobal.Wpf.Client.Classes;
-using Cynerix.MultilabGlobal.Service.General.Versioning;
-using Microsoft.Practices.EnterpriseLibrary.Common.Utility;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers;
 
 namespace Cynerix.MultilabGlobal.Wpf.Client.View.Pages
@@ -48,7 +46,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Pages
             DataContext = _viewModel;
             // In manual station mode only one station is edited, so the second station column and
             // its separator are collapsed to zero width.
-            if (SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.StationMode == Service.General.Enums.InstrumentMode.Manual)
+            if (SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.StationMode == MultilabGlobal.Service.General.Enums.InstrumentMode.Manual)
             {
                 ColumnStation2.Width = ColumnStation2Seperator.Width = new GridLength(0d);
             }
@@ -128,7 +126,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Pages
                 {
                     // Both commit and rollback of the bath-level config need the set's parameter
                     // dictionary.
-                    Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<Cynerix.MultilabGlobal.Service.General.Place.Places, Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<int, Service.General.DataEntities.UsedParameter>> pars = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters;
+                    Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<Cynerix.MultilabGlobal.Service.General.Place.Places, Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<int, MultilabGlobal.Service.General.DataEntities.UsedParameter>> pars = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters;
                     if (PageDialogResult)
                     {
                         _viewModel.Model.BathLevelConfig.EndEdit(ref pars);
@@ -189,7 +187,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Pages
                     PageDialogResult = false;
                 if (proceed)
                 {
-                    Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<Cynerix.MultilabGlobal.Service.General.Place.Places, Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<int, Service.General.DataEntities.UsedParameter>> pars = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters;
+                    Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<Cynerix.MultilabGlobal.Service.General.Place.Places, Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<int, MultilabGlobal.Service.General.DataEntities.UsedParameter>> pars = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters;
                     if (PageDialogResult)
                     {
                         _viewModel.Model.BathLevelConfig.EndEdit(ref pars);
@@ -213,7 +211,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Pages
         /// </summary>
         private void ButtonCancel_Click(object sender, RoutedEventArgs e)
         {
-            Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<Cynerix.MultilabGlobal.Service.General.Place.Places, Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<int, Service.General.DataEntities.UsedParameter>> pars = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters;
+            Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<Cynerix.MultilabGlobal.Service.General.Place.Places, Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<int, MultilabGlobal.Service.General.DataEntities.UsedParameter>> pars = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters;
             _viewModel.Model.BathLevelConfig.CancelEdit(ref pars);
             _viewModel.Model.Details.CommunicationSettings.ForEach(c => c.CancelEdit());
             NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsOverview.xaml"));
@@ -227,7 +225,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Pages
         private void ButtonSave_Click(object sender, RoutedEventArgs e)
         {
 
-            Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<Cynerix.MultilabGlobal.Service.General.Place.Places, Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<int, Service.General.DataEntities.UsedParameter>> pars = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters;
+            Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<Cynerix.MultilabGlobal.Service.General.Place.Places, Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<int, MultilabGlobal.Service.General.DataEntities.UsedParameter>> pars = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters;
             _viewModel.Model.BathLevelConfig.EndEdit(ref pars);
             _viewModel.Model.Details.CommunicationSettings.ForEach(c => c.EndEdit());
             NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsOverview.xaml"));

@@ -104,7 +104,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Pages
                 if (proceed)
                 {
                     // The set's parameter dictionary is needed for both commit and rollback.
-                    Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<Cynerix.MultilabGlobal.Service.General.Place.Places, Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<int, Service.General.DataEntities.UsedParameter>> pars = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters;
+                    Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<Cynerix.MultilabGlobal.Service.General.Place.Places, Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<int, MultilabGlobal.Service.General.DataEntities.UsedParameter>> pars = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters;
                     if (PageDialogResult)
                         _viewModel.Model.Configuration.EndEdit(ref pars);
                     else _viewModel.Model.Configuration.CancelEdit(ref pars);
@@ -157,7 +157,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Pages
                     PageDialogResult = false;
                 if (proceed)
                 {
-                    Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<Cynerix.MultilabGlobal.Service.General.Place.Places, Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<int, Service.General.DataEntities.UsedParameter>> pars = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters;
+                    Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<Cynerix.MultilabGlobal.Service.General.Place.Places, Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<int, MultilabGlobal.Service.General.DataEntities.UsedParameter>> pars = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters;
                     if (PageDialogResult)
                     {
                         _viewModel.Model.Configuration.EndEdit(ref pars);
@@ -193,7 +193,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Pages
         /// </summary>
         private void ButtonCancel_Click(object sender, RoutedEventArgs e)
         {
-            Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<Cynerix.MultilabGlobal.Service.General.Place.Places, Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<int, Service.General.DataEntities.UsedParameter>> pars = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters;
+            Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<Cynerix.MultilabGlobal.Service.General.Place.Places, Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<int, MultilabGlobal.Service.General.DataEntities.UsedParameter>> pars = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters;
             _viewModel.Model.Configuration.CancelEdit(ref pars);
             
             NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsOverview.xaml"));
@@ -207,7 +207,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Pages
         private void ButtonSave_Click(object sender, RoutedEventArgs e)
         {
 
-            Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<Cynerix.MultilabGlobal.Service.General.Place.Places, Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<int, Service.General.DataEntities.UsedParameter>> pars = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters;
+            Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<Cynerix.MultilabGlobal.Service.General.Place.Places, Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<int, MultilabGlobal.Service.General.DataEntities.UsedParameter>> pars = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters;
             _viewModel.Model.Configuration.EndEdit(ref pars);
             NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsOverview.xaml"));
 

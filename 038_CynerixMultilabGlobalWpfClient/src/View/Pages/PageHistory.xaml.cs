@@ -7,7 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Forms;
 using Cynerix.iM2.Localization;
 using Cynerix.iM2.WPF.FileFolderDialog;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Result;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Enums;
@@ -66,7 +66,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Pages
                 ((ViewModelChart)UserControlChart.DataContext).ModelChart.DrawOnChart(channel.Samples, true);
 
                 // An error marker is drawn only for channels whose code differs from Ok.
-                if (channel.ChannelErrorCode != Service.General.Exception.ErrorHandling.ErrorCode.Ok)
+                if (channel.ChannelErrorCode != MultilabGlobal.Service.General.Exception.ErrorHandling.ErrorCode.Ok)
                 {
                     ((ViewModelChart)UserControlChart.DataContext).ModelChart.DrawErrorOnChart(channel.ChannelErrorCode);
                 }

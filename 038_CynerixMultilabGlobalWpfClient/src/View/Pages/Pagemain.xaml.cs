@@ -1,9 +1,10 @@
 namespace Cynerix.MultilabGlobal.Wpf.Client.View.Pages
 {
+    using Place = Cynerix.MultilabGlobal.Service.General.Place;
     using Cynerix.MultilabGlobal.Service.General;
     using Cynerix.MultilabGlobal.Service.General.Argument;
     using Cynerix.MultilabGlobal.Service.General.Enums;
-    using Cynerix.MultilabGlobal.Service.Logging;
+    using Cynerix.iM2.Logging;
     using Cynerix.MultilabGlobal.Wpf.Client.Service;
     using Cynerix.MultilabGlobal.Wpf.Client.View.Windows;
     using Cynerix.MultilabGlobal.Wpf.Client.ViewModel;

@@ -4,9 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 
-using Cynerix.MultilabGlobal.Wpf.Client.Models.Services;
-using Cynerix.MultilabGlobal.Wpf.Client.ViewModels;
-using W = Cynerix.MultilabGlobal.Wpf.Client.Models.Services.Workflow;
 using T = Cynerix.MultilabGlobal.Telegrams;
 using Cynerix.MultilabGlobal.Wpf.Client.Properties;
 

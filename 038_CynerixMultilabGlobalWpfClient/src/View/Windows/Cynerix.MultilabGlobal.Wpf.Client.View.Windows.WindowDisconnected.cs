@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Input;
 using Cynerix.iM2.Localization;
 using Cynerix.MultilabGlobal.Service.General.Enums;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Wpf.Client.View.Windows {
     /// <summary>

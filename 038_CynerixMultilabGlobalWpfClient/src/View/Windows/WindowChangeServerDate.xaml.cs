@@ -5,7 +5,6 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Windows
     using System.Windows.Controls;
     using System.Windows.Input;
     using Cynerix.MultilabGlobal.Wpf.Client.View.Base;
-    using Cynerix.MultilabGlobal.Wpf.Client.View.Controls.Editors;
     using Cynerix.MultilabGlobal.Wpf.Client.ViewModel;
     using System.Timers;
     using Cynerix.MultilabGlobal.Service.General.Utils;

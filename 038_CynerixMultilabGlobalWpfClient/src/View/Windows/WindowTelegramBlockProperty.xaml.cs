@@ -29,7 +29,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Windows
         }
 
         [System.CLSCompliant(false)]
-        public WindowTelegramBlockProperty(TelegramBlockBase telegramBlock, Service.General.DataEntities.SettingsDetails settingsDetails) : this()
+        public WindowTelegramBlockProperty(TelegramBlockBase telegramBlock, MultilabGlobal.Service.General.DataEntities.SettingsDetails settingsDetails) : this()
         {
             ViewModel = new ViewModelTelegramBlockProperty(telegramBlock, settingsDetails);
             DataContext = this.ViewModel;

@@ -287,7 +287,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Windows
             InitializeComponent();
         }
 
-        public WindowTelegramComposer(Service.General.DataEntities.Telegram telegram, Service.General.DataEntities.SettingsDetails details, bool editMode = false)
+        public WindowTelegramComposer(MultilabGlobal.Service.General.DataEntities.Telegram telegram, MultilabGlobal.Service.General.DataEntities.SettingsDetails details, bool editMode = false)
             : this()
         {
             // The ViewModel must exist before the style is built, because the drop handlers write

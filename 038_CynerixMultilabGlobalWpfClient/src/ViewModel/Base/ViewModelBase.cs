@@ -3,15 +3,11 @@ using System.ComponentModel;
 using System.Linq.Expressions;
 using System.Threading;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
-using Cynerix.MultilabGlobal.Service.General.Instruments;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.MultilabGlobal.Wpf.Client.Classes;
-using Cynerix.MultilabGlobal.Wpf.Client.Classes.Navigation;
 using Cynerix.MultilabGlobal.Wpf.Client.View;
-using Cynerix.MultilabGlobal.Wpf.Client.View.MainForms;
-using Cynerix.MultilabGlobal.Service.Logging;
-using Cynerix.MultilabGlobal.Service.Logging.DataEntities;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel.Base
 {

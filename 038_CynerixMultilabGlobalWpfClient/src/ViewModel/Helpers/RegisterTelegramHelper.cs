@@ -1,7 +1,6 @@
 using System.Linq;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
-using Cynerix.MultilabGlobal.Wpf.Client.ViewModel.RegisterTelegramComponents;
-using Cynerix.MultilabGlobal.Wpf.Client.Classes.SettingEditor;
+using static Cynerix.MultilabGlobal.Wpf.Client.Classes.SettingEditor;
 
 namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel.Helpers
 {

@@ -10,7 +10,7 @@ using Cynerix.Core.Threading;
 using Cynerix.IoT.CloudMessages;
 using Cynerix.IoT.CloudMessages.Generation;
 using Cynerix.IoT.CloudMessages.NewtonsoftSerialization;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Clients.InternalClients.Cloud.Strategies
 {
