@@ -5,11 +5,13 @@
 # manager requests, ERROR tokens) and runs the statements on SQLite, one database file per database
 # (<data>/<name>.mdf) after tsql.py has rewritten them. BACKUP/RESTORE use .bak files holding a copy of
 # the database. Logins are not checked (SQL Server's security is not stood in for).
-# Usage: python3 sqlserver.py [--port N (0 = any free port)] [--data DIR]; prints "READY <port>".
-import argparse, datetime, decimal, json, os, re, socket, sqlite3, struct, sys, threading, uuid
+# Usage: python3 sqlserver.py [--port N (default 1433, 0 = any free port)] [--data DIR (default <temp>/sqlserver-standin)];
+# it prints "READY <port>" once it listens.
+import argparse, datetime, decimal, json, os, re, socket, sqlite3, struct, sys, tempfile, threading, traceback, uuid
 
+sys.dont_write_bytecode = True   # no __pycache__ beside the scripts
 sys.path.insert(0, os.path.dirname(os.path.abspath(__file__)))
-from tsql import SqlError, Tok, tokenize, parse_batch, rewrite, column_hints, create_table, ident, is_w, matching, split_top, Context, sql_str, TYPES
+from tsql import SqlError, tokenize, parse_batch, rewrite, column_hints, create_table, ident, is_w, matching, split_top, Context, sql_str
 
 # ---------------------------------------------------------------- result kinds
 
@@ -224,7 +226,6 @@ class Reader:
     def u16(self): return struct.unpack('<H', self.take(2))[0]
     def u32(self): return struct.unpack('<I', self.take(4))[0]
     def b_varchar(self): return self.take(self.u8() * 2).decode('utf-16-le')
-    def us_varchar(self): return self.take(self.u16() * 2).decode('utf-16-le')
 
     def plp(self):
         total = struct.unpack('<Q', self.take(8))[0]
@@ -250,7 +251,7 @@ def read_value(r):
         n = fixed[t]
         kind = {0x30: 0x26, 0x32: 0x68, 0x34: 0x26, 0x38: 0x26, 0x7F: 0x26, 0x3B: 0x6D, 0x3E: 0x6D,
                 0x3A: 0x6F, 0x3D: 0x6F, 0x3C: 0x6E, 0x7A: 0x6E, 0x1F: 0x1F}[t]
-        return decode(kind, r.take(n), 0, t) if n else None
+        return decode(kind, r.take(n), 0) if n else None
     if t in (0x24, 0x26, 0x68, 0x6D, 0x6E, 0x6F, 0x6A, 0x6C, 0x37, 0x3F):
         r.u8()
         scale = 0
@@ -289,7 +290,7 @@ def read_value(r):
     raise SqlError(8016, 'The incoming TDS RPC protocol stream: data type 0x%02X is not supported.' % t)
 
 
-def decode(t, b, scale, fixed=None):
+def decode(t, b, scale):
     if t == 0x26:
         return int.from_bytes(b, 'little', signed=len(b) > 1)
     if t == 0x68:
@@ -493,6 +494,9 @@ class Session(Context):
                         raise SqlError(4002, 'Unsupported TDS message type 0x%02X.' % typ)
                 except SqlError as e:
                     out += [error_token(e.number, str(e), e.cls), done(0xFD, 0x02)]
+                except Exception as e:   # a fault of the stand-in itself: report it and keep the session
+                    traceback.print_exc()
+                    out += [error_token(50000, 'SQL Server stand-in: %r' % e, 16), done(0xFD, 0x02)]
                 self.send(finish(out))
         except (EOFError, ConnectionError, OSError):
             pass
@@ -959,7 +963,7 @@ def sql_error(e, sql):
 def main():
     ap = argparse.ArgumentParser(description='SQL Server stand-in (TDS on 127.0.0.1, SQLite underneath)')
     ap.add_argument('--port', type=int, default=int(os.environ.get('SQLSERVER_PORT', 1433)))
-    ap.add_argument('--data', default=os.environ.get('SQLSERVER_DATA', os.path.join(os.path.dirname(os.path.abspath(__file__)), 'data')))
+    ap.add_argument('--data', default=os.environ.get('SQLSERVER_DATA', os.path.join(tempfile.gettempdir(), 'sqlserver-standin')))
     a = ap.parse_args()
     server = Server(a.data)
     ls = socket.socket(socket.AF_INET, socket.SOCK_STREAM)

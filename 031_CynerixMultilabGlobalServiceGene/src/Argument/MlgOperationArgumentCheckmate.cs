@@ -5,6 +5,15 @@ namespace Cynerix.MultilabGlobal.Service.General.Argument
     /// </summary>
     public class MlgOperationArgumentCheckmate : MlgOperationArgumentPlaceBase
     {
+        public MlgOperationArgumentCheckmate()
+        {
+        }
+
+        public MlgOperationArgumentCheckmate(Place.Places place)
+            : base(place)
+        {
+        }
+
         public string HeatNumber { get; set; }
     }
 }

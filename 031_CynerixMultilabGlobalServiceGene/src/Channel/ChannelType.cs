@@ -13,5 +13,6 @@ namespace Cynerix.MultilabGlobal.Service.General.Channel
         Emf = 2,
         Ddl = 3,
         LancePosition = 4,
+        Emf50Hz = 5,
     }
 }

@@ -45,9 +45,9 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
         /// <summary>
         /// True when no validation attribute of a property reports an error.
         /// </summary>
-        public bool IsValid
+        public bool IsValid()
         {
-            get { return EditableProperties().All(p => string.IsNullOrEmpty(Validate(p))); }
+            return EditableProperties().All(p => string.IsNullOrEmpty(Validate(p)));
         }
 
         public string Error

@@ -12,6 +12,11 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
         StationName = 1,
         Date = 2,
         Time = 3,
-        LanceInfo = 4
+        LanceInfo = 4,
+        BarCode = 5,
+        LotNumber = 6,
+        MethodIdentifier = 7,
+        Place = 8,
+        ResultDateTime = 9
     }
 }

@@ -22,5 +22,21 @@ namespace Cynerix.MultilabGlobal.Service.General.DigitalInputVariables
         {
             return _values[key];
         }
+
+        public void StoreValue(string key, double value)
+        {
+            _values[key] = value;
+        }
+
+        /// <summary>
+        /// Every known input reads 0 again (the inputs are not processed).
+        /// </summary>
+        public void ResetToDefaults()
+        {
+            foreach (string key in _values.Keys.ToList())
+            {
+                _values[key] = 0;
+            }
+        }
     }
 }

@@ -46,6 +46,11 @@ namespace Cynerix.MultilabGlobal.Service.General.DigitalInputVariables
             }
         }
 
+        public void ClearValues()
+        {
+            _values.Clear();
+        }
+
         public List<RegisterInputValue> GetValues(Places place)
         {
             List<RegisterInputValue> values;

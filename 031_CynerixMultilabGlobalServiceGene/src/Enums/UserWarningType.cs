@@ -23,6 +23,9 @@ namespace Cynerix.MultilabGlobal.Service.General.Enums
         SleepTimeoutWarning,
         UnpairedModuleConnected,
         LicenseStatusWarning,
-        LicenseInvalid
+        LicenseInvalid,
+        LanceWrnLoss,
+        LanceWrnWLanRSSI,
+        LanceWrnOrangeAgeing
     }
 }

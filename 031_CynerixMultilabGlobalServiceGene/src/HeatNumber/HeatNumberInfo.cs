@@ -10,5 +10,11 @@ namespace Cynerix.MultilabGlobal.Service.General.HeatNumber
         public Places Place { get; set; }
 
         public string HeatNumber { get; set; }
+
+        /// <summary>The heat number the next measurement of the place takes (the same as HeatNumber).</summary>
+        public string NextHeatNumber => HeatNumber;
+
+        /// <summary>The heat number of the place's last started measurement.</summary>
+        public string LastMeasuredHeatNumber { get; set; }
     }
 }

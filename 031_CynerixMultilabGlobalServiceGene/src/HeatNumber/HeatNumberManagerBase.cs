@@ -21,6 +21,34 @@ namespace Cynerix.MultilabGlobal.Service.General.HeatNumber
             OnHeatNumberUpdated(info);
         }
 
+        /// <summary>
+        /// The heat number info of the place; an empty heat number while none was set.
+        /// </summary>
+        public HeatNumberInfo this[Places place]
+        {
+            get
+            {
+                lock (_heatNumbers)
+                {
+                    HeatNumberInfo info;
+                    return _heatNumbers.TryGetValue(place, out info) ? info : new HeatNumberInfo { Place = place, HeatNumber = string.Empty };
+                }
+            }
+        }
+
+        public void UpdateLastMeasuredHeatNumber(Places place, string heatNumber)
+        {
+            lock (_heatNumbers)
+            {
+                HeatNumberInfo info;
+                if (!_heatNumbers.TryGetValue(place, out info))
+                {
+                    info = _heatNumbers[place] = new HeatNumberInfo { Place = place, HeatNumber = string.Empty };
+                }
+                info.LastMeasuredHeatNumber = heatNumber;
+            }
+        }
+
         public List<HeatNumberInfo> GetAllHeatNumbers()
         {
             lock (_heatNumbers)

@@ -13,6 +13,9 @@ namespace Cynerix.MultilabGlobal.Service.General.Module
     WirelessSteel,
     QubeO,
     QubeL,
-    QubeE
+    QubeE,
+    RedModule,
+    GreyModule,
+    AmbientQube
   }
 }

@@ -44,6 +44,9 @@ namespace Cynerix.MultilabGlobal.Service.General.Sample
     /// <summary>
     /// CELOXConstants index position 8 
     /// </summary>
-    IsTier123 = 7
+    IsTier123 = 7,
+    ChEnableChangeSet = 8,
+    ChEnableSet = 9,
+    BathLevelStatus = 10
   }
 }

@@ -8,7 +8,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
 		/// Maps a thermocouple type to the converter type that measures it. None and any unlisted
 		/// type both give Undefined.
 		/// </summary>
-		public static AdcType ThermoCoupleTypeToAdcType(ThermoCoupleType tcType)
+		public static AdcType ThermoCoupleTypeToAdcType(this ThermoCoupleType tcType)
 		{
 			switch (tcType)
 			{

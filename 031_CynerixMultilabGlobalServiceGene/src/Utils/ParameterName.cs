@@ -420,6 +420,10 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
     DurationOfRedLampInSeconds = 1005,
     SlacApplicationEvalDelayTime = 1006,
     ShortCircuitMaximumVoltage = 1007,
+    AutomationEnabled = 1100,
+    DLLThreshold = 1101,
+    DLLMinTime = 1102,
+    BathLevelMovingAverageSearchTime = 1103,
   }
 
 }

@@ -87,7 +87,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
 
         public void Logout()
         {
-            _inactivityTimer.Change(Timeout.Infinite, Timeout.Infinite);
+            _inactivityTimer.Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
             SetCurrent(Lowest);
         }
 
@@ -95,7 +95,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
         public void ResetInactivityTimeout()
         {
             if (_current != null && _current != Lowest)
-                _inactivityTimer.Change(InactivityTimeout, Timeout.InfiniteTimeSpan);
+                _inactivityTimer.Change(InactivityTimeout, System.Threading.Timeout.InfiniteTimeSpan);
         }
 
         /// <summary>Asks the service to replace the level's PIN (given by its current hash) with the new PIN.</summary>

@@ -59,6 +59,10 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
         public static PlaceInformation GetPlaceInformation(Places place) => General(s => s.GetPlaceInformation(place));
         public static int GetCurrentVersionId() => General(s => s.GetCurrentVersionId());
         public static List<SettingsVersion> GetSettings() => General(s => s.GetSettings());
+        public static int SaveSettings(SettingsDetails settings, SettingsVersion configSettings, bool copyPresetNameToNewVersion) => General(s => s.SaveSettings(settings, configSettings, copyPresetNameToNewVersion));
+        public static CustomerInfo GetCustomerInfo() => General(s => s.GetCustomerInfo());
+        public static void ImportSettings(SettingsDetails settings, SettingsVersion configSettings) => General(s => s.ImportSettings(settings, configSettings));
+        public static InstrumentInformation GetInstrumentInformation() => General(s => s.GetInstrumentInformation());
         public static SettingsDetails GetSettingsDetailsByVersionId(int versionId) => General(s => s.GetSettingsDetailsByVersionId(versionId));
         public static List<SettingsVersion> GetSettingsVersionByVersionId(int[] versionId) => General(s => s.GetSettingsVersionByVersionId(versionId));
         public static List<VersionComparePropertyItem> GetSettingsVersionDifferencesById(params int[] versionsId) => General(s => s.GetSettingsVersionDifferencesById(versionsId));

@@ -118,5 +118,34 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
         {
             return celsius * 9.0 / 5.0 + 32.0;
         }
+
+        public static double ConvertFahrenheitToCelsius(this double fahrenheit)
+        {
+            return (fahrenheit - 32.0) * 5.0 / 9.0;
+        }
+
+        /// <summary>
+        /// The function's result; the fallback when it threw.
+        /// </summary>
+        public static T TryFunction<T>(Func<T> function, T fallback)
+        {
+            try
+            {
+                return function();
+            }
+            catch (System.Exception)
+            {
+                return fallback;
+            }
+        }
+
+        /// <summary>
+        /// The y at x on the straight line through (x1, y1) and (x2, y2); x outside the two points
+        /// extrapolates.
+        /// </summary>
+        public static double GetLinearInterpolationResult(double x, double x1, double y1, double x2, double y2)
+        {
+            return y1 + (y2 - y1) * (x - x1) / (x2 - x1);
+        }
     }
 }

@@ -4,6 +4,7 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Text.RegularExpressions;
 
 namespace Cynerix.MultilabGlobal.Service.DataEngine
@@ -43,7 +44,7 @@ namespace Cynerix.MultilabGlobal.Service.DataEngine
     {
       string installFolder = Path.GetDirectoryName(Assembly.GetAssembly(typeof(EngineHelper)).Location);
       string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + "_" + scriptName);
-      File.WriteAllText(path, ReadScript(Assembly.GetAssembly(typeof(EngineHelper)), scriptName).Replace("$(InstallFolder)", installFolder));
+      File.WriteAllText(path, ReadScript(Assembly.GetAssembly(typeof(EngineHelper)), scriptName).Replace("$(InstallFolder)", installFolder), Encoding.UTF8);
       return path;
     }
 
