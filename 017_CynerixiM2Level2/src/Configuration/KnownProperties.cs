@@ -22,5 +22,6 @@ namespace Cynerix.iM2.Level2.Configuration
         QuikTapStatusBlock,
         QubeBattery,
         QubeRssi,
+        StatusByte,
     }
 }

@@ -114,6 +114,23 @@ namespace Cynerix.iM2.Level2.Utils
         }
 
         /// <summary>
+        /// The plain order a value of size bytes takes under order: NetInt16 puts only 16-bit values
+        /// MSB first, NetInt16Float puts every value MSB first; the plain orders stay as they are.
+        /// </summary>
+        internal static ByteOrder GetByteOrder(ByteOrder order, int size)
+        {
+            switch (order)
+            {
+                case ByteOrder.NetInt16Float:
+                    return ByteOrder.BigEndian;
+                case ByteOrder.NetInt16:
+                    return size == sizeof(short) ? ByteOrder.BigEndian : ByteOrder.LittleEndian;
+                default:
+                    return order;
+            }
+        }
+
+        /// <summary>
         /// Converts the array to System byte ordering.
         /// </summary>
         /// <param name="value"></param>
@@ -121,7 +138,7 @@ namespace Cynerix.iM2.Level2.Utils
         public static void ToSystemByteOrder(ref byte[] value, ByteOrder order)
         {
             // Do we need to convert byte order?
-            if ((value != null) && (SystemByteOrder != order))
+            if ((value != null) && (SystemByteOrder != GetByteOrder(order, value.Length)))
             {
                 // Convert the byte order.
                 Array.Reverse(value);
@@ -137,7 +154,7 @@ namespace Cynerix.iM2.Level2.Utils
         public static byte[] ToSystemByteOrder(byte[] value, ByteOrder order)
         {
             // Do we need to convert byte order?
-            if ((value != null) && (SystemByteOrder != order))
+            if ((value != null) && (SystemByteOrder != GetByteOrder(order, value.Length)))
             {
                 // Convert the byte order.
                 return Reverse(value);
@@ -1646,7 +1663,7 @@ namespace Cynerix.iM2.Level2.Utils
         /// <returns></returns>
         public UInt16 ToUInt16(byte[] value, int startIndex, ByteOrder order)
         {
-            if (DefaultByteOrder == order)
+            if (DefaultByteOrder == GetByteOrder(order, TypeCodeMap[TypeCode.UInt16]))
             {
                 return BitConverter.ToUInt16(value, startIndex);
             }
@@ -1667,7 +1684,7 @@ namespace Cynerix.iM2.Level2.Utils
         /// <returns></returns>
         public Int16 ToInt16(byte[] value, int startIndex, ByteOrder order)
         {
-            if (DefaultByteOrder == order)
+            if (DefaultByteOrder == GetByteOrder(order, TypeCodeMap[TypeCode.Int16]))
             {
                 return BitConverter.ToInt16(value, startIndex);
             }
@@ -1686,7 +1703,7 @@ namespace Cynerix.iM2.Level2.Utils
         /// <returns></returns>
         public UInt32 ToUInt32(byte[] value, int startIndex, ByteOrder order)
         {
-            if (DefaultByteOrder == order)
+            if (DefaultByteOrder == GetByteOrder(order, TypeCodeMap[TypeCode.UInt32]))
             {
                 return BitConverter.ToUInt32(value, startIndex);
             }
@@ -1705,7 +1722,7 @@ namespace Cynerix.iM2.Level2.Utils
         /// <returns></returns>
         public Int32 ToInt32(byte[] value, int startIndex, ByteOrder order)
         {
-            if (DefaultByteOrder == order)
+            if (DefaultByteOrder == GetByteOrder(order, TypeCodeMap[TypeCode.Int32]))
             {
                 return BitConverter.ToInt32(value, startIndex);
             }
@@ -1724,7 +1741,7 @@ namespace Cynerix.iM2.Level2.Utils
         /// <returns></returns>
         public UInt64 ToUInt64(byte[] value, int startIndex, ByteOrder order)
         {
-            if (DefaultByteOrder == order)
+            if (DefaultByteOrder == GetByteOrder(order, TypeCodeMap[TypeCode.UInt64]))
             {
                 return BitConverter.ToUInt64(value, startIndex);
             }
@@ -1743,7 +1760,7 @@ namespace Cynerix.iM2.Level2.Utils
         /// <returns></returns>
         public Int64 ToInt64(byte[] value, int startIndex, ByteOrder order)
         {
-            if (DefaultByteOrder == order)
+            if (DefaultByteOrder == GetByteOrder(order, TypeCodeMap[TypeCode.Int64]))
             {
                 return BitConverter.ToInt64(value, startIndex);
             }
@@ -1762,7 +1779,7 @@ namespace Cynerix.iM2.Level2.Utils
         /// <returns></returns>
         public Single ToSingle(byte[] value, int startIndex, ByteOrder order)
         {
-            if (DefaultByteOrder == order)
+            if (DefaultByteOrder == GetByteOrder(order, TypeCodeMap[TypeCode.Single]))
             {
                 return BitConverter.ToSingle(value, startIndex);
             }
@@ -1781,7 +1798,7 @@ namespace Cynerix.iM2.Level2.Utils
         /// <returns></returns>
         public Double ToDouble(byte[] value, int startIndex, ByteOrder order)
         {
-            if (DefaultByteOrder == order)
+            if (DefaultByteOrder == GetByteOrder(order, TypeCodeMap[TypeCode.Double]))
             {
                 return BitConverter.ToDouble(value, startIndex);
             }
@@ -1800,7 +1817,7 @@ namespace Cynerix.iM2.Level2.Utils
         /// <returns></returns>
         public Char ToChar(byte[] value, int startIndex, ByteOrder order)
         {
-            if (DefaultByteOrder == order)
+            if (DefaultByteOrder == GetByteOrder(order, TypeCodeMap[TypeCode.Char]))
             {
                 return BitConverter.ToChar(value, startIndex);
             }

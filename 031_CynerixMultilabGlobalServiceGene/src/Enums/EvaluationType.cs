@@ -10,6 +10,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Enums
     {
         StartToEnd = 1,
         EndToStart = 2,
-        BestArea = 3
+        BestArea = 3,
+        WARNING = 4
     }
 }

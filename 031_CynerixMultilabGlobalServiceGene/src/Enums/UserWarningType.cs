@@ -26,6 +26,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Enums
         LicenseInvalid,
         LanceWrnLoss,
         LanceWrnWLanRSSI,
-        LanceWrnOrangeAgeing
+        LanceWrnOrangeAgeing,
+        LogError
     }
 }

@@ -77,6 +77,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
         public static List<ApplicationFormulaType> GetAllApplicationFormulaTypes() => General(s => s.GetAllApplicationFormulaTypes());
         public static List<string> GetAllDisplayValues() => General(s => s.GetAllDisplayValues());
         public static List<KeyValuePair<string, int>> GetAllDisplayValuesMeasurementsWithType() => General(s => s.GetAllDisplayValuesMeasurementsWithType());
+        public static string[] GetApplicationDisplayNames() => General(s => s.GetApplicationDisplayNames());
         public static List<string> GetAvailableDisplayNames(SettingsDetails settings) => General(s => s.GetAvailableDisplayNames(settings));
         public static List<DisplayVariableType> GetAvailableDisplayValuesByApplicationTypeId(SettingsDetails settings, int applicationTypeId) => General(s => s.GetAvailableDisplayValuesByApplicationTypeId(settings, applicationTypeId));
         public static List<DisplayVariableType> GetAvailableValuesByApplicationFormulaTypeId(SettingsDetails settings, int applicationFormulaTypeId) => General(s => s.GetAvailableValuesByApplicationFormulaTypeId(settings, applicationFormulaTypeId));
@@ -86,6 +87,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
         public static ApplicationInfo GetApplicationInfoByMeasurementId(int measurementId) => General(s => s.GetApplicationInfoByMeasurementId(measurementId));
         public static Measurement GetFullMeasurementById(int measurementId) => General(s => s.GetFullMeasurementById(measurementId));
         public static List<Measurement> GetFullMeasurementsById(List<int> measurementIds) => General(s => s.GetFullMeasurementsById(measurementIds));
+        public static void SetNextHeatNumber(Places place, string nextHeatNumber) => General(s => s.SetNextHeatNumber(place, nextHeatNumber));
         public static Places GetMeasurementPlace(int measurementId) => General(s => s.GetMeasurementPlace(measurementId));
         public static Dictionary<int, List<TrendingValue>> GetTrendingValues(TrendingRequest request) => General(s => s.GetTrendingValues(request));
         public static List<MeasurementSimulation> SimulateMeasurements(List<int> measurementIds, int versionId) => General(s => s.SimulateMeasurements(measurementIds, versionId));

@@ -60,6 +60,26 @@ namespace Cynerix.iM2.Level2.Configuration.RegisterTelegrams
             }
         }
 
+        /// <summary>
+        /// Gives this collection and every block in it, nested collections included, the byte order.
+        /// </summary>
+        public void SetByteOrder(ByteOrder byteOrder)
+        {
+            ByteOrder = byteOrder;
+            foreach (DataObjectBase child in this)
+            {
+                var collection = child as RegisterTelegramBlockCollection;
+                if (collection != null)
+                {
+                    collection.SetByteOrder(byteOrder);
+                }
+                else
+                {
+                    child.ByteOrder = byteOrder;
+                }
+            }
+        }
+
         #endregion MEMBERS
 
         #region ISerializable members

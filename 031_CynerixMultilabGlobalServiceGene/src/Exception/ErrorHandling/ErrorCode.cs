@@ -29,6 +29,8 @@ namespace Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling
         QubeNotConnected = 19,
         QubeBatteryLow = 20,
         Unknown = 21,
+        WIRE_BREAK_WARNING = 22,
+        CLAMP_MISSING = 23,
         SIMULATION_DATA_ERROR = 99,        
     }
 }
