@@ -11,6 +11,7 @@ using DeployAgent.Logging;
 using DeployAgent.Utils;
 using DeployAgent.Logging.Adapter;
 using DeployAgent.View;
+using Cynerix.MultilabGlobal.Service.General.Dialogs;
 using DeployAgent.Configuration;
 using System.Linq;
 using System.Management;

@@ -29,7 +29,8 @@ namespace WindowsTools
             switch (name.ToLowerInvariant())
             {
                 case "msiexec.exe": return Msiexec(args);
-                case "netsh.exe": return Netsh(line);
+                case "netsh.exe":
+                case "netsh": return Netsh(line);
                 case "sc.exe": Console.WriteLine("[SC] " + (args.FirstOrDefault() ?? "") + " SUCCESS"); return 0;
                 case "net.exe": Console.WriteLine("The command completed successfully."); return 0;
                 case "sqlcmd.exe": Console.WriteLine("(0 rows affected)"); return 0;
@@ -103,7 +104,7 @@ namespace WindowsTools
                     Console.WriteLine("{0,-15}{1,-15}{2,-17}{3}", "Enabled", i[0], "Dedicated", i[1]);
                 return 0;
             }
-            var rename = Regex.Match(line, "^interface set interface name=\"?(.+?)\"? newname=\"?(.+?)\"?$", RegexOptions.IgnoreCase);
+            var rename = Regex.Match(line, "^interface set interface \"?name=\"?(.+?)\"? \"?newname=\"?(.+?)\"?$", RegexOptions.IgnoreCase);
             if (rename.Success)
             {
                 var found = interfaces.FirstOrDefault(i => i[1] == rename.Groups[1].Value);

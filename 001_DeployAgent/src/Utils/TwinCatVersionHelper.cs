@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Cynerix.MultilabGlobal.Service.General.Utils;
 
 namespace DeployAgent.Utils
 {

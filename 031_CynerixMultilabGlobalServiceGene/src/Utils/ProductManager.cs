@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Win32;
@@ -5,17 +6,32 @@ using Microsoft.Win32;
 namespace Cynerix.MultilabGlobal.Service.General.Utils
 {
     /// <summary>
+    /// A program installed on the machine, as listed under the registry's Uninstall key.
+    /// </summary>
+    public class Product
+    {
+        public string KeyName { get; set; }
+
+        public string DisplayName { get; set; }
+
+        public string DisplayVersion { get; set; }
+
+        public string InstallLocation { get; set; }
+
+        /// <summary>
+        /// Windows Installer products are listed under their product code; for any other entry this throws FormatException.
+        /// </summary>
+        public Guid ProductCode
+        {
+            get { return new Guid(KeyName); }
+        }
+    }
+
+    /// <summary>
     /// The programs installed on the machine, as listed under the registry's Uninstall keys (64-bit and 32-bit).
     /// </summary>
     public static class ProductManager
     {
-        public class Product
-        {
-            public string DisplayName { get; set; }
-
-            public string DisplayVersion { get; set; }
-        }
-
         private static readonly string[] UninstallKeys =
         {
             @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall",
@@ -27,19 +43,38 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
         /// </summary>
         public static List<Product> FindProducts()
         {
-            var products = new List<Product>();
-            foreach (string uninstallKey in UninstallKeys)
+            return FindProducts<Product>();
+        }
+
+        /// <summary>
+        /// Every entry that has a display name, as T (a Product that adds members of its own). Both lists are read
+        /// through the 64-bit view on a 64-bit system, so a 32-bit process sees them too.
+        /// </summary>
+        public static List<T> FindProducts<T>() where T : Product, new()
+        {
+            var products = new List<T>();
+            RegistryView view = Environment.Is64BitOperatingSystem ? RegistryView.Registry64 : RegistryView.Registry32;
+            using (RegistryKey machine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, view))
             {
-                using (RegistryKey uninstall = Registry.LocalMachine.OpenSubKey(uninstallKey))
+                foreach (string uninstallKey in UninstallKeys)
                 {
-                    if (uninstall == null)
-                        continue;
-                    foreach (string name in uninstall.GetSubKeyNames())
+                    using (RegistryKey uninstall = machine.OpenSubKey(uninstallKey))
                     {
-                        using (RegistryKey entry = uninstall.OpenSubKey(name))
+                        if (uninstall == null)
+                            continue;
+                        foreach (string name in uninstall.GetSubKeyNames())
                         {
-                            if (entry?.GetValue("DisplayName") is string displayName && displayName.Length > 0)
-                                products.Add(new Product { DisplayName = displayName, DisplayVersion = entry.GetValue("DisplayVersion") as string });
+                            using (RegistryKey entry = uninstall.OpenSubKey(name))
+                            {
+                                if (entry?.GetValue("DisplayName") is string displayName && displayName.Length > 0)
+                                    products.Add(new T
+                                    {
+                                        KeyName = name,
+                                        DisplayName = displayName,
+                                        DisplayVersion = entry.GetValue("DisplayVersion") as string,
+                                        InstallLocation = entry.GetValue("InstallLocation") as string ?? string.Empty
+                                    });
+                            }
                         }
                     }
                 }

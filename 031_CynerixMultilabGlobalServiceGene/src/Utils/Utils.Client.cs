@@ -61,6 +61,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
         public static List<SettingsVersion> GetSettings() => General(s => s.GetSettings());
         public static int SaveSettings(SettingsDetails settings, SettingsVersion configSettings, bool copyPresetNameToNewVersion) => General(s => s.SaveSettings(settings, configSettings, copyPresetNameToNewVersion));
         public static CustomerInfo GetCustomerInfo() => General(s => s.GetCustomerInfo());
+        public static void UpdateCustomerInfo(CustomerInfo customerInfo) => General(s => s.UpdateCustomerInfo(customerInfo));
         public static void ImportSettings(SettingsDetails settings, SettingsVersion configSettings) => General(s => s.ImportSettings(settings, configSettings));
         public static InstrumentInformation GetInstrumentInformation() => General(s => s.GetInstrumentInformation());
         public static SettingsDetails GetSettingsDetailsByVersionId(int versionId) => General(s => s.GetSettingsDetailsByVersionId(versionId));
@@ -150,6 +151,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
         }
 
         public static Version GetServerVersion() => Revision(s => s.GetServerVersion());
+        public static string GetServerDisplayVersion() => Revision(s => s.GetServerDisplayVersion());
         public static bool IsServiceConnectedToDAQ() => Revision(s => s.IsServiceConnectedToDAQ());
         public static List<UserWarning> GetAllUserWarnings() => MultiThreaded(s => s.GetAllUserWarnings());
         public static TimeSpan GetCurrentMeasurementInterval(Places place) => MultiThreaded(s => s.GetCurrentMeasurementInterval(place));

@@ -516,7 +516,7 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
             if (!arg.NoEvaluationFound)
             {
                 this.Variables.Add(arg.EvaluatedResult);
-                // The result is kept even with NoQuality. It only leaves State as it was.
+                // The result is kept even with Undefined quality. It only leaves State as it was.
                 if (arg.EvaluatedResult.Quality != EvaluatedResultQuality.Undefined)
                 {
                     this.State = StateEnum.evaluationFound;
@@ -576,8 +576,8 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
 
         private void SaveMeasurement(MlgOperationArgumentMeasurement arg)
         {
-            // Only Finished sets the timestamp and calculationsDone. Every state, Finished
-            // included, is recorded as the last known state.
+            // Only PostCalculationFinished sets the timestamp and calculationsDone. Every state,
+            // that one included, is recorded as the last known state.
             if (arg.State == MeasurementState.PostCalculationFinished)
             {
                 this.Timestamp = arg.Timestamp;

@@ -1,5 +1,6 @@
 using DeployAgent.App.SensorLab.CleanResources;
 using DeployAgent.Utils;
+using Cynerix.MultilabGlobal.Service.General.Utils;
 
 namespace DeployAgent.App.SensorLab
 {

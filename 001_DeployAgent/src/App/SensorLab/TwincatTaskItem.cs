@@ -1,5 +1,6 @@
 using System.IO;
 using DeployAgent.Utils;
+using Cynerix.MultilabGlobal.Service.General.Utils;
 
 namespace DeployAgent.App.SensorLab
 {

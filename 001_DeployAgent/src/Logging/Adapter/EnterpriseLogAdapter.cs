@@ -7,6 +7,7 @@ using Microsoft.Practices.EnterpriseLibrary.Common.Configuration;
 
 using Cynerix.MultilabGlobal.CustomCollections;
 using DeployAgent.View;
+using Cynerix.MultilabGlobal.Service.General.Dialogs;
 using System.Diagnostics.CodeAnalysis;
 
 namespace DeployAgent.Logging.Adapter

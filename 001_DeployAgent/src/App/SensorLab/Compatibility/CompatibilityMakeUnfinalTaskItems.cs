@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using DeployAgent.Logging;
 using DeployAgent.Utils;
+using Cynerix.MultilabGlobal.Service.General.Utils;
 using Microsoft.Win32;
 
 namespace DeployAgent.App.SensorLab.Compatibility

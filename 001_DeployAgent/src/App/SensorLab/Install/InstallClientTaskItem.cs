@@ -5,6 +5,7 @@ using System.Reflection;
 
 using DeployAgent.Logging;
 using DeployAgent.Utils;
+using Cynerix.MultilabGlobal.Service.General.Utils;
 
 namespace DeployAgent.App.SensorLab.Install
 {

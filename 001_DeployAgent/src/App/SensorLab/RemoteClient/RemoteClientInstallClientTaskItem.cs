@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using DeployAgent.Logging;
 using DeployAgent.Utils;
+using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.MultilabGlobal.Wpf.Client.Classes.RemoteClients;
 using Newtonsoft.Json;
 

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using DeployAgent.Logging;
 using DeployAgent.Utils;
+using Cynerix.MultilabGlobal.Service.General.Utils;
 
 namespace DeployAgent.App.SensorLab.Run
 {

@@ -1,3 +1,4 @@
+using Cynerix.MultilabGlobal.Service.General.Dialogs;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using DeployAgent.Logging;
 using DeployAgent.Utils;

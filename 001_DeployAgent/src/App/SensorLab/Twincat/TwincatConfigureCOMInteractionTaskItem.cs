@@ -2,6 +2,7 @@ using System.IO;
 
 using DeployAgent.Logging;
 using DeployAgent.Utils;
+using Cynerix.MultilabGlobal.Service.General.Utils;
 
 
 namespace DeployAgent.App.SensorLab.Twincat

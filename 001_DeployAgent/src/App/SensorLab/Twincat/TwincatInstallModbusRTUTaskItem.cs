@@ -4,6 +4,7 @@ using System.IO;
 using DeployAgent.Logging;
 using System.ComponentModel;
 using DeployAgent.Utils;
+using Cynerix.MultilabGlobal.Service.General.Utils;
 
 namespace DeployAgent.App.SensorLab.Twincat
 {

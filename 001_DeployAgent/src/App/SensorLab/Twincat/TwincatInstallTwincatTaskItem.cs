@@ -1,5 +1,6 @@
 using DeployAgent.Logging;
 using DeployAgent.Utils;
+using Cynerix.MultilabGlobal.Service.General.Utils;
 using System;
 using System.ComponentModel;
 using System.IO;

@@ -4,6 +4,7 @@ using System.IO;
 using System.Security.AccessControl;
 using DeployAgent.Logging;
 using DeployAgent.Utils;
+using Cynerix.MultilabGlobal.Service.General.Utils;
 
 namespace DeployAgent.App.SensorLab.Uninstall
 {
