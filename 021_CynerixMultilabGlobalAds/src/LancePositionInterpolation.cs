@@ -78,7 +78,7 @@ namespace Cynerix.MultilabGlobal.Ads
 
             // The table is sorted ascending, so the reversed search finds the latest point at or
             // before the timestamp and the forward search finds the earliest at or after it.
-            LancePositionInfo before = _lancePositions.Reverse().FirstOrDefault(d => d.Timestamp <= timestamp);
+            LancePositionInfo before = Enumerable.Reverse(_lancePositions).FirstOrDefault(d => d.Timestamp <= timestamp);
             LancePositionInfo after = _lancePositions.FirstOrDefault(d => d.Timestamp >= timestamp);
 
             if (before != null && after != null)

@@ -4,13 +4,17 @@ using System.Resources;
 namespace Cynerix.iM2.Localization
 {
     /// <summary>
-    /// Looks texts up by key in the Strings resources, in the culture last set through
+    /// Looks texts up by key in the Strings resources, then in the client's text table, in the culture last set through
     /// UpdateValues (the thread's UI culture until then). A key without a text comes back as is.
     /// </summary>
     public static class LocalizationManager
     {
         private static readonly ResourceManager Texts =
             new ResourceManager("Cynerix.iM2.Localization.Resources.Strings", typeof(LocalizationManager).Assembly);
+
+        /// <summary>The product's text table (the client's Properties/Resources.resx), read after Strings.</summary>
+        private static readonly ResourceManager ClientTexts =
+            new ResourceManager("Cynerix.iM2.Localization.Resources.Texts", typeof(LocalizationManager).Assembly);
 
         private static CultureInfo _culture;
 
@@ -27,7 +31,7 @@ namespace Cynerix.iM2.Localization
             if (string.IsNullOrEmpty(key))
                 return key;
 
-            string text = Texts.GetString(key, Culture) ?? key;
+            string text = Texts.GetString(key, Culture) ?? ClientTexts.GetString(key, Culture) ?? key;
             return args == null || args.Length == 0 ? text : string.Format(Culture, text, args);
         }
 

@@ -143,7 +143,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             MeasurementData.HeatNumber = heatNumber;
             MeasurementData.ApplicationDisplayName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.CeloxApplicationDisplayName);
 
-            LogEmfForTempOnlyMeasurements = PreviewFeatureManager.IsFeatureEnabled(Features.LogEmfSignalsDuringTemperatureMeasurements);
+            LogEmfForTempOnlyMeasurements = PreviewFeatureManager.IsFeatureEnabled(Features.LogEmfChannelForTempOnlyMeasurement);
 
             CeloxPresetMode = SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.CeloxParameterPresetMode);
 
@@ -153,7 +153,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                 // UnitSeconds is "s" and is used for plateau markers and temperature observer
                 // results. The bath-level detectors use a separate "ms" unit, read in
                 // InitializeComponents.
-                UnitSeconds = Unit.GetUnitByAbbreviation("s", LanguageEnum.en);
+                UnitSeconds = Unit.GetUnitByAbbreviation("s", LanguageEnum.ENG);
             }
         }
         #endregion
@@ -211,7 +211,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                 PreBufferSize = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.PreBufferSize),
                 SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval),
                 ChannelNumberToRecord = new List<int> { 0, 1, 2 },//PrimaryChannel, SecondaryChannel, CJC
-                RecordHighFrequencySamplesBathLevelEmf = PreviewFeatureManager.IsFeatureEnabled(Features.BathLevelEmf)
+                RecordHighFrequencySamplesBathLevelEmf = PreviewFeatureManager.IsFeatureEnabled(Features.BathLevelEmfRecordHighFrequencySamples)
                     && BathLevelEmfEnabled, //Only record EMF for bath level dango on celox if EMF preview feature and bath level emf is True
             };
             Recorder.InitializeComponent();
@@ -224,19 +224,19 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             // of both channels is then a SignalAnalyzerStartEnd.
             if (QuikTapCalibrationMode)
             {
-                evalPrimaryCanal = EvaluationType.BeginEnd;
-                evalSecondaryCanal = EvaluationType.BeginEnd;
+                evalPrimaryCanal = EvaluationType.StartToEnd;
+                evalSecondaryCanal = EvaluationType.StartToEnd;
             }
 
             switch (evalPrimaryCanal)
             {
-                case EvaluationType.BeginEnd:
+                case EvaluationType.StartToEnd:
                     QualityOneSignalAnalyzerPrimaryChannel = new SignalAnalyzerStartEnd();
                     QualityTwoSignalAnalyzerPrimaryChannel = new SignalAnalyzerStartEnd();
                     QualityThreeSignalAnalyzerPrimaryChannel = new SignalAnalyzerStartEnd();
                     QualityFourSignalAnalyzerPrimaryChannel = new SignalAnalyzerStartEnd();
                     break;
-                case EvaluationType.EndBegin:
+                case EvaluationType.EndToStart:
                     QualityOneSignalAnalyzerPrimaryChannel = new SignalAnalyzerEndStart();
                     QualityTwoSignalAnalyzerPrimaryChannel = new SignalAnalyzerEndStart();
                     QualityThreeSignalAnalyzerPrimaryChannel = new SignalAnalyzerEndStart();
@@ -247,13 +247,13 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             // branch.
             switch (evalSecondaryCanal)
             {
-                case EvaluationType.BeginEnd:
+                case EvaluationType.StartToEnd:
                     QualityOneSignalAnalyzerSecondaryChannel = new SignalAnalyzerStartEnd();
                     QualityTwoSignalAnalyzerSecondaryChannel = new SignalAnalyzerStartEnd();
                     QualityThreeSignalAnalyzerSecondaryChannel = new SignalAnalyzerStartEnd();
                     QualityFourSignalAnalyzerSecondaryChannel = new SignalAnalyzerStartEnd();
                     break;
-                case EvaluationType.EndBegin:
+                case EvaluationType.EndToStart:
                     QualityOneSignalAnalyzerSecondaryChannel = new SignalAnalyzerEndStart();
                     QualityTwoSignalAnalyzerSecondaryChannel = new SignalAnalyzerEndStart();
                     QualityThreeSignalAnalyzerSecondaryChannel = new SignalAnalyzerEndStart();
@@ -276,14 +276,14 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                 evalType1 = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EvaluationNameFirstChannel), dm);
                 evalType2 = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EvaluationNameSecondChannel), dm);
 
-                unitCh1 = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EvaluationUnitFirstChannel), LanguageEnum.en, dm);
-                unitCh2 = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EvaluationUnitSecondChannel), LanguageEnum.en, dm);
+                unitCh1 = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EvaluationUnitFirstChannel), LanguageEnum.ENG, dm);
+                unitCh2 = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EvaluationUnitSecondChannel), LanguageEnum.ENG, dm);
                 primaryAdcGainBurnoutConfig = SystemConfigurator.Instance.GetAdcGainBurnoutConfigByType(
                     ((ThermoCoupleType)SystemConfigurator.Instance.GetParameterValue<int>(
                         Place, ParameterName.UsedThermocoupleType)).ThermoCoupleTypeToAdcType());
                 // Bath-level delay and sample-index results are in milliseconds, unlike the
                 // class-level UnitSeconds.
-                unitSeconds = Unit.GetUnitByAbbreviation("ms", LanguageEnum.en);
+                unitSeconds = Unit.GetUnitByAbbreviation("ms", LanguageEnum.ENG);
             }
 
             _displayPositions = new List<int>();
@@ -302,12 +302,12 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             QualityOneSignalAnalyzerPrimaryChannel.Unit = unitCh1;
             QualityOneSignalAnalyzerPrimaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowHeightFirstChannel);
             QualityOneSignalAnalyzerPrimaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowLenghtFirstChannel);
-            QualityOneSignalAnalyzerPrimaryChannel.EvaluationQuality = EvaluatedResultQuality.Quality1;
+            QualityOneSignalAnalyzerPrimaryChannel.EvaluationQuality = EvaluatedResultQuality.QualityOne;
             // The primary analyzers accept only values inside the primary start-detector limits.
             QualityOneSignalAnalyzerPrimaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxTmpMinimumTreshold);
             QualityOneSignalAnalyzerPrimaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxTmpMaximumTreshold);
             QualityOneSignalAnalyzerPrimaryChannel.DisplayPositions = _displayPositions;
-            QualityOneSignalAnalyzerPrimaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityOneSignalAnalyzerPrimaryChannel.EvaluationType.EvaluationTypeId, Place).NumberOfDecimals;
+            QualityOneSignalAnalyzerPrimaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityOneSignalAnalyzerPrimaryChannel.EvaluationType.EvaluationTypeId, Place, APPLICATION_TYPE_ID).NumberOfDecimals;
             QualityOneSignalAnalyzerPrimaryChannel.InitializeComponent();
 
             QualityTwoSignalAnalyzerPrimaryChannel.ChannelNumber = 0;
@@ -316,11 +316,11 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             QualityTwoSignalAnalyzerPrimaryChannel.Unit = unitCh1;
             QualityTwoSignalAnalyzerPrimaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowHeightFirstChannelQualityTwo);
             QualityTwoSignalAnalyzerPrimaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowLenghtFirstChannelQualityTwo);
-            QualityTwoSignalAnalyzerPrimaryChannel.EvaluationQuality = EvaluatedResultQuality.Quality2;
+            QualityTwoSignalAnalyzerPrimaryChannel.EvaluationQuality = EvaluatedResultQuality.QualityTwo;
             QualityTwoSignalAnalyzerPrimaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxTmpMinimumTreshold);
             QualityTwoSignalAnalyzerPrimaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxTmpMaximumTreshold);
             QualityTwoSignalAnalyzerPrimaryChannel.DisplayPositions = _displayPositions;
-            QualityTwoSignalAnalyzerPrimaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityTwoSignalAnalyzerPrimaryChannel.EvaluationType.EvaluationTypeId, Place).NumberOfDecimals;
+            QualityTwoSignalAnalyzerPrimaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityTwoSignalAnalyzerPrimaryChannel.EvaluationType.EvaluationTypeId, Place, APPLICATION_TYPE_ID).NumberOfDecimals;
             QualityTwoSignalAnalyzerPrimaryChannel.InitializeComponent();
 
             QualityThreeSignalAnalyzerPrimaryChannel.ChannelNumber = 0;
@@ -329,11 +329,11 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             QualityThreeSignalAnalyzerPrimaryChannel.Unit = unitCh1;
             QualityThreeSignalAnalyzerPrimaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowHeightFirstChannelQualityThree);
             QualityThreeSignalAnalyzerPrimaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowLenghtFirstChannelQualityThree);
-            QualityThreeSignalAnalyzerPrimaryChannel.EvaluationQuality = EvaluatedResultQuality.Quality3;
+            QualityThreeSignalAnalyzerPrimaryChannel.EvaluationQuality = EvaluatedResultQuality.QualityThree;
             QualityThreeSignalAnalyzerPrimaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxTmpMinimumTreshold);
             QualityThreeSignalAnalyzerPrimaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxTmpMaximumTreshold);
             QualityThreeSignalAnalyzerPrimaryChannel.DisplayPositions = _displayPositions;
-            QualityThreeSignalAnalyzerPrimaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityThreeSignalAnalyzerPrimaryChannel.EvaluationType.EvaluationTypeId, Place).NumberOfDecimals;
+            QualityThreeSignalAnalyzerPrimaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityThreeSignalAnalyzerPrimaryChannel.EvaluationType.EvaluationTypeId, Place, APPLICATION_TYPE_ID).NumberOfDecimals;
             QualityThreeSignalAnalyzerPrimaryChannel.InitializeComponent();
 
             QualityFourSignalAnalyzerPrimaryChannel.ChannelNumber = 0;
@@ -342,11 +342,11 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             QualityFourSignalAnalyzerPrimaryChannel.Unit = unitCh1;
             QualityFourSignalAnalyzerPrimaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowHeightFirstChannelQualityFour);
             QualityFourSignalAnalyzerPrimaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowLenghtFirstChannelQualityFour);
-            QualityFourSignalAnalyzerPrimaryChannel.EvaluationQuality = EvaluatedResultQuality.Quality4;
+            QualityFourSignalAnalyzerPrimaryChannel.EvaluationQuality = EvaluatedResultQuality.QualityFour;
             QualityFourSignalAnalyzerPrimaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxTmpMinimumTreshold);
             QualityFourSignalAnalyzerPrimaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxTmpMaximumTreshold);
             QualityFourSignalAnalyzerPrimaryChannel.DisplayPositions = _displayPositions;
-            QualityFourSignalAnalyzerPrimaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityFourSignalAnalyzerPrimaryChannel.EvaluationType.EvaluationTypeId, Place).NumberOfDecimals;
+            QualityFourSignalAnalyzerPrimaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityFourSignalAnalyzerPrimaryChannel.EvaluationType.EvaluationTypeId, Place, APPLICATION_TYPE_ID).NumberOfDecimals;
             QualityFourSignalAnalyzerPrimaryChannel.InitializeComponent();
 
             QualityOneSignalAnalyzerSecondaryChannel.ChannelNumber = 1;
@@ -355,12 +355,12 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             QualityOneSignalAnalyzerSecondaryChannel.Unit = unitCh2;
             QualityOneSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowHeightSecondChannel);
             QualityOneSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowLenghtSecondChannel);
-            QualityOneSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.Quality1;
+            QualityOneSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.QualityOne;
             // The secondary analyzers accept only values inside the secondary thermo limits.
             QualityOneSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxEmfMinimumTreshold);
             QualityOneSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxEmfMaximumTreshold);
             QualityOneSignalAnalyzerSecondaryChannel.DisplayPositions = _displayPositions;
-            QualityOneSignalAnalyzerSecondaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityOneSignalAnalyzerSecondaryChannel.EvaluationType.EvaluationTypeId, Place).NumberOfDecimals;
+            QualityOneSignalAnalyzerSecondaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityOneSignalAnalyzerSecondaryChannel.EvaluationType.EvaluationTypeId, Place, APPLICATION_TYPE_ID).NumberOfDecimals;
             // EvaluationDelay exists only on SignalBestAreaAnalyser, so it is set only on that
             // type. Only the Quality1 secondary analyzer gets it, because with BestArea only
             // Quality1 is ever activated.
@@ -376,11 +376,11 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             QualityTwoSignalAnalyzerSecondaryChannel.Unit = unitCh2;
             QualityTwoSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowHeightSecondChannelQualityTwo);
             QualityTwoSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowLenghtSecondChannelQualityTwo);
-            QualityTwoSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.Quality2;
+            QualityTwoSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.QualityTwo;
             QualityTwoSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxEmfMinimumTreshold);
             QualityTwoSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxEmfMaximumTreshold);
             QualityTwoSignalAnalyzerSecondaryChannel.DisplayPositions = _displayPositions;
-            QualityTwoSignalAnalyzerSecondaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityTwoSignalAnalyzerSecondaryChannel.EvaluationType.EvaluationTypeId, Place).NumberOfDecimals;
+            QualityTwoSignalAnalyzerSecondaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityTwoSignalAnalyzerSecondaryChannel.EvaluationType.EvaluationTypeId, Place, APPLICATION_TYPE_ID).NumberOfDecimals;
             QualityTwoSignalAnalyzerSecondaryChannel.InitializeComponent();
 
             QualityThreeSignalAnalyzerSecondaryChannel.ChannelNumber = 1;
@@ -389,11 +389,11 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             QualityThreeSignalAnalyzerSecondaryChannel.Unit = unitCh2;
             QualityThreeSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowHeightSecondChannelQualityThree);
             QualityThreeSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowLenghtSecondChannelQualityThree);
-            QualityThreeSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.Quality3;
+            QualityThreeSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.QualityThree;
             QualityThreeSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxEmfMinimumTreshold);
             QualityThreeSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxEmfMaximumTreshold);
             QualityThreeSignalAnalyzerSecondaryChannel.DisplayPositions = _displayPositions;
-            QualityThreeSignalAnalyzerSecondaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityThreeSignalAnalyzerSecondaryChannel.EvaluationType.EvaluationTypeId, Place).NumberOfDecimals;
+            QualityThreeSignalAnalyzerSecondaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityThreeSignalAnalyzerSecondaryChannel.EvaluationType.EvaluationTypeId, Place, APPLICATION_TYPE_ID).NumberOfDecimals;
             QualityThreeSignalAnalyzerSecondaryChannel.InitializeComponent();
 
             QualityFourSignalAnalyzerSecondaryChannel.ChannelNumber = 1;
@@ -402,11 +402,11 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             QualityFourSignalAnalyzerSecondaryChannel.Unit = unitCh2;
             QualityFourSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowHeightSecondChannelQualityFour);
             QualityFourSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WindowLenghtSecondChannelQualityFour);
-            QualityFourSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.Quality4;
+            QualityFourSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.QualityFour;
             QualityFourSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxEmfMinimumTreshold);
             QualityFourSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxEmfMaximumTreshold);
             QualityFourSignalAnalyzerSecondaryChannel.DisplayPositions = _displayPositions;
-            QualityFourSignalAnalyzerSecondaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityFourSignalAnalyzerSecondaryChannel.EvaluationType.EvaluationTypeId, Place).NumberOfDecimals;
+            QualityFourSignalAnalyzerSecondaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityFourSignalAnalyzerSecondaryChannel.EvaluationType.EvaluationTypeId, Place, APPLICATION_TYPE_ID).NumberOfDecimals;
             QualityFourSignalAnalyzerSecondaryChannel.InitializeComponent();
 
             // The secondary start detector only ever watches one side. When
@@ -537,11 +537,11 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                 Unit = unitCh1,
                 WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.ProportionalTimeBasedWindowHeight),
                 WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.ProportionalTimeBasedWindowLength),
-                EvaluationQuality = EvaluatedResultQuality.Quality1,
+                EvaluationQuality = EvaluatedResultQuality.QualityOne,
                 MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxTmpMinimumTreshold),
                 MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.CeloxTmpMaximumTreshold),
                 DisplayPositions = _displayPositions,
-                NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityOneSignalAnalyzerPrimaryChannel.EvaluationType.EvaluationTypeId, Place).NumberOfDecimals
+                NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityOneSignalAnalyzerPrimaryChannel.EvaluationType.EvaluationTypeId, Place, APPLICATION_TYPE_ID).NumberOfDecimals
             };
 
             HotMetalMeasurementTimeAnalyzer = tempFrozenTimeAnalyzer;
@@ -550,14 +550,14 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             //Bath Level detector SB-178
             var lancePositionEvalType = EvaluationTypeEntity.SelectByName("BlLp");
             // Lance positions use the "Pos" unit.
-            var lancePositionUnit = Unit.GetUnitByAbbreviation("Pos", LanguageEnum.en);
+            var lancePositionUnit = Unit.GetUnitByAbbreviation("Pos", LanguageEnum.ENG);
             LanceInputDetector = new LanceInputDetector
             {
                 LanceInputBufferVariableName = Place == Places.Place1 ? ".Place1LancePositions" : ".Place2LancePositions",
                 EvaluationType = lancePositionEvalType, //BlLp
                 Unit = lancePositionUnit, //Position
                 DisplayPositions = _displayPositions,
-                NumberOfDecimals = EvaluationLink.GetEvaluationLink(lancePositionEvalType.EvaluationTypeId, Place).NumberOfDecimals,
+                NumberOfDecimals = EvaluationLink.GetEvaluationLink(lancePositionEvalType.EvaluationTypeId, Place, APPLICATION_TYPE_ID).NumberOfDecimals,
                 ChannelNumber = 0
             };
             LanceInputDetector.InitializeComponent();
@@ -581,7 +581,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                 ChannelNumber = 0,
                 EvaluationType = sampleIndexEvalType, //BLTS
                 DisplayPositions = _displayPositions.ToArray(),
-                NumberOfDecimals = EvaluationLink.GetEvaluationLink(sampleIndexEvalType.EvaluationTypeId, Place).NumberOfDecimals, //ms Integer
+                NumberOfDecimals = EvaluationLink.GetEvaluationLink(sampleIndexEvalType.EvaluationTypeId, Place, APPLICATION_TYPE_ID).NumberOfDecimals, //ms Integer
                 DrawOnGraph = true,
                 Unit = unitSeconds
             };
@@ -595,7 +595,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
 
             //EMF Detection
             var lancePositionLineEvalType = EvaluationTypeEntity.SelectByName("BLpBH");
-            var lancePositionLineUnit = Unit.GetUnitByAbbreviation("Pos", LanguageEnum.en);
+            var lancePositionLineUnit = Unit.GetUnitByAbbreviation("Pos", LanguageEnum.ENG);
 
             var emfRealtimeSampleIndexEvalType = EvaluationTypeEntity.SelectByName("BL_RT");
             // The real-time index is not drawn on the graph. The post-calculated indices are
@@ -605,7 +605,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                 ChannelNumber = 1,
                 EvaluationType = emfRealtimeSampleIndexEvalType, //BL_RT
                 DisplayPositions = _displayPositions.ToArray(),
-                NumberOfDecimals = EvaluationLink.GetEvaluationLink(emfRealtimeSampleIndexEvalType.EvaluationTypeId, Place).NumberOfDecimals, //ms Integer                
+                NumberOfDecimals = EvaluationLink.GetEvaluationLink(emfRealtimeSampleIndexEvalType.EvaluationTypeId, Place, APPLICATION_TYPE_ID).NumberOfDecimals, //ms Integer                
                 DrawOnGraph = false,
                 Unit = unitSeconds
             };
@@ -617,9 +617,9 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                 ChannelNumber = 1,
                 EvaluationType = emfSampleIndexEvalType, //BLpBHt
                 DisplayPositions = _displayPositions.ToArray(),
-                NumberOfDecimals = EvaluationLink.GetEvaluationLink(emfSampleIndexEvalType.EvaluationTypeId, Place).NumberOfDecimals, //ms Integer                
+                NumberOfDecimals = EvaluationLink.GetEvaluationLink(emfSampleIndexEvalType.EvaluationTypeId, Place, APPLICATION_TYPE_ID).NumberOfDecimals, //ms Integer                
                 DrawOnGraph = true,
-                Quality = EvaluatedResultQuality.Quality1,
+                Quality = EvaluatedResultQuality.QualityOne,
                 Unit = unitSeconds
             };
             BathLevelEmfSampleIndexDetectorQualityOne.InitializeComponent();
@@ -630,9 +630,9 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                 ChannelNumber = 1,
                 EvaluationType = emfSampleIndexEvalType, //BLpBHt
                 DisplayPositions = _displayPositions.ToArray(),
-                NumberOfDecimals = EvaluationLink.GetEvaluationLink(emfSampleIndexEvalType.EvaluationTypeId, Place).NumberOfDecimals, //ms Integer                
+                NumberOfDecimals = EvaluationLink.GetEvaluationLink(emfSampleIndexEvalType.EvaluationTypeId, Place, APPLICATION_TYPE_ID).NumberOfDecimals, //ms Integer                
                 DrawOnGraph = true,
-                Quality = EvaluatedResultQuality.Quality2,
+                Quality = EvaluatedResultQuality.QualityTwo,
                 Unit = unitSeconds
             };
             BathLevelEmfSampleIndexDetectorQualityTwo.InitializeComponent();
@@ -647,10 +647,10 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             {
                 LanceInputBufferVariableName = Place == Places.Place1 ? ".Place1LancePositions" : ".Place2LancePositions",
                 EvaluationType = lancePositionLineEvalType, //BLpBH
-                Quality = EvaluatedResultQuality.Quality1,
+                Quality = EvaluatedResultQuality.QualityOne,
                 Unit = lancePositionLineUnit, //Position Line
                 DisplayPositions = _displayPositions,
-                NumberOfDecimals = EvaluationLink.GetEvaluationLink(lancePositionLineEvalType.EvaluationTypeId, Place).NumberOfDecimals,
+                NumberOfDecimals = EvaluationLink.GetEvaluationLink(lancePositionLineEvalType.EvaluationTypeId, Place, APPLICATION_TYPE_ID).NumberOfDecimals,
                 ChannelNumber = 1
             };
             BathLevelEmfLanceInputDetectorQualityOne.InitializeComponent();
@@ -659,10 +659,10 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             {
                 LanceInputBufferVariableName = Place == Places.Place1 ? ".Place1LancePositions" : ".Place2LancePositions",
                 EvaluationType = lancePositionLineEvalType, //BLpBH
-                Quality = EvaluatedResultQuality.Quality2,
+                Quality = EvaluatedResultQuality.QualityTwo,
                 Unit = lancePositionLineUnit, //Position Line
                 DisplayPositions = _displayPositions,
-                NumberOfDecimals = EvaluationLink.GetEvaluationLink(lancePositionLineEvalType.EvaluationTypeId, Place).NumberOfDecimals,
+                NumberOfDecimals = EvaluationLink.GetEvaluationLink(lancePositionLineEvalType.EvaluationTypeId, Place, APPLICATION_TYPE_ID).NumberOfDecimals,
                 ChannelNumber = 1
             };
             BathLevelEmfLanceInputDetectorQualityTwo.InitializeComponent();
@@ -679,7 +679,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
 
             //This is the 'normal' evaluation from the analyzer
             var emfJumpEvaluationType = EvaluationTypeEntity.SelectByName("BLpBJ");
-            var emfJumpEvaluationTypeNumberOfDecimals = EvaluationLink.GetEvaluationLink(emfJumpEvaluationType.EvaluationTypeId, Place).NumberOfDecimals;
+            var emfJumpEvaluationTypeNumberOfDecimals = EvaluationLink.GetEvaluationLink(emfJumpEvaluationType.EvaluationTypeId, Place, APPLICATION_TYPE_ID).NumberOfDecimals;
             BathLevelEmfAnalyzerQualityOne = new BathLevelEmfAnalyzer()
             {
                 EmfChannelNumber = 1,
@@ -687,11 +687,11 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                 EvaluationTypePostCalc = emfSampleIndexEvalType, //BLpBHt
                 EvaluationTypeEmfJump = emfJumpEvaluationType, //BLpBJ
                 DisplayPositions = _displayPositions.ToArray(),
-                PostCalcNumberOfDecimals = EvaluationLink.GetEvaluationLink(emfSampleIndexEvalType.EvaluationTypeId, Place).NumberOfDecimals, //ms Integer
+                PostCalcNumberOfDecimals = EvaluationLink.GetEvaluationLink(emfSampleIndexEvalType.EvaluationTypeId, Place, APPLICATION_TYPE_ID).NumberOfDecimals, //ms Integer
                 EmfJumpNumberOfDecimals = emfJumpEvaluationTypeNumberOfDecimals,
                 Unit = unitSeconds,
                 UnitChannel2 = unitCh2,
-                Quality = EvaluatedResultQuality.Quality1,
+                Quality = EvaluatedResultQuality.QualityOne,
                 Detector = new BathLevelEmfWirelessQuality1Detector()
                 {
                     TmpChannelNumber = 0,
@@ -734,8 +734,8 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                 ChannelNumber = 1,
                 EndIndex = -1,
                 BeginIndex = -1,
-                Quality = EvaluatedResultQuality.Infinite,
-                State = ResultState.NoEvaluation, //No Eval
+                Quality = EvaluatedResultQuality.Undefined,
+                State = ResultState.NoCalculation, //No Eval
                 EvaluationType = emfJumpEvaluationType,
                 NumberOfDecimals = emfJumpEvaluationTypeNumberOfDecimals,
                 DrawOnGraph = false
@@ -749,11 +749,11 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                 EvaluationTypePostCalc = emfSampleIndexEvalType, //BLpBHt
                 EvaluationTypeEmfJump = emfJumpEvaluationType,
                 DisplayPositions = _displayPositions.ToArray(),
-                PostCalcNumberOfDecimals = EvaluationLink.GetEvaluationLink(emfSampleIndexEvalType.EvaluationTypeId, Place).NumberOfDecimals, //ms Integer
-                EmfJumpNumberOfDecimals = EvaluationLink.GetEvaluationLink(emfJumpEvaluationType.EvaluationTypeId, Place).NumberOfDecimals,
+                PostCalcNumberOfDecimals = EvaluationLink.GetEvaluationLink(emfSampleIndexEvalType.EvaluationTypeId, Place, APPLICATION_TYPE_ID).NumberOfDecimals, //ms Integer
+                EmfJumpNumberOfDecimals = EvaluationLink.GetEvaluationLink(emfJumpEvaluationType.EvaluationTypeId, Place, APPLICATION_TYPE_ID).NumberOfDecimals,
                 Unit = unitSeconds,
                 UnitChannel2 = unitCh2,
-                Quality = EvaluatedResultQuality.Quality2,
+                Quality = EvaluatedResultQuality.QualityTwo,
                 Detector = new BathLevelEmfWirelessQuality2Detector()
                 {
                     EmfPreviousSampleOffset = 1,
@@ -763,7 +763,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             };
             BathLevelEmfAnalyzerQualityTwo.InitializeComponent();
 
-            var temperatureObserverUnit = Unit.GetUnitByAbbreviation("s", LanguageEnum.en);
+            var temperatureObserverUnit = Unit.GetUnitByAbbreviation("s", LanguageEnum.ENG);
             // All five observers share the current temperature mode. Each one reports once its
             // Celsius target is reached, and the result unit is seconds.
             var temperatureModeEnum = (TemperatureModeEnum)SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId;
@@ -823,7 +823,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             TemperatureObserver1500.InitializeComponent();
 
             // The QuikTap metadata results have no unit.
-            var unitNoneRow = Unit.GetUnitByAbbreviation("", LanguageEnum.en);
+            var unitNoneRow = Unit.GetUnitByAbbreviation("", LanguageEnum.ENG);
             QuikTapMetadataResolver = new QuikTapMetadataResolver()
             {
                 DisplayPositions = _displayPositions,
@@ -856,7 +856,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             // reach a null state.
             State = new ReadyToMeasureState(this);
             // For an illegal place the cached set IDs are left as they are.
-            if (Place != Places.Illegal)
+            if (Place != Places.Simulation)
             {
                 //Reread the cached values from the EEPROM in the measurement data because they could have changed because
                 //of switching measurement places
@@ -906,7 +906,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             // reported.
             CjcStateMonitor.TempSampleStateChanged += (sender, state) =>
             {
-                if (CjcStateMonitor.SampleState == TmpSampleState.TemperatureOutOfRange)
+                if (CjcStateMonitor.SampleState == TmpSampleState.NoCJC)
                 {
                     PrimaryChannelObserver.Deactivate();
                     CjcStateMonitor.Deactivate();
@@ -1294,7 +1294,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             // to 4 just stop their own analyzer.
             sender.Deactivate();
             sender.DisplayPositions = Calculator.DisplayPositions;
-            if (result.Quality == EvaluatedResultQuality.Quality1)
+            if (result.Quality == EvaluatedResultQuality.QualityOne)
             {
                 Recorder.AddEvaluatedResultToChannel(result.ChannelNumber, result);
                 Calculator.EvaluatedResults.Add(result);
@@ -1311,7 +1311,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                 if(CeloxPresetMode == QuikTapPresetMode)
                 {
                     //perform SB-171 calculations                 
-                    var calculatedResults = Calculator.DoCalculation(Cynerix.MultilabGlobal.Service.Components.PostCalculator.CalculationType.SB171QuikTapCalculation);
+                    var calculatedResults = Calculator.DoCalculation(Cynerix.MultilabGlobal.Service.Components.PostCalculator.CalculationType.Intermediate);
 
                     foreach (var calculatedResult in calculatedResults)
                     {
@@ -1335,7 +1335,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             sender.Deactivate();
             sender.DisplayPositions = Calculator.DisplayPositions;
 
-            if (result.Quality == EvaluatedResultQuality.Quality1)
+            if (result.Quality == EvaluatedResultQuality.QualityOne)
             {
                 Recorder.AddEvaluatedResultToChannel(result.ChannelNumber, result);
                 Calculator.EvaluatedResults.Add(result);
@@ -1348,7 +1348,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                 if(CeloxPresetMode == QuikTapPresetMode)
                 {
                     //perform SB-171 calculations
-                    var calculatedResults = Calculator.DoCalculation(Cynerix.MultilabGlobal.Service.Components.PostCalculator.CalculationType.SB171QuikTapCalculation);
+                    var calculatedResults = Calculator.DoCalculation(Cynerix.MultilabGlobal.Service.Components.PostCalculator.CalculationType.Intermediate);
 
                     foreach (var calculatedResult in calculatedResults)
                     {
@@ -1368,10 +1368,10 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             var plateauEvaluationType = EvaluationTypeEntity.SelectByName(channelEvaluatedResult.ChannelNumber == 0 ? "S0_Ind" : "S1_Ind");
 
             EvaluatedResult plateauEvaluatedResult;
-            // For a result in state No, the marker carries the plateau EndIndex as its value and
-            // keeps state No. Otherwise Value is left at its default and the state is copied from
-            // the channel result.
-            if (channelEvaluatedResult.State == ResultState.No)//don't display index, if channel has no evaluation
+            // For a valid result, the marker carries the plateau EndIndex as its value and is
+            // valid too. Otherwise Value is left at its default and the state is copied from the
+            // channel result.
+            if (channelEvaluatedResult.State == ResultState.Valid)
             {
                 plateauEvaluatedResult = new EvaluatedResult
                 {
@@ -1385,8 +1385,8 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                     ChannelNumber = channelEvaluatedResult.ChannelNumber,
                     EndIndex = -1,
                     BeginIndex = -1,
-                    Quality = EvaluatedResultQuality.Infinite,
-                    State = ResultState.No,
+                    Quality = EvaluatedResultQuality.Undefined,
+                    State = ResultState.Valid,
                     EvaluationType = plateauEvaluationType,
                     NumberOfDecimals = 1,
                     DrawOnGraph = false
@@ -1405,7 +1405,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                     ChannelNumber = channelEvaluatedResult.ChannelNumber,
                     EndIndex = -1,
                     BeginIndex = -1,
-                    Quality = EvaluatedResultQuality.Infinite,
+                    Quality = EvaluatedResultQuality.Undefined,
                     State = channelEvaluatedResult.State,
                     EvaluationType = plateauEvaluationType,
                     NumberOfDecimals = 1,
@@ -1441,7 +1441,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
 
             info.Channels.Add(new ChannelInfo
             {
-                AxisType = ChannelAxisType.Thermo,
+                AxisType = ChannelAxisType.Left,
                 ChannelNumber = 0,
                 DisplayName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.CeloxFirstChannelDisplayName),
                 Format = "0.0",
@@ -1458,7 +1458,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
 
             info.Channels.Add(new ChannelInfo
             {
-                AxisType = ChannelAxisType.Lance,
+                AxisType = ChannelAxisType.Right,
                 ChannelNumber = 2,
                 DisplayName = "Lance",
                 Format = "0.0",
@@ -1469,7 +1469,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
 
             info.Channels.Add(new ChannelInfo
             {
-                AxisType = ChannelAxisType.Lance, //Secondary Channel, but still add to color subscription
+                AxisType = ChannelAxisType.Right, //Secondary Channel, but still add to color subscription
                 ChannelNumber = 1,
                 DisplayName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.CeloxSecondChannelDisplayName),
                 Format = "0.0",
@@ -1487,22 +1487,22 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                 plateauEvaluationType1, plateauEvaluationType2, quikTapRowNr, quikTapRowCounter, quikTapNrOfDrops;
             using (DataManager dm = new DataManager())
             {
-                unitNone = Unit.GetUnitByAbbreviation("", LanguageEnum.en);
+                unitNone = Unit.GetUnitByAbbreviation("", LanguageEnum.ENG);
                 evalChan1 = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EvaluationNameFirstChannel), dm);
                 evalChan2 = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EvaluationNameSecondChannel), dm);
-                unitChan1 = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EvaluationUnitFirstChannel), LanguageEnum.en, dm);
-                unitChan2 = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EvaluationUnitSecondChannel), LanguageEnum.en, dm);
+                unitChan1 = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EvaluationUnitFirstChannel), LanguageEnum.ENG, dm);
+                unitChan2 = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EvaluationUnitSecondChannel), LanguageEnum.ENG, dm);
 
                 //Bath Level
                 bathLevelSampleIndexEvalType = EvaluationTypeEntity.SelectByName("BLTS");
                 lancePositionEvalType = EvaluationTypeEntity.SelectByName("BlLp");
                 bathLevelTimeStampEvalType = EvaluationTypeEntity.SelectByName("Bl_DL");
-                unitMs = Unit.GetUnitByAbbreviation("ms", LanguageEnum.en);
+                unitMs = Unit.GetUnitByAbbreviation("ms", LanguageEnum.ENG);
                 emfRealtimeSampleIndexEvalType = EvaluationTypeEntity.SelectByName("BL_RT");
                 emfSampleIndexEvalType = EvaluationTypeEntity.SelectByName("BLpBHt");
                 lancePositionLineEvalType = EvaluationTypeEntity.SelectByName("BLpBH");
                 emfJumpEvaluationType = EvaluationTypeEntity.SelectByName("BLpBJ");
-                lancePositionUnit = Unit.GetUnitByAbbreviation("Pos", LanguageEnum.en);
+                lancePositionUnit = Unit.GetUnitByAbbreviation("Pos", LanguageEnum.ENG);
 
                 //Temperature observers
                 temperature400EvalType = EvaluationTypeEntity.SelectByName("T4");
@@ -1604,7 +1604,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
         public bool SetApplicationAdc(bool enable50HzSuppression)
         {
             // With an illegal place no ADC command is sent, and the call reports success.
-            if (Place != Places.Illegal)
+            if (Place != Places.Simulation)
             {
                 MlgLogger.Instance.WriteLogEntryAssync($"Place {Place} SetApplicationAdc in {this}", CategorySource.Service,
                   TraceEventType.Information, PriorityFilter.CeloxApplication);
@@ -1637,8 +1637,8 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                        ChannelId = 1,
                        tcType = (ThermoCoupleType) SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.UsedThermocoupleType),
                        scale = (TemperatureScale)SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.UsedTemperatureScale),
-                       ChannelBurnout = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.SCConfAppEnableSecondaryChannelMinMax) ? Burnout.Negative : (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.Burnout),
-                       adcType = AdcType.Thermocouple1800Deg,
+                       ChannelBurnout = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.SCConfAppEnableSecondaryChannelMinMax) ? Burnout.BO_Enabled_Negative : (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.Burnout),
+                       adcType = AdcType.ADC_TYPE_Thermocouple_S,
                        TempMode = (TemperatureModeEnum) SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
                        CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.ColdjunctionCompensationEnabled)
                     }
@@ -1659,7 +1659,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
 
         public override void ResetAdc()
         {
-            if (Place != Places.Illegal)
+            if (Place != Places.Simulation)
             {
                 MlgLogger.Instance.WriteLogEntryAssync($"Place {Place} ResetAdc in {this}", CategorySource.Service,
                     TraceEventType.Information, PriorityFilter.CeloxApplication);
@@ -1672,22 +1672,22 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                         new MlgOperationArgumentConfigADC.AdcConfiguration
                         {
                             ChannelId = 0,
-                            tcType = ThermoCoupleType.S_Type,
-                            scale = TemperatureScale.Degree,
+                            tcType = ThermoCoupleType.S,
+                            scale = TemperatureScale.GS_ITS_90,
                             ChannelBurnout = (Burnout) SystemConfigurator.Instance.GetParameterValue<int>(Place,
                                 ParameterName.Burnout),
-                            adcType = AdcType.Thermocouple1800Deg,
+                            adcType = AdcType.ADC_TYPE_Thermocouple_S,
                             TempMode = (TemperatureModeEnum)SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
                             CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.ColdjunctionCompensationEnabled)
                         },
                         new MlgOperationArgumentConfigADC.AdcConfiguration
                         {
                             ChannelId = 1,
-                            tcType = ThermoCoupleType.S_Type,
-                            scale = TemperatureScale.Degree,
+                            tcType = ThermoCoupleType.S,
+                            scale = TemperatureScale.GS_ITS_90,
                             ChannelBurnout = (Burnout) SystemConfigurator.Instance.GetParameterValue<int>(Place,
                                 ParameterName.Burnout),
-                            adcType = AdcType.Thermocouple1800Deg,
+                            adcType = AdcType.ADC_TYPE_Thermocouple_S,
                             TempMode = (TemperatureModeEnum) SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
                             CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.ColdjunctionCompensationEnabled)
                         }
@@ -1746,10 +1746,10 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                     Lamps = new Lamps
                     {
                         Green = OnOffState.Off,
-                        Blue = OnOffState.DoNotChange,
-                        Red = OnOffState.DoNotChange,
-                        HornOrBlueLamp = OnOffState.DoNotChange,
-                        Yellow = OnOffState.DoNotChange
+                        Blue = OnOffState.UnChanged,
+                        Red = OnOffState.UnChanged,
+                        HornOrBlueLamp = OnOffState.UnChanged,
+                        Yellow = OnOffState.UnChanged
                     },
                     ProbeType = Probe
                 };
@@ -1774,7 +1774,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
                 // post-buffering-finished transition. This lets the measurement close without
                 // waiting for the recorder. If AbortApplication already returned the ready state,
                 // the extra transition is skipped.
-                if (!(State is ReadyToMeasureState) && (errorCode == ErrorCode.MeasurePrimaryChannelBreak || errorCode == ErrorCode.MeasureSecondaryChannelBreak))
+                if (!(State is ReadyToMeasureState) && (errorCode == ErrorCode.WIRE_BREAK || errorCode == ErrorCode.WIRE_BREAK))
 
                 {
                     State = State.PostbufferingFinished();
@@ -1823,7 +1823,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             }
 
             //Handle incoming Timestamps Real Time
-            else if (occuredEvent.EventType == ExternalEventType.BathLevelEmfWirelessQuality1)
+            else if (occuredEvent.EventType == ExternalEventType.BathLevelEmfRealTime)
             {
                 //if quality 1 is not active => return
                 if (!BathLevelEmfQualityOneEnabled)
@@ -1835,7 +1835,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             }
 
             //Handle incoming Timestamps Quality One
-            else if (occuredEvent.EventType == ExternalEventType.BathLevelEmfWirelessQuality1LanceInput)
+            else if (occuredEvent.EventType == ExternalEventType.BathLevelEmfPostCalc)
             {
                 //if quality 1 is not active => return
                 if (!BathLevelEmfQualityOneEnabled)
@@ -1853,7 +1853,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             }
 
             //Handle incoming Timestamps Quality Two
-            else if (occuredEvent.EventType == ExternalEventType.BathLevelEmfWirelessQuality2)
+            else if (occuredEvent.EventType == ExternalEventType.BathLevelEmf_EmfOnly)
             {
                 //if quality 2 is not active => return
                 if (!BathLevelEmfQualityTwoEnabled)
@@ -1871,7 +1871,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Application
             }
 
             //Handle incoming Event Custom Timestamps
-            if (occuredEvent.EventType == ExternalEventType.BathLevelEmfWirelessCorrectedTimestamp)
+            if (occuredEvent.EventType == ExternalEventType.BathLevelEmfWirelessTranslatedTimestamp)
             {
                 dynamic ci = occuredEvent.CustomInformation;
 

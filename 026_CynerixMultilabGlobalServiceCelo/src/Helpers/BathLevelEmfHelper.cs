@@ -8,7 +8,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.Helpers
     /// </summary>
     public static class BathLevelEmfHelper
     {
-        public static int RecalculateTo50HzSamples(int samples250Hz)
+        public static int RecalculateTo50HzSamples(this int samples250Hz)
         {
             // Counts below 5, including zero and negative values, give 1, so the result is never
             // below one sample.

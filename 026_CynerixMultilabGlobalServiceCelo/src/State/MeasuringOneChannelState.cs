@@ -25,7 +25,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State {
         /// </summary>
         public override void OnEnterState() {
             
-            this.Application.Probe = ProbeType.OneChannelProbe;
+            this.Application.Probe = ProbeType.Temperature;
 
             // The second channel holds EMF data. It is removed unless EMF logging is enabled for
             // temperature-only measurements. From then on, channel 0 is the only channel whose
@@ -65,7 +65,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State {
             if (this.Application.MeasurementData.Channels.Count != 0) {
                 // A fallback result is chosen only when channel 0 has no non-OK result yet. This
                 // prevents a second quality result from being added.
-                if (this.Application.MeasurementData.Channels[0].EvaluatedResults.Count(r => r.Quality != EvaluatedResultQuality.OK) == 0) {
+                if (this.Application.MeasurementData.Channels[0].EvaluatedResults.Count(r => r.Quality != EvaluatedResultQuality.Undefined) == 0) {
 
                     // The quality analyzers may not have produced a result, so null entries are
                     // filtered out along with OK results.
@@ -75,7 +75,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State {
                                                     this.Application.QualityTwoSignalAnalyzerPrimaryChannel.EvaluatedResult,
                                                     this.Application.QualityThreeSignalAnalyzerPrimaryChannel.EvaluatedResult,
                                                     this.Application.QualityFourSignalAnalyzerPrimaryChannel.EvaluatedResult,
-                                                }).Where(r => r != null && r.Quality != EvaluatedResultQuality.OK);
+                                                }).Where(r => r != null && r.Quality != EvaluatedResultQuality.Undefined);
 
                     // Ordering is by the Quality enum value, and the lowest value wins. When none
                     // of the analyzers has a usable result, nothing is set.
@@ -146,7 +146,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State {
 
 
             
-            return InterruptMeasurement(ErrorCode.LANCEnthalpyWireBreak);
+            return InterruptMeasurement(ErrorCode.WIRE_BREAK);
         }
 
        
@@ -160,7 +160,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State {
                PriorityFilter.Debug);
             
 
-            return InterruptMeasurement(ErrorCode.CJCReadingFailure);
+            return InterruptMeasurement(ErrorCode.NO_CJC);
         }
 
 
@@ -186,14 +186,14 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State {
 
             // Unlike MaximumMeasurementTimerExpired, this code indexes channel 0 without checking
             // the channel count, so at least one channel must exist.
-            if (this.Application.MeasurementData.Channels[0].EvaluatedResults.Count(r => r.Quality != EvaluatedResultQuality.OK) == 0) {
+            if (this.Application.MeasurementData.Channels[0].EvaluatedResults.Count(r => r.Quality != EvaluatedResultQuality.Undefined) == 0) {
                 var qevaluatedResults = (new List<EvaluatedResult>()
                                             {
                                                 this.Application.QualityOneSignalAnalyzerPrimaryChannel.EvaluatedResult,
                                                 this.Application.QualityTwoSignalAnalyzerPrimaryChannel.EvaluatedResult,
                                                 this.Application.QualityThreeSignalAnalyzerPrimaryChannel.EvaluatedResult,
                                                 this.Application.QualityFourSignalAnalyzerPrimaryChannel.EvaluatedResult,
-                                            }).Where(r => r != null && r.Quality != EvaluatedResultQuality.OK);
+                                            }).Where(r => r != null && r.Quality != EvaluatedResultQuality.Undefined);
 
                 var tevaluatedResult = qevaluatedResults.OrderBy(r => r.Quality).FirstOrDefault();
 
@@ -211,7 +211,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State {
             // This is checked again after the fallback step. The error is reported only when no
             // non-OK quality result exists, so a usable fallback result hides the wire break or
             // CJC error.
-            if (this.Application.MeasurementData.Channels[0].EvaluatedResults.Count(r => r.Quality != EvaluatedResultQuality.OK) == 0) {
+            if (this.Application.MeasurementData.Channels[0].EvaluatedResults.Count(r => r.Quality != EvaluatedResultQuality.Undefined) == 0) {
                 this.Application.MeasurementData.MeasurementErrorCode = errorCode;
                 this.Application.MeasurementData.SetChannelError(0, errorCode);
                 this.Application.Propagator.SendApplicationError(errorCode);

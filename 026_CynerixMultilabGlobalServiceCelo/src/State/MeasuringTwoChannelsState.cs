@@ -46,7 +46,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
 				{
 				    Application.SignalAnalyzerSecondChannelDelay.Activate();
 			    }
-                Application.Probe = ProbeType.WireProbe;
+                Application.Probe = ProbeType.Celox;
 
 				Application.MeasurementData.ApplicationDisplayName = SystemConfigurator.Instance.GetParameterValue<string>(Application.Place, ParameterName.CeloxApplicationDisplayName);
 
@@ -57,7 +57,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
 				};
 				MlgClientManager.Instance.Execute(applicationDisplayNameChanged);
 
-				var defaultApplicationType = SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.DefaultApplicationType);
+				var defaultApplicationType = SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.CeloxParameterPresetMode);
 			    _currentApplicationType = CeloxApplicationTypeHelper.ConvertToTelegramApplicationType(defaultApplicationType);
 
                 MlgClientManager.Instance.Execute(new MlgOperationArgumentTelegramApplicationType
@@ -101,7 +101,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
 				    // A channel counts as already evaluated only if it holds a result with quality
 				    // other than None; a result of quality None does not block picking the best
 				    // analyzer result.
-				    if (Application.MeasurementData.Channels[0].EvaluatedResults.Count(r => r.Quality != EvaluatedResultQuality.None) == 0)
+				    if (Application.MeasurementData.Channels[0].EvaluatedResults.Count(r => r.Quality != EvaluatedResultQuality.Undefined) == 0)
 				    {
 				        var results = new List<EvaluatedResult>
 				        {
@@ -109,7 +109,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
 				            Application.QualityTwoSignalAnalyzerPrimaryChannel.EvaluatedResult,
 				            Application.QualityThreeSignalAnalyzerPrimaryChannel.EvaluatedResult,
 				            Application.QualityFourSignalAnalyzerPrimaryChannel.EvaluatedResult
-				        }.Where(r => r != null && r.Quality != EvaluatedResultQuality.None);
+				        }.Where(r => r != null && r.Quality != EvaluatedResultQuality.Undefined);
 				        // OrderBy on Quality takes the lowest enum value first, so the best
 				        // available quality wins; FirstOrDefault yields null when every analyzer
 				        // result is null or None, and then nothing is set.
@@ -187,7 +187,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
 			        // After a wire break on channel 0 the first channel can no longer deliver, so
 			        // a secondary result alone ends the measurement, without bath level EMF
 			        // detection.
-			        if (Application.MeasurementData.MeasurementErrorCode == ErrorCode.WireBreakCh0 && _secondChannelEvaluationFound)
+			        if (Application.MeasurementData.MeasurementErrorCode == ErrorCode.WIRE_BREAK && _secondChannelEvaluationFound)
 			        {
 			            Application.MaxMeasurementTimer.Deactivate(); // switch off max measurement timer beforehand, hopefully no more measurement is already initiated
 			            return new WaitingProbeRemovalState(Application);
@@ -233,7 +233,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
 			        CategorySource.Application, TraceEventType.Information);
 
 
-			    return InterruptMeasurement(ErrorCode.WireBreakCh0);
+			    return InterruptMeasurement(ErrorCode.WIRE_BREAK);
 			}
 
 
@@ -242,7 +242,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
 			    MlgLogger.Instance.WriteLogEntryAssync(string.Format("Place {0} CjcFailure in {1}", Application.Place, this),
 			        CategorySource.Application, TraceEventType.Information);
 
-			    return InterruptMeasurement(ErrorCode.CjcFailure);
+			    return InterruptMeasurement(ErrorCode.NO_CJC);
 			}
 
 		    /// <summary>

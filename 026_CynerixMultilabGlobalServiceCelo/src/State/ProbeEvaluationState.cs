@@ -13,6 +13,7 @@ using Cynerix.MultilabGlobal.Service.General.Lamp;
 using Cynerix.MultilabGlobal.Service.General.State;
 using Cynerix.MultilabGlobal.Service.General.HeatNumber;
 using Cynerix.MultilabGlobal.Service.General.Result;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
 {
@@ -67,7 +68,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
             }
 
             // in QuikTap-Mode the secondary channel is not evaluated
-            if (Application.CeloxPresetMode != (short)PresetMode.QuiktapMode)
+            if (Application.CeloxPresetMode != (short)Cynerix.MultilabGlobal.Service.CeloxApplication.Application.CeloxApplication.QuikTapPresetMode)
             {
                 // Activate the timer which waits for a while, so that in the primary channel obtained values can be evaluated 
                 // with values from the secondary channel. (That means we wait until the steatite has melted, so both channels have values) 
@@ -83,7 +84,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
             Application.MaxMeasurementTimer.Activate();
 
             // Activate the temperature observers for the temperature events
-            if (Application.CeloxPresetMode == (short)PresetMode.QuiktapMode)
+            if (Application.CeloxPresetMode == (short)Cynerix.MultilabGlobal.Service.CeloxApplication.Application.CeloxApplication.QuikTapPresetMode)
             {
                 Application.TemperatureObserver400.Activate();
                 Application.TemperatureObserver800.Activate();
@@ -111,7 +112,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
             }
 
             // The measuring status is sent before the measurement time is stamped.
-            Application.Propagator.SendStatus(MeasurementState.Measuring, DateTime.Now, ErrorCode.Success);
+            Application.Propagator.SendStatus(MeasurementState.StartMeasuring, DateTime.Now, ErrorCode.NO_ERROR);
             Application.MeasurementData.SetMeasurementTimeToCurrent();
 
             // Checkmate measurements leave the last measured heat number as it was.
@@ -144,7 +145,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
             // Activate the start detector for primary channel - QuikTap supports a second probe so this has to be activated at this point
             // The start detector will not be activated when the bath level routine was started in this measurement
             // -> the bath level signalAnalyzer is running in this state - the bath level will be updated with the result from the bath level signalAnalyzer finished event
-            if (Application.CeloxPresetMode == (short)PresetMode.QuiktapMode)
+            if (Application.CeloxPresetMode == (short)Cynerix.MultilabGlobal.Service.CeloxApplication.Application.CeloxApplication.QuikTapPresetMode)
             {
                 Application.StartDetectorPrimaryChannel.Activate();
             }
@@ -178,7 +179,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
                 System.Diagnostics.TraceEventType.Information,
                 PriorityFilter.Low);
 
-            return InterruptMeasurement(ErrorCode.WireBreakDetected);
+            return InterruptMeasurement(ErrorCode.WIRE_BREAK);
         }
 
         public override CeloxState CjcFailure()
@@ -189,7 +190,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
                 System.Diagnostics.TraceEventType.Information,
                 PriorityFilter.Low);
 
-            return InterruptMeasurement(ErrorCode.CJCFailure);
+            return InterruptMeasurement(ErrorCode.NO_CJC);
         }
 
         /// <summary>
@@ -296,7 +297,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
             if (Application.DiscardEmfOnTempProbe)
             {
                 // True when channel 0 has no result or only NoEvaluation results.
-                if (Application.MeasurementData.Channels[0].EvaluatedResults.Count(r => r.Quality != EvaluatedResultQuality.NoEvaluation) == 0)
+                if (Application.MeasurementData.Channels[0].EvaluatedResults.Count(r => r.Quality != EvaluatedResultQuality.Undefined) == 0)
                 {
                     // This branch will be entered if a steatite error occured
                     if (Application.PrimaryChannelObserver.ChannelIsOpen)

@@ -25,17 +25,17 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
             MlgClientManager.Instance.Execute(new MlgOperationArgumentTelegramApplicationType()
             {
                 Place = this.Application.Place,
-                CurrentApplicationType = TelegramApplicationType.MLG1Streamer
+                CurrentApplicationType = TelegramApplicationType.ApplicationTypeTemperatureOxygen
             });
 
             Application.Propagator.SendLampState(new Lamps { Green = OnOffState.On, Red = OnOffState.Blinking, Yellow = OnOffState.Off }, OnOffState.Blinking);
-            Application.Propagator.SendStatus(MeasurementState.ReadyToMeasure, DateTime.Now, ErrorCode.Success);
+            Application.Propagator.SendStatus(MeasurementState.ReadyToMeasure, DateTime.Now, ErrorCode.NO_ERROR);
 
             // The propagator is activated after the ready lamps and status are sent.
             Application.Propagator.Activate();
 
             // In QuikTap-Mode no start detector is used
-            if (Application.CeloxPresetMode != (short)PresetMode.QuiktapMode)
+            if (Application.CeloxPresetMode != (short)Cynerix.MultilabGlobal.Service.CeloxApplication.Application.CeloxApplication.QuikTapPresetMode)
             {
                 Application.StartDetectorPrimaryChannel.Activate();
             }
@@ -44,7 +44,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
             Application.Recorder.Activate();
 
             // Activate the primary channel observer unless the probe type in QuikTap preset mode comes from level 2
-            if (!(Application.CeloxPresetMode == (short)PresetMode.QuiktapMode
+            if (!(Application.CeloxPresetMode == (short)Cynerix.MultilabGlobal.Service.CeloxApplication.Application.CeloxApplication.QuikTapPresetMode
                 && Application.ProbeTypeFromLevel2))
             {
                 Application.PrimaryChannelObserver.Activate();
@@ -74,7 +74,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
         /// </summary>
         public override CeloxState StartDetectedExternalPulse()
         {
-            if (Application.CeloxPresetMode != (short)PresetMode.QuiktapMode)
+            if (Application.CeloxPresetMode != (short)Cynerix.MultilabGlobal.Service.CeloxApplication.Application.CeloxApplication.QuikTapPresetMode)
             {
                 return this;
             }
@@ -97,7 +97,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
                 PriorityFilter.Low);
 
             Application.StopProcessingSamples();
-            Application.Propagator.SendStatus(MeasurementState.Cancelled, DateTime.Now, ErrorCode.Success);
+            Application.Propagator.SendStatus(MeasurementState.NoMeasurement, DateTime.Now, ErrorCode.NO_ERROR);
 
             Application.Propagator.SendLampState(new Lamps { Green = OnOffState.Off, Red = OnOffState.On, Yellow = OnOffState.Off, Blue = OnOffState.Blinking }, OnOffState.On);
 

@@ -19,7 +19,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
         {
             Application.StartDetectorSecondaryChannel.Activate();
 
-            if (Application.LanceInputDetector.State == General.State.ComponentState.Deactivated)
+            if (Application.LanceInputDetector.State == General.State.ComponentState.Inactive)
             {
                 Application.LanceInputDetector.Activate();
             }
@@ -49,7 +49,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
 
             // Channel 0 counts as evaluated only when it holds at least one result whose quality
             // is not NotFound; an empty result list also takes this branch.
-            if (Application.MeasurementData.Channels[0].EvaluatedResults.Count(r => r.Quality != General.Result.EvaluatedResultQuality.NotFound) == 0)
+            if (Application.MeasurementData.Channels[0].EvaluatedResults.Count(r => r.Quality != General.Result.EvaluatedResultQuality.Undefined) == 0)
             {
                 // An open primary channel sends the new one-channel state straight into its
                 // wire-break handling, whatever results exist.
@@ -72,7 +72,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
             // The secondary channel started in time, so its wait timer is stopped and
             // SecondaryChannelTimerExpired cannot also switch states.
             Application.SecondaryChannelWaitTimer.Deactivate();
-            if (Application.MeasurementData.Channels[0].EvaluatedResults.Count(r => r.Quality != General.Result.EvaluatedResultQuality.NotFound) == 0)
+            if (Application.MeasurementData.Channels[0].EvaluatedResults.Count(r => r.Quality != General.Result.EvaluatedResultQuality.Undefined) == 0)
             {
                 return new MeasuringTwoChannelsState(Application);
             }
@@ -90,7 +90,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
                 $"Place {Application.Place} WireBreakChannel0 in {ToString()}",
                 CategorySource.ComponentsPlaces, System.Diagnostics.TraceEventType.Information,
                 PriorityFilter.CeloxApplication);
-            return InterruptMeasurement(ErrorCode.AdcOpenChannel);
+            return InterruptMeasurement(ErrorCode.WIRE_BREAK);
         }
 
         public override CeloxState CjcFailure()
@@ -99,7 +99,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
                 $"Place {Application.Place} CjcFailure in {ToString()}",
                 CategorySource.ComponentsPlaces, System.Diagnostics.TraceEventType.Information,
                 PriorityFilter.CeloxApplication);
-            return InterruptMeasurement(ErrorCode.ReferenceJunctionFailure);
+            return InterruptMeasurement(ErrorCode.NO_CJC);
         }
 
         /// <summary>
@@ -185,7 +185,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
             Application.MeasurementData.SetChannelError(0, errorCode);
             Application.Propagator.SendApplicationError(errorCode);
             // After an abort the probe is treated as Hr, a temperature-only probe.
-            Application.Probe = ProbeType.Hr;
+            Application.Probe = ProbeType.Temperature;
 
             if (!Application.LogEmfForTempOnlyMeasurements)
             {

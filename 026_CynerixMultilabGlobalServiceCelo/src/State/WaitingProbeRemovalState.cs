@@ -56,11 +56,11 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
 
             // Cleanup is sent with the measurement's own timestamp and its error code as it stands
             // after TestEvaluationsFound, which may have set CeloxUnknown.
-            Application.Propagator.SendStatus(MeasurementState.Cleanup, Application.MeasurementData.Timestamp, Application.MeasurementData.MeasurementErrorCode);
+            Application.Propagator.SendStatus(MeasurementState.WaitingProbeRemoval, Application.MeasurementData.Timestamp, Application.MeasurementData.MeasurementErrorCode);
 
             // Calculation must follow TestEvaluationsFound, because the fallback evaluations are
             // added to Calculator.EvaluatedResults there.
-            List<CalculatedResult> calculatedResults = Application.Calculator.DoCalculation(Components.PostCalculator.CalculationType.Standard);
+            List<CalculatedResult> calculatedResults = Application.Calculator.DoCalculation(Components.PostCalculator.CalculationType.EndOfMeasurement);
 
             foreach (CalculatedResult calculatedResult in calculatedResults)
             {
@@ -73,7 +73,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
             Application.Propagator.SendCalculatedResult(calculatedResults);
 
             // Because of cleaning the probe the measurement can be finished
-            Application.Propagator.SendStatus(MeasurementState.Finished, DateTime.Now, ErrorCode.NoError);
+            Application.Propagator.SendStatus(MeasurementState.PostCalculationFinished, DateTime.Now, ErrorCode.NO_ERROR);
 
             // Kein Signal mehr, daher Ableitung beenden.
             Application.Recorder.StopRecording();

@@ -81,13 +81,13 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
 
             // Measuring results are calculated only after TestEvaluationsFound has set the
             // evaluations the calculator reads.
-            var results = Application.Calculator.DoCalculation(CalculationType.MeasuringResults);
+            var results = Application.Calculator.DoCalculation(CalculationType.Intermediate);
             foreach (var result in results)
             {
                 Application.MeasurementData.AddCalculatedResult(result);
             }
             Application.Propagator.SendCalculatedResult(results);
-            Application.Propagator.SendStatus(MeasurementState.WaitingForProbeRemove, DateTime.Now, ErrorCode.NoError);
+            Application.Propagator.SendStatus(MeasurementState.WaitingProbeRemoval, DateTime.Now, ErrorCode.NO_ERROR);
 
             ShowRedLamp();
 
@@ -180,7 +180,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
             _bathLevelEmfStrategy.VerifyResults(Application);
 
             MlgLogger.Instance.WriteLogEntryAssync("Calculating formulas", CategorySource.ComponentsPlaces, System.Diagnostics.TraceEventType.Information, PriorityFilter.InitOrConfig);
-            var calculatedResults = Application.Calculator.DoCalculation(CalculationType.BathLevelEmf);
+            var calculatedResults = Application.Calculator.DoCalculation(CalculationType.EndOfMeasurement);
             var listOfResults = new List<CalculatedResult>();
             MlgLogger.Instance.WriteLogEntryAssync(string.Format("BathLevelEmf: calculator returned {0} valid formulas'", calculatedResults.Count), CategorySource.ComponentsPlaces, System.Diagnostics.TraceEventType.Information, PriorityFilter.InitOrConfig);
 
@@ -200,7 +200,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
             }
 
             Application.Propagator.SendCalculatedResult(listOfResults);
-            Application.Propagator.SendStatus(MeasurementState.WaitingForProbeRemove, DateTime.Now, ErrorCode.NoError);
+            Application.Propagator.SendStatus(MeasurementState.WaitingProbeRemoval, DateTime.Now, ErrorCode.NO_ERROR);
 
             // Transmission complete is sent after results and status, so receivers see the full
             // data first.
@@ -289,7 +289,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
             Application.PrimaryChannelObserver.Deactivate();
             Application.CjcStateMonitor.Deactivate();
 
-            Application.Propagator.SendStatus(MeasurementState.Finished, Application.MeasurementData.Timestamp, Application.MeasurementData.MeasurementErrorCode);
+            Application.Propagator.SendStatus(MeasurementState.PostCalculationFinished, Application.MeasurementData.Timestamp, Application.MeasurementData.MeasurementErrorCode);
             SaveMeasurement();
             Application.ResetAdc();
 

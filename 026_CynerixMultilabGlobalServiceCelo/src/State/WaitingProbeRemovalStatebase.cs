@@ -43,14 +43,14 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
             // True only when the measurement had no error on entry. In that case every channel
             // that has no usable evaluation is marked CeloxUnknown; an error that was already
             // present is kept as it is.
-            bool firstWarningGenerated = Application.MeasurementData.MeasurementErrorCode == ErrorCode.NoError;
+            bool firstWarningGenerated = Application.MeasurementData.MeasurementErrorCode == ErrorCode.NO_ERROR;
 
             // Channels of any other number that have no results get no fallback, because the
             // switch below only covers channels 0 and 1.
             foreach (Channel channel in Application.MeasurementData.Channels)
             {
                 // If Temp-only, skip the two channels emf1 and emf2 but not tc1
-                if (Application.LogEmfForTempOnlyMeasurements && Application.Probe == ProbeType.TempOnly && channel.ChannelNumber == 1)
+                if (Application.LogEmfForTempOnlyMeasurements && Application.Probe == ProbeType.Temperature && channel.ChannelNumber == 1)
                 {
                     // Channel 1 is skipped only when EMF logging is on for TempOnly probes, so
                     // missing EMF results there neither raise an error nor get a fallback.
@@ -66,14 +66,14 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
                 }
                 // Results of Unknown quality do not count, so a channel that holds only Unknown
                 // results is treated as empty.
-                if (channel.EvaluatedResults.Count(r => r.Quality != QualityRange.Unknown) == 0)
+                if (channel.EvaluatedResults.Count(r => r.Quality != EvaluatedResultQuality.Undefined) == 0)
                 {
                     // Coverity issue 15508: Explicitly handle this case by giving error.
                     if (firstWarningGenerated)
                     {
-                        Application.MeasurementData.MeasurementErrorCode = ErrorCode.CeloxUnknown;
-                        Application.MeasurementData.SetChannelError(channel.ChannelNumber, ErrorCode.CeloxUnknown);
-                        Application.Propagator.SendApplicationError(ErrorCode.CeloxUnknown);
+                        Application.MeasurementData.MeasurementErrorCode = ErrorCode.NO_EVALUATION;
+                        Application.MeasurementData.SetChannelError(channel.ChannelNumber, ErrorCode.NO_EVALUATION);
+                        Application.Propagator.SendApplicationError(ErrorCode.NO_EVALUATION);
                     }
 
                     EvaluatedResult evaluationNoCalc;
@@ -127,7 +127,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
 
             EvaluatedResult GenerateNoCalc(Components.TemperatureObserver temperatureObserver)
             {
-                return temperatureObserver.State != ComponentState.Activated || !temperatureObserver.EvaluationDetected ? temperatureObserver.GenerateNoCalcEvaluation() : null;
+                return temperatureObserver.State != ComponentState.Active || !temperatureObserver.EvaluationDetected ? temperatureObserver.GenerateNoCalcEvaluation() : null;
             }
 
             foreach (var temperatureEvaluationResult in new[]
@@ -153,8 +153,8 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
         /// </summary>
         protected void HandleWirelessErrors()
         {
-            if (Application.MeasurementData.MeasurementErrorCode != ErrorCode.CeloxNoWirelessCommunication && 
-                Application.MeasurementData.MeasurementErrorCode != ErrorCode.CeloxNoPostbuffering)
+            if (Application.MeasurementData.MeasurementErrorCode != ErrorCode.LINK_BAD && 
+                Application.MeasurementData.MeasurementErrorCode != ErrorCode.LINK_BROKEN)
             {
                 /*
                  * There are two wireless channels to be checked: the temperature channel
@@ -200,7 +200,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
         /// </summary>
         protected void ShowRedLamp()
         {
-            if (Application.MeasurementData.MeasurementErrorCode == ErrorCode.NoError)
+            if (Application.MeasurementData.MeasurementErrorCode == ErrorCode.NO_ERROR)
             {
                 // The configured values are read as int and widened to double for the lamp call.
                 double blinkFrequency = SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.HornTime);
@@ -279,8 +279,8 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
                     {
                         // The maintenance warning is raised for both places, whichever place
                         // triggered the save.
-                        UserWarningManager.Instance.LogWarning(UserWarningType.DatabaseMaintenance, General.Place.Places.Left);
-                        UserWarningManager.Instance.LogWarning(UserWarningType.DatabaseMaintenance, General.Place.Places.Right);
+                        UserWarningManager.Instance.LogWarning(UserWarningType.DatabaseMaintenanceRequired, General.Place.Places.Place1);
+                        UserWarningManager.Instance.LogWarning(UserWarningType.DatabaseMaintenanceRequired, General.Place.Places.Place2);
                     }
                     // Clients are only notified when the save produced a positive id.
                     if (measurement.MeasurementId > 0)
@@ -297,7 +297,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
 
             // Saved is sent at once and with NoError, even when storing is off, and before the
             // queued work has finished.
-            Application.Propagator.SendStatus(MeasurementState.Saved, Application.MeasurementData.Timestamp, ErrorCode.NoError);
+            Application.Propagator.SendStatus(MeasurementState.MeasurementSaved, Application.MeasurementData.Timestamp, ErrorCode.NO_ERROR);
         }
         #endregion
     }

@@ -391,7 +391,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
             info.Channels.Add(
                 new ChannelInfo
                     {
-                        AxisType = ChannelAxisType.MainAxis,
+                        AxisType = ChannelAxisType.Left,
                         ChannelNumber = 0,
                         DisplayName =
                             SystemConfigurator.Instance.GetParameterValue<string>(
@@ -432,7 +432,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
                 unit = Unit.GetUnitById(
                     SystemConfigurator.Instance.GetParameterValue<int>(this.Place,
                         General.Utils.ParameterName.SlacEvaluationUnit),
-                    LanguageEnum.English,
+                    LanguageEnum.ENG,
                     dataManager);
             }
 
@@ -498,7 +498,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
         {
             // Channel 0 = slac probe voltage
             // Channel 1 = shortcircuit voltage
-            if (this.Place != Places.NotAssigned)
+            if (this.Place != Places.Simulation)
             {
                 AdcLogger.Log("Place {0} SetApplicationAdc in {1}", this.Place.ToString(), this.ToString());
 
@@ -509,10 +509,10 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
                                                            new MlgOperationArgumentConfigADC.AdcConfiguration
                                                                {
                                                                    ChannelId = ChannelNumber,
-                                                                   tcType = ThermoCoupleType.TypeB,
-                                                                   scale = TemperatureScale.Celsius,
-                                                                   ChannelBurnout = this.SlacMode == SlacMode.Usa ? Burnout.DISABLED : Burnout.PULLUP_ON,
-                                                                   adcType = AdcType.ADC_ADAM_6K,
+                                                                   tcType = ThermoCoupleType.B,
+                                                                   scale = TemperatureScale.GS_ITS_90,
+                                                                   ChannelBurnout = this.SlacMode == SlacMode.Usa ? Burnout.BO_Disabled : Burnout.BO_Enabled_Positive,
+                                                                   adcType = AdcType.ADC_TYPE_EMF_default,
                                                                    TempMode =
                                                                        (TemperatureModeEnum)
                                                                        SystemConfigurator.Instance.
@@ -524,10 +524,10 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
                                                                new MlgOperationArgumentConfigADC.AdcConfiguration
                                                                    {
                                                                        ChannelId = OpenChannelNumber,
-                                                                       tcType = ThermoCoupleType.TypeB,
-                                                                       scale = TemperatureScale.Celsius,
-                                                                       ChannelBurnout = this.SlacMode == SlacMode.Usa ? Burnout.DISABLED : Burnout.PULLUP_ON,
-                                                                       adcType = AdcType.ADC_ADAM_6K,
+                                                                       tcType = ThermoCoupleType.B,
+                                                                       scale = TemperatureScale.GS_ITS_90,
+                                                                       ChannelBurnout = this.SlacMode == SlacMode.Usa ? Burnout.BO_Disabled : Burnout.BO_Enabled_Positive,
+                                                                       adcType = AdcType.ADC_TYPE_EMF_default,
                                                                        TempMode =
                                                                            (TemperatureModeEnum)
                                                                            SystemConfigurator.Instance.GetCurrentTemperatureMode(
@@ -549,7 +549,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
         {
             // Channel 0 = slac probe voltage
             // Channel 1 = shortcircuit voltage
-           if (this.Place != Places.NotAssigned)
+           if (this.Place != Places.Simulation)
             {
                 MlgLogger.Instance.WriteLogEntryAssync(
                         string.Format("Place {0} ResetAdc in {1}", this.Place, this.ToString()),
@@ -563,15 +563,15 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
                                                            new MlgOperationArgumentConfigADC.AdcConfiguration
                                                                {
                                                                    ChannelId = ChannelNumber,
-                                                                   tcType = ThermoCoupleType.TypeB,
-                                                                   scale = TemperatureScale.Celsius,
+                                                                   tcType = ThermoCoupleType.B,
+                                                                   scale = TemperatureScale.GS_ITS_90,
                                                                    ChannelBurnout =
                                                                        (Burnout)
                                                                        SystemConfigurator.Instance.GetParameterValue
                                                                        <int>(
                                                                            this.Place,
                                                                            ParameterName.Burnout),
-                                                                   adcType = AdcType.ADC_ADAM_6K,
+                                                                   adcType = AdcType.ADC_TYPE_EMF_default,
                                                                    TempMode =
                                                                        (TemperatureModeEnum)
                                                                        SystemConfigurator.Instance.
@@ -583,15 +583,15 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
                                                                new MlgOperationArgumentConfigADC.AdcConfiguration
                                                                    {
                                                                        ChannelId = OpenChannelNumber,
-                                                                       tcType = ThermoCoupleType.TypeB,
-                                                                       scale = TemperatureScale.Celsius,
+                                                                       tcType = ThermoCoupleType.B,
+                                                                       scale = TemperatureScale.GS_ITS_90,
                                                                        ChannelBurnout = 
                                                                            (Burnout)
                                                                            SystemConfigurator.Instance.GetParameterValue
                                                                            <int>(
                                                                                this.Place,
                                                                                ParameterName.Burnout),
-                                                                       adcType = AdcType.ADC_ADAM_6K,
+                                                                       adcType = AdcType.ADC_TYPE_EMF_default,
                                                                        TempMode =
                                                                            (TemperatureModeEnum)
                                                                            SystemConfigurator.Instance.GetCurrentTemperatureMode(
@@ -715,7 +715,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
                 }
             }
 
-            var config = SystemConfigurator.Instance.GetAdcGainBurnoutConfigByType(AdcType.ADC_ADAM_6K);
+            var config = SystemConfigurator.Instance.GetAdcGainBurnoutConfigByType(AdcType.ADC_TYPE_EMF_default);
 
             // The timer takes MaxSlacMeasurementTime at this point, so that property must already
             // hold its final value.
@@ -820,7 +820,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
                 SystemConfigurator.Instance.GetParameterValue<double>(
                     this.Place,
                     ParameterName.SlacApplicationEvalDelayTime));
-            this.SlacAnalyzer.EvaluationQuality = EvaluatedResultQuality.ShapeApproved;
+            this.SlacAnalyzer.EvaluationQuality = EvaluatedResultQuality.QualityOne;
             this.SlacAnalyzer.EvaluationType = EvaluationTypeEntity.SelectById(
                 SystemConfigurator.Instance.GetParameterValue<int>(
                     this.Place,
@@ -858,7 +858,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
                 SystemConfigurator.Instance.GetParameterValue<int>(
                     this.Place,
                     ParameterName.SlacEvaluationUnit),
-                LanguageEnum.English);
+                LanguageEnum.ENG);
             this.SlacAnalyzer.DisplayPositions = displayPositions;
             this.SlacAnalyzer.NumberOfDecimals =
                 EvaluationLink.GetEvaluationLink(
@@ -953,7 +953,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
             this.State = new ReadyToMeasureState(this);
 
             // An unassigned place records no parameter set or place configuration set ids.
-            if (this.Place != Places.NotAssigned)
+            if (this.Place != Places.Simulation)
             {
                 this.MeasurementData.UsedParamSetId = SystemConfigurator.Instance.GetCurrentParamSetId(
                     this.Place);
@@ -1043,7 +1043,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
                 {
                     sender.Deactivate();
                     // quality === 'Gut'
-                    if (result.Quality == EvaluatedResultQuality.ShapeApproved && !_wirebreakDetected)
+                    if (result.Quality == EvaluatedResultQuality.QualityOne && !_wirebreakDetected)
                     {
                         this.Recorder.AddEvaluatedResultToChannel(result.ChannelNumber, result);
                         this.Calculator.EvaluatedResults.Add(result);

@@ -4,14 +4,11 @@ using System.Linq;
 using System.Diagnostics;
 
 using Cynerix.MultilabGlobal.Service.General.Exception;
-using Cynerix.MultilabGlobal.Service.General.QualityState;
 using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Service.General.Result;
 using Cynerix.MultilabGlobal.Service.General.State;
 using Cynerix.MultilabGlobal.Service.General.Component;
 using Cynerix.MultilabGlobal.Service.Components;
-using Cynerix.MultilabGlobal.Service.Components.Algorithms;
-using Cynerix.MultilabGlobal.Service.Components.Gates;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Analysis;
 using Cynerix.MultilabGlobal.Service.General.Sample;
@@ -84,6 +81,32 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Components
         }
 
 
+
+        /// <summary>
+        /// Builds the analyzer's components over the given analysis flow. Every sample passes the
+        /// slope observer, the shape and noise monitors and then the status tracker; the sub-states
+        /// switch the observer and monitors on, starting with the slope observer.
+        /// </summary>
+        public SlacAnalyzer(Flow flow)
+        {
+            _flow = flow;
+            _slopeObserver = new SlacSlopeObserver(flow);
+            _minShapeMonitor = new ShapeMonitor();
+            _maxShapeMonitor = new ShapeMonitor();
+            _noiseMonitor = new NoiseMonitor();
+            _nonFiredResults = new List<EvaluatedResult>();
+            AnalysisStatusTracker = new StatusTracker(this);
+            AnalysisStatusTracker.InitializeComponent();
+            AnalysisStatusTracker.Activate();
+
+            _firstComponent = _slopeObserver;
+            _slopeObserver.TransmitSample += _minShapeMonitor.SampleArrived;
+            _minShapeMonitor.TransmitSample += _maxShapeMonitor.SampleArrived;
+            _maxShapeMonitor.TransmitSample += _noiseMonitor.SampleArrived;
+            _noiseMonitor.TransmitSample += AnalysisStatusTracker.SampleArrived;
+
+            _state = new MeasuringSlopeState(this);
+        }
 
         internal StatusTracker AnalysisStatusTracker { get; private set; }
 
@@ -430,8 +453,8 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Components
             {
                 // Strategies must be set before InitializeComponent so each monitor starts with
                 // its intended direction.
-                _minShapeMonitor.Strategy = ShapeMonitor.ShapeStrategy.BelowMinimum;
-                _maxShapeMonitor.Strategy = ShapeMonitor.ShapeStrategy.BelowMaximum;
+                _minShapeMonitor.Strategy = ShapeMonitor.ShapeStrategy.SmallerThan;
+                _maxShapeMonitor.Strategy = ShapeMonitor.ShapeStrategy.BiggerThan;
                 _minShapeMonitor.InitializeComponent();
                 _maxShapeMonitor.InitializeComponent();
                 _noiseMonitor.InitializeComponent();
@@ -484,7 +507,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Components
                         ChannelNumber = this.ChannelNumber,
                         EndIndex = _minShapeMonitor.CurrentSample.SampleIndex,
                         BeginIndex = _minShapeMonitor.CurrentSample.SampleIndex,
-                        Quality = EvaluatedResultQuality.Calculate,
+                        Quality = EvaluatedResultQuality.Undefined,
                         EvaluationType = MinShapeEvaluationType,
                         NumberOfDecimals = this.NumberOfDecimals
                     };
@@ -513,7 +536,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Components
                         ChannelNumber = this.ChannelNumber,
                         EndIndex = _maxShapeMonitor.CurrentSample.SampleIndex,
                         BeginIndex = _maxShapeMonitor.CurrentSample.SampleIndex,
-                        Quality = EvaluatedResultQuality.Calculate,
+                        Quality = EvaluatedResultQuality.Undefined,
                         EvaluationType = MaxShapeEvaluationType,
                         NumberOfDecimals = this.NumberOfDecimals
                     };
@@ -542,7 +565,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Components
                         ChannelNumber = this.ChannelNumber,
                         EndIndex = _noiseMonitor.CurrentSample.SampleIndex,
                         BeginIndex = _noiseMonitor.CurrentSample.SampleIndex,
-                        Quality = EvaluatedResultQuality.Calculate,
+                        Quality = EvaluatedResultQuality.Undefined,
                         EvaluationType = MaxNoiseEvaluationType,
                         NumberOfDecimals = this.NumberOfDecimals
                     };
@@ -570,11 +593,11 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Components
                 ChannelNumber = this.ChannelNumber,
                 EndIndex = -1,
                 BeginIndex = -1,
-                Quality = EvaluatedResultQuality.Calculate,
+                Quality = EvaluatedResultQuality.Undefined,
                 EvaluationType = this.MaxShapeEvaluationType,
                 NumberOfDecimals = this.NumberOfDecimals,
                 DisplayName = this.MaxShapeEvaluationType.Description,
-                State = ResultState.NotFired
+                State = ResultState.NoCalculation
             });
             // Display position is computed from the result just added, so each placeholder gets
             // the same position its fired result would.
@@ -590,10 +613,10 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Components
                 ChannelNumber = this.ChannelNumber,
                 EndIndex = -1,
                 BeginIndex = -1,
-                Quality = EvaluatedResultQuality.Calculate,
+                Quality = EvaluatedResultQuality.Undefined,
                 EvaluationType = this.MinShapeEvaluationType,
                 NumberOfDecimals = this.NumberOfDecimals,
-                State = ResultState.NotFired,
+                State = ResultState.NoCalculation,
                 DisplayName = this.MinShapeEvaluationType.Description
             });
             _nonFiredResults.Last().DisplayPosition = this.GetDisplayPosition(_nonFiredResults.Last());
@@ -609,10 +632,10 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Components
                 ChannelNumber = this.ChannelNumber,
                 EndIndex = -1,
                 BeginIndex = -1,
-                Quality = EvaluatedResultQuality.Calculate,
+                Quality = EvaluatedResultQuality.Undefined,
                 EvaluationType = this.MaxNoiseEvaluationType,
                 NumberOfDecimals = this.NumberOfDecimals,
-                State = ResultState.NotFired,
+                State = ResultState.NoCalculation,
                 DisplayName = this.MaxNoiseEvaluationType.Description
             });
             _nonFiredResults.Last().DisplayPosition = this.GetDisplayPosition(_nonFiredResults.Last());

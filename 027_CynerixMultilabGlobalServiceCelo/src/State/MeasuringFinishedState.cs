@@ -24,22 +24,22 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
         protected override void OnEnterState()
         {
             // disable all analysers
-            if (Analyzer.NoiseMonitor.State != General.State.ComponentState.INACTIVE)
+            if (Analyzer.NoiseMonitor.State != General.State.ComponentState.Inactive)
             {
                 Analyzer.NoiseMonitor.Deactivate();
             }
 
-            if (Analyzer.MinShapeMonitor.State != General.State.ComponentState.INACTIVE)
+            if (Analyzer.MinShapeMonitor.State != General.State.ComponentState.Inactive)
             {
                 Analyzer.MinShapeMonitor.Deactivate();
             }
 
-            if (Analyzer.SlopeObserver.State != General.State.ComponentState.INACTIVE)
+            if (Analyzer.SlopeObserver.State != General.State.ComponentState.Inactive)
             {
                 Analyzer.SlopeObserver.Deactivate();
             }
 
-            if (Analyzer.MaxShapeMonitor.State != General.State.ComponentState.INACTIVE)
+            if (Analyzer.MaxShapeMonitor.State != General.State.ComponentState.Inactive)
             {
                 Analyzer.MaxShapeMonitor.Deactivate();
             }

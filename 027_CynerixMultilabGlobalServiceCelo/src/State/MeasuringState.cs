@@ -1,21 +1,15 @@
 using System;
 using Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application;
 using Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State;
-using Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Utils;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling;
 using Cynerix.MultilabGlobal.Service.General.Lamp;
-using Cynerix.MultilabGlobal.Service.General.Measurement;
-using Cynerix.MultilabGlobal.Service.General.Operation;
 using Cynerix.MultilabGlobal.Service.General.State;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.General.Value;
 using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Clients.Classes;
 using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.HeatNumber;
-using Cynerix.MultilabGlobal.Service.General.Task;
-using Cynerix.MultilabGlobal.Service.UserWarnings;
 
 namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
 {
@@ -54,20 +48,20 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
             {
                 Application.Propagator.SendLampState(new Lamps
                       {
-                          Green = OnOffState.OFF,
-                          Red = OnOffState.ON,
-                          Yellow = OnOffState.OFF
-                      }, OnOffState.ON);
+                          Green = OnOffState.Off,
+                          Red = OnOffState.On,
+                          Yellow = OnOffState.Off
+                      }, OnOffState.On);
             }
             else
             {
                 //Red light have to be enabled for new probe monitoring.
                 Application.Propagator.SendLampState(new Lamps
                       {
-                          Green = OnOffState.ON,
-                          Red = OnOffState.ON,
-                          Yellow = OnOffState.OFF
-                      }, OnOffState.ON);
+                          Green = OnOffState.On,
+                          Red = OnOffState.On,
+                          Yellow = OnOffState.Off
+                      }, OnOffState.On);
             }
 
             // start the maximum measurement time watcher
@@ -83,7 +77,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
             // line up with the analysis.
             Application.Recorder.StartRecording(Application.CurrentSample);
 
-            Application.Propagator.SendStatus(MeasurementState.MEASURING, DateTime.Now);
+            Application.Propagator.SendStatus(MeasurementState.StartMeasuring, DateTime.Now);
 
             Application.MeasurementData.SetMeasurementTimeToCurrent();
 

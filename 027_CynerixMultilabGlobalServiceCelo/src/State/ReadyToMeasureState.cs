@@ -4,9 +4,9 @@ using Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application;
 using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Lamp;
-using Cynerix.MultilabGlobal.Service.General.Measurement;
 using Cynerix.MultilabGlobal.Service.General.State;
 using Cynerix.MultilabGlobal.Service.General.Utils;
+using Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling;
 using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State 
@@ -41,7 +41,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
         /// </summary>
         protected override void OnEnterState()
         {
-            Application.Propagator.SendGreenBlinkingToWirelessDisplay(Application.Place, OnOffState.OFF, 2);
+            Application.Propagator.SendGreenBlinkingToWirelessDisplay(Application.Place, OnOffState.Off, 2);
 
             // Five lamp settings 225 ms apart toggle green OFF/ON/OFF/ON/OFF, about 900 ms in
             // total, and end with green off. Only the first send updates status; the others pass
@@ -53,50 +53,50 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
                                                                        Application.Propagator.SendLampState(
                                                                          new Lamps
                                                                              {
-                                                                                 Green = OnOffState.OFF,
-                                                                                 Yellow = OnOffState.ON,
-                                                                                 Red = OnOffState.BLINKING_FAST
-                                                                             }, OnOffState.BLINKING_FAST, AutomationDataMode.All.SetWirelessDisplay(false));
+                                                                                 Green = OnOffState.Off,
+                                                                                 Yellow = OnOffState.On,
+                                                                                 Red = OnOffState.Blinking
+                                                                             }, OnOffState.Blinking, AutomationDataMode.All.SetWirelessDisplay(false));
 
                                                                        System.Threading.Thread.Sleep(225);
 
                                                                        Application.Propagator.SendLampState(
                                                                            new Lamps
                                                                                {
-                                                                                   Green = OnOffState.ON,
-                                                                                   Yellow = OnOffState.ON,
-                                                                                   Red = OnOffState.BLINKING_FAST
-                                                                               }, OnOffState.BLINKING_FAST, AutomationDataMode.All.SetStatus(false).SetWirelessDisplay(false));
+                                                                                   Green = OnOffState.On,
+                                                                                   Yellow = OnOffState.On,
+                                                                                   Red = OnOffState.Blinking
+                                                                               }, OnOffState.Blinking, AutomationDataMode.All.SetStatus(false).SetWirelessDisplay(false));
 
                                                                        System.Threading.Thread.Sleep(225);
 
                                                                        Application.Propagator.SendLampState(
                                                                          new Lamps
                                                                              {
-                                                                                 Green = OnOffState.OFF,
-                                                                                 Yellow = OnOffState.ON,
-                                                                                 Red = OnOffState.BLINKING_FAST
-                                                                             }, OnOffState.BLINKING_FAST, AutomationDataMode.All.SetStatus(false).SetWirelessDisplay(false));
+                                                                                 Green = OnOffState.Off,
+                                                                                 Yellow = OnOffState.On,
+                                                                                 Red = OnOffState.Blinking
+                                                                             }, OnOffState.Blinking, AutomationDataMode.All.SetStatus(false).SetWirelessDisplay(false));
 
                                                                        System.Threading.Thread.Sleep(225);
 
                                                                        Application.Propagator.SendLampState(
                                                                            new Lamps
                                                                                {
-                                                                                   Green = OnOffState.ON,
-                                                                                   Yellow = OnOffState.ON,
-                                                                                   Red = OnOffState.BLINKING_FAST
-                                                                               }, OnOffState.BLINKING_FAST, AutomationDataMode.All.SetStatus(false).SetWirelessDisplay(false));
+                                                                                   Green = OnOffState.On,
+                                                                                   Yellow = OnOffState.On,
+                                                                                   Red = OnOffState.Blinking
+                                                                               }, OnOffState.Blinking, AutomationDataMode.All.SetStatus(false).SetWirelessDisplay(false));
 
                                                                        System.Threading.Thread.Sleep(225);
 
                                                                        Application.Propagator.SendLampState(
                                                                          new Lamps
                                                                              {
-                                                                                 Green = OnOffState.OFF,
-                                                                                 Yellow = OnOffState.ON,
-                                                                                 Red = OnOffState.BLINKING_FAST
-                                                                             }, OnOffState.BLINKING_FAST, AutomationDataMode.All.SetStatus(false).SetWirelessDisplay(false));
+                                                                                 Green = OnOffState.Off,
+                                                                                 Yellow = OnOffState.On,
+                                                                                 Red = OnOffState.Blinking
+                                                                             }, OnOffState.Blinking, AutomationDataMode.All.SetStatus(false).SetWirelessDisplay(false));
                                                                    }
                                                                    catch (System.Threading.ThreadAbortException exception)
                                                                    {
@@ -117,9 +117,9 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
             MlgLogger.Instance.WriteLogEntryAssync("Celox slac green lamp blinking thread started", CategorySource.DataTransmission);
 
             //Change the Status.
-            MlgClientManager.Instance.Execute(new MlgOperationArgumentTelegramApplicationType { Place = Application.Place, CurrentApplicationType = TelegramApplicationType.CELOX_SLAC } );
+            MlgClientManager.Instance.Execute(new MlgOperationArgumentTelegramApplicationType { Place = Application.Place, CurrentApplicationType = TelegramApplicationType.ApplicationTypeSlagOxygen } );
             
-            Application.Propagator.SendStatus(MeasurementState.WAITING, DateTime.Now);
+            Application.Propagator.SendStatus(MeasurementState.ReadyToMeasure, DateTime.Now);
 
             Application.Propagator.Activate();
 
@@ -164,7 +164,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
             Application.StopProcessingSamples();
 
             // start send the status to the screen
-            Application.Propagator.SendStatus(MeasurementState.ACQUISITION_STOPPED, DateTime.Now);
+            Application.Propagator.SendStatus(MeasurementState.NoMeasurement, DateTime.Now);
 
             // acquire the lamp setting master
             RedLampControlManager.SetMaster(Application.Place, Application.UniqueApplicationGuid);
@@ -172,10 +172,10 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
             // first switch on the appropriate lamps immediately
             Application.Propagator.SendLampState(new Lamps
                                                      {
-                                                         Green = OnOffState.ON,
-                                                         Red = OnOffState.OFF,
-                                                         Yellow = OnOffState.ON
-                                                     }, OnOffState.OFF);
+                                                         Green = OnOffState.On,
+                                                         Red = OnOffState.Off,
+                                                         Yellow = OnOffState.On
+                                                     }, OnOffState.Off);
 
             // The delay parameter is in seconds and Timer takes milliseconds, e.g. 3 becomes 3000
             // ms. With AutoReset false the timer fires once.
@@ -193,10 +193,10 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
                 if (RedLampControlManager.GetMaster(Application.Place).Equals(Application.UniqueApplicationGuid))
                     Application.Propagator.SendLampState(new Lamps
                     {
-                        Green = OnOffState.BLINKING_FAST,
-                        Red = OnOffState.ON,
-                        Yellow = OnOffState.ON
-                    }, OnOffState.BLINKING_FAST);
+                        Green = OnOffState.Blinking,
+                        Red = OnOffState.On,
+                        Yellow = OnOffState.On
+                    }, OnOffState.Blinking);
                 // The timer disposes itself in its own handler because no reference is kept
                 // outside this method.
                 redLampTimer.Dispose();
@@ -215,10 +215,10 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
                 if (RedLampControlManager.GetMaster(Application.Place).Equals(Application.UniqueApplicationGuid))
                     Application.Propagator.SendLampState(new Lamps
                     {
-                        Green = OnOffState.BLINKING_FAST,
-                        Red = OnOffState.BLINKING_FAST,
-                        Yellow = OnOffState.BLINKING_FAST
-                    }, OnOffState.ON);
+                        Green = OnOffState.Blinking,
+                        Red = OnOffState.Blinking,
+                        Yellow = OnOffState.Blinking
+                    }, OnOffState.On);
                 hornTimer.Dispose();
             };
             hornTimer.Start();
@@ -249,10 +249,10 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
             // no stop lamp blinking and indicate communication error on the lamps
             Application.Propagator.SendLampState(new Lamps
                                                      {
-                                                         Green = OnOffState.ON,
-                                                         Red = OnOffState.ON,
-                                                         Yellow = OnOffState.ON
-                                                     }, OnOffState.ON);
+                                                         Green = OnOffState.On,
+                                                         Red = OnOffState.On,
+                                                         Yellow = OnOffState.On
+                                                     }, OnOffState.On);
 
             // switch to application wirebreak
             Application.FireWireBreak(0, false, false);           
@@ -273,10 +273,10 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
             // no stop lamp blinking and indicate communication error on the lamps
             Application.Propagator.SendLampState(new Lamps
                                                      {
-                                                         Green = OnOffState.ON,
-                                                         Red = OnOffState.ON,
-                                                         Yellow = OnOffState.ON
-                                                     }, OnOffState.ON);
+                                                         Green = OnOffState.On,
+                                                         Red = OnOffState.On,
+                                                         Yellow = OnOffState.On
+                                                     }, OnOffState.On);
 
             // switch to application wirebreak
             Application.FireWireBreak(0, true, true);
@@ -348,10 +348,10 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
 
             Application.Propagator.SendLampState(new Lamps
                                                      {
-                                                         Green = OnOffState.OFF,
-                                                         Red = OnOffState.ON,
-                                                         Yellow = OnOffState.ON
-                                                     }, OnOffState.ON, AutomationDataMode.All.SetStatus(false));
+                                                         Green = OnOffState.Off,
+                                                         Red = OnOffState.On,
+                                                         Yellow = OnOffState.On
+                                                     }, OnOffState.On, AutomationDataMode.All.SetStatus(false));
         }
     }
 }

@@ -6,7 +6,6 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
 
     using Cynerix.MultilabGlobal.Clients.Classes;
     using Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application;
-    using Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Channel;
     using Cynerix.MultilabGlobal.Service.General.Argument;
     using Cynerix.MultilabGlobal.Service.General.DataEntities;
     using Cynerix.MultilabGlobal.Service.General.Enums;
@@ -36,8 +35,8 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
             // Temperature and battery updates are requested only for measurements that were not
             // aborted. Line 62 can turn a timer expiry into an abort, but that happens after this
             // check, so it does not suppress these requests.
-            if (this.Application.MeasurementData.MeasurementErrorCode != ErrorCode.MEASUREMENT_ABORTED
-                && this.Application.MeasurementData.MeasurementErrorCode != ErrorCode.EVALUATION_ABORTED)
+            if (this.Application.MeasurementData.MeasurementErrorCode != ErrorCode.NO_EVALUATION
+                && this.Application.MeasurementData.MeasurementErrorCode != ErrorCode.NO_EVALUATION)
             {
                 var cjcTempMessage = new MlgOperationArgumentCjcTemp
                                          {
@@ -55,7 +54,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
 
             // A timer expiry counts as a normal end only if channel 0 produced at least one result
             // whose quality is not Bad. Otherwise the whole measurement is downgraded to aborted.
-            if (this.Application.MeasurementData.MeasurementErrorCode == ErrorCode.TIMER_EXPIRED)
+            if (this.Application.MeasurementData.MeasurementErrorCode == ErrorCode.NO_ERROR)
             {
                 // The index is kept separately because SetChannelError takes a position in
                 // Channels, not a ChannelNumber. It is incremented for every channel, including
@@ -63,16 +62,16 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
                 var index = 0;
                 foreach (Channel channel in this.Application.MeasurementData.Channels)
                 {
-                    if (channel.ChannelNumber == 0 && channel.ChannelErrorCode == ErrorCode.TIMER_EXPIRED)
+                    if (channel.ChannelNumber == 0 && channel.ChannelErrorCode == ErrorCode.NO_ERROR)
                     {
                         // This is also true when channel 0 has no evaluated results at all, so an
                         // empty list is treated as an abort.
-                        if (channel.EvaluatedResults.Where(result => result.Quality != EvaluationQuality.Bad).Count()
+                        if (channel.EvaluatedResults.Where(result => result.Quality != EvaluatedResultQuality.Undefined).Count()
                             == 0)
                         {
-                            this.Application.MeasurementData.MeasurementErrorCode = ErrorCode.MEASUREMENT_ABORTED;
-                            this.Application.MeasurementData.SetChannelError(index, ErrorCode.MEASUREMENT_ABORTED);
-                            this.Application.Propagator.SendApplicationError(ErrorCode.MEASUREMENT_ABORTED);
+                            this.Application.MeasurementData.MeasurementErrorCode = ErrorCode.NO_EVALUATION;
+                            this.Application.MeasurementData.SetChannelError(index, ErrorCode.NO_EVALUATION);
+                            this.Application.Propagator.SendApplicationError(ErrorCode.NO_EVALUATION);
                             EvaluatedResult result = null;
                             // A no-calculation result is propagated for channel 0 so that
                             // recorder, calculator and clients still receive an entry for it.
@@ -98,19 +97,19 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
             // The Finished status carries the final error code, including any downgrade made
             // above.
             this.Application.Propagator.SendStatus(
-                MeasurementState.Finished,
+                MeasurementState.PostCalculationFinished,
                 this.Application.MeasurementData.Timestamp,
                 this.Application.MeasurementData.MeasurementErrorCode);
             // The results must be added to the recorder before StopRecording, or they would not be
             // part of the recording.
-            var result2 = this.Application.Calculator.DoCalculation(Components.PostCalculator.CalculationType.Measurement);
+            var result2 = this.Application.Calculator.DoCalculation(Cynerix.MultilabGlobal.Service.Components.PostCalculator.CalculationType.EndOfMeasurement);
             foreach (CalculatedResult calcRes in result2)
             {
                 this.Application.Recorder.AddCalculatedResult(calcRes);
             }
 
             this.Application.Propagator.SendCalculatedResult(result2);
-            this.Application.Propagator.SendStatus(MeasurementState.Evaluated, DateTime.Now);
+            this.Application.Propagator.SendStatus(MeasurementState.PostCalculationFinished, DateTime.Now);
             this.Application.Recorder.StopRecording();
 
             var errorLampDurationMs = (double)SystemConfigurator.Instance.GetParameterValue<int>(
@@ -118,9 +117,9 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
                 ParameterName.DurationOfRedLampInSeconds);
 
             // The error code is read again after a possible downgrade. Only a measurement that
-            // remained TIMER_EXPIRED gets the end lamp sequence; every other code, including
+            // remained NO_ERROR (ended by its timer) gets the end lamp sequence; every other code, including
             // aborts, gets the error lamps.
-            if (this.Application.MeasurementData.MeasurementErrorCode == ErrorCode.TIMER_EXPIRED)
+            if (this.Application.MeasurementData.MeasurementErrorCode == ErrorCode.NO_ERROR)
             {
                 var finishedLampDurationMs = (double)SystemConfigurator.Instance.GetParameterValue<int>(
                     this.Application.Place,
@@ -129,7 +128,8 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
                 this.Application.ApplicationEndLamp(
                     errorLampDurationMs,
                     finishedLampDurationMs,
-                    this.Application.Propagator.SendLampState);
+                    this.Application.Propagator.SendLampState,
+                    AutomationDataMode.All);
             }
             else
             {
@@ -138,8 +138,8 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
                     this.Application.Propagator.SendMeasurementErrorToWirelessDisplay,
                     this.Application.Propagator.SendRedBlinking,
                     errorLampDurationMs,
-                    OnOffState.State1,
-                    OnOffState.State1,
+                    OnOffState.Blinking,
+                    OnOffState.Blinking,
                     false);
             }
 
@@ -180,11 +180,11 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
                                 // The warning is logged for both places, whichever place took this
                                 // measurement.
                                 UserWarningManager.Instance.LogWarning(
-                                    UserWarningType.DatabaseAlmostFull,
-                                    Places.A);
+                                    UserWarningType.DatabaseMaintenanceRequired,
+                                    Places.Place1);
                                 UserWarningManager.Instance.LogWarning(
-                                    UserWarningType.DatabaseAlmostFull,
-                                    Places.B);
+                                    UserWarningType.DatabaseMaintenanceRequired,
+                                    Places.Place2);
                             }
 
                             // A positive id is treated as proof that the row was written. Only
@@ -213,7 +213,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
             }
 
             this.Application.Propagator.SendStatus(
-                MeasurementState.Saved,
+                MeasurementState.MeasurementSaved,
                 this.Application.MeasurementData.Timestamp);
             this.Application.ResetAdc();
             this.Application.FireApplicationDone();

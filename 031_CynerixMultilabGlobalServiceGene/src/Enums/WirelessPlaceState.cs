@@ -10,6 +10,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Enums
     {
         Online = 1,
         Offline = 0,
-        AssociatingMode = 2
+        AssociatingMode = 2,
+        NoWirelessModule = 3
     }
 }

@@ -11,6 +11,8 @@ namespace Cynerix.MultilabGlobal.Service.General.Result
     Oxygen,
     Carbon,
     Aluminium,
-    UserDefined
+    UserDefined,
+    /// <summary>A calculated value the user overwrote; the export puts it before the calculated one.</summary>
+    OVERWRITTEN = 4
   }
 }
