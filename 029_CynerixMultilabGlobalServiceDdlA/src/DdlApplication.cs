@@ -64,7 +64,7 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication
             : base(place)
         {
             MeasurementData.HeatNumber = heatNumber;
-            MeasurementData.ApplicationDisplayName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.DdlmDisplayName);
+            MeasurementData.ApplicationDisplayName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.DDLDisplayName);
         }
 
         public DdlState State
@@ -162,14 +162,14 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication
 
             _currentValidator = new CurrentValidator();
             _currentValidator.ChannelNumber = (int)SpecialChannel.Steel;
-            _currentValidator.MaximumSupplyCurrent = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.MaxValidCurrent);
-            _currentValidator.MinimumSupplyCurrent = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.MinValidCurrent);
+            _currentValidator.MaximumSupplyCurrent = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.DDL_IQ_UL);
+            _currentValidator.MinimumSupplyCurrent = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.DDL_IQ_LL);
             _currentValidator.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval);
-            _currentValidator.TimePeriod = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.ValidSupplyCurrentTime);
+            _currentValidator.TimePeriod = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.DDLProbeValidationTime);
             _currentValidator.InitializeComponent();
 
             SteelSlagTravelTimeoutTimer = new SampleTimer();
-            SteelSlagTravelTimeoutTimer.NumberOfSeconds = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.DdlmSteelSlagTravelTimeLimit);
+            SteelSlagTravelTimeoutTimer.NumberOfSeconds = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.DDLSlagSteelTravelTimeout);
             SteelSlagTravelTimeoutTimer.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval);
             SteelSlagTravelTimeoutTimer.InitializeComponent();
 
@@ -181,8 +181,8 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication
             WaitForSteelLancePositionTimer.InitializeComponent();
 
             _recorder = new MeasurementRecorder();
-            _recorder.PostBufferSize = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.MeasurementPostBufferSize);
-            _recorder.PreBufferSize = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.MeasurementPreBufferSize);
+            _recorder.PostBufferSize = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.DDLPostBuffering);
+            _recorder.PreBufferSize = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.DDLPreBuffering);
             _recorder.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval);            
             _recorder.Measurement = MeasurementData;
             // Channels 0, 1 and 2 are recorded and propagated. Channel 2 is the lance channel that
@@ -205,8 +205,8 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication
             // notifier watches channel 0 for the steel level.
             _primaryChannelNotifier.ChannelNumber = 1;
             _primaryChannelNotifier.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval);
-            _primaryChannelNotifier.EvaluationType = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.DdlmSlagLevelMethodPosition));
-            _primaryChannelNotifier.Unit = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.DdlmSlagLevelUnitPosition), LanguageEnum.eng);
+            _primaryChannelNotifier.EvaluationType = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.DDLEvalTypeSecondChannel));
+            _primaryChannelNotifier.Unit = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.DDLEvalUnitSecondChannel), LanguageEnum.ENG);
             _primaryChannelNotifier.NumberOfDecimals = EvaluationLink.GetEvaluationLink(_primaryChannelNotifier.EvaluationType.EvaluationTypeId, Place, DdlApplication.ApplicationTypeId).NumberOfDecimals;
             _primaryChannelNotifier.DisplayPositions = displayPositions;
             _primaryChannelNotifier.InitializeComponent();
@@ -214,8 +214,8 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication
             _secondaryChannelNotifier = new PlcDdlNotifier();            
             _secondaryChannelNotifier.NotifierField = string.Format(".OUT_DDL_STEEL_LEVEL_DETECTED[{0}]", (int)Place);
             _secondaryChannelNotifier.ValueField = string.Format(".OUT_STEEL_DETECT_TIME[{0}]", (int)Place);
-            _secondaryChannelNotifier.EvaluationType = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.DdlmSteelLevelMethodPosition));
-            _secondaryChannelNotifier.Unit = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.DdlmSteelLevelUnitPosition), LanguageEnum.eng);
+            _secondaryChannelNotifier.EvaluationType = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.DDLEvalTypeFirstChannel));
+            _secondaryChannelNotifier.Unit = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.DDLEvalUnitFirstChannel), LanguageEnum.ENG);
             _secondaryChannelNotifier.ChannelNumber = 0;
             _secondaryChannelNotifier.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval);
             _secondaryChannelNotifier.NumberOfDecimals = EvaluationLink.GetEvaluationLink(_secondaryChannelNotifier.EvaluationType.EvaluationTypeId, Place, DdlApplication.ApplicationTypeId).NumberOfDecimals;
@@ -226,22 +226,22 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication
             _observer.ChannelNumber = (int)SpecialChannel.Steel;
             // Three debounce samples are required before the observer reports an open channel.
             _observer.DetectDebounce = 3;
-            _observer.MinimumValidCurrent = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.MinValidCurrent);
+            _observer.MinimumValidCurrent = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.DDL_IQ_LL);
             _observer.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval);
             _observer.InitializeComponent();
 
             Calculator = new PostCalculator();
-            Calculator.Formulas = SystemConfigurator.Instance.GetFormulas(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.PostCalculatorMethodId), Place);
+            Calculator.Formulas = SystemConfigurator.Instance.GetFormulas(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.DDLApplicationFormulaId), Place);
             Calculator.DisplayPositions = displayPositions;
             Calculator.Place = Place;
             Calculator.Initialize();
 
             EvaluationTypeEntity slagLancePosition = EvaluationTypeEntity.SelectByName("SLG_LP", null);
             EvaluationTypeEntity steelLancePosition = EvaluationTypeEntity.SelectByName("STL_LP", null);
-            Unit lancePositionUnit = Unit.GetUnitByAbbreviation("Pos", LanguageEnum.eng);
+            Unit lancePositionUnit = Unit.GetUnitByAbbreviation("Pos", LanguageEnum.ENG);
             EvaluationTypeEntity slagDelay = EvaluationTypeEntity.SelectByName("SLG_DL", null);
             EvaluationTypeEntity steelDelay = EvaluationTypeEntity.SelectByName("STL_DL", null);
-            Unit timeUnit = Unit.GetUnitByAbbreviation("ms", LanguageEnum.eng);
+            Unit timeUnit = Unit.GetUnitByAbbreviation("ms", LanguageEnum.ENG);
 
             SlagLanceInputDetector = new LanceInputDetector()
             {
@@ -289,7 +289,7 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication
 
             // For the furnace line place, the used parameter set and place config set ids are not
             // stored with the measurement.
-            if (Place != Places.FurnaceLinePlace)
+            if (Place != Places.Simulation)
             {
                 MeasurementData.UsedParamSetId = SystemConfigurator.Instance.GetCurrentParamSetId(Place);
                 MeasurementData.UsedPlaceConfigSetId = SystemConfigurator.Instance.GetCurrentPlaceConfigSetId(Place);
@@ -472,22 +472,22 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication
                     new MlgOperationArgumentConfigADC.AdcConfiguration()
                     {
                         ChannelId = (int)SpecialChannel.Steel,
-                        tcType = ThermoCoupleType.Type_S,
-                        scale = TemperatureScale.Celsius,
-                        ChannelBurnout = Burnout.UpScale,
-                        adcType = AdcType.eReading_Temperature,
+                        tcType = ThermoCoupleType.S,
+                        scale = TemperatureScale.GS_ITS_90,
+                        ChannelBurnout = Burnout.BO_Enabled_Positive,
+                        adcType = AdcType.ADC_TYPE_DDL_levelsensor,
                         TempMode = (TemperatureModeEnum)(SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId),
-                        CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.CjcEnabled)
+                        CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.ColdjunctionCompensationEnabled)
                     },
                     new MlgOperationArgumentConfigADC.AdcConfiguration()
                     {
                         ChannelId = (int)SpecialChannel.Slag,
-                        tcType = ThermoCoupleType.Type_S,
-                        scale = TemperatureScale.Celsius,
-                        ChannelBurnout = Burnout.UpScale,
-                        adcType = AdcType.ePostSerVoltage,
+                        tcType = ThermoCoupleType.S,
+                        scale = TemperatureScale.GS_ITS_90,
+                        ChannelBurnout = Burnout.BO_Enabled_Positive,
+                        adcType = AdcType.ADC_TYPE_DDL_slagcontact,
                         TempMode = (TemperatureModeEnum)(SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId),
-                        CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.CjcEnabled)
+                        CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.ColdjunctionCompensationEnabled)
                     }
                 }
             };
@@ -518,22 +518,22 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication
                     new MlgOperationArgumentConfigADC.AdcConfiguration()
                     {
                         ChannelId = (int)SpecialChannel.Steel,
-                        tcType = ThermoCoupleType.Type_S,
-                        scale = TemperatureScale.Celsius,
-                        ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.BurnoutDetection),
-                        adcType = AdcType.eReading_RawedValue,
+                        tcType = ThermoCoupleType.S,
+                        scale = TemperatureScale.GS_ITS_90,
+                        ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.Burnout),
+                        adcType = AdcType.ADC_TYPE_EMF_default,
                         TempMode = (TemperatureModeEnum)(SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId),
-                        CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.CjcEnabled)
+                        CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.ColdjunctionCompensationEnabled)
                     },
                     new MlgOperationArgumentConfigADC.AdcConfiguration()
                     {
                         ChannelId = (int)SpecialChannel.Slag,
-                        tcType = ThermoCoupleType.Type_S,
-                        scale = TemperatureScale.Celsius,
-                        ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.BurnoutDetection),
-                        adcType = AdcType.eReading_RawedValue,
+                        tcType = ThermoCoupleType.S,
+                        scale = TemperatureScale.GS_ITS_90,
+                        ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.Burnout),
+                        adcType = AdcType.ADC_TYPE_EMF_default,
                         TempMode = (TemperatureModeEnum)(SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId),
-                        CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.CjcEnabled)
+                        CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.ColdjunctionCompensationEnabled)
                     }
                 }
             };
@@ -554,7 +554,7 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication
                 // transition is ignored.
                 ApplicationAborted = true;
 
-                Cynerix.MultilabGlobal.Service.Logging.MlgLogger.Instance.WriteLogEntryAssync(string.Format("Place {0} AbortApplication in {1}", Place, this.ToString()), CategorySource.Controller, TraceEventType.Information, PriorityFilter.VeryLow);
+                MlgLogger.Instance.WriteLogEntryAssync(string.Format("Place {0} AbortApplication in {1}", Place, this.ToString()), CategorySource.Controller, TraceEventType.Information, PriorityFilter.VeryLow);
 
                 this.State = this.State.DataAquisitionStopped();
             }
@@ -569,33 +569,33 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication
         {
             ApplicationInfo applicationInfo = new ApplicationInfo();
 
-            applicationInfo.ApplicationName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.DdlmDisplayName);
+            applicationInfo.ApplicationName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.DDLDisplayName);
             applicationInfo.ProbeType = Probe;
             applicationInfo.XAxisFormat = "0";
-            applicationInfo.XAxisMinLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.MinXAxis);
-            applicationInfo.XAxisMaxLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.MaxXAxis);
+            applicationInfo.XAxisMinLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.DDLMinXAxis);
+            applicationInfo.XAxisMaxLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.DDLMaxXAxis);
             applicationInfo.HeatNumber = MeasurementData.HeatNumber;
             applicationInfo.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval);
 
             applicationInfo.Channels.Add(new ChannelInfo()
             {
-                AxisType = ChannelAxisType.PrimaryYAxis,
+                AxisType = ChannelAxisType.Left,
                 ChannelNumber = (int)SpecialChannel.Steel,
-                DisplayName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.SteelChannelDisplayName),
+                DisplayName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.DDLPrimaryChannelName),
                 Format = "0.0",
-                MaxLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SteelChannelMax),
-                MinLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SteelChannelMin),
-                UnitName = SystemConfigurator.Instance.GetParameterValue<string>(Place,ParameterName.SteelUnit)
+                MaxLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.DDLPrimaryChannelMaxAxis),
+                MinLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.DDLPrimaryChannelMinAxis),
+                UnitName = SystemConfigurator.Instance.GetParameterValue<string>(Place,ParameterName.DDLPrimaryChannelUnit)
             });
 
             Communication[] communicationSettings = SystemConfigurator.Instance.CurrentCommunicationSettings.ToArray();
-            bool lanceDisplay = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.EnableCurveLancePosition);
+            bool lanceDisplay = SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.VisualizeLancePositionCurve);
 
             applicationInfo.VisualizeLancePositionCurve = ApplicationInfo.ShouldVisualizeLancePositionCurve(Place, communicationSettings, lanceDisplay);
 
             applicationInfo.Channels.Add(new ChannelInfo()
             {
-                AxisType = ChannelAxisType.SecondaryYAxis,
+                AxisType = ChannelAxisType.Right,
                 ChannelNumber = 2, //We don't have lance position channel as part of the Service, but as we have to display it in the GUI somehow, we add it the GUI specific way. 
                 DisplayName = "Lance",
                 Format = "0.0",
@@ -606,17 +606,17 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication
 
             applicationInfo.Channels.Add(new ChannelInfo()
             {
-                AxisType = ChannelAxisType.SecondaryYAxis,
+                AxisType = ChannelAxisType.Right,
                 ChannelNumber = (int)SpecialChannel.Slag,
-                DisplayName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.SlagChannelDisplayName),
+                DisplayName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.DDLSecondaryChannelName),
                 Format = "0.0",
-                MaxLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SlagChannelMax),
-                MinLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SlagChannelMin),
-                UnitName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.SlagUnit)
+                MaxLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.DDLSecondaryChannelMaxAxis),
+                MinLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.DDLSecondaryChannelMinAxis),
+                UnitName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.DDLSecondaryChannelUnit)
             });
 
             //available results from post calculation
-            List<Formula> postCalcFormulas = SystemConfigurator.Instance.GetFormulas(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.PostCalculatorMethodId), Place);
+            List<Formula> postCalcFormulas = SystemConfigurator.Instance.GetFormulas(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.DDLApplicationFormulaId), Place);
             EvaluationTypeEntity unitPosition = null;
             EvaluationTypeEntity slagDelay = null;
 
@@ -625,20 +625,20 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication
 
             EvaluationTypeEntity slagLancePosition = EvaluationTypeEntity.SelectByName("SLG_LP", null);
             EvaluationTypeEntity steelLancePosition = EvaluationTypeEntity.SelectByName("STL_LP", null);
-            Unit lancePositionUnit = Unit.GetUnitByAbbreviation("Pos", LanguageEnum.eng);
+            Unit lancePositionUnit = Unit.GetUnitByAbbreviation("Pos", LanguageEnum.ENG);
             EvaluationTypeEntity slagDelayMeasurement = EvaluationTypeEntity.SelectByName("SLG_DL", null);
             EvaluationTypeEntity steelDelayMeasurement = EvaluationTypeEntity.SelectByName("STL_DL", null);
-            Unit timeUnit = Unit.GetUnitByAbbreviation("ms", LanguageEnum.eng);
+            Unit timeUnit = Unit.GetUnitByAbbreviation("ms", LanguageEnum.ENG);
             using (var manager = new DataManager())
             {      
                 // The configured slag and steel level methods and units are loaded in one
                 // DataManager scope. They are listed together with the fixed lance-position and
                 // delay evaluation types.
-                unitPosition = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.DdlmSlagLevelMethodPosition), manager);
-                slagDelay = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.DdlmSteelLevelMethodPosition), manager);
+                unitPosition = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.DDLEvalTypeSecondChannel), manager);
+                slagDelay = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.DDLEvalTypeFirstChannel), manager);
 
-                unitPositionUnit = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.DdlmSlagLevelUnitPosition), LanguageEnum.eng, manager);
-                unitDelayUnit = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.DdlmSteelLevelUnitPosition), LanguageEnum.eng, manager);
+                unitPositionUnit = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.DDLEvalUnitSecondChannel), LanguageEnum.ENG, manager);
+                unitDelayUnit = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.DDLEvalUnitFirstChannel), LanguageEnum.ENG, manager);
             }
 
 
@@ -689,19 +689,19 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication
         {
             switch (occuredEvent.EventType)
             {
-                case ExternalEventType.DIO_Notification_Ch0:
+                case ExternalEventType.DDL_Slag:
 
                     _primaryChannelNotifier.NotificationFoundExternally(occuredEvent.Timestamp);
                     // The delay timestamps are set after the notifier is triggered. They therefore
                     // need to be in place before the delay detector is evaluated by the chain.
                     SlagDelayDetector.FirstTimeStamp = occuredEvent.Timestamp;
-                    SlagDelayDetector.SecondTimeStamp = occuredEvent.CustomInformation.TimeStampDIO;
+                    SlagDelayDetector.SecondTimeStamp = ((dynamic)occuredEvent.CustomInformation).TimeStampDIO;
                     break;
-                case ExternalEventType.DIO_Notification_Ch1:
+                case ExternalEventType.DDL_Steel:
                     
                     _secondaryChannelNotifier.NotificationFoundExternally(occuredEvent.Timestamp);
                     SteelDelayDetector.FirstTimeStamp = occuredEvent.Timestamp;
-                    SteelDelayDetector.SecondTimeStamp = occuredEvent.CustomInformation.TimeStampDIO;
+                    SteelDelayDetector.SecondTimeStamp = ((dynamic)occuredEvent.CustomInformation).TimeStampDIO;
                     break;
             }
         }

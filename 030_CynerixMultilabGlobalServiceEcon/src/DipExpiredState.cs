@@ -19,7 +19,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.State
         /// <param name="Application">EconoCarb application</param>
         public override void OnEnter(Application.EconoCarbApplication Application)
         {
-            Application.Propagator.SendLampState(new Lamps { Green = OnOffState.RedFlashing, Red = OnOffState.On, Yellow = OnOffState.On, Blue = OnOffState.On }, OnOffState.On);
+            Application.Propagator.SendLampState(new Lamps { Green = OnOffState.Blinking, Red = OnOffState.On, Yellow = OnOffState.On, Blue = OnOffState.On }, OnOffState.On);
             // Create and Init the timer for the lamps
             Timer redLampTimer = new Timer(SystemConfigurator.Instance.GetParameterValue<int>(Application.Place,
                                                                                               ParameterName.DurationOfRedLampInSeconds) * 1000);
@@ -32,13 +32,13 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.State
                 redLampTimer.Stop();
                 // Runs on a timer thread after the state has already moved on, so it overwrites
                 // whatever lamp state was sent in the meantime.
-                Application.Propagator.SendLampState(new Lamps { Green = OnOffState.RedFlashing, Red = OnOffState.Off, Yellow = OnOffState.RedFlashing, Blue = OnOffState.On }, OnOffState.RedFlashing);
+                Application.Propagator.SendLampState(new Lamps { Green = OnOffState.Blinking, Red = OnOffState.Off, Yellow = OnOffState.Blinking, Blue = OnOffState.On }, OnOffState.Blinking);
                 redLampTimer.Dispose();
             };
             redLampTimer.Start();
 
             // Create and Init the timer for the horn
-            Timer hornTimer = new Timer(SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.DurationOfHornInSeconds) * 1000);
+            Timer hornTimer = new Timer(SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.HornTime) * 1000);
 
             // Both timers start together, so the lamp state sent last depends on which of the
             // red-lamp and horn durations is longer.
@@ -47,7 +47,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.State
             {
                 hornTimer.Stop();
                 // This lamp state switches the horn off.
-                Application.Propagator.SendLampState(new Lamps { Green = OnOffState.RedFlashing, Red = OnOffState.RedFlashing, Yellow = OnOffState.RedFlashing, Blue = OnOffState.On }, OnOffState.Off);
+                Application.Propagator.SendLampState(new Lamps { Green = OnOffState.Blinking, Red = OnOffState.Blinking, Yellow = OnOffState.Blinking, Blue = OnOffState.On }, OnOffState.Off);
                 hornTimer.Dispose();
             };
             hornTimer.Start();

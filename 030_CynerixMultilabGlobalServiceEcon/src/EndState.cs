@@ -19,7 +19,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.State
             // The configured durations are in whole seconds and are cast to double for
             // ApplicationEndLamp.
             var redLampTime = (double)SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.DurationOfRedLampInSeconds);
-            var hornTime = (double)SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.DurationOfHornInSeconds);
+            var hornTime = (double)SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.HornTime);
 
             Application.ApplicationEndLamp(redLampTime,
                                           hornTime,

@@ -31,7 +31,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.State
         {
             // A wire break only becomes the channel error if no result can be salvaged from the
             // analyzers first.
-            Error(Application, ErrorCode.WireBreak);
+            Error(Application, ErrorCode.WIRE_BREAK);
         }
 
         /// <summary>
@@ -40,9 +40,9 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.State
         /// <param name="Application">EconoCarb Application</param>
         public override void CjcFailure(Application.EconoCarbApplication Application)
         {
-            // The CJC failure uses the same salvage path as a wire break, with RemoteBoardFailure
+            // The CJC failure uses the same salvage path as a wire break, with NO_CJC
             // as the error code.
-            Error(Application, ErrorCode.RemoteBoardFailure);
+            Error(Application, ErrorCode.NO_CJC);
         }
 
         /// <summary>
@@ -72,7 +72,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.State
             Application.QualityThreeSignalAnalyzerSecondaryChannel.Deactivate();
             Application.QualityFourSignalAnalyzerSecondaryChannel.Deactivate();
 
-            // no evaluation was found so far. Irodat is 'ErrorCode.Ok'
+            // no evaluation was found so far. Irodat is 'ErrorCode.NO_ERROR'
             if (Application.MeasurementData.Channels[0].EvaluatedResults.Count == 0)
             {
                 // List order does not matter; the result is chosen by Quality, not by position.
@@ -84,10 +84,10 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.State
                     Application.QualityFourSignalAnalyzerSecondaryChannel.EvaluatedResult
                 };
 
-                // Null results and results below the DecarbLevel4Value parameter are dropped; for
+                // Null results and results below the EconoCarbMinimumThreshold parameter are dropped; for
                 // example, with a limit of 0.05, a value of 0.04 is discarded.
                 var validResults = results.Where(r => r != null &&
-                                                      r.Value >= SystemConfigurator.Instance.GetParameterValue<double>(Application.Place, ParameterName.DecarbLevel4Value));
+                                                      r.Value >= SystemConfigurator.Instance.GetParameterValue<double>(Application.Place, ParameterName.EconoCarbMinimumThreshold));
 
                 // The lowest Quality value wins, so quality one is preferred. If no result is
                 // valid, the result is null and nothing is added.
@@ -105,7 +105,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.State
 
             // There is exactly one channel for the EconoCarb
             if (Application.MeasurementData.Channels[0].EvaluatedResults.Count == 0 && // still no evaluation found
-                Application.MeasurementData.Channels[0].ChannelErrorCode == ErrorCode.Ok) // no error found so far
+                Application.MeasurementData.Channels[0].ChannelErrorCode == ErrorCode.NO_ERROR) // no error found so far
             {
                 // set the error to the channel
                 Application.MeasurementData.SetChannelError(0, error);

@@ -36,7 +36,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.State
             // there is only one channel
             if (Application.MeasurementData.Channels.Count > 0 &&
                 channel.EvaluatedResults.Count == 0 && // no evaluated results found
-                channel.ChannelErrorCode == ErrorCode.Ok) // no error occurred so far
+                channel.ChannelErrorCode == ErrorCode.NO_ERROR) // no error occurred so far
             {
                 // This uses the same salvage rule as MeasuringBaseState.Error: the best valid
                 // analyzer result, with the lowest Quality value.
@@ -49,7 +49,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.State
                 };
 
                 var validResults = results.Where(r => r != null &&
-                                                      r.Value >= SystemConfigurator.Instance.GetParameterValue<double>(Application.Place, ParameterName.DecarbLevel4Value));
+                                                      r.Value >= SystemConfigurator.Instance.GetParameterValue<double>(Application.Place, ParameterName.EconoCarbMinimumThreshold));
 
                 var result = validResults.OrderBy(r => r.Quality).FirstOrDefault();
 

@@ -44,7 +44,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.State
             Application.Recorder.StartRecording(Application.CurrentSample);
 
             // Notify the status message
-            Application.Propagator.SendStatus(MeasurementState.Measuring, DateTime.Now, ErrorCode.Ok);
+            Application.Propagator.SendStatus(MeasurementState.StartMeasuring, DateTime.Now, ErrorCode.NO_ERROR);
 
             // set the measurement time
             Application.MeasurementData.SetMeasurementTimeToCurrent();

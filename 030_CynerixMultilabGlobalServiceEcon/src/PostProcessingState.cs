@@ -27,7 +27,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.State
 
             // The error may already have been sent by an earlier state, so clients can receive the
             // same code twice.
-            if (Application.MeasurementData.MeasurementErrorCode != ErrorCode.Ok)
+            if (Application.MeasurementData.MeasurementErrorCode != ErrorCode.NO_ERROR)
             {
                 Application.Propagator.SendApplicationError(Application.MeasurementData.MeasurementErrorCode);
             }
@@ -40,7 +40,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.State
             Application.SecondaryTempChannelObserver.Deactivate();
 
             // Notify the status message
-            Application.Propagator.SendStatus(MeasurementState.PostProcessing, Application.MeasurementData.Timestamp, Application.MeasurementData.MeasurementErrorCode);
+            Application.Propagator.SendStatus(MeasurementState.WaitingProbeRemoval, Application.MeasurementData.Timestamp, Application.MeasurementData.MeasurementErrorCode);
 
             // Calculate post measurement caclulations if needed
             if (!Application.PostCalculationFinished)

@@ -28,11 +28,11 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.State
             // Lamps are set before announcing the application type and status, so the station
             // already shows blue and green when ready is reported. Red keeps whatever state it
             // had, because another application at the same place may own it.
-            Application.Propagator.SendLampState(new Lamps { Blue = OnOffState.ON, Green = OnOffState.ON, Red = OnOffState.NO_CHANGE, Yellow = OnOffState.OFF }, OnOffState.NO_CHANGE);
+            Application.Propagator.SendLampState(new Lamps { Blue = OnOffState.On, Green = OnOffState.On, Red = OnOffState.UnChanged, Yellow = OnOffState.Off }, OnOffState.UnChanged);
 
-            MlgClientManager.Instance.Execute(new MlgOperationArgumentTelegramApplicationType { Place = Application.Place, CurrentApplicationType = TelegramApplicationType.CARBON_PROBE });
+            MlgClientManager.Instance.Execute(new MlgOperationArgumentTelegramApplicationType { Place = Application.Place, CurrentApplicationType = TelegramApplicationType.ApplicationTypeCarbon });
 
-            Application.Propagator.SendStatus(MeasurementState.READY_TO_MEASURE, DateTime.Now);
+            Application.Propagator.SendStatus(MeasurementState.ReadyToMeasure, DateTime.Now);
             // The propagator is activated before the channel observers, so any event they raise in
             // this state can already be sent out.
             Application.Propagator.Activate();
@@ -65,18 +65,18 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.State
             // the fault is signalled.
             Application.StopProcessingSamples();
 
-            Application.Propagator.SendStatus(MeasurementState.AMPLIFIER_FAULT, DateTime.Now);
+            Application.Propagator.SendStatus(MeasurementState.NoMeasurement, DateTime.Now);
 
             // This application claims the red lamp for its place before switching it on. The
             // timers below only switch it off again while this application is still the master, so
             // a later fault from another application is not cleared.
             RedLampControlManager.SetMaster(Application.Place, Application.UniqueApplicationGuid);
             Application.Propagator.SendLampState(
-                new Lamps { Blue = OnOffState.OFF, Green = OnOffState.OFF, Red = OnOffState.ON, Yellow = OnOffState.OFF },
-                OnOffState.ON);
+                new Lamps { Blue = OnOffState.Off, Green = OnOffState.Off, Red = OnOffState.On, Yellow = OnOffState.Off },
+                OnOffState.On);
             // The parameter is in seconds and Timer takes milliseconds; for example, 5 seconds
             // gives 5000 ms. With AutoReset false the timer fires only once.
-            var redLampTimer = new Timer(SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.RED_LED_ON_TIME) * 1000);
+            var redLampTimer = new Timer(SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.DurationOfRedLampInSeconds) * 1000);
             redLampTimer.AutoReset = false;
             redLampTimer.Elapsed += (sender, args) =>
                 {
@@ -88,8 +88,8 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.State
                     if (RedLampControlManager.GetMaster(Application.Place).Equals(Application.UniqueApplicationGuid))
                     {
                         Application.Propagator.SendLampState(
-                            new Lamps { Blue = OnOffState.NO_CHANGE, Green = OnOffState.NO_CHANGE, Red = OnOffState.OFF, Yellow = OnOffState.NO_CHANGE },
-                            OnOffState.NO_CHANGE);
+                            new Lamps { Blue = OnOffState.UnChanged, Green = OnOffState.UnChanged, Red = OnOffState.Off, Yellow = OnOffState.UnChanged },
+                            OnOffState.UnChanged);
                     }
 
                     // Each fault creates its own timer, and the handler disposes it after the
@@ -100,7 +100,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.State
 
             // The horn was switched on together with the red lamp above and is switched off
             // separately, after its own configured time.
-            var hornTimer = new Timer(SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.HORN_ON_TIME) * 1000);
+            var hornTimer = new Timer(SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.HornTime) * 1000);
             hornTimer.AutoReset = false;
             hornTimer.Elapsed += (sender, args) =>
                 {
@@ -109,8 +109,8 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.State
                     if (RedLampControlManager.GetMaster(Application.Place).Equals(Application.UniqueApplicationGuid))
                     {
                         Application.Propagator.SendLampState(
-                            new Lamps { Blue = OnOffState.NO_CHANGE, Green = OnOffState.NO_CHANGE, Red = OnOffState.NO_CHANGE, Yellow = OnOffState.NO_CHANGE },
-                            OnOffState.OFF);
+                            new Lamps { Blue = OnOffState.UnChanged, Green = OnOffState.UnChanged, Red = OnOffState.UnChanged, Yellow = OnOffState.UnChanged },
+                            OnOffState.Off);
                     }
 
                     hornTimer.Dispose();
@@ -119,7 +119,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.State
 
             // This runs right after both timers are started, without waiting for them, so the red
             // lamp and horn outlast the wire-break notification.
-            Application.FireWireBreak(ErrorCode.CHECK_BLUE_LED, true, true);
+            Application.FireWireBreak(EconoCarbApplication.ChannelNumber, true, true);
         }
 
         /// <summary>
@@ -143,8 +143,8 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.State
             // The last two flags to FireWireBreak are false here, whereas the fault paths pass
             // true.
             Application.StopProcessingSamples();
-            Application.Propagator.SendLampState(new Lamps { Blue = OnOffState.OFF, Green = OnOffState.OFF, Red = OnOffState.OFF, Yellow = OnOffState.OFF }, OnOffState.OFF);
-            Application.FireWireBreak(ErrorCode.CHECK_BLUE_LED, false, false);
+            Application.Propagator.SendLampState(new Lamps { Blue = OnOffState.Off, Green = OnOffState.Off, Red = OnOffState.Off, Yellow = OnOffState.Off }, OnOffState.Off);
+            Application.FireWireBreak(EconoCarbApplication.ChannelNumber, false, false);
         }
 
         /// <summary>
@@ -156,8 +156,8 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.State
             Application.StopProcessingSamples();
             // Same lamp reset as a stopped acquisition, but FireWireBreak gets true flags as on
             // the fault path.
-            Application.Propagator.SendLampState(new Lamps { Blue = OnOffState.OFF, Green = OnOffState.OFF, Red = OnOffState.OFF, Yellow = OnOffState.OFF }, OnOffState.OFF);
-            Application.FireWireBreak(ErrorCode.CHECK_BLUE_LED, true, true);
+            Application.Propagator.SendLampState(new Lamps { Blue = OnOffState.Off, Green = OnOffState.Off, Red = OnOffState.Off, Yellow = OnOffState.Off }, OnOffState.Off);
+            Application.FireWireBreak(EconoCarbApplication.ChannelNumber, true, true);
         }
 
         /// <summary>

@@ -27,7 +27,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.State
             }
 
             // The status carries the measurement's own timestamp rather than the current time.
-            Application.Propagator.SendStatus(General.Enums.MeasurementState.MEASUREMENT_FINISHED_WAITING_PROBE_REMOVAL, Application.MeasurementData.Timestamp);
+            Application.Propagator.SendStatus(General.Enums.MeasurementState.WaitingProbeRemoval, Application.MeasurementData.Timestamp);
             Application.ResetAdc();
 
             // Completion is reported before sample processing stops.

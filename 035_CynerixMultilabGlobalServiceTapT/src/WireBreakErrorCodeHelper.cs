@@ -17,12 +17,12 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication
         public static ErrorCode DetermineErrorCode(Places place, ErrorCode errorCode, Measurement measurement)
         {
             if (errorCode == ErrorCode.NO_ERROR) return errorCode;
-            if (errorCode != ErrorCode.COMPONENT_MEASUREMENT_WIRE_BREAK_ERROR) return errorCode;
+            if (errorCode != ErrorCode.WIRE_BREAK) return errorCode;
 
             // A channel counts as usable when at least one evaluated result has a quality other
             // than wire break; an empty list counts as not usable.
-            var primaryChannelHasUsableResult = measurement.Channels[0].EvaluatedResults.Any(r => r.Quality != EvaluatedResultQuality.BadNotUsableWireBreak);
-            var secondaryChannelHasUsableResult = measurement.Channels[1].EvaluatedResults.Any(r => r.Quality != EvaluatedResultQuality.BadNotUsableWireBreak);
+            var primaryChannelHasUsableResult = measurement.Channels[0].EvaluatedResults.Any(r => r.Quality != EvaluatedResultQuality.Error);
+            var secondaryChannelHasUsableResult = measurement.Channels[1].EvaluatedResults.Any(r => r.Quality != EvaluatedResultQuality.Error);
 
             var primaryChannelWireBreakTreatment = SystemConfigurator.Instance.GetParameterValue<EvaluationType>(place, ParameterName.PRIMARY_WIRE_BREAK_EVALUATION_TYPE);
             var secondaryChannelWireBreakTreatment = SystemConfigurator.Instance.GetParameterValue<EvaluationType>(place, ParameterName.SECONDARY_WIRE_BREAK_EVALUATION_TYPE);
@@ -33,12 +33,12 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication
             if (primaryChannelWireBreakAndAllWireBreakResult)
             {
                 // Both channels usable clears the error; otherwise it is downgraded to a warning.
-                return (primaryChannelHasUsableResult && secondaryChannelHasUsableResult) ? ErrorCode.NO_ERROR : ErrorCode.COMPONENT_MEASUREMENT_WIRE_BREAK_WARNING;
+                return (primaryChannelHasUsableResult && secondaryChannelHasUsableResult) ? ErrorCode.NO_ERROR : ErrorCode.WIRE_BREAK_WARNING;
             }
             else
             {
                 // Both channels usable clears the error; otherwise the wire break error stands.
-                return (primaryChannelHasUsableResult && secondaryChannelHasUsableResult) ? ErrorCode.NO_ERROR : ErrorCode.COMPONENT_MEASUREMENT_WIRE_BREAK_ERROR;
+                return (primaryChannelHasUsableResult && secondaryChannelHasUsableResult) ? ErrorCode.NO_ERROR : ErrorCode.WIRE_BREAK;
             }
         }
     }

@@ -174,12 +174,12 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication.State
             MlgClientManager.Instance.Execute(new MlgOperationArgumentTelegramApplicationType
             {
                 Place = Application.Place,
-                CurrentApplicationType = TelegramApplicationType.DdlAppFollow
+                CurrentApplicationType = TelegramApplicationType.ApplicationTypeSteelSlagLevel
             });
 
             // The Started status is sent before the propagator, recorder and validator are
             // activated.
-            Application.Propagator.SendStatus(MeasurementState.Started, DateTime.Now, ErrorCode.NoError);
+            Application.Propagator.SendStatus(MeasurementState.ReadyToMeasure, DateTime.Now, ErrorCode.NO_ERROR);
 
             Application.Propagator.Activate();
             Application.Recorder.Activate();
@@ -198,73 +198,73 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication.State
             Application.Propagator.SendLampState(new Lamps
                                                  {
                                                      Green = OnOffState.Off,
-                                                     Yellow = OnOffState.Undefined,
-                                                     Red = OnOffState.Undefined
-                                                 }, OnOffState.Undefined, AutomationDataMode.All.SetWirelessDisplay(false));
+                                                     Yellow = OnOffState.UnChanged,
+                                                     Red = OnOffState.UnChanged
+                                                 }, OnOffState.UnChanged, AutomationDataMode.All.SetWirelessDisplay(false));
             Thread.Sleep(225);
 
             Application.Propagator.SendLampState(new Lamps
                                                  {
                                                      Green = OnOffState.On,
-                                                     Yellow = OnOffState.Undefined,
-                                                     Red = OnOffState.Undefined
-                                                 }, OnOffState.Undefined, AutomationDataMode.None.SetDio(true));
+                                                     Yellow = OnOffState.UnChanged,
+                                                     Red = OnOffState.UnChanged
+                                                 }, OnOffState.UnChanged, AutomationDataMode.None.SetDio(true));
             Thread.Sleep(225);
 
             Application.Propagator.SendLampState(new Lamps
                                                  {
                                                      Green = OnOffState.Off,
-                                                     Yellow = OnOffState.Undefined,
-                                                     Red = OnOffState.Undefined
-                                                 }, OnOffState.Undefined, AutomationDataMode.None.SetDio(true));
+                                                     Yellow = OnOffState.UnChanged,
+                                                     Red = OnOffState.UnChanged
+                                                 }, OnOffState.UnChanged, AutomationDataMode.None.SetDio(true));
             Thread.Sleep(225);
 
             Application.Propagator.SendLampState(new Lamps
                                                  {
                                                      Green = OnOffState.On,
-                                                     Yellow = OnOffState.Undefined,
-                                                     Red = OnOffState.Undefined
-                                                 }, OnOffState.Undefined, AutomationDataMode.None.SetDio(true));
+                                                     Yellow = OnOffState.UnChanged,
+                                                     Red = OnOffState.UnChanged
+                                                 }, OnOffState.UnChanged, AutomationDataMode.None.SetDio(true));
             Thread.Sleep(225);
 
             Application.Propagator.SendLampState(new Lamps
                                                  {
                                                      Green = OnOffState.Off,
-                                                     Yellow = OnOffState.Undefined,
-                                                     Red = OnOffState.Undefined
-                                                 }, OnOffState.Undefined, AutomationDataMode.None.SetDio(true));
+                                                     Yellow = OnOffState.UnChanged,
+                                                     Red = OnOffState.UnChanged
+                                                 }, OnOffState.UnChanged, AutomationDataMode.None.SetDio(true));
             Thread.Sleep(225);
 
             Application.Propagator.SendLampState(new Lamps
                                                  {
                                                      Green = OnOffState.On,
-                                                     Yellow = OnOffState.Undefined,
-                                                     Red = OnOffState.Undefined
-                                                 }, OnOffState.Undefined, AutomationDataMode.None.SetDio(true));
+                                                     Yellow = OnOffState.UnChanged,
+                                                     Red = OnOffState.UnChanged
+                                                 }, OnOffState.UnChanged, AutomationDataMode.None.SetDio(true));
             Thread.Sleep(225);
 
             Application.Propagator.SendLampState(new Lamps
                                                  {
                                                      Green = OnOffState.Off,
-                                                     Yellow = OnOffState.Undefined,
-                                                     Red = OnOffState.Undefined
-                                                 }, OnOffState.Undefined, AutomationDataMode.None.SetDio(true));
+                                                     Yellow = OnOffState.UnChanged,
+                                                     Red = OnOffState.UnChanged
+                                                 }, OnOffState.UnChanged, AutomationDataMode.None.SetDio(true));
             Thread.Sleep(225);
 
             Application.Propagator.SendLampState(new Lamps
                                                  {
                                                      Green = OnOffState.On,
-                                                     Yellow = OnOffState.Undefined,
-                                                     Red = OnOffState.Undefined
-                                                 }, OnOffState.Undefined, AutomationDataMode.None.SetDio(true));
+                                                     Yellow = OnOffState.UnChanged,
+                                                     Red = OnOffState.UnChanged
+                                                 }, OnOffState.UnChanged, AutomationDataMode.None.SetDio(true));
             Thread.Sleep(225);
 
             Application.Propagator.SendLampState(new Lamps
                                                  {
                                                      Green = OnOffState.Off,
-                                                     Yellow = OnOffState.Undefined,
-                                                     Red = OnOffState.Undefined
-                                                 }, OnOffState.Undefined, AutomationDataMode.None.SetDio(true));
+                                                     Yellow = OnOffState.UnChanged,
+                                                     Red = OnOffState.UnChanged
+                                                 }, OnOffState.UnChanged, AutomationDataMode.None.SetDio(true));
             Thread.Sleep(225);
 
             if (!Application.IsValidProbe)
@@ -274,14 +274,14 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication.State
                 Application.Propagator.SendLampState(new Lamps
                 {
                     Green = OnOffState.On,
-                    Yellow = OnOffState.Undefined,
-                    Red = OnOffState.Undefined
-                }, OnOffState.Undefined, AutomationDataMode.None.SetDio(true));
+                    Yellow = OnOffState.UnChanged,
+                    Red = OnOffState.UnChanged
+                }, OnOffState.UnChanged, AutomationDataMode.None.SetDio(true));
             }
         }
 
         /// <summary>
-        /// An invalid probe marks channel 0 with CarrierExhausted. The station then goes straight
+        /// An invalid probe marks channel 0 with UNSUPPORTED_PROBE. The station then goes straight
         /// to WaitingProbeRemovalState, whose entry runs the calculation and the error lamp
         /// handling.
         /// </summary>
@@ -290,8 +290,8 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication.State
             Application.IsValidProbe = false;
             UserWarningManager.Instance.RemoveWarning(UserWarningType.LogError, Application.Place);
 
-            Application.MeasurementData.SetChannelError(0, ErrorCode.CarrierExhausted);
-            Application.Propagator.SendApplicationError(ErrorCode.CarrierExhausted);
+            Application.MeasurementData.SetChannelError(0, ErrorCode.UNSUPPORTED_PROBE);
+            Application.Propagator.SendApplicationError(ErrorCode.UNSUPPORTED_PROBE);
             return new WaitingProbeRemovalState(Application);
         }
 
@@ -326,9 +326,9 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication.State
         {
             Application.IsValidProbe = false;
             Application.StopProcessingSamples();
-            Application.Propagator.SendStatus(MeasurementState.Aborted, DateTime.Now, ErrorCode.NoError);
+            Application.Propagator.SendStatus(MeasurementState.NoMeasurement, DateTime.Now, ErrorCode.NO_ERROR);
             var errorTimeout = SystemConfigurator.Instance.GetParameterValue<int>(Application.Place,
-                ParameterName.MeasurementErrorTimeout_ms);
+                ParameterName.DurationOfRedLampInSeconds);
             Application.ApplicationErrorOccured(Application.Propagator.SendLampState,
                 Application.Propagator.SendMeasurementErrorToWirelessDisplay,
                 Application.Propagator.SendRedBlinking,
@@ -394,49 +394,49 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication.State
 
             // Results are stored and sent only when the calculation returns a non-empty list. A
             // null result or an empty list leaves the measurement data unchanged.
-            var results = Application.Calculator.DoCalculation(CalculationType.SteelAndSlag);
+            var results = Application.Calculator.DoCalculation(CalculationType.EndOfMeasurement);
             if (results != null && results.Count > 0)
             {
                 results.ForEach(c => Application.MeasurementData.AddCalculatedResult(c));
                 Application.Propagator.SendCalculatedResult(results);
             }
 
-            Application.Propagator.SendStatus(MeasurementState.Finished, DateTime.Now, ErrorCode.NoError);
+            Application.Propagator.SendStatus(MeasurementState.PostCalculationFinished, DateTime.Now, ErrorCode.NO_ERROR);
 
             var arg = new MlgOperationArgumentDisableDDL { Place = Application.Place };
             MlgClientManager.Instance.Execute(arg);
 
             // The per-channel check runs only while no error is recorded yet. This keeps an
-            // earlier error code, such as CarrierExhausted, from being overwritten.
-            if (Application.MeasurementData.MeasurementErrorCode == ErrorCode.NoError)
+            // earlier error code, such as UNSUPPORTED_PROBE, from being overwritten.
+            if (Application.MeasurementData.MeasurementErrorCode == ErrorCode.NO_ERROR)
             {
                 // let us make sure if each probe has its calculated results.
                 int channelId = 0;
                 foreach (var channel in Application.MeasurementData.Channels)
                 {
                     // A channel of known type that has no evaluated result turns the whole
-                    // measurement into NoValidDataFound. Unknown channels are not checked.
-                    if (channel.ChannelType != ChannelType.Unknown && channel.EvaluatedResults.Count == 0)
+                    // measurement into NO_EVALUATION. Unknown channels are not checked.
+                    if (channel.ChannelType != ChannelType.Undefined && channel.EvaluatedResults.Count == 0)
                     {
                         // raise an error here
-                        Application.MeasurementData.MeasurementErrorCode = ErrorCode.NoValidDataFound;
-                        Application.MeasurementData.SetChannelError(channelId, ErrorCode.NoValidDataFound);
-                        Application.Propagator.SendApplicationError(ErrorCode.NoValidDataFound);
+                        Application.MeasurementData.MeasurementErrorCode = ErrorCode.NO_EVALUATION;
+                        Application.MeasurementData.SetChannelError(channelId, ErrorCode.NO_EVALUATION);
+                        Application.Propagator.SendApplicationError(ErrorCode.NO_EVALUATION);
                     }
                     channelId++;
                 }
             }
 
             var errorTimeout = SystemConfigurator.Instance.GetParameterValue<int>(Application.Place,
-                ParameterName.MeasurementErrorTimeout_ms);
+                ParameterName.DurationOfRedLampInSeconds);
 
             // The error code is read again here because the loop above may have changed it. That
             // decides between the end lamp and the error lamp, so the check must stay before this
             // point.
-            if (Application.MeasurementData.MeasurementErrorCode == ErrorCode.NoError)
+            if (Application.MeasurementData.MeasurementErrorCode == ErrorCode.NO_ERROR)
             {
                 var endTimeout = SystemConfigurator.Instance.GetParameterValue<int>(Application.Place,
-                    ParameterName.MeasurementEndTimeout_ms);
+                    ParameterName.HornTime);
 
                 Application.ApplicationEndLamp(errorTimeout, endTimeout, Application.Propagator.SendLampState,
                     AutomationDataMode.All);
@@ -476,7 +476,7 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication.State
                     Application.MeasurementData.Channels[0].Samples[Application.MeasurementData.Channels[0].Samples.Count - 1].SampleIndex)
                     .ForEach(s => Application.Recorder.AddSample(s));
             }
-            Application.Propagator.SendStatus(MeasurementState.Aborted, Application.MeasurementData.Timestamp, ErrorCode.NoError);
+            Application.Propagator.SendStatus(MeasurementState.NoMeasurement, Application.MeasurementData.Timestamp, ErrorCode.NO_ERROR);
             if (Application.StoreMeasurement)
             {
                 // The measurement is saved on the database worker thread, with MeasurementData
@@ -490,9 +490,9 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication.State
                     // Test on Measurement limit reached
                     if (Measurement.DatabaseMaintenanceRequired())
                     {
-                        // The maintenance warning is logged for both Places.All and Places.None.
+                        // The maintenance warning is logged for both Places.All and Places.Undefined.
                         UserWarningManager.Instance.LogWarning(UserWarningType.DatabaseMaintenanceRequired, Places.All);
-                        UserWarningManager.Instance.LogWarning(UserWarningType.DatabaseMaintenanceRequired, Places.None);
+                        UserWarningManager.Instance.LogWarning(UserWarningType.DatabaseMaintenanceRequired, Places.Undefined);
                     }
                     // A MeasurementId above zero is taken to mean the save produced a database
                     // record. Only then are clients told about the saved measurement. The XML
@@ -507,7 +507,7 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication.State
                 }, Application.MeasurementData);
 
             }
-            Application.Propagator.SendStatus(MeasurementState.Ready, Application.MeasurementData.Timestamp, ErrorCode.NoError);
+            Application.Propagator.SendStatus(MeasurementState.ReadyToMeasure, Application.MeasurementData.Timestamp, ErrorCode.NO_ERROR);
             Application.ResetAdc();
             Application.FireApplicationDone();
             Application.StopProcessingSamples();

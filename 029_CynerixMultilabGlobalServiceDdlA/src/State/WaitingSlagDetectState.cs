@@ -5,7 +5,6 @@ using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling;
 using Cynerix.MultilabGlobal.Service.General.HeatNumber;
-using Cynerix.MultilabGlobal.Service.General.Interfaces;
 using Cynerix.MultilabGlobal.Service.General.Lamp;
 using Cynerix.MultilabGlobal.Service.General.State;
 using Cynerix.MultilabGlobal.Service.General.Utils;
@@ -24,7 +23,7 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication.State
         private bool _wirebreakFired;
         #endregion
         #region Constructor
-        public WaitingSlagDetectState(Application.DdlApplication application) : base(application) { }
+        public WaitingSlagDetectState(DdlApplication application) : base(application) { }
         #endregion
         #region State-Interface
         /// <summary>
@@ -37,9 +36,9 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication.State
             {
                 Place = Application.Place,
                 SlagDetectThreshold =
-                    SystemConfigurator.Instance.GetParameterValue<double>(Application.Place, ParameterName.SlagLevel),
+                    SystemConfigurator.Instance.GetParameterValue<double>(Application.Place, ParameterName.DDLSlagDetectThresholdCurrent),
                 SteelDetectThreshold =
-                    SystemConfigurator.Instance.GetParameterValue<double>(Application.Place, ParameterName.SteelLevel)
+                    SystemConfigurator.Instance.GetParameterValue<double>(Application.Place, ParameterName.DDLSteelDetectThresholdCurrent)
             };
             MlgClientManager.Instance.Execute(ddlStart);
             Application.PrimaryChannelNotifier.Activate();
@@ -68,7 +67,7 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication.State
             Application.SteelSlagTravelTimeoutTimer.Activate();
             Application.Indexer.Activate();
             Application.Recorder.StartRecording(Application.CurrentSample);
-            Application.Propagator.SendStatus(MeasurementState.DataSamplingRunning, DateTime.Now);
+            Application.Propagator.SendStatus(MeasurementState.StartMeasuring, DateTime.Now);
             Application.MeasurementData.SetMeasurementTimeToCurrent();
             // Checkmate measurements get a heat number but do not move the place's last measured
             // heat number forward.
@@ -83,12 +82,12 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication.State
         {
             Application.IsValidProbe = false;
             Application.StopProcessingSamples();
-            Application.Propagator.SendStatus(MeasurementState.EMLAborted, DateTime.Now);
+            Application.Propagator.SendStatus(MeasurementState.NoMeasurement, DateTime.Now);
             RedLampControlManager.SetMaster(Application.Place, Application.UniqueApplicationGuid);
             Application.Propagator.SendLampState(new Lamps() {Green = OnOffState.On, Red = OnOffState.Off, Yellow = OnOffState.On}, OnOffState.Off);
             // Parameter is in seconds; System.Timers.Timer takes milliseconds, so a value of 5
             // gives a 5000 ms delay.
-            Timer redLampTimer = new Timer(SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.RedLampTimer) * 1000);
+            Timer redLampTimer = new Timer(SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.DurationOfRedLampInSeconds) * 1000);
             // One-shot timer: it fires once and disposes itself in its own handler.
             redLampTimer.AutoReset = false;
             redLampTimer.Elapsed += (sender, args) =>
@@ -114,7 +113,7 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication.State
             redLampTimer.Start();
             // Runs alongside the red lamp timer, also with a value in seconds; whichever elapses
             // later sets the final lamp pattern.
-            Timer hornTimer = new Timer(SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.HornTimer) * 1000);
+            Timer hornTimer = new Timer(SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.HornTime) * 1000);
             hornTimer.AutoReset = false;
             hornTimer.Elapsed += (sender, args) =>
             {

@@ -12,7 +12,7 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication.State
     public class WaitingSteelDetectState : DdlState
     {
         #region Constructor
-        public WaitingSteelDetectState(Application.DdlApplication application) : base(application) { }
+        public WaitingSteelDetectState(DdlApplication application) : base(application) { }
         #endregion
 
         #region State-Interface
@@ -56,9 +56,9 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication.State
         /// </summary>
         public override DdlState WireBreak()
         {
-            Application.MeasurementData.MeasurementErrorCode = ErrorCode.WirebreakChannel1;
-            Application.MeasurementData.SetChannelError(0, ErrorCode.WirebreakChannel1);
-            Application.Propagator.SendApplicationError(ErrorCode.WirebreakChannel1);
+            Application.MeasurementData.MeasurementErrorCode = ErrorCode.WIRE_BREAK;
+            Application.MeasurementData.SetChannelError(0, ErrorCode.WIRE_BREAK);
+            Application.Propagator.SendApplicationError(ErrorCode.WIRE_BREAK);
             Application.WaitForSteelLancePositionTimer.Deactivate();
             return new WaitingProbeRemovalState(Application);
         }

@@ -77,6 +77,8 @@ namespace Cynerix.MultilabGlobal.Service.General.Argument
         /// </summary>
         public bool OnCheckMate { get; set; }
 
+        public bool LinkXOnOff { get; set; }
+
         /// <summary>
         /// reflects the shared setting of the input telegram evaluation as required for the output
         /// </summary>

@@ -44,6 +44,8 @@ namespace Cynerix.MultilabGlobal.Service.General.Argument
 
         public Boolean HighPriority { get; set; }
 
+        public Boolean Checksum { get; set; }
+
         public Int32 RemoteDBNr { get; set; }
 
         public Int32 SendDBNr { get; set; }

@@ -49,8 +49,9 @@ namespace Cynerix.MultilabGlobal.Service.General.Aspects
                 // Interceptors may replace the call message before it is executed, and the
                 // replaced message is the one that is executed.
                 this.PreProcess(_target, ref methodCallMsg);
-                // The call is executed on the target directly and does not pass to _nextSink.
-                IMethodReturnMessage methodReturn = RemotingServices.ExecuteMessage(_target, methodCallMsg);
+                // The call goes on to the next sink, which runs it on the object. (Executing it on
+                // _target here loops under Mono, where _target is the object's proxy.)
+                IMethodReturnMessage methodReturn = (IMethodReturnMessage)_nextSink.SyncProcessMessage(methodCallMsg);
                 this.PostProcess(_target, methodCallMsg, ref methodReturn);
 
                 return methodReturn;

@@ -7,6 +7,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Channel
     {
         Left = 0,
         Right = 1,
-        Bottom = 2
+        Bottom = 2,
+        OuterRight = 3
     }
 }

@@ -7,6 +7,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Channel
     {
         Open = 0,
         ShortTC = 1,
-        Undefined = 2
+        Undefined = 2,
+        InRange = 3
     }
 }

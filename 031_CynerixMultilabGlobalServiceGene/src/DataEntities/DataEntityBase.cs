@@ -78,7 +78,8 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
             _ignoredProperties.Add(propertyName);
         }
 
-        protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
+        /// <summary>Public because the WPF client (038) raises changes on entities it shows.</summary>
+        public void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             if (_ignoredProperties == null || !_ignoredProperties.Contains(propertyName))
                 _hasChanges = true;

@@ -96,6 +96,9 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
         /// <summary>
         /// Property <see cref="bool" /> according to column <see cref="SqlVariables.ONSAMPLE" />
         /// </summary>
+        /// <summary>X-on/X-off on the link; no settings column holds it, so it stays off.</summary>
+        public bool LinkXOnOff { get; set; }
+
         public bool OnSample
         {
             get { return _onSample; }

@@ -86,6 +86,9 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
         }
 
         private bool _onSample;
+        /// <summary>X-on/X-off on the link; no settings column holds it, so it stays off.</summary>
+        public bool LinkXOnOff { get; set; }
+
         public bool OnSample
         {
             get { return _onSample; }

@@ -286,6 +286,12 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
             }
         }
 
+        /// <summary>X-on/X-off on the link; no settings column holds it, so it stays off.</summary>
+        public bool LinkXOnOff { get; set; }
+
+        /// <summary>Checksum on the serial telegrams; no settings column holds it, so it stays off.</summary>
+        public bool Checksum { get; set; }
+
         public bool OnSample
         {
             get { return _onSample; }

@@ -22,6 +22,8 @@ namespace Cynerix.MultilabGlobal.Service.General.Enums
         BCD1 = 13,
         BCD2 = 14,
         MaIn1 = 15,
-        DigitalIn = 16
+        DigitalIn = 16,
+        ProfinetLN = 17,
+        PulseCounterLance = 18
     }
 }

@@ -27,6 +27,13 @@ namespace Cynerix.MultilabGlobal.Service.General.Enums
         LanceWrnLoss,
         LanceWrnWLanRSSI,
         LanceWrnOrangeAgeing,
-        LogError
+        LogError,
+        AdsRuntimeError,
+        ApplicationStartFailure,
+        DdlPluginIpConflict,
+        NoProbe,
+        ProbeReleased,
+        ProbeTypeChanged,
+        LanceInsulationTooHigh
     }
 }

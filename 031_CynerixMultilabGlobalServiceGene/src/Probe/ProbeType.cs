@@ -23,6 +23,8 @@ namespace Cynerix.MultilabGlobal.Service.General.Probe
     /// A member added after EconOCarb would take 8 implicitly. Inserting one above it would shift
     /// EconOCarb.
     /// </summary>
-    EconOCarb
+    EconOCarb,
+    /// <summary>The type a QuikTap start forces when no probe was detected.</summary>
+    SoftwareTrigger = 8
   }
 }

@@ -8,6 +8,22 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
     public static class FolderUtils
     {
         /// <summary>
+        /// The path of a folder shared by all users (for the installers' shortcuts).
+        /// </summary>
+        public static string GetFolderPath(SpecialFolders folder)
+        {
+            switch (folder)
+            {
+                case SpecialFolders.CommonStartup:
+                    return System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonStartup);
+                case SpecialFolders.CommonPrograms:
+                    return System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonPrograms);
+                default:
+                    return System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonDesktopDirectory);
+            }
+        }
+
+        /// <summary>
         /// Creates the folder and its missing parents; false when it cannot be created (the
         /// installers go on and log what they could not do).
         /// </summary>

@@ -425,6 +425,10 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
     DLLThreshold = 1101,
     DLLMinTime = 1102,
     BathLevelMovingAverageSearchTime = 1103,
+    BathLevelEmfQualityOneEnabled = 1200,
+    BathLevelEmfQualityTwoEnabled = 1201,
+    BathLevelDetectionContactMemoryActive = 1202,
+    OnlyOnCorrectCalibrationValue = 1203,
   }
 
 }

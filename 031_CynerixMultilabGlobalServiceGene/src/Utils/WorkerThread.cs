@@ -52,7 +52,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
         }
 
         /// <summary>Queues the action with its state; returns the number of items queued.</summary>
-        public int QueueUserWorkItem(Action<object> action, object state)
+        public int QueueUserWorkItem(Action<object> action, object state = null)
         {
             lock (_queue)
             {
@@ -150,6 +150,9 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
         public static WorkerThread BCD2Worker { get; } = Started("BCD2Worker");
 
         public static WorkerThread DatabaseWorker { get; } = Started("DatabaseWorker");
+
+        /// <summary>Configures connected wireless modules, one at a time.</summary>
+        public static WorkerThread WlConfiguratorWorker { get; } = Started("WlConfiguratorWorker");
 
         private static WorkerThread Started(string name)
         {

@@ -21,11 +21,11 @@ namespace Cynerix.MultilabGlobal.Service.Simulation.Feeder
         {
             var simulateMeasurement = Measurement.GetFullMeasurementById(measurementId);
             // The version set's parameters are cached for the measurement's original place before
-            // the replay, which itself runs at Places.Multilab.
+            // the replay, which itself runs at Places.Simulation.
             SystemConfigurator.Instance.CacheSimulationParameterSet(simulateMeasurement.MeasurementPlace, versionSetId);
             // Replayed at 20 ms per sample and never stored; the result carries the stored
             // measurement's id.
-            var retVal = Simulate(simulateMeasurement.ProbeType, TransformChannelSamples(simulateMeasurement.Channels, simulateMeasurement.ProbeType), Places.Multilab, 20, false);
+            var retVal = Simulate(simulateMeasurement.ProbeType, TransformChannelSamples(simulateMeasurement.Channels, simulateMeasurement.ProbeType), Places.Simulation, 20, false);
             retVal.MeasurementId = measurementId;
             return retVal;
         }
@@ -46,18 +46,18 @@ namespace Cynerix.MultilabGlobal.Service.Simulation.Feeder
                 switch (probe)
                 {
 
-                    case ProbeType.CELOX:
+                    case ProbeType.Celox:
                         sample.Values.Add(channels[0].Samples[i].Value);
                         ((TmpSampleValue)(sample.Values[0])).CalculateState(sample.Values[0].Value);
                         sample.Values.Add(channels[1].Samples[i].Value);
                         break;
-                    case ProbeType.TAPTIP:
+                    case ProbeType.Taptip:
                         sample.Values.Add(channels[0].Samples[i].Value);
                         ((TmpSampleValue)(sample.Values[0])).CalculateState(sample.Values[0].Value);
                         sample.Values.Add(channels[1].Samples[i].Value);
                         ((TmpSampleValue)(sample.Values[1])).CalculateState(sample.Values[1].Value);
                         break;
-                    case ProbeType.CELOXSLAC:
+                    case ProbeType.Temperature:
                         sample.Values.Add(channels[0].Samples[i].Value);
                         ((TmpSampleValue)(sample.Values[0])).CalculateState(sample.Values[0].Value);
                         // CELOXSLAC stores no usable EMF channel here, so a constant one is
@@ -65,7 +65,7 @@ namespace Cynerix.MultilabGlobal.Service.Simulation.Feeder
                         // Value in millivolts (1580 or -2400).
                         var emfValue = (EmfSampleValue)SampleValue.NewInstance(General.Channel.ChannelType.Emf);
                         emfValue.ChannelIsValid = true;
-                        if (SystemConfigurator.Instance.GetParameterValue<int>(Places.Multilab, ParameterName.CeloxSlacMode) == 1)
+                        if (SystemConfigurator.Instance.GetParameterValue<int>(Places.Simulation, ParameterName.SlacMode) == 1)
                         {
                             emfValue.Value = (emfValue.VoltageValue = 1.58) * 1000;
                         }
@@ -75,7 +75,7 @@ namespace Cynerix.MultilabGlobal.Service.Simulation.Feeder
                         }
                         sample.Values.Add(emfValue);
                         break;
-                    case ProbeType.SLAC:
+                    case ProbeType.CeloxSlac:
                         var emfSample = channels[0].Samples[i].Value;
                         // The stored EMF value is in millivolts; 1580 becomes 1.58 V.
                         emfSample.VoltageValue = emfSample.Value / 1000;
@@ -83,7 +83,7 @@ namespace Cynerix.MultilabGlobal.Service.Simulation.Feeder
                         sample.Values.Add(channels[1].Samples[i].Value);
                         ((TmpSampleValue)(sample.Values[1])).CalculateState(sample.Values[1].Value);
                         break;
-                    case ProbeType.ECONOCARB:
+                    case ProbeType.EconOCarb:
                         sample.Values.Add(channels[0].Samples[i].Value);
                         ((TmpSampleValue)(sample.Values[0])).CalculateState(sample.Values[0].Value);
                         // The second EconoCarb channel is synthesised with a constant voltage
@@ -91,9 +91,9 @@ namespace Cynerix.MultilabGlobal.Service.Simulation.Feeder
                         // int.MaxValue.
                         var sensorSample = (TmpSampleValue)SampleValue.NewInstance(General.Channel.ChannelType.Tmp);
                         sensorSample.ChannelIsValid = true;
-                        sensorSample.State = TmpSampleState.OK;
+                        sensorSample.State = TmpSampleState.Valid;
                         sensorSample.Value = int.MaxValue;
-                        if (SystemConfigurator.Instance.GetParameterValue<int>(Places.Multilab, ParameterName.CeloxSlacMode) == 1)
+                        if (SystemConfigurator.Instance.GetParameterValue<int>(Places.Simulation, ParameterName.SlacMode) == 1)
                         {
                             sensorSample.Voltage = 1.58;
                             sensorSample.VoltageValue = 1.58;

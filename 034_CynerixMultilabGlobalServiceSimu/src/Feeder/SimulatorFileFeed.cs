@@ -1,4 +1,3 @@
-using Cynerix.MultilabGlobal.Service.General.DataController;
 using Cynerix.MultilabGlobal.Service.General.Channel;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Place;
@@ -11,7 +10,7 @@ using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Threading;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Service.General.State;
 using System.Diagnostics;
 
@@ -44,7 +43,7 @@ namespace Cynerix.MultilabGlobal.Service.Simulation.Feeder
             }
             catch (Exception ex)
             {
-                MlgLogger.Instance.WriteLogEntryAssync(ex, "failure simulating with file " + fileName, Logging.CategorySource.Other, System.Diagnostics.TraceEventType.Warning);
+                MlgLogger.Instance.WriteLogEntryAssync(ex, "failure simulating with file " + fileName, CategorySource.Other, System.Diagnostics.TraceEventType.Warning);
                 return false;
             }
 
@@ -101,20 +100,20 @@ namespace Cynerix.MultilabGlobal.Service.Simulation.Feeder
                 sample.Timestamp = Int64.Parse(dataRow["TimeStamp"].ToString());
                 switch (retType.Probe)
                 {
-                    case ProbeType.CELOX:
-                    case ProbeType.CELOXSLAC:
+                    case ProbeType.Celox:
+                    case ProbeType.Temperature:
                         sample.Values.Add(GetSampleValue(General.Channel.ChannelType.Tmp, dataRow, 1));
                         sample.Values.Add(GetSampleValue(General.Channel.ChannelType.Emf, dataRow, 2));
                         break;
-                    case ProbeType.SLAC:
+                    case ProbeType.CeloxSlac:
                         sample.Values.Add(GetSampleValue(General.Channel.ChannelType.Emf, dataRow, 2));
                         sample.Values.Add(GetSampleValue(General.Channel.ChannelType.Tmp, dataRow, 1));
                         break;
-                    case ProbeType.TAPTIP:
+                    case ProbeType.Taptip:
                         sample.Values.Add(GetSampleValue(General.Channel.ChannelType.Tmp, dataRow, 1));
                         sample.Values.Add(GetSampleValue(General.Channel.ChannelType.Tmp, dataRow, 2));
                         break;
-                    case ProbeType.ECONOCARB:
+                    case ProbeType.EconOCarb:
                         // EconoCarb takes channel 2 first, and SLAC takes its EMF from channel 2,
                         // so CSV channel numbering differs from value order.
                         sample.Values.Add(GetSampleValue(General.Channel.ChannelType.Tmp, dataRow, 2));
@@ -142,7 +141,7 @@ namespace Cynerix.MultilabGlobal.Service.Simulation.Feeder
                 case General.Channel.ChannelType.Tmp:
                     var retVal = (TmpSampleValue)SampleValue.NewInstance(General.Channel.ChannelType.Tmp);
                     retVal.ChannelIsValid = true;
-                    retVal.State = TmpSampleState.OK;
+                    retVal.State = TmpSampleState.Valid;
                     retVal.Value = double.Parse(row[String.Format("Temperature{0}", channelNumber)].ToString(), CultureInfo.InvariantCulture);
                     retVal.Voltage = retVal.VoltageValue = double.Parse(row[String.Format("Voltage{0}", channelNumber)].ToString(), CultureInfo.InvariantCulture);
                     return retVal;

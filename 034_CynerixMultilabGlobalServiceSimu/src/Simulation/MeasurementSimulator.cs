@@ -1,11 +1,9 @@
 using Cynerix.MultilabGlobal.Service.CeloxApplication.Application;
 using Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application;
 using Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application;
-using Cynerix.MultilabGlobal.Service.EconoCarbApplication.Measurement;
 using Cynerix.MultilabGlobal.Service.General.Application;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Enums;
-using Cynerix.MultilabGlobal.Service.General.Measurement;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Probe;
 using Cynerix.MultilabGlobal.Service.General.Sample;
@@ -139,41 +137,41 @@ namespace Cynerix.MultilabGlobal.Service.Simulation.Simulation
         {
             switch (probe)
             {
-                case ProbeType.CELOX:
-                case ProbeType.CELOXSLAC:
-                    _application = new CeloxApplication(simulationPlace, _simulationHeatNumber);
-                    ((CeloxApplication)_application).MaxCeloxMeasurementTime = SystemConfigurator.Instance.GetParameterValue<double>(simulationPlace, ParameterName.CeloxMeasurementTime);
-                    ((CeloxApplication)_application).MaxTemperatureMeasurementTime = SystemConfigurator.Instance.GetParameterValue<double>(simulationPlace, ParameterName.TemperatureMeasurementTime);
-                    ((CeloxApplication)_application).SecondaryChannelTime = SystemConfigurator.Instance.GetParameterValue<double>(simulationPlace, ParameterName.SecondaryChannelTime);
-                    ((CeloxApplication)_application).ShowGreenLightDuringMeasurement = SystemConfigurator.Instance.GetParameterValue<bool>(simulationPlace, ParameterName.GreenLightDuringMeasurementEnable);
-                    ((CeloxApplication)_application).FixedMeasurement = SystemConfigurator.Instance.GetParameterValue<bool>(simulationPlace, ParameterName.CeloxFixedTimeMeasurementEnable);
-                    ((CeloxApplication)_application).BathLevelEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(simulationPlace, ParameterName.BathLevelEnable);
+                case ProbeType.Celox:
+                case ProbeType.Temperature:
+                    _application = new CeloxApplication.Application.CeloxApplication(simulationPlace, _simulationHeatNumber);
+                    ((CeloxApplication.Application.CeloxApplication)_application).MaxCeloxMeasurementTime = SystemConfigurator.Instance.GetParameterValue<double>(simulationPlace, ParameterName.MaxCeloxMeasurementTime);
+                    ((CeloxApplication.Application.CeloxApplication)_application).MaxTemperatureMeasurementTime = SystemConfigurator.Instance.GetParameterValue<double>(simulationPlace, ParameterName.MaxTemperatureMeasurementTime);
+                    ((CeloxApplication.Application.CeloxApplication)_application).SecondaryChannelTime = SystemConfigurator.Instance.GetParameterValue<double>(simulationPlace, ParameterName.SecondaryChannelTime);
+                    ((CeloxApplication.Application.CeloxApplication)_application).ShowGreenLightDuringMeasurement = SystemConfigurator.Instance.GetParameterValue<bool>(simulationPlace, ParameterName.ShowGreenLightDuringMeasurement);
+                    ((CeloxApplication.Application.CeloxApplication)_application).FixedMeasurement = SystemConfigurator.Instance.GetParameterValue<bool>(simulationPlace, ParameterName.FixedMeasurementTime);
+                    ((CeloxApplication.Application.CeloxApplication)_application).BathLevelEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(simulationPlace, ParameterName.BathLevelEnabled);
                     break;
-                case ProbeType.SLAC:
+                case ProbeType.CeloxSlac:
 
                     _application = new SlacApplication(simulationPlace, _simulationHeatNumber, analysisFile);
-                    ((SlacApplication)_application).EnableFiltering = SystemConfigurator.Instance.GetParameterValue<bool>(simulationPlace, ParameterName.SlacFilteringEnable);
-                    ((SlacApplication)_application).EnableAverageFiltering = SystemConfigurator.Instance.GetParameterValue<bool>(simulationPlace, ParameterName.SlacAverageFilteringEnable);
-                    ((SlacApplication)_application).MaxSlacMeasurementTime = SystemConfigurator.Instance.GetParameterValue<double>(simulationPlace, ParameterName.SlacMeasurementTime);
-                    ((SlacApplication)_application).ShowGreenLightDuringMeasurement = SystemConfigurator.Instance.GetParameterValue<bool>(simulationPlace, ParameterName.GreenLightDuringMeasurementEnable);
+                    ((SlacApplication)_application).EnableFiltering = SystemConfigurator.Instance.GetParameterValue<bool>(simulationPlace, ParameterName.SlacFilteringEnabled);
+                    ((SlacApplication)_application).EnableAverageFiltering = SystemConfigurator.Instance.GetParameterValue<bool>(simulationPlace, ParameterName.SlacAverageFilteringEnabled);
+                    ((SlacApplication)_application).MaxSlacMeasurementTime = SystemConfigurator.Instance.GetParameterValue<double>(simulationPlace, ParameterName.SlacMaximumMeasurementTime);
+                    ((SlacApplication)_application).ShowGreenLightDuringMeasurement = SystemConfigurator.Instance.GetParameterValue<bool>(simulationPlace, ParameterName.ShowGreenLightDuringMeasurement);
                     ((SlacApplication)_application).SlacMode = (SlacMode)SystemConfigurator.Instance.GetParameterValue<int>(simulationPlace, ParameterName.SlacMode);
                     break;
-                case ProbeType.DDL:
+                case ProbeType.Ddl:
                     // DDL and any unlisted probe throw before any sample is fed.
                     throw new NotImplementedException("DDL Simulation is not supported");
-                case ProbeType.TAPTIP:
-                    _application = new TapTipApplication(simulationPlace, _simulationHeatNumber);
-                    ((TapTipApplication)_application).FixedDipTime = SystemConfigurator.Instance.GetParameterValue<double>(simulationPlace, ParameterName.TapTipFixedDipTime);
-                    ((TapTipApplication)_application).MaxMeasurementTime = SystemConfigurator.Instance.GetParameterValue<double>(simulationPlace, ParameterName.TapTipMaxMeasurementTime);
-                    ((TapTipApplication)_application).ShowGreenLightDuringMeasurement = SystemConfigurator.Instance.GetParameterValue<bool>(simulationPlace, ParameterName.GreenLightDuringMeasurementEnable);
-                    ((TapTipApplication)_application).FixedMeasurement = SystemConfigurator.Instance.GetParameterValue<bool>(simulationPlace, ParameterName.TapTipFixedMeasurementEnable);
+                case ProbeType.Taptip:
+                    _application = new TapTipApplication.Application.TapTipApplication(simulationPlace, _simulationHeatNumber);
+                    ((TapTipApplication.Application.TapTipApplication)_application).FixedDipTime = SystemConfigurator.Instance.GetParameterValue<double>(simulationPlace, ParameterName.TapTipFixedDipTime);
+                    ((TapTipApplication.Application.TapTipApplication)_application).MaxMeasurementTime = SystemConfigurator.Instance.GetParameterValue<double>(simulationPlace, ParameterName.TapTipMaximumMeasurementTime);
+                    ((TapTipApplication.Application.TapTipApplication)_application).ShowGreenLightDuringMeasurement = SystemConfigurator.Instance.GetParameterValue<bool>(simulationPlace, ParameterName.ShowGreenLightDuringMeasurement);
+                    ((TapTipApplication.Application.TapTipApplication)_application).FixedMeasurement = SystemConfigurator.Instance.GetParameterValue<bool>(simulationPlace, ParameterName.TapTipFixedMeasurement);
                     break;
-                case ProbeType.ECONOCARB:
-                    _application = new EconoCarbApplication(simulationPlace, _simulationHeatNumber);
-                    ((EconoCarbApplication)_application).FixedDipTime = SystemConfigurator.Instance.GetParameterValue<double>(simulationPlace, ParameterName.EconocarbDipFixedTime);
-                    ((EconoCarbApplication)_application).MaxMeasurementTime = SystemConfigurator.Instance.GetParameterValue<double>(simulationPlace, ParameterName.EconocarbMaxMeasurementTime);
-                    ((EconoCarbApplication)_application).ShowGreenLightDuringMeasurement = SystemConfigurator.Instance.GetParameterValue<bool>(simulationPlace, ParameterName.GreenLightDuringMeasurementEnable);
-                    ((EconoCarbApplication)_application).FixedMeasurement = SystemConfigurator.Instance.GetParameterValue<bool>(simulationPlace, ParameterName.EconocarbFixedMeasurementEnable);
+                case ProbeType.EconOCarb:
+                    _application = new EconoCarbApplication.Application.EconoCarbApplication(simulationPlace, _simulationHeatNumber);
+                    ((EconoCarbApplication.Application.EconoCarbApplication)_application).FixedDipTime = SystemConfigurator.Instance.GetParameterValue<double>(simulationPlace, ParameterName.EconoCarbFixedDipTime);
+                    ((EconoCarbApplication.Application.EconoCarbApplication)_application).MaxMeasurementTime = SystemConfigurator.Instance.GetParameterValue<double>(simulationPlace, ParameterName.EconoCarbMaximumMeasurementTime);
+                    ((EconoCarbApplication.Application.EconoCarbApplication)_application).ShowGreenLightDuringMeasurement = SystemConfigurator.Instance.GetParameterValue<bool>(simulationPlace, ParameterName.ShowGreenLightDuringMeasurement);
+                    ((EconoCarbApplication.Application.EconoCarbApplication)_application).FixedMeasurement = SystemConfigurator.Instance.GetParameterValue<bool>(simulationPlace, ParameterName.EconoCarbFixedMeasurement);
                     break;
                 default:
                     throw new NotImplementedException("Simulation of this probe is not supported");

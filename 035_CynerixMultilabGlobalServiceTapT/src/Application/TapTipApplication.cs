@@ -21,7 +21,7 @@ using Cynerix.MultilabGlobal.Service.General.Lamp;
 using Cynerix.MultilabGlobal.Service.General.Result;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.MultiLanguage;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Service.Components;
 using Cynerix.MultilabGlobal.Service.TapTipApplication.State;
 using Cynerix.MultilabGlobal.Service.UserWarnings;
@@ -62,12 +62,12 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
 
             this.MeasurementData.HeatNumber = heatNumber;
 
-            this.MeasurementData.ApplicationDisplayName = SystemConfigurator.Instance.GetParameterValue<string>(base.Place, ParameterName.ApplicationName);
-            TapTipPresetMode = SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.QuickTapPreset);
+            this.MeasurementData.ApplicationDisplayName = SystemConfigurator.Instance.GetParameterValue<string>(base.Place, ParameterName.TapTipApplicationDisplayName);
+            TapTipPresetMode = SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.TapTipParameterPresetMode);
 
             using (var manager = new DataManager())
             {
-                UnitSeconds = Unit.GetUnitByAbbreviation("s", LanguageEnum.English);
+                UnitSeconds = Unit.GetUnitByAbbreviation("s", LanguageEnum.ENG);
             }
         }
 
@@ -86,7 +86,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             set
             {
                 //write debug message into log
-                MlgLogger.Instance.WriteLogEntryAssync("New state: " + value?.GetType().Name, Cynerix.MultilabGlobal.Service.Logging.CategorySource.General, TraceEventType.Information, PriorityFilter.Filter);
+                MlgLogger.Instance.WriteLogEntryAssync("New state: " + value?.GetType().Name, CategorySource.General, TraceEventType.Information, PriorityFilter.Filter);
                 if (_state != null)
                 {
                     _state.OnExit(this);
@@ -168,15 +168,15 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
                 var primaryChannel = MeasurementData.Channels[ChannelNumberTempBath];
                 var secondaryChannel = MeasurementData.Channels[ChannelNumberTempLiquidus];
 
-                bool mightHaveValidResults = (primaryChannel.ChannelErrorCode == ErrorCode.NoError && primaryChannel.EvaluatedResults.Count(r => r.Quality != EvaluatedResultQuality.NoEvaluation) > 0) || (primaryChannel.ChannelErrorCode != ErrorCode.NoError);
+                bool mightHaveValidResults = (primaryChannel.ChannelErrorCode == ErrorCode.NO_ERROR && primaryChannel.EvaluatedResults.Count(r => r.Quality != EvaluatedResultQuality.Undefined) > 0) || (primaryChannel.ChannelErrorCode != ErrorCode.NO_ERROR);
 
                 if (!mightHaveValidResults)
                 {
                     return true;
                 }
 
-                return (secondaryChannel.ChannelErrorCode != ErrorCode.NoError || secondaryChannel.EvaluatedResults.Count <= 0) &&
-                    (secondaryChannel.ChannelErrorCode == ErrorCode.NoError);
+                return (secondaryChannel.ChannelErrorCode != ErrorCode.NO_ERROR || secondaryChannel.EvaluatedResults.Count <= 0) &&
+                    (secondaryChannel.ChannelErrorCode == ErrorCode.NO_ERROR);
             }
         }
 
@@ -259,14 +259,14 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             // calculation.
             GenerateNoEvalsForResults();
 
-            var calcResults = Calculator.DoCalculation(PostCalculator.CalculationType.Default);
+            var calcResults = Calculator.DoCalculation(PostCalculator.CalculationType.EndOfMeasurement);
             foreach (var result in calcResults)
             {
                 Recorder.AddCalculatedResult(result);
             }
 
             Propagator.SendCalculatedResult(calcResults);
-            Propagator.SendStatus(MeasurementState.MeasurementComplete, DateTime.Now, ErrorCode.NoError);
+            Propagator.SendStatus(MeasurementState.PostCalculationFinished, DateTime.Now, ErrorCode.NO_ERROR);
             Propagator.SendTransmissionComplete();
 
             _postCalculationFinished = true;
@@ -280,8 +280,8 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             int channelNumber = 0;
             foreach (var channel in MeasurementData.Channels)
             {
-                if (channel.ChannelType != ChannelType.Temperature &&
-                    channel.EvaluatedResults.Count(r => r.Quality != EvaluatedResultQuality.NoEvaluation) == 0) //no channel with valid result stored
+                if (channel.ChannelType != ChannelType.Tmp &&
+                    channel.EvaluatedResults.Count(r => r.Quality != EvaluatedResultQuality.Undefined) == 0) //no channel with valid result stored
                 {
                     var result = channelNumber == 0 ? QualityOneSignalAnalyzerPrimaryChannel.GenerateNoCalcEvaluation(channelNumber) : QualityOneSignalAnalyzerSecondaryChannel.GenerateNoCalcEvaluation(channelNumber);
                     Recorder.AddEvaluatedResultToChannel(result.ChannelNumber, result);
@@ -302,7 +302,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
                 // An observer that was never started but has already detected an evaluation gets
                 // no placeholder. Every other case, including a started observer that did detect
                 // one, gets a no-calc result.
-                if (temperatureObserver.State != Cynerix.MultilabGlobal.Service.General.State.ComponentState.NotStarted || !temperatureObserver.EvaluationDetected)
+                if (temperatureObserver.State != Cynerix.MultilabGlobal.Service.General.State.ComponentState.Inactive || !temperatureObserver.EvaluationDetected)
                 {
                     return temperatureObserver.GenerateNoCalcEvaluation();
                 }
@@ -328,19 +328,19 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             // priority is CJC failure, then wire break, then timeout. Example: channel 0 has
             // WireBreak and channel 1 has CjcFailure, so the measurement gets CjcFailure. Other
             // channel error codes leave the measurement code unchanged.
-            if (MeasurementData.MeasurementErrorCode == ErrorCode.NoError)
+            if (MeasurementData.MeasurementErrorCode == ErrorCode.NO_ERROR)
             {
-                if (MeasurementData.Channels.Any(c => c.ChannelErrorCode == ErrorCode.CjcFailure))
+                if (MeasurementData.Channels.Any(c => c.ChannelErrorCode == ErrorCode.NO_CJC))
                 {
-                    MeasurementData.MeasurementErrorCode = ErrorCode.CjcFailure;
+                    MeasurementData.MeasurementErrorCode = ErrorCode.NO_CJC;
                 }
-                else if (MeasurementData.Channels.Any(c => c.ChannelErrorCode == ErrorCode.WireBreak))
+                else if (MeasurementData.Channels.Any(c => c.ChannelErrorCode == ErrorCode.WIRE_BREAK))
                 {
-                    MeasurementData.MeasurementErrorCode = ErrorCode.WireBreak;
+                    MeasurementData.MeasurementErrorCode = ErrorCode.WIRE_BREAK;
                 }
-                else if (MeasurementData.Channels.Any(c => c.ChannelErrorCode == ErrorCode.Timeout))
+                else if (MeasurementData.Channels.Any(c => c.ChannelErrorCode == ErrorCode.TC_EVAL_TIMEOUT))
                 {
-                    MeasurementData.MeasurementErrorCode = ErrorCode.Timeout;
+                    MeasurementData.MeasurementErrorCode = ErrorCode.TC_EVAL_TIMEOUT;
                 }
             }
         }
@@ -349,8 +349,8 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
         {
             // Without a probe, or after a probe timeout, no CJC or battery request is sent to the
             // receiver box.
-            if (this.MeasurementData.MeasurementErrorCode != ErrorCode.NoProbe &&
-                this.MeasurementData.MeasurementErrorCode != ErrorCode.ProbeTimeout)
+            if (this.MeasurementData.MeasurementErrorCode != ErrorCode.NO_PROBE &&
+                this.MeasurementData.MeasurementErrorCode != ErrorCode.LINK_BROKEN)
             {
                 var cjcArgument = new MlgOperationArgumentCjcTemp() { Place = Place, UpdateInApplication = true };
                 MlgClientManager.Instance.Execute(cjcArgument);
@@ -415,11 +415,11 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
         private ApplicationInfo GetApplicationInfo()
         {
             ApplicationInfo info = new ApplicationInfo();
-            info.ApplicationName = SystemConfigurator.Instance.GetParameterValue<string>(base.Place, ParameterName.ApplicationName);
+            info.ApplicationName = SystemConfigurator.Instance.GetParameterValue<string>(base.Place, ParameterName.TapTipApplicationDisplayName);
             info.ProbeType = base.Probe;
             info.XAxisFormat = "0";
-            info.XAxisMinLevel = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.XAxisMin);
-            info.XAxisMaxLevel = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.XAxisMax);
+            info.XAxisMinLevel = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipMinXAxisValue);
+            info.XAxisMaxLevel = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipMaxXAxisValue);
             info.HeatNumber = base.MeasurementData.HeatNumber;
             info.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.SampleInterval);
             info.BathLevelTemp = BathLevelHelper.GetValue(base.Place);
@@ -429,23 +429,23 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             // before this call.
             info.Channels.Add(new ChannelInfo()
             {
-                AxisType = ChannelAxisType.LeftAxis,
+                AxisType = ChannelAxisType.Left,
                 ChannelNumber = 0,
-                DisplayName = SystemConfigurator.Instance.GetParameterValue<string>(base.Place, ParameterName.UsaChannelDisplayName),
+                DisplayName = SystemConfigurator.Instance.GetParameterValue<string>(base.Place, ParameterName.TapTipPrimaryChannelDisplayName),
                 Format = "0.0",
-                MaxLevel = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.UsaChannelAxisMaxLevel),
-                MinLevel = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.UsaChannelAxisMinLevel),
-                UnitName = SystemConfigurator.Instance.GetParameterValue<string>(base.Place, ParameterName.UsaChannelUnitName)
+                MaxLevel = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelMaxAxisValue),
+                MinLevel = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelMinAxisValue),
+                UnitName = SystemConfigurator.Instance.GetParameterValue<string>(base.Place, ParameterName.TapTipPrimaryChannelUnitName)
             });
 
             Communication[] configs = SystemConfigurator.Instance.CurrentCommunicationSettings.ToArray();
-            bool useDemoImpedanceRejection = SystemConfigurator.Instance.GetParameterValue<bool>(base.Place, ParameterName.DemoUseImpedanceRejection);
+            bool useDemoImpedanceRejection = SystemConfigurator.Instance.GetParameterValue<bool>(base.Place, ParameterName.VisualizeLancePositionCurve);
             bool shouldVisualizeLance = ApplicationInfo.ShouldVisualizeLancePositionCurve(base.Place, configs, useDemoImpedanceRejection);
             info.VisualizeLancePositionCurve = shouldVisualizeLance;
 
             info.Channels.Add(new ChannelInfo()
             {
-                AxisType = ChannelAxisType.DataCurve,
+                AxisType = ChannelAxisType.Right,
                 ChannelNumber = 2,
                 DisplayName = "Lance",
                 Format = "0.0",
@@ -456,16 +456,16 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
 
             info.Channels.Add(new ChannelInfo()
             {
-                AxisType = ChannelAxisType.DataCurve,
+                AxisType = ChannelAxisType.Right,
                 ChannelNumber = 1,
-                DisplayName = SystemConfigurator.Instance.GetParameterValue<string>(base.Place, ParameterName.ContactProbeChannelDisplayName),
+                DisplayName = SystemConfigurator.Instance.GetParameterValue<string>(base.Place, ParameterName.TapTipSecondaryChannelDisplayName),
                 Format = "0.0",
-                MaxLevel = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.ContactProbeChannelAxisMaxLevel),
-                MinLevel = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.ContactProbeChannelAxisMinLevel),
-                UnitName = SystemConfigurator.Instance.GetParameterValue<string>(base.Place, ParameterName.ContactProbeUnitName)
+                MaxLevel = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipSecondaryChannelMaxAxisValue),
+                MinLevel = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipSecondaryChannelMinAxisValue),
+                UnitName = SystemConfigurator.Instance.GetParameterValue<string>(base.Place, ParameterName.TapTipSecondaryChannelUnitName)
             });
 
-            var formulas = SystemConfigurator.Instance.GetFormulas(SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.CurrentFormulaSetId), base.Place);
+            var formulas = SystemConfigurator.Instance.GetFormulas(SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.TapTipApplicationFormulaId), base.Place);
 
             Unit unitPrimary;
             Unit unitSecondary;
@@ -491,22 +491,22 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
 
             using (var manager = new DataManager())
             {
-                noUnit = Unit.GetUnitByAbbreviation("", LanguageEnum.English);
-                evalPrimary = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.UsaChannelQualityEvaluationTypeId), manager);
-                evalSecondary = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.ContactProbeQualityEvaluationTypeId), manager);
-                unitPrimary = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.UsaChannelUnitId), LanguageEnum.English, manager);
-                unitSecondary = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.ContactProbeUnitId), LanguageEnum.English, manager);
+                noUnit = Unit.GetUnitByAbbreviation("", LanguageEnum.ENG);
+                evalPrimary = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.TapTipPrimaryChannelEvaluationName), manager);
+                evalSecondary = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.TapTipSecondaryChannelEvaluationName), manager);
+                unitPrimary = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.TapTipPrimaryChannelEvaluationUnit), LanguageEnum.ENG, manager);
+                unitSecondary = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.TapTipSecondaryChannelEvaluationUnit), LanguageEnum.ENG, manager);
                 bathLevelTempShift = EvaluationTypeEntity.SelectByName("BLTS");
                 lancePosition = EvaluationTypeEntity.SelectByName("BlLp");
-                unitPosition = Unit.GetUnitByAbbreviation("Pos", LanguageEnum.English);
+                unitPosition = Unit.GetUnitByAbbreviation("Pos", LanguageEnum.ENG);
                 bathLevelDelay = EvaluationTypeEntity.SelectByName("Bl_DL");
-                unitMilliseconds = Unit.GetUnitByAbbreviation("ms", LanguageEnum.English);
+                unitMilliseconds = Unit.GetUnitByAbbreviation("ms", LanguageEnum.ENG);
                 t4 = EvaluationTypeEntity.SelectByName("T4");
                 t8 = EvaluationTypeEntity.SelectByName("T8");
                 t12 = EvaluationTypeEntity.SelectByName("T12");
                 t14 = EvaluationTypeEntity.SelectByName("T14");
                 t15 = EvaluationTypeEntity.SelectByName("T15");
-                unitSec = Unit.GetUnitByAbbreviation("s", LanguageEnum.English);
+                unitSec = Unit.GetUnitByAbbreviation("s", LanguageEnum.ENG);
                 s0Ind = EvaluationTypeEntity.SelectByName("S0_Ind");
                 s1Ind = EvaluationTypeEntity.SelectByName("S1_Ind");
                 rowNr = EvaluationTypeEntity.SelectByName("RowNr");
@@ -589,22 +589,22 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
                        // channel parameter. Changing one channel's type alone is not supported
                        // here.
                        ChannelId = ChannelNumberTempBath,
-                       tcType = (ThermoCoupleType)SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.TempBathChannelThermoCoupleType),
-                       scale = (TemperatureScale)SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.TemperatureScale),
+                       tcType = (ThermoCoupleType)SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.TapTipUsedThermocoupleType),
+                       scale = (TemperatureScale)SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.UsedTemperatureScale),
                        ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.Burnout),
-                       adcType = AdcTypeConverter.ThermoCoupleTypeToAdcType((ThermoCoupleType)SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.TempBathChannelThermoCoupleType)),
+                       adcType = AdcTypeConverter.ThermoCoupleTypeToAdcType((ThermoCoupleType)SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.TapTipUsedThermocoupleType)),
                        TempMode = (TemperatureModeEnum)(SystemConfigurator.Instance.GetCurrentTemperatureMode()).TemperatureModeId,
-                       CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(base.Place, ParameterName.CJCEnabled)
+                       CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(base.Place, ParameterName.ColdjunctionCompensationEnabled)
                        },
                        new MlgOperationArgumentConfigADC.AdcConfiguration()
                        {
                        ChannelId = ChannelNumberTempLiquidus,
-                       tcType = (ThermoCoupleType)SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.TempBathChannelThermoCoupleType),
-                       scale = (TemperatureScale)SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.TemperatureScale),
+                       tcType = (ThermoCoupleType)SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.TapTipUsedThermocoupleType),
+                       scale = (TemperatureScale)SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.UsedTemperatureScale),
                        ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.Burnout),
-                       adcType = AdcTypeConverter.ThermoCoupleTypeToAdcType((ThermoCoupleType)SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.TempBathChannelThermoCoupleType)),
+                       adcType = AdcTypeConverter.ThermoCoupleTypeToAdcType((ThermoCoupleType)SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.TapTipUsedThermocoupleType)),
                        TempMode = (TemperatureModeEnum)(SystemConfigurator.Instance.GetCurrentTemperatureMode()).TemperatureModeId,
-                       CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(base.Place, ParameterName.CJCEnabled)
+                       CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(base.Place, ParameterName.ColdjunctionCompensationEnabled)
                        }
                    },
                 EnableSuppressionFilter = !_bathLevelEnabled,
@@ -628,21 +628,21 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
                        // suppression filter is always turned back on.
                        ChannelId = ChannelNumberTempBath,
                        tcType = ThermoCoupleType.S,
-                       scale = TemperatureScale.Celsius,
+                       scale = TemperatureScale.GS_ITS_90,
                        ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.Burnout),
-                       adcType = AdcType.Mltb,
+                       adcType = AdcType.ADC_TYPE_Thermocouple_S,
                        TempMode = (TemperatureModeEnum)(SystemConfigurator.Instance.GetCurrentTemperatureMode()).TemperatureModeId,
-                       CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(base.Place, ParameterName.CJCEnabled),
+                       CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(base.Place, ParameterName.ColdjunctionCompensationEnabled),
                        },
                        new MlgOperationArgumentConfigADC.AdcConfiguration()
                        {
                        ChannelId = ChannelNumberTempLiquidus,
                        tcType = ThermoCoupleType.S,
-                       scale = TemperatureScale.Celsius,
+                       scale = TemperatureScale.GS_ITS_90,
                        ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.Burnout),
-                       adcType = AdcType.Mltb,
+                       adcType = AdcType.ADC_TYPE_Thermocouple_S,
                        TempMode = (TemperatureModeEnum)(SystemConfigurator.Instance.GetCurrentTemperatureMode()).TemperatureModeId,
-                       CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(base.Place, ParameterName.CJCEnabled)
+                       CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(base.Place, ParameterName.ColdjunctionCompensationEnabled)
                        }
                    },
                 EnableSuppressionFilter = true
@@ -678,10 +678,10 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             if (!ApplicationIsDone && !ApplicationAborted)
             {
                 this.ApplicationAborted = true;
-                MlgLogger.Instance.WriteLogEntryAssync($"Place {Place} AbortApplication in {this.ToString()}", Cynerix.MultilabGlobal.Service.Logging.CategorySource.General, TraceEventType.Information, PriorityFilter.PlaceWatcher);
+                MlgLogger.Instance.WriteLogEntryAssync($"Place {Place} AbortApplication in {this.ToString()}", CategorySource.General, TraceEventType.Information, PriorityFilter.PlaceWatcher);
                 State.AbortApplication(this, errorCode);
                 // In case of probe timeout or missing probe, signal the end of the post buffering immediately
-                if (errorCode == ErrorCode.ProbeTimeout || errorCode == ErrorCode.NoProbe)
+                if (errorCode == ErrorCode.LINK_BROKEN || errorCode == ErrorCode.NO_PROBE)
                 {
                     // Postbuffering ends immediately for these errors. Otherwise the state would
                     // wait for a Recorder.MeasurementEnd event.
@@ -706,20 +706,20 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
 
             _displayPositions = displayPositions;
 
-            var config = SystemConfigurator.Instance.GetAdcGainBurnoutConfigByType(AdcTypeConverter.ThermoCoupleTypeToAdcType((ThermoCoupleType)SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.TempBathChannelThermoCoupleType)));
+            var config = SystemConfigurator.Instance.GetAdcGainBurnoutConfigByType(AdcTypeConverter.ThermoCoupleTypeToAdcType((ThermoCoupleType)SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.TapTipUsedThermocoupleType)));
 
             // The two delay timers hold off the quality analyzers after start. The primary delay
-            // uses ContactProbeDelay and the secondary delay uses ContactProbeDelayThreeStep.
+            // uses TapTipPrimaryChannelEvaluationDelay and the secondary delay uses TapTipSecondaryChannelEvaluationDelay.
             SignalAnalyzerPrimaryChannelDelay = new SampleTimer
             {
-                NumberOfSeconds = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.ContactProbeDelay),
+                NumberOfSeconds = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelEvaluationDelay),
                 SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.SampleInterval)
             };
             SignalAnalyzerPrimaryChannelDelay.InitializeComponent();
 
             SignalAnalyzerSecondaryChannelDelay = new SampleTimer
             {
-                NumberOfSeconds = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.ContactProbeDelayThreeStep),
+                NumberOfSeconds = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipSecondaryChannelEvaluationDelay),
                 SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.SampleInterval)
             };
             SignalAnalyzerSecondaryChannelDelay.InitializeComponent();
@@ -743,9 +743,9 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             StartDetectorPrimaryChannel = new Cynerix.MultilabGlobal.Service.Components.UsaStartDetector
             {
                 ChannelNumber = 0,
-                MaximumTreshold = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.UsaChannelUplus),
-                MinimumTreshold = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.UsaChannelUminus),
-                StartDebounce = SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.WireDebounceTime),
+                MaximumTreshold = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelMaximumThreshold),
+                MinimumTreshold = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelMinimumThreshold),
+                StartDebounce = SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.TapTipPrimaryChannelStartDebounce),
                 FireOnEnd = true
             };
             StartDetectorPrimaryChannel.InitializeComponent();
@@ -766,7 +766,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             PrimaryChannelObserver = new VoltageBasedChannelObserver
             {
                 ChannelNumber = 0,
-                DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.UsaChannelDetectDebounce),
+                DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelObserverDebounce),
                 SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.SampleInterval),
                 MaximumValidVoltage = config.MaxValidVoltage,
                 MinimumValidVoltage = config.MinValidVoltage
@@ -776,7 +776,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             PrimaryTempChannelObserver = new TemperatureBasedChannelObserver
             {
                 ChannelNumber = 0,
-                DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.UsaChannelDetectDebounce),
+                DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelObserverDebounce),
                 SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.SampleInterval),
                 MinimumValidVoltage = config.MinValidVoltage
             };
@@ -786,7 +786,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             SecondaryChannelObserver = new VoltageBasedChannelObserver
             {
                 ChannelNumber = 1,
-                DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.ContactProbeDetectDebounce),
+                DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipSecondaryChannelObserverDebounce),
                 SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.SampleInterval),
                 MaximumValidVoltage = config.MaxValidVoltage,
                 MinimumValidVoltage = config.MinValidVoltage
@@ -796,13 +796,13 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             SecondaryTempChannelObserver = new TemperatureBasedChannelObserver
             {
                 ChannelNumber = 1,
-                DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.ContactProbeDetectDebounce),
+                DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipSecondaryChannelObserverDebounce),
                 SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.SampleInterval),
                 MinimumValidVoltage = config.MinValidVoltage
             };
             SecondaryTempChannelObserver.InitializeComponent();
 
-            var evaluationTypePrimaryChannel = (EvaluationType)SystemConfigurator.Instance.GetParameterValue<EvaluationType>(base.Place, ParameterName.UsaChannelQualityEvaluationType);
+            var evaluationTypePrimaryChannel = (EvaluationType)SystemConfigurator.Instance.GetParameterValue<EvaluationType>(base.Place, ParameterName.TapTipPrimaryChannelEvaluationType);
             // Only StartToEnd and EndToStart create analyzers. The property assignments below need
             // one of these two values.
             switch (evaluationTypePrimaryChannel)
@@ -821,18 +821,18 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
                     break;
             }
 
-            _evaluationTypePrimaryChannel = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.UsaChannelQualityEvaluationTypeId));
-            var unitPrim = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.UsaChannelUnitId));
+            _evaluationTypePrimaryChannel = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.TapTipPrimaryChannelEvaluationName));
+            var unitPrim = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.TapTipPrimaryChannelEvaluationUnit), LanguageEnum.ENG);
 
             QualityOneSignalAnalyzerPrimaryChannel.ChannelNumber = 0;
             QualityOneSignalAnalyzerPrimaryChannel.EvaluationType = _evaluationTypePrimaryChannel;
             QualityOneSignalAnalyzerPrimaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.SampleInterval);
             QualityOneSignalAnalyzerPrimaryChannel.Unit = unitPrim;
-            QualityOneSignalAnalyzerPrimaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.CalcOneUsaChannelWindowHeightV);
-            QualityOneSignalAnalyzerPrimaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.CalcOneUsaChannelWindowLengthS);
-            QualityOneSignalAnalyzerPrimaryChannel.EvaluationQuality = EvaluatedResultQuality.One;
-            QualityOneSignalAnalyzerPrimaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.UsaChannelUminus);
-            QualityOneSignalAnalyzerPrimaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.UsaChannelUplus);
+            QualityOneSignalAnalyzerPrimaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelWindowHeightQualityOne);
+            QualityOneSignalAnalyzerPrimaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelWindowLengthQualityOne);
+            QualityOneSignalAnalyzerPrimaryChannel.EvaluationQuality = EvaluatedResultQuality.QualityOne;
+            QualityOneSignalAnalyzerPrimaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelMinimumThreshold);
+            QualityOneSignalAnalyzerPrimaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelMaximumThreshold);
             // The literal 5 is the same value as ApplicationTypeId.
             QualityOneSignalAnalyzerPrimaryChannel.NumberOfDecimals = Cynerix.MultilabGlobal.Service.General.DataEntities.EvaluationLink.GetEvaluationLink(QualityOneSignalAnalyzerPrimaryChannel.EvaluationType.EvaluationTypeId, base.Place, 5).NumberOfDecimals;
             QualityOneSignalAnalyzerPrimaryChannel.DisplayPositions = displayPositions;
@@ -842,11 +842,11 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             QualityTwoSignalAnalyzerPrimaryChannel.EvaluationType = _evaluationTypePrimaryChannel;
             QualityTwoSignalAnalyzerPrimaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.SampleInterval);
             QualityTwoSignalAnalyzerPrimaryChannel.Unit = unitPrim;
-            QualityTwoSignalAnalyzerPrimaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.CalcTwoUsaChannelWindowHeightV);
-            QualityTwoSignalAnalyzerPrimaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.CalcTwoUsaChannelWindowLengthS);
-            QualityTwoSignalAnalyzerPrimaryChannel.EvaluationQuality = EvaluatedResultQuality.Two;
-            QualityTwoSignalAnalyzerPrimaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.UsaChannelUminus);
-            QualityTwoSignalAnalyzerPrimaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.UsaChannelUplus);
+            QualityTwoSignalAnalyzerPrimaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelWindowHeightQualityTwo);
+            QualityTwoSignalAnalyzerPrimaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelWindowLengthQualityTwo);
+            QualityTwoSignalAnalyzerPrimaryChannel.EvaluationQuality = EvaluatedResultQuality.QualityTwo;
+            QualityTwoSignalAnalyzerPrimaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelMinimumThreshold);
+            QualityTwoSignalAnalyzerPrimaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelMaximumThreshold);
             QualityTwoSignalAnalyzerPrimaryChannel.NumberOfDecimals = Cynerix.MultilabGlobal.Service.General.DataEntities.EvaluationLink.GetEvaluationLink(QualityTwoSignalAnalyzerPrimaryChannel.EvaluationType.EvaluationTypeId, base.Place, 5).NumberOfDecimals;
             QualityTwoSignalAnalyzerPrimaryChannel.DisplayPositions = displayPositions;
             QualityTwoSignalAnalyzerPrimaryChannel.InitializeComponent();
@@ -855,11 +855,11 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             QualityThreeSignalAnalyzerPrimaryChannel.EvaluationType = _evaluationTypePrimaryChannel;
             QualityThreeSignalAnalyzerPrimaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.SampleInterval);
             QualityThreeSignalAnalyzerPrimaryChannel.Unit = unitPrim;
-            QualityThreeSignalAnalyzerPrimaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.CalcThreeUsaChannelWindowHeightV);
-            QualityThreeSignalAnalyzerPrimaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.CalcThreeUsaChannelWindowLengthS);
-            QualityThreeSignalAnalyzerPrimaryChannel.EvaluationQuality = EvaluatedResultQuality.Three;
-            QualityThreeSignalAnalyzerPrimaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.UsaChannelUminus);
-            QualityThreeSignalAnalyzerPrimaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.UsaChannelUplus);
+            QualityThreeSignalAnalyzerPrimaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelWindowHeightQualityThree);
+            QualityThreeSignalAnalyzerPrimaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelWindowLengthQualityThree);
+            QualityThreeSignalAnalyzerPrimaryChannel.EvaluationQuality = EvaluatedResultQuality.QualityThree;
+            QualityThreeSignalAnalyzerPrimaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelMinimumThreshold);
+            QualityThreeSignalAnalyzerPrimaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelMaximumThreshold);
             QualityThreeSignalAnalyzerPrimaryChannel.NumberOfDecimals = Cynerix.MultilabGlobal.Service.General.DataEntities.EvaluationLink.GetEvaluationLink(QualityThreeSignalAnalyzerPrimaryChannel.EvaluationType.EvaluationTypeId, base.Place, 5).NumberOfDecimals;
             QualityThreeSignalAnalyzerPrimaryChannel.DisplayPositions = displayPositions;
             QualityThreeSignalAnalyzerPrimaryChannel.InitializeComponent();
@@ -868,16 +868,16 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             QualityFourSignalAnalyzerPrimaryChannel.EvaluationType = _evaluationTypePrimaryChannel;
             QualityFourSignalAnalyzerPrimaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.SampleInterval);
             QualityFourSignalAnalyzerPrimaryChannel.Unit = unitPrim;
-            QualityFourSignalAnalyzerPrimaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.CalcFourUsaChannelWindowHeightV);
-            QualityFourSignalAnalyzerPrimaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.CalcFourUsaChannelWindowLengthS);
-            QualityFourSignalAnalyzerPrimaryChannel.EvaluationQuality = EvaluatedResultQuality.Four;
-            QualityFourSignalAnalyzerPrimaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.UsaChannelUminus);
-            QualityFourSignalAnalyzerPrimaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.UsaChannelUplus);
+            QualityFourSignalAnalyzerPrimaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelWindowHeightQualityFour);
+            QualityFourSignalAnalyzerPrimaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelWindowLengthQualityFour);
+            QualityFourSignalAnalyzerPrimaryChannel.EvaluationQuality = EvaluatedResultQuality.QualityFour;
+            QualityFourSignalAnalyzerPrimaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelMinimumThreshold);
+            QualityFourSignalAnalyzerPrimaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelMaximumThreshold);
             QualityFourSignalAnalyzerPrimaryChannel.NumberOfDecimals = Cynerix.MultilabGlobal.Service.General.DataEntities.EvaluationLink.GetEvaluationLink(QualityFourSignalAnalyzerPrimaryChannel.EvaluationType.EvaluationTypeId, base.Place, 5).NumberOfDecimals;
             QualityFourSignalAnalyzerPrimaryChannel.DisplayPositions = displayPositions;
             QualityFourSignalAnalyzerPrimaryChannel.InitializeComponent();
 
-            var evaluationTypeSecondaryChannel = (EvaluationType)SystemConfigurator.Instance.GetParameterValue<EvaluationType>(base.Place, ParameterName.ContactProbeQualityEvaluationType);
+            var evaluationTypeSecondaryChannel = (EvaluationType)SystemConfigurator.Instance.GetParameterValue<EvaluationType>(base.Place, ParameterName.TapTipSecondaryChannelEvaluationType);
             switch (evaluationTypeSecondaryChannel)
             {
                 case EvaluationType.StartToEnd:
@@ -894,18 +894,18 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
                     break;
             }
 
-            _evaluationTypeSecondaryChannel = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.ContactProbeQualityEvaluationTypeId));
-            var unitSec = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.ContactProbeUnitId));
+            _evaluationTypeSecondaryChannel = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.TapTipSecondaryChannelEvaluationName));
+            var unitSec = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.TapTipSecondaryChannelEvaluationUnit), LanguageEnum.ENG);
 
             QualityOneSignalAnalyzerSecondaryChannel.ChannelNumber = 1;
             QualityOneSignalAnalyzerSecondaryChannel.EvaluationType = _evaluationTypeSecondaryChannel;
             QualityOneSignalAnalyzerSecondaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.SampleInterval);
             QualityOneSignalAnalyzerSecondaryChannel.Unit = unitSec;
-            QualityOneSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.CalcOneContactProbeWindowHeightV);
-            QualityOneSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.CalcOneContactProbeWindowLengthS);
-            QualityOneSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.One;
-            QualityOneSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.UsaChannelUminus);
-            QualityOneSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.UsaChannelUplus);
+            QualityOneSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipSecondaryChannelWindowHeightQualityOne);
+            QualityOneSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipSecondaryChannelWindowLengthQualityOne);
+            QualityOneSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.QualityOne;
+            QualityOneSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelMinimumThreshold);
+            QualityOneSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelMaximumThreshold);
             QualityOneSignalAnalyzerSecondaryChannel.NumberOfDecimals = Cynerix.MultilabGlobal.Service.General.DataEntities.EvaluationLink.GetEvaluationLink(QualityOneSignalAnalyzerSecondaryChannel.EvaluationType.EvaluationTypeId, base.Place, 5).NumberOfDecimals;
             QualityOneSignalAnalyzerSecondaryChannel.DisplayPositions = displayPositions;
             QualityOneSignalAnalyzerSecondaryChannel.InitializeComponent();
@@ -914,11 +914,11 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             QualityTwoSignalAnalyzerSecondaryChannel.EvaluationType = _evaluationTypeSecondaryChannel;
             QualityTwoSignalAnalyzerSecondaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.SampleInterval);
             QualityTwoSignalAnalyzerSecondaryChannel.Unit = unitSec;
-            QualityTwoSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.CalcTwoContactProbeWindowHeightV);
-            QualityTwoSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.CalcTwoContactProbeWindowLengthS);
-            QualityTwoSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.Two;
-            QualityTwoSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.UsaChannelUminus);
-            QualityTwoSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.UsaChannelUplus);
+            QualityTwoSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipSecondaryChannelWindowHeightQualityTwo);
+            QualityTwoSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipSecondaryChannelWindowLengthQualityTwo);
+            QualityTwoSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.QualityTwo;
+            QualityTwoSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelMinimumThreshold);
+            QualityTwoSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelMaximumThreshold);
             QualityTwoSignalAnalyzerSecondaryChannel.NumberOfDecimals = Cynerix.MultilabGlobal.Service.General.DataEntities.EvaluationLink.GetEvaluationLink(QualityTwoSignalAnalyzerSecondaryChannel.EvaluationType.EvaluationTypeId, base.Place, 5).NumberOfDecimals;
             QualityTwoSignalAnalyzerSecondaryChannel.DisplayPositions = displayPositions;
             QualityTwoSignalAnalyzerSecondaryChannel.InitializeComponent();
@@ -927,11 +927,11 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             QualityThreeSignalAnalyzerSecondaryChannel.EvaluationType = _evaluationTypeSecondaryChannel;
             QualityThreeSignalAnalyzerSecondaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.SampleInterval);
             QualityThreeSignalAnalyzerSecondaryChannel.Unit = unitSec;
-            QualityThreeSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.CalcThreeContactProbeWindowHeightV);
-            QualityThreeSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.CalcThreeContactProbeWindowLengthS);
-            QualityThreeSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.Three;
-            QualityThreeSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.UsaChannelUminus);
-            QualityThreeSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.UsaChannelUplus);
+            QualityThreeSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipSecondaryChannelWindowHeightQualityThree);
+            QualityThreeSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipSecondaryChannelWindowLengthQualityThree);
+            QualityThreeSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.QualityThree;
+            QualityThreeSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelMinimumThreshold);
+            QualityThreeSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelMaximumThreshold);
             QualityThreeSignalAnalyzerSecondaryChannel.NumberOfDecimals = Cynerix.MultilabGlobal.Service.General.DataEntities.EvaluationLink.GetEvaluationLink(QualityThreeSignalAnalyzerSecondaryChannel.EvaluationType.EvaluationTypeId, base.Place, 5).NumberOfDecimals;
             QualityThreeSignalAnalyzerSecondaryChannel.DisplayPositions = displayPositions;
             QualityThreeSignalAnalyzerSecondaryChannel.InitializeComponent();
@@ -940,11 +940,11 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             QualityFourSignalAnalyzerSecondaryChannel.EvaluationType = _evaluationTypeSecondaryChannel;
             QualityFourSignalAnalyzerSecondaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.SampleInterval);
             QualityFourSignalAnalyzerSecondaryChannel.Unit = unitSec;
-            QualityFourSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.CalcFourContactProbeWindowHeightV);
-            QualityFourSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.CalcFourContactProbeWindowLengthS);
-            QualityFourSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.Four;
-            QualityFourSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.UsaChannelUminus);
-            QualityFourSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.UsaChannelUplus);
+            QualityFourSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipSecondaryChannelWindowHeightQualityFour);
+            QualityFourSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipSecondaryChannelWindowLengthQualityFour);
+            QualityFourSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.QualityFour;
+            QualityFourSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelMinimumThreshold);
+            QualityFourSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrimaryChannelMaximumThreshold);
             QualityFourSignalAnalyzerSecondaryChannel.NumberOfDecimals = Cynerix.MultilabGlobal.Service.General.DataEntities.EvaluationLink.GetEvaluationLink(QualityFourSignalAnalyzerSecondaryChannel.EvaluationType.EvaluationTypeId, base.Place, 5).NumberOfDecimals;
             QualityFourSignalAnalyzerSecondaryChannel.DisplayPositions = displayPositions;
             QualityFourSignalAnalyzerSecondaryChannel.InitializeComponent();
@@ -952,8 +952,8 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             this.Recorder = new MeasurementRecorder
             {
                 Measurement = base.MeasurementData,
-                PostBufferSize = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.PostBufferTimeInSeconds),
-                PreBufferSize = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.PreBufferTimeInSeconds),
+                PostBufferSize = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPostbufferSize),
+                PreBufferSize = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipPrebufferSize),
                 SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.SampleInterval),
                 ChannelNumberToRecord = new List<int> { 0, 1, 2 }
             };
@@ -973,14 +973,14 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
 
             this.Calculator = new PostCalculator
             {
-                Formulas = SystemConfigurator.Instance.GetFormulas(SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.CurrentFormulaSetId), base.Place),
+                Formulas = SystemConfigurator.Instance.GetFormulas(SystemConfigurator.Instance.GetParameterValue<int>(base.Place, ParameterName.TapTipApplicationFormulaId), base.Place),
                 DisplayPositions = displayPositions,
                 Place = base.Place
             };
             this.Calculator.Initialize();
 
             var evaluationTypeEntityLanceInput = EvaluationTypeEntity.SelectByName("BlLp", null);
-            var unitEntityLance = Unit.GetUnitByAbbreviation("Pos");
+            var unitEntityLance = Unit.GetUnitByAbbreviation("Pos", LanguageEnum.ENG);
             // The lance buffer variable depends on the place. Every place other than Place1 uses
             // the Place2 buffer.
             LanceInputDetector = new LanceInputDetector
@@ -996,7 +996,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             LanceInputDetector.InitializeComponent();
 
             var evaluationTypeBathLevelDelay = EvaluationTypeEntity.SelectByName("Bl_DL", null);
-            var unitBathLevelDelay = Unit.GetUnitByAbbreviation("ms");
+            var unitBathLevelDelay = Unit.GetUnitByAbbreviation("ms", LanguageEnum.ENG);
             this.BathLevelDelayDetector = new TimeDelayDetector
             {
                 EvaluationType = evaluationTypeBathLevelDelay,
@@ -1019,7 +1019,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
                 Unit = unitBathLevelDelay
             };
 
-            var unitTemperatureObservers = Unit.GetUnitByAbbreviation("s");
+            var unitTemperatureObservers = Unit.GetUnitByAbbreviation("s", LanguageEnum.ENG);
             // Targets are given in Celsius. tempScale passes the current temperature mode so that
             // observers compare in the right scale.
             this.TemperatureObserver400 = new TemperatureObserver()
@@ -1082,7 +1082,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
 
             TemperatureObserver1500.InitializeComponent();
 
-            var unitNoUnit = Unit.GetUnitByAbbreviation("");
+            var unitNoUnit = Unit.GetUnitByAbbreviation("", LanguageEnum.ENG);
             QuikTapMetadataResolver = new QuikTapMetadataResolver
             {
                 DisplayPositions = displayPositions,
@@ -1099,8 +1099,8 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
 
             State = new ReadyToMeasureState();
 
-            // Parameter and config set ids are recorded only for real places, not for Multilab.
-            if (base.Place != Places.Multilab)
+            // Parameter and config set ids are recorded only for real places, not for Simulation.
+            if (base.Place != Places.Simulation)
             {
                 base.MeasurementData.UsedParamSetId = SystemConfigurator.Instance.GetCurrentParamSetId(base.Place);
                 base.MeasurementData.UsedPlaceConfigSetId = SystemConfigurator.Instance.GetCurrentPlaceConfigSetId(base.Place);
@@ -1208,7 +1208,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
 
             PrimaryChannelCjcStateMonitor.TempSampleStateChanged += (_, _2) =>
             {
-                if (PrimaryChannelCjcStateMonitor.SampleState == TmpSampleState.OutOfLimits)
+                if (PrimaryChannelCjcStateMonitor.SampleState == TmpSampleState.NoCJC)
                 {
                     // The monitor is deactivated before the state is told, so each channel reports
                     // a CJC failure at most once.
@@ -1219,7 +1219,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
 
             SecondaryChannelCjcStateMonitor.TempSampleStateChanged += (_, _2) =>
             {
-                if (SecondaryChannelCjcStateMonitor.SampleState == TmpSampleState.OutOfLimits)
+                if (SecondaryChannelCjcStateMonitor.SampleState == TmpSampleState.NoCJC)
                 {
                     SecondaryChannelCjcStateMonitor.Deactivate();
                     State.CjcFailure(this, ChannelNumberTempLiquidus);
@@ -1280,8 +1280,8 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
                 SignalAnalyzerPrimaryChannelDelay.Deactivate();
                 QualityOneSignalAnalyzerPrimaryChannel.Activate();
                 // Quality One always starts after the delay. Qualities Two to Four start only when
-                // DescentAvgEvalActive is set, and the parameter is read when the delay elapses.
-                if (SystemConfigurator.Instance.GetParameterValue<bool>(base.Place, ParameterName.DescentAvgEvalActive))
+                // TapTipCurveGradingEnabled is set, and the parameter is read when the delay elapses.
+                if (SystemConfigurator.Instance.GetParameterValue<bool>(base.Place, ParameterName.TapTipCurveGradingEnabled))
                 {
                     QualityTwoSignalAnalyzerPrimaryChannel.Activate();
                     QualityThreeSignalAnalyzerPrimaryChannel.Activate();
@@ -1293,7 +1293,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             {
                 SignalAnalyzerSecondaryChannelDelay.Deactivate();
                 QualityOneSignalAnalyzerSecondaryChannel.Activate();
-                if (SystemConfigurator.Instance.GetParameterValue<bool>(base.Place, ParameterName.DescentAvgEvalActive))
+                if (SystemConfigurator.Instance.GetParameterValue<bool>(base.Place, ParameterName.TapTipCurveGradingEnabled))
                 {
                     QualityTwoSignalAnalyzerSecondaryChannel.Activate();
                     QualityThreeSignalAnalyzerSecondaryChannel.Activate();
@@ -1323,7 +1323,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
 
         private void TemperatureObserver_EvaluationFound(TemperatureObserver sender, EvaluatedResult evaluatedResult)
         {
-            MlgLogger.Instance.WriteLogEntryAssync($"TemperatureObserver ({ sender.TargetTemperatureCelcius }): {evaluatedResult.Value}s", Cynerix.MultilabGlobal.Service.Logging.CategorySource.General, TraceEventType.Information, PriorityFilter.Filter);
+            MlgLogger.Instance.WriteLogEntryAssync($"TemperatureObserver ({ sender.TargetTemperatureCelcius }): {evaluatedResult.Value}s", CategorySource.General, TraceEventType.Information, PriorityFilter.Filter);
             Recorder.AddEvaluatedResultToChannel(ChannelNumberTempBath, evaluatedResult);
             Propagator.SendEvaluatedResult(evaluatedResult);
             Calculator.EvaluatedResults.Add(evaluatedResult);
@@ -1349,7 +1349,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             // results are recorded and drive the state.
             sender.Deactivate();
 
-            if (result.Quality == EvaluatedResultQuality.One)
+            if (result.Quality == EvaluatedResultQuality.QualityOne)
             {
                 Recorder.AddEvaluatedResultToChannel(result.ChannelNumber, result);
                 Calculator.EvaluatedResults.Add(result);
@@ -1364,7 +1364,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
                     // recorder.
                     if (TapTipPresetMode == QuikTapTcPresetMode)
                     {
-                        var calcResults = Calculator.DoCalculation(PostCalculator.CalculationType.ReportingMode);
+                        var calcResults = Calculator.DoCalculation(PostCalculator.CalculationType.Intermediate);
                         foreach (var r in calcResults)
                         {
                             this.MeasurementData.AddCalculatedResult(r);
@@ -1388,9 +1388,9 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             sender.Deactivate();
 
             // The secondary channel also rejects a plateau value below
-            // MinimumValidStartValueSecondaryChannel. Such a result is dropped, and the analyzer
+            // TapTipSecondaryChannelEvaluationMinimumThreshold. Such a result is dropped, and the analyzer
             // stays deactivated.
-            if (result.Quality == EvaluatedResultQuality.One && result.Value >= SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.MinimumValidStartValueSecondaryChannel))
+            if (result.Quality == EvaluatedResultQuality.QualityOne && result.Value >= SystemConfigurator.Instance.GetParameterValue<double>(base.Place, ParameterName.TapTipSecondaryChannelEvaluationMinimumThreshold))
             {
                 Recorder.AddEvaluatedResultToChannel(result.ChannelNumber, result);
                 Calculator.EvaluatedResults.Add(result);
@@ -1402,7 +1402,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
                 {
                     if (TapTipPresetMode == QuikTapTcPresetMode)
                     {
-                        var calcResults = Calculator.DoCalculation(PostCalculator.CalculationType.ReportingMode);
+                        var calcResults = Calculator.DoCalculation(PostCalculator.CalculationType.Intermediate);
                         foreach (var r in calcResults)
                         {
                             this.MeasurementData.AddCalculatedResult(r);
@@ -1427,7 +1427,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             EvaluatedResult indexForCharts;
             // Only a ValidButRunToRun result gives the marker a value, namely the plateau's
             // EndIndex. Otherwise the marker keeps the source state and has no value set.
-            if (channelEvaluatedResult.State == ResultState.ValidButRunToRun)
+            if (channelEvaluatedResult.State == ResultState.Valid)
             {
                 indexForCharts = new EvaluatedResult()
                 {
@@ -1441,8 +1441,8 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
                     ChannelNumber = channelEvaluatedResult.ChannelNumber,
                     EndIndex = -1,
                     BeginIndex = -1,
-                    Quality = EvaluatedResultQuality.NoEvaluation,
-                    State = ResultState.ValidButRunToRun,
+                    Quality = EvaluatedResultQuality.Undefined,
+                    State = ResultState.Valid,
                     EvaluationType = eval,
                     NumberOfDecimals = 1,
                     DrawOnGraph = false
@@ -1461,7 +1461,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
                     ChannelNumber = channelEvaluatedResult.ChannelNumber,
                     EndIndex = -1,
                     BeginIndex = -1,
-                    Quality = EvaluatedResultQuality.NoEvaluation,
+                    Quality = EvaluatedResultQuality.Undefined,
                     State = channelEvaluatedResult.State,
                     EvaluationType = eval,
                     NumberOfDecimals = 1,
@@ -1499,12 +1499,12 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             var primaryChannel = MeasurementData.Channels[ChannelNumberTempBath];
 
             var evalFoundSecondaryChannel = MeasurementData.Channels[ChannelNumberTempLiquidus].EvaluatedResults
-                .Any(r => r.EvaluationType == _evaluationTypeSecondaryChannel && r.Quality != EvaluatedResultQuality.NoEvaluation);
+                .Any(r => r.EvaluationType == _evaluationTypeSecondaryChannel && r.Quality != EvaluatedResultQuality.Undefined);
 
             // The measurement is also done when the secondary channel found its plateau and the
             // primary channel had a wire break. A wire break on the secondary channel does not end
             // it here.
-            if (BothEvaluationsFound() || (evalFoundSecondaryChannel && primaryChannel.ChannelErrorCode == ErrorCode.WireBreak))
+            if (BothEvaluationsFound() || (evalFoundSecondaryChannel && primaryChannel.ChannelErrorCode == ErrorCode.WIRE_BREAK))
             {
                 return true;
             }
@@ -1519,10 +1519,10 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             // Matching uses the configured evaluation types, so markers and observer results on
             // these channels do not count.
             var evalFoundPrimaryChannel = primaryChannel.EvaluatedResults
-                .Any(r => r.EvaluationType == _evaluationTypePrimaryChannel && r.Quality != EvaluatedResultQuality.NoEvaluation);
+                .Any(r => r.EvaluationType == _evaluationTypePrimaryChannel && r.Quality != EvaluatedResultQuality.Undefined);
 
             var evalFoundSecondaryChannel = secondaryChannel.EvaluatedResults
-                .Any(r => r.EvaluationType == _evaluationTypeSecondaryChannel && r.Quality != EvaluatedResultQuality.NoEvaluation);
+                .Any(r => r.EvaluationType == _evaluationTypeSecondaryChannel && r.Quality != EvaluatedResultQuality.Undefined);
 
             if (evalFoundPrimaryChannel && evalFoundSecondaryChannel)
             {
@@ -1534,7 +1534,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
 
         public override void ExternalEventOccured(Cynerix.MultilabGlobal.Service.General.Application.ExternalEvent occuredEvent)
         {
-            if (occuredEvent.EventType == ExternalEventType.LanceInput)
+            if (occuredEvent.EventType == ExternalEventType.BathLevel)
             {
                 LanceInputDetector.EventTimeStamp = occuredEvent.Timestamp;
                 LanceInputDetector.Activate();
@@ -1563,7 +1563,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             // A wrong preset is only logged. The external start still goes to the state.
             if (TapTipPresetMode != QuikTapTcPresetMode)
             {
-                MlgLogger.Instance.WriteLogEntryAssync("Measurement start triggered by Level2 but NOT configured as QuikTap. Load the correct application preset!", Cynerix.MultilabGlobal.Service.Logging.CategorySource.General, TraceEventType.Error, PriorityFilter.Filter);
+                MlgLogger.Instance.WriteLogEntryAssync("Measurement start triggered by Level2 but NOT configured as QuikTap. Load the correct application preset!", CategorySource.General, TraceEventType.Error, PriorityFilter.Filter);
             }
 
             this.State.StartDetectedExternalPulse(this);

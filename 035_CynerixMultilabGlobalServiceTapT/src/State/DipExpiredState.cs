@@ -27,38 +27,38 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
                 {
                     Lamps AutomationDataPackageSendedLamp = new Lamps
                     {
-                        Green = OnOffState.UNCHANGED,
-                        Red = OnOffState.OFF,
-                        Yellow = OnOffState.OFF,
-                        Blue = OnOffState.OFF
+                        Green = OnOffState.UnChanged,
+                        Red = OnOffState.Off,
+                        Yellow = OnOffState.Off,
+                        Blue = OnOffState.Off
                     };
 
                     // Red, yellow and blue go off, green is left as it is, and the horn is
                     // switched off before the delayed signals start.
-                    Application.Propagator.SendLampState(AutomationDataPackageSendedLamp, OnOffState.OFF);
+                    Application.Propagator.SendLampState(AutomationDataPackageSendedLamp, OnOffState.Off);
 
                     // The configured duration is in seconds and the timer takes milliseconds, so 3
                     // becomes 3000 ms.
-                    Timer iFlashRedLampTimer = new Timer(SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, Cynerix.MultilabGlobal.Service.General.Utils.ParameterName.MEAS_END_LAMP_SIGNAL_DURATION) * 1000);
+                    Timer iFlashRedLampTimer = new Timer(SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, Cynerix.MultilabGlobal.Service.General.Utils.ParameterName.DurationOfRedLampInSeconds) * 1000);
                     // One-shot timer: the red lamp comes on once after the delay, and the timer is
                     // disposed in its own handler.
                     iFlashRedLampTimer.AutoReset = false;
                     iFlashRedLampTimer.Elapsed += delegate
                     {
                         iFlashRedLampTimer.Stop();
-                        Application.Propagator.SendLampState(new Lamps { Green = OnOffState.UNCHANGED, Red = OnOffState.ON, Yellow = OnOffState.UNCHANGED, Blue = OnOffState.UNCHANGED }, OnOffState.UNCHANGED);
+                        Application.Propagator.SendLampState(new Lamps { Green = OnOffState.UnChanged, Red = OnOffState.On, Yellow = OnOffState.UnChanged, Blue = OnOffState.UnChanged }, OnOffState.UnChanged);
                         iFlashRedLampTimer.Dispose();
                     };
                     iFlashRedLampTimer.Start();
 
                     // The horn comes on once after its own configured delay, independent of the
                     // lamp timer.
-                    Timer iPlayHornTimer = new Timer(SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, Cynerix.MultilabGlobal.Service.General.Utils.ParameterName.MEAS_END_HORN_SIGNAL_DURATION) * 1000);
+                    Timer iPlayHornTimer = new Timer(SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, Cynerix.MultilabGlobal.Service.General.Utils.ParameterName.HornTime) * 1000);
                     iPlayHornTimer.AutoReset = false;
                     iPlayHornTimer.Elapsed += delegate
                     {
                         iPlayHornTimer.Stop();
-                        Application.Propagator.SendLampState(new Lamps { Green = OnOffState.UNCHANGED, Red = OnOffState.UNCHANGED, Yellow = OnOffState.UNCHANGED, Blue = OnOffState.UNCHANGED }, OnOffState.ON);
+                        Application.Propagator.SendLampState(new Lamps { Green = OnOffState.UnChanged, Red = OnOffState.UnChanged, Yellow = OnOffState.UnChanged, Blue = OnOffState.UnChanged }, OnOffState.On);
                         iPlayHornTimer.Dispose();
                     };
                     iPlayHornTimer.Start();

@@ -10,14 +10,14 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
         public override void OnEnter(Application.TapTipApplication Application)
         {
             // Although named for the horn, this reads the lamp signal duration parameter.
-            double lDurationOfHornSignal = SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, Cynerix.MultilabGlobal.Service.General.Utils.ParameterName.MEAS_END_LAMP_SIGNAL_DURATION);
+            double lDurationOfHornSignal = SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, Cynerix.MultilabGlobal.Service.General.Utils.ParameterName.DurationOfRedLampInSeconds);
 
             Application.ApplicationErrorOccured(Application.Propagator.SendLampState,
                 Application.Propagator.SendMeasurementErrorToWirelessDisplay,
                 Application.Propagator.SendRedBlinking,
                 lDurationOfHornSignal,
-                OnOffState.ON,
-                OnOffState.ON,
+                OnOffState.On,
+                OnOffState.On,
                 false
             );
 

@@ -15,14 +15,14 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
             if (!Application.MeasurementEndAlreadySignaled)
             {
                 // Although named for the horn, this reads the lamp signal duration parameter.
-                double lDurationOfHornSignal = SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, Cynerix.MultilabGlobal.Service.General.Utils.ParameterName.MEAS_END_LAMP_SIGNAL_DURATION);
+                double lDurationOfHornSignal = SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, Cynerix.MultilabGlobal.Service.General.Utils.ParameterName.DurationOfRedLampInSeconds);
 
                 Application.ApplicationErrorOccured(Application.Propagator.SendLampState,
                     Application.Propagator.SendMeasurementErrorToWirelessDisplay,
                     Application.Propagator.SendRedBlinking,
                     lDurationOfHornSignal,
-                    OnOffState.OFF,
-                    OnOffState.OFF,
+                    OnOffState.Off,
+                    OnOffState.Off,
                     false
                 );
 

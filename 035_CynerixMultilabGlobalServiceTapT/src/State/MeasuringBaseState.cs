@@ -17,12 +17,12 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
 
         public override void WireBreak(Application.TapTipApplication Application, int channelNumber)
         {
-            ErrorOnChannel(Application, channelNumber, ErrorCode.COMPONENT_MEASUREMENT_WIRE_BREAK_ERROR);
+            ErrorOnChannel(Application, channelNumber, ErrorCode.WIRE_BREAK);
         }
 
         public override void CjcFailure(Application.TapTipApplication Application, int channelNumber)
         {
-            ErrorOnChannel(Application, channelNumber, ErrorCode.COMPONENT_MEASUREMENT_ADC_ERROR);
+            ErrorOnChannel(Application, channelNumber, ErrorCode.NO_CJC);
         }
 
         #endregion Default behaviour for events
@@ -55,7 +55,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
 
                 // A fallback is only looked for when the channel holds no result other than
                 // wire-break ones, including when it holds none at all.
-                if (Application.MeasurementData.Channels[channelNumber].EvaluatedResults.Count(r => r.Quality != EvaluatedResultQuality.BadNotUsableWireBreak) == 0)
+                if (Application.MeasurementData.Channels[channelNumber].EvaluatedResults.Count(r => r.Quality != EvaluatedResultQuality.Error) == 0)
                 {
                     var resultWithoutWireBreak = new List<EvaluatedResult>() {  
                         Application.QualityOneSignalAnalyzerPrimaryChannel.EvaluatedResult,
@@ -63,7 +63,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
                         Application.QualityThreeSignalAnalyzerPrimaryChannel.EvaluatedResult,
                         Application.QualityFourSignalAnalyzerPrimaryChannel.EvaluatedResult  
                     }.Where(
-                        r => r != null && r.Quality != EvaluatedResultQuality.BadNotUsableWireBreak
+                        r => r != null && r.Quality != EvaluatedResultQuality.Error
                     );
 
                     // Lowest Quality enum value comes first; if no analyzer has a result, the
@@ -86,7 +86,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
 
                 // Channel 1 selects fallback candidates by a lower current bound rather than by
                 // quality.
-                if (Application.MeasurementData.Channels[channelNumber].EvaluatedResults.Count(r => r.Quality != EvaluatedResultQuality.BadNotUsableWireBreak) == 0)
+                if (Application.MeasurementData.Channels[channelNumber].EvaluatedResults.Count(r => r.Quality != EvaluatedResultQuality.Error) == 0)
                 {
                     var resultWithoutWireBreak = new List<EvaluatedResult>() {  
                         Application.QualityOneSignalAnalyzerSecondaryChannel.EvaluatedResult,
@@ -94,7 +94,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
                         Application.QualityThreeSignalAnalyzerSecondaryChannel.EvaluatedResult,
                         Application.QualityFourSignalAnalyzerSecondaryChannel.EvaluatedResult  
                     }.Where(
-                        r => r != null && r.Value >= SystemConfigurator.Instance.GetParameterValue<double>(Application.Place, ParameterName.WIRE_BREAK_CURRENT_LOWER_BOUND)
+                        r => r != null && r.Value >= SystemConfigurator.Instance.GetParameterValue<double>(Application.Place, ParameterName.TapTipSecondaryChannelEvaluationMinimumThreshold)
                     );
 
                     FallBackForPrimaryErrorResult = resultWithoutWireBreak.OrderBy(r => r.Quality).FirstOrDefault();
@@ -117,7 +117,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
             ErrorCode PostErrorCode = WireBreakErrorCodeHelper.DetermineErrorCode(Application.Place, error, Application.MeasurementData);
 
             // There is a wire break error on the primary channel, leave the state unchanged.
-            if (channelNumber == 0 && PostErrorCode == ErrorCode.COMPONENT_MEASUREMENT_WIRE_BREAK_ERROR)
+            if (channelNumber == 0 && PostErrorCode == ErrorCode.WIRE_BREAK)
             {
                 return;
             }

@@ -1,5 +1,3 @@
-using Cynerix.MultilabGlobal.Service.Components.Indexer;
-using Cynerix.MultilabGlobal.Service.Components.Temperature.TemperatureObserver;
 using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling;
@@ -11,12 +9,8 @@ using Cynerix.MultilabGlobal.Service.General.Status;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.MultilabGlobal.Service.TapTipApplication.Application;
 using System;
-using Cynerix.MultilabGlobal.Service.Logging.LoggingManager;
-using static Cynerix.MultilabGlobal.Service.Logging.LoggingManager.LoggingManager;
-using Cynerix.MultilabGlobal.Service.General.Files;
 using Cynerix.MultilabGlobal.Clients.Classes;
 using Cynerix.MultilabGlobal.Service.General.Component;
-using Cynerix.MultilabGlobal.CustomCollections.CustomIndexableCollection;
 
 namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
 {
@@ -68,14 +62,14 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
             Application.MaxMeasurementTimer.Activate();
             // In QuikTap mode the channel delays of the signal analyzers are not started; the
             // temperature observers below are used instead.
-            if (Application.TapTipPresetMode != (byte)ApplicationMode.QuikTap)
+            if (Application.TapTipPresetMode != TapTipApplication.Application.TapTipApplication.QuikTapTcPresetMode)
             {
                 Application.SignalAnalyzerPrimaryChannelDelay.Activate();
                 Application.SignalAnalyzerSecondaryChannelDelay.Activate();
             }
             Application.Indexer.Activate();
             Application.Recorder.StartRecording(Application.CurrentSample);
-            Application.Propagator.SendStatus(MeasurementState.Measured, DateTime.Now, ErrorCode.NoError);
+            Application.Propagator.SendStatus(MeasurementState.StartMeasuring, DateTime.Now, ErrorCode.NO_ERROR);
             // The measurement time is set after recording starts and the status is sent, so it
             // marks the start of this dip.
             Application.MeasurementData.SetMeasurementTimeToCurrent();
@@ -88,7 +82,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
                          Application.MeasurementData.HeatNumber
                         );
             }
-            if (Application.TapTipPresetMode == (byte)ApplicationMode.QuikTap)
+            if (Application.TapTipPresetMode == TapTipApplication.Application.TapTipApplication.QuikTapTcPresetMode)
             {
                 Application.TemperatureObserver400.Activate();
                 Application.TemperatureObserver800.Activate();
@@ -125,7 +119,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
 
             // The lance input detector is started only from Waiting, so a detector in any other
             // state is not activated again.
-            if (Application.LanceInputDetector.State == ComponentState.Waiting)
+            if (Application.LanceInputDetector.State == ComponentState.Inactive)
             {
                 Application.LanceInputDetector.Activate();
             }
@@ -169,11 +163,11 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
             bool mainErrorStatePresent = false;
 
             var primaryChannelErrorCode = Application.MeasurementData.Channels[0].ChannelErrorCode;
-            if (Application.MeasurementData.Channels[1].ChannelErrorCode != ErrorCode.NoError)
+            if (Application.MeasurementData.Channels[1].ChannelErrorCode != ErrorCode.NO_ERROR)
             {
                 mainErrorStatePresent = true;
             }
-            if (primaryChannelErrorCode != ErrorCode.NoError && primaryChannelErrorCode != ErrorCode.ClampMissing)
+            if (primaryChannelErrorCode != ErrorCode.NO_ERROR && primaryChannelErrorCode != ErrorCode.CLAMP_MISSING)
             {
                 mainErrorStatePresent = true;
             }

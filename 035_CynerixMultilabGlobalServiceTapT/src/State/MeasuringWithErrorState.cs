@@ -1,8 +1,6 @@
 using Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling;
 using Cynerix.MultilabGlobal.Service.General.State;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging.LoggingManager;
-using static Cynerix.MultilabGlobal.Service.Logging.LoggingManager.LoggingManager;
 using Cynerix.MultilabGlobal.Service.TapTipApplication.Application;
 
 namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
@@ -16,7 +14,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
         public override void OnEnter(Application.TapTipApplication Application)
         {
             var warnLightDuration =
-                    SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.TapTipPresetRange1);
+                    SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.DurationOfRedLampInSeconds);
             Application.ApplicationErrorOccured(
                                                 Application.Propagator.SendLampState,
                                                 Application.Propagator.SendMeasurementErrorToWirelessDisplay,

@@ -1,8 +1,6 @@
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging.LoggingManager;
-using static Cynerix.MultilabGlobal.Service.Logging.LoggingManager.LoggingManager;
 using Cynerix.MultilabGlobal.Service.TapTipApplication.Application;
 
 namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
@@ -16,9 +14,9 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
         public override void OnEnter(Application.TapTipApplication Application)
         {
             var greenLightDuration =
-                    SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.TapTipPresetRange1);
+                    SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.DurationOfRedLampInSeconds);
             var blinkingTime =
-                    SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.TapTipPresetRange2);
+                    SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.HornTime);
             Application.ApplicationEndLamp(
                                            greenLightDuration,
                                            blinkingTime,

@@ -1,7 +1,3 @@
-using Cynerix.MultilabGlobal.Service.Components.PrimaryChannelCjcStateMonitor;
-using Cynerix.MultilabGlobal.Service.Components.SecondaryChannelCjcStateMonitor;
-using Cynerix.MultilabGlobal.Service.Components.SignalAnalyzer;
-using Cynerix.MultilabGlobal.Service.Components.SignalAnalyzer.PreConditions;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling;
@@ -27,7 +23,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
             // both read it.
             Application.SetMeasurementError();
 
-            if (Application.MeasurementData.MeasurementErrorCode != ErrorCode.NoError)
+            if (Application.MeasurementData.MeasurementErrorCode != ErrorCode.NO_ERROR)
             {
                 Application.Propagator.SendApplicationError(Application.MeasurementData.MeasurementErrorCode);
             }
@@ -48,7 +44,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
             Application.SecondaryChannelObserver.Deactivate();
             Application.SecondaryTempChannelObserver.Deactivate();
 
-            Application.Propagator.SendStatus(MeasurementState.PostProcessing, Application.MeasurementData.Timestamp,
+            Application.Propagator.SendStatus(MeasurementState.WaitingProbeRemoval, Application.MeasurementData.Timestamp,
                                               Application.MeasurementData.MeasurementErrorCode);
 
             // Post-calculation runs after the fallback results are added, so they are part of the
@@ -59,7 +55,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
 
             // In QuikTap mode, if the 400 observer never saw an evaluation, the QuikTap status
             // records an error below 400 for this place.
-            if (Application.TapTipPresetMode == (byte)ApplicationMode.QuikTap && !Application.TemperatureObserver400.EvaluationDetected)
+            if (Application.TapTipPresetMode == TapTipApplication.Application.TapTipApplication.QuikTapTcPresetMode && !Application.TemperatureObserver400.EvaluationDetected)
             {
                 QuikTapStatusByte.Instance.SetErrorBelow400(Application.Place);
             }
@@ -72,7 +68,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
                 return;
             }
 
-            if (Application.MeasurementData.MeasurementErrorCode != ErrorCode.NoError)
+            if (Application.MeasurementData.MeasurementErrorCode != ErrorCode.NO_ERROR)
             {
                 Application.State = new EndWithErrorState();
                 return;
@@ -115,7 +111,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
             {
                 // The primary channel counts as empty when it has no result other than invalid
                 // ones; invalid analyzer results are never taken.
-                if (primaryChannel.EvaluatedResults.Count(r => r.Quality != EvaluatedResultQuality.InvalidResult) == 0 && primaryChannel.ChannelErrorCode == ErrorCode.NoError)
+                if (primaryChannel.EvaluatedResults.Count(r => r.Quality != EvaluatedResultQuality.Undefined) == 0 && primaryChannel.ChannelErrorCode == ErrorCode.NO_ERROR)
                 {
                     var bestResult = new System.Collections.Generic.List<EvaluatedResult>
                                      {
@@ -124,7 +120,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
                                              Application.QualityThreeSignalAnalyzerPrimaryChannel.EvaluatedResult,
                                              Application.QualityFourSignalAnalyzerPrimaryChannel.EvaluatedResult
                                      }.Where(
-                                             r => null != r && r.Quality != EvaluatedResultQuality.InvalidResult)
+                                             r => null != r && r.Quality != EvaluatedResultQuality.Undefined)
                                       .OrderBy(
                                                r => r.Quality)
                                       .FirstOrDefault();
@@ -138,7 +134,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
                 // The secondary channel counts as empty only when it has no results at all, and a
                 // candidate must reach the configured minimum result value; its quality is not
                 // filtered.
-                if (secondaryChannel.EvaluatedResults.Count == 0 && secondaryChannel.ChannelErrorCode == ErrorCode.NoError)
+                if (secondaryChannel.EvaluatedResults.Count == 0 && secondaryChannel.ChannelErrorCode == ErrorCode.NO_ERROR)
                 {
                     var bestResult = new System.Collections.Generic.List<EvaluatedResult>
                                      {
@@ -148,7 +144,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
                                              Application.QualityFourSignalAnalyzerSecondaryChannel.EvaluatedResult
                                      }.Where(
                                              r => null != r && 
-                                                  r.Value >= SystemConfigurator.Instance.GetParameterValue<double>(Application.Place,ParameterName.SecondaryChannelMinimumResult))
+                                                  r.Value >= SystemConfigurator.Instance.GetParameterValue<double>(Application.Place,ParameterName.TapTipSecondaryChannelEvaluationMinimumThreshold))
                                       .OrderBy(
                                                r => r.Quality)
                                       .FirstOrDefault();

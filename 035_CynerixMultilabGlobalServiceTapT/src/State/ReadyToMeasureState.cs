@@ -6,7 +6,7 @@ using Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling;
 using Cynerix.MultilabGlobal.Service.General.Lamp;
 using Cynerix.MultilabGlobal.Service.General.State;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Service.TapTipApplication.Application;
 using System;
 using System.Timers;
@@ -21,38 +21,38 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
     {
         public override void OnEnter(Application.TapTipApplication Application)
         {
-            Application.Propagator.SendLampState(new Lamps {Green = OnOffState.On, Red = OnOffState.Off, Yellow = OnOffState.Blink, Blue = OnOffState.On}, OnOffState.Off);
+            Application.Propagator.SendLampState(new Lamps {Green = OnOffState.On, Red = OnOffState.Off, Yellow = OnOffState.Blinking, Blue = OnOffState.On}, OnOffState.Off);
 
-            // Any configured value not matched below is reported as TapTipGeneric.
-            TelegramApplicationType applicationType = TelegramApplicationType.TapTipGeneric;
-            switch (SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.TelegramApplicationType))
+            // Any configured value not matched below is reported as ApplicationTypeTempCarbon.
+            TelegramApplicationType applicationType = TelegramApplicationType.ApplicationTypeTempCarbon;
+            switch (SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.TapTipParameterPresetMode))
             {
-                case (int)TapTipApplicationType.TapTipProComparison:
-                    applicationType = TelegramApplicationType.TapTipProComparison;
+                case TapTipApplication.Application.TapTipApplication.TempCarbonPresetMode:
+                    applicationType = TelegramApplicationType.ApplicationTypeTempCarbon;
                     break;
-                case (int)TapTipApplicationType.TapTipProglucose:
-                    applicationType = TelegramApplicationType.TapTipProglucose;
+                case TapTipApplication.Application.TapTipApplication.MultiLancePresetMode:
+                    applicationType = TelegramApplicationType.ApplicationTypeMultilanceTSC;
                     break;
-                case (int)TapTipApplicationType.GlucoseCapillaryBlood:
-                    applicationType = TelegramApplicationType.GlucoseCapillaryBlood;
+                case TapTipApplication.Application.TapTipApplication.QuikTapTcPresetMode:
+                    applicationType = TelegramApplicationType.ApplicationTypeQuikTapTC;
                     break;
             }
             MlgClientManager.Instance.Execute(new MlgOperationArgumentTelegramApplicationType { Place = Application.Place, CurrentApplicationType = applicationType });
 
-            Application.Propagator.SendStatus(MeasurementState.Waiting, System.DateTime.Now, ErrorCode.NONE);
+            Application.Propagator.SendStatus(MeasurementState.ReadyToMeasure, System.DateTime.Now, ErrorCode.NO_ERROR);
 
             Application.Propagator.Activate();
-            // For GlucoseCapillaryBlood the primary-channel start detector stays off here; it is
+            // For ApplicationTypeQuikTapTC the primary-channel start detector stays off here; it is
             // switched on only by StartDetectedExternalPulse.
-            if (applicationType != TelegramApplicationType.GlucoseCapillaryBlood)
+            if (applicationType != TelegramApplicationType.ApplicationTypeQuikTapTC)
             {
                 Application.StartDetectorPrimaryChannel.Activate();                              
             }
             Application.Recorder.Activate();
-            // Channel observers are skipped only when the preset mode is GlucoseCapillaryBlood and
+            // Channel observers are skipped only when the preset mode is QuikTapTcPresetMode and
             // the probe type came from level 2; this checks the preset mode, not the configured
             // type above.
-            if (Application.TapTipPresetMode != TapTipApplicationType.GlucoseCapillaryBlood || !Application.ProbeTypeFromLevel2)
+            if (Application.TapTipPresetMode != TapTipApplication.Application.TapTipApplication.QuikTapTcPresetMode || !Application.ProbeTypeFromLevel2)
             {
                 Application.PrimaryChannelObserver.Activate();
                 Application.PrimaryTempChannelObserver.Activate();
@@ -70,12 +70,12 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
         }
 
         /// <summary>
-        /// Ignored in every mode except GlucoseCapillaryBlood; there the external pulse arms the
+        /// Ignored in every mode except QuikTapTcPresetMode; there the external pulse arms the
         /// start detector and starts the measurement directly.
         /// </summary>
         public override void StartDetectedExternalPulse(Application.TapTipApplication application)
         {
-            if (application.TapTipPresetMode != TapTipApplicationType.GlucoseCapillaryBlood) return;
+            if (application.TapTipPresetMode != TapTipApplication.Application.TapTipApplication.QuikTapTcPresetMode) return;
             
             application.StartDetectorPrimaryChannel.Activate();
 
@@ -91,15 +91,15 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
         public override void WireBreak(Application.TapTipApplication Application, int channelNumber)
         {
             Application.StopProcessingSamples();
-            Application.Propagator.SendStatus(MeasurementState.Error, System.DateTime.Now, ErrorCode.NONE);
+            Application.Propagator.SendStatus(MeasurementState.NoMeasurement, System.DateTime.Now, ErrorCode.NO_ERROR);
             // Claiming master lets the timer callbacks act only while this application still owns
             // the red lamp; if another application has taken it since, they leave the lamps alone.
             RedLampControlManager.SetMaster(Application.Place, Application.UniqueApplicationGuid);
-            Application.Propagator.SendLampState(new Lamps { Green = OnOffState.Blink, Red = OnOffState.On, Yellow = OnOffState.Blink, Blue = OnOffState.Blink }, OnOffState.On);
+            Application.Propagator.SendLampState(new Lamps { Green = OnOffState.Blinking, Red = OnOffState.On, Yellow = OnOffState.Blinking, Blue = OnOffState.Blinking }, OnOffState.On);
 
             // Both durations are configured in seconds and converted to milliseconds; for example
             // 10 gives 10000 ms. AutoReset false makes each timer fire once.
-            var redLampTimer = new Timer(SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.DurationRedLampWithoutAcoustic) * 1000) {AutoReset = false};
+            var redLampTimer = new Timer(SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.PeriodBeforeProbeWithdrawalWarningIndicatorInSec) * 1000) {AutoReset = false};
             redLampTimer.Elapsed += (sender, args) =>
             {
                 // The callback stops and disposes its own timer, so nothing else needs to keep a
@@ -107,7 +107,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
                 redLampTimer.Stop();
                 if (RedLampControlManager.GetMaster(Application.Place).Equals(Application.UniqueApplicationGuid))
                 {
-                    Application.Propagator.SendLampState(new Lamps { Green = OnOffState.Off, Red = OnOffState.Blink, Yellow = OnOffState.Off, Blue = OnOffState.Off }, OnOffState.Off);
+                    Application.Propagator.SendLampState(new Lamps { Green = OnOffState.Off, Red = OnOffState.Blinking, Yellow = OnOffState.Off, Blue = OnOffState.Off }, OnOffState.Off);
                 }
                 redLampTimer.Dispose();
             };
@@ -115,13 +115,13 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
 
             // Separate timer: on expiry all lamps go off and the horn blinks, again only while
             // this application is still master.
-            var hornTimer = new Timer(SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.DurationRedLamp) * 1000) {AutoReset = false};
+            var hornTimer = new Timer(SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.PeriodBeforeHornInSec) * 1000) {AutoReset = false};
             hornTimer.Elapsed += (sender, args) =>
             {
                 hornTimer.Stop();
                 if (RedLampControlManager.GetMaster(Application.Place).Equals(Application.UniqueApplicationGuid))
                 {
-                    Application.Propagator.SendLampState(new Lamps { Green = OnOffState.Off, Red = OnOffState.Off, Yellow = OnOffState.Off, Blue = OnOffState.Off }, OnOffState.Blink);
+                    Application.Propagator.SendLampState(new Lamps { Green = OnOffState.Off, Red = OnOffState.Off, Yellow = OnOffState.Off, Blue = OnOffState.Off }, OnOffState.Blinking);
                 }
                 hornTimer.Dispose();
             };
@@ -151,7 +151,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
         {
             Application.StopProcessingSamples();
             // All lamps and the horn blink to signal that acquisition ended without a measurement.
-            Application.Propagator.SendLampState(new Lamps {Green = OnOffState.Blink, Red = OnOffState.Blink, Yellow = OnOffState.Blink, Blue = OnOffState.Blink}, OnOffState.Blink);
+            Application.Propagator.SendLampState(new Lamps {Green = OnOffState.Blinking, Red = OnOffState.Blinking, Yellow = OnOffState.Blinking, Blue = OnOffState.Blinking}, OnOffState.Blinking);
             // Passes false, false, unlike NewSetIsBeingActivated, which passes true, true.
             Application.FireWireBreak(0, false, false);
           
@@ -160,7 +160,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
         public override void NewSetIsBeingActivated(Application.TapTipApplication Application)
         {
             Application.StopProcessingSamples();
-            Application.Propagator.SendLampState(new Lamps { Green = OnOffState.Blink, Red = OnOffState.Blink, Yellow = OnOffState.Blink, Blue = OnOffState.Blink }, OnOffState.Blink);
+            Application.Propagator.SendLampState(new Lamps { Green = OnOffState.Blinking, Red = OnOffState.Blinking, Yellow = OnOffState.Blinking, Blue = OnOffState.Blinking }, OnOffState.Blinking);
             Application.FireWireBreak(0, true, true);
            
         }

@@ -24,6 +24,11 @@ namespace Cynerix.MultilabGlobal.Service.General.Instrument.State
 		/// <summary>
 		/// Automatic loop over all measurements.
 		/// </summary>
-		ExternalControl = 2
+		ExternalControl = 2,
+
+		/// <summary>
+		/// Reset of the instrument; like Normal it needs no probe check.
+		/// </summary>
+		Reset = 4
 	}
 }

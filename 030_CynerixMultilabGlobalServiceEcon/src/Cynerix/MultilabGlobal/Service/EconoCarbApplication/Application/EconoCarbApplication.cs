@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics;
 
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 using Cynerix.MultilabGlobal.Service.General;
 using Cynerix.MultilabGlobal.Service.General.Utils;
@@ -67,7 +67,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
 
             MeasurementData.HeatNumber = heatNumber;
 
-            MeasurementData.ApplicationDisplayName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.ApplicationName);
+            MeasurementData.ApplicationDisplayName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.EconoCarbApplicationDisplayName);
 
         }
 
@@ -161,7 +161,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
             get
             {
                 // Only channel 0 is checked. An error on channel 1 does not count here.
-                return MeasurementData.Channels[ChannelNumber].ChannelErrorCode != ErrorCode.NoError;
+                return MeasurementData.Channels[ChannelNumber].ChannelErrorCode != ErrorCode.NO_ERROR;
             }
         }
 
@@ -176,8 +176,8 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
                 // result or any error code counts as no longer running.
                 var channel = MeasurementData.Channels[ChannelNumber];
 
-                return !((channel.ChannelErrorCode == ErrorCode.NoError && channel.EvaluatedResults.Count > 0) ||
-                    channel.ChannelErrorCode != ErrorCode.NoError);
+                return !((channel.ChannelErrorCode == ErrorCode.NO_ERROR && channel.EvaluatedResults.Count > 0) ||
+                    channel.ChannelErrorCode != ErrorCode.NO_ERROR);
             }
         }
 
@@ -309,14 +309,14 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
                     {
                         if (channel.EvaluatedResults.Count == 0)
                         {
-                            // An existing channel error is kept. SuitableResultNotFound is set
+                            // An existing channel error is kept. NO_EVALUATION is set
                             // only when the channel had no error, so the earlier cause stays the
                             // reported one.
-                            if (channel.ChannelErrorCode == ErrorCode.NoError)
+                            if (channel.ChannelErrorCode == ErrorCode.NO_ERROR)
                             {
-                                MeasurementData.SetChannelError(counter, ErrorCode.SuitableResultNotFound);
-                                Propagator.SendApplicationError(ErrorCode.SuitableResultNotFound);
-                                MeasurementData.MeasurementErrorCode = ErrorCode.SuitableResultNotFound;
+                                MeasurementData.SetChannelError(counter, ErrorCode.NO_EVALUATION);
+                                Propagator.SendApplicationError(ErrorCode.NO_EVALUATION);
+                                MeasurementData.MeasurementErrorCode = ErrorCode.NO_EVALUATION;
                             }
 
                             // A no-calculation evaluation is added even when the channel already
@@ -344,7 +344,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
 
                 // Finished is sent with NoError even when the measurement itself carries an error
                 // code. The error travels separately through SendApplicationError.
-                Propagator.SendStatus((MeasurementState.Finished), DateTime.Now, ErrorCode.NoError);
+                Propagator.SendStatus((MeasurementState.PostCalculationFinished), DateTime.Now, ErrorCode.NO_ERROR);
                 // The flag is set only after everything has been sent. If an exception is thrown
                 // earlier, a later call runs the whole method again.
                 _postCalculationFinished = true;
@@ -357,26 +357,26 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
         public void SetMeasurementError()
         {
             // An error that is already set is never overwritten. Otherwise the channel errors are
-            // checked in this priority: ProbeRemoved, then ProbeError, then
-            // SuitableResultNotFound. Other channel error codes leave the measurement error
+            // checked in this priority: WIRE_BREAK, then UNSUPPORTED_PROBE, then
+            // NO_EVALUATION. Other channel error codes leave the measurement error
             // unchanged.
-            if (MeasurementData.MeasurementErrorCode == ErrorCode.NoError)
+            if (MeasurementData.MeasurementErrorCode == ErrorCode.NO_ERROR)
             {
-                if (MeasurementData.Channels.Any(c => c.ChannelErrorCode == ErrorCode.ProbeRemoved))
+                if (MeasurementData.Channels.Any(c => c.ChannelErrorCode == ErrorCode.WIRE_BREAK))
                 {
-                    MeasurementData.MeasurementErrorCode = ErrorCode.ProbeRemoved;
+                    MeasurementData.MeasurementErrorCode = ErrorCode.WIRE_BREAK;
                     return;
                 }
 
-                if (MeasurementData.Channels.Any(c => c.ChannelErrorCode == ErrorCode.ProbeError))
+                if (MeasurementData.Channels.Any(c => c.ChannelErrorCode == ErrorCode.UNSUPPORTED_PROBE))
                 {
-                    MeasurementData.MeasurementErrorCode = ErrorCode.ProbeError;
+                    MeasurementData.MeasurementErrorCode = ErrorCode.UNSUPPORTED_PROBE;
                     return;
                 }
 
-                if (MeasurementData.Channels.Any(c => c.ChannelErrorCode == ErrorCode.SuitableResultNotFound))
+                if (MeasurementData.Channels.Any(c => c.ChannelErrorCode == ErrorCode.NO_EVALUATION))
                 {
-                    MeasurementData.MeasurementErrorCode = ErrorCode.SuitableResultNotFound;
+                    MeasurementData.MeasurementErrorCode = ErrorCode.NO_EVALUATION;
                 }
             }
         }
@@ -387,8 +387,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
         public void RequestWirelessReceiverBoxUpdate()
         {
             //if something is wrong with the measurement we don't want to send a WeakWireless warning
-            if (MeasurementData.MeasurementErrorCode == ErrorCode.WirelessReceiverBoxDisconnected ||
-                MeasurementData.MeasurementErrorCode == ErrorCode.WirelessReceiverBoxConnected)
+            if (MeasurementData.MeasurementErrorCode == ErrorCode.LINK_BROKEN)
                 return;
 
             // UpdateInApplication asks for the returned CJC temperature to be passed back into the
@@ -422,8 +421,8 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
                         // the measurement, because the database is shared.
                         if (Measurement.DatabaseMaintenanceRequired())
                         {
-                            UserWarningManager.Instance.LogWarning(UserWarningType.DatabaseMaintenanceRequired, Places.Left);
-                            UserWarningManager.Instance.LogWarning(UserWarningType.DatabaseMaintenanceRequired, Places.Right);
+                            UserWarningManager.Instance.LogWarning(UserWarningType.DatabaseMaintenanceRequired, Places.Place1);
+                            UserWarningManager.Instance.LogWarning(UserWarningType.DatabaseMaintenanceRequired, Places.Place2);
                         }
 
                         // Clients are told about the saved measurement only when saving produced a
@@ -467,14 +466,14 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
         private ApplicationInfo GetApplicationInfo()
         {
             ApplicationInfo info = new ApplicationInfo();
-            info.ApplicationName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.ApplicationName);
+            info.ApplicationName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.EconoCarbApplicationDisplayName);
             info.ProbeType = Probe;
 
             // A format string of "0" shows whole numbers on the time axis. The channel value below
             // uses "0.0", which shows one decimal.
             info.XAxisFormat = "0";
-            info.XAxisMinLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.XAxisMin);
-            info.XAxisMaxLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.XAxisMax);
+            info.XAxisMinLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EconoCarbMinXAxisValue);
+            info.XAxisMaxLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EconoCarbMaxXAxisValue);
 
             info.HeatNumber = MeasurementData.HeatNumber;
             info.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval);
@@ -483,14 +482,14 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
             {
                 AxisType = ChannelAxisType.Left,
                 ChannelNumber = ChannelNumber,
-                DisplayName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.ChannelOne),
+                DisplayName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.EconoCarbChannelDisplayName),
                 Format = "0.0",
-                MaxLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.LeftMaxLevel),
-                MinLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.LeftMinLevel),
-                UnitName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.ChannelOneUnit)
+                MaxLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EconoCarbChannelMaxAxisValue),
+                MinLevel = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EconoCarbChannelMinAxisValue),
+                UnitName = SystemConfigurator.Instance.GetParameterValue<string>(Place, ParameterName.EconoCarbChannelUnitName)
             });
 
-            List<Formula> formulas = SystemConfigurator.Instance.GetFormulas(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.FormulaAppTypeId), Place);
+            List<Formula> formulas = SystemConfigurator.Instance.GetFormulas(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EconOCarbApplicationFormulaId), Place);
 
             EvaluationTypeEntity type;
             Unit unit;
@@ -498,9 +497,9 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
             // built.
             using (DataManager manager = new DataManager())
             {
-                type = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EvaluationTypeId), manager);
-                unit = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.CarbonPercentageUnitId),
-                                        LanguageEnum.English, manager);
+                type = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EconoCarbChannelEvaluationName), manager);
+                unit = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EconoCarbChannelEvaluationUnit),
+                                        LanguageEnum.ENG, manager);
             }
 
             // Only display entries for this application type (6) contribute results. If several
@@ -572,30 +571,30 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
                             // Its thermocouple type comes from SecondaryChannelType.
                             ChannelId = (int)EconoCarbApplication.ChannelNumber,
                             tcType = (ThermoCoupleType)SystemConfigurator.Instance.
-                                        GetParameterValue<int>(this.Place, ParameterName.SecondaryChannelType),
+                                        GetParameterValue<int>(this.Place, ParameterName.EconoCarbUsedThermocoupleType),
                             scale = (TemperatureScale)SystemConfigurator.Instance.
-                                        GetParameterValue<int>(this.Place, ParameterName.TemperatureUnitId),
+                                        GetParameterValue<int>(this.Place, ParameterName.UsedTemperatureScale),
                             ChannelBurnout = (Burnout)SystemConfigurator.Instance.
-                                        GetParameterValue<int>(this.Place, ParameterName.SecondaryChannelBurnoutId),
-                            adcType = AdcType.US_4_Thermocouple_24_bit_resolution,
+                                        GetParameterValue<int>(this.Place, ParameterName.Burnout),
+                            adcType = AdcType.ADC_TYPE_Thermocouple_S,
                             TempMode = (TemperatureModeEnum)SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
-                            CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(this.Place, ParameterName.CJCEnabled)
+                            CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(this.Place, ParameterName.ColdjunctionCompensationEnabled)
                         },
 
                         new MlgOperationArgumentConfigADC.AdcConfiguration()
                         {
                             ChannelId = 1,
                              tcType = (ThermoCoupleType)SystemConfigurator.Instance.
-                                        GetParameterValue<int>(this.Place, ParameterName.PrimaryChannelType),
+                                        GetParameterValue<int>(this.Place, ParameterName.UsedThermocoupleType),
                             scale = (TemperatureScale)SystemConfigurator.Instance.
-                                        GetParameterValue<int>(this.Place, ParameterName.TemperatureUnitId),
+                                        GetParameterValue<int>(this.Place, ParameterName.UsedTemperatureScale),
                             ChannelBurnout = (Burnout)SystemConfigurator.Instance.
-                                        GetParameterValue<int>(this.Place, ParameterName.SecondaryChannelBurnoutId),
+                                        GetParameterValue<int>(this.Place, ParameterName.Burnout),
                              adcType = AdcTypeConverter.ThermoCoupleTypeToAdcType(
                                   (ThermoCoupleType)SystemConfigurator.Instance.
-                                        GetParameterValue<int>(this.Place, ParameterName.PrimaryChannelType)),
+                                        GetParameterValue<int>(this.Place, ParameterName.UsedThermocoupleType)),
                              TempMode = (TemperatureModeEnum)SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
-                             CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(this.Place, ParameterName.CJCEnabled)
+                             CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(this.Place, ParameterName.ColdjunctionCompensationEnabled)
                         }
                     },
                 EnableSuppressionFilter = true,
@@ -620,25 +619,25 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
                     new MlgOperationArgumentConfigADC.AdcConfiguration()
                         {
                         ChannelId = (int)EconoCarbApplication.ChannelNumber,
-                        tcType = ThermoCoupleType.TypeS,
-                        scale = TemperatureScale.Celsius,
+                        tcType = ThermoCoupleType.S,
+                        scale = TemperatureScale.GS_ITS_90,
                         ChannelBurnout = (Burnout)SystemConfigurator.Instance.
-                                        GetParameterValue<int>(this.Place, ParameterName.SecondaryChannelBurnoutId),
-                        adcType = AdcType.US_4_Thermocouple_24_bit_resolution,
+                                        GetParameterValue<int>(this.Place, ParameterName.Burnout),
+                        adcType = AdcType.ADC_TYPE_Thermocouple_S,
                         TempMode = (TemperatureModeEnum)SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
-                        CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(this.Place, ParameterName.CJCEnabled)
+                        CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(this.Place, ParameterName.ColdjunctionCompensationEnabled)
                         },
 
                         new MlgOperationArgumentConfigADC.AdcConfiguration()
                         {
                             ChannelId = 1,
-                            tcType = ThermoCoupleType.TypeS,
-                            scale = TemperatureScale.Celsius,
+                            tcType = ThermoCoupleType.S,
+                            scale = TemperatureScale.GS_ITS_90,
                             ChannelBurnout = (Burnout)SystemConfigurator.Instance.
-                                        GetParameterValue<int>(this.Place, ParameterName.SecondaryChannelBurnoutId),
-                            adcType = AdcType.US_4_Thermocouple_24_bit_resolution,
+                                        GetParameterValue<int>(this.Place, ParameterName.Burnout),
+                            adcType = AdcType.ADC_TYPE_Thermocouple_S,
                             TempMode = (TemperatureModeEnum)SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
-                            CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(this.Place, ParameterName.CJCEnabled)
+                            CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(this.Place, ParameterName.ColdjunctionCompensationEnabled)
                         }
                     },
                 EnableSuppressionFilter = true,
@@ -690,9 +689,9 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
 
 
                 State.AbortApplication(this, errorCode);
-                // A change in the wireless receiver box connection also ends post-buffering at
+                // A broken link (the wireless receiver box connection changed) also ends post-buffering at
                 // once, because no further samples are expected from it.
-                if (errorCode == ErrorCode.WirelessReceiverBoxConnected || errorCode == ErrorCode.WirelessReceiverBoxDisconnected)
+                if (errorCode == ErrorCode.LINK_BROKEN)
                 {
                     State.PostbufferingFinished(this);
                 }
@@ -720,7 +719,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
                                                                 AdcTypeConverter.ThermoCoupleTypeToAdcType
                                                                 (
                                                                 (ThermoCoupleType)SystemConfigurator.Instance.
-                                                                        GetParameterValue<int>(this.Place, ParameterName.PrimaryChannelType)
+                                                                        GetParameterValue<int>(this.Place, ParameterName.UsedThermocoupleType)
                                                                 )
                                                              );
 
@@ -729,7 +728,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
             // This delay holds back the quality analyzers until the minimum measurement time has
             // passed. Its elapsed handler activates them.
             SignalAnalyzerSecondaryChannelDelay = new SampleTimer();
-            SignalAnalyzerSecondaryChannelDelay.NumberOfSeconds = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.MinMeasurementTimeThresholdTwoChannels_In_Seconds);
+            SignalAnalyzerSecondaryChannelDelay.NumberOfSeconds = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EconoCarbEvaluationDelay);
             SignalAnalyzerSecondaryChannelDelay.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval);
             SignalAnalyzerSecondaryChannelDelay.InitializeComponent();
 
@@ -747,9 +746,9 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
             // parameters. FireOnEnd is set to true.
             StartDetectorSecondaryChannel = new UsaStartDetector();
             StartDetectorSecondaryChannel.ChannelNumber = EconoCarbApplication.ChannelNumber;
-            ((UsaStartDetector)StartDetectorSecondaryChannel).MaximumTreshold = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.UsaStartThresholdMax);
-            ((UsaStartDetector)StartDetectorSecondaryChannel).MinimumTreshold = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.UsaStartThresholdMin);
-            StartDetectorSecondaryChannel.StartDebounce = SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.UsaStartDebounce);
+            ((UsaStartDetector)StartDetectorSecondaryChannel).MaximumTreshold = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EconoCarbMaximumThreshold);
+            ((UsaStartDetector)StartDetectorSecondaryChannel).MinimumTreshold = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EconoCarbMinimumThreshold);
+            StartDetectorSecondaryChannel.StartDebounce = SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EconoCarbStartDebounce);
             ((UsaStartDetector)StartDetectorSecondaryChannel).FireOnEnd = true;
             StartDetectorSecondaryChannel.InitializeComponent();
 
@@ -763,7 +762,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
 
             SecondaryChannelObserver = new VoltageBasedChannelObserver();
             SecondaryChannelObserver.ChannelNumber = EconoCarbApplication.ChannelNumber;
-            SecondaryChannelObserver.DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WireBreakDebounceThresholdInMs);
+            SecondaryChannelObserver.DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EconoCarbChannelObserverDebounce);
             SecondaryChannelObserver.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval);
             SecondaryChannelObserver.MaximumValidVoltage = configSecondDip.MaxValidVoltage;
             SecondaryChannelObserver.MinimumValidVoltage = configSecondDip.MinValidVoltage;
@@ -771,22 +770,22 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
 
             PrimaryChannelObserver = new VoltageBasedChannelObserver();
             PrimaryChannelObserver.ChannelNumber = 1;
-            PrimaryChannelObserver.DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WireBreakDebounceThresholdInMs);
+            PrimaryChannelObserver.DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EconoCarbChannelObserverDebounce);
             PrimaryChannelObserver.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval);
 
             // Which side of the short-circuit threshold counts as valid depends on the burnout
             // setting. For burnout id 2 with a threshold of 50, valid means at most -50. Otherwise
             // valid means at least 50, with no upper bound.
-            if (SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.SecondaryChannelBurnoutId) ==
+            if (SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.Burnout) ==
                 2)
             {
-                PrimaryChannelObserver.MaximumValidVoltage = -SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.ShortCircuitDectectionThreshholdInMicroVolt);
+                PrimaryChannelObserver.MaximumValidVoltage = -SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.ShortCircuitMaximumVoltage);
                 PrimaryChannelObserver.MinimumValidVoltage = double.MinValue;
             }
             else
             {
                 PrimaryChannelObserver.MaximumValidVoltage = double.MaxValue;
-                PrimaryChannelObserver.MinimumValidVoltage = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.ShortCircuitDectectionThreshholdInMicroVolt);
+                PrimaryChannelObserver.MinimumValidVoltage = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.ShortCircuitMaximumVoltage);
             }
 
             PrimaryChannelObserver.InitializeComponent();
@@ -795,22 +794,22 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
             // through the same handler as the voltage observer.
             SecondaryTempChannelObserver = new TemperatureBasedChannelObserver();
             SecondaryTempChannelObserver.ChannelNumber = EconoCarbApplication.ChannelNumber;
-            SecondaryTempChannelObserver.DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.WireBreakDebounceThresholdInMs);
+            SecondaryTempChannelObserver.DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EconoCarbChannelObserverDebounce);
             SecondaryTempChannelObserver.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval);
             SecondaryTempChannelObserver.MinimumValidVoltage = configSecondDip.MinValidVoltage;
             SecondaryTempChannelObserver.InitializeComponent();
 
             // The same evaluation direction is used for all four windows. Each window differs only
             // in its height, length and quality label.
-            switch (SystemConfigurator.Instance.GetParameterValue<EvaluationType>(Place, ParameterName.EvaluationTypeFormula))
+            switch (SystemConfigurator.Instance.GetParameterValue<EvaluationType>(Place, ParameterName.EconoCarbEvaluationType))
             {
-                case EvaluationType.StartEnd:
+                case EvaluationType.StartToEnd:
                     QualityOneSignalAnalyzerSecondaryChannel = new SignalAnalyzerStartEnd();
                     QualityTwoSignalAnalyzerSecondaryChannel = new SignalAnalyzerStartEnd();
                     QualityThreeSignalAnalyzerSecondaryChannel = new SignalAnalyzerStartEnd();
                     QualityFourSignalAnalyzerSecondaryChannel = new SignalAnalyzerStartEnd();
                     break;
-                case EvaluationType.EndStart:
+                case EvaluationType.EndToStart:
                     QualityOneSignalAnalyzerSecondaryChannel = new SignalAnalyzerEndStart();
                     QualityTwoSignalAnalyzerSecondaryChannel = new SignalAnalyzerEndStart();
                     QualityThreeSignalAnalyzerSecondaryChannel = new SignalAnalyzerEndStart();
@@ -818,20 +817,20 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
                     break;
             }
 
-            EvaluationTypeEntity type = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EvaluationTypeId));
-            Unit percentUnit = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.CarbonPercentageUnitId), LanguageEnum.English);
+            EvaluationTypeEntity type = EvaluationTypeEntity.SelectById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EconoCarbChannelEvaluationName));
+            Unit percentUnit = Unit.GetUnitById(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EconoCarbChannelEvaluationUnit), LanguageEnum.ENG);
 
             QualityOneSignalAnalyzerSecondaryChannel.ChannelNumber = EconoCarbApplication.ChannelNumber;
             QualityOneSignalAnalyzerSecondaryChannel.EvaluationType = type;
             QualityOneSignalAnalyzerSecondaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval);
             QualityOneSignalAnalyzerSecondaryChannel.Unit = percentUnit;
-            QualityOneSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(this.Place, ParameterName.WindowHeightQualityOne);
-            QualityOneSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(this.Place, ParameterName.WindowOneLength);
-            QualityOneSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.Quality1;
+            QualityOneSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(this.Place, ParameterName.EconoCarbWindowHeightQualityOne);
+            QualityOneSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(this.Place, ParameterName.EconoCarbWindowLengthQualityOne);
+            QualityOneSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.QualityOne;
             // The analyzers use the start thresholds as their valid value range. The minimum is
             // checked again when a Quality 1 result is accepted.
-            QualityOneSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.UsaStartThresholdMin);
-            QualityOneSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.UsaStartThresholdMax);
+            QualityOneSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EconoCarbMinimumThreshold);
+            QualityOneSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EconoCarbMaximumThreshold);
             QualityOneSignalAnalyzerSecondaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityOneSignalAnalyzerSecondaryChannel.EvaluationType.EvaluationTypeId,
                                                                                                                      Place, ApplicationTypeId).NumberOfDecimals;
             QualityOneSignalAnalyzerSecondaryChannel.DisplayPositions = displayPositions;
@@ -841,11 +840,11 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
             QualityTwoSignalAnalyzerSecondaryChannel.EvaluationType = type;
             QualityTwoSignalAnalyzerSecondaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval);
             QualityTwoSignalAnalyzerSecondaryChannel.Unit = percentUnit;
-            QualityTwoSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(this.Place, ParameterName.WindowHeightQualityTwo);
-            QualityTwoSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(this.Place, ParameterName.WindowTwoLength);
-            QualityTwoSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.Quality2;
-            QualityTwoSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.UsaStartThresholdMin);
-            QualityTwoSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.UsaStartThresholdMax);
+            QualityTwoSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(this.Place, ParameterName.EconoCarbWindowHeightQualityTwo);
+            QualityTwoSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(this.Place, ParameterName.EconoCarbWindowLengthQualityTwo);
+            QualityTwoSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.QualityTwo;
+            QualityTwoSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EconoCarbMinimumThreshold);
+            QualityTwoSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EconoCarbMaximumThreshold);
             QualityTwoSignalAnalyzerSecondaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityTwoSignalAnalyzerSecondaryChannel.EvaluationType.EvaluationTypeId,
                                                                                                                      Place, ApplicationTypeId).NumberOfDecimals;
             QualityTwoSignalAnalyzerSecondaryChannel.DisplayPositions = displayPositions;
@@ -855,11 +854,11 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
             QualityThreeSignalAnalyzerSecondaryChannel.EvaluationType = type;
             QualityThreeSignalAnalyzerSecondaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval);
             QualityThreeSignalAnalyzerSecondaryChannel.Unit = percentUnit;
-            QualityThreeSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(this.Place, ParameterName.WindowHeightQualityThree);
-            QualityThreeSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(this.Place, ParameterName.WindowThreeLength);
-            QualityThreeSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.Quality3;
-            QualityThreeSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.UsaStartThresholdMin);
-            QualityThreeSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.UsaStartThresholdMax);
+            QualityThreeSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(this.Place, ParameterName.EconoCarbWindowHeightQualityThree);
+            QualityThreeSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(this.Place, ParameterName.EconoCarbWindowLengthQualityThree);
+            QualityThreeSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.QualityThree;
+            QualityThreeSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EconoCarbMinimumThreshold);
+            QualityThreeSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EconoCarbMaximumThreshold);
             QualityThreeSignalAnalyzerSecondaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityThreeSignalAnalyzerSecondaryChannel.EvaluationType.EvaluationTypeId,
                                                                                                                       Place, ApplicationTypeId).NumberOfDecimals;
             QualityThreeSignalAnalyzerSecondaryChannel.DisplayPositions = displayPositions;
@@ -869,11 +868,11 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
             QualityFourSignalAnalyzerSecondaryChannel.EvaluationType = type;
             QualityFourSignalAnalyzerSecondaryChannel.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval);
             QualityFourSignalAnalyzerSecondaryChannel.Unit = percentUnit;
-            QualityFourSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(this.Place, ParameterName.WindowHeightQualityFour);
-            QualityFourSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(this.Place, ParameterName.WindowFourLength);
-            QualityFourSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.Quality4;
-            QualityFourSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.UsaStartThresholdMin);
-            QualityFourSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.UsaStartThresholdMax);
+            QualityFourSignalAnalyzerSecondaryChannel.WindowHeight = SystemConfigurator.Instance.GetParameterValue<double>(this.Place, ParameterName.EconoCarbWindowHeightQualityFour);
+            QualityFourSignalAnalyzerSecondaryChannel.WindowLength = SystemConfigurator.Instance.GetParameterValue<double>(this.Place, ParameterName.EconoCarbWindowLengthQualityFour);
+            QualityFourSignalAnalyzerSecondaryChannel.EvaluationQuality = EvaluatedResultQuality.QualityFour;
+            QualityFourSignalAnalyzerSecondaryChannel.MinimumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EconoCarbMinimumThreshold);
+            QualityFourSignalAnalyzerSecondaryChannel.MaximumValidValue = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EconoCarbMaximumThreshold);
             QualityFourSignalAnalyzerSecondaryChannel.NumberOfDecimals = EvaluationLink.GetEvaluationLink(QualityFourSignalAnalyzerSecondaryChannel.EvaluationType.EvaluationTypeId,
                                                                                                                      Place, ApplicationTypeId).NumberOfDecimals;
             QualityFourSignalAnalyzerSecondaryChannel.DisplayPositions = displayPositions;
@@ -883,8 +882,8 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
             // never stored.
             Recorder = new MeasurementRecorder();
             Recorder.Measurement = this.MeasurementData;
-            Recorder.PostBufferSize = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.PostBufferTime_In_Seconds);
-            Recorder.PreBufferSize = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.PreBufferTime_In_Seconds);
+            Recorder.PostBufferSize = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EconoCarbPostbufferSize);
+            Recorder.PreBufferSize = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EconoCarbPrebufferSize);
             Recorder.SampleInterval = SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.SampleInterval);
             Recorder.ChannelNumberToRecord = new List<int>() { EconoCarbApplication.ChannelNumber };
             Recorder.InitializeComponent();
@@ -896,7 +895,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
             Propagator.InitializeComponent();
 
             Calculator = new PostCalculator();
-            Calculator.Formulas = SystemConfigurator.Instance.GetFormulas(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.FormulaAppTypeId), Place);
+            Calculator.Formulas = SystemConfigurator.Instance.GetFormulas(SystemConfigurator.Instance.GetParameterValue<int>(Place, ParameterName.EconOCarbApplicationFormulaId), Place);
             Calculator.DisplayPositions = displayPositions;
             Calculator.Place = this.Place;
             Calculator.Initialize();
@@ -911,7 +910,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
             this.State = new Cynerix.MultilabGlobal.Service.EconoCarbApplication.State.ReadyToMeasureState();
 
             // An unspecified place has no parameter set or place configuration ids to record.
-            if (Place != Places.Unspecified)
+            if (Place != Places.Simulation)
             {
                 MeasurementData.UsedParamSetId = SystemConfigurator.Instance.GetCurrentParamSetId(Place);
                 MeasurementData.UsedPlaceConfigSetId = SystemConfigurator.Instance.GetCurrentPlaceConfigSetId(Place);
@@ -929,9 +928,9 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
                 {
                     Green = OnOffState.Off,
                     Blue = OnOffState.Off,
-                    Red = OnOffState.Blink,
+                    Red = OnOffState.Blinking,
                     HornOrBlueLamp = OnOffState.Off,
-                    Yellow = OnOffState.Blink
+                    Yellow = OnOffState.Blinking
                 };
                 argument.Place = this.Place;
                 argument.ProbeType = this.Probe;
@@ -981,7 +980,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
             {
                 // Only a change to Disconnected is a failure. The monitor is then switched off, so
                 // the failure reaches the state once.
-                if (CjcStateMonitor.SampleState == TmpSampleState.Disconnected)
+                if (CjcStateMonitor.SampleState == TmpSampleState.NoCJC)
                 {
                     CjcStateMonitor.Deactivate();
                     this.State.CjcFailure(this);
@@ -1020,7 +1019,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
             QualityThreeSignalAnalyzerSecondaryChannel.EvaluationFound += new SignalAnalyzerBase.EvaluationIsFoundEventHandler(SecondaryChannelEvaluationFound);
             QualityFourSignalAnalyzerSecondaryChannel.EvaluationFound += new SignalAnalyzerBase.EvaluationIsFoundEventHandler(SecondaryChannelEvaluationFound);
 
-            // Quality 1 always starts. Qualities 2 to 4 start only when NeedAllResults is set.
+            // Quality 1 always starts. Qualities 2 to 4 start only when EconOCarbCurveGradingEnabled is set.
             // Otherwise their results are never produced.
             SignalAnalyzerSecondaryChannelDelay.SampleTimerElapsed += new SampleTimer.SampleTimerElapsedEventHandler(() =>
             {
@@ -1030,7 +1029,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
                 QualityOneSignalAnalyzerSecondaryChannel.Activate();
 
                 //if we need all the results -> start the additional signal analyzers
-                if (SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.NeedAllResults))
+                if (SystemConfigurator.Instance.GetParameterValue<bool>(Place, ParameterName.EconOCarbCurveGradingEnabled))
                 {
                     QualityTwoSignalAnalyzerSecondaryChannel.Activate();
                     QualityThreeSignalAnalyzerSecondaryChannel.Activate();
@@ -1091,8 +1090,8 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
             sender.Deactivate();
 
             //only quality 1 evaluation gets checked for minimum value
-            if (result.Quality == EvaluatedResultQuality.Quality1 &&
-                result.Value >= SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.UsaStartThresholdMin))
+            if (result.Quality == EvaluatedResultQuality.QualityOne &&
+                result.Value >= SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EconoCarbMinimumThreshold))
             {
                 Recorder.AddEvaluatedResultToChannel(result.ChannelNumber, result);
                 Calculator.EvaluatedResults.Add(result);

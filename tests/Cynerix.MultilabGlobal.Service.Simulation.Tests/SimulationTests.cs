@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Cynerix.MultilabGlobal.Service.General.DataEntities;
+using Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling;
+using Cynerix.MultilabGlobal.Service.General.Place;
+using Cynerix.MultilabGlobal.Service.General.Probe;
+using Cynerix.MultilabGlobal.Service.General.Result;
+using Cynerix.MultilabGlobal.Service.General.Sample;
+using Cynerix.MultilabGlobal.Service.General.State;
+using Cynerix.MultilabGlobal.Service.Simulation.Feeder;
+using Cynerix.MultilabGlobal.Service.Simulation.Simulation;
+using Xunit;
+
+namespace Cynerix.MultilabGlobal.Service.Simulation.Tests
+{
+    [Collection(SettingsCollection.Name)]
+    public class SimulationTests
+    {
+        private static Measurement Simulate(ProbeType probe, List<Sample> samples) =>
+            new MeasurementSimulator().SimulateMeasurement(probe, samples, Places.Simulation, 0, false);
+
+        private static SimulatorFileFeed.Simulation Recording(string file) =>
+            SimulatorFileFeed.ReadSamplesFromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Samples", file));
+
+        /// <summary>
+        /// Each recording is measured by its application: plateaus (per channel) of quality one and
+        /// the formula result of the configured settings.
+        /// </summary>
+        [Theory]
+        [InlineData("taptip.csv", ProbeType.Taptip, new[] { 1600.0, 1460.0 }, "C", 0.9625)]
+        [InlineData("econocarb.csv", ProbeType.EconOCarb, new[] { 1480.0 }, "C", 0.7125)]
+        [InlineData("celox.csv", ProbeType.Celox, new[] { 1600.0, 150.0 }, "O", 258.9)]
+        [InlineData("celoxslac.csv", ProbeType.CeloxSlac, new[] { 120.0 }, null, 0.0)]
+        public void RecordingIsMeasured(string file, ProbeType probe, double[] plateaus, string formula, double formulaValue)
+        {
+            var recording = Recording(file);
+            Assert.Equal(probe, recording.Probe);
+
+            var measurement = Simulate(recording.Probe, recording.Samples);
+
+            Assert.Equal(ErrorCode.NO_ERROR, measurement.MeasurementErrorCode);
+            for (int channel = 0; channel < plateaus.Length; channel++)
+            {
+                Assert.Contains(measurement.Channels[channel].EvaluatedResults, r => r.Quality == EvaluatedResultQuality.QualityOne
+                    && r.State == ResultState.Valid && Math.Abs(r.Value - plateaus[channel]) < 0.5);
+            }
+            if (formula != null)
+            {
+                Assert.Contains(measurement.CalulatedResults, r => r.Name == formula && r.State == ResultState.Valid
+                    && Math.Abs(r.Value - formulaValue) < formulaValue / 100);
+            }
+        }
+
+        /// <summary>
+        /// A recording that ends before any plateau: the padding after it aborts the measurement with
+        /// a broken link on channel 0 and no valid result.
+        /// </summary>
+        [Theory]
+        [InlineData("taptip.csv")]
+        [InlineData("econocarb.csv")]
+        [InlineData("celox.csv")]
+        [InlineData("celoxslac.csv")]
+        public void RecordingThatBreaksOffEndsWithItsError(string file)
+        {
+            var recording = Recording(file);
+
+            var measurement = Simulate(recording.Probe, recording.Samples.Take(25).ToList());
+
+            Assert.Equal(ErrorCode.LINK_BROKEN, measurement.Channels[0].ChannelErrorCode);
+            Assert.NotEqual(ErrorCode.NO_ERROR, measurement.MeasurementErrorCode);
+            Assert.DoesNotContain(measurement.Channels.SelectMany(c => c.EvaluatedResults), r => r.Quality == EvaluatedResultQuality.QualityOne && r.State == ResultState.Valid);
+        }
+    }
+}
