@@ -40,7 +40,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Tests
             var setting = new EthernetSetting { Port = port };
 
             Assert.Equal(valid, string.IsNullOrEmpty(setting["Port"]));
-            Assert.Equal(valid, setting.IsValid);
+            Assert.Equal(valid, setting.IsValid());
         }
 
         [Fact]
