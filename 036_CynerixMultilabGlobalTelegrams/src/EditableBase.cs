@@ -17,7 +17,8 @@ namespace Cynerix.MultilabGlobal.Telegrams
         [NonSerialized]
         private object _backUp;
 
-        protected void OnPropertyChanged(string propertyName)
+        /// <summary>Public because the WPF client (038) raises TypeId after editing a block.</summary>
+        public void OnPropertyChanged(string propertyName)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }

@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Windows;
 using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel;
-using Cynerix.MultilabGlobal.Winforms.Controls.Chart;
+using static Cynerix.MultilabGlobal.Winforms.Controls.Chart;
 
 namespace Cynerix.MultilabGlobal.Wpf.Client
 {

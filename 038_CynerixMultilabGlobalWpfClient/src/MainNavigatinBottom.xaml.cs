@@ -104,14 +104,14 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                     {
                         ButtonHome.IsEnabled = false;
                         ButtonAbout.Visibility = GetVis(Tasks.About);
-                        ButtonHistory.Visibility = GetVis(Tasks.StatisticMenu);
-                        ButtonHome.Visibility = GetVis(Tasks.None);
+                        ButtonHistory.Visibility = GetVis(Tasks.History);
+                        ButtonHome.Visibility = GetVis(Tasks.Home);
                         ButtonLogin.Visibility = Visibility.Visible;
                         // Settings and user settings share one right.
-                        ButtonSettings.Visibility = GetVis(Tasks.SetPredefinedParameters);
-                        ButtonUserSettings.Visibility = GetVis(Tasks.SetPredefinedParameters);
+                        ButtonSettings.Visibility = GetVis(Tasks.SettingsVersionsList);
+                        ButtonUserSettings.Visibility = GetVis(Tasks.SettingsVersionsList);
                         ButtonSystemTools.Visibility = GetVis(Tasks.SystemTools);
-                        ButtonTroubleshoot.Visibility = GetVis(Tasks.TroubleShooting);
+                        ButtonTroubleshoot.Visibility = GetVis(Tasks.Troubleshooter);
 
                         // These state names must exist on the login button's template; otherwise
                         // GoToState returns false and the look stays as it is.

@@ -215,12 +215,12 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                         // EndEdit receives it in the same dictionary.
                         if (SettingEditor.CurrentEditedApplicationConfiguration is MultilabGlobal.Service.General.DataEntities.CeloxOxygenConfiguration)
                         {
-                            SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace][(int)MultilabGlobal.Service.General.DataEntities.DefaultParameters.CELOXOXYGENFORMATID].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.PresetId;
+                            SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace][(int)MultilabGlobal.Service.General.Utils.ParameterName.CeloxParameterPresetMode].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.PresetId;
                         }
 
                         if (SettingEditor.CurrentEditedApplicationConfiguration is MultilabGlobal.Service.General.DataEntities.TempCarbonConfiguration)
                         {
-                            SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace][(int)MultilabGlobal.Service.General.DataEntities.DefaultParameters.CARBONTIMEMODE].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.TempCarbonConfiguration.PresetId;
+                            SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace][(int)MultilabGlobal.Service.General.Utils.ParameterName.TapTipParameterPresetMode].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.TempCarbonConfiguration.PresetId;
                         }
 
                         SettingEditor.CurrentEditedApplicationConfiguration.EndEdit(ref parameters);
@@ -270,12 +270,12 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                     {
                         if (SettingEditor.CurrentEditedApplicationConfiguration is MultilabGlobal.Service.General.DataEntities.CeloxOxygenConfiguration)
                         {
-                            SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace][(int)MultilabGlobal.Service.General.DataEntities.DefaultParameters.CELOXOXYGENFORMATID].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.PresetId;
+                            SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace][(int)MultilabGlobal.Service.General.Utils.ParameterName.CeloxParameterPresetMode].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.PresetId;
                         }
 
                         if (SettingEditor.CurrentEditedApplicationConfiguration is MultilabGlobal.Service.General.DataEntities.TempCarbonConfiguration)
                         {
-                            SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace][(int)MultilabGlobal.Service.General.DataEntities.DefaultParameters.CARBONTIMEMODE].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.TempCarbonConfiguration.PresetId;
+                            SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace][(int)MultilabGlobal.Service.General.Utils.ParameterName.TapTipParameterPresetMode].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.TempCarbonConfiguration.PresetId;
                         }
 
                         SettingEditor.CurrentEditedApplicationConfiguration.EndEdit(ref parameters);

@@ -51,10 +51,10 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
             SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.BeginEdit();
 
             // backup the place input settings
-            if (!SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Left].HasBackUp())
-                SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Left].CreateBackUp();
-            if (!SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Right].HasBackUp())
-                SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Right].CreateBackUp();
+            if (!SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place1].HasBackUp())
+                SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place1].CreateBackUp();
+            if (!SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place2].HasBackUp())
+                SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place2].CreateBackUp();
 
             DataContext = _viewModel;
 
@@ -97,7 +97,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
             else
             {
                 bool goBack = true;
-                if (_viewModel.Model.InstrumentSetup.HasChanges || _viewModel.Model.InstrumentSetup.DetailHasChanges || _viewModel.Model.HasChanges)
+                if (_viewModel.Model.InstrumentSetup.HasChanges || _viewModel.Model.InstrumentSetup.DetailHasChanges() || _viewModel.Model.HasChanges)
                 {
                     switch (LightBoxUtils.GetSaveConfirmation())
                     {
@@ -163,10 +163,10 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
 
                         // Restore must come before DeleteBackUp, since deleting first would lose
                         // the snapshot.
-                        SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Left].RestoreBackUp();
-                        SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Right].RestoreBackUp();
-                        SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Left].DeleteBackUp();
-                        SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Right].DeleteBackUp();
+                        SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place1].RestoreBackUp();
+                        SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place2].RestoreBackUp();
+                        SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place1].DeleteBackUp();
+                        SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place2].DeleteBackUp();
 
                         foreach (Places place in SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.ScoreboardMetadata.Keys)
                         {
@@ -201,7 +201,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
             else
             {
                 bool goBack = true;
-                bool changesModel = _viewModel.Model.InstrumentSetup.HasChanges || _viewModel.Model.InstrumentSetup.DetailHasChanges || _viewModel.Model.HasChanges;
+                bool changesModel = _viewModel.Model.InstrumentSetup.HasChanges || _viewModel.Model.InstrumentSetup.DetailHasChanges() || _viewModel.Model.HasChanges;
                 // Unlike ButtonBackOnce_Click, this also counts pending changes of the whole
                 // edited set and its version, because leaving to the list ends editing of the set.
                 if (changesModel || SettingEditor.CurrentEditedSetViewModel.ModelHasChanges || SettingEditor.CurrentEditedSetViewModel.Model.SettingsVersion.HasChanges)
@@ -268,10 +268,10 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                         SettingEditor.CurrentEditedSetViewModel.Model.InstrumentInformation.CancelEdit();
                         SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.CancelEdit();
 
-                        SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Left].RestoreBackUp();
-                        SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Right].RestoreBackUp();
-                        SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Left].DeleteBackUp();
-                        SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Right].DeleteBackUp();
+                        SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place1].RestoreBackUp();
+                        SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place2].RestoreBackUp();
+                        SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place1].DeleteBackUp();
+                        SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place2].DeleteBackUp();
 
                         foreach (Places place in SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.ScoreboardMetadata.Keys)
                         {
@@ -306,10 +306,10 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                     SettingEditor.CurrentEditedSetViewModel.Model.InstrumentInformation.CancelEdit();
                     SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.CancelEdit();
 
-                    SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Left].RestoreBackUp();
-                    SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Right].RestoreBackUp();
-                    SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Left].DeleteBackUp();
-                    SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Right].DeleteBackUp();
+                    SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place1].RestoreBackUp();
+                    SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place2].RestoreBackUp();
+                    SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place1].DeleteBackUp();
+                    SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place2].DeleteBackUp();
 
                     foreach (Places place in SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.ScoreboardMetadata.Keys)
                     {
@@ -345,10 +345,10 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
             SettingEditor.CurrentEditedSetViewModel.Model.InstrumentInformation.CancelEdit();
             SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.CancelEdit();
 
-            SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Left].RestoreBackUp();
-            SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Right].RestoreBackUp();
-            SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Left].DeleteBackUp();
-            SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Right].DeleteBackUp();
+            SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place1].RestoreBackUp();
+            SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place2].RestoreBackUp();
+            SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place1].DeleteBackUp();
+            SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place2].DeleteBackUp();
 
             foreach (Places place in SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.ScoreboardMetadata.Keys)
             {

@@ -110,7 +110,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
 
             // The view moves to the place that reported Idle, and only when the user's auto switch
             // setting is on.
-            if (measurementState == MeasurementState.Idle & autoSwitch)
+            if (measurementState == MeasurementState.NoMeasurement & autoSwitch)
                 SwitchToPlace(place);
         }
 
@@ -121,7 +121,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
         private void PageMain_StationModeChangedEventHandler(InstrumentMode stationMode)
         {
             // Show the place 2 tab only in stand-alone mode
-            TabPlace2.Visibility = stationMode == InstrumentMode.Stand_Alone ? Visibility.Visible : Visibility.Hidden;
+            TabPlace2.Visibility = stationMode == InstrumentMode.DualStationMode ? Visibility.Visible : Visibility.Hidden;
         }
 
         // Connects Event handler 
@@ -142,7 +142,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
             App.Current.ModelParameters.RefreshParameters();
 
             // Switch to correct place in AutoServiceMode
-            if (App.Current.CurrentSettingsDetails.BasicInstrumentSetup.StationMode == InstrumentMode.Auto_Service)
+            if (App.Current.CurrentSettingsDetails.BasicInstrumentSetup.StationMode == InstrumentMode.SingleStationMode)
             {
                 // In Auto_Service mode, a config change of either place always brings the view
                 // back to Place1.
@@ -188,7 +188,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                     UserControlMeasurementPlace2.SetPlace(Place.Places.Place2, initialize);
                     ((ViewModelTroubleShoot)App.Current.Properties["ViewModelTroubleShoot"]).ModelTroubleShoot.SelectedTabIndex = 1;
                     break;
-                case Place.Places.Lance:
+                case Place.Places.Undefined:
                     break;
             }
         }

@@ -80,7 +80,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
 
                 // Only duplex mode has a second place; in other modes its values are cleared to
                 // null.
-                if (Input.StationMode == InstrumentMode.Duplex)
+                if (Input.StationMode == InstrumentMode.DualStationMode)
                 {
                     _viewModelSettingsOverview.Place2LocationId = Input.PlaceInputSettings[Place.Places.Place2].DataSource.PanId < 0 ? "" : (Input.PlaceInputSettings[Place.Places.Place2].DataSource.PanId).ToString() + "B";
                     _viewModelSettingsOverview.Place2InputSource = Input.PlaceInputSettings[Place.Places.Place2].DataSource.PlaceInputPreset.InputSourceString;

@@ -142,7 +142,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                 // When called from Navigating, the move away is cancelled as well as refused, so
                 // the frame stays on this page.
                 if (sender != null && sender.GetType() == typeof(Cynerix.MultilabGlobal.Wpf.Client.CustomEventArgs.CancelNavigationEventArgs))
-                    ((sender as Cynerix.MultilabGlobal.Wpf.Client.CustomEventArgs.CancelNavigationEventArgs).CancelNavigation = true);
+                    (sender as Cynerix.MultilabGlobal.Wpf.Client.CustomEventArgs.CancelNavigationEventArgs).CancelNavigation = true;
                 return;
             }
 
@@ -158,7 +158,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                         // Cancelling the confirmation also cancels a pending navigation, so a move
                         // started elsewhere does not leave the edits behind.
                         if (sender.GetType() == typeof(Cynerix.MultilabGlobal.Wpf.Client.CustomEventArgs.CancelNavigationEventArgs))
-                            ((sender as Cynerix.MultilabGlobal.Wpf.Client.CustomEventArgs.CancelNavigationEventArgs).CancelNavigation = true);
+                            (sender as Cynerix.MultilabGlobal.Wpf.Client.CustomEventArgs.CancelNavigationEventArgs).CancelNavigation = true;
                         break;
                     case MessageBoxResult.No:
                         PageDialogResult = false;

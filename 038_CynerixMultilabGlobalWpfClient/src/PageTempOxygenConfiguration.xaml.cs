@@ -90,7 +90,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                     {
                         // The preset id is written into its parameter slot before EndEdit receives
                         // the list.
-                        Classes.SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[Classes.SettingEditor.CurrentEditedSetViewModel.SelectedPlace][(int)ParameterNames.celoxOxygenPresetId].ParamIntegerValue = Classes.SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.PresetId;
+                        Classes.SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[Classes.SettingEditor.CurrentEditedSetViewModel.SelectedPlace][(int)MultilabGlobal.Service.General.Utils.ParameterName.CeloxParameterPresetMode].ParamIntegerValue = Classes.SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.PresetId;
                         Classes.SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.EndEdit(ref mergedoder);
                     }
                     else
@@ -156,7 +156,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                     var mergedoder = Classes.SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[Classes.SettingEditor.CurrentEditedSetViewModel.SelectedPlace];
                     if (this.PageDialogResult == true)
                     {
-                        Classes.SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[Classes.SettingEditor.CurrentEditedSetViewModel.SelectedPlace][(int)ParameterNames.celoxOxygenPresetId].ParamIntegerValue = Classes.SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.PresetId;
+                        Classes.SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[Classes.SettingEditor.CurrentEditedSetViewModel.SelectedPlace][(int)MultilabGlobal.Service.General.Utils.ParameterName.CeloxParameterPresetMode].ParamIntegerValue = Classes.SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.PresetId;
                         Classes.SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.EndEdit(ref mergedoder);
                         // Navigation happens only if saving succeeds. Otherwise the page stays
                         // open, with the edits already committed by EndEdit.

@@ -1,4 +1,5 @@
 using Cynerix.iM2.Level2;
+using Cynerix.iM2.Level2.WPF.Classes;
 using Cynerix.iM2.Level2.WPF.Controls;
 using Cynerix.iM2.Localization;
 using System;
@@ -126,14 +127,14 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
 
             // Only the first place's instrument state drives the screen lock. _isLocked is shared
             // with the polling loop of the worker started by Lock.
-            MeasurementCallbackHandlerFactory.Instance.GetHandler(Places.First, true).InstrumentStateChangedEventHandler +=
+            MeasurementCallbackHandlerFactory.Instance.GetHandler(Places.Place1, true).InstrumentStateChangedEventHandler +=
                 new MlgClientMultiLabGlobal.InstrumentStateChanged((InstrumentState state, string actionKey) =>
                 {
                     // While clients are globally locked, no loading window is shown and _isLocked
                     // is left unchanged.
                     if (!App.Current.ClientsLocked)
                     {
-                        if (state == InstrumentState.Idle)
+                        if (state == InstrumentState.Normal)
                         {
                             // Clearing the flag ends the polling loop in Lock's worker, which then
                             // closes the loading window.
@@ -149,7 +150,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                     }
 
                     // Status is refreshed on every return to Idle, even while clients are locked.
-                    if (state == InstrumentState.Idle)
+                    if (state == InstrumentState.Normal)
                     {
                         GetHardwareStatus(Utils.GetAllUserWarnings().Count > 0);
                     }
@@ -157,7 +158,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
 
 
             // Display hardware status control
-            MeasurementCallbackHandlerFactory.Instance.GetHandler(Places.First, true).SystemHasUserWarningsEventHandler +=
+            MeasurementCallbackHandlerFactory.Instance.GetHandler(Places.Place1, true).SystemHasUserWarningsEventHandler +=
                     new MlgClientMultiLabGlobal.SystemHasUserWarnings((bool state) =>
                     {
                         GetHardwareStatus(state);
@@ -173,7 +174,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                 if (res != null)
                 {
                     bool hasErrors = false;
-                    foreach (HardwareComponent comp in res.Components)
+                    foreach (Cynerix.MultilabGlobal.Service.General.Hardware.HardwareComponent comp in res.Components)
                     {
                         HardwareComponentWrapper wrap = new HardwareComponentWrapper() { Component = comp };
                         // Any single component that requires attention, or any user warning, marks
@@ -202,8 +203,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
         {
             // Warnings are split by place, and a warning for any other place lands in neither
             // collection. The collections are replaced, not merged.
-            _viewModelMain.ViewModelMeasurementPlace1.ModelMeasurement.UserWarnings = new ObservableCollection<UserWarning>(warnings.Where((UserWarning w) => w.Place == Places.First));
-            _viewModelMain.ViewModelMeasurementPlace2.ModelMeasurement.UserWarnings = new ObservableCollection<UserWarning>(warnings.Where((UserWarning w) => w.Place == Places.Second));
+            _viewModelMain.ViewModelMeasurementPlace1.ModelMeasurement.UserWarnings = new ObservableCollection<UserWarning>(warnings.Where((UserWarning w) => w.Place == Places.Place1));
+            _viewModelMain.ViewModelMeasurementPlace2.ModelMeasurement.UserWarnings = new ObservableCollection<UserWarning>(warnings.Where((UserWarning w) => w.Place == Places.Place2));
         }
         private void Lock(string key)
         {
@@ -299,7 +300,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
         {
             SecurityManager mng = Classes.SecurityInstance.Instance.SecurityManager;
             // A missing security manager counts as not authorized.
-            bool auth = mng?.Current.IsAuthorized(Tasks.ViewMeasurementTab) ?? false;
+            bool auth = mng?.Current.IsAuthorized(Tasks.Home) ?? false;
 
             Context.Post((_) =>
                 {
@@ -371,7 +372,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
             {
                 // Simulator clients skip the DAQ check. A failed query is logged and no notice is
                 // shown.
-                if (Utils.GetMlgClientTypeFromConfiguration() != MlgClientType.SIMULATOR 
+                if (Utils.GetMlgClientTypeFromConfiguration() != MlgClientType.Viewer 
                     && Utils.IsServiceConnectedToDAQ() == false)
                 {
                     WindowGeneralConfirmation.Show(

@@ -110,6 +110,12 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
             return changed;
         }
 
+        /// <summary>Takes over a PIN the service reports as changed (another client changed it).</summary>
+        public void UpdatePin(LevelCodes levelCode, string pinHash)
+        {
+            SecurityLevels.Where(l => l.LevelCode == levelCode).ToList().ForEach(l => l.UpdatePin(pinHash));
+        }
+
         private void SetCurrent(SecurityLevel level)
         {
             bool changed = _current != level;

@@ -31,6 +31,12 @@ namespace Cynerix.MultilabGlobal.Telegrams.Enums
         WirelessRssi,
         QubeBatteryPercentage,
         ColdJunctionTemperature,
-        BathLevelEmfInfo
+        BathLevelEmfInfo,
+        // Read-only blocks the client's block list names (telegram length, index, version and
+        // status type); no block class of this library uses them.
+        Length,
+        Index,
+        Version,
+        StatusType
     }
 }

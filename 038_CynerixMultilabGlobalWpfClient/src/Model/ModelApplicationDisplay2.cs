@@ -7,7 +7,6 @@ using Cynerix.MultilabGlobal.Service.General.DataEntities.Validation.Attributes;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Wpf.Client.Model.Base;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel;
-using ToolTip = Cynerix.MultilabGlobal.Wpf.Client.Classes.ToolTip;
 
 namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 {
@@ -278,7 +277,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 		/// The attributes name their partner and limit properties by string. Renaming XMinValue,
 		/// XMaxValueMinimum or XMaxValueMaximum breaks this validation without a compile error.
 		/// </summary>
-		[IsValidRelation(IsValidRelation.EquationMethod.IsHigher, "XMinValue")]
+		[IsValidRelation(IsValidRelation.EquationMethod.LargerThen, "XMinValue")]
 		[IsInRange("XMaxValueMinimum", "XMaxValueMaximum")]
 		public double XMaxValue
 		{
@@ -297,7 +296,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 			}
 		}
 
-		[IsValidRelation(IsValidRelation.EquationMethod.IsLess, "XMaxValue")]
+		[IsValidRelation(IsValidRelation.EquationMethod.SmallerThen, "XMaxValue")]
 		[IsInRange("XMinValueMinimum", "XMinValueMaximum")]
 		public double XMinValue
 		{
@@ -316,7 +315,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 			}
 		}
 
-		[IsValidRelation(IsValidRelation.EquationMethod.IsHigher, "RightYMinValue")]
+		[IsValidRelation(IsValidRelation.EquationMethod.LargerThen, "RightYMinValue")]
 		[IsInRange("RightYMaxValueMinimum", "RightYMaxValueMaximum")]
 		public double RightYMaxValue
 		{
@@ -335,7 +334,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 			}
 		}
 
-		[IsValidRelation(IsValidRelation.EquationMethod.IsLess, "RightYMaxValue")]
+		[IsValidRelation(IsValidRelation.EquationMethod.SmallerThen, "RightYMaxValue")]
 		[IsInRange("RightYMinValueMinimum", "RightYMinValueMaximum")]
 		public double RightYMinValue
 		{
@@ -396,7 +395,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 			}
 		}
 
-		[IsValidRelation(IsValidRelation.EquationMethod.IsHigher, "LeftYMinValue")]
+		[IsValidRelation(IsValidRelation.EquationMethod.LargerThen, "LeftYMinValue")]
 		[IsInRange("LeftYMaxValueMinimum", "LeftYMaxValueMaximum")]
 		public double LeftYMaxValue
 		{
@@ -415,7 +414,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 			}
 		}
 
-		[IsValidRelation(IsValidRelation.EquationMethod.IsLess, "LeftYMaxValue")]
+		[IsValidRelation(IsValidRelation.EquationMethod.SmallerThen, "LeftYMaxValue")]
 		[IsInRange("LeftYMinValueMinimum", "LeftYMinValueMaximum")]
 		public double LeftYMinValue
 		{

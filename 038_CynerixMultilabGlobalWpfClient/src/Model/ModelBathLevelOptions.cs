@@ -65,7 +65,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 
                 // Choosing None leaves every device unflagged. Any other choice flags exactly one
                 // device.
-                if (SelectedLanceInputDeviceType != CommunicationType.None && !SelectedLanceInputDevice.UseForLanceInput)
+                if (SelectedLanceInputDeviceType != CommunicationType.Unknown && !SelectedLanceInputDevice.UseForLanceInput)
                 {
                     SelectedLanceInputDevice.UseForLanceInput = true;
                 }
@@ -85,13 +85,13 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
         {
             get
             {
-                if (SelectedLanceInputDeviceType == CommunicationType.None)
+                if (SelectedLanceInputDeviceType == CommunicationType.Unknown)
                     return false;
 
                 // For any type outside this list, this warning is never shown.
-                CommunicationType[] asciiSuppored = { CommunicationType.COM1, CommunicationType.COM1, CommunicationType.RS232, CommunicationType.USB, CommunicationType.LAN };
+                CommunicationType[] asciiSuppored = { CommunicationType.Serial, CommunicationType.Serial, CommunicationType.Serial, CommunicationType.Serial, CommunicationType.Ethernet };
 
-                if (asciiSuppored.Contains(SelectedLanceInputDeviceType) && SelectedLanceInputDevice.InputType != TelegramInputType.AsciiAndRegister)
+                if (asciiSuppored.Contains(SelectedLanceInputDeviceType) && SelectedLanceInputDevice.InputType != TelegramInputType.Register)
                 {
                     return true;
                 }
@@ -105,7 +105,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
         {
             get
             {
-                if (SelectedLanceInputDeviceType == CommunicationType.None)
+                if (SelectedLanceInputDeviceType == CommunicationType.Unknown)
                     return false;
 
                 // Flags a device that is chosen for lance input but not active.
@@ -130,8 +130,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
             BathLevelConfig = configuration;
             Details = details;
 
-            CommunicationType[] supportedTypes = {CommunicationType.LAN, CommunicationType.RS232, CommunicationType.USB, 
-                CommunicationType.COM1, CommunicationType.COM2, CommunicationType.SerialUsb, CommunicationType.SerialOverLan};
+            CommunicationType[] supportedTypes = {CommunicationType.Ethernet, CommunicationType.Serial, CommunicationType.Serial, 
+                CommunicationType.Serial, CommunicationType.Serial, CommunicationType.Serial, CommunicationType.Serial};
 
             // BeginEdit comes before any UseForLanceInput flag is changed below, so those changes
             // fall inside the edit.
@@ -143,7 +143,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
             // The "Disabled" entry is always first; its Communication is null.
             var noInputDevice = new LanceInputDeviceSelectionItem
             {
-                CommunicationType = CommunicationType.None,
+                CommunicationType = CommunicationType.Unknown,
                 Communication = null,
                 Description = LocalizationManager.GetTranslatedText("Disabled")
             };
@@ -170,7 +170,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
             }
 
             // Goes through the setter so the flags are normalised and the options are built.
-            SelectedLanceInputDeviceType = details.CommunicationSettings.SingleOrDefault(c => c.UseForLanceInput)?.CommunicationType ?? CommunicationType.None;
+            SelectedLanceInputDeviceType = details.CommunicationSettings.SingleOrDefault(c => c.UseForLanceInput)?.CommunicationType ?? CommunicationType.Unknown;
 
             BuildOptions();
         }
@@ -185,13 +185,13 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
             AvailableCommunicationPlaces.Add(
                 new CommunicationPlaceSelectionItem()
                     {
-                        CommunicationPlace = CommunicationPlace.Place1,
+                        CommunicationPlace = CommunicationPlace.CommunicationPlaceA,
                         Description = Details.BasicInstrumentSetup.PlaceInputSettings[Places.Place1].Name
                     }
                 );
 
             // Off means a single-user instrument.
-            if (Details.BasicInstrumentSetup.StationMode == InstrumentMode.Off) //Off
+            if (Details.BasicInstrumentSetup.StationMode == InstrumentMode.SingleStationMode) //Off
             {
                 // SingleUser mode
                 // only place1 needed
@@ -201,17 +201,17 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
                 AvailableCommunicationPlaces.Add(
                     new CommunicationPlaceSelectionItem()
                         {
-                            CommunicationPlace = CommunicationPlace.Place2,
+                            CommunicationPlace = CommunicationPlace.CommunicationPlaceB,
                             Description = Details.BasicInstrumentSetup.PlaceInputSettings[Places.Place2].Name
                         }
                 );
 
-                if (SelectedLanceInputDeviceType != CommunicationType.SerialUsb)
+                if (SelectedLanceInputDeviceType != CommunicationType.Serial)
                 {
                     AvailableCommunicationPlaces.Add(
                         new CommunicationPlaceSelectionItem()
                             {
-                                CommunicationPlace = CommunicationPlace.Both,
+                                CommunicationPlace = CommunicationPlace.CommunicationPlaceAB,
                                 Description = LocalizationManager.GetTranslatedText("AllStations")
                             }
                     );
@@ -223,17 +223,17 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
                     {
                         new EvaluationMethodSelectionItem()
                             {
-                                EvaluationMethod = BathLevelEmfEvaluationMethod.Delta,
+                                EvaluationMethod = BathLevelEmfEvaluationMethod.Quality1,
                                 Description = "Q1"
                             },
                         new EvaluationMethodSelectionItem()
                             {
-                                EvaluationMethod = BathLevelEmfEvaluationMethod.Synthesized,
+                                EvaluationMethod = BathLevelEmfEvaluationMethod.Quality2,
                                 Description = "Q2"
                             },
                         new EvaluationMethodSelectionItem()
                             {
-                                EvaluationMethod = BathLevelEmfEvaluationMethod.Both,
+                                EvaluationMethod = BathLevelEmfEvaluationMethod.Quality1AndQuality2,
                                 Description = "Q1 + Q2"
                             },
                         

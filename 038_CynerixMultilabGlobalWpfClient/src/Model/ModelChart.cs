@@ -448,12 +448,12 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
             // The left axis sets the channel 1 colour and maximum, and the right axis sets those
             // for channel 2. Outer right only adds the axis. Color.Name gives a hex ARGB string
             // for colours built with FromArgb.
-            if (axisType == Chart.Alignment.LeftOf) // first axis - temperature
+            if (axisType == Chart.Alignment.Left) // first axis - temperature
             {
                 _maxTmp = channelInfo.MaxLevel;
                 this.Channel1Color = channelColor.Name;
             }
-            else if (axisType == Chart.Alignment.RightOf)
+            else if (axisType == Chart.Alignment.Right)
             {
                 _maxEmf = channelInfo.MaxLevel;
                 this.Channel2Color = channelColor.Name;
@@ -549,7 +549,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
                 chart.DrawSubscaleIndicators = false;
                 chart.DrawChannelsMark = false;
                 chart.DrawUnits = false;
-                chart.Orientation = Cynerix.MultilabGlobal.Winforms.Controls.Chart.GridOrientation.Horizontal;
+                chart.Orientation = Cynerix.MultilabGlobal.Winforms.Controls.Chart.GridOrientation.Left;
                 chart.SmartRenderingEnabled = true;
                 chart.Font = new System.Drawing.Font("Verdana", 20, FontStyle.Bold, GraphicsUnit.Point, 0);
                 chart.MessageFont = new System.Drawing.Font("DroidSans", 9, FontStyle.Bold, GraphicsUnit.Point, 0);
@@ -578,7 +578,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 
                 chart.FormatProvider = GetFormatProvider();
                 // Also resets ErrorMessage to empty whenever the chart is cleared.
-                this.DrawErrorOnChart(ErrorCode.ClearText);
+                this.DrawErrorOnChart(ErrorCode.NO_ERROR);
                 _lastAppendValues.Clear();
 
                 _missingSamples.Clear();
@@ -719,7 +719,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 
         public void DrawEvaluatedResult(EvaluatedResult evaluatedResult, bool onTop)
         {
-            if (Chart.ContainsChannel(evaluatedResult.ChannelNumber) && evaluatedResult.State == ResultState.Processed)
+            if (Chart.ContainsChannel(evaluatedResult.ChannelNumber) && evaluatedResult.State == ResultState.Valid)
             {
                 // Int32.MinValue in BeginIndex or EndIndex means no range, and such results are
                 // not drawn. Results on channels not in the chart, or not yet Processed, are
@@ -755,7 +755,10 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 
         private string GetEvaluatedResultDisplayString(EvaluatedResult evaluatedResult)
         {
-            if (evaluatedResult.Quality != EvaluateState.Ok)
+            // 031 grades results QualityOne (best) to QualityFour; results without a grade are
+            // Undefined. Only a lower grade (or Error) is shown beside the name.
+            if (evaluatedResult.Quality != MultilabGlobal.Service.General.Result.EvaluatedResultQuality.QualityOne
+                && evaluatedResult.Quality != MultilabGlobal.Service.General.Result.EvaluatedResultQuality.Undefined)
                 return string.Format("{0} ({1})", evaluatedResult.Name, ((int)evaluatedResult.Quality).ToString());
             else
                 return evaluatedResult.Name;
@@ -809,23 +812,23 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
                             this.Chart.AddChannel(channel.ChannelNumber, channel.ChannelNumber, color, lineLowColor, info.Channels.IndexOf(channel) == 0 ? ServiceCache.UserSettings.Model.Configuration.PrimaryAxisThickness : ServiceCache.UserSettings.Model.Configuration.SecondaryAxisThickness);
                             switch (channel.AxisType)
                             {
-                                case ChannelAxisType.AxisLeft:
-                                    AddChartYAxis(channel, Chart.Alignment.LeftOf, color, "0");
+                                case ChannelAxisType.Left:
+                                    AddChartYAxis(channel, Chart.Alignment.Left, color, "0");
                                     this.UnitLeft = channel.UnitName;
                                     this.DisplayNameLeft = channel.DisplayName;
                                     this.ShowLeftAxisLabel = true;
                                     this.ShowMeasurementValueChannel1 = true;
                                     break;
-                                case ChannelAxisType.AxisRight:
+                                case ChannelAxisType.Right:
                                     // Compared in lower case, so any casing of "slag level" gets
                                     // one decimal on its axis. All other axes show whole numbers.
                                     if (channel.DisplayName.ToLower() == "slag level")
                                     {
-                                        AddChartYAxis(channel, Chart.Alignment.RightOf, color, "0.0");
+                                        AddChartYAxis(channel, Chart.Alignment.Right, color, "0.0");
                                     }   
                                     else
                                     {
-                                        AddChartYAxis(channel, Chart.Alignment.RightOf, color, "0");
+                                        AddChartYAxis(channel, Chart.Alignment.Right, color, "0");
                                     }   
 
                                     this.UnitRight = channel.UnitName;
@@ -835,8 +838,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
                                     break;
                                 // Outer right axes get neither a header label nor a current-value
                                 // display.
-                                case ChannelAxisType.AxisOuterRight:
-                                    AddChartYAxis(channel, Chart.Alignment.OuterRight, color, "0");
+                                case ChannelAxisType.OuterRight:
+                                    AddChartYAxis(channel, Chart.Alignment.Right, color, "0");
                                     break;
                             }
                         }
@@ -856,7 +859,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
                 {
                     // magic X === 2147483647
                     Chart.Channel channel = this.Chart.AddChannel(int.MaxValue, int.MaxValue, WinformsColor.FromArgb(238, 113, 0));
-                    channel.AddLine(0, string.Empty, 0, Chart.Dimension.X, 1);
+                    channel.AddLine(0, string.Empty, 0, Chart.Dimension.Vertical, 1, false);
                 }
             }
             
@@ -870,7 +873,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 
         public void DrawErrorOnChart(ErrorCode code)
         {
-            if (code == ErrorCode.ClearText)
+            if (code == ErrorCode.NO_ERROR)
                 ErrorMessage = String.Empty;
             else
                 ErrorMessage = ServiceCache.ErrorDescriptions[code].Description;
@@ -986,7 +989,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 
         void ModelMeasurement_WirelessModuleStateEventHandler(WirelessPlaceState wirelessPlaceState)
         {
-            if (wirelessPlaceState == WirelessPlaceState.Disconnect)
+            if (wirelessPlaceState == WirelessPlaceState.Offline)
             {
                 // NaN marks a lost connection. Because NaN != NaN, the setters raise a change
                 // notification every time NaN is assigned again.

@@ -77,14 +77,14 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 			{
 				// Basic mode offers only the single default place, with no selection handler
 				// attached.
-				case InstrumentMode.Basic:
+				case InstrumentMode.SingleStationMode:
 					var placeInformationList = new ModelPlace().DefaultPlace;
 					PlaceInformationWrapper placeListElement = new PlaceInformationWrapper(Cynerix.MultilabGlobal.Service.General.Utils.Utils.GetPlaceInformation(placeInformationList));
 					_placeInformationList.Add(placeListElement);
 					break;
 				// Expert mode and any other mode list every place. Each place notifies
 				// PlaceInformationList when its selection changes.
-				case InstrumentMode.Expert:
+				case InstrumentMode.DualStationMode:
 				default:
 
 					ModelPlace.GetPlaces().ForEach(x =>

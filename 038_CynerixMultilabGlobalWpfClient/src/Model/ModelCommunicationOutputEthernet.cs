@@ -117,12 +117,12 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
             // selection change raises PlaceInformationList.
             switch (stationMode)
             {
-                case InstrumentMode.STATION:
+                case InstrumentMode.SingleStationMode:
                     Places place = new ModelPlace().DefaultPlace;
                     PlaceInformationWrapper placeWrapper = new PlaceInformationWrapper(Utils.GetPlaceInformation(place));
                     _placeInformationList.Add(placeWrapper);
                     break;
-                case InstrumentMode.PLACE:
+                case InstrumentMode.DualStationMode:
                 default:
                     // Adds all places for selection
                     ModelPlace.GetPlaces().ForEach(x =>
@@ -154,9 +154,9 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
             get
             {
                 return new ObservableCollection<Level2Log>(((ViewModelTroubleShoot)App.Current.Properties["ViewModelTroubleShoot"]).ModelTroubleShoot.Level2Log
-                 .Where(l => l.TypeOfCommunication == CommunicationType.LAN && !String.IsNullOrEmpty(l.Endpoint) && 
-                    ((_communicationSettings.Mode == EthernetMode.SERVER && l.Endpoint.ToLower().Contains("tcpclient") && l.Endpoint.Contains(new System.Net.IPAddress(_communicationSettings.IPAddress).ToString()+":"+_communicationSettings.Port.ToString())) 
-                    || (_communicationSettings.Mode == EthernetMode.CLIENT && l.Endpoint.ToLower().Contains("tcpserver") && l.Endpoint.Contains("*:"+_communicationSettings.Port.ToString()))))
+                 .Where(l => l.TypeOfCommunication == CommunicationType.Ethernet && !String.IsNullOrEmpty(l.Endpoint) && 
+                    ((_communicationSettings.Mode == EthernetMode.Server && l.Endpoint.ToLower().Contains("tcpclient") && l.Endpoint.Contains(new System.Net.IPAddress(_communicationSettings.IPAddress).ToString()+":"+_communicationSettings.Port.ToString())) 
+                    || (_communicationSettings.Mode == EthernetMode.Client && l.Endpoint.ToLower().Contains("tcpserver") && l.Endpoint.Contains("*:"+_communicationSettings.Port.ToString()))))
                  .OrderByDescending(l => l.LogDate).ToList());
             }
         }

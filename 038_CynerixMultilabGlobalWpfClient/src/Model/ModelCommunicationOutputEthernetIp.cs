@@ -137,12 +137,12 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
             // selection change raises PlaceInformationList.
             switch (stationMode)
             {
-                case InstrumentMode.STATION:
+                case InstrumentMode.SingleStationMode:
                     Places place = new ModelPlace().DefaultPlace;
                     PlaceInformationWrapper placeWrapper = new PlaceInformationWrapper(Utils.GetPlaceInformation(place));
                     _placeInformationList.Add(placeWrapper);
                     break;
-                case InstrumentMode.PLACE:
+                case InstrumentMode.DualStationMode:
                 default:
                     // Adds all places for selection
                     ModelPlace.GetPlaces().ForEach(x =>
@@ -178,7 +178,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
             get
             {
                 return new ObservableCollection<Level2Log>(((ViewModelTroubleShoot)App.Current.Properties["ViewModelTroubleShoot"]).ModelTroubleShoot.Level2Log
-                 .Where(l => l.TypeOfCommunication == CommunicationType.ETHERNETIP)
+                 .Where(l => l.TypeOfCommunication == CommunicationType.EthernetIp)
                  .OrderByDescending(l => l.LogDate).ToList());
             }
         }

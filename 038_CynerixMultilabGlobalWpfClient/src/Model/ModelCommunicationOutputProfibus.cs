@@ -130,12 +130,12 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
             // selection change raises PlaceInformationList.
             switch (stationMode)
             {
-                case InstrumentMode.STATION:
+                case InstrumentMode.SingleStationMode:
                     Places place = new ModelPlace().DefaultPlace;
                     PlaceInformationWrapper placeWrapper = new PlaceInformationWrapper(Utils.GetPlaceInformation(place));
                     _placeInformationList.Add(placeWrapper);
                     break;
-                case InstrumentMode.PLACE:
+                case InstrumentMode.DualStationMode:
                 default:
                     // Adds all places for selection
                     ModelPlace.GetPlaces().ForEach(x =>

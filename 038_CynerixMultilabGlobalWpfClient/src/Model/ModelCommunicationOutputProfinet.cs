@@ -114,13 +114,13 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
            // which re-raises PlaceInformationList when its selection changes.
            switch (stationMode)
            {
-               case InstrumentMode.Multilab:
+               case InstrumentMode.SingleStationMode:
                    var defaultPlace = new ModelPlace().DefaultPlace;
                    var pw = new PlaceInformationWrapper(Utils.GetPlaceInformation(defaultPlace));
                    _placeInformationList.Add(pw);
                    break;
                default:
-               case InstrumentMode.MultilabGlobal:
+               case InstrumentMode.DualStationMode:
                    ModelPlace.GetPlaces().ForEach(x =>
                        {
                            var pi = new PlaceInformationWrapper(Utils.GetPlaceInformation(x));

@@ -123,7 +123,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 			// handler. In every other mode all places are listed.
 			switch (stationMode)
 			{
-				case InstrumentMode.SingleStation:
+				case InstrumentMode.SingleStationMode:
 					var model = new ModelPlace();
 					Places defaultPlace = model.DefaultPlace;
 					var wrapper = new PlaceInformationWrapper(Utils.GetPlaceInformation(defaultPlace));

@@ -123,7 +123,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
               // entries come first, in a new collection on each read.
               return new ObservableCollection<Level2Log>
                   (((ViewModelTroubleShoot)App.Current.Properties["ViewModelTroubleShoot"]).ModelTroubleShoot.Level2Log
-                  .Where(l => l.TypeOfCommunication == CommunicationType.ModbusTCP).OrderByDescending(l => l.LogDate).ToList());
+                  .Where(l => l.TypeOfCommunication == CommunicationType.ModbusTcp).OrderByDescending(l => l.LogDate).ToList());
           }
         }
 

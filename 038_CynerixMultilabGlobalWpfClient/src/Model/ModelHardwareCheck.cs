@@ -12,6 +12,7 @@ using Cynerix.MultilabGlobal.Service.General.Hardware;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
+using HardwareComponent = Cynerix.MultilabGlobal.Service.General.Hardware.HardwareComponent;
 
 namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 {

@@ -48,7 +48,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 
         public ServiceGeneral.Places DefaultPlace
         {
-            get { return ServiceGeneral.Places.ControlUnit; }
+            get { return ServiceGeneral.Places.Place1; }
         }
 
         public ModelSearch ModelSearch { get; set; }
@@ -215,13 +215,14 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
         }
 
         /// <summary>
-        /// Returns every Places value in enum order except Undefined and ServicePlacePos3. These
-        /// are the places that get a handler and an information entry.
+        /// Returns every Places value in enum order except Undefined, Simulation and All (the
+        /// request for every place). These are the places that get a handler and an information
+        /// entry.
         /// </summary>
         public static List<ServiceGeneral.Places> GetPlaces()
         {
             List<ServiceGeneral.Places> places = Enum.GetValues(typeof(ServiceGeneral.Places)).Cast<ServiceGeneral.Places>().ToList();
-            places.RemoveAll(r => r == ServiceGeneral.Places.Undefined || r == ServiceGeneral.Places.ServicePlacePos3);
+            places.RemoveAll(r => r == ServiceGeneral.Places.Undefined || r == ServiceGeneral.Places.Simulation || r == ServiceGeneral.Places.All);
 
             return places;
         }

@@ -84,8 +84,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
                 _groupedCurrentParameterValues = new SerializableDictionary<String, SerializableDictionary<String, List<UsedParameter>>>();
                 foreach (KeyValuePair<Places, SerializableDictionary<int, UsedParameter>> positionParameters in this.CurrentParameterValues)
                 {
-                    // In RecorderS mode only the ControlUnit parameters are grouped.
-                    if (this._stationMode == InstrumentMode.RecorderS && positionParameters.Key != Places.ControlUnit)
+                    // In single station mode only the parameters of place 1 are grouped.
+                    if (this._stationMode == InstrumentMode.SingleStationMode && positionParameters.Key != Places.Place1)
                     {
                         continue;
                     }

@@ -185,7 +185,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
         /// </summary>
         protected virtual void UpdateBlueLampVisible()
         {
-            if (Place != MultilabGlobal.Service.General.Place.Places.Undefined && Place != MultilabGlobal.Service.General.Place.Places.ServicePlacePos3)
+            if (Place != MultilabGlobal.Service.General.Place.Places.Undefined && Place != MultilabGlobal.Service.General.Place.Places.Simulation)
             {
                 MultilabGlobal.CustomCollections.SerializableDictionary<int, MultilabGlobal.Service.General.DataEntities.UsedParameter> sd = App.Current.ModelParameters.Parameters[Place];
                 bool? tmpbool = sd[243].ParamBitValue;  //blue light param                             
@@ -226,16 +226,16 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
         {
             // NotAvailable means the message says nothing about that lamp, so the previous state
             // is kept.
-            if (lamp.Green != ServiceModel.OnOffState.NotAvailable)
+            if (lamp.Green != ServiceModel.OnOffState.UnChanged)
                 StateGreen = lamp.Green;
 
-            if (lamp.Red != ServiceModel.OnOffState.NotAvailable)
+            if (lamp.Red != ServiceModel.OnOffState.UnChanged)
                 StateRed = lamp.Red;
 
-            if (lamp.Yellow != ServiceModel.OnOffState.NotAvailable)
+            if (lamp.Yellow != ServiceModel.OnOffState.UnChanged)
                 StateYellow = lamp.Yellow;
 
-            if (lamp.Blue != ServiceModel.OnOffState.NotAvailable)
+            if (lamp.Blue != ServiceModel.OnOffState.UnChanged)
                 StateBlue = lamp.Blue;
 
             SetVisualStates();

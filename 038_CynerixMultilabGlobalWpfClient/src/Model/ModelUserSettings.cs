@@ -157,7 +157,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
             set { Language = ServiceCache.Languages.Find(l => l.LanguageId == value); }
         }
 
-        private Cynerix.MultilabGlobal.Service.General.Enums.DecimalSeparator _separator = DecimalSeparator.Point;
+        private Cynerix.MultilabGlobal.Service.General.Enums.DecimalSeparator _separator = DecimalSeparator.Dot;
         public Cynerix.MultilabGlobal.Service.General.Enums.DecimalSeparator Separator
         {
             get { return _separator; }
@@ -171,7 +171,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
             }
         }
 
-        private Cynerix.MultilabGlobal.Service.General.Enums.TimeFormat _timeFormatting = TimeFormat.HHmm_24;
+        private Cynerix.MultilabGlobal.Service.General.Enums.TimeFormat _timeFormatting = TimeFormat.TwentyFourHours;
         public Cynerix.MultilabGlobal.Service.General.Enums.TimeFormat TimeFormatting
         {
             get { return _timeFormatting; }

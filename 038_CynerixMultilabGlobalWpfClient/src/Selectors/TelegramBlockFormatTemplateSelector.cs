@@ -25,16 +25,16 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Selectors
                 {
                     case Cynerix.MultilabGlobal.Telegrams.Enums.TelegramFormatTypes.Ascii:
                         return this.AsciiDataTemplate;
-                    case Cynerix.MultilabGlobal.Telegrams.Enums.TelegramFormatTypes.DateAndTime:
+                    case Cynerix.MultilabGlobal.Telegrams.Enums.TelegramFormatTypes.DateTime:
                         return this.DateTimeDataTemplate;
                     // All four multi-byte binary numeric formats share one template. Int8Binary
                     // has its own template.
-                    case Cynerix.MultilabGlobal.Telegrams.Enums.TelegramFormatTypes.Float32Binary:
+                    case Cynerix.MultilabGlobal.Telegrams.Enums.TelegramFormatTypes.FloatBinary:
                     case Cynerix.MultilabGlobal.Telegrams.Enums.TelegramFormatTypes.Int16Binary:
-                    case Cynerix.MultilabGlobal.Telegrams.Enums.TelegramFormatTypes.Int32Binary:
-                    case Cynerix.MultilabGlobal.Telegrams.Enums.TelegramFormatTypes.UInt16Binary:
+                    case Cynerix.MultilabGlobal.Telegrams.Enums.TelegramFormatTypes.IntegerBinary:
+                    case Cynerix.MultilabGlobal.Telegrams.Enums.TelegramFormatTypes.DoubleBinary:
                         return this.BinaryDataTemplate;
-                    case Cynerix.MultilabGlobal.Telegrams.Enums.TelegramFormatTypes.Double:
+                    case Cynerix.MultilabGlobal.Telegrams.Enums.TelegramFormatTypes.DoubleText:
                         return this.DoubleTextDataTemplate;
                     case Cynerix.MultilabGlobal.Telegrams.Enums.TelegramFormatTypes.Int8Binary:
                         return this.Int8BinaryDataTemplate;

@@ -37,14 +37,14 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Selectors
             {
                 switch (((TelegramBlockBase)item).TypeId)
                 {
-                    case TelegramBlockTypes.CalculatedBlock:
+                    case TelegramBlockTypes.Calculated:
                         return this.CalculatedBlockDataTemplate;
 
                     case TelegramBlockTypes.CalculatedType:
                         return this.CalculatedTypeDataTemplate;
-                    case TelegramBlockTypes.MotorStatusNextAndCurrentControlCharacter:
+                    case TelegramBlockTypes.ControlCharacter:
                         return this.ControlCharacterDataTemplate;
-                    case TelegramBlockTypes.EvaluatedBlock:
+                    case TelegramBlockTypes.Evaluated:
                         return this.EvaluatedBlockDataTemplate;
                     case TelegramBlockTypes.EvaluatedType:
                         return this.EvaluatedTypeDataTemplate;
@@ -54,13 +54,13 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Selectors
                         return this.ResistanceDataTemplate;
                     case TelegramBlockTypes.Text:
                         return this.TextBlockDataTemplate;
-                    case TelegramBlockTypes.ResultBlock:
+                    case TelegramBlockTypes.Result:
                         return this.ResultBlockDataTemplate;
-                    case TelegramBlockTypes.ResultBlockType:
+                    case TelegramBlockTypes.ResultType:
                         return this.ResultBlockTypeDataTemplate;
 
                     // These six block types share the read-only template.
-                    case TelegramBlockTypes.Time:
+                    case TelegramBlockTypes.MeasurementTime:
                     case TelegramBlockTypes.Length:
                     case TelegramBlockTypes.Index:
                     case TelegramBlockTypes.Version:

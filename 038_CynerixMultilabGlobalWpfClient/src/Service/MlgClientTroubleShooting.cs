@@ -11,7 +11,6 @@ using Cynerix.MultilabGlobal.Service.General.Lamp;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.State;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.General.WirelessScoreboard;
 using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Wpf.Client.Classes;
 using Cynerix.MultilabGlobal.Wpf.Client.Classes.Export;
@@ -141,11 +140,11 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Service
         private void HandleArgument(MlgOperationArgumentMaInValueChanged operationArgument)
         {
             // Values for any place other than 1 or 2 are ignored.
-            if (operationArgument.Place == Places._1)
+            if (operationArgument.Place == Places.Place1)
             {
                 ModelTroubleShoot.Place1MaValue = operationArgument.Value;
             }
-            else if (operationArgument.Place == Places._2)
+            else if (operationArgument.Place == Places.Place2)
             {
                 ModelTroubleShoot.Place2MaValue = operationArgument.Value;
             }
@@ -166,7 +165,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Service
             // While a wireless place has lost its sensor board, the last lance position is kept
             // instead of taking the new value.
             if (trouble.IsWirelessPlace && trouble.WirelessPlaceState ==
-                WirelessPlaceState.SensorBoardConnectionLost) return;
+                WirelessPlaceState.Offline) return;
 
             trouble.LancePosition = operationArgument.LancePosition;
         }
@@ -174,7 +173,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Service
         private void HandleArgument(MlgOperationArgumentPlaceConfigChanged operationArgument)
         {
             var trouble1 =
-                    ModelTroubleShoot.TroubleShootList.Find(x => x.Place == Places._1);
+                    ModelTroubleShoot.TroubleShootList.Find(x => x.Place == Places.Place1);
             trouble1.IsWirelessPlace = operationArgument.Place1.PlaceType == PlaceType.Wireless;
             // Wireless places show the code after the name, separated by one space. A name "Place"
             // with code 12 shows "Place 12". Non-wireless places show the bare name.
@@ -182,7 +181,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Service
                 " " + operationArgument.Place1.WirelessCode  : "");
 
             var trouble2 =
-                    ModelTroubleShoot.TroubleShootList.Find(x => x.Place == Places._2);
+                    ModelTroubleShoot.TroubleShootList.Find(x => x.Place == Places.Place2);
             trouble2.IsWirelessPlace = operationArgument.Place2.PlaceType == PlaceType.Wireless;
             trouble2.PlaceName = operationArgument.Place2.PlaceName + (operationArgument.Place2.PlaceType == PlaceType.Wireless ?
                 " " + operationArgument.Place2.WirelessCode : "");
@@ -221,13 +220,13 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Service
         private void HandleArgument(MlgOperationArgumentProbeDetected operationArgument)
         {
             // Messages for the Error place are dropped before any list lookup.
-            if (operationArgument.Place == Places.Error) return;
+            if (operationArgument.Place == Places.Undefined) return;
             ModelTroubleShoot.TroubleShootList.Find(x => x.Place == operationArgument.Place).ProbeType = operationArgument.ProbeType;
         }
 
         private void HandleArgument(MlgOperationArgumentResendProbeAndLamps operationArgument)
         {
-            if (operationArgument.Place == Places.Error) return;
+            if (operationArgument.Place == Places.Undefined) return;
             Lamps ls = operationArgument.Lamps;
             ModelTroubleShoot.TroubleShootList.Find(x => x.Place == operationArgument.Place).ProbeType = operationArgument.ProbeType;
             // The lamp state is rebuilt as a new Lamps object. Any colour sent as Unchanged keeps
@@ -339,7 +338,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Service
             // cleared in that case. Other states only update WirelessPlaceState.
             switch (operationArgument.State)
             {
-                case WirelessPlaceState.SensorBoardConnectionLost:
+                case WirelessPlaceState.Offline:
                     trouble.IsWirelessPlace = true;
                     break;
                 case WirelessPlaceState.NoWirelessModule:

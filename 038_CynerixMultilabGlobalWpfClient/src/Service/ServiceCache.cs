@@ -26,8 +26,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Service
             InstrumentDisplaySettings xyz = new InstrumentDisplaySettings();
             xyz.PlaceSettings = new SerializableDictionary<Places,InstrumentDisplaySettings.PlaceSpecificSettings>()
             {
-                {Places.FURNACE, new InstrumentDisplaySettings.PlaceSpecificSettings() {HeatNumberMode=HeatNumberMode.HNS}},
-                {Places.FINAL_RESULT, new InstrumentDisplaySettings.PlaceSpecificSettings() {HeatNumberMode=HeatNumberMode.HNS}}
+                {Places.Place1, new InstrumentDisplaySettings.PlaceSpecificSettings() {HeatNumberMode=HeatNumberMode.Automatic}},
+                {Places.Place2, new InstrumentDisplaySettings.PlaceSpecificSettings() {HeatNumberMode=HeatNumberMode.Automatic}}
             };
             ServiceCache.CurrentDisplaySetting = xyz;
         }
@@ -95,9 +95,9 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Service
             Execute(delegate { ThermoCoupleTypeEntities = Utils.GetThermoCoupleTypeEntities(); });
             Execute(delegate { TemperatureScaleEntities = Utils.GetTemperatureScaleEntities(); });
             // Error texts, temperature modes and units are always loaded in English here.
-            Execute(delegate { ErrorDescriptions = Utils.CacheErrorDescriptions(LanguageEnum.ENGLISH); });
-            Execute(delegate { TemperatureModes = Utils.GetTemperatureModes(LanguageEnum.ENGLISH); });
-            Execute(delegate { Units = Utils.GetUnits(LanguageEnum.ENGLISH); });
+            Execute(delegate { ErrorDescriptions = Utils.CacheErrorDescriptions(LanguageEnum.ENG); });
+            Execute(delegate { TemperatureModes = Utils.GetTemperatureModes(LanguageEnum.ENG); });
+            Execute(delegate { Units = Utils.GetUnits(LanguageEnum.ENG); });
             Execute(delegate { EvaluationTypes = Utils.GetEvaluationTypes(); });
             Execute(delegate { SerialBaudRates = Utils.GetSerialBaudRates(); });
             Execute(delegate { SerialParities = Utils.GetSerialParities(); });
@@ -124,8 +124,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Service
             Execute(delegate { CurrentApplicationFormulaTypes = Utils.GetAllApplicationFormulaTypes(); });
             Execute(delegate { PlaceInformation = new Dictionary<Places, Cynerix.MultilabGlobal.Service.General.Place.PlaceInformation>() 
             {
-                { Places.FURNACE, Utils.GetPlaceInformation(Places.FURNACE) },
-                { Places.FINAL_RESULT, Utils.GetPlaceInformation(Places.FINAL_RESULT) }
+                { Places.Place1, Utils.GetPlaceInformation(Places.Place1) },
+                { Places.Place2, Utils.GetPlaceInformation(Places.Place2) }
             }; });
         }
 

@@ -23,9 +23,9 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Validation
         {
             if (app != null)
             {
-                if (app.ApplicationType == MultilabGlobal.Service.General.Enums.TelegramApplicationType.Undefined)
+                if (app.ApplicationType == MultilabGlobal.Service.General.Enums.TelegramApplicationType.UnknownApplicationType)
                     return new ValidationResult(false, LocalizationManager.GetTranslatedText("InvalidTelegramAppType"));
-                if (app.Place == MultilabGlobal.Service.General.Place.CommunicationPlace.Undefined)
+                if (app.Place == MultilabGlobal.Service.General.Place.CommunicationPlace.UnknownCommunicationPlace)
                     return new ValidationResult(false, LocalizationManager.GetTranslatedText("InvalidCommunicationPlace"));
                 // Only a null id is rejected; any other value is accepted.
                 if (app.TelegramId == null)

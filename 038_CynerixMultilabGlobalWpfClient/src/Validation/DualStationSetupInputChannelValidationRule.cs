@@ -49,11 +49,11 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Validation
             {
                 // The check runs only when a setup has been placed in the static context and that
                 // setup is in dual mode. Otherwise every channel passes.
-                if (InputChannelValidationContext.Setup.StationMode == InstrumentMode.Dual)
+                if (InputChannelValidationContext.Setup.StationMode == InstrumentMode.DualStationMode)
                 {
                     // Sequence id 0 is compared against the right place, and any other id against
                     // the left one.
-                    var anotherPlaceSetting = InputChannelValidationContext.Setup.PlaceInputSettings[this.CurrentPlaceSequenceId == 0 ? Places.Right : Places.Left];
+                    var anotherPlaceSetting = InputChannelValidationContext.Setup.PlaceInputSettings[this.CurrentPlaceSequenceId == 0 ? Places.Place2 : Places.Place1];
 
                     // A conflict exists only when both places use the same preset id and that id
                     // is below 3. Presets with id 3 and up may be shared.

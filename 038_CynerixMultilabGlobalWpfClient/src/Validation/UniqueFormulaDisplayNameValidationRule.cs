@@ -53,7 +53,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Validation
 
             // This lookup runs even without a selected formula and compares Description exactly,
             // so "Ratio" and "ratio" count as different names here.
-            EvaluationTypeEntity entity_evaluation = ServiceCache.EvaluationTypes.FirstOrDefault(item => item.Family == EvaluationFamily.Formula && item.Description == (value as string));
+            EvaluationTypeEntity entity_evaluation = ServiceCache.EvaluationTypes.FirstOrDefault(item => item.Family == EvaluationFamily.UserDefined && item.Description == (value as string));
             if (entity_evaluation != null)
             {
                 result = new ValidationResult(false, LocalizationManager.GetTranslatedText("NameAlreadyInUse"));

@@ -63,7 +63,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Validation
             }
 
             //  Check if formula name is already in use 
-            EvaluationTypeEntity entity_evaluation = ServiceCache.EvaluationTypes.FirstOrDefault(item => item.Family == EvaluationFamily.Formula && item.Name == (value as string));
+            EvaluationTypeEntity entity_evaluation = ServiceCache.EvaluationTypes.FirstOrDefault(item => item.Family == EvaluationFamily.UserDefined && item.Name == (value as string));
             if (entity_evaluation != null)
             {
                 result = new ValidationResult(false, LocalizationManager.GetTranslatedText("NameAlreadyInUse"));

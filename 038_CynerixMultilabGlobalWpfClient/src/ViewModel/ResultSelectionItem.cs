@@ -1,7 +1,6 @@
 using Cynerix.MultilabGlobal.CustomCollections;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using System;
-using TelSeg=Cynerix.MultilabGlobal.Telegrams.SimpleTelegrams.Segment;
 
 namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
 {

@@ -42,8 +42,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             // is set (for example in the designer)
             AvailablePlaces = new ObservableCollection<PlaceInformationWrapper>()
             {
-                new PlaceInformationWrapper(new MultilabGlobal.Service.General.Place.PlaceInformation(){PlaceName = Places.BC1.ToString(), Place = Places.BC1}),
-                new PlaceInformationWrapper(new MultilabGlobal.Service.General.Place.PlaceInformation(){PlaceName = Places.BC2.ToString(), Place = Places.BC2})                
+                new PlaceInformationWrapper(new MultilabGlobal.Service.General.Place.PlaceInformation(){PlaceName = Places.Place1.ToString(), Place = Places.Place1}),
+                new PlaceInformationWrapper(new MultilabGlobal.Service.General.Place.PlaceInformation(){PlaceName = Places.Place2.ToString(), Place = Places.Place2})                
             };
 
             // With an application context, only places that are present and enabled in the
@@ -52,21 +52,21 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             {
                 AvailablePlaces = new ObservableCollection<PlaceInformationWrapper>();
                 SettingsDetails setupMain = Utils.GetSettingsDetailsByVersionId(Utils.GetCurrentVersionId());
-                if (setupMain.BasicInstrumentSetup.PlaceInputSettings.ContainsKey(Places.BC1) && setupMain.BasicInstrumentSetup.PlaceInputSettings[Places.BC1].Enabled)
+                if (setupMain.BasicInstrumentSetup.PlaceInputSettings.ContainsKey(Places.Place1) && setupMain.BasicInstrumentSetup.PlaceInputSettings[Places.Place1].Enabled)
                 {
-                    AvailablePlaces.Add(new PlaceInformationWrapper(new MultilabGlobal.Service.General.Place.PlaceInformation() { PlaceName = Places.BC1.ToString(), Place = Places.BC1 }));
+                    AvailablePlaces.Add(new PlaceInformationWrapper(new MultilabGlobal.Service.General.Place.PlaceInformation() { PlaceName = Places.Place1.ToString(), Place = Places.Place1 }));
                 }
-                if (setupMain.BasicInstrumentSetup.PlaceInputSettings.ContainsKey(Places.BC2) && setupMain.BasicInstrumentSetup.PlaceInputSettings[Places.BC2].Enabled)
+                if (setupMain.BasicInstrumentSetup.PlaceInputSettings.ContainsKey(Places.Place2) && setupMain.BasicInstrumentSetup.PlaceInputSettings[Places.Place2].Enabled)
                 {
-                    AvailablePlaces.Add(new PlaceInformationWrapper(new MultilabGlobal.Service.General.Place.PlaceInformation() { PlaceName = Places.BC2.ToString(), Place = Places.BC2 }));
+                    AvailablePlaces.Add(new PlaceInformationWrapper(new MultilabGlobal.Service.General.Place.PlaceInformation() { PlaceName = Places.Place2.ToString(), Place = Places.Place2 }));
                 }
             }
             else
             {
                 AvailablePlaces = new ObservableCollection<PlaceInformationWrapper>()
                 {
-                    new PlaceInformationWrapper(new MultilabGlobal.Service.General.Place.PlaceInformation(){PlaceName = Places.BC1.ToString(), Place = Places.BC1}),
-                    new PlaceInformationWrapper(new MultilabGlobal.Service.General.Place.PlaceInformation(){PlaceName = Places.BC2.ToString(), Place = Places.BC2})                
+                    new PlaceInformationWrapper(new MultilabGlobal.Service.General.Place.PlaceInformation(){PlaceName = Places.Place1.ToString(), Place = Places.Place1}),
+                    new PlaceInformationWrapper(new MultilabGlobal.Service.General.Place.PlaceInformation(){PlaceName = Places.Place2.ToString(), Place = Places.Place2})                
                 };
             }
 

@@ -239,7 +239,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                 // BeginEdit is called before the dialog opens so that CancelEdit can undo whatever
                 // the dialog changed.
                 FormulaNamesContext.ModelApplicationFormulas.SelectedAppliationFormula.BeginEdit();
-                var applicationFormulaEdit = new WindowApplicationFormula(FormulaNamesContext.ModelApplicationFormulas.SelectedAppliationFormula, FormulaNamesContext.ModelApplicationFormulas, isViewAllowed: true);
+                var applicationFormulaEdit = new WindowApplicationFormula(FormulaNamesContext.ModelApplicationFormulas.SelectedAppliationFormula, FormulaNamesContext.ModelApplicationFormulas, EnablePartialEditing: true);
                 LightBoxUtils.ShowWindowRelative(applicationFormulaEdit, null);
 
                 // DialogResult is a nullable bool. Only an explicit false cancels; true or null
@@ -385,22 +385,22 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                 // page.
                 switch ((AppType)SettingEditor.CurrentEditedSetViewModel.Model.CurrentEditedApplication.ApplicationTypeId)
                 {
-                    case AppType.DDLTemperatureOxygen:
+                    case AppType.TempCelox:
                         backNavigationUri = "pack://application:,,,/View/Mockup/PageTempOxygenConfiguration.xaml";
                         break;
-                    case AppType.ResidualOxygen:
+                    case AppType.Slac:
                         backNavigationUri = "pack://application:,,,/View/Mockup/PageSlagOxygenConfiguration.xaml";
                         break;
 
-                    case AppType.SlagDepth:
+                    case AppType.DDL:
                         backNavigationUri = "pack://application:,,,/View/Mockup/PageSlagThickness.xaml";
                         break;
 
-                    case AppType.DDLTemperatureCarbon:
+                    case AppType.TapTip:
                         backNavigationUri = "pack://application:,,,/View/Mockup/PageTempCarbonConfiguration.xaml";
                         break;
 
-                    case AppType.DDLCarbon:
+                    case AppType.Carbon:
                         backNavigationUri = "pack://application:,,,/View/Mockup/PageCarbonConfiguration.xaml";
                         break;
                 }

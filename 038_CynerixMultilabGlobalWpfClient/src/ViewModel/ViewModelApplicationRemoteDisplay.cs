@@ -260,13 +260,13 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             {
                 switch ((AppType)SettingEditor.CurrentEditedSetViewModel.Model.CurrentEditedApplication.ApplicationTypeId)
                 {
-                    case AppType.TempOxygen:
+                    case AppType.TempCelox:
                         return "pack://application:,,,/View/Mockup/PageTempOxygenConfiguration.xaml";
-                    case AppType.Slag_Oxygen:
+                    case AppType.Slac:
                         return "pack://application:,,,/View/Mockup/PageSlagOxygenConfiguration.xaml";
-                    case AppType.SlagThickness:
+                    case AppType.DDL:
                         return "pack://application:,,,/View/Mockup/PageSlagThickness.xaml";
-                    case AppType.TempCarbon:
+                    case AppType.TapTip:
                         return "pack://application:,,,/View/Mockup/PageTempCarbonConfiguration.xaml";
                     case AppType.Carbon:
                         return "pack://application:,,,/View/Mockup/PageCarbonConfiguration.xaml";

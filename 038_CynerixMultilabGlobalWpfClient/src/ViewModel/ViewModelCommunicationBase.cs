@@ -23,17 +23,17 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
         /// Lists every telegram application except None and CollectiveTelegram.
         /// </summary>
         List<TranslatedItem<TelegramApplicationType>> _availableApplications = 
-            LocalizationUtils.GetTranslatableEnum<TelegramApplicationType>().Where(x => x.Key != TelegramApplicationType.None && x.Key != TelegramApplicationType.CollectiveTelegram).ToList();
+            LocalizationUtils.GetTranslatableEnum<TelegramApplicationType>().Where(x => x.Key != TelegramApplicationType.UnknownApplicationType && x.Key != TelegramApplicationType.ApplicationTypeAllApplications).ToList();
         /// <summary>
         /// Holds only CollectiveTelegram, so it never overlaps AvailableApplications.
         /// </summary>
         List<TranslatedItem<TelegramApplicationType>> _availableSingleApplications =
-            LocalizationUtils.GetTranslatableEnum<TelegramApplicationType>().Where(x => x.Key == TelegramApplicationType.CollectiveTelegram).ToList();
+            LocalizationUtils.GetTranslatableEnum<TelegramApplicationType>().Where(x => x.Key == TelegramApplicationType.ApplicationTypeAllApplications).ToList();
         /// <summary>
         /// None is left out, so only real places can be picked.
         /// </summary>
         List<TranslatedItem<CommunicationPlace>> _availableCommunicationPlace =
-            LocalizationUtils.GetTranslatableEnum<CommunicationPlace>().Where(x => x.Key != CommunicationPlace.None).ToList();
+            LocalizationUtils.GetTranslatableEnum<CommunicationPlace>().Where(x => x.Key != CommunicationPlace.UnknownCommunicationPlace).ToList();
         private ApplicationTelegram _currentEditedApplicationTelegram;
 
         #region Properties

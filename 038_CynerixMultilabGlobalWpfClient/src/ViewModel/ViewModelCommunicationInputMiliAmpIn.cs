@@ -22,7 +22,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
     {
         private ModelCommunicationInputMiliAmpIn _model;
         List<TranslatedItem<CommunicationPlace>> _availableCommunicationPlace =
-            LocalizationUtils.GetTranslatableEnum<CommunicationPlace>().Where(x => x.Key != CommunicationPlace.None).ToList();
+            LocalizationUtils.GetTranslatableEnum<CommunicationPlace>().Where(x => x.Key != CommunicationPlace.UnknownCommunicationPlace).ToList();
 
         #region Constructor
         /// <summary>
@@ -36,12 +36,12 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
 
             // Both turns on both check boxes. When UseForLanceInput is false, both boxes stay
             // unchecked whatever the station holds.
-            if (Model.Communication.UseForLanceInput && (Model.Communication.LanceInputStation == CommunicationPlace.One || Model.Communication.LanceInputStation == CommunicationPlace.Both))
+            if (Model.Communication.UseForLanceInput && (Model.Communication.LanceInputStation == CommunicationPlace.CommunicationPlaceA || Model.Communication.LanceInputStation == CommunicationPlace.CommunicationPlaceAB))
                 UseForLanceInputPlace1 = true;
             else
                 UseForLanceInputPlace1 = false;
 
-            if (Model.Communication.UseForLanceInput && (Model.Communication.LanceInputStation == CommunicationPlace.Two || Model.Communication.LanceInputStation == CommunicationPlace.Both))
+            if (Model.Communication.UseForLanceInput && (Model.Communication.LanceInputStation == CommunicationPlace.CommunicationPlaceB || Model.Communication.LanceInputStation == CommunicationPlace.CommunicationPlaceAB))
                 UseForLanceInputPlace2 = true;
             else
                 UseForLanceInputPlace2 = false;
@@ -123,11 +123,11 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                     {
                         Model.Communication.UseForLanceInput = true;
                         if ((UseForLanceInputPlace1 == true) && (UseForLanceInputPlace2 == true))
-                            Model.Communication.LanceInputStation = MultilabGlobal.Service.General.Place.CommunicationPlace.Both;
+                            Model.Communication.LanceInputStation = MultilabGlobal.Service.General.Place.CommunicationPlace.CommunicationPlaceAB;
                         else if (UseForLanceInputPlace1 == true) 
-                            Model.Communication.LanceInputStation = MultilabGlobal.Service.General.Place.CommunicationPlace.One;
+                            Model.Communication.LanceInputStation = MultilabGlobal.Service.General.Place.CommunicationPlace.CommunicationPlaceA;
                         else if (UseForLanceInputPlace2 == true) 
-                            Model.Communication.LanceInputStation = MultilabGlobal.Service.General.Place.CommunicationPlace.Two;
+                            Model.Communication.LanceInputStation = MultilabGlobal.Service.General.Place.CommunicationPlace.CommunicationPlaceB;
 
                     }
                     else

@@ -50,8 +50,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             // One and Two are offered.
             Places = new Dictionary<Places, string>
                      { 
-                         { MultilabGlobal.Service.General.Place.Places.One, CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[MultilabGlobal.Service.General.Place.Places.One].Name }, 
-                         { MultilabGlobal.Service.General.Place.Places.Two, CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[MultilabGlobal.Service.General.Place.Places.Two].Name }
+                         { MultilabGlobal.Service.General.Place.Places.Place1, CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[MultilabGlobal.Service.General.Place.Places.Place1].Name }, 
+                         { MultilabGlobal.Service.General.Place.Places.Place2, CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[MultilabGlobal.Service.General.Place.Places.Place2].Name }
                      };
         }
 

@@ -62,8 +62,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             // owner model. Only the two input sensor places are offered.
             Places = new Dictionary<Places, string>
             {
-                { Cynerix.MultilabGlobal.Service.General.Place.Places.AA1INPUTSENSOR1, CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Cynerix.MultilabGlobal.Service.General.Place.Places.AA1INPUTSENSOR1].Name},
-                { Cynerix.MultilabGlobal.Service.General.Place.Places.AA2INPUTSENSOR2, CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Cynerix.MultilabGlobal.Service.General.Place.Places.AA2INPUTSENSOR2].Name }
+                { Cynerix.MultilabGlobal.Service.General.Place.Places.Place1, CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Cynerix.MultilabGlobal.Service.General.Place.Places.Place1].Name},
+                { Cynerix.MultilabGlobal.Service.General.Place.Places.Place2, CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Cynerix.MultilabGlobal.Service.General.Place.Places.Place2].Name }
             };
         }
 

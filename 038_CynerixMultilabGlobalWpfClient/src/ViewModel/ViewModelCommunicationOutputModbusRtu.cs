@@ -6,6 +6,8 @@ using Cynerix.MultilabGlobal.Wpf.Client.Assets.Commands;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel.Base;
 using Cynerix.MultilabGlobal.Wpf.Client.View;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
+using Cynerix.MultilabGlobal.Service.General.Place;
+using Cynerix.MultilabGlobal.Service.General.Enums;
 using static Cynerix.MultilabGlobal.Wpf.Client.Classes.SettingEditor;
 using Cynerix.MultilabGlobal.Wpf.Client.Model;
 using System.Windows.Controls;
@@ -136,7 +138,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             ApplicationTelegram applicationTelegram = App.Current.Properties["CurrentEditedApplicationTelegram"] as ApplicationTelegram;
             DataGrid dataGrid = o as DataGrid;
 
-            if((applicationTelegram != null) && (applicationTelegram.TelegramId.HasValue) && (applicationTelegram.Place != CommunicationPlace.None) && (applicationTelegram.ApplicationType != ApplicationType.None))
+            if((applicationTelegram != null) && (applicationTelegram.TelegramId.HasValue) && (applicationTelegram.Place != CommunicationPlace.UnknownCommunicationPlace) && (applicationTelegram.ApplicationType != TelegramApplicationType.UnknownApplicationType))
                 Model.CommunicationSettings.TelegramSettings.Remove(applicationTelegram);
             else
                 DataGrid.CancelEditCommand.Execute(null, dataGrid);
@@ -171,7 +173,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             ApplicationTelegram applicationTelegram = App.Current.Properties["CurrentEditedApplicationTelegram"] as ApplicationTelegram;
             DataGrid dataGrid = o as DataGrid;
 
-            if ((applicationTelegram != null) && (applicationTelegram.TelegramId.HasValue) && (applicationTelegram.Place != CommunicationPlace.None) && (applicationTelegram.ApplicationType != ApplicationType.None))
+            if ((applicationTelegram != null) && (applicationTelegram.TelegramId.HasValue) && (applicationTelegram.Place != CommunicationPlace.UnknownCommunicationPlace) && (applicationTelegram.ApplicationType != TelegramApplicationType.UnknownApplicationType))
                 Model.CommunicationSettings.SingleTelegramSettings.Remove(applicationTelegram);
             else
                 DataGrid.CancelEditCommand.Execute(null, dataGrid);

@@ -1,3 +1,4 @@
+using Cynerix.MultilabGlobal.Wpf.Client.Classes;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,6 +9,8 @@ using Cynerix.MultilabGlobal.Wpf.Client.Assets.Commands;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel.Base;
 using Cynerix.MultilabGlobal.Wpf.Client.View;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
+using Cynerix.MultilabGlobal.Service.General.Place;
+using Cynerix.MultilabGlobal.Service.General.Enums;
 using static Cynerix.MultilabGlobal.Wpf.Client.Classes.SettingEditor;
 using Cynerix.MultilabGlobal.Wpf.Client.Model;
 using Cynerix.MultilabGlobal.Wpf.Client.Validation;
@@ -63,7 +66,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                         o =>
                             (Model.HasChanges || ViewModelRegisterTelegram.RegisterTelegramHasChanges || Model.SelectedCommunication.DetailSettings.HasChanges || Model.SelectedCommunication.HasChanges) &&
                             (
-                                Model.SelectedCommunication.UseForRegisters ||
+                                Model.SelectedCommunication.UsesRegisters() ||
                                 ((((ModbusTcpSetting)Model.SelectedCommunication.DetailSettings).TelegramSettings.Count > 0 && !((ModbusTcpSetting)Model.SelectedCommunication.DetailSettings).UseSingleTelegram)
                                   || (((ModbusTcpSetting)Model.SelectedCommunication.DetailSettings).UseSingleTelegram && ((ModbusTcpSetting)Model.SelectedCommunication.DetailSettings).SingleTelegramSettings.Count > 0)))
                             );
@@ -148,7 +151,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             ApplicationTelegram applicationTelegram = App.Current.Properties["CurrentEditedApplicationTelegram"] as ApplicationTelegram;
             DataGrid dataGrid = o as DataGrid;
 
-            if ((applicationTelegram != null) && (applicationTelegram.TelegramId.HasValue) && (applicationTelegram.Place != CommunicationPlace.None) && (applicationTelegram.ApplicationType != ApplicationType.None))
+            if ((applicationTelegram != null) && (applicationTelegram.TelegramId.HasValue) && (applicationTelegram.Place != CommunicationPlace.UnknownCommunicationPlace) && (applicationTelegram.ApplicationType != TelegramApplicationType.UnknownApplicationType))
                 Model.CommunicationSettings.TelegramSettings.Remove(applicationTelegram);
             else
                 DataGrid.CancelEditCommand.Execute(null, dataGrid);
@@ -186,7 +189,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             ApplicationTelegram applicationTelegram = App.Current.Properties["CurrentEditedApplicationTelegram"] as ApplicationTelegram;
             DataGrid dataGrid = o as DataGrid;
 
-            if ((applicationTelegram != null) && (applicationTelegram.TelegramId.HasValue) && (applicationTelegram.Place != CommunicationPlace.None) && (applicationTelegram.ApplicationType != ApplicationType.None))
+            if ((applicationTelegram != null) && (applicationTelegram.TelegramId.HasValue) && (applicationTelegram.Place != CommunicationPlace.UnknownCommunicationPlace) && (applicationTelegram.ApplicationType != TelegramApplicationType.UnknownApplicationType))
                 Model.CommunicationSettings.SingleTelegramSettings.Remove(applicationTelegram);
             else
                 DataGrid.CancelEditCommand.Execute(null, dataGrid);

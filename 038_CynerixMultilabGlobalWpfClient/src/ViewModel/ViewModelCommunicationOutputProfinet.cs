@@ -1,3 +1,4 @@
+using Cynerix.MultilabGlobal.Wpf.Client.Classes;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,6 +8,8 @@ using Cynerix.MultilabGlobal.Wpf.Client.Assets.Commands;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel.Base;
 using Cynerix.MultilabGlobal.Wpf.Client.View;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
+using Cynerix.MultilabGlobal.Service.General.Place;
+using Cynerix.MultilabGlobal.Service.General.Enums;
 using static Cynerix.MultilabGlobal.Wpf.Client.Classes.SettingEditor;
 using Cynerix.MultilabGlobal.Wpf.Client.Model;
 using Cynerix.MultilabGlobal.Wpf.Client.Validation;
@@ -63,7 +66,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                         o =>
                             (Model.HasChanges || ViewModelRegisterTelegram.RegisterTelegramHasChanges || Model.SelectedCommunication.DetailSettings.HasChanges || Model.SelectedCommunication.HasChanges) &&
                             (
-                                Model.SelectedCommunication.UseForRegisters ||
+                                Model.SelectedCommunication.UsesRegisters() ||
                                 ((((ProfinetSetting)Model.SelectedCommunication.DetailSettings).TelegramSettings.Count > 0 && !((ProfinetSetting)Model.SelectedCommunication.DetailSettings).UseSingleTelegram)
                                  || (((ProfinetSetting)Model.SelectedCommunication.DetailSettings).UseSingleTelegram && ((ProfinetSetting)Model.SelectedCommunication.DetailSettings).SingleTelegramSettings.Count > 0)))
 
@@ -150,7 +153,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             ApplicationTelegram applicationTelegram = App.Current.Properties["CurrentEditedApplicationTelegram"] as ApplicationTelegram;
             DataGrid dataGrid = o as DataGrid;
 
-            if ((applicationTelegram != null) && (applicationTelegram.TelegramId.HasValue) && (applicationTelegram.Place != CommunicationPlace.None) && (applicationTelegram.ApplicationType != ApplicationType.None))
+            if ((applicationTelegram != null) && (applicationTelegram.TelegramId.HasValue) && (applicationTelegram.Place != CommunicationPlace.UnknownCommunicationPlace) && (applicationTelegram.ApplicationType != TelegramApplicationType.UnknownApplicationType))
                 Model.CommunicationSettings.TelegramSettings.Remove(applicationTelegram);
             else
                 DataGrid.CancelEditCommand.Execute(null, dataGrid);
@@ -186,7 +189,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             ApplicationTelegram applicationTelegram = App.Current.Properties["CurrentEditedApplicationTelegram"] as ApplicationTelegram;
             DataGrid dataGrid = o as DataGrid;
 
-            if ((applicationTelegram != null) && (applicationTelegram.TelegramId.HasValue) && (applicationTelegram.Place != CommunicationPlace.None) && (applicationTelegram.ApplicationType != ApplicationType.None))
+            if ((applicationTelegram != null) && (applicationTelegram.TelegramId.HasValue) && (applicationTelegram.Place != CommunicationPlace.UnknownCommunicationPlace) && (applicationTelegram.ApplicationType != TelegramApplicationType.UnknownApplicationType))
                 Model.CommunicationSettings.SingleTelegramSettings.Remove(applicationTelegram);
             else
                 DataGrid.CancelEditCommand.Execute(null, dataGrid);

@@ -1,3 +1,4 @@
+using Cynerix.MultilabGlobal.Wpf.Client.Classes;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
@@ -40,25 +41,25 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             // dual-station mode, so the list's order follows that rule.
             AvailableCommunicationPlaces = new ObservableCollection<CommunicationPlaceSelectionItem> {
           new CommunicationPlaceSelectionItem {
-            CommunicationPlace = CommunicationPlace.None,
+            CommunicationPlace = CommunicationPlace.UnknownCommunicationPlace,
             Description        = LocalizationManager.GetTranslatedText("None"),
           },
           new CommunicationPlaceSelectionItem {
-            CommunicationPlace = CommunicationPlace.StationA,
-            Description        = Model.InstrumentSetup.PlaceInputSettings[Places.StationA].Name,
+            CommunicationPlace = CommunicationPlace.CommunicationPlaceA,
+            Description        = Model.InstrumentSetup.PlaceInputSettings[Places.Place1].Name,
           }
         };
 
-            if (Model.InstrumentSetup.StationMode == InstrumentMode.DualStation)
+            if (Model.InstrumentSetup.StationMode == InstrumentMode.DualStationMode)
             {
                 AvailableCommunicationPlaces.Add(new CommunicationPlaceSelectionItem
                 {
-                    CommunicationPlace = CommunicationPlace.StationB,
-                    Description = Model.InstrumentSetup.PlaceInputSettings[Places.StationB].Name
+                    CommunicationPlace = CommunicationPlace.CommunicationPlaceB,
+                    Description = Model.InstrumentSetup.PlaceInputSettings[Places.Place2].Name
                 });
                 AvailableCommunicationPlaces.Add(new CommunicationPlaceSelectionItem
                 {
-                    CommunicationPlace = CommunicationPlace.AllStations,
+                    CommunicationPlace = CommunicationPlace.CommunicationPlaceAB,
                     Description = LocalizationManager.GetTranslatedText("AllStations")
                 });
             }
@@ -70,17 +71,17 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                 // them.
                 foreach (var dataSource in Model.InstrumentSetup.DataSources)
                 {
-                    if (dataSource.OutputStationsPlaceCharC == CommunicationPlace.StationB)
-                        dataSource.OutputStationsPlaceCharC = CommunicationPlace.None;
+                    if (dataSource.OutputStationsPlaceCharC == CommunicationPlace.CommunicationPlaceB)
+                        dataSource.OutputStationsPlaceCharC = CommunicationPlace.UnknownCommunicationPlace;
 
-                    if (dataSource.OutputStationsPlaceCharC == CommunicationPlace.AllStations)
-                        dataSource.OutputStationsPlaceCharC = CommunicationPlace.StationA;
+                    if (dataSource.OutputStationsPlaceCharC == CommunicationPlace.CommunicationPlaceAB)
+                        dataSource.OutputStationsPlaceCharC = CommunicationPlace.CommunicationPlaceA;
 
-                    if (dataSource.OutputStationsPlaceCharD == CommunicationPlace.StationB)
-                        dataSource.OutputStationsPlaceCharD = CommunicationPlace.None;
+                    if (dataSource.OutputStationsPlaceCharD == CommunicationPlace.CommunicationPlaceB)
+                        dataSource.OutputStationsPlaceCharD = CommunicationPlace.UnknownCommunicationPlace;
 
-                    if (dataSource.OutputStationsPlaceCharD == CommunicationPlace.AllStations)
-                        dataSource.OutputStationsPlaceCharD = CommunicationPlace.StationA;
+                    if (dataSource.OutputStationsPlaceCharD == CommunicationPlace.CommunicationPlaceAB)
+                        dataSource.OutputStationsPlaceCharD = CommunicationPlace.CommunicationPlaceA;
                 }
             }
 
@@ -114,7 +115,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
       get
       {
         // The breadcrumb title follows the station mode that is read when this property is called.
-        return Model.InstrumentSetup.StationMode == InstrumentMode.DualStation
+        return Model.InstrumentSetup.StationMode == InstrumentMode.DualStationMode
           ? LocalizationManager.GetTranslatedText("Dualstationsetup")
           : LocalizationManager.GetTranslatedText("Singlestationsetup");
       }
@@ -154,9 +155,9 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                         (o =>
                         {
                         },
-                        o => Model.HasChanges || Model.InstrumentSetup.DetailHasChanges ||
+                        o => Model.HasChanges || Model.InstrumentSetup.DetailHasChanges() ||
                         Model.InstrumentSetup.DataSources.Any(ds => ds.HasChanges) ||
-                        Model.ScoreboardMetadataStationA.Any(c => c.HasChanges) || Model.ScoreboardMetadataStationB.Any(c => c.HasChanges) && Model.InstrumentSetup.PlaceInputSettings[Places.StationA].IsValid() && Model.InstrumentSetup.PlaceInputSettings[Places.StationB].IsValid() && !HasValidationErrors
+                        Model.ScoreboardMetadataStationA.Any(c => c.HasChanges) || Model.ScoreboardMetadataStationB.Any(c => c.HasChanges) && Model.InstrumentSetup.PlaceInputSettings[Places.Place1].IsValid() && Model.InstrumentSetup.PlaceInputSettings[Places.Place2].IsValid() && !HasValidationErrors
                         );
                 }
                 return _saveCommand;

@@ -14,6 +14,7 @@ using Cynerix.MultilabGlobal.Service.General.Probe;
 using Cynerix.MultilabGlobal.Wpf.Client.View.Windows;
 using System.Windows.Controls;
 using Cynerix.MultilabGlobal.Wpf.Client.View.Mockup;
+using Cynerix.MultilabGlobal.Wpf.Client.View.Pages;
 using System.Windows.Interop;
 
 namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
@@ -244,7 +245,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                 // SpO2N entries cannot take part in the simulation. Unticking them here also
                 // removes them from the export selection, because both use the same
                 // IsCheckedForExport flag.
-                if (mesInfoView.ProbeTypeId == ProbeType.SpO2N && mesInfoView.IsCheckedForExport == true)
+                if (mesInfoView.ProbeTypeId == ProbeType.Ddl && mesInfoView.IsCheckedForExport == true)
                 {
                     removed = true;
                     mesInfoView.IsCheckedForExport = false;

@@ -35,6 +35,8 @@ using Form = System.Windows.Forms.Form;
 using Rectangle = System.Drawing.Rectangle;
 using RectangleF = System.Drawing.RectangleF;
 using Bitmap = System.Drawing.Bitmap;
+using Cynerix.MultilabGlobal.Watchdog;
+using HardwareTestResults = Cynerix.MultilabGlobal.Service.General.DataEntities.HardwareTestResults;
 
 namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
 {
@@ -50,7 +52,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
         public event NavBarIsEnabledChanged_EventDelegate NavigationBarIsEnabled_Changed;
 
         private ICommand closeCommand;
-        private MultilabGlobal.Service.General.Place.Places _currentPlace = MultilabGlobal.Service.General.Place.Places.None;
+        private MultilabGlobal.Service.General.Place.Places _currentPlace = MultilabGlobal.Service.General.Place.Places.Undefined;
 
         private ICommand _editHeatNumberCommand;
         private ICommand _searchCommand;

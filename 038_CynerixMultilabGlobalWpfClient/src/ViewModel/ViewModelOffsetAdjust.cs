@@ -12,7 +12,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
 {
     /// <summary>
     /// View model for reading and writing the temperature and millivolt offsets of channels 0 and 1
-    /// at the selected place. Every request goes through the handler for Places.Default; the place
+    /// at the selected place. Every request goes through the handler for Places.Undefined; the place
     /// to act on travels in the argument.
     /// </summary>
     public class ViewModelOffsetAdjust : ViewModelBase
@@ -29,7 +29,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             }
         }
 
-        Places _selectedPlace = Places.Default;
+        Places _selectedPlace = Places.Undefined;
         public Places SelectedPlace
         {
             get
@@ -144,14 +144,14 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                     this._readCommand = new RelayCommand<object>(
                         o =>
                         {
-                            // The client is identified by the GUID of the Places.Default handler,
+                            // The client is identified by the GUID of the Places.Undefined handler,
                             // which is also the handler that executes the request.
                             var argument = new MlgOperationArgumentGetOffsetAdjust { 
-                                ClientRequester = MeasurementCallbackHandlerFactory.Instance.GetHandler(Places.Default).UniqueClientGuid,
+                                ClientRequester = MeasurementCallbackHandlerFactory.Instance.GetHandler(Places.Undefined).UniqueClientGuid,
                                 Place = this.SelectedPlace,
                                 RequestedChannels = new List<int> { 0, 1 }
                             };
-                            MeasurementCallbackHandlerFactory.Instance.GetHandler(Places.Default).Execute(argument);
+                            MeasurementCallbackHandlerFactory.Instance.GetHandler(Places.Undefined).Execute(argument);
                             // Hooks up the refresh workaround below after a read has been sent.
                             this._readCommand.CanExecuteChanged += this._readCommand_CanExecuteChanged;
                         },
@@ -194,7 +194,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                                 argument.OffsetsToWrite.Add(new MlgOperationArgumentSetOffsetAdjust.Offset { ChannelNumber = 0, TempOffset = this.Ch0TempOffset.Value, VoltageOffset = this.Ch0MvOffset.Value });
                             if (this.Ch1Active)
                                 argument.OffsetsToWrite.Add(new MlgOperationArgumentSetOffsetAdjust.Offset { ChannelNumber = 1, TempOffset = this.Ch1TempOffset.Value, VoltageOffset = this.Ch1MvOffset.Value });
-                            MeasurementCallbackHandlerFactory.Instance.GetHandler(Places.Default).Execute(argument);
+                            MeasurementCallbackHandlerFactory.Instance.GetHandler(Places.Undefined).Execute(argument);
                         },
                         o =>
                         {

@@ -112,7 +112,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
 
             List<KeyValuePair<TelegramInputType, string>> availableTelegramInputTypes = new List<KeyValuePair<TelegramInputType, string>>();
             availableTelegramInputTypes.Add(new KeyValuePair<TelegramInputType, string>(TelegramInputType.None, iM2.Localization.LocalizationManager.GetTranslatedText("None")));
-            availableTelegramInputTypes.Add(new KeyValuePair<TelegramInputType, string>(TelegramInputType.Ascii, iM2.Localization.LocalizationManager.GetTranslatedText("AsciiTelegram")));
+            availableTelegramInputTypes.Add(new KeyValuePair<TelegramInputType, string>(TelegramInputType.AsciiTelegram, iM2.Localization.LocalizationManager.GetTranslatedText("AsciiTelegram")));
             // Register is offered only when the device supports register input.
             if (this.SupportsRegisterInput)
             {
@@ -153,9 +153,9 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                 case TelegramInputType.None:
                     this.ViewModelRegisterTelegram = null;
                     break;
-                case TelegramInputType.Ascii:
+                case TelegramInputType.AsciiTelegram:
 
-                    this.ViewModelRegisterTelegram = new ViewModelRegisterTelegram(RegisterTelegramExtensions.CreateSensorlabFixedTelegramInput())
+                    this.ViewModelRegisterTelegram = new ViewModelRegisterTelegram(RegisterTelegramExtensions.CreateFixedTelegramInput(), true)
                     {
                         ShowByteOrder = false,
                     };
@@ -165,8 +165,10 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                     // When lance settings exist, the overload with true is used.
                     this.ViewModelRegisterTelegram = new ViewModelRegisterTelegram(
                         this.ModelLanceInputSettings == null ?
-                        RegisterTelegramExtensions.CreateSensorlabFixedRegisterInput(this._communication.InputRegisterByteOrder)
-                        : RegisterTelegramExtensions.CreateSensorlabFixedRegisterInput(this._communication.InputRegisterByteOrder, true))
+                        RegisterTelegramExtensions.CreateFixedRegisterInput(this._communication.InputRegisterByteOrder, false)
+                        : RegisterTelegramExtensions.CreateFixedRegisterInput(this._communication.InputRegisterByteOrder, true),
+                        // The input layout is fixed; only its byte order can be chosen.
+                        true)
                     {
                         ShowByteOrder = true
                     };

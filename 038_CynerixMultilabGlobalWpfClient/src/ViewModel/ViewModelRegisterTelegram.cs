@@ -96,9 +96,9 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             };
             ByteOrderOptions = new[]
             {
-                new KeyValuePair<ByteOrder, string>(ByteOrder.LowByteFirst,
+                new KeyValuePair<ByteOrder, string>(ByteOrder.LittleEndian,
                     LocalizationManager.GetTranslatedText("LowByteFirst")),
-                new KeyValuePair<ByteOrder, string>(ByteOrder.HighByteFirst,
+                new KeyValuePair<ByteOrder, string>(ByteOrder.BigEndian,
                     LocalizationManager.GetTranslatedText("HighByteFirst"))
             };
             TypeCodeOptions = new[]
@@ -445,7 +445,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                     // The original object is reused with its byte order forced to HighByteFirst,
                     // not the chosen order. This changes the object taken from _registerTelegram's
                     // collection.
-                    dataObject.ByteOrder = ByteOrder.HighByteFirst;
+                    dataObject.ByteOrder = ByteOrder.BigEndian;
                 }
                 else if (entry.SelectedItem.BlockType == BlockTypes.PlaceIdBlock)
                 {
@@ -483,7 +483,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                 .Where(c => c is StatusBlock)
                 .ToList())
             {
-                c.ByteOrder = ByteOrder.HighByteFirst;
+                c.ByteOrder = ByteOrder.BigEndian;
             }
 
             // Value is only read after ConstructValue has built it from the new collection.

@@ -75,8 +75,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
 
             // Evaluated once, when the view model is built. A later configuration change does not
             // reach CanNavigateToConnectionManager. None and StandaloneOffline both disable it.
-            _canNavigateToConnectionManager = clientType != MlgClientType.None
-                                              && clientType != MlgClientType.StandaloneOffline;
+            _canNavigateToConnectionManager = clientType != MlgClientType.Local
+                                              && clientType != MlgClientType.Viewer;
         }
 
         #endregion
@@ -524,7 +524,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                     // Only Copied and CopiedWithSettingSetChange set mustReboot. Every other known
                     // outcome shows its message and leaves the system running.
                     switch (importResult.Result) {
-                        case ImportDatabaseResultTypes.Copied:
+                        case ImportDatabaseResultTypes.Success:
                             WindowGeneralConfirmation.Show(
                                 LocalizationManager.GetTranslatedText(
                                     "ImportDatabase_SuccesSystemWillReboot"),
@@ -533,7 +533,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                                 MessageBoxIcon.Information);
                             mustReboot = true;
                             break;
-                        case ImportDatabaseResultTypes.CopiedWithSettingSetChange:
+                        case ImportDatabaseResultTypes.SuccessWithSettingSetChanges:
                             WindowGeneralConfirmation.Show(
                                 LocalizationManager.GetTranslatedText(
                                     "ImportDatabase_SuccesButWithSettingSetChangesSystemWillReboot"),
@@ -542,14 +542,14 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                                 MessageBoxIcon.Information);
                             mustReboot = true;
                             break;
-                        case ImportDatabaseResultTypes.NotValid:
+                        case ImportDatabaseResultTypes.InvalidBackupFile:
                             WindowGeneralConfirmation.Show(
                                 LocalizationManager.GetTranslatedText("ImportDatabase_InvalidFile"),
                                 LocalizationManager.GetTranslatedText("Information"),
                                 MessageBoxButtons.OK,
                                 MessageBoxIcon.Error);
                             break;
-                        case ImportDatabaseResultTypes.DatabaseVersionMoreRecent:
+                        case ImportDatabaseResultTypes.DatabaseVersionTooHigh:
                             WindowGeneralConfirmation.Show(
                                 LocalizationManager.GetTranslatedText(
                                     "ImportDatabase_VersionMoreRecent",
@@ -558,7 +558,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                                 MessageBoxButtons.OK,
                                 MessageBoxIcon.Error);
                             break;
-                        case ImportDatabaseResultTypes.InsufficientDiskSpace:
+                        case ImportDatabaseResultTypes.InsufficientHardDiskSpace:
                             WindowGeneralConfirmation.Show(
                                 LocalizationManager.GetTranslatedText(
                                     "ImportDatabase_InsufficientDiskSpace",

@@ -1,3 +1,4 @@
+using Cynerix.MultilabGlobal.Wpf.Client.Classes;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Commands;
@@ -258,7 +259,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                         dynamic settings = item.DetailSettings;
                         ObservableCollection<ApplicationTelegram> applicationTelegram = null;
                         // Communications used for registers never block deletion.
-                        if (!item.UseForRegisters)
+                        if (!item.UsesRegisters())
                         {
                             // check if the telegram is assigned
                             if (settings.UseSingleTelegram)
@@ -341,7 +342,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             ClearSelection();
 
 
-            WindowAddTelegram window = new WindowAddTelegram(Model.SettingsDetails.Telegrams, Model.SettingsDetails);
+            WindowAddTelegram window = new WindowAddTelegram(new ObservableCollection<Telegram>(Model.SettingsDetails.Telegrams), Model.SettingsDetails);
             // The command parameter becomes the owner only when it is a Window; otherwise null is
             // passed.
             LightBoxUtils.ShowFixedSizeWindow(window, o as Window);
@@ -357,7 +358,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             Telegram source = Model.SelectedTelegram;
             ClearSelection();
 
-            WindowAddTelegram window = new WindowAddTelegram(Model.SettingsDetails.Telegrams, Model.SettingsDetails, source);
+            WindowAddTelegram window = new WindowAddTelegram(new ObservableCollection<Telegram>(Model.SettingsDetails.Telegrams), Model.SettingsDetails, source);
             LightBoxUtils.ShowFixedSizeWindow(window, o as Window);
         }
 
@@ -383,7 +384,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
         {
             // Replaces the collection instance rather than refilling it. Anything holding the old
             // collection keeps its post-edit contents.
-            Model.SettingsDetails.Telegrams = new ObservableCollection<Telegram>(_telegramsMemento);
+            Model.SettingsDetails.Telegrams = new List<Telegram>(_telegramsMemento);
             _telegramsMemento.ForEach(t => t.CancelEdit());
         }
 

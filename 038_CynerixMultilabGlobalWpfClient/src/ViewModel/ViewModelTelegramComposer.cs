@@ -198,6 +198,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                     {
                         view.ViewModel.Model.EndEdit();
                         block.EndEdit();
+                        block.SetHasChanges(true);
                         // Raises a TypeId change notification so bindings re-read the edited
                         // block.
                         block.OnPropertyChanged("TypeId");
@@ -207,11 +208,11 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                         // HasChanges is read before CancelEdit and restored afterwards, so a block
                         // already changed by an earlier accepted edit stays flagged for
                         // SaveCommand.
-                        var hasChanges = block.HasChanges;
+                        var hasChanges = block.HasChanges();
                         block.CancelEdit();
                         view.ViewModel.Model.CancelEdit();
                         if (hasChanges)
-                            block.HasChanges = true;
+                            block.SetHasChanges(true);
                     }
                 }
                 else
@@ -368,7 +369,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
 
             foreach (var item in this.Model.TelegramDefinitionBlocks)
             {
-                if (item.HasChanges)
+                if (item.HasChanges())
                     return true;
             }
 

@@ -145,7 +145,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                                 // configuration is committed.
                                 SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay.DeleteBackUp();
                                 SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.DeleteBackUp();
-                                ((Page)o).NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettings.xaml"));
+                                ((Page)o).NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsOverview.xaml"));
                             }, 
                         (o) => { return Model.Configuration.IsValid() && !this.HasValidationErrors; });
 

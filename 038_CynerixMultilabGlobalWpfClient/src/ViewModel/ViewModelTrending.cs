@@ -236,7 +236,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
 
                 //delete channels and axes
                 ChartView.ModelChart.ClearChart(false);
-                ChartHandle.Orientation = Cynerix.MultilabGlobal.Winforms.Controls.Chart.GridOrientation.Vertical;
+                ChartHandle.Orientation = Cynerix.MultilabGlobal.Winforms.Controls.Chart.GridOrientation.Right;
                 ChartHandle.ClearAxes();
                 ChartHandle.ClearChannels();
 
@@ -254,8 +254,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
 
                 // The parameters must exist for TrendedPlace with an integer value, or Value
                 // throws on the empty nullable.
-                int thresholdZero = currentParameters[(int)ParameterIDs.Threshold_Zero].ParamIntegerValue.Value;
-                int thresholdHundred = currentParameters[(int)ParameterIDs.Threshold_Hundred].ParamIntegerValue.Value;
+                int thresholdZero = currentParameters[(int)ParameterName.InsulationResistorZero].ParamIntegerValue.Value;
+                int thresholdHundred = currentParameters[(int)ParameterName.InsulationResistorFullSpan].ParamIntegerValue.Value;
 
                 if (Model.TrendingEntity == TrendingEntity.Insulation)
                 {
@@ -270,9 +270,9 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                     // axis 0.
                     var channel = ChartHandle.AddChannel(channelCounter++, 0, GetChannelColor(-1));
                     channel.AddLine(1, LocalizationManager.GetTranslatedText("HundredPercent"),
-                                (double)(thresholdHundred / 1000), Cynerix.MultilabGlobal.Winforms.Controls.Chart.Dimension.X, 3);
+                                (double)(thresholdHundred / 1000), Cynerix.MultilabGlobal.Winforms.Controls.Chart.Dimension.Vertical, 3, false);
                     channel.AddLine(0, LocalizationManager.GetTranslatedText("ZeroPercent"),
-                                (double)(thresholdZero / 1000), Cynerix.MultilabGlobal.Winforms.Controls.Chart.Dimension.X, 3);
+                                (double)(thresholdZero / 1000), Cynerix.MultilabGlobal.Winforms.Controls.Chart.Dimension.Vertical, 3, false);
 
                 }
 
@@ -292,10 +292,10 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                     // throw on an empty sequence.
                     double maximum = Model.TrendingEntity == TrendingEntity.Insulation
                                          ? thresholdHundred / 1000 * INSULATION_THRESHOLD_FACTOR
-                                         : trendingValueKVP.Value.Where(value => value.ResultState == ResultState.OK).Max(v => v.Value);
+                                         : trendingValueKVP.Value.Where(value => value.ResultState == ResultState.Valid).Max(v => v.Value);
                     double minimum = Model.TrendingEntity == TrendingEntity.Insulation
                                          ? 0
-                                         : trendingValueKVP.Value.Where(value => value.ResultState == ResultState.OK).Min(v => v.Value);
+                                         : trendingValueKVP.Value.Where(value => value.ResultState == ResultState.Valid).Min(v => v.Value);
 
                     if (Model.TrendingEntity != TrendingEntity.Insulation)
                     {
@@ -358,10 +358,10 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                         // The item at index n is drawn at x = -n, so the first item of each list
                         // sits at x 0 on the right edge. Failed results become negative infinity
                         // and go to the error channel only, as milestones labelled ERROR_TEXT.
-                        double value = trendingValueKVP.Value[counter].ResultState == ResultState.OK
+                        double value = trendingValueKVP.Value[counter].ResultState == ResultState.Valid
                                            ? trendingValueKVP.Value[counter].Value
                                            : Double.NegativeInfinity;
-                        string milestone = trendingValueKVP.Value[counter].ResultState == ResultState.OK
+                        string milestone = trendingValueKVP.Value[counter].ResultState == ResultState.Valid
                                                ? null
                                                : ERROR_TEXT;
 

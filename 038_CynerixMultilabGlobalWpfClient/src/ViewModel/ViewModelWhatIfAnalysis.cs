@@ -383,7 +383,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                         &&
                         SecurityInstance.Instance.SecurityManager != null
                         &&
-                        SecurityInstance.Instance.SecurityManager.Current.IsAuthorized(MultilabGlobal.Service.General.Enums.Tasks.ViewSettings));
+                        SecurityInstance.Instance.SecurityManager.Current.IsAuthorized(MultilabGlobal.Service.General.Enums.Tasks.SettingsVersionsList));
                 return _overViewCommand;
             }
         }
@@ -474,7 +474,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                 // parameter that is not a Page passes null as the owner.
                 Context.Post(_ =>
                 {
-                    LightBoxUtils.ShowLoading(Resources.Simulate, o as Page);
+                    LightBoxUtils.ShowLoading(Resources.Simulate, o as System.Windows.Controls.Page);
 
                 }, null);
 
@@ -500,7 +500,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                             // by 10, so channel 3 becomes 13. This keeps simulated results apart
                             // from the originals. Results, samples and the channel itself are all
                             // shifted, so their numbers still match.
-                            r.Name = Localization.LocalizationManager.GetTranslatedText("Simulated") + " " + r.Name;
+                            r.Name = Cynerix.iM2.Localization.LocalizationManager.GetTranslatedText("Simulated") + " " + r.Name;
                             r.ChannelNumber += 10;
                         });
                         c.Samples.ForEach(s =>

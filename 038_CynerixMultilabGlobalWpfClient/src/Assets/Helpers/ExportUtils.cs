@@ -8,6 +8,7 @@ using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Winforms.Controls;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Enums;
 using Cynerix.MultilabGlobal.Wpf.Client.Classes;
+using Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers.CsvUtils;
 using Cynerix.MultilabGlobal.Wpf.Client.Classes.Export;
 using Cynerix.MultilabGlobal.Wpf.Client.Service;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel;
@@ -401,7 +402,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers
                     // Without a cached display setting the defaults give "dd/MM/yyyy HH:mm:ss".
                     // Otherwise the user's date format and 12- or 24-hour time are used.
                     string date = null == ServiceCache.CurrentDisplaySetting ? "dd/MM/yyyy" : (App.Current.Properties["UserSettings"] as ViewModelUserSettings).DateFormat;
-                    string time = null == ServiceCache.CurrentDisplaySetting ? "HH:mm:ss" : ((App.Current.Properties["UserSettings"] as ViewModelUserSettings).Model.TimeFormatting == TimeFormat.Timeformat12h ? "hh:mm:ss tt" : "HH:mm:ss");
+                    string time = null == ServiceCache.CurrentDisplaySetting ? "HH:mm:ss" : ((App.Current.Properties["UserSettings"] as ViewModelUserSettings).Model.TimeFormatting == TimeFormat.AM_PM ? "hh:mm:ss tt" : "HH:mm:ss");
                     string dateTimeFormat = string.Format("{0} {1}", date, time);
 
                     // Header of result table
@@ -507,7 +508,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers
                                 SerializableDictionary<string, object> sampleData = samples[sampleCounter];
                                 if (!sampleData.ContainsKey("SampleIndex"))
                                     sampleData.Add("SampleIndex", sample.SampleIndex.ToString(formatProvider));
-                                string column = sample.ChannelType == ChannelType.Temperature ? "Tmp " + channelNumber
+                                string column = sample.ChannelType == ChannelType.Tmp ? "Tmp " + channelNumber
                                     : sample.ChannelType == ChannelType.Emf ? "Emf " + channelNumber
                                     : sample.ChannelType == ChannelType.Ddl ? "Ddl " + channelNumber
                                     : null;
@@ -664,7 +665,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers
                 ci = new CultureInfo("en-US", false);
 
             string date = null == ServiceCache.CurrentDisplaySetting ? "dd/MM/yyyy" : (App.Current.Properties["UserSettings"] as ViewModelUserSettings).DateFormat;
-            string time = null == ServiceCache.CurrentDisplaySetting ? "HH:mm:ss" : ((App.Current.Properties["UserSettings"] as ViewModelUserSettings).Model.TimeFormatting == TimeFormat.Timeformat12h ? "hh:mm:ss tt" : "HH:mm:ss");
+            string time = null == ServiceCache.CurrentDisplaySetting ? "HH:mm:ss" : ((App.Current.Properties["UserSettings"] as ViewModelUserSettings).Model.TimeFormatting == TimeFormat.AM_PM ? "hh:mm:ss tt" : "HH:mm:ss");
             string dateTimeFormat = string.Format("{0} {1}", date, time);
 
             measurementExportInfo.Measurement = new ExportMeasurement();

@@ -147,7 +147,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers
             return lisItems;
         }
 
-        public static RegisterTelegram Convert(Register register)
+        public static RegisterTelegram Convert(this Register register)
         {
             // A null register gives a null telegram rather than an exception.
             if (register == null)

@@ -34,7 +34,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers
         /// <summary>
         /// Closes any visible loading window first, so at most one is shown through this field.
         /// </summary>
-        public static void ShowLoading(string message, Page sender)
+        public static void ShowLoading(string message, Page sender = null)
         {
             HideLoading();
 
@@ -99,7 +99,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers
         }
 
 
-        public static bool? ShowWindow(Window windowToShow, Page senderPage)
+        public static bool? ShowWindow(Window windowToShow, Page senderPage = null)
         {
             if (senderPage != null)
             {
@@ -136,6 +136,14 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers
             windowToShow.ResizeMode = ResizeMode.NoResize;
             // Blocks until the window closes and returns its DialogResult.
             return windowToShow.ShowDialog();
+        }
+
+        /// <summary>
+        /// Without factors the window keeps its minimum size (a factor below 1 means minimum size).
+        /// </summary>
+        public static bool? ShowWindowRelative(Window windowToShow, Page senderPage)
+        {
+            return ShowWindowRelative(windowToShow, senderPage, 0, 0);
         }
 
         public static bool? ShowWindowRelative(Window windowToShow, Page senderPage, double widthFactor, double heightFactor)

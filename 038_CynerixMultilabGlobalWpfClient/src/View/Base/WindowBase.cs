@@ -146,6 +146,25 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Base
         #endregion
 
 
+        /// <summary>
+        /// The resource key of the window's heading (set in XAML, e.g. "SaveSettings"); the title
+        /// bar shows its translated text.
+        /// </summary>
+        public static readonly DependencyProperty ApplicationTitleProperty =
+            DependencyProperty.Register("ApplicationTitle", typeof(string), typeof(WindowBase),
+                new PropertyMetadata(null, (d, e) =>
+                {
+                    var key = e.NewValue as string;
+                    if (!string.IsNullOrEmpty(key))
+                        ((Window)d).Title = LocalizationManager.GetTranslatedText(key);
+                }));
+
+        public string ApplicationTitle
+        {
+            get { return (string)GetValue(ApplicationTitleProperty); }
+            set { SetValue(ApplicationTitleProperty, value); }
+        }
+
         public SynchronizationContext SynchronizationContext { get { return this._context; } }
         public bool DisableNavigationOnShow { get { return _disableNavigationOnShow; } set { if (_disableNavigationOnShow != value) { _disableNavigationOnShow = value; } } }        
     }

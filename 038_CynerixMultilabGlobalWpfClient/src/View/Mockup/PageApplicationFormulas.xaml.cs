@@ -114,10 +114,10 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
 
 					newFormula.EvaluationType.EvaluationTypeId = currentFormula.EvaluationTypeId;
 					newFormula.NumberOfDecimals = currentFormula.Precision;
-					newFormula.ApplicationTypeName = currentFormula.Application.Name;
+					// 031's Formula names its application by ApplicationFormulaTypeId only (next line).
 					newFormula.ApplicationFormulaTypeId = currentFormula.Application.ApplicationFormulaTypeId;
 					newFormula.FormulaString = currentFormula.Expression;
-					newFormula.EvaluationType.Family = MultilabGlobal.Service.General.Enums.EvaluationFamily.Evaluation;
+					newFormula.EvaluationType.Family = MultilabGlobal.Service.General.Enums.EvaluationFamily.Evaluated;
 					newFormula.DisplayName = currentFormula.DisplayName;
 					formulas.Add(newFormula);
 				}
@@ -328,10 +328,10 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
 				}
 				newFormula.EvaluationType.EvaluationTypeId = currentFormula.EvaluationTypeId;
 				newFormula.NumberOfDecimals = currentFormula.Precision;
-				newFormula.ApplicationTypeName = currentFormula.Application.Name;
+				// 031's Formula names its application by ApplicationFormulaTypeId only (next line).
 				newFormula.ApplicationFormulaTypeId = currentFormula.Application.ApplicationFormulaTypeId;
 				newFormula.FormulaString = currentFormula.Expression;
-				newFormula.EvaluationType.Family = MultilabGlobal.Service.General.Enums.EvaluationFamily.Evaluation;
+				newFormula.EvaluationType.Family = MultilabGlobal.Service.General.Enums.EvaluationFamily.Evaluated;
 				newFormula.DisplayName = currentFormula.DisplayName;
 				formulas.Add(newFormula);
 			}

@@ -39,7 +39,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
             // so they must be set before this page is created.
             _viewModel = new ViewModelApplicationRemoteDisplay
             (
-                model: SettingEditor.CurrentEditedSetViewModel.Model,
+                ownerModel: SettingEditor.CurrentEditedSetViewModel.Model,
                 place: SettingEditor.CurrentEditedSetViewModel.SelectedPlace
             );
             DataContext = _viewModel;  //wird an das XAML gebunden

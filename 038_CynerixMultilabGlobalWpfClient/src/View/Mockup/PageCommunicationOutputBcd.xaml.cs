@@ -1,3 +1,4 @@
+using Cynerix.MultilabGlobal.Wpf.Client.Model;
 using System;
 using Cynerix.MultilabGlobal.Wpf.Client.View.Base;
 using Cynerix.MultilabGlobal.Wpf.Client.View.Interface;
@@ -106,7 +107,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
 			bool isValidateSuccess = true;
 			// Besides this channel, this also checks the owner and the settings version, since
 			// leaving to the list may save the whole version.
-			if (_viewModel.Model.HasChanges || _viewModel.Model.Communication.HasChanges || _viewModel.Model.Communication.DetailSettings.HasChanges || _viewModel.OwnerModel.HasChanges || _viewModel.OwnerModel.SettingsVersion.HasChanges || SettingEditor.CurrentEditedSetViewModel.ModelHasChanges || SettingEditor.CurrentEditedSetViewModel.Model.SettingsVersion.HasChanges)
+			if (_viewModel.Model.HasChanges || _viewModel.Model.Communication.HasChanges || _viewModel.Model.Communication.DetailSettings.HasChanges || ((ModelSettingsOverview)_viewModel.OwnerModel).HasChanges || ((ModelSettingsOverview)_viewModel.OwnerModel).SettingsVersion.HasChanges || SettingEditor.CurrentEditedSetViewModel.ModelHasChanges || SettingEditor.CurrentEditedSetViewModel.Model.SettingsVersion.HasChanges)
 				switch (LightBoxUtils.GetSaveConfirmation())
 				{
 					case MessageBoxResult.None:
@@ -130,7 +131,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
 			{
 				// On discard the owner's edits are rolled back as well, before the channel edits.
 				if (!PageDialogResult)
-					_viewModel.OwnerModel.CancelEdit();
+					((ModelSettingsOverview)_viewModel.OwnerModel).CancelEdit();
 
 				if (isValidateSuccess)
 				{

@@ -1,3 +1,4 @@
+using Cynerix.MultilabGlobal.Wpf.Client.Model;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -157,7 +158,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                 Boolean bExitPage = true;
 
                 // Show the modification dialog only if the used did any modifications
-                if (_viewModel.Model.HasChanges || _viewModel.Model.Communication.HasChanges || _viewModel.Model.Communication.DetailSettings.HasChanges || _viewModel.OwnerModel.HasChanges || _viewModel.OwnerModel.SettingsVersion.HasChanges || CurrentEditedSetViewModel.ModelHasChanges || CurrentEditedSetViewModel.Model.SettingsVersion.HasChanges)
+                if (_viewModel.Model.HasChanges || _viewModel.Model.Communication.HasChanges || _viewModel.Model.Communication.DetailSettings.HasChanges || ((ModelSettingsOverview)_viewModel.OwnerModel).HasChanges || ((ModelSettingsOverview)_viewModel.OwnerModel).SettingsVersion.HasChanges || CurrentEditedSetViewModel.ModelHasChanges || CurrentEditedSetViewModel.Model.SettingsVersion.HasChanges)
                 {
 
                     // None or Cancel keep the page open and cancel a pending navigation; No
@@ -194,7 +195,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                         {
                             // On discard, the owner model is rolled back as well, before the three
                             // edited objects are.
-                            _viewModel.OwnerModel.CancelEdit();
+                            ((ModelSettingsOverview)_viewModel.OwnerModel).CancelEdit();
                         }
 
                         if (bExitPage)

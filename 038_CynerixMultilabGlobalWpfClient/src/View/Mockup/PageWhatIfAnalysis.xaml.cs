@@ -299,7 +299,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                             foreach (Channel channel in measurement.Channels)
                             {
                                 ((ViewModelChart)PreviewUserControlChart.DataContext).ModelChart.DrawOnChart(channel.Samples, true);
-                                if (channel.ChannelErrorCode != ErrorCode.Success)
+                                if (channel.ChannelErrorCode != ErrorCode.NO_ERROR)
                                 {
                                     ((ViewModelChart)PreviewUserControlChart.DataContext).ModelChart.DrawErrorOnChart(channel.ChannelErrorCode);
                                 }
@@ -321,7 +321,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                                 {
                                     ((ViewModelChart)PreviewUserControlChart.DataContext).ModelChart.Chart.AddChannel(channel.ChannelNumber, channel.ChannelNumber - 10, channel.ChannelNumber > 10 ? System.Drawing.Color.OrangeRed : System.Drawing.Color.LightSkyBlue);
                                     ((ViewModelChart)PreviewUserControlChart.DataContext).ModelChart.DrawOnChart(channel.Samples, true);
-                                    if (channel.ChannelErrorCode != ErrorCode.Success)
+                                    if (channel.ChannelErrorCode != ErrorCode.NO_ERROR)
                                     {
                                         ((ViewModelChart)PreviewUserControlChart.DataContext).ModelChart.DrawErrorOnChart(channel.ChannelErrorCode);
                                     }

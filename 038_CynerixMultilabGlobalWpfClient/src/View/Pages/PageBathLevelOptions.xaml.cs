@@ -46,7 +46,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Pages
             DataContext = _viewModel;
             // In manual station mode only one station is edited, so the second station column and
             // its separator are collapsed to zero width.
-            if (SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.StationMode == MultilabGlobal.Service.General.Enums.InstrumentMode.Manual)
+            if (SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.StationMode == MultilabGlobal.Service.General.Enums.InstrumentMode.SingleStationMode)
             {
                 ColumnStation2.Width = ColumnStation2Seperator.Width = new GridLength(0d);
             }

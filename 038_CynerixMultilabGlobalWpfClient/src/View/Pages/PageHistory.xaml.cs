@@ -51,7 +51,11 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Pages
         private void DataGridMeasurements_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             var dataGrid = (System.Windows.Controls.DataGrid)sender;
-            var selectedItemAsMeasurement = (Measurement)dataGrid.SelectedItem;
+            // The grid lists MeasurementInfoViews; the view model builds the full Measurement
+            // of the selected row (SelectedMeasurementInfoView setter).
+            var selectedItemAsMeasurement = dataGrid.SelectedItem as Measurement ?? ((ViewModelHistory)DataContext).ModelHistory.SelectedMeasurement;
+            if (selectedItemAsMeasurement == null)
+                return;
             
             ((ViewModelCalculatedResult)UserControlCalculatedResult.DataContext).ModelCalculatedResult.CalculatedResults.Clear();
             ((ViewModelEvaluatedResult)UserControlEvaluatedResult.DataContext).ModelEvaluatedResult.EvaluatedResults.Clear();
@@ -66,7 +70,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Pages
                 ((ViewModelChart)UserControlChart.DataContext).ModelChart.DrawOnChart(channel.Samples, true);
 
                 // An error marker is drawn only for channels whose code differs from Ok.
-                if (channel.ChannelErrorCode != MultilabGlobal.Service.General.Exception.ErrorHandling.ErrorCode.Ok)
+                if (channel.ChannelErrorCode != MultilabGlobal.Service.General.Exception.ErrorHandling.ErrorCode.NO_ERROR)
                 {
                     ((ViewModelChart)UserControlChart.DataContext).ModelChart.DrawErrorOnChart(channel.ChannelErrorCode);
                 }

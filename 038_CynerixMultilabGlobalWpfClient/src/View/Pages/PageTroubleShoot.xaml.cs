@@ -122,7 +122,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Pages
             var vmTroubleShoot = ((ViewModelTroubleShoot)App.Current.Properties["ViewModelTroubleShoot"]);
             // The IOResponseIn text is converted to the Out16 value and sent through the shared
             // troubleshooting client.
-            vmTroubleShoot.ModelTroubleShoot.TroubleShootingClient.Execute(new MlgOperationArgumentTroubleshootIORequest { Out16 = ByteConverter.GetValue(((ViewModelTroubleShoot)DataContext).ModelTroubleShoot.IOResponseIn) });
+            vmTroubleShoot.ModelTroubleShoot.TroubleShootingClient.Execute(new MlgOperationArgumentTroubleshootIORequest { Out16 = Cynerix.MultilabGlobal.Service.General.Utils.ByteConverter.GetValue(((ViewModelTroubleShoot)DataContext).ModelTroubleShoot.IOResponseIn) });
         }
     }
 }

@@ -1,6 +1,7 @@
 namespace Cynerix.MultilabGlobal.Wpf.Client.View.Pages
 {
     using Place = Cynerix.MultilabGlobal.Service.General.Place;
+    using Enums = Cynerix.MultilabGlobal.Service.General.Enums;
     using Cynerix.MultilabGlobal.Service.General;
     using Cynerix.MultilabGlobal.Service.General.Argument;
     using Cynerix.MultilabGlobal.Service.General.Enums;
@@ -78,7 +79,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Pages
 
             // Only a finished measurement with the setting on switches, and it switches to the
             // station that sent the event.
-            if ((measurementState == Enums.MeasurementState.MeasurementFinished) && StationAutoSwitch)
+            if ((measurementState == Enums.MeasurementState.PostCalculationFinished) && StationAutoSwitch)
             {
                 this.SwitchToPlace(place);
             }

@@ -26,8 +26,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Printing
     /// </summary>
     public class MeasurementPrinter
     {
-        private static XFont generalFont = new XFont("Verdana", 8, XFontStyle.Regular);
-        private static XFont titleFont = new XFont("Verdana", 12, XFontStyle.Underline);
+        private static XFont generalFont = new XFont("Verdana", 8, XFontStyleEx.Regular);
+        private static XFont titleFont = new XFont("Verdana", 12, XFontStyleEx.Underline);
 
         public void PrintMeasurementsToPdf(List<Cynerix.MultilabGlobal.Service.General.DataEntities.Measurement> measurements, string fileName, 
             int xMin, int xMax, int yLeftMin, int yLeftMax, int yRightMin, int yRightMax, int yLanceMin, int yLanceMax)
@@ -65,7 +65,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Printing
                 gfx.DrawString($"{LocalizationManager.GetTranslatedText("ProbeName")} {measurement.ProbeType.ToString()}",
                     generalFont, XBrushes.Black, new XRect(200, yStart + 40, page.Width, 10), XStringFormats.TopLeft);
 
-                if (measurement.MeasurementErrorCode != ErrorCode.SampleOk)
+                if (measurement.MeasurementErrorCode != ErrorCode.NO_ERROR)
                 {
                     gfx.DrawString(measurement.MeasurementErrorCode.ToString(),
                         generalFont, XBrushes.Red, new XRect(350, yStart + 40, page.Width, 10), XStringFormats.TopLeft);
@@ -115,16 +115,16 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Printing
 
                         switch (evalRes.State)
                         {
-                            case ResultState.Ok:
+                            case ResultState.Valid:
                                 // The converter takes the value, its number of decimals and its
                                 // unit id, in that order.
                                 gfx.DrawString($"{doubleConverter.Convert(new object[] { evalRes.Value, evalRes.NumberOfDecimals, evalRes.Unit.Id }, null, null, null)} {evalRes.Unit.Abbreviation}", generalFont, XBrushes.Black, new XRect(450, yRes, 100, 15), XStringFormats.TopLeft);
                                 break;
-                            case ResultState.CoefficientCalculationError:
+                            case ResultState.Error:
                                 gfx.DrawString(ServiceCache.UserSettings.Model.Configuration.CalculationError, generalFont, XBrushes.Black, new XRect(450, yRes, 100, 15), XStringFormats.TopLeft);
                                 break;
-                            case ResultState.NotCalculated:
-                            case ResultState.InvalidData:
+                            case ResultState.NoCalculation:
+                            case ResultState.ConditionNotSatisfied:
                                 gfx.DrawString(ServiceCache.UserSettings.Model.Configuration.MissingData, generalFont, XBrushes.Black, new XRect(450, yRes, 100, 15), XStringFormats.TopLeft);
                                 break;
                             default:
@@ -143,13 +143,13 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Printing
 
                     switch (calcRes.State)
                     {
-                        case ResultState.Ok:
+                        case ResultState.Valid:
                             gfx.DrawString($"{doubleConverter.Convert(new object[] { calcRes.Value, calcRes.NumberOfDecimals, calcRes.Unit.Id }, null, null, null)} {calcRes.Unit.Abbreviation}", generalFont, XBrushes.Black, new XRect(450, yRes, 100, 15), XStringFormats.TopLeft);
                             break;
-                        case ResultState.CoefficientCalculationError:
+                        case ResultState.Error:
                             gfx.DrawString(ServiceCache.UserSettings.Model.Configuration.CalculationError, generalFont, XBrushes.Black, new XRect(450, yRes, 100, 15), XStringFormats.TopLeft);
                             break;
-                        case ResultState.InvalidData:
+                        case ResultState.ConditionNotSatisfied:
                             gfx.DrawString(ServiceCache.UserSettings.Model.Configuration.MissingData, generalFont, XBrushes.Black, new XRect(450, yRes, 100, 15), XStringFormats.TopLeft);
                             break;
                         default:
@@ -252,7 +252,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Printing
                 // Only results that are Ok, flagged DrawOnGraph, and have both indices above
                 // Int32.MinValue are marked on the graph.
                 chan.EvaluatedResults.Where(e => e.DrawOnGraph 
-                    && e.State == ResultState.Ok
+                    && e.State == ResultState.Valid
                     && e.BeginIndex > Int32.MinValue
                     && e.EndIndex > Int32.MinValue).ToList().ForEach(e =>
                 {

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Forms.Integration;
 using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Wpf.Client.ViewModel;
-using Cynerix.MultilabGlobal.Winforms.Controls.Chart;
+using static Cynerix.MultilabGlobal.Winforms.Controls.Chart;
 #endregion
 
 namespace Cynerix.MultilabGlobal.Wpf.Client.View.UserControls

@@ -64,7 +64,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.UserControls
         /// </summary>
         void SingleTelegram_InitializingNewItem(object sender, InitializingNewItemEventArgs e)
         {
-            (e.NewItem as ApplicationTelegram).ApplicationType = TelegramApplicationType.Manual;
+            (e.NewItem as ApplicationTelegram).ApplicationType = TelegramApplicationType.ApplicationTypeAllApplications;
         }
 
         public ICommand TelegramComposerCommand
@@ -109,7 +109,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.UserControls
             WPFUtils.FindVisualChildren<DataGridRow>(dgvData).ToList().ForEach(x =>
             {
                 //Validation.GetHasError holds all propagated errors of items of DataGrid
-                if (Validation.GetHasError(x))
+                if (System.Windows.Controls.Validation.GetHasError(x))
                 {
                     result = true;
                 }

@@ -45,8 +45,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Windows {
             // Only SingleClient may reboot; SingleClient and WorkSpace may exit to a shell. Any
             // other client type gets neither.
             MlgClientType clientType = Cynerix.MultilabGlobal.Service.General.Utils.Utils.GetMlgClientTypeFromConfiguration();
-            _canReboot = clientType == MlgClientType.SingleClient;
-            _canExitToOperatingSystem = clientType == MlgClientType.SingleClient || clientType == MlgClientType.WorkSpace;
+            _canReboot = clientType == MlgClientType.Local;
+            _canExitToOperatingSystem = clientType == MlgClientType.Local || clientType == MlgClientType.Remote;
 
             Reason = reason;
             ReasonMessage = GetReasonMessage(Reason);

@@ -37,7 +37,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Windows {
         #region Events
 
         private void WindowOffsetAdjust_Unloaded(object sender, RoutedEventArgs e) {
-            Service.MeasurementCallbackHandlerFactory.Instance.GetHandler(Cynerix.MultilabGlobal.Service.General.Place.Places.None, true).OffsetAdjustReceivedEventHandler -= WindowOffsetAdjust_OffsetAdjustReceivedEventHandler;
+            Service.MeasurementCallbackHandlerFactory.Instance.GetHandler(Cynerix.MultilabGlobal.Service.General.Place.Places.Undefined, true).OffsetAdjustReceivedEventHandler -= WindowOffsetAdjust_OffsetAdjustReceivedEventHandler;
         }
 
         private void WindowOffsetAdjust_OffsetAdjustReceivedEventHandler(Cynerix.MultilabGlobal.Service.General.Place.Places place, System.Collections.Generic.List<Cynerix.MultilabGlobal.Service.General.Argument.MlgOperationArgumentOffsetAdjustReceived.Offset> offset) {
@@ -81,7 +81,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Windows {
             this.ViewModel = new Cynerix.MultilabGlobal.Wpf.Client.ViewModel.ViewModelOffsetAdjust();
             this.DataContext = this.ViewModel;
 
-            Service.MeasurementCallbackHandlerFactory.Instance.GetHandler(Cynerix.MultilabGlobal.Service.General.Place.Places.None, true).OffsetAdjustReceivedEventHandler += WindowOffsetAdjust_OffsetAdjustReceivedEventHandler;
+            Service.MeasurementCallbackHandlerFactory.Instance.GetHandler(Cynerix.MultilabGlobal.Service.General.Place.Places.Undefined, true).OffsetAdjustReceivedEventHandler += WindowOffsetAdjust_OffsetAdjustReceivedEventHandler;
         }
 
 

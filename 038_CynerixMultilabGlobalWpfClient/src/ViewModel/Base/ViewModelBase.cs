@@ -5,6 +5,7 @@ using System.Threading;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Utils;
+using Cynerix.iM2.General.Utils;
 using Cynerix.MultilabGlobal.Wpf.Client.Classes;
 using Cynerix.MultilabGlobal.Wpf.Client.View;
 using Cynerix.iM2.Logging;

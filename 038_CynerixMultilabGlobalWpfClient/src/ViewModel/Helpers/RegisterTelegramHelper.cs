@@ -1,3 +1,4 @@
+using Cynerix.MultilabGlobal.Wpf.Client.Classes;
 using System.Linq;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using static Cynerix.MultilabGlobal.Wpf.Client.Classes.SettingEditor;
@@ -16,7 +17,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel.Helpers
         {
             // Only communications used for registers keep a register. Otherwise the reference is
             // cleared, but the register stays in the Registers list.
-            if (communication.UseForRegisters)
+            if (communication.UsesRegisters())
             {
                 // First throws if no register carries this name.
                 var stdRegTelegram = CurrentEditedSetViewModel.Model.SettingsDetails.Registers.First(r => r.Name == "Standard_128_2Places");

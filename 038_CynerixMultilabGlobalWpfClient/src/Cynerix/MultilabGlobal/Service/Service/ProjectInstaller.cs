@@ -12,6 +12,7 @@ using System.Security.Permissions;
 using System.Security.Principal;
 using Cynerix.MultilabGlobal.Service.General.Deployment;
 using Cynerix.MultilabGlobal.Service.General.Utils;
+using Cynerix.iM2.General.Utils;
 using Cynerix.MultilabGlobal.Service.General.Deployment.CustomActions.Base;
 using Environment = System.Environment;
 
@@ -342,7 +343,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				string assemblyPath = GetValue<string>(state, Properties.AssemblyPath);
 				string productName = GetValue<string>(state, Properties.ProductName);
 				string productVersion = GetValue<string>(state, Properties.ProductVersion);
-				bool allUsers = GetValue<string>(state, Properties.AllUsers) == "1";
+				bool allUsers = GetValue<string>(state, Properties.ALLUSERS) == "1";
 
 				string mlgClientType = GetValue<string>(state, "MLGClientType");
 
