@@ -125,7 +125,7 @@ namespace Cynerix.MultilabGlobal.Ads
         }
 
         public static Int32 AddDeviceNotification(int serverPort, long indexGroup, long indexOffset, int streamLength,
-            TransferMode transferMode, Int32 cycleTime, Int32 maxDelay, Type returnType)
+            TransferMode transferMode, Int32 cycleTime, Int32 maxDelay, Type returnType = null)
         {
             AdsStream stream = new AdsStream(streamLength);
             Int32 notificationHandle = -1;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using Cynerix.iM2.General.Utils;
 using Cynerix.MultilabGlobal.Clients.Classes;
 using Cynerix.MultilabGlobal.Clients.InternalClients;
 using Cynerix.MultilabGlobal.Service.General.Argument;
@@ -33,8 +34,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument
             {
                 // Dictionary.Add throws if a place already has a timer, so a second call without
                 // clearing fails.
-                _measurementIntervalTimers.Add(Places.LeftPlace, new Stopwatch());
-                _measurementIntervalTimers.Add(Places.RightPlace, new Stopwatch());
+                _measurementIntervalTimers.Add(Places.Place1, new Stopwatch());
+                _measurementIntervalTimers.Add(Places.Place2, new Stopwatch());
 
                 _measurementIntervalTimers.Values.ToList().ForEach(s => s.Start());
             }
@@ -75,14 +76,14 @@ namespace Cynerix.MultilabGlobal.Service.Instrument
             switch (state)
             {
                 case InstrumentState.Reset:
-                case InstrumentState.Ok:
+                case InstrumentState.Normal:
                     break;
                 // Every state except Reset and Ok requires both places to report probe type 'N';
                 // otherwise it throws before any state changes.
                 default:
-                    if (StatusWord.Instance.GetValue<char>(Places.LeftPlace, StatusWord.ProbeTypeCharSection) !=
+                    if (StatusWord.Instance.GetValue<char>(Places.Place1, StatusWord.ProbeTypeCharSection) !=
                         'N'
-                        || StatusWord.Instance.GetValue<char>(Places.RightPlace,
+                        || StatusWord.Instance.GetValue<char>(Places.Place2,
                             StatusWord.ProbeTypeCharSection) != 'N')
                         throw new InvalidHardwareState("NoProbeAllowed");
                     break;
@@ -107,21 +108,21 @@ namespace Cynerix.MultilabGlobal.Service.Instrument
         {
             switch (state)
             {
-                case InstrumentState.Ok:
-                    Instrument.Instrument.Instance.ReleaseManualTakeOverPlace(Places.LeftPlace);
-                    Instrument.Instrument.Instance.ReleaseManualTakeOverPlace(Places.RightPlace);
+                case InstrumentState.Normal:
+                    Instrument.Instrument.Instance.ReleaseManualTakeOverPlace(Places.Place1);
+                    Instrument.Instrument.Instance.ReleaseManualTakeOverPlace(Places.Place2);
                     // External control is cleared only by Ok; Blocked leaves the flag as it was.
                     AdsCommandWriter.HardwareInExternalControl = false;
                     AdsCommandWriter.InstrumentIsInNormalState = true;
                     break;
-                case InstrumentState.Blocked:
-                    Instrument.Instrument.Instance.ManualTakeOverPlace(Places.LeftPlace);
-                    Instrument.Instrument.Instance.ManualTakeOverPlace(Places.RightPlace);
+                case InstrumentState.ManualControl:
+                    Instrument.Instrument.Instance.ManualTakeOverPlace(Places.Place1);
+                    Instrument.Instrument.Instance.ManualTakeOverPlace(Places.Place2);
                     AdsCommandWriter.InstrumentIsInNormalState = false;
                     break;
-                case InstrumentState.ExternCommunication:
-                    Instrument.Instrument.Instance.ManualTakeOverPlace(Places.LeftPlace);
-                    Instrument.Instrument.Instance.ManualTakeOverPlace(Places.RightPlace);
+                case InstrumentState.ExternalControl:
+                    Instrument.Instrument.Instance.ManualTakeOverPlace(Places.Place1);
+                    Instrument.Instrument.Instance.ManualTakeOverPlace(Places.Place2);
                     AdsCommandWriter.HardwareInExternalControl = true;
                     AdsCommandWriter.InstrumentIsInNormalState = false;
                     break;

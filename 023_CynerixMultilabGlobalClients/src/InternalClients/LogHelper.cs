@@ -5,7 +5,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 {
     internal static class LogHelper
     {
-        internal static void Log(string message, TraceEventType eventType, PriorityFilter priority)
+        internal static void Log(string message, TraceEventType eventType, PriorityFilter priority = PriorityFilter.Low)
         {
             MlgLogger.Instance.WriteLogEntryAssync(message, CategorySource.Clients, eventType, priority);
         }
@@ -14,7 +14,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         /// The message always goes to the Clients category; the exception also goes to
         /// SoftwareFaults, but only for Error or Critical events at All or Fatal priority.
         /// </summary>
-        internal static void LogException(System.Exception exception, string message, TraceEventType eventType, PriorityFilter priority)
+        internal static void LogException(System.Exception exception, string message, TraceEventType eventType, PriorityFilter priority = PriorityFilter.High)
         {
             MlgLogger.Instance.WriteLogEntryAssync(message, CategorySource.Clients, eventType, priority);
             if ((priority == PriorityFilter.All || priority == PriorityFilter.Fatal) &&

@@ -12,8 +12,6 @@ using Cynerix.MultilabGlobal.Telegrams.Data;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.MultilabGlobal.Service.General.Result;
 using System.Globalization;
-using Cynerix.MultilabGlobal.Ads.AdsDeviceNotification;
-using Cynerix.MultilabGlobal.Service.General.States;
 using Cynerix.MultilabGlobal.Service.General.State;
 using System.Linq;
 using System.Dynamic;
@@ -38,9 +36,9 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         #endregion
 
         #region constructor
-        public MlgClientBcd(CommunicationType requiredComType)
+        public MlgClientBcd(CommunicationType communicationType)
         {
-            _comType = requiredComType;
+            _comType = communicationType;
         }
         #endregion
         #region methods
@@ -57,9 +55,9 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             var state = data[place].State;
             var isCheckmate = data[place].IsCheckmateMeasurement;
 
-            return ((settings.AfterCalculation && state == StateEnum.Calculated) ||
-                (settings.AfterEvaluation && (state == StateEnum.Evaluated || state == StateEnum.Calculated)) ||
-                (settings.OnStatusChange && state == StateEnum.Final)) &&
+            return ((settings.AfterCalculation && state == StateEnum.calculationsDone) ||
+                (settings.AfterEvaluation && (state == StateEnum.evaluationFound || state == StateEnum.calculationsDone)) ||
+                (settings.OnStatusChange && state == StateEnum.statusAvailable)) &&
                 (!isCheckmate || settings.OnCheckMate);
         }
 
@@ -114,7 +112,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         /// <returns></returns>
         public override ActionResult MeasurementStatusChanged(MlgOperationArgumentMeasurement arg)
         {
-            if (_isActive && arg.State == MeasurementState.Done)
+            if (_isActive && arg.State == MeasurementState.PostCalculationFinished)
             {
                 (_comType == CommunicationType.BCD1 ? WorkerThreadCatalog.BCD1Worker : WorkerThreadCatalog.BCD2Worker).QueueUserWorkItem((p) =>
                 {
@@ -290,7 +288,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         private void WriteData(ResultBase result, BcdMux mux)
         {
             bool[] boolArray = null;
-            if (result.State == ResultState.Ok && CalculateMaxPossiblePrecision(result.Value) >= result.NumberOfDecimals)
+            if (result.State == ResultState.Valid && CalculateMaxPossiblePrecision(result.Value) >= result.NumberOfDecimals)
             {
                 boolArray = CalculateBcdBoolArray(result.Value, mux, result.NumberOfDecimals);
             }

@@ -4,6 +4,7 @@ using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.iM2.Logging;
+using Cynerix.iM2.General.Utils;
 using System.Diagnostics;
 using TCatSysManagerTypeLib;
 using System.IO;
@@ -11,7 +12,6 @@ using System.Xml;
 using Cynerix.MultilabGlobal.Ads;
 using Cynerix.MultilabGlobal.Service.General.Extensions;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Ads.AdsDeviceNotification;
 using Cynerix.MultilabGlobal.Clients.Classes;
 
 namespace Cynerix.MultilabGlobal.Clients.InternalClients

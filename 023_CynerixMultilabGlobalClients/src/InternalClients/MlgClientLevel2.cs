@@ -1,12 +1,11 @@
 using Cynerix.MultilabGlobal.Clients.Classes.Base;
 using Cynerix.MultilabGlobal.Service.General;
 using Cynerix.MultilabGlobal.Service.General.Argument;
-using Cynerix.MultilabGlobal.Service.General.Command;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Place;
-using Cynerix.MultilabGlobal.Service.General.Telegram.Versions;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.iM2.Logging;
+using Cynerix.iM2.General.Utils;
 using Cynerix.MultilabGlobal.Telegrams.Data;
 using System;
 using System.Collections.Concurrent;
@@ -17,7 +16,6 @@ using System.IO;
 using System.Xml.Serialization;
 using System.Threading;
 using System.Timers;
-using Cynerix.MultilabGlobal.Service.General.Wireless;
 using Microsoft.Win32;
 
 namespace Cynerix.MultilabGlobal.Clients.InternalClients
@@ -224,7 +222,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 									   // with it false, so sender clients can tell a completed
 									   // result from an interim update.
 									   Send(_placeArgument.Place, sendDataClone, _placeArgument is MlgOperationArgumentEvaluatedResult
-												 || (_placeArgument is MlgOperationArgumentMeasurement && ((MlgOperationArgumentMeasurement)_placeArgument).State == MeasurementState.Success)
+												 || (_placeArgument is MlgOperationArgumentMeasurement && ((MlgOperationArgumentMeasurement)_placeArgument).State == MeasurementState.MeasurementSaved)
 											   );
 								   }
 							   }
@@ -255,7 +253,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 				if (arg is MlgOperationArgumentEvaluatedResult
 						 || arg is MlgOperationArgumentStatusWordChanged
 					   || arg is MlgOperationArgumentSamples
-						 || (arg is MlgOperationArgumentMeasurement && ((MlgOperationArgumentMeasurement)arg).State == MeasurementState.Success)
+						 || (arg is MlgOperationArgumentMeasurement && ((MlgOperationArgumentMeasurement)arg).State == MeasurementState.MeasurementSaved)
 				)
 				{
 					return true;
@@ -324,7 +322,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
 			foreach (MlgClientLevel2SenderBase.ActionResult response in responses)
 			{
-				if (response == MlgClientLevel2SenderBase.ActionResult.Success)
+				if (response == MlgClientLevel2SenderBase.ActionResult.Done)
 				{
 					@return = true;
 				}
@@ -436,7 +434,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 		/// <summary>
 		/// One sender that fails is logged and skipped, so the others still receive the telegram.
 		/// </summary>
-		private void Send(Places place, TelegramData data, bool txdCompletedTrigger, CommunicationType requestedCommunicationType = CommunicationType.None, string requestedTelegramString = null, ExpandoObject AdditionalData = null)
+		private void Send(Places place, TelegramData data, bool txdCompletedTrigger, CommunicationType requestedCommunicationType = CommunicationType.Unknown, string requestedTelegramString = null, ExpandoObject AdditionalData = null)
 		{
 			try
 			{
@@ -505,10 +503,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
 				// Two BCD senders are created, one for each communication type. Both receive every
 				// telegram, and each decides for itself what to output.
-				var client = new MlgClientBcd(communicationType: CommunicationType.Ma1234BcdSerial);
+				var client = new MlgClientBcd(communicationType: CommunicationType.BCD1);
 				this._clients.Add(client);
 
-				var client2 = new MlgClientBcd(communicationType: CommunicationType.Bcd1234Out);
+				var client2 = new MlgClientBcd(communicationType: CommunicationType.BCD2);
 				this._clients.Add(client2);
 			}
 			catch (Exception e)
@@ -523,7 +521,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 			{
 				RegisterInterest(typeof(MlgOperationArgumentOutputSettingsModbusRtu));
 
-				var client = new MlgClientModbusRtu(communicationType: CommunicationType.ModbusRtuTwoWire);
+				var client = new MlgClientModbusRtu(communicationType: CommunicationType.ModbusRtu1);
 				this._clients.Add(client);
 			}
 			catch (Exception e)
@@ -538,10 +536,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 			{
 				RegisterInterest(typeof(MlgOperationArgumentOutputSettingsMaOut));
 
-				var client = new MlgClientMilliAmpOut(communicationType: CommunicationType.ProcessA);
+				var client = new MlgClientMilliAmpOut(communicationType: CommunicationType.MaOut1);
 				this._clients.Add(client);
 				
-				var client2 = new MlgClientMilliAmpOut(communicationType: CommunicationType.ProcessB);
+				var client2 = new MlgClientMilliAmpOut(communicationType: CommunicationType.MaOut2);
 				this._clients.Add(client2);
 			}
 			catch (Exception e)
@@ -556,9 +554,9 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 			{
 				RegisterInterest(typeof(MlgOperationArgumentOutputSettingProfinet));
 
-				var client = new MlgClientProfinet(communicationType: CommunicationType.ProfinetFourWire);
+				var client = new MlgClientProfinet(communicationType: CommunicationType.Profinet1);
 				this._clients.Add(client);
-				var client2 = new MlgClientProfinet(communicationType: CommunicationType.MaOutProfinetTwoWire);
+				var client2 = new MlgClientProfinet(communicationType: CommunicationType.Profinet2);
 				this._clients.Add(client2);
 			}
 			catch (Exception e)
@@ -603,9 +601,9 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 			{
 				RegisterInterest(typeof(MlgOperationArgumentOutputSettingsProfibus));
 
-				var client = new MlgClientProfibus(CommunicationType.ProfibusFourWire);
+				var client = new MlgClientProfibus(CommunicationType.Profibus1);
 				this._clients.Add(client);
-				var client2 = new MlgClientProfibus(CommunicationType.MaOutProfibusTwoWire);
+				var client2 = new MlgClientProfibus(CommunicationType.Profibus2);
 				this._clients.Add(client2);
 			}
 			catch (Exception e)

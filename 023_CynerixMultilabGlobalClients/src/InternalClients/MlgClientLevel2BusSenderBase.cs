@@ -10,6 +10,7 @@ using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Telegrams;
+using Telegram = Cynerix.MultilabGlobal.Telegrams.Telegram;
 using Cynerix.MultilabGlobal.Telegrams.Data;
 using Cynerix.MultilabGlobal.Telegrams.Input;
 using System;
@@ -72,12 +73,12 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 			// ASCII input wins if any place asks for it; otherwise the first register-type config
 			// sets the mode and the register byte order.
 			TArg[] array = _configs.Values.ToArray();
-			if (array.Any((TArg e) => e.InputType == TelegramInputType.Ascii))
+			if (array.Any((TArg e) => e.InputType == TelegramInputType.AsciiTelegram))
 			{
-				_inputProcessing = TelegramInputType.Ascii;
+				_inputProcessing = TelegramInputType.AsciiTelegram;
 				return;
 			}
-			TArg val = array.FirstOrDefault((TArg e) => e.InputType == TelegramInputType.InputRegisters || e.InputType == TelegramInputType.OutputRegisters);
+			TArg val = array.FirstOrDefault((TArg e) => e.InputType == TelegramInputType.Register || e.InputType == TelegramInputType.RegisterQuikTap);
 			// With no matching config the previous mode stays, so a place reconfigured to None
 			// does not switch input handling off.
 			if (val != null)
@@ -104,11 +105,11 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 				MlgClientManager.Instance.Execute(new MlgOperationArgumentLevel2ActionLog(CommunicationType, "Data received on " + GetType().Name + ": " + arg + " -> " + arg2));
 				switch (_inputProcessing)
 				{
-				case TelegramInputType.Ascii:
+				case TelegramInputType.AsciiTelegram:
 					Level2InputExecutor.ExecuteAsciiInputTelegram(new InputTelegram().Parse(array));
 					break;
-				case TelegramInputType.InputRegisters:
-				case TelegramInputType.OutputRegisters:
+				case TelegramInputType.Register:
+				case TelegramInputType.RegisterQuikTap:
 					_inputRegisters.HandleInputChanges(array);
 					break;
 				case TelegramInputType.None:
@@ -135,7 +136,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 				TArg val = (TArg)(object)conf;
 				// The flag follows the most recently configured place only; while it is set,
 				// ShouldSend refuses every place.
-				_useForRegisters = (conf.OutputTelegramType == TelegramOutputType.InputRegister || conf.OutputTelegramType == TelegramOutputType.OutputRegister);
+				_useForRegisters = (conf.OutputTelegramType == TelegramOutputType.Register || conf.OutputTelegramType == TelegramOutputType.RegisterQuikTap);
 				MlgLogger.Instance.WriteLogEntryAssync($"{GetType().Name}: ConfigPort Place = {val.Place}", CategorySource.Error, TraceEventType.Information, PriorityFilter.All ^ PriorityFilter.Telegram);
 				try
 				{
@@ -175,8 +176,8 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 		{
 			// Spaces (0x20) fill the whole buffer, e.g. 128 bytes of 0x20 with the default
 			// capacity.
-			WriteData(Enumerable.Repeat((byte)32, BufferCapacity).ToArray(), Places.PlaceA1);
-			WriteData(Enumerable.Repeat((byte)32, BufferCapacity).ToArray(), Places.PlaceA2);
+			WriteData(Enumerable.Repeat((byte)32, BufferCapacity).ToArray(), Places.Place1);
+			WriteData(Enumerable.Repeat((byte)32, BufferCapacity).ToArray(), Places.Place2);
 		}
 
 		public virtual bool OnShouldUseConfig(MlgOperationArgumentBase conf)

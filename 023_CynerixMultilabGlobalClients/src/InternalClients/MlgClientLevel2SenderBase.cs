@@ -106,12 +106,12 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             // checkmate.
             bool suppressCheckmate = data[place].IsCheckmateMeasurement && !settings.OnCheckMate;
             bool placeCorrect = settings.Place == place;
-            bool onSample = settings.OnSample && state == Telegrams.Data.StateEnum.StartStopMeasurement;
-            bool onCalcDone = settings.AfterCalculation && state == Telegrams.Data.StateEnum.CalculationDone;
+            bool onSample = settings.OnSample && state == Telegrams.Data.StateEnum.sampleAvailable;
+            bool onCalcDone = settings.AfterCalculation && state == Telegrams.Data.StateEnum.calculationsDone;
             // The after-evaluation option also fires on CalculationDone, so both flags together
             // accept that state twice but still send once.
-            bool onEval = settings.AfterEvaluation && (state == Telegrams.Data.StateEnum.EvaluationDone || state == Telegrams.Data.StateEnum.CalculationDone);
-            bool onStatus = settings.OnStatusChange && state == Telegrams.Data.StateEnum.StatusChanged;
+            bool onEval = settings.AfterEvaluation && (state == Telegrams.Data.StateEnum.evaluationFound || state == Telegrams.Data.StateEnum.calculationsDone);
+            bool onStatus = settings.OnStatusChange && state == Telegrams.Data.StateEnum.statusAvailable;
 
             toSend = placeCorrect && (onSample || onCalcDone || onEval || onStatus);
 
@@ -151,7 +151,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             if (!toSend)
                 msg += Environment.NewLine + message.ToString();
 
-            LogHelper.Log(msg, System.Diagnostics.TraceEventType.Verbose, Service.Logging.PriorityFilter.SubResult13);
+            LogHelper.Log(msg, System.Diagnostics.TraceEventType.Verbose, PriorityFilter.SubResult13);
 
             return toSend;
         }

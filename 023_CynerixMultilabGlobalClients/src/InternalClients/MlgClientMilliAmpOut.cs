@@ -25,15 +25,15 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             {
                 // Fills the module number now and appends a fresh "{0}" so callers format in the
                 // channel number, e.g. MilliAmpOut1 and channel 3 give "...MilliAmp1Channel3".
-                return string.Format(_variableFormat, (_comType == Service.General.Enums.CommunicationType.MilliAmpOut1) ? "1" : "2") + "{0}";
+                return string.Format(_variableFormat, (_comType == Service.General.Enums.CommunicationType.MaOut1) ? "1" : "2") + "{0}";
             }
         }
 
         private const string _variableFormat = "Internal Automation.Outputs.MilliAmp{0}Channel";
 
-        public MlgClientMilliAmpOut(Service.General.Enums.CommunicationType MaOutType)
+        public MlgClientMilliAmpOut(Service.General.Enums.CommunicationType communicationType)
         {
-            _comType = MaOutType;
+            _comType = communicationType;
         }
 
         public override ActionResult StopAll()
@@ -59,7 +59,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         {
            if(_settings != null)
            {
-               if (arg.State == Service.General.Enums.MeasurementState.Active)
+               if (arg.State == Service.General.Enums.MeasurementState.StartMeasuring)
                {
                    for (int i = 1; i < 5; i++)
                    {
@@ -113,17 +113,17 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                             {
                                 // Any non-normal result replaces the value according to the error
                                 // mode; an unknown mode leaves the channel unchanged.
-                                if (result.State != Service.General.State.ResultState.Normal)
+                                if (result.State != Service.General.State.ResultState.Valid)
                                 {
                                     switch (_settings.ErrorMode)
                                     {
-                                        case Service.General.Enums.MilliAmpErrorMode.MaxOnError:
+                                        case Service.General.Enums.MilliAmpErrorMode.MaxThreshold:
                                             SetValue(string.Format(VariableName, i.ToString()), _settings.MaxThreshold);
                                             break;
-                                        case Service.General.Enums.MilliAmpErrorMode.MinOnError:
+                                        case Service.General.Enums.MilliAmpErrorMode.MinThreshold:
                                             SetValue(string.Format(VariableName, i.ToString()), _settings.MinThreshold);
                                             break;
-                                        case Service.General.Enums.MilliAmpErrorMode.ZeroOnError:
+                                        case Service.General.Enums.MilliAmpErrorMode.ZeroThreshold:
                                             SetValue(string.Format(VariableName, i.ToString()), 0);
                                             break;
                                         default:

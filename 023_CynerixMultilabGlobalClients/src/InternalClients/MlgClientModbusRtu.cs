@@ -5,7 +5,6 @@ using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Ads;
 using Cynerix.MultilabGlobal.Ads.Enums;
 using Cynerix.MultilabGlobal.Service.General.Enums;
-using Cynerix.MultilabGlobal.Service.General.Settings;
 using Cynerix.MultilabGlobal.Clients.InternalClients.IO;
 using Cynerix.MultilabGlobal.Service.General;
 using Cynerix.MultilabGlobal.Ads.EventsArgs;
@@ -55,7 +54,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
             // Only place A has input and output variables; any other type throws here, so
             // construction fails too.
-            if (_commtype == Service.General.Enums.CommunicationType.ModbusRtuPlaceA)
+            if (_commtype == Service.General.Enums.CommunicationType.ModbusRtu1)
                 pointer = ".Inputs_Modbus_RTU_PlaceA";
             else
                 throw new NotSupportedException("This communication type is not supported for ModbusRTU");
@@ -81,7 +80,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
                         if (!string.IsNullOrEmpty(skipMessage))
                         {
-                            LogHelper.Log(skipMessage, System.Diagnostics.TraceEventType.Verbose, Service.Logging.PriorityFilter.SubResult13);
+                            LogHelper.Log(skipMessage, System.Diagnostics.TraceEventType.Verbose, PriorityFilter.SubResult13);
                             MlgClientManager.Instance.Execute(new MlgOperationArgumentLevel2ActionLog(this.CommunicationType, skipMessage));
                             return;
                         }
@@ -112,7 +111,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     // failure is logged and the terminal is configured anyway.
                     try
                     {
-                        SerialPort p = new SerialPort(_commtype == Service.General.Enums.CommunicationType.ModbusRtuPlaceA ? "COM13" : "COM14", sett.BaudRate, sett.Parity, sett.DataBit, sett.StopBits);
+                        SerialPort p = new SerialPort(_commtype == Service.General.Enums.CommunicationType.ModbusRtu1 ? "COM13" : "COM14", sett.BaudRate, sett.Parity, sett.DataBit, sett.StopBits);
                         p.Open();
                         p.Close();
                         p.Dispose();
@@ -124,10 +123,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
                     // Baud rate and data frame go to the controller terminal at offsets that
                     // depend on whether this is place A.
-                    AdsManager.WriteAny(_masterNetId, 1022, 62210L, (long)BeckhoffSerialPortHelper.BaudRateOffset(_commtype == Service.General.Enums.CommunicationType.ModbusRtuPlaceA), BeckhoffSerialPortHelper.TranslateBaudRate(sett.BaudRate));
-                    AdsManager.WriteAny(_masterNetId, 1022, 62210L, (long)BeckhoffSerialPortHelper.DataFrameOffset(_commtype == Service.General.Enums.CommunicationType.ModbusRtuPlaceA), BeckhoffSerialPortHelper.TranslateDataFrame(sett.DataBit, (int)sett.StopBits, sett.Parity));
+                    AdsManager.WriteAny(_masterNetId, 1022, 62210L, (long)BeckhoffSerialPortHelper.BaudRateOffset(_commtype == Service.General.Enums.CommunicationType.ModbusRtu1), BeckhoffSerialPortHelper.TranslateBaudRate(sett.BaudRate));
+                    AdsManager.WriteAny(_masterNetId, 1022, 62210L, (long)BeckhoffSerialPortHelper.DataFrameOffset(_commtype == Service.General.Enums.CommunicationType.ModbusRtu1), BeckhoffSerialPortHelper.TranslateDataFrame(sett.DataBit, (int)sett.StopBits, sett.Parity));
 
-                    if (_commtype == Service.General.Enums.CommunicationType.ModbusRtuPlaceA)
+                    if (_commtype == Service.General.Enums.CommunicationType.ModbusRtu1)
                         AdsManager.WriteAny(_adsPort, ".SlaveID_PlaceA", (ushort)sett.SlaveId);
                 }
             }
@@ -141,7 +140,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         protected override void WriteData(byte[] data, Places place)
         {
             // Data for other communication types is silently dropped.
-            if (_commtype == Service.General.Enums.CommunicationType.ModbusRtuPlaceA)
+            if (_commtype == Service.General.Enums.CommunicationType.ModbusRtu1)
                 AdsManager.WriteAny(_adsPort, ".Outputs_Modbus_RTU_PlaceA", data);
         }
 

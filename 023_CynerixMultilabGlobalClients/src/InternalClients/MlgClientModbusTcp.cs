@@ -48,9 +48,9 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             string variableNameAnalogResult = "ModbusTCP.Outputs.Modbus_OUT1";
             // The variable named Outputs on the Modbus device is read here as input to this
             // program; writes go to the Inputs variables instead.
-            _valuesIn[0] = AdsManager.AddDeviceNotification(ADS_PORT, variableNameAnalogResult, BufferCapacity, TransferMode.OnChange, 100, 100);
+            _valuesIn[0] = AdsManager.AddDeviceNotification(ADS_PORT, variableNameAnalogResult, BufferCapacity, TransferMode.OnChange, 100, 100, null);
             string variableNameAnalogResult2 = "ModbusTCP.Outputs.Modbus_OUT2";
-            _valuesIn[1] = AdsManager.AddDeviceNotification(ADS_PORT, variableNameAnalogResult2, BufferCapacity, TransferMode.OnChange, 100, 100);
+            _valuesIn[1] = AdsManager.AddDeviceNotification(ADS_PORT, variableNameAnalogResult2, BufferCapacity, TransferMode.OnChange, 100, 100, null);
 
             AdsManager.AdsNotification(ADS_PORT, (o, e) =>
             {
@@ -83,7 +83,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             return ActionResult.Done;
         }
 
-        public override CommunicationType CommunicationType => CommunicationType.ModbusTCP;
+        public override CommunicationType CommunicationType => CommunicationType.ModbusTcp;
 
         /// <summary>
         /// write data to output ads

@@ -1,5 +1,7 @@
 using Cynerix.iM2.Logging;
+using Cynerix.iM2.General.Utils;
 using Cynerix.MultilabGlobal.Ads;
+using Cynerix.MultilabGlobal.Ads.Enums;
 using Cynerix.MultilabGlobal.Ads.EventsArgs;
 using Cynerix.MultilabGlobal.Clients.Classes;
 using Cynerix.MultilabGlobal.Service.General.Argument;
@@ -46,10 +48,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             string name = string.Empty;
             switch (_requiredConfigurationType)
             {
-                case CommunicationType.Profibus:
+                case CommunicationType.Profibus1:
                     name = "Internal Automation.Inputs.ProfibusLegacyIn0";
                     break;
-                case CommunicationType.ProfibusSoftwarePowerMeasurement:
+                case CommunicationType.Profibus2:
                     name = "Internal Automation.Inputs.ProfibusLegacyIn1";
                     break;
                 default:
@@ -58,7 +60,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
             // Only one notification handle exists per instance, so two instances on port 301 are
             // told apart by comparing against their own handle.
-            _valueIn = AdsManager.AddDeviceNotification(ADS_PORT, name, BufferCapacity, TransferMode.OnChange, 100, 100);
+            _valueIn = AdsManager.AddDeviceNotification(ADS_PORT, name, BufferCapacity, TransferMode.OnChange, 100, 100, null);
 
             AdsManager.AdsNotification(ADS_PORT, (o, e) =>
             {
@@ -100,10 +102,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             MlgLogger.Instance.WriteLogEntryAssync($"{GetType().Name}: writing Ads ProfibusLegacyOut automation");
             switch (_requiredConfigurationType)
             {
-                case CommunicationType.Profibus:
+                case CommunicationType.Profibus1:
                     AdsManager.WriteAny(ADS_PORT, "Internal Automation.Outputs.ProfibusLegacyOut0", data);
                     break;
-                case CommunicationType.ProfibusSoftwarePowerMeasurement:
+                case CommunicationType.Profibus2:
                     AdsManager.WriteAny(ADS_PORT, "Internal Automation.Outputs.ProfibusLegacyOut1", data);
                     break;
                 default:
@@ -132,10 +134,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             // under it is edited as well further down.
             switch (requiredCommunication)
             {
-                case CommunicationType.Profibus:
+                case CommunicationType.Profibus1:
                     deviceId = "TIID^Device 2 (EL6731-0010)";
                     break;
-                case CommunicationType.ProfibusSoftwarePowerMeasurement:
+                case CommunicationType.Profibus2:
                     deviceId = "TIID^Device 4 (EL6731-0010)";
                     break;
                 default:
@@ -196,12 +198,12 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 MlgLogger.Instance.WriteLogEntryAssync($"MlgClientProfibus: new configuration activated");
                 // Logged under Profibus even when the software power measurement terminal was
                 // changed.
-                MlgClientManager.Instance.Execute(new MlgOperationArgumentLevel2ActionLog(CommunicationType.Profibus, $"Profibus station ID changed to {stationId}"));
+                MlgClientManager.Instance.Execute(new MlgOperationArgumentLevel2ActionLog(CommunicationType.Profibus1, $"Profibus station ID changed to {stationId}"));
             }
             catch (Exception ex)
             {
                 MlgLogger.Instance.WriteLogEntryAssync(ex, $"MlgClientProfibus: Error setting station ID");
-                MlgClientManager.Instance.Execute(new MlgOperationArgumentLevel2ActionLog(CommunicationType.Profibus, $"Failed to set profibus station ID to {stationId}"));
+                MlgClientManager.Instance.Execute(new MlgOperationArgumentLevel2ActionLog(CommunicationType.Profibus1, $"Failed to set profibus station ID to {stationId}"));
                 // The failure is logged and reported, then rethrown unchanged so the caller sees
                 // the original exception.
                 throw;

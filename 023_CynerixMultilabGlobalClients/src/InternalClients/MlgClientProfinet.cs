@@ -1,4 +1,5 @@
 using Cynerix.MultilabGlobal.Ads;
+using Cynerix.MultilabGlobal.Ads.Enums;
 using Cynerix.MultilabGlobal.Ads.EventsArgs;
 using Cynerix.MultilabGlobal.Clients.Classes;
 using Cynerix.MultilabGlobal.Service.General.Argument;
@@ -6,6 +7,7 @@ using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Hardware;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.iM2.Logging;
+using HardwareComponentType = Cynerix.MultilabGlobal.Service.General.Hardware.HardwareComponentType;
 using System;
 using System.Collections.Generic;
 
@@ -35,8 +37,8 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             // Cleared first because Dictionary.Add throws on a key that already exists, so calling
             // this again would otherwise fail.
             ProfinetMacAddresses.Clear();
-            ReadMacAddress(CommunicationType.ProfinetDevice, HardwareComponentType.ProfinetDevice1);
-            ReadMacAddress(CommunicationType.ProfinetSupport, HardwareComponentType.ProfinetDevice2);
+            ReadMacAddress(CommunicationType.Profinet1, HardwareComponentType.PROFINET_0);
+            ReadMacAddress(CommunicationType.Profinet2, HardwareComponentType.PROFINET_1);
         }
 
         private static void ReadMacAddress(CommunicationType communicationType, HardwareComponentType hardwareType)
@@ -82,10 +84,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             MlgLogger.Instance.WriteLogEntryAssync($"{GetType().Name}: writing Ads Profinet output automation");
             switch (_requiredConfigurationType)
             {
-                case CommunicationType.ProfinetDevice:
+                case CommunicationType.Profinet1:
                     AdsManager.WriteAny(ADS_PORT, "ProfinetTask.Outputs.ProfinetOutputTerminal0", data);
                     break;
-                case CommunicationType.ProfinetSupport:
+                case CommunicationType.Profinet2:
                     AdsManager.WriteAny(ADS_PORT, "ProfinetTask.Outputs.ProfinetOutputTerminal1", data);
                     break;
                 default:
@@ -96,10 +98,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         /// <summary>
         /// For parsing the Profinet
         /// </summary>
-        /// <param name="requiredType">Specifies which specific Profinet node is being intended to use. For example instruments have 2 in total</param>
-        public MlgClientProfinet(CommunicationType requiredType) : base()
+        /// <param name="communicationType">Specifies which specific Profinet node is being intended to use. For example instruments have 2 in total</param>
+        public MlgClientProfinet(CommunicationType communicationType) : base()
         {
-            _requiredConfigurationType = requiredType;
+            _requiredConfigurationType = communicationType;
             RegisterInputEvents();
         }
 
@@ -109,10 +111,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             string name = string.Empty;
             switch (_requiredConfigurationType)
             {
-                case CommunicationType.ProfinetDevice:
+                case CommunicationType.Profinet1:
                     name = "ProfinetTask.Inputs.ProfinetInputTerminal0";
                     break;
-                case CommunicationType.ProfinetSupport:
+                case CommunicationType.Profinet2:
                     name = "ProfinetTask.Inputs.ProfinetInputTerminal1";
                     break;
                 default:
@@ -121,7 +123,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
             // Profinet is sampled every 10 ms against 100 ms for the other buses, so changes reach
             // ProcessDataRead sooner.
-            _valueIn = AdsManager.AddDeviceNotification(ADS_PORT, name, BufferCapacity, TransferMode.OnChange, 10, 10);
+            _valueIn = AdsManager.AddDeviceNotification(ADS_PORT, name, BufferCapacity, TransferMode.OnChange, 10, 10, null);
 
             AdsManager.AdsNotification(ADS_PORT, (o, e) =>
             {

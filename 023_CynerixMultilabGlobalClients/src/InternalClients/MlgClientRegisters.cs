@@ -124,7 +124,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             if (outputArg != null)
             {
                 //output set to "not none" - output settings to be activated
-                if (outputArg.OutputTelegramType == TelegramOutputType.Cyclic || outputArg.OutputTelegramType == TelegramOutputType.Event)
+                if (outputArg.OutputTelegramType == TelegramOutputType.Register || outputArg.OutputTelegramType == TelegramOutputType.RegisterQuikTap)
                 {
                     //collect output arguments to activate after register configuration
                     this._configurationBuffer.Add(outputArg);
@@ -156,7 +156,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         {
             if (placeArg != null)
             {
-                if (placeArg.Place == Places.NORTH || placeArg.Place == Places.SOUTH)
+                if (placeArg.Place == Places.Place1 || placeArg.Place == Places.Place2)
                 {
                     // The measurement overload runs before the PlacesAvailable update. A start
                     // event therefore reaches subscribers ahead of the place name property for the
@@ -166,7 +166,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
                     // PlacesAvailable is published for every accepted place argument, whatever its
                     // concrete type.
-                    OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.PlacesAvailable.ToString(), GetPlaceName(placeArg.Place), GetPlaceIndex(placeArg.Place)));
+                    OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.PlaceName.ToString(), GetPlaceName(placeArg.Place), GetPlaceIndex(placeArg.Place)));
 
                     if (placeArg is MlgOperationArgumentEvaluatedResult)
                         Consume(placeArg as MlgOperationArgumentEvaluatedResult);
@@ -208,23 +208,23 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
                 switch (measurementArg.State)
                 {
-                    case MeasurementState.Start:
+                    case MeasurementState.StartMeasuring:
                         OnMeasurementStarted(new InstrumentEventArgs(placeIndex));
-                        OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.ErrorStatus.ToString(), 0, placeIndex)); 
-                        OnPropertyChanged(new ChannelPropertyEventArgs(KnownProperties.EvalByte.ToString(), 0, placeIndex, 0));
-                        OnPropertyChanged(new ChannelPropertyEventArgs(KnownProperties.EvalByte.ToString(), 0, placeIndex, 1));
+                        OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.PlaceError.ToString(), 0, placeIndex)); 
+                        OnPropertyChanged(new ChannelPropertyEventArgs(KnownProperties.ChannelInfo.ToString(), 0, placeIndex, 0));
+                        OnPropertyChanged(new ChannelPropertyEventArgs(KnownProperties.ChannelInfo.ToString(), 0, placeIndex, 1));
                         break;
-                    case MeasurementState.ApplicationData:
+                    case MeasurementState.ReadyToMeasure:
                         OnNewApplication(new InstrumentEventArgs(placeIndex));
                         break;
-                    case MeasurementState.StopFromInstrument:
+                    case MeasurementState.WaitingProbeRemoval:
                         OnMeasurementStopped(new InstrumentEventArgs(placeIndex));
                         break;
-                    case MeasurementState.None:
+                    case MeasurementState.NoMeasurement:
                     default: break;
                 }
 
-                OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.MeasurementTimeStamp.ToString(), measurementArg.Timestamp, placeIndex));
+                OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.PlaceMeasurementTimeStamp.ToString(), measurementArg.Timestamp, placeIndex));
             }
         }
 
@@ -278,14 +278,14 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             {
                 var placeIndex = GetPlaceIndex(statusArg.Place);
 
-                OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.ErrorStatus.ToString(), statusArg.ErrorByte, placeIndex));
-                OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.StatusWord.ToString(), BitConverter.ToUInt32(statusArg.StatusWord, 0), placeIndex));
-                OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.TriggerControl.ToString(), BitConverter.ToUInt16(statusArg.StatusWord, 0), placeIndex));
-                OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.AmpControl.ToString(), statusArg.QuikTapStatus, placeIndex));
+                OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.PlaceError.ToString(), statusArg.ErrorByte, placeIndex));
+                OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.PlaceStatus.ToString(), BitConverter.ToUInt32(statusArg.StatusWord, 0), placeIndex));
+                OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.StatusBlockInt16.ToString(), BitConverter.ToUInt16(statusArg.StatusWord, 0), placeIndex));
+                OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.QuikTapStatusBlock.ToString(), statusArg.QuikTapStatus, placeIndex));
                 OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.StatusByte.ToString(), statusArg.StatusWord[2], placeIndex));
-                OnPropertyChanged(new ChannelPropertyEventArgs(KnownProperties.EvalByte.ToString(), statusArg.EvaluationByteChannel0, placeIndex, 0));
-                OnPropertyChanged(new ChannelPropertyEventArgs(KnownProperties.EvalByte.ToString(), statusArg.EvaluationByteChannel1, placeIndex, 1));
-                OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.LanceEmfStatus.ToString(), statusArg.BathLevelEmfStatus, placeIndex));
+                OnPropertyChanged(new ChannelPropertyEventArgs(KnownProperties.ChannelInfo.ToString(), statusArg.EvaluationByteChannel0, placeIndex, 0));
+                OnPropertyChanged(new ChannelPropertyEventArgs(KnownProperties.ChannelInfo.ToString(), statusArg.EvaluationByteChannel1, placeIndex, 1));
+                OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.PlaceBathLevelEmfInfo.ToString(), statusArg.BathLevelEmfStatus, placeIndex));
             }
         }
 
@@ -302,18 +302,18 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 if (resistanceArg.PlaceChannelResistances.Count > 0)
                 {
                     OnPropertyChanged(new ChannelPropertyEventArgs(
-                                            KnownProperties.LanceInsulation.ToString(),
+                                            KnownProperties.ChannelResistance.ToString(),
                                             Convert.ToSingle(resistanceArg.PlaceChannelResistances[0]),
                                             placeIndex,
-                                            channelIndex: 0));
+                                            channelID: 0));
                 }
 
                 if (resistanceArg.PlaceChannelResistances.Count > 1)
                 {
-                    OnPropertyChanged(new ChannelPropertyEventArgs(  KnownProperties.LanceInsulation.ToString(),
+                    OnPropertyChanged(new ChannelPropertyEventArgs(  KnownProperties.ChannelResistance.ToString(),
                                                                      Convert.ToSingle(resistanceArg.PlaceChannelResistances[1]),
                                                                      placeIndex,
-                                                                     channelIndex: 1));
+                                                                     channelID: 1));
                 }
             }
         }
@@ -327,7 +327,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             if (checkmateArg != null)
             {
                 OnPropertyChanged(new InstrumentPropertyEventArgs(
-                                                            KnownProperties.HeatNumber.ToString(),
+                                                            KnownProperties.PlaceHeatNumber.ToString(),
                                                             checkmateArg.HeatNumber,
                                                             GetPlaceIndex(checkmateArg.Place)));
             }
@@ -338,7 +338,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             if (appinfoArg != null)
             {
                 OnPropertyChanged(new InstrumentPropertyEventArgs(
-                                            KnownProperties.HeatNumber.ToString(),
+                                            KnownProperties.PlaceHeatNumber.ToString(),
                                             appinfoArg.ApplicationInformation.HeatNumber,
                                             GetPlaceIndex(appinfoArg.Place)));
             }
@@ -372,9 +372,9 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         private void Consume(MlgOperationArgumentQuikTapData quikTapArg)
         {
             if (quikTapArg == null) return;
-            OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.QuikTapRow.ToString(), quikTapArg.RowNumber, (int)quikTapArg.Place));
-            OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.QuikTapCounter.ToString(), quikTapArg.RowCounter, (int)quikTapArg.Place));
-            OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.QuikTapDrops.ToString(), quikTapArg.NumberOfDrops, (int)quikTapArg.Place));
+            OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.QuikTapRowNumber.ToString(), quikTapArg.RowNumber, (int)quikTapArg.Place));
+            OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.QuikTapRowCounter.ToString(), quikTapArg.RowCounter, (int)quikTapArg.Place));
+            OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.QuikTapNrOfDropsPerHeat.ToString(), quikTapArg.NumberOfDrops, (int)quikTapArg.Place));
         }
 
 
@@ -385,13 +385,13 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         private void Consume(MlgOperationArgumentRSSIReceived arg)
         {
             if (arg == null) return;
-            OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.WirelessRssi.ToString(), Convert.ToByte(arg.StrenghtPercentage), (int)arg.Place));
+            OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.QubeRssi.ToString(), Convert.ToByte(arg.StrenghtPercentage), (int)arg.Place));
         }
 
         private void Consume(MlgOperationArgumentBatteryStatus arg)
         {
             if (arg == null) return;
-            OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.WirelessBatteryStateOfCharge.ToString(), Convert.ToByte(arg.StateOfCharge), (int)arg.Place));
+            OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.QubeBattery.ToString(), Convert.ToByte(arg.StateOfCharge), (int)arg.Place));
         }
 
         /// <summary>
@@ -403,8 +403,8 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             if (arg == null) return;
             if (arg.State == WirelessPlaceState.Offline)
             {
-                OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.WirelessBatteryStateOfCharge.ToString(), (byte)0, (int)arg.Place));
-                OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.WirelessRssi.ToString(), (byte)0, (int)arg.Place));
+                OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.QubeBattery.ToString(), (byte)0, (int)arg.Place));
+                OnPropertyChanged(new InstrumentPropertyEventArgs(KnownProperties.QubeRssi.ToString(), (byte)0, (int)arg.Place));
             }
         }
 

@@ -85,8 +85,8 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 			_connections = new List<IRvpConnection<IPhysicalRvp>>();
 			_cachedData = new Dictionary<Places, CachedData>
 			{
-				{Places.PlaceLower, new CachedData(Places.PlaceLower)},
-				{Places.PlaceUpper, new CachedData(Places.PlaceUpper)}
+				{Places.Place1, new CachedData(Places.Place1)},
+				{Places.Place2, new CachedData(Places.Place2)}
 			};
 		}
 
@@ -159,16 +159,20 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 			// Every handler runs on the single consumer, so per-place cache updates and sends
 			// happen one after another in arrival order, never concurrently with each other or
 			// with catch-up sends from Add.
+			System.Console.WriteLine("DBG queue " + arg.GetType().Name);
 			_consumer.ExecuteAsync(_ => {
 				try
 				{
+					System.Console.WriteLine("DBG run " + arg.GetType().Name);
                     // The dynamic cast dispatches at runtime to the most specific HandleArgument
                     // overload for the concrete argument type; types without their own overload
                     // fall through to the empty base overload.
                     HandleArgument((dynamic)arg);
+					System.Console.WriteLine("DBG done " + arg.GetType().Name);
                 }
                 catch (Exception e)
 				{
+					System.Console.WriteLine("DBG ex " + e);
 					// Any exception from a handler, including the mapping methods'
 					// ArgumentOutOfRangeException, is logged here and the argument is dropped, so
 					// one bad event does not stop later events.
@@ -291,7 +295,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
 		private void HandleArgument(MlgOperationArgumentMeasurement argument)
 		{
-			if (argument.State == MeasurementState.Started)
+			if (argument.State == MeasurementState.StartMeasuring)
 			{
 				// The byte identifier wraps from 255 back to 0. It is shared by both places, so
 				// each start on either place takes the next value.
@@ -311,13 +315,13 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 				foreach (var result in resultsFoundBeforeMeasurementStart)
 					SendResultBase(argument.Place, result);
 			}
-			else if (argument.State == MeasurementState.EvaluationFinished)
+			else if (argument.State == MeasurementState.WaitingProbeRemoval)
 			{
 				// The mapped error code is only stored here; it is sent with the end-measurement
 				// command when the state reaches Finished.
 				_cachedData[argument.Place].ErrorCode = MapErrorCode(argument.MeasurementFinallyErrorCode);
 			}
-			else if (argument.State == MeasurementState.Finished)
+			else if (argument.State == MeasurementState.PostCalculationFinished)
 			{
 				var place = Convert.ToByte(argument.Place);
 				var errorCode = _cachedData[argument.Place].ErrorCode;
@@ -358,7 +362,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 			// The text areas are removed and result areas added only between entering and exiting
 			// config mode; the heat number is set after config mode is left.
 			SendToAllScoreboards(new EnterConfigModeCommand(placeCommand));
-			SendToAllScoreboards(new RemoveDisplayConfigurationsCommand(placeCommand, RemoveDisplayConfigurationsCommand.AreaTypes.TextArea));
+			SendToAllScoreboards(new RemoveDisplayConfigurationsCommand(placeCommand, RemoveDisplayConfigurationsCommand.AreaTypes.TextAreas));
 
 			foreach (var area in areaToResultMap)
 			{
@@ -411,14 +415,14 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
 		private void HandleArgument(MlgOperationArgumentPlaceConfigChanged argument)
 		{
-			var lowerPlace = _cachedData[Places.PlaceLower];
-			lowerPlace.Wireless = argument.Place1.PlaceType == PlaceType.RVPlink;
-			lowerPlace.PanId = argument.Place1.PlaceType == PlaceType.RVPlink ? argument.Place1.WirelessCode : "N/A";
+			var lowerPlace = _cachedData[Places.Place1];
+			lowerPlace.Wireless = argument.Place1.PlaceType == PlaceType.Wireless;
+			lowerPlace.PanId = argument.Place1.PlaceType == PlaceType.Wireless ? argument.Place1.WirelessCode : "N/A";
 
 
-			var upperPlace = _cachedData[Places.PlaceUpper];
-			upperPlace.Wireless = argument.Place2.PlaceType == PlaceType.RVPlink;
-			upperPlace.PanId = argument.Place2.PlaceType == PlaceType.RVPlink ? argument.Place2.WirelessCode : "N/A";
+			var upperPlace = _cachedData[Places.Place2];
+			upperPlace.Wireless = argument.Place2.PlaceType == PlaceType.Wireless;
+			upperPlace.PanId = argument.Place2.PlaceType == PlaceType.Wireless ? argument.Place2.WirelessCode : "N/A";
 		}
 
 		private void SendResultBase(Places place, ResultBase result)
@@ -439,7 +443,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 				string extraInformation;
 				switch (result.State)
 				{
-					case Cynerix.MultilabGlobal.Service.General.State.ResultState.NoEval:
+					case Cynerix.MultilabGlobal.Service.General.State.ResultState.NoCalculation:
 						extraInformation = "NoEval";
 						break;
 					case Cynerix.MultilabGlobal.Service.General.State.ResultState.Error:
@@ -450,7 +454,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 						break;
 				}
 				var resultCommand = new ResultCommand(placeNumber, resultInfo.Result.DisplayName,
-					resultInfo.Result.Unit.Abbreviation, result.Value, resultState, resultInfo.Color,
+					resultInfo.Result.Unit.Abbreviation, result.Value, resultState, (ResultColor)resultInfo.Color,
 					numberOfDecimals, extraInformation);
 				SendToAllScoreboards(resultCommand);
 			}
@@ -476,21 +480,21 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 		{
 			switch (probeType)
 			{
-				case Probes.ProbeType.None:
+				case Probes.ProbeType.NoProbe:
 					throw new InvalidOperationException();
-				case Probes.ProbeType.Premium:
+				case Probes.ProbeType.Celox:
 					return ProbeType.Fns;
-				case Probes.ProbeType.Eco:
+				case Probes.ProbeType.Temperature:
 					return ProbeType.Spectro;
-				case Probes.ProbeType.Wima:
+				case Probes.ProbeType.CeloxSlac:
 					return ProbeType.WioB100;
-				case Probes.ProbeType.Thin:
+				case Probes.ProbeType.Ddl:
 					return ProbeType.WioT100;
-				case Probes.ProbeType.Isabel:
+				case Probes.ProbeType.Taptip:
 					return ProbeType.Eddy;
-				case Probes.ProbeType.Sigma:
+				case Probes.ProbeType.Unknown:
 					return ProbeType.None;
-				case Probes.ProbeType.Zero:
+				case Probes.ProbeType.EconOCarb:
 					return ProbeType.Zero;
 				default:
 					throw new ArgumentOutOfRangeException(nameof(probeType), probeType, null);
@@ -503,14 +507,14 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 			{
 				// Both in-bound and out-of-bound results show as valid; NoEval and Error both show
 				// as error, and SendResultBase passes the original state along as extra text.
-				case Cynerix.MultilabGlobal.Service.General.State.ResultState.Valid_inBound:
-				case Cynerix.MultilabGlobal.Service.General.State.ResultState.Valid_outOfBound:
+				case Cynerix.MultilabGlobal.Service.General.State.ResultState.Valid:
+				case Cynerix.MultilabGlobal.Service.General.State.ResultState.ConditionNotSatisfied:
 					return Cynerix.Core.Protocols.Rvp.Commands.V2.Model.ResultState.Valid;
 
-				case Cynerix.MultilabGlobal.Service.General.State.ResultState.Invalid:
+				case Cynerix.MultilabGlobal.Service.General.State.ResultState.Unkown:
 					return Cynerix.Core.Protocols.Rvp.Commands.V2.Model.ResultState.Invalid;
 
-				case Cynerix.MultilabGlobal.Service.General.State.ResultState.NoEval:
+				case Cynerix.MultilabGlobal.Service.General.State.ResultState.NoCalculation:
 				case Cynerix.MultilabGlobal.Service.General.State.ResultState.Error:
 					return Cynerix.Core.Protocols.Rvp.Commands.V2.Model.ResultState.Error;
 
@@ -567,7 +571,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 		{
 			switch (errorCode)
 			{
-				case Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling.ErrorCode.NoError:
+				case Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling.ErrorCode.NO_ERROR:
 					return ErrorCode.NoError;
 				case Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling.ErrorCode.QubeParadise:
 					return ErrorCode.QubeParadise;

@@ -22,6 +22,7 @@ using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Telegrams;
 using Cynerix.MultilabGlobal.Telegrams.Data;
 using Cynerix.MultilabGlobal.Telegrams.Input;
+using Telegram = Cynerix.MultilabGlobal.Telegrams.Telegram;
 
 #endregion
 
@@ -50,7 +51,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         {
             if ( !String.IsNullOrWhiteSpace( debugPort ) )
             {
-                Controller controller = new Controller( debugPort, Protocol.Transparent ) { IsDebug = true };
+                Controller controller = new Controller( debugPort, Protocol.NoProtocol ) { IsDebug = true };
                 controller.TryOpenPort();
                 this._controllerCollection.Add( controller );
             }
@@ -87,12 +88,12 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     //second section: execute function on hardware
                     var text = string.Format( "MlgClientSerial: Configured port {0}", port.COMPort );
                     LogHelper.Log( text, System.Diagnostics.TraceEventType.Information, PriorityFilter.Communication );
-                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Plc, text, port.COMPort ) );
+                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Serial, text, port.COMPort ) );
                 }
                 catch ( Exception ex )
                 {
                     LogHelper.LogException( ex, string.Format( "MlgClientSerial: Configuring port {0} failure", port.COMPort ), System.Diagnostics.TraceEventType.Error, PriorityFilter.Telegram );
-                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Plc, string.Format( "MlgClientSerial: Configured port {0} failure: {1}", port.COMPort, ex.Message ), port.COMPort ) );
+                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Serial, string.Format( "MlgClientSerial: Configured port {0} failure: {1}", port.COMPort, ex.Message ), port.COMPort ) );
                 }
 
                 #endregion
@@ -111,7 +112,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             }
             this._controllerCollection.Clear();
             LogHelper.Log( "MlgClientSerial: StopAll performed", System.Diagnostics.TraceEventType.Information, PriorityFilter.Communication );
-            MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Plc, "Stopping all serial communication", null ) );
+            MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Serial, "Stopping all serial communication", null ) );
 
             return ActionResult.Done;
         }
@@ -152,7 +153,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     // member of AdditionalData. An Output request goes to every controller
                     // configured for the place that ShouldSend accepts. Other communication types
                     // send nothing here.
-                    if ( controller.ConfigCollection.ContainsKey( place ) && ( ( requestedCommunicationType == CommunicationType.Plc && AdditionalData != null && controller.Port.PortName == ( (dynamic) AdditionalData ).COMPort ) || ( requestedCommunicationType == CommunicationType.Output && ShouldSend( place, controller.ConfigCollection[place], data, requestedCommunicationType ) ) ) )
+                    if ( controller.ConfigCollection.ContainsKey( place ) && ( ( requestedCommunicationType == CommunicationType.Serial && AdditionalData != null && controller.Port.PortName == ( (dynamic) AdditionalData ).COMPort ) || ( requestedCommunicationType == CommunicationType.Unknown && ShouldSend( place, controller.ConfigCollection[place], data, requestedCommunicationType ) ) ) )
                     {
                         #endregion
 
@@ -184,7 +185,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                             ret = ActionResult.Failed;
                             var msg = "MlgClientSerial: error preparing telegram on serial port " + controller.Port.PortName + " for place " + place.ToString();
                             LogHelper.LogException( ex, msg, System.Diagnostics.TraceEventType.Error, PriorityFilter.Telegram );
-                            MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Plc, msg, controller.Port.PortName ) );
+                            MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Serial, msg, controller.Port.PortName ) );
                         }
                     }
                     // A debug controller gets the debug telegram on every send call, whether or
@@ -248,7 +249,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             {
                 foreach ( var config in Values )
                 {
-                    if ( config != null && config.InputType == TelegramInputType.Serial )
+                    if ( config != null && config.InputType == TelegramInputType.AsciiTelegram )
                     {
                         return true;
                     }
@@ -435,15 +436,15 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 #region Configure interface (CONFIGURE_INTERFACE)
                 // Baud rate and data frame are written as translated codes at offsets that depend
                 // on the port. This must happen before the PLC variables below enable the port.
-                AdsManager.WriteAny( this._masterNetId, 1008, 62210L /*SERIAL_PORTS*/, (long)BeckhoffSerialPortHelper.BaudRateOffset( this.PortName == "COM7" ), (int)BeckhoffSerialPortHelper.TranslateBaudRate( BaudRate ) );
-                AdsManager.WriteAny( this._masterNetId, 1008, 62210L /*SERIAL_PORTS*/, (long)BeckhoffSerialPortHelper.DataFrameOffset( this.PortName == "COM8" ), (int)BeckhoffSerialPortHelper.TranslateDataFrame( DataBits, (int)StopBits, Parity ) );
+                AdsManager.WriteAny( this._masterNetId, 1008, 62210L /*SERIAL_PORTS*/, (long)BeckhoffSerialPortHelper.BaudRateOffset( this.PortName == "COM7" ), BeckhoffSerialPortHelper.TranslateBaudRate( BaudRate ) );
+                AdsManager.WriteAny( this._masterNetId, 1008, 62210L /*SERIAL_PORTS*/, (long)BeckhoffSerialPortHelper.DataFrameOffset( this.PortName == "COM7" ), BeckhoffSerialPortHelper.TranslateDataFrame( DataBits, (int)StopBits, Parity ) );
                 #endregion
 
                 // The port is enabled first. Framing, priority and block numbers are then set for
                 // the selected variable set. The DB numbers are cast to byte, so values above 255
                 // wrap.
                 AdsManager.WriteAny( this._plcPort, PortName == "COM7" ? ".UsePlcCOMPort1" : ".UsePlcCOMPort2", true );
-                AdsManager.WriteAny( this._plcPort, PortName == "COM7" ? ".COM1_VIA_3964R" : ".COM2_VIA_3964R", UsedProtocol == Protocol.ThreeNineSixFour );
+                AdsManager.WriteAny( this._plcPort, PortName == "COM7" ? ".COM1_VIA_3964R" : ".COM2_VIA_3964R", UsedProtocol == Protocol.Serial_3964R );
                 AdsManager.WriteAny( this._plcPort, PortName == "COM7" ? ".HighPriority1" : ".HighPriority2", HighPriority );
                 AdsManager.WriteAny( this._plcPort, PortName == "COM7" ? ".SendFetchDBNr1" : ".SendFetchDBNr2", (byte)SendDBNr );
                 AdsManager.WriteAny( this._plcPort, PortName == "COM7" ? ".RemoteDBNr1" : ".RemoteDBNr2", (byte)RemoteDBNr );
@@ -480,7 +481,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 const int defaultStreamLength = 255;
                 const int smallStreamLength = 128;
                 //if undefined stream length it will return VB byte array database error.
-                if ( UsedProtocol == Protocol.ThreeNineSixFourDebug )
+                if ( UsedProtocol == Protocol.Serial_3964R_RK512 )
                 {
                     return smallStreamLength;
                 }
@@ -496,8 +497,8 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 var streamLength = GetStreamLength();
                 if ( buffer.Length > streamLength )
                 {
-                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Plc, string.Format("{3} {2}: Data length was {0} bytes and is resized to the maximum buffer capacity of {1} bytes.", 
-                        buffer.Length, streamLength, CommunicationType.Plc.ToString(),PortName), PortName ) );
+                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Serial, string.Format("{3} {2}: Data length was {0} bytes and is resized to the maximum buffer capacity of {1} bytes.", 
+                        buffer.Length, streamLength, CommunicationType.Serial.ToString(),PortName), PortName ) );
                     length = streamLength;
                 }
 
@@ -513,7 +514,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 AdsManager.WriteAny( this._plcPort, PortName == "COM7" ? ".DB9Length" : ".DB11Length", (byte)length );
                 // 3964 uses its own transmit start flag. Every other protocol uses the plain send
                 // flag.
-                if ( UsedProtocol == Protocol.ThreeNineSixFour )
+                if ( UsedProtocol == Protocol.Serial_3964R )
                 {
                     AdsManager.WriteAny( this._plcPort, PortName == "COM7" ? ".P3964R1_TxStart" : ".P3964R2_TxStart", true );
                 }
@@ -569,6 +570,15 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 // Pending output items are not discarded when the worker is disposed.
                 this._outputWorker.EmptyQueueOnDisposal = false;
                 this._outputWorker.Start();
+            }
+
+            /// <summary>
+            /// COM7 and COM8 are the PLC's serial terminals (reached over ADS); any other name is a local serial port.
+            /// </summary>
+            public Controller( String portName, Protocol protocol )
+                : this( portName == RS232_1 || portName == RS232_2 ? (IPort)new PlcSerialPort( portName ) : new WindowsSerialPort( portName ) )
+            {
+                this._protocol = protocol;
             }
 
             /// <summary>
@@ -664,7 +674,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     var asciiString = ByteConverter.ExtendedASCIIEncoding.GetString( bytes );
                     var log = string.Format( "{0} data scheduled to send:\r\nHex: {1}\r\nAscii: {2}", Port.PortName, hexaString, asciiString );
                     LogHelper.Log( log, System.Diagnostics.TraceEventType.Information, PriorityFilter.Communication );
-                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Plc, log, Port.PortName ) );
+                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Serial, log, Port.PortName ) );
 
                     // A port that was closed by a configuration change or by an earlier failure is
                     // reopened before each write. An open failure is logged, and the write is
@@ -677,7 +687,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     //output log
                     log = string.Format( "{0} data send started:\r\nHex: {1}\r\nAscii: {2}", Port.PortName, hexaString, asciiString );
                     LogHelper.Log( log, System.Diagnostics.TraceEventType.Information, PriorityFilter.Telegram );
-                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Plc, log, Port.PortName ) );
+                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Serial, log, Port.PortName ) );
 
                     // The worker is held until the OS buffer drains, polling every 5 ms. The next
                     // queued item therefore does not start while bytes are still going out.
@@ -691,20 +701,20 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
                     LogHelper.Log( log, System.Diagnostics.TraceEventType.Information, PriorityFilter.Communication );
 
-                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Plc, log, Port.PortName ) );
+                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Serial, log, Port.PortName ) );
                 }
                 catch ( Exception ex )
                 {
                     // A write failure is logged and reported only. The item is not retried.
                     LogHelper.LogException( ex, "failure sending message ", System.Diagnostics.TraceEventType.Error, PriorityFilter.Communication );
-                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Plc, "failure sending message: " + ex.Message, Port.PortName ) );
+                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Serial, "failure sending message: " + ex.Message, Port.PortName ) );
                 }
             }
 
             private void DataReceived( byte[] data, string portName )
             {
                 LogHelper.Log( string.Format( "{0} >> Data received: [{1}] (Lenght={2})", portName, ByteConverter.ExtendedASCIIEncoding.GetString( data ), data.Length ), System.Diagnostics.TraceEventType.Information, PriorityFilter.Telegram );
-                MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Plc, string.Format( "{0} >> Data received: [{1}] (Lenght={2})", portName, ByteConverter.ExtendedASCIIEncoding.GetString( data ), data.Length ), portName ) );
+                MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Serial, string.Format( "{0} >> Data received: [{1}] (Lenght={2})", portName, ByteConverter.ExtendedASCIIEncoding.GetString( data ), data.Length ), portName ) );
 
                 //prepare
                 var inputTelegram = new InputTelegram();
@@ -713,7 +723,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 // For 3964 the received chunk is first cut to the telegram length it contains, so
                 // trailing bytes in the chunk are dropped before buffering. If no telegram is
                 // found in the chunk alone, it is kept whole.
-                if ( this.Protocol == Protocol.ThreeNineSixFour || this.Protocol == Protocol.ThreeNineSixFourDebug )
+                if ( this.Protocol == Protocol.Serial_3964R || this.Protocol == Protocol.Serial_3964R_RK512 )
                 {
                     length = inputTelegram.GetTelegramLength( new Queue<Byte>( data ) );
                     if ( length != -1 )
@@ -738,8 +748,8 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
                 switch ( this._protocol )
                 {
-                    case Protocol.Ascii:
-                    case Protocol.AsciiDebug:
+                    case Protocol.STX_BCC_ETX:
+                    case Protocol.STX_ETX_BCC:
                         //ending characters
                         length += 3;
                         break;
@@ -750,7 +760,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 if ( this._inputBuffer.Count < length )
                 {
                     LogHelper.Log( string.Format( "{0} ! Waiting for more bytes ... (Buffer size: {1})", portName, _inputBuffer.Count ), System.Diagnostics.TraceEventType.Information, PriorityFilter.Telegram );
-                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Plc, string.Format( "{0} ! Waiting for more bytes ... (Buffer size: {1})", portName, _inputBuffer.Count ), portName ) );
+                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Serial, string.Format( "{0} ! Waiting for more bytes ... (Buffer size: {1})", portName, _inputBuffer.Count ), portName ) );
                     // telegram is incomplete -> wait for more data
                     return;
                 }
@@ -766,20 +776,20 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
                 switch ( this._protocol )
                 {
-                    case Protocol.Ascii:
-                    case Protocol.AsciiDebug:
+                    case Protocol.STX_BCC_ETX:
+                    case Protocol.STX_ETX_BCC:
                         //validate
                         try
                         {
                             // The checksum position follows the protocol: before the end character
                             // for Ascii, and after it for AsciiDebug. A failed check keeps the
                             // buffer and waits for more bytes.
-                            StxEtxProtocol.Validate( input, ( this._protocol == Protocol.Ascii ? StxEtxProtocol.BccPosition.BeforeEtxChar : StxEtxProtocol.BccPosition.AfterEtxChar ) );
+                            StxEtxProtocol.Validate( input, ( this._protocol == Protocol.STX_BCC_ETX ? StxEtxProtocol.BccPosition.BeforeEtxChar : StxEtxProtocol.BccPosition.AfterEtxChar ) );
                         }
                         catch ( Exception ex )
                         {
                             LogHelper.Log( string.Format( "{0} ! Waiting for more bytes ... ({1})", portName, ex.Message ), System.Diagnostics.TraceEventType.Information, PriorityFilter.Telegram );
-                            MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Plc, string.Format( "{0} ! Waiting for more bytes ... ({1})", portName, ex.Message ), portName ) );
+                            MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Serial, string.Format( "{0} ! Waiting for more bytes ... ({1})", portName, ex.Message ), portName ) );
                             // telegram is incomplete -> wait for more data
                             return;
                         }
@@ -802,7 +812,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 catch ( Exception ex )
                 {
                     LogHelper.Log( string.Format( "{0} ! Waiting for more bytes ... ({1})", portName, ex.Message ), System.Diagnostics.TraceEventType.Information, PriorityFilter.Telegram );
-                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Plc, string.Format( "{0} ! Waiting for more bytes ... ({1})", portName, ex.Message ), portName ) );
+                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Serial, string.Format( "{0} ! Waiting for more bytes ... ({1})", portName, ex.Message ), portName ) );
                     // telegram is incomplete -> wait for more data
                     return;
                 }
@@ -810,7 +820,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 var asciiString = ByteConverter.ExtendedASCIIEncoding.GetString( buffer );
                 var log = string.Format( "COM port {0} data received {1} -> {2}", portName, hexaString, asciiString );
                 LogHelper.Log( log, System.Diagnostics.TraceEventType.Information, PriorityFilter.Telegram );
-                MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Plc, log, portName ) );
+                MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Serial, log, portName ) );
             }
 
             #endregion
@@ -852,7 +862,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         }
                         var log = string.Format( "protocol for port {0} changed: {1}", Port.PortName, this._protocol.ToString() );
                         LogHelper.Log( log, System.Diagnostics.TraceEventType.Information, PriorityFilter.Telegram );
-                        MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Plc, log, Port.PortName ) );
+                        MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Serial, log, Port.PortName ) );
                     }
                 }
             }
@@ -884,7 +894,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     catch ( Exception ex )
                     {
                         LogHelper.LogException( ex, string.Format( "COM port {0} received data failure", portName ), System.Diagnostics.TraceEventType.Information, PriorityFilter.Debug );
-                        MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Plc, string.Format( "COM port {0} received data failure: {1}", portName, ex.Message ), portName ) );
+                        MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Serial, string.Format( "COM port {0} received data failure: {1}", portName, ex.Message ), portName ) );
                     }
                 }
             }
@@ -909,7 +919,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
                 if ( HasChanges( config ) )
                 {
-                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Plc, "Starting serial communication on " + config.COMPort, config.COMPort ) );
+                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Serial, "Starting serial communication on " + config.COMPort, config.COMPort ) );
 
                     //close port
                     TryClosePort();
@@ -935,7 +945,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     , config.StopBits
                     , config.Handshake );
                     LogHelper.Log( log, System.Diagnostics.TraceEventType.Information, PriorityFilter.Telegram );
-                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Plc, log, config.COMPort ) );
+                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Serial, log, config.COMPort ) );
                     #endregion
                 }
 
@@ -977,7 +987,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         this._outputWorker.Clear();
                         var log = string.Format( "{0} probe detected on {1}: {2} expired all messages queued to be send", arg.ProbeType.ToString(), place.ToString(), Port.PortName );
                         LogHelper.Log( log, System.Diagnostics.TraceEventType.Warning, PriorityFilter.Communication );
-                        MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Plc, log, Port.PortName ) );
+                        MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Serial, log, Port.PortName ) );
                     }
                 }
             }
@@ -1006,13 +1016,13 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 // the PLC adds 3964 framing.
                 switch ( this._protocol )
                 {
-                    case Protocol.Ascii:
+                    case Protocol.STX_BCC_ETX:
                         buffer = StxEtxProtocol.CreateStxEtxMessage( buffer, StxEtxProtocol.BccPosition.BeforeEtxChar );
                         break;
-                    case Protocol.AsciiDebug:
+                    case Protocol.STX_ETX_BCC:
                         buffer = StxEtxProtocol.CreateStxEtxMessage( buffer, StxEtxProtocol.BccPosition.AfterEtxChar );
                         break;
-                    case Protocol.Transparent:
+                    case Protocol.NoProtocol:
                         // no changes to the data because transparent mode is used here
                         break;
                     default:
@@ -1075,7 +1085,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     var asciiString = ByteConverter.ExtendedASCIIEncoding.GetString( buffer );
                     var log = string.Format( "{0} queuing message to send:\r\nHex: {1}\r\nAscii: {2}", Port.PortName, hexaString, asciiString );
                     LogHelper.Log( log, System.Diagnostics.TraceEventType.Information, PriorityFilter.Communication );
-                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Plc, log, Port.PortName ) );
+                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Serial, log, Port.PortName ) );
 
                     //queue for sending
                     this._outputWorker.QueueUserWorkItem( this.WriteData, buffer );
@@ -1086,7 +1096,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 catch ( Exception ex )
                 {
                     LogHelper.LogException( ex, "failure queuing message to send", System.Diagnostics.TraceEventType.Error, PriorityFilter.Communication );
-                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Plc, "failure queuing message to send: " + ex.Message, Port.PortName ) );
+                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Serial, "failure queuing message to send: " + ex.Message, Port.PortName ) );
                     return false;
                 }
             }
@@ -1105,7 +1115,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 catch ( Exception ex )
                 {
                     LogHelper.LogException( ex, string.Format( "MlgClientSerial: port {0} opening failure", Port.PortName ), System.Diagnostics.TraceEventType.Error, PriorityFilter.Telegram );
-                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Plc, string.Format( "MlgClientSerial: port {0} opening failure: {1}", Port.PortName, ex.Message ), Port.PortName ) );
+                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Serial, string.Format( "MlgClientSerial: port {0} opening failure: {1}", Port.PortName, ex.Message ), Port.PortName ) );
                     return false;
                 }
             }
@@ -1120,7 +1130,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     Port.Open();
                     var log = string.Format( "MlgClientSerial: port {0} opened", Port.PortName );
                     LogHelper.Log( log, System.Diagnostics.TraceEventType.Information, PriorityFilter.Telegram );
-                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Plc, log, Port.PortName ) );
+                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Serial, log, Port.PortName ) );
                 }
             }
 
@@ -1138,7 +1148,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 catch ( Exception ex )
                 {
                     LogHelper.LogException( ex, string.Format( "MlgClientSerial: port {0} closing failure", Port.PortName ), System.Diagnostics.TraceEventType.Error, PriorityFilter.Telegram );
-                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Plc, string.Format( "MlgClientSerial: port {0} closing failure: {1}", Port.PortName, ex.Message ), Port.PortName ) );
+                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Serial, string.Format( "MlgClientSerial: port {0} closing failure: {1}", Port.PortName, ex.Message ), Port.PortName ) );
                     return false;
                 }
             }
@@ -1153,7 +1163,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     Port.Close();
                     var log = string.Format( "MlgClientSerial: port {0} closed", Port.PortName );
                     LogHelper.Log( log, System.Diagnostics.TraceEventType.Information, PriorityFilter.Telegram );
-                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Plc, log, Port.PortName ) );
+                    MlgClientManager.Instance.Execute( new MlgOperationArgumentLevel2ActionLog( CommunicationType.Serial, log, Port.PortName ) );
                 }
             }
 

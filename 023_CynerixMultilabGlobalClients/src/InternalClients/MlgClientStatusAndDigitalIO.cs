@@ -19,7 +19,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using Cynerix.MultilabGlobal.Ads;
 using Cynerix.MultilabGlobal.Ads.Enums;
-using Cynerix.MultilabGlobal.Service.General.Blinking;
 using Cynerix.MultilabGlobal.Ads.EventsArgs;
 
 namespace Cynerix.MultilabGlobal.Clients.InternalClients
@@ -86,7 +85,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             { Places.Place1, false },
             { Places.Place2, false },
             { Places.All, false },
-            { Places.PlaceOther, false }
+            { Places.Undefined, false }
            };
 
 
@@ -166,9 +165,9 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             else
             {
                 BasicSetup setuup = BasicSetup.GetCurrentSetup();
-                // Only StationMode2 counts as single-station. Until the first configuration-change
+                // Only SingleStationMode counts as single-station. Until the first configuration-change
                 // event arrives, the flag stays false and nothing is mirrored.
-                _isSingleStationSetup = (setuup.StationMode == InstrumentMode.StationMode2);
+                _isSingleStationSetup = (setuup.StationMode == InstrumentMode.SingleStationMode);
             }
         }
 
@@ -416,10 +415,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                             break;
                         // Both evaluation failures share the NoEval flag.
                         case Service.General.Exception.ErrorHandling.ErrorCode.TC_EVAL_TIMEOUT:
-                        case Service.General.Exception.ErrorHandling.ErrorCode.NO_EVAL:
+                        case Service.General.Exception.ErrorHandling.ErrorCode.NO_EVALUATION:
                             ErrorByte.Instance.SetValue(error.Place, ErrorByte.NoEval, true);
                             break;
-                        case Service.General.Exception.ErrorHandling.ErrorCode.OPEN_LINE:
+                        case Service.General.Exception.ErrorHandling.ErrorCode.WIRE_BREAK:
                             ErrorByte.Instance.SetValue(error.Place, ErrorByte.TCBreak, true);
                             break;
                         // NO_PROBE and Q_TAP_DET are both reported through the WirelessError flag.
@@ -588,8 +587,8 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         {
             if (argument is MlgOperationArgumentProbeDetected)
             {
-                if (((MlgOperationArgumentProbeDetected)argument).ProbeType == ProbeType.OPO
-                    || ((MlgOperationArgumentProbeDetected)argument).ProbeType == ProbeType.Automatikaufsetzlanze)
+                if (((MlgOperationArgumentProbeDetected)argument).ProbeType == ProbeType.EconOCarb
+                    || ((MlgOperationArgumentProbeDetected)argument).ProbeType == ProbeType.Taptip)
                 {
                     if (((MlgOperationArgumentProbeDetected)argument).ApplicationEnabled && ((MlgOperationArgumentProbeDetected)argument).SystemIsOperational)
                     {
@@ -629,9 +628,9 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         /// </summary>
         private bool StatusEMF(MlgOperationArgumentBase argument)
         {
-            if (argument is MlgOperationArgumentProbeDetected && ((MlgOperationArgumentProbeDetected)argument).ProbeType == ProbeType.IH && ((MlgOperationArgumentProbeDetected)argument).ApplicationEnabled &&
+            if (argument is MlgOperationArgumentProbeDetected && ((MlgOperationArgumentProbeDetected)argument).ProbeType == ProbeType.CeloxSlac && ((MlgOperationArgumentProbeDetected)argument).ApplicationEnabled &&
                 ((MlgOperationArgumentProbeDetected)argument).SystemIsOperational ||
-                argument is MlgOperationArgumentMeasurement && ((MlgOperationArgumentMeasurement)argument).State == MeasurementState.Running &&
+                argument is MlgOperationArgumentMeasurement && ((MlgOperationArgumentMeasurement)argument).State == MeasurementState.StartMeasuring &&
                 StatusWord.Instance.GetValue<char>(((MlgOperationArgumentMeasurement)argument).Place, StatusWord.ProbeTypeCharSection).Equals(System.Enum.GetName(typeof(ProbeTypeChar), ProbeTypeChar.S)[0]))
             {
                 return StatusWord.Instance.SetValue(((MlgOperationArgumentPlaceBase)argument).Place, StatusWord.EmfMeasSection, true);
@@ -664,14 +663,14 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         private bool StatusLinesOpen(MlgOperationArgumentBase argument)
         {
             if (argument is MlgOperationArgumentProbeDetected && (((MlgOperationArgumentProbeDetected)argument).ProbeType != ProbeType.NoProbe)
-                && ((MlgOperationArgumentProbeDetected)argument).ProbeType != ProbeType.ProbeNotSupported
+                && ((MlgOperationArgumentProbeDetected)argument).ProbeType != ProbeType.Unknown
                 && ((MlgOperationArgumentProbeDetected)argument).SystemIsOperational)
             {
                 return StatusWord.Instance.SetValue(((MlgOperationArgumentProbeDetected)argument).Place, StatusWord.LinesOpenSection, false);
             }
             if (argument is MlgOperationArgumentProbeDetected)
             {
-                if (((MlgOperationArgumentProbeDetected)argument).ProbeType == ProbeType.NoProbe || ((MlgOperationArgumentProbeDetected)argument).ProbeType == ProbeType.ProbeNotSupported)
+                if (((MlgOperationArgumentProbeDetected)argument).ProbeType == ProbeType.NoProbe || ((MlgOperationArgumentProbeDetected)argument).ProbeType == ProbeType.Unknown)
                 {
                     return StatusWord.Instance.SetValue(((MlgOperationArgumentProbeDetected)argument).Place, StatusWord.LinesOpenSection, true);
                 }
@@ -682,7 +681,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
         private bool StatusDDL(MlgOperationArgumentBase argument)
         {
-            if (argument is MlgOperationArgumentProbeDetected && ((MlgOperationArgumentProbeDetected)argument).ProbeType == ProbeType.DDLLance && ((MlgOperationArgumentProbeDetected)argument).ApplicationEnabled
+            if (argument is MlgOperationArgumentProbeDetected && ((MlgOperationArgumentProbeDetected)argument).ProbeType == ProbeType.Ddl && ((MlgOperationArgumentProbeDetected)argument).ApplicationEnabled
                 && ((MlgOperationArgumentProbeDetected)argument).SystemIsOperational)
             {
                 return StatusWord.Instance.SetValue(((MlgOperationArgumentProbeDetected)argument).Place, StatusWord.DDLSection, true);
@@ -769,7 +768,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             if (arg != null)
             {
                 // Any state other than On reports the module as offline.
-                bool on = arg.State == WirelessPlaceState.On;
+                bool on = arg.State == WirelessPlaceState.Online;
                 return StatusWord.Instance.SetValue(arg.Place, StatusWord.QubeOnlineSection, on);
             }
             return false;
@@ -849,8 +848,8 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         {
             if (argument is MlgOperationArgumentProbeDetected)
             {
-                if (((MlgOperationArgumentProbeDetected)argument).ProbeType == ProbeType.OPO
-                    || ((MlgOperationArgumentProbeDetected)argument).ProbeType == ProbeType.Automatikaufsetzlanze)
+                if (((MlgOperationArgumentProbeDetected)argument).ProbeType == ProbeType.EconOCarb
+                    || ((MlgOperationArgumentProbeDetected)argument).ProbeType == ProbeType.Taptip)
                 {
                     if (((MlgOperationArgumentProbeDetected)argument).ApplicationEnabled && ((MlgOperationArgumentProbeDetected)argument).SystemIsOperational)
                     {
@@ -890,8 +889,8 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
         private void DioEMF(MlgOperationArgumentBase argument)
         {
-            if (argument is MlgOperationArgumentProbeDetected && ((MlgOperationArgumentProbeDetected)argument).ProbeType == ProbeType.IH && ((MlgOperationArgumentProbeDetected)argument).ApplicationEnabled && ((MlgOperationArgumentProbeDetected)argument).SystemIsOperational ||
-                argument is MlgOperationArgumentMeasurement && ((MlgOperationArgumentMeasurement)argument).State == MeasurementState.Running &&
+            if (argument is MlgOperationArgumentProbeDetected && ((MlgOperationArgumentProbeDetected)argument).ProbeType == ProbeType.CeloxSlac && ((MlgOperationArgumentProbeDetected)argument).ApplicationEnabled && ((MlgOperationArgumentProbeDetected)argument).SystemIsOperational ||
+                argument is MlgOperationArgumentMeasurement && ((MlgOperationArgumentMeasurement)argument).State == MeasurementState.StartMeasuring &&
                 StatusWord.Instance.GetValue<char>(((MlgOperationArgumentMeasurement)argument).Place, StatusWord.ProbeTypeCharSection).Equals(System.Enum.GetName(typeof(ProbeTypeChar), ProbeTypeChar.S)[0]))
             {
                 SetDigitalOutPin(CalculateDcOutPinId(((MlgOperationArgumentPlaceBase)argument).Place, DC_OUT_PINS.EMF), true);
@@ -1220,9 +1219,9 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 && !((MlgOperationArgumentAutomationData)argument).BlueLampOnAcOutActive && ((MlgOperationArgumentAutomationData)argument).Horn == OnOffState.On
                 || (argument is MlgOperationArgumentPlaceBase && _blueLampOnAcOut[((MlgOperationArgumentPlaceBase)argument).Place] == true && GeneralClearNeeded(argument, true))
                 || argument is MlgOperationArgumentProbeDetected
-                    && ((MlgOperationArgumentProbeDetected)argument).ProbeType != ProbeType.Automatikaufsetzlanze
-                    && ((MlgOperationArgumentProbeDetected)argument).ProbeType != ProbeType.OPO
-                    && ((MlgOperationArgumentProbeDetected)argument).ProbeType != ProbeType.ProbeNotSupported
+                    && ((MlgOperationArgumentProbeDetected)argument).ProbeType != ProbeType.Taptip
+                    && ((MlgOperationArgumentProbeDetected)argument).ProbeType != ProbeType.EconOCarb
+                    && ((MlgOperationArgumentProbeDetected)argument).ProbeType != ProbeType.Unknown
                     && ((MlgOperationArgumentProbeDetected)argument).ProbeType != ProbeType.NoProbe)
             {
                 if (((MlgOperationArgumentPlaceBase)argument).Place == Places.Place1)
@@ -1241,9 +1240,9 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             // that event type and so receives the follow-up again.
             if (argument is MlgOperationArgumentPlaceBase && GeneralClearNeeded(argument, true) ||
                     argument is MlgOperationArgumentProbeDetected
-                    && ((MlgOperationArgumentProbeDetected)argument).ProbeType != ProbeType.Automatikaufsetzlanze
-                    && ((MlgOperationArgumentProbeDetected)argument).ProbeType != ProbeType.OPO
-                    && ((MlgOperationArgumentProbeDetected)argument).ProbeType != ProbeType.ProbeNotSupported
+                    && ((MlgOperationArgumentProbeDetected)argument).ProbeType != ProbeType.Taptip
+                    && ((MlgOperationArgumentProbeDetected)argument).ProbeType != ProbeType.EconOCarb
+                    && ((MlgOperationArgumentProbeDetected)argument).ProbeType != ProbeType.Unknown
                     && ((MlgOperationArgumentProbeDetected)argument).ProbeType != ProbeType.NoProbe)
             {
 
@@ -1251,13 +1250,13 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 {
                     Blue = OnOffState.On,
                     BlueLampOnAcOutActive = _blueLampOnAcOut[((MlgOperationArgumentPlaceBase)argument).Place],
-                    Green = OnOffState.Disable,
-                    Horn = OnOffState.Disable
+                    Green = OnOffState.UnChanged,
+                    Horn = OnOffState.UnChanged
                 };
 
                 opArg.Place = ((MlgOperationArgumentPlaceBase)argument).Place;
-                opArg.Red = OnOffState.Disable;
-                opArg.Yellow = OnOffState.Disable;
+                opArg.Red = OnOffState.UnChanged;
+                opArg.Yellow = OnOffState.UnChanged;
                 // The mode only asks for the wireless display. Whether the follow-up touches the
                 // status word depends on HasStatus for this mode.
                 opArg.Mode = AutomationDataMode.None.SetWirelessDisplay(true);

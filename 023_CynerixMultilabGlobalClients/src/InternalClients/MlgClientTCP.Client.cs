@@ -9,7 +9,6 @@ using Cynerix.MultilabGlobal.Service.General;
 using System.Diagnostics;
 using HIL = Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Service.General.Enums;
-using Cynerix.MultilabGlobal.Service.General.Common;
 
 
 namespace Cynerix.MultilabGlobal.Clients.InternalClients

@@ -11,9 +11,10 @@ using Cynerix.MultilabGlobal.Service.General;
 using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.MultilabGlobal.Telegrams.Input;
+using Cynerix.MultilabGlobal.Telegrams.Input.TelegramData;
 using HIL = Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Service.General.Enums;
-using Cynerix.MultilabGlobal.Service.General.Common;
+using Cynerix.iM2.General.Utils;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 
 namespace Cynerix.MultilabGlobal.Clients.InternalClients
@@ -72,7 +73,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         string.Format("Data received: {0} -> {1}", hexString, asciiString), ToString()));
 
                     // The whole read chunk is parsed as one telegram.
-                    InputTelegram inputTelegram = new InputTelegram().Parse(buffer);
+                    AsciiTelegramInputData inputTelegram = new InputTelegram().Parse(buffer);
 
                     Level2InputExecutor.ExecuteAsciiInputTelegram(inputTelegram);
                 }
@@ -132,7 +133,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 // Must be called while _configurationsLock is held. Example: configurations with
                 // input types None and Ascii give true; removing the Ascii one gives false.
                 _allowInputProcessing = _configurations.Where(element => 
-                    element.InputType == TelegramInputType.Ascii).Count() > 0;
+                    element.InputType == TelegramInputType.AsciiTelegram).Count() > 0;
             }
             #endregion
 

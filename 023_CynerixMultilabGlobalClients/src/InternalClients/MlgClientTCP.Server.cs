@@ -8,7 +8,6 @@ using System.Diagnostics;
 using Cynerix.MultilabGlobal.Service.General.Argument;
 using HIL = Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Service.General.Enums;
-using Cynerix.MultilabGlobal.Service.General.Common;
 
 namespace Cynerix.MultilabGlobal.Clients.InternalClients
 {

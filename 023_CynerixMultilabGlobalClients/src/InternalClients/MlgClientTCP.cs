@@ -20,8 +20,8 @@ using Cynerix.MultilabGlobal.Telegrams.Input;
 using System.Runtime.Remoting.Messaging;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Telegrams;
+using Telegram = Cynerix.MultilabGlobal.Telegrams.Telegram;
 using HIL = Cynerix.iM2.Logging;
-using Cynerix.MultilabGlobal.Service.General.Common;
 
 namespace Cynerix.MultilabGlobal.Clients.InternalClients
 {
@@ -246,7 +246,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                                 if (requestedCommunicationType == CommunicationType.Ethernet && AdditionalData != null &&
                                 ((long)((dynamic)AdditionalData).IPAddress == config.IP.Address.Address && (int)((dynamic)AdditionalData).Port == config.IP.Port
                                     && (MlgOperationArgumentOutputSettingsTCP.TCPMode)((dynamic)AdditionalData).Mode == config.Mode && place == config.Place) ||
-                                    (requestedCommunicationType == CommunicationType.Configured && ShouldSend(place, config, data, requestedCommunicationType)))
+                                    (requestedCommunicationType == CommunicationType.Unknown && ShouldSend(place, config, data, requestedCommunicationType)))
                                 {
                                     try
                                     {

@@ -169,7 +169,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             PlaceFirmwareVersions.setVersion(place, new PlaceFirmwareVersions.VersionNumber(place, _wiredVersionNumber, _bootloaderVersionNumber), "Wired");
 
             //Info that module is connected
-            SystemConfigurator.Instance.DataSourceConnected(new DataSourceInfo(place, DataSourceType.WiredEdge));
+            SystemConfigurator.Instance.DataSourceConnected(new DataSourceInfo(place, DataSourceType.Wired));
         }
 
         #region ADC and Bath Level Commands
@@ -199,11 +199,11 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             if (operationArgument != null && operationArgument is MlgOperationArgumentMeasurement)
             {
                 var receivedMeasurementArgument = operationArgument as MlgOperationArgumentMeasurement;
-                if (receivedMeasurementArgument.State == MeasurementState.Started)
+                if (receivedMeasurementArgument.State == MeasurementState.StartMeasuring)
                 {
                     AdsManager.WriteAny(801, string.Format(".IN_Bath_Level_StartSearching[{0}]", (int)receivedMeasurementArgument.Place), true);
                 }
-                if (receivedMeasurementArgument.State == MeasurementState.Stopped)
+                if (receivedMeasurementArgument.State == MeasurementState.WaitingProbeRemoval)
                 {
                     AdsManager.WriteAny(801, string.Format(".IN_Bath_Level_StartSearching[{0}]", (int)receivedMeasurementArgument.Place), false);
                 }
@@ -359,9 +359,9 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 {
                     // The stored setting is updated for every channel before the command is sent,
                     // so it does not depend on the module's reply.
-                    SampleSettingsManager.StoreNewSettings(place, channel, new KeyValuePair<SettingVariableName, object>(SettingVariableName.DdlStatus, ddlStatus));
+                    SampleSettingsManager.StoreNewSettings(place, channel, new KeyValuePair<SettingVariableName, object>(SettingVariableName.DDLEnabled, ddlStatus));
                 }
-                byte[] result = _adsCommandWriter.SendCommand(0xF2C2, 0x21000001, sendByte, _portNumber, PlaceType.WiredEdge, _amsNetId);
+                byte[] result = _adsCommandWriter.SendCommand(0xF2C2, 0x21000001, sendByte, _portNumber, PlaceType.Wired, _amsNetId);
                 var occuredError = (AdsCommandWriter.AdsCommandResponse)result[0];
             }
         }
@@ -479,13 +479,13 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
                         //-- burnout block
                         long burnOutDacValue = 0;
-                        if (config.ChannelBurnout == Burnout.Positive || config.ChannelBurnout == Burnout.Negative)
+                        if (config.ChannelBurnout == Burnout.BO_Enabled_Positive || config.ChannelBurnout == Burnout.BO_Enabled_Negative)
                         {
                             // The high bit tells the module burnout is active on this channel.
                             // Example: channel 2 is sent as 0x82.
                             sendByteBurnOut[countBurnOutConfigSend] = (byte)(WiredPlaces[place][config.ChannelId] + 0x80);
                             countBurnOutConfigSend += 1;
-                            if (config.ChannelBurnout == Burnout.Positive)
+                            if (config.ChannelBurnout == Burnout.BO_Enabled_Positive)
                             {
                                 burnOutResults.Add((int)WiredPlaces[place][config.ChannelId], 1);
                                 burnOutDacValue = adcGainCfg.PositiveDacSet;
@@ -536,11 +536,11 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     // WARNING: Do not create key value pairs with same key. This will throw runtime errors due to disallowed double keys!
                     SampleSettingsManager.StoreNewSettings(
                         place, sendByte[i * 4 + 1],
-                        new KeyValuePair<SettingVariableName, object>(SettingVariableName.TemperatureSource, sendByte[i * 4 + 2]),
-                        new KeyValuePair<SettingVariableName, object>(SettingVariableName.GainConstant, gainStorage[sendByte[i * 4 + 1]]),
-                        new KeyValuePair<SettingVariableName, object>(SettingVariableName.ReserveColumn, sendByte[i * 4 + 4]),
-                        new KeyValuePair<SettingVariableName, object>(SettingVariableName.BurnoutStatus, burnOutResults[sendByte[i * 4 + 1]]),
-                        new KeyValuePair<SettingVariableName, object>(SettingVariableName.BurnoutDacWert, BitConverter.ToUInt16(new[] { sendByteBurnOut[i * 3 + 2], sendByteBurnOut[i * 3 + 3] }, 0)),
+                        new KeyValuePair<SettingVariableName, object>(SettingVariableName.TempTable, sendByte[i * 4 + 2]),
+                        new KeyValuePair<SettingVariableName, object>(SettingVariableName.Gain, gainStorage[sendByte[i * 4 + 1]]),
+                        new KeyValuePair<SettingVariableName, object>(SettingVariableName.SampleRate, sendByte[i * 4 + 4]),
+                        new KeyValuePair<SettingVariableName, object>(SettingVariableName.BurnoutEnabled, burnOutResults[sendByte[i * 4 + 1]]),
+                        new KeyValuePair<SettingVariableName, object>(SettingVariableName.BurnoutVoltage, BitConverter.ToUInt16(new[] { sendByteBurnOut[i * 3 + 2], sendByteBurnOut[i * 3 + 3] }, 0)),
                         new KeyValuePair<SettingVariableName, object>(SettingVariableName.BathLevelStatus, false)
                         );
                 }
@@ -550,12 +550,12 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             // default stands for a frame that was not sent.
             if (countADCConfigSend > 1)
             {
-                byte[] result = _adsCommandWriter.SendCommand(0xF2C2, 0x21000001, sendByte, _portNumber, PlaceType.WiredEdge, _amsNetId);
+                byte[] result = _adsCommandWriter.SendCommand(0xF2C2, 0x21000001, sendByte, _portNumber, PlaceType.Wired, _amsNetId);
                 occuredError = (AdsCommandWriter.AdsCommandResponse)result[0];
             }
             if (countBurnOutConfigSend > 1)
             {
-                byte[] burnOutResult = _adsCommandWriter.SendCommand(0xF2C2, 0x21000001, sendByteBurnOut, _portNumber, PlaceType.WiredEdge, _amsNetId);
+                byte[] burnOutResult = _adsCommandWriter.SendCommand(0xF2C2, 0x21000001, sendByteBurnOut, _portNumber, PlaceType.Wired, _amsNetId);
                 burnOutOccuredError = (AdsCommandWriter.AdsCommandResponse)burnOutResult[0];
             }
 
@@ -640,7 +640,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 sendByte[1] = BitConverter.GetBytes(outputArg.Switch)[0];
                 sendByte[2] = BitConverter.GetBytes(outputArg.Switch)[1];
 
-                _adsCommandWriter.SendCommand(0xF2C2, 0x21000001, sendByte, _portNumber, PlaceType.WiredEdge, _amsNetId);
+                _adsCommandWriter.SendCommand(0xF2C2, 0x21000001, sendByte, _portNumber, PlaceType.Wired, _amsNetId);
             }
         }
 
@@ -678,7 +678,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         sendByte[counter++] = tempBytes[2];
                         sendByte[counter++] = tempBytes[3];
                     });
-                    _adsCommandWriter.SendCommand(0xF2C2, 0x21000001, sendByte, _portNumber, PlaceType.WiredEdge, _amsNetId);
+                    _adsCommandWriter.SendCommand(0xF2C2, 0x21000001, sendByte, _portNumber, PlaceType.Wired, _amsNetId);
                 }
 
                 //We update the app and Client during a checkfun in UI so I do it also here
@@ -708,7 +708,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         sendByte[byteCounter] = Convert.ToByte(WiredPlaces[arg.Place][c]);
                         byteCounter++;
                     });
-                    byte[] result = _adsCommandWriter.SendCommand(0xF2C2, 0x21000001, sendByte, _portNumber, PlaceType.WiredEdge, _amsNetId);
+                    byte[] result = _adsCommandWriter.SendCommand(0xF2C2, 0x21000001, sendByte, _portNumber, PlaceType.Wired, _amsNetId);
                     MlgOperationArgumentOffsetAdjustReceived received = new MlgOperationArgumentOffsetAdjustReceived();
                     received.ClientRequestor = arg.ClientRequester;
                     received.Place = arg.Place;

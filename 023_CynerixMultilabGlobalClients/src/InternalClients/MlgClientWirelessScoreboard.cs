@@ -113,7 +113,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
                     // A position configured as NoCommunication means this station accepts no
                     // display on that place.
-                    if (communicationPlace == CommunicationPlace.NoCommunication)
+                    if (communicationPlace == CommunicationPlace.UnknownCommunicationPlace)
                     {
                         WirelessConnectionLogger.LogMessage($"{_dataSourcePanId}{panIdSubIdentifier} WirelessScoreboard '{moduleMac}' tries to connect. System not configured to allow connections for {_dataSourcePanId}{panIdSubIdentifier}", TraceEventType.Warning);
                         return;
@@ -154,14 +154,14 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         {
             switch (communicationPlace)
             {
-                case CommunicationPlace.NoCommunication:
+                case CommunicationPlace.UnknownCommunicationPlace:
                     return new Places[0];
-                case CommunicationPlace.OutputStationPlaceCharC:
-                    return new[] { Places.PanSubIdentifierC };
-                case CommunicationPlace.OutputStationPlaceCharD:
-                    return new[] { Places.PanSubIdentifierD };
-                case CommunicationPlace.OutputStationPlaceCharCAndCharD:
-                    return new[] { Places.PanSubIdentifierC, Places.PanSubIdentifierD };
+                case CommunicationPlace.CommunicationPlaceA:
+                    return new[] { Places.Place1 };
+                case CommunicationPlace.CommunicationPlaceB:
+                    return new[] { Places.Place2 };
+                case CommunicationPlace.CommunicationPlaceAB:
+                    return new[] { Places.Place1, Places.Place2 };
                 default:
                     throw new ArgumentOutOfRangeException(nameof(communicationPlace), communicationPlace, null);
             }

@@ -1,14 +1,11 @@
 using Cynerix.MultilabGlobal.Ads;
-using Cynerix.MultilabGlobal.Protocols.Rvp;
 using Cynerix.MultilabGlobal.Service.General.Application;
-using Cynerix.MultilabGlobal.Telegrams.LogicalLayer.Calls.Framework.iM2;
 using System;
 using System.Diagnostics;
 using System.Threading;
 using System.Collections.Generic;
 using System.Linq;
 using System.Collections.Concurrent;
-using Cynerix.MultilabGlobal.Service.General.Communication;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.Enums;
@@ -41,6 +38,8 @@ using Cynerix.iM2.Wireless.CommandParser.Enum;
 using Microsoft.CSharp.RuntimeBinder;
 using RuntimeBinderException = Microsoft.CSharp.RuntimeBinder.RuntimeBinderException;
 using Cynerix.MultilabGlobal.Clients.Classes;
+using Place = Cynerix.MultilabGlobal.Service.General.Place;
+using Sample = Cynerix.iM2.Wireless.CommandParser.Argument.Sample;
 
 namespace Cynerix.MultilabGlobal.Clients.InternalClients
 {
@@ -168,7 +167,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     {
                         Places[place].DipModule.Ping();
                     }
-                    NotifyUpdateModuleState(place, WirelessPlaceState.Connected);
+                    NotifyUpdateModuleState(place, WirelessPlaceState.Online);
                 }
                 catch (Exception)
                 {
@@ -216,7 +215,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 Places[place] = WirelessPlace.Empty;
                 
 
-				NotifyUpdateModuleState(place, WirelessPlaceState.Disconnected);
+				NotifyUpdateModuleState(place, WirelessPlaceState.Offline);
 
 
 				ModuleDisconnected(place);
@@ -228,15 +227,15 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 }
 
                 UserWarningManager.Instance.RemoveWarning(UserWarningType.LanceWrnLoss, place);
-                UserWarningManager.Instance.RemoveWarning(UserWarningType.LanceWrnKS100Batt, place);
+                UserWarningManager.Instance.RemoveWarning(UserWarningType.LowBattery, place);
                 UserWarningManager.Instance.RemoveWarning(UserWarningType.LanceWrnWLanRSSI, place);
-                UserWarningManager.Instance.RemoveWarning(UserWarningType.WrnIncorrectFirmwareVersion, place);
-                UserWarningManager.Instance.RemoveWarning(UserWarningType.LanceWrnBathlvlNotSupported, place);
-                UserWarningManager.Instance.RemoveWarning(UserWarningType.LanceWrnBathlvlEmfNotSupported, place);
-                UserWarningManager.Instance.RemoveWarning(UserWarningType.LanceWrnBathlvlFirmwareVersion, place);
-                UserWarningManager.Instance.RemoveWarning(UserWarningType.LanceWrnTiersNotSupported, place);
+                UserWarningManager.Instance.RemoveWarning(UserWarningType.WirelessFirmwareOutdated, place);
+                UserWarningManager.Instance.RemoveWarning(UserWarningType.ModuleDoesNotSupportBathLevel, place);
+                UserWarningManager.Instance.RemoveWarning(UserWarningType.ModuleDoesNotSupportBathLevelEmf, place);
+                UserWarningManager.Instance.RemoveWarning(UserWarningType.ModuleFirmwareDoesNotSupportBathLevelEmf, place);
+                UserWarningManager.Instance.RemoveWarning(UserWarningType.ModuleDoesNotSupportDDL, place);
                 UserWarningManager.Instance.RemoveWarning(UserWarningType.LanceWrnOrangeAgeing, place);
-                UserWarningManager.Instance.RemoveWarning(UserWarningType.LnceMndDDLFirmwareVersion, place);
+                UserWarningManager.Instance.RemoveWarning(UserWarningType.WirelessFirmwareNotSupported, place);
                 #region stop application and error measurement
                 try
                 {
@@ -249,7 +248,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         // table.
                         if (_applications.ContainsKey(place) && _applications[place] != null)
                         {
-                            _applications[place].AbortApplication(ErrorCode.Wireless_ModulDisconnected);
+                            _applications[place].AbortApplication(ErrorCode.LINK_BROKEN);
                         }
                     }
                 }
@@ -320,22 +319,22 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                      new MlgOperationArgumentConfigADC.AdcConfiguration()
                      {
                          ChannelId = 0,
-                         tcType = ThermoCoupleType.Type_K,
-                         scale = TemperatureScale.TS_Celsius,
-                         ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.ChannelBurnoutPosition),
-                         adcType = AdcType.TemperatureAdcType,
+                         tcType = ThermoCoupleType.K,
+                         scale = TemperatureScale.GS_ITS_90,
+                         ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.Burnout),
+                         adcType = AdcType.ADC_TYPE_Thermocouple_K,
                          TempMode = (TemperatureModeEnum)SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
-                         CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.AcquireCjcTemperature)
+                         CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.ColdjunctionCompensationEnabled)
                      },
                      new MlgOperationArgumentConfigADC.AdcConfiguration()
                      {
                          ChannelId = 1,
-                         tcType = ThermoCoupleType.Type_K,
-                         scale = TemperatureScale.TS_Celsius,
-                         ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.ChannelBurnoutPosition),
-                         adcType = AdcType.TemperatureAdcType,
+                         tcType = ThermoCoupleType.K,
+                         scale = TemperatureScale.GS_ITS_90,
+                         ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.Burnout),
+                         adcType = AdcType.ADC_TYPE_Thermocouple_K,
                          TempMode = (TemperatureModeEnum)SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
-                         CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.AcquireCjcTemperature)
+                         CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.ColdjunctionCompensationEnabled)
                      },
                  }
             };
@@ -426,14 +425,14 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                             
                             module.Accept();
 
-                            NotifyUpdateModuleState((Place.Places)module.RequestedPlace, WirelessPlaceState.Connected);
+                            NotifyUpdateModuleState((Place.Places)module.RequestedPlace, WirelessPlaceState.Online);
 
 
                             WirelessConnectionLogger.LogMessage($"{_panId}{PanIdSubIdentifierHelper.ToCharacter(module.RequestedPlace)} Qube '{module.MAC:X2}' accepted", TraceEventType.Verbose);
 
-                            UserWarningManager.Instance.LogWarning(UserWarningType.WrnIncorrectFirmwareVersion, (Place.Places)module.RequestedPlace);
+                            UserWarningManager.Instance.LogWarning(UserWarningType.WirelessFirmwareOutdated, (Place.Places)module.RequestedPlace);
 
-                            NotifyUpdateModuleState((Place.Places)module.RequestedPlace, WirelessPlaceState.Connected);
+                            NotifyUpdateModuleState((Place.Places)module.RequestedPlace, WirelessPlaceState.Online);
 
                             PlaceFirmwareVersions.VersionNumber versionNumber = new PlaceFirmwareVersions.VersionNumber((Place.Places)module.RequestedPlace, Convert.ToUInt16(TryGetFirmwareAppVersion(module)), Convert.ToUInt16(TryGetBootloaderAppVersion(module)));
                             PlaceFirmwareVersions.setVersion((Place.Places)module.RequestedPlace, versionNumber, "Wireless");
@@ -498,7 +497,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         SampleSettingsManager.ResetSettings(place, 0);
                         SampleSettingsManager.ResetSettings(place, 1);
 
-                        UserWarningManager.Instance.RemoveWarning(UserWarningType.WrnModuleNoMatch, place);
+                        UserWarningManager.Instance.RemoveWarning(UserWarningType.UnpairedModuleConnected, place);
                         try
                         {
                             module.ConnectionLost += ClearPlace;
@@ -509,7 +508,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
                             // The scan period in seconds is sent in tenths as a byte. For example,
                             // 0.1 s becomes 1, and values above 25.5 s overflow the byte.
-                            module.Accept(new ColorModuleParameters((byte)(SystemConfigurator.Instance.GetParameterValue<double>((Place.Places)module.RequestedPlace, ParameterName.ScanPeriod) * 10), 5000, 2000));
+                            module.Accept(new ColorModuleParameters((byte)(SystemConfigurator.Instance.GetParameterValue<double>((Place.Places)module.RequestedPlace, ParameterName.SampleInterval) * 10), 5000, 2000));
 
                             // The log letter is derived here from RequestedPlace 0 versus any
                             // other value, rather than from the helper used elsewhere.
@@ -535,7 +534,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                                 if ((module is IGreyModule && versionNumber < 411) ||
                                     (!(module is IGreyModule) && versionNumber < 528))
                                 {
-                                    UserWarningManager.Instance.LogWarning(UserWarningType.WrnIncorrectFirmwareVersion, (Place.Places)module.RequestedPlace);
+                                    UserWarningManager.Instance.LogWarning(UserWarningType.WirelessFirmwareOutdated, (Place.Places)module.RequestedPlace);
                                 }
                                 else
                                 {
@@ -547,13 +546,13 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                             }
                             else
                             {
-                                UserWarningManager.Instance.LogWarning(UserWarningType.WrnModuleNoMatch, place);
+                                UserWarningManager.Instance.LogWarning(UserWarningType.UnpairedModuleConnected, place);
                                 // ClearPlace replaces the entry, but the steps below still run, so
                                 // ConfigureModule then sees an empty place.
                                 ClearPlace(module, place);
                             }
 
-                            NotifyUpdateModuleState((Place.Places)module.RequestedPlace, WirelessPlaceState.Connected);
+                            NotifyUpdateModuleState((Place.Places)module.RequestedPlace, WirelessPlaceState.Online);
                             ConfigureModule(module);
 
                             WirelessConnectionLogger.LogMessage($"{_panId}{PanIdSubIdentifierHelper.ToCharacter(module.RequestedPlace)} Qube '{module.MAC:X2}' accepted", TraceEventType.Verbose);
@@ -597,22 +596,22 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         }
 
         /// <summary>
-        /// Warnings are given only when automation is enabled. EMF bath-level detection needs an
+        /// Warnings are given only when bath level automation is enabled. EMF bath-level detection needs an
         /// orange module with firmware 590 or later.
         /// </summary>
         private static void VerifyQubeBathlevelSupport(IColorModule module, Place.Places place, PlaceFirmwareVersions.VersionNumber versionNumber)
         {
-            if (!SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.AutomationEnabled))
+            if (!SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.BathLevelEnabled))
             {
                 return;
             }
 
-            bool bathLevelDetection = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.BathLevelDetection);
-            bool bathLevelEmfDetection = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.BathLevelEmfDetection);
+            bool bathLevelDetection = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.BathLevelEnabled);
+            bool bathLevelEmfDetection = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.BathLevelEmf_Enabled);
 
             if (bathLevelDetection && !(module is IOrangeModule))
             {
-                UserWarningManager.Instance.LogWarning(UserWarningType.LanceWrnBathlvlNotSupported, place);
+                UserWarningManager.Instance.LogWarning(UserWarningType.ModuleDoesNotSupportBathLevel, place);
             }
 
             if (bathLevelEmfDetection)
@@ -621,13 +620,13 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 {
                     if (versionNumber.FirmwareVersion < 590)
                     {
-                        UserWarningManager.Instance.LogWarning(UserWarningType.LanceWrnBathlvlFirmwareVersion, place, 590.ToString());
+                        UserWarningManager.Instance.LogWarning(UserWarningType.ModuleFirmwareDoesNotSupportBathLevelEmf, place, 590.ToString());
                         return;
                     }
                 }
                 else
                 {
-                    UserWarningManager.Instance.LogWarning(UserWarningType.LanceWrnBathlvlEmfNotSupported, place);
+                    UserWarningManager.Instance.LogWarning(UserWarningType.ModuleDoesNotSupportBathLevelEmf, place);
                 }
             }
         }
@@ -644,7 +643,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
             switch (e.Value.Event.OccurredEventType)
             {
-                case EventType.BathLevelDetect:
+                case EventType.BathLevelDetection:
                     {
                         WirelessLogger.LogMessage($"{_panId}{PanIdSubIdentifierHelper.ToCharacter(((IDipModule)module).RequestedPlace)} Qube '{module.MAC:X2}' BathLevel event received, start setting DIO");
 						
@@ -657,55 +656,55 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         bathlevelDetected.TimestampSetOnDio.WaitOne();
                         ExternalEvent bathlevelEvent = new ExternalEvent() { EventType = ExternalEventType.BathLevel, Timestamp = e.Value.TranslatedLocalTime };                        
                         bathlevelEvent.CustomInformation = new System.Dynamic.ExpandoObject();
-                        bathlevelEvent.CustomInformation.TimeStampDIO = bathlevelDetected.TimestampDataWrittenOnDIO;
-                        bathlevelEvent.CustomInformation.SampleTime = e.Value.Event.TimeStamp;
+                        ((dynamic)bathlevelEvent.CustomInformation).TimeStampDIO = bathlevelDetected.TimestampDataWrittenOnDIO;
+                        ((dynamic)bathlevelEvent.CustomInformation).SampleTime = e.Value.Event.TimeStamp;
                         WirelessConnectionLogger.LogMessage($"{_panId}{PanIdSubIdentifierHelper.ToCharacter(((IDipModule)module).RequestedPlace)} Qube '{module.MAC:X2}' BathLevel found (LocalMachineTime={e.Value.TranslatedLocalTime:HH:mm:ss:fff}|IoSetAtLocalMachineTime={bathlevelDetected.TimestampDataWrittenOnDIO:HH:mm:ss:fff}", TraceEventType.Verbose);
                         _currentInstrument.ExternalEventOccured((Place.Places)((IDipModule)module).RequestedPlace, bathlevelEvent);
                         break;
                     }
-                case EventType.RemovalDetect:
+                case EventType.DDLSlagSensorDetection:
                     {
                         WirelessConnectionLogger.LogMessage($"{_panId}{PanIdSubIdentifierHelper.ToCharacter(((IDipModule)module).RequestedPlace)} Qube '{module.MAC:X2}' Slag event received, start setting DIO", TraceEventType.Verbose);
 
                         MlgOperationArgumentBathLevelDetected bathlevelDetected = new MlgOperationArgumentBathLevelDetected() { Place = (Place.Places)((IDipModule)module).RequestedPlace, Detected = true, Temperature = int.MaxValue, TemperatureMode = SystemConfigurator.Instance.GetCurrentTemperatureMode().Unit.Abbreviation };
                         MlgClientManager.Instance.Execute(bathlevelDetected);
-                        MlgOperationArgumentAutomationData automationData = new MlgOperationArgumentAutomationData() { Place = (Place.Places)((IDipModule)module).RequestedPlace, Green = OnOffState.Inverted, Yellow = OnOffState.On, Blue = OnOffState.Inverted, Horn = OnOffState.Inverted, Red = OnOffState.Inverted, Mode = AutomationDataMode.None.SetDio(true), BlueLampOnAcOutActive = false };
+                        MlgOperationArgumentAutomationData automationData = new MlgOperationArgumentAutomationData() { Place = (Place.Places)((IDipModule)module).RequestedPlace, Green = OnOffState.Off, Yellow = OnOffState.On, Blue = OnOffState.Off, Horn = OnOffState.Off, Red = OnOffState.Off, Mode = AutomationDataMode.None.SetDio(true), BlueLampOnAcOutActive = false };
                         MlgClientManager.Instance.Execute(automationData);
 
                         // wait until detection timestamp has been written on DDL
                         automationData.TimestampSetOnDio.WaitOne();
-                        ExternalEvent removalEvent = new ExternalEvent() { EventType = ExternalEventType.Removal, Timestamp = e.Value.TranslatedLocalTime };
+                        ExternalEvent removalEvent = new ExternalEvent() { EventType = ExternalEventType.DDL_Slag, Timestamp = e.Value.TranslatedLocalTime };
                         removalEvent.CustomInformation = new System.Dynamic.ExpandoObject();
-                        removalEvent.CustomInformation.TimeStampDIO = automationData.TimestampDataWrittenOnDIO;
+                        ((dynamic)removalEvent.CustomInformation).TimeStampDIO = automationData.TimestampDataWrittenOnDIO;
                         WirelessConnectionLogger.LogMessage($"{_panId}{PanIdSubIdentifierHelper.ToCharacter(((IDipModule)module).RequestedPlace)} Qube '{module.MAC:X2}' Slag found (LocalMachineTime={e.Value.TranslatedLocalTime:HH:mm:ss:fff}|IoSetAtLocalMachineTime={bathlevelDetected.TimestampDataWrittenOnDIO:HH:mm:ss:fff}", TraceEventType.Verbose);
                         _currentInstrument.ExternalEventOccured((Place.Places)((IDipModule)module).RequestedPlace, removalEvent);
                         break;
                     }
-                case EventType.SteelDetect:
+                case EventType.DDLSteelSensorDetection:
                     {
 
                         WirelessConnectionLogger.LogMessage($"{_panId}{PanIdSubIdentifierHelper.ToCharacter(((IDipModule)module).RequestedPlace)} Qube '{module.MAC:X2}' Steel event received, start setting DIO", TraceEventType.Verbose);
 
                         // - reset all outputs to avoid wrong signals 
                         // - e.g. when there is a high-low changing between signal for Rejected sample and End of Application Sequence for Approved sample
-                        MlgOperationArgumentAutomationData automationData2 = new MlgOperationArgumentAutomationData() { Place = (Place.Places)((IDipModule)module).RequestedPlace, Green = OnOffState.Inverted, Yellow = OnOffState.Inverted, Blue = OnOffState.Inverted, Horn = OnOffState.Inverted, Red = OnOffState.On, Mode = AutomationDataMode.None.SetDio(true), BlueLampOnAcOutActive = false };
+                        MlgOperationArgumentAutomationData automationData2 = new MlgOperationArgumentAutomationData() { Place = (Place.Places)((IDipModule)module).RequestedPlace, Green = OnOffState.Off, Yellow = OnOffState.Off, Blue = OnOffState.Off, Horn = OnOffState.Off, Red = OnOffState.On, Mode = AutomationDataMode.None.SetDio(true), BlueLampOnAcOutActive = false };
                         MlgClientManager.Instance.Execute(automationData2);
 
                         // wait until detection timestamp has been written on DDL
                         automationData2.TimestampSetOnDio.WaitOne();
-                        ExternalEvent steelEvent = new ExternalEvent() { EventType = ExternalEventType.Rejection, Timestamp = e.Value.TranslatedLocalTime };
+                        ExternalEvent steelEvent = new ExternalEvent() { EventType = ExternalEventType.DDL_Steel, Timestamp = e.Value.TranslatedLocalTime };
                         steelEvent.CustomInformation = new System.Dynamic.ExpandoObject();
-                        steelEvent.CustomInformation.TimeStampDIO = automationData2.TimestampDataWrittenOnDIO;
+                        ((dynamic)steelEvent.CustomInformation).TimeStampDIO = automationData2.TimestampDataWrittenOnDIO;
                         WirelessConnectionLogger.LogMessage($"{_panId}{PanIdSubIdentifierHelper.ToCharacter(((IDipModule)module).RequestedPlace)} Qube '{module.MAC:X2}' Steel found (LocalMachineTime={e.Value.TranslatedLocalTime:HH:mm:ss:fff}|IoSetAtLocalMachineTime={automationData2.TimestampDataWrittenOnDIO:HH:mm:ss:fff}", TraceEventType.Verbose);
                         _currentInstrument.ExternalEventOccured((Place.Places)((IDipModule)module).RequestedPlace, steelEvent);
                         break;
                     }
-                case EventType.BathLevelPostCalculation:
+                case EventType.BathLevelPostCalculationDetection:
                     {
                         WirelessLogger.LogMessage("BathlevelPostCalculation event received on Sensorlab side");                        
-                        ExternalEvent bathlevelPostCalcEvent = new ExternalEvent() { EventType = ExternalEventType.BathLevelPostCalculation, Timestamp = e.Value.TranslatedLocalTime };
+                        ExternalEvent bathlevelPostCalcEvent = new ExternalEvent() { EventType = ExternalEventType.BathLevelEmfPostCalc, Timestamp = e.Value.TranslatedLocalTime };
                         bathlevelPostCalcEvent.CustomInformation = new System.Dynamic.ExpandoObject();
-                        bathlevelPostCalcEvent.CustomInformation.SampleTime = e.Value.Event.TimeStamp;
+                        ((dynamic)bathlevelPostCalcEvent.CustomInformation).SampleTime = e.Value.Event.TimeStamp;
 
                         // MinValue means the module found no bath level within the search time, so
                         // nothing is reported.
@@ -802,7 +801,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         // added.
                         if (Math.Abs(instSampleValue.Temperature) > 1000000)
                         {
-                            instSampleValue.Temperature = Places[place].TempConverters[cc].Item3 == Burnout.Negative ? int.MinValue : int.MaxValue;
+                            instSampleValue.Temperature = Places[place].TempConverters[cc].Item3 == Burnout.BO_Enabled_Negative ? int.MinValue : int.MaxValue;
                         }
                         else
                         {
@@ -815,7 +814,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         {
                             if (instSampleValue.Temperature != DataAquisitionConstants.TemperatureNoCJC)
                             {
-                                instSampleValue.Temperature = Places[place].TempConverters[cc].Item3 == Burnout.Negative ? int.MinValue : int.MaxValue;
+                                instSampleValue.Temperature = Places[place].TempConverters[cc].Item3 == Burnout.BO_Enabled_Negative ? int.MinValue : int.MaxValue;
                             }
                         }
                         // The voltage offset is applied only when no temperature conversion took
@@ -896,7 +895,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
 					ClearPlace(dipModule, place);
 
-                    NotifyUpdateModuleState((Place.Places)dipModule.RequestedPlace, WirelessPlaceState.Disconnected);
+                    NotifyUpdateModuleState((Place.Places)dipModule.RequestedPlace, WirelessPlaceState.Offline);
 
                     
                     return;
@@ -908,7 +907,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     Place.Places place = (Place.Places)wsteelModule.RequestedPlace;
 
                     ClearPlace(wsteelModule, place);
-                    NotifyUpdateModuleState(place, WirelessPlaceState.Disconnected);
+                    NotifyUpdateModuleState(place, WirelessPlaceState.Offline);
                 }
             }
         }       
@@ -1073,20 +1072,20 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         {
             switch (module.ProductId)
             {
-                case ProductIdentifier.iM2TierModule:
-                    return DataSourceType.TierModule;
-                case ProductIdentifier.iM2RedModule:
+                case ProductIdentifier.BlueModule:
+                    return DataSourceType.QubeT;
+                case ProductIdentifier.RedModule:
                 // An unknown product id is reported as a red module.
                 case ProductIdentifier.Unknown:
                     return DataSourceType.RedModule;
-                case ProductIdentifier.iM2GreyModule:
+                case ProductIdentifier.GreyModule:
                     return DataSourceType.GreyModule;
-                case ProductIdentifier.iM2OrangeModule:
-                    return DataSourceType.OrangeModule;
-                case ProductIdentifier.iM2TC8Module:
+                case ProductIdentifier.OrangeModule:
+                    return DataSourceType.QubeO;
+                case ProductIdentifier.SuperheatLt:
                     return DataSourceType.AmbientQube;
                 default:
-                    return DataSourceType.Steel;
+                    return DataSourceType.WirelessSteel;
             }
         }
 
@@ -1201,8 +1200,8 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         module.SetDLL(true, (int)(SystemConfigurator.Instance.GetParameterValue<double>(arg.Place, ParameterName.DLLThreshold) * 1e3 * 56e2), (int)(SystemConfigurator.Instance.GetParameterValue<double>(arg.Place, ParameterName.DLLMinTime) * (1e6 * 100)));
 
                         // Reset settings to default values(set by DDL/DDL+Timeout)                        
-                        SampleSettingsManager.StoreNewSettings(arg.Place, 0, new KeyValuePair<SettingVariableName, object>(SettingVariableName.DLLSet, (byte)1));
-                        SampleSettingsManager.StoreNewSettings(arg.Place, 1, new KeyValuePair<SettingVariableName, object>(SettingVariableName.DLLSet, (byte)1));
+                        SampleSettingsManager.StoreNewSettings(arg.Place, 0, new KeyValuePair<SettingVariableName, object>(SettingVariableName.DDLEnabled, (byte)1));
+                        SampleSettingsManager.StoreNewSettings(arg.Place, 1, new KeyValuePair<SettingVariableName, object>(SettingVariableName.DDLEnabled, (byte)1));
                         Places[arg.Place].InvalidSampleCounter = 0;
                     }
                     catch (Exception ex)
@@ -1216,7 +1215,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 }
                 else
                 {
-                    UserWarningManager.Instance.LogWarning(UserWarningType.LanceWrnTiersNotSupported, arg.Place);
+                    UserWarningManager.Instance.LogWarning(UserWarningType.ModuleDoesNotSupportDDL, arg.Place);
                     throw new Exception("DDL is only supported on the orangemodule");
                 }
             }
@@ -1233,8 +1232,8 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     {
                         module.SetDLL(false, 0, 0);
 
-                        SampleSettingsManager.StoreNewSettings(arg.Place, 0, new KeyValuePair<SettingVariableName, object>(SettingVariableName.DLLSet, (byte)0));
-                        SampleSettingsManager.StoreNewSettings(arg.Place, 1, new KeyValuePair<SettingVariableName, object>(SettingVariableName.DLLSet, (byte)0));
+                        SampleSettingsManager.StoreNewSettings(arg.Place, 0, new KeyValuePair<SettingVariableName, object>(SettingVariableName.DDLEnabled, (byte)0));
+                        SampleSettingsManager.StoreNewSettings(arg.Place, 1, new KeyValuePair<SettingVariableName, object>(SettingVariableName.DDLEnabled, (byte)0));
                         Places[arg.Place].InvalidSampleCounter = 0;
                     }
                     catch (Exception ex)
@@ -1248,7 +1247,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 }
                 else
                 {
-                    UserWarningManager.Instance.LogWarning(UserWarningType.LanceWrnTiersNotSupported, arg.Place);
+                    UserWarningManager.Instance.LogWarning(UserWarningType.ModuleDoesNotSupportDDL, arg.Place);
                     throw new Exception("DDL is only supported on the orangemodule");
                 }
 
@@ -1322,14 +1321,14 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             {
                 switch (arg.State)
                 {
-                    case MeasurementState.Preparing:
-                        Places[arg.Place].DipModule.MeasurementStatus(Cynerix.iM2.Wireless.CommandParser.Enum.MeasurementStatus.back2BasePrepareMeasure);
+                    case MeasurementState.ReadyToMeasure:
+                        Places[arg.Place].DipModule.MeasurementStatus(Cynerix.iM2.Wireless.CommandParser.Enum.MeasurementStatus.Ready);
                         break;
-                    case MeasurementState.Running:
-						Places[arg.Place].DipModule.MeasurementStatus(Cynerix.iM2.Wireless.CommandParser.Enum.MeasurementStatus.back2BaseReady);
+                    case MeasurementState.StartMeasuring:
+						Places[arg.Place].DipModule.MeasurementStatus(Cynerix.iM2.Wireless.CommandParser.Enum.MeasurementStatus.Started);
                         break;
-                    case MeasurementState.Finished:
-                        if (arg.MeasurementFinallyErrorCode != ErrorCode.Wireless_ModulDisconnected)
+                    case MeasurementState.WaitingProbeRemoval:
+                        if (arg.MeasurementFinallyErrorCode != ErrorCode.LINK_BROKEN)
                         {
                             // Finish is sent on a pool thread so the caller is not blocked. It is
                             // skipped when the measurement ended because the module disconnected.
@@ -1339,8 +1338,8 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
                                 try
                                 {
-                                    Places[argState.Place].DipModule.MeasurementStatus(Cynerix.iM2.Wireless.CommandParser.Enum.MeasurementStatus.back2BaseReject);
-                                    Places[argState.Place].DipModule.MeasurementStatus(Cynerix.iM2.Wireless.CommandParser.Enum.MeasurementStatus.back2BaseMeasureComplete);
+                                    Places[argState.Place].DipModule.MeasurementStatus(Cynerix.iM2.Wireless.CommandParser.Enum.MeasurementStatus.Aborted);
+                                    Places[argState.Place].DipModule.MeasurementStatus(Cynerix.iM2.Wireless.CommandParser.Enum.MeasurementStatus.Finished);
                                 }
                                 catch (Exception ex)
                                 {
@@ -1377,21 +1376,21 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             // sends its own status, in the order green, yellow, red.
             if (arg.Green == OnOffState.Off && arg.Yellow == OnOffState.Off && arg.Red == OnOffState.Off)
             {
-                Places[arg.Place].DipModule.MeasurementStatus(Cynerix.iM2.Wireless.CommandParser.Enum.MeasurementStatus.back2BaseMeasureComplete);
+                Places[arg.Place].DipModule.MeasurementStatus(Cynerix.iM2.Wireless.CommandParser.Enum.MeasurementStatus.Finished);
             }
             else
             {
                 if (arg.Green == OnOffState.On)
                 {
-                    Places[arg.Place].DipModule.MeasurementStatus(Cynerix.iM2.Wireless.CommandParser.Enum.MeasurementStatus.back2BasePrepareMeasure);
+                    Places[arg.Place].DipModule.MeasurementStatus(Cynerix.iM2.Wireless.CommandParser.Enum.MeasurementStatus.Ready);
                 }
                 if (arg.Yellow == OnOffState.On)
                 {
-                    Places[arg.Place].DipModule.MeasurementStatus(Cynerix.iM2.Wireless.CommandParser.Enum.MeasurementStatus.back2BaseReady);
+                    Places[arg.Place].DipModule.MeasurementStatus(Cynerix.iM2.Wireless.CommandParser.Enum.MeasurementStatus.Started);
                 }
                 if (arg.Red == OnOffState.On)
                 {
-                    Places[arg.Place].DipModule.MeasurementStatus(Cynerix.iM2.Wireless.CommandParser.Enum.MeasurementStatus.back2BaseReject);
+                    Places[arg.Place].DipModule.MeasurementStatus(Cynerix.iM2.Wireless.CommandParser.Enum.MeasurementStatus.Aborted);
                 }
             }
         }
@@ -1416,31 +1415,31 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 var adcDefinition = SystemConfigurator.Instance.GetAdcGainBurnoutConfigByType(arg_config.adcType);
                 if (adcDefinition != null)
                 {
-                    bool enabled = arg_config.ChannelBurnout != Burnout.None;
+                    bool enabled = arg_config.ChannelBurnout != Burnout.BO_Disabled;
                     // The burnout voltage for the selected polarity comes from the tier or
                     // non-tier column of the ADC definition. It is scaled by 1000 and stored as a
                     // short, so its magnitude must stay within the short range after scaling.
-                    burnoutConfigs.Add(new Cynerix.iM2.Wireless.CommandParser.Argument.Burnout((byte)arg_config.ChannelId, enabled, (short)(((arg_config.ChannelBurnout == Burnout.Negative ? (isTier ? adcDefinition.NegativeVoltageTier123 : adcDefinition.NegativeVoltage) : (isTier ? adcDefinition.PositiveVoltageTier123 : adcDefinition.PositiveVoltage)) * 1000))));
+                    burnoutConfigs.Add(new Cynerix.iM2.Wireless.CommandParser.Argument.Burnout((byte)arg_config.ChannelId, enabled, (short)(((arg_config.ChannelBurnout == Burnout.BO_Enabled_Negative ? (isTier ? adcDefinition.NegativeVoltageTier123 : adcDefinition.NegativeVoltage) : (isTier ? adcDefinition.PositiveVoltageTier123 : adcDefinition.PositiveVoltage)) * 1000))));
                     GainValue gain = default(GainValue);
                     switch (adcDefinition.Gain)
                     {
-                        case Gain.G1:
-                            gain = GainValue.Gain_x1;
+                        case Gain.GAIN_1:
+                            gain = GainValue.x1;
                             break;
-                        case Gain.G128:
-                            gain = GainValue.Gain_x128;
+                        case Gain.GAIN_128:
+                            gain = GainValue.x128;
                             break;
-                        case Gain.G16:
-                            gain = GainValue.Gain_x16;
+                        case Gain.GAIN_16:
+                            gain = GainValue.x16;
                             break;
-                        case Gain.G32:
-                            gain = GainValue.Gain_x32;
+                        case Gain.GAIN_32:
+                            gain = GainValue.x32;
                             break;
-                        case Gain.G64:
-                            gain = GainValue.Gain_x64;
+                        case Gain.GAIN_64:
+                            gain = GainValue.x64;
                             break;
-                        case Gain.G8:
-                            gain = GainValue.Gain_x8;
+                        case Gain.GAIN_8:
+                            gain = GainValue.x8;
                             break;
                         default:
                             break;
@@ -1450,10 +1449,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     TempConverter tconv = new TempConverter();
                     
 					bool useTempConversion = false;
-                    if (arg_config.adcType == AdcType.TemperatureAdcType || arg_config.adcType == AdcType.ThermoDifference || arg_config.adcType == AdcType.Alternate || arg_config.adcType == AdcType.T2Adc)
+                    if (arg_config.adcType == AdcType.ADC_TYPE_Thermocouple_S || arg_config.adcType == AdcType.ADC_TYPE_Thermocouple_R || arg_config.adcType == AdcType.ADC_TYPE_Thermocouple_B || arg_config.adcType == AdcType.ADC_TYPE_Thermocouple_K)
                     {
                         tconv.CjCompensation = arg_config.CJCEnabled;
-                        tconv.TempUnit = ((arg_config.TempMode == TemperatureModeEnum.Celsius) ? TempUnit.C : TempUnit.F);
+                        tconv.TempUnit = ((arg_config.TempMode == TemperatureModeEnum.Celsius) ? TempUnit.Celsius : TempUnit.Fahrenheit);
                         tconv.ThermoType = TemperatureScaleConverter.ConvertToThermoType(arg_config.tcType, arg_config.scale);                        
                         useTempConversion = true;
                     }
@@ -1509,10 +1508,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         // moved to Celsius before conversion because the converter is fed
                         // Celsius-based thresholds.
                         var FahrenheitModeEnabled = SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId == 2;
-                        var minimumThreshold = SystemConfigurator.Instance.GetParameterValue<double>(arg.Place, ParameterName.LowerThreshold);
-                        var maximumThreshold = SystemConfigurator.Instance.GetParameterValue<double>(arg.Place, ParameterName.UpperThreshold);
-                        var minimumTemperatureRise = SystemConfigurator.Instance.GetParameterValue<double>(arg.Place, ParameterName.TemperatureRise);
-                        var emfSearchTimeMs = SystemConfigurator.Instance.GetParameterValue<int>(arg.Place, ParameterName.BathLevelMovingAverageSearchTime);
+                        var minimumThreshold = SystemConfigurator.Instance.GetParameterValue<double>(arg.Place, ParameterName.Bath_Level_Temperature_Min);
+                        var maximumThreshold = SystemConfigurator.Instance.GetParameterValue<double>(arg.Place, ParameterName.Bath_Level_Temperature_Max);
+                        var minimumTemperatureRise = SystemConfigurator.Instance.GetParameterValue<double>(arg.Place, ParameterName.Bath_Level_Temperature_Rise);
+                        var emfSearchTimeMs = SystemConfigurator.Instance.GetParameterValue<int>(arg.Place, ParameterName.Bath_Level_Temperature_Window);
                         // LastKnownCj holds the cold junction in the display unit (see
                         // NotifyUpdateCjt), so in Fahrenheit mode this value is in Fahrenheit.
                         var coldJunctionTemp = Places[arg.Place].LastKnownCj;
@@ -1556,7 +1555,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         // GainSet stores 2 raised to the GainValue ordinal. For example, an
                         // ordinal of 7 gives 128, which assumes the enum ordinals follow powers of
                         // two.
-                        SampleSettingsManager.StoreNewSettings(arg.Place, j, new KeyValuePair<SettingVariableName, object>(SettingVariableName.BurnoutChangeSet, (byte)(burnoutConfigs[j].Enabled ? 1 : 0)), new KeyValuePair<SettingVariableName, object>(SettingVariableName.BurnoutSet, burnoutConfigs[j].Voltage), new KeyValuePair<SettingVariableName, object>(SettingVariableName.GainSet, (byte)Math.Pow(2, ((int)gainConfigs[j].GainValue))), new KeyValuePair<SettingVariableName, object>(SettingVariableName.ChEnableChangeSet, (byte)0), new KeyValuePair<SettingVariableName, object>(SettingVariableName.ChEnableSet, true));
+                        SampleSettingsManager.StoreNewSettings(arg.Place, j, new KeyValuePair<SettingVariableName, object>(SettingVariableName.BurnoutEnabled, (byte)(burnoutConfigs[j].Enabled ? 1 : 0)), new KeyValuePair<SettingVariableName, object>(SettingVariableName.BurnoutVoltageSinged, burnoutConfigs[j].Voltage), new KeyValuePair<SettingVariableName, object>(SettingVariableName.Gain, (byte)Math.Pow(2, ((int)gainConfigs[j].GainValue))), new KeyValuePair<SettingVariableName, object>(SettingVariableName.ChEnableChangeSet, (byte)0), new KeyValuePair<SettingVariableName, object>(SettingVariableName.ChEnableSet, true));
                     }
                 }
                 Places[arg.Place].InvalidSampleCounter = 0;
@@ -1664,7 +1663,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
         private void HandleArgument(MlgOperationArgumentProbeDetected arg)
         {
-            if(arg.ProbeType == ProbeType.MeasurementProbe)
+            if(arg.ProbeType != ProbeType.NoProbe && arg.ProbeType != ProbeType.Unknown)
             {
                 IOrangeModule onList = Places[arg.Place].ColorModule as IOrangeModule;
                 if(onList != null)
@@ -1692,8 +1691,8 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             int qubeBathlevelTimestampForDio = (int)argument.PostCalcSampleTimestamp;
             DateTime translatedDioTimestamp = module.TranslateTimeStamp(qubeBathlevelTimestampForDio);
             MlgLogger.Instance.WriteLogEntryAssync($"Translated Qube timestamp '{qubeBathlevelTimestampForDio}' to SensorLab timestamp {translatedDioTimestamp}", CategorySource.DataAcquisition, TraceEventType.Information, PriorityFilter.Wireless);
-            ExternalEvent bathlevelEvent = new ExternalEvent() { EventType = ExternalEventType.BathlevelWirelessCorrectedTimestamp, Timestamp = translatedDioTimestamp, CustomInformation = new System.Dynamic.ExpandoObject() };
-            (bathlevelEvent.CustomInformation).Identifier = argument.Identifier;
+            ExternalEvent bathlevelEvent = new ExternalEvent() { EventType = ExternalEventType.BathLevelEmfWirelessTranslatedTimestamp, Timestamp = translatedDioTimestamp, CustomInformation = new System.Dynamic.ExpandoObject() };
+            ((dynamic)bathlevelEvent.CustomInformation).Identifier = argument.Identifier;
             _currentInstrument.ExternalEventOccured((Place.Places)module.RequestedPlace, bathlevelEvent);
         }
 
@@ -1765,7 +1764,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             // The percentage is queried only if no battery event has set it yet.
             if (double.IsNaN(wirelessPlace.BatteryPercentage))
             {
-                wirelessPlace.BatteryPercentage = TryGetBatteryStatus(wirelessPlace.DipModule, BatteryInformation.Per);
+                wirelessPlace.BatteryPercentage = TryGetBatteryStatus(wirelessPlace.DipModule, BatteryInformation.StateOfCharge);
             }
             RaiseBatteryInformationEvent(place, wirelessPlace);
         }
@@ -1783,7 +1782,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         private void NotifyUi(Place.Places place, WirelessPlace wirelessPlace, Sample sample)
         {
             
-            if (wirelessPlace.DipModule.ModuleState != ModuleState.Connected)
+            if (wirelessPlace.DipModule.ModuleState != ModuleState.Accepted)
                 return;
 
             if (wirelessPlace.UiUpdateCounter % 10 == 0)
@@ -1815,7 +1814,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         private ushort TryGetBatteryStatus(IDipModule module, BatteryInformation batteryInformation)
         {
             // A module that is not connected reports 0, and so does a failed query.
-            if (module.ModuleState != ModuleState.Connected)
+            if (module.ModuleState != ModuleState.Accepted)
             {
                 return 0;
             }
@@ -1832,7 +1831,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
         private ushort TryGetFirmwareAppVersion(IModule module)
         {
-            if (module.ModuleState != ModuleState.Connected)
+            if (module.ModuleState != ModuleState.Accepted)
             {
                 return 0;
             }
@@ -1849,7 +1848,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
         private ushort TryGetBootloaderAppVersion(IModule module)
         {
-            if (module.ModuleState != ModuleState.Connected)
+            if (module.ModuleState != ModuleState.Accepted)
             {
                 return 0;
             }

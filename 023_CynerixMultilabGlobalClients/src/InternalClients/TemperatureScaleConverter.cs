@@ -15,18 +15,18 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             string thermoTypeString = "";
             switch (tcType)
             {
-                case ThermoCoupleType.Unknown:
+                case ThermoCoupleType.None:
                     throw new Exception("No valid conversion is possible");
                 default:
                     switch (scale)
                     {
-                        case TemperatureScale.IPTS48:
+                        case TemperatureScale.GS_IPTS_48:
                             thermoTypeString = "IPTS48";
                             break;
-                        case TemperatureScale.IPTS68:
+                        case TemperatureScale.GS_IPTS_68:
                             thermoTypeString = "IPTS68";
                             break;
-                        case TemperatureScale.IPTS90:
+                        case TemperatureScale.GS_ITS_90:
                             thermoTypeString = "IPTS90";
                             break;
                         default:

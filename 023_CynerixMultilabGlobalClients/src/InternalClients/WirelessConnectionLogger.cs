@@ -16,7 +16,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
  
         public static void LogMessage(string message, TraceEventType traceEventType)
         {
-            if (!PreviewFeatureManager.IsFeatureEnabled(Features.WirelessConnectionLogging))
+            if (!PreviewFeatureManager.IsFeatureEnabled(Features.LogWirelessConnections))
             {
                 return;
             }
@@ -30,7 +30,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             // preview feature is off.
             SyncLogger.LogException(e, message, false);
 
-            if (!PreviewFeatureManager.IsFeatureEnabled(Features.WirelessConnectionLogging))
+            if (!PreviewFeatureManager.IsFeatureEnabled(Features.LogWirelessConnections))
             {
                 return;
             }
@@ -40,7 +40,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
         public static void LogScoreboardPingFailed(byte panId, byte requestedPlace, string identifier)
         {
-            if (!PreviewFeatureManager.IsFeatureEnabled(Features.WirelessConnectionLogging))
+            if (!PreviewFeatureManager.IsFeatureEnabled(Features.LogWirelessConnections))
             {
                 return;
             }
@@ -53,7 +53,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         /// </summary>
         public static void LogQubePingFailed(int panId, byte requestedPlace, uint macAddress)
         {
-            if (!PreviewFeatureManager.IsFeatureEnabled(Features.WirelessConnectionLogging))
+            if (!PreviewFeatureManager.IsFeatureEnabled(Features.LogWirelessConnections))
             {
                 return;
             }

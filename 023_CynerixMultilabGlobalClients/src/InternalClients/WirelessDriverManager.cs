@@ -102,7 +102,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     wirelessDriver.FatalExceptionOccured += (e) => WirelessLogger.LogException(e);
 
                     _drivers.Add(new WirelessDriverMonitor(wirelessDriver, portName, panId,
-                        RandomBackOff.Norwegian));
+                        RandomBackOff.PacketTimes1));
 
                     return wirelessDriver;
                 }

@@ -7,6 +7,8 @@ using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.iM2.Logging;
+using Cynerix.iM2.General.Utils;
+using Timeout = Cynerix.MultilabGlobal.Service.General.Utils.Timeout;
 
 namespace Cynerix.MultilabGlobal.Clients.InternalClients
 {
@@ -102,7 +104,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 startInfo.Arguments = "-p:" + portNumber.ToString();
                 //runningmode to select special server (simulator or driver)
 
-                if (runningMode== RunMode.Standard)
+                if (runningMode== RunMode.RunningMode)
                 {
                     startInfo.CreateNoWindow = true;
                     startInfo.ErrorDialog = false;
@@ -113,7 +115,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     startInfo.WindowStyle = ProcessWindowStyle.Hidden;
                     startInfo.FileName = @"C:\MLG\SERVICE\WIRELESSSTEELDRIVER\wlsteeldrv.exe";
                 }
-                else if (runningMode == RunMode.Simulation)
+                else if (runningMode == RunMode.SimulatorMode)
                 {
                     // In simulation the other start options keep their defaults, so the simulator
                     // is started with a visible window and without redirected streams.

@@ -7,7 +7,7 @@ using Cynerix.MultilabGlobal.Service.General.Instrument.State;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.MultilabGlobal.Service.Instrument.PlaceInitiator;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -32,7 +32,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             // The finally always returns the instrument to Ready, even if a place check throws.
             try
             {
-                InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.UnderTestProgram, "ActionLanceCheck");
+                InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.ManualControl, "ActionLanceCheck");
                 List<LanceCheck> result = new List<LanceCheck>();
                 foreach (Places place in places)
                 {
@@ -57,7 +57,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             }
             finally
             {
-                InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.Ready);
+                InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.Normal);
             }
         }
 
@@ -79,7 +79,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
 
                 if (requiresLock)
                 {
-                    InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.UnderTestProgram, "ActionLanceCheck");
+                    InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.ManualControl, "ActionLanceCheck");
                 }
 
                 // Empty or null checks return after the state change; the finally still restores
@@ -117,7 +117,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             {
                 if (requiresLock)
                 {
-                    InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.Ready);
+                    InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.Normal);
                 }
             }
         }
@@ -143,7 +143,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
 
                 if (requiresLock)
                 {
-                    InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.UnderTestProgram, "ActionLanceCheck");
+                    InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.ManualControl, "ActionLanceCheck");
                 }
 
                 if (checks == null || checks.Count == 0)
@@ -191,7 +191,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             {
                 if (requiresLock)
                 {
-                    InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.Ready);
+                    InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.Normal);
                 }
             }
         }
@@ -295,22 +295,22 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                               {
                                   ChannelId = maxBoChannelNr,
                                   tcType = Service.General.Enums.ThermoCoupleType.K,
-                                  scale = Service.General.Enums.TemperatureScale.Celsius,
-                                  ChannelBurnout = Service.General.Enums.Burnout.BO_Active,
-                                  adcType = Service.General.Enums.AdcType.Type_0,
+                                  scale = Service.General.Enums.TemperatureScale.GS_ITS_90,
+                                  ChannelBurnout = Service.General.Enums.Burnout.BO_Enabled_Positive,
+                                  adcType = Service.General.Enums.AdcType.ADC_TYPE_Thermocouple_K,
                                   TempMode = (Service.General.Enums.TemperatureModeEnum)SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
-                                  CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.CJCEnabled)
+                                  CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.ColdjunctionCompensationEnabled)
 
                               },
                               new MlgOperationArgumentConfigADC.AdcConfiguration()
                               {
                                   ChannelId = (disabledBoChannelNr != -1 ? disabledBoChannelNr : maxBoChannelNr != 0 ? 0 : 1),
                                   tcType = Service.General.Enums.ThermoCoupleType.K,
-                                  scale = Service.General.Enums.TemperatureScale.Celsius,
-                                  ChannelBurnout = (disabledBoChannelNr != -1 ? Service.General.Enums.Burnout.BO_Disabled : Service.General.Enums.Burnout.BO_Active),
-                                  adcType = Service.General.Enums.AdcType.Type_0,
+                                  scale = Service.General.Enums.TemperatureScale.GS_ITS_90,
+                                  ChannelBurnout = (disabledBoChannelNr != -1 ? Service.General.Enums.Burnout.BO_Disabled : Service.General.Enums.Burnout.BO_Enabled_Positive),
+                                  adcType = Service.General.Enums.AdcType.ADC_TYPE_Thermocouple_K,
                                   TempMode = (Service.General.Enums.TemperatureModeEnum)SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
-                                  CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.CJCEnabled)
+                                  CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.ColdjunctionCompensationEnabled)
                               }
                         },
                     Place = place,
@@ -330,21 +330,21 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                               {
                                   ChannelId = 0,
                                   tcType =  Service.General.Enums.ThermoCoupleType.K,
-                                  scale = Service.General.Enums.TemperatureScale.Celsius,
-                                  ChannelBurnout = (Service.General.Enums.Burnout)SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.BurnoutPulse),
-                                  adcType = Service.General.Enums.AdcType.Type_0,
+                                  scale = Service.General.Enums.TemperatureScale.GS_ITS_90,
+                                  ChannelBurnout = (Service.General.Enums.Burnout)SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.Burnout),
+                                  adcType = Service.General.Enums.AdcType.ADC_TYPE_Thermocouple_K,
                                   TempMode = (Service.General.Enums.TemperatureModeEnum)SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
-                                  CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.CJCEnabled)
+                                  CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.ColdjunctionCompensationEnabled)
                               },
                               new MlgOperationArgumentConfigADC.AdcConfiguration()
                               {
                                   ChannelId = 1,
                                   tcType = Service.General.Enums.ThermoCoupleType.K,
-                                  scale = Service.General.Enums.TemperatureScale.Celsius,
-                                  ChannelBurnout = (Service.General.Enums.Burnout)SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.BurnoutPulse),
-                                  adcType = Service.General.Enums.AdcType.Type_0,
+                                  scale = Service.General.Enums.TemperatureScale.GS_ITS_90,
+                                  ChannelBurnout = (Service.General.Enums.Burnout)SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.Burnout),
+                                  adcType = Service.General.Enums.AdcType.ADC_TYPE_Thermocouple_K,
                                 TempMode = (Service.General.Enums.TemperatureModeEnum)SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
-                                CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.CJCEnabled)
+                                CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.ColdjunctionCompensationEnabled)
                               }
                         },
                     Place = place,

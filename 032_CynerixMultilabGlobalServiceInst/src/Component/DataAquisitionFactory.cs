@@ -10,7 +10,6 @@ using Cynerix.MultilabGlobal.Clients.Classes;
 using Cynerix.MultilabGlobal.Clients.Classes.Base;
 using Cynerix.MultilabGlobal.Clients.InternalClients;
 using Cynerix.MultilabGlobal.CustomCollections;
-using Cynerix.MultilabGlobal.Hardware.Components;
 using Cynerix.MultilabGlobal.Service.General;
 using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
@@ -22,13 +21,10 @@ using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.MultilabGlobal.Service.Instrument.DataInputSource;
 using Cynerix.MultilabGlobal.Service.Instrument.Instrument;
 using Cynerix.MultilabGlobal.Service.Instrument.PlaceInitiator;
-using Cynerix.MultilabGlobal.Service.Logging;
 using Cynerix.iM2.Wireless.Common;
 using Cynerix.iM2.Utils;
 using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Service.Simulation;
-using Cynerix.MultilabGlobal.Service.Simulation.ScenarioSimulation;
-using Cynerix.MultilabGlobal.Service.Simulation.WirelessSimulation;
 using Cynerix.MultilabGlobal.Service.Instrument.Component;
 
 namespace Cynerix.MultilabGlobal.Service.Instrument.Component
@@ -193,22 +189,22 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                             // thermocouple in Celsius.
                             ChannelId = 0, 
                             tcType = ThermoCoupleType.K, 
-                            scale = TemperatureScale.Celsius,
-                            ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.BurnoutCurrent),
-                            adcType = AdcType.AD7192_SPI,
+                            scale = TemperatureScale.GS_ITS_90,
+                            ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.Burnout),
+                            adcType = AdcType.ADC_TYPE_Thermocouple_K,
                             TempMode = (TemperatureModeEnum)SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
-                            CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.CJCEnabled)
+                            CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.ColdjunctionCompensationEnabled)
 
                         },
                         new MlgOperationArgumentConfigADC.AdcConfiguration
                         {
                             ChannelId = 1,
                             tcType = ThermoCoupleType.K,
-                            scale = TemperatureScale.Celsius,
-                            ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.BurnoutCurrent),
-                            adcType = AdcType.AD7192_SPI,
+                            scale = TemperatureScale.GS_ITS_90,
+                            ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.Burnout),
+                            adcType = AdcType.ADC_TYPE_Thermocouple_K,
                             TempMode = (TemperatureModeEnum)SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
-                            CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.CJCEnabled)
+                            CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.ColdjunctionCompensationEnabled)
                         },
                     },
                     Place = config.PlaceConfiguration.PlaceEnumValue,
@@ -237,22 +233,22 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                         { 
                             ChannelId = 0, 
                             tcType = ThermoCoupleType.K, 
-                            scale = TemperatureScale.Celsius,
-                            ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.BurnoutCurrent),
-                            adcType = AdcType.AD7192_SPI,
+                            scale = TemperatureScale.GS_ITS_90,
+                            ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.Burnout),
+                            adcType = AdcType.ADC_TYPE_Thermocouple_K,
                             TempMode = (TemperatureModeEnum)SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
-                            CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.CJCEnabled)
+                            CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.ColdjunctionCompensationEnabled)
 
                         },
                         new MlgOperationArgumentConfigADC.AdcConfiguration
                         {
                             ChannelId = 1,
                             tcType = ThermoCoupleType.K,
-                            scale = TemperatureScale.Celsius,
-                            ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.BurnoutCurrent),
-                            adcType = AdcType.AD7192_SPI,
+                            scale = TemperatureScale.GS_ITS_90,
+                            ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.Burnout),
+                            adcType = AdcType.ADC_TYPE_Thermocouple_K,
                             TempMode = (TemperatureModeEnum)SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
-                            CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.CJCEnabled)
+                            CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.ColdjunctionCompensationEnabled)
                         },
                     },
                     Place = config.PlaceConfiguration.PlaceEnumValue,
@@ -267,19 +263,19 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
 
             ResistanceBuffer myResistanceBuffer = new ResistanceBuffer();
             // Only wired places can run in QuikTap mode; wireless places always use Normal mode.
-            ProbeDetector myProbeDetector = new ProbeDetector(config.PlaceConfiguration.IsQuikTapMode ? ProbeDetector.ProbeDetectionModes.QuikTap : ProbeDetector.ProbeDetectionModes.Normal, myResistanceBuffer)
+            ProbeDetector myProbeDetector = new ProbeDetector(config.PlaceConfiguration.IsQuikTapMode ? ProbeDetector.ProbeDetectionModes.QuikTapMode : ProbeDetector.ProbeDetectionModes.Normal, myResistanceBuffer)
             {
                 Place = config.PlaceConfiguration.PlaceEnumValue,
-                DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.AutoDetectionDebounce),
-                SlacEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.EnableSlacComFault),
-                R50KidLL = SystemConfigurator.Instance.GetParameterValue<double>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.Resistance50KThresholdLowerLimit),
-                R50KidUL = SystemConfigurator.Instance.GetParameterValue<double>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.Resistance50KThresholdUpperLimit),
-                VOpenThreshold = SystemConfigurator.Instance.GetParameterValue<double>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.VOpenThreshold),
-                VShortThreshold = SystemConfigurator.Instance.GetParameterValue<double>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.VShortThreshold),
-                TChrHoldoff = SystemConfigurator.Instance.GetParameterValue<int>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.StorePostImpulseDelay),
+                DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.ProbeDetectDebounce),
+                SlacEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.SlacEnabled),
+                R50KidLL = SystemConfigurator.Instance.GetParameterValue<double>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.R50KidLl),
+                R50KidUL = SystemConfigurator.Instance.GetParameterValue<double>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.R50KidUl),
+                VOpenThreshold = SystemConfigurator.Instance.GetParameterValue<double>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.VOpenThr),
+                VShortThreshold = SystemConfigurator.Instance.GetParameterValue<double>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.VShortThr),
+                TChrHoldoff = SystemConfigurator.Instance.GetParameterValue<int>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.TChrHoldoff),
                 InsulationResistorZero = SystemConfigurator.Instance.GetParameterValue<int>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.InsulationResistorZero),
                 InsulationResistorFullSpan = SystemConfigurator.Instance.GetParameterValue<int>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.InsulationResistorFullSpan),
-                DiscardEMFForTemp = SystemConfigurator.Instance.GetParameterValue<bool>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.DisableEMFIfTempIsThermocouple),
+                DiscardEMFForTemp = SystemConfigurator.Instance.GetParameterValue<bool>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.DiscardEmfForTempProbes),
                 EnabledApplications = SystemConfigurator.Instance.GetEnabledApplications(config.PlaceConfiguration.PlaceEnumValue)
             };
 
@@ -353,16 +349,16 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             ProbeDetector myProbeDetector = new ProbeDetector(ProbeDetector.ProbeDetectionModes.Normal, myResistanceBuffer)
             {
                 Place = config.PlaceConfiguration.PlaceEnumValue,
-                DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.AutoDetectionDebounce),
-                SlacEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.EnableSlacComFault),
-                R50KidLL = SystemConfigurator.Instance.GetParameterValue<double>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.Resistance50KThresholdLowerLimit),
-                R50KidUL = SystemConfigurator.Instance.GetParameterValue<double>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.Resistance50KThresholdUpperLimit),
-                VOpenThreshold = SystemConfigurator.Instance.GetParameterValue<double>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.VOpenThreshold),
-                VShortThreshold = SystemConfigurator.Instance.GetParameterValue<double>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.VShortThreshold),
-                TChrHoldoff = SystemConfigurator.Instance.GetParameterValue<int>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.StorePostImpulseDelay),
+                DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.ProbeDetectDebounce),
+                SlacEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.SlacEnabled),
+                R50KidLL = SystemConfigurator.Instance.GetParameterValue<double>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.R50KidLl),
+                R50KidUL = SystemConfigurator.Instance.GetParameterValue<double>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.R50KidUl),
+                VOpenThreshold = SystemConfigurator.Instance.GetParameterValue<double>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.VOpenThr),
+                VShortThreshold = SystemConfigurator.Instance.GetParameterValue<double>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.VShortThr),
+                TChrHoldoff = SystemConfigurator.Instance.GetParameterValue<int>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.TChrHoldoff),
                 InsulationResistorZero = SystemConfigurator.Instance.GetParameterValue<int>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.InsulationResistorZero),
                 InsulationResistorFullSpan = SystemConfigurator.Instance.GetParameterValue<int>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.InsulationResistorFullSpan),
-                DiscardEMFForTemp = SystemConfigurator.Instance.GetParameterValue<bool>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.DisableEMFIfTempIsThermocouple),
+                DiscardEMFForTemp = SystemConfigurator.Instance.GetParameterValue<bool>(config.PlaceConfiguration.PlaceEnumValue, ParameterName.DiscardEmfForTempProbes),
                 EnabledApplications = SystemConfigurator.Instance.GetEnabledApplications(config.PlaceConfiguration.PlaceEnumValue)
             };
 
@@ -370,10 +366,10 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             myProbeDetector.InitializeComponent();
             //Make PlaceInitiators (dummy samples for place without a wireless module)
             DriverPlaceInitiator driverPlaceInitiator = new DriverPlaceInitiator(SystemConfigurator.Instance.GetParameterValue<double>(config.PlaceConfiguration.PlaceEnumValue,
-                    ParameterName.WirelessMissingSamples), SystemConfigurator.Instance.GetParameterValue<double>(config.PlaceConfiguration.PlaceEnumValue,
-                    ParameterName.WirelessMissingSamplesTimeout), SystemConfigurator.Instance.GetParameterValue<int>(config.PlaceConfiguration.PlaceEnumValue,
-                    ParameterName.WirelessMissingSamplesErrorCount), SystemConfigurator.Instance.GetParameterValue<int>(config.PlaceConfiguration.PlaceEnumValue,
-                    ParameterName.WirelessMissingSamplesDebounce))
+                    ParameterName.SampleInterval), SystemConfigurator.Instance.GetParameterValue<double>(config.PlaceConfiguration.PlaceEnumValue,
+                    ParameterName.MaxNumberOfLostSamples), SystemConfigurator.Instance.GetParameterValue<int>(config.PlaceConfiguration.PlaceEnumValue,
+                    ParameterName.MaxNumberOfLostSamplesInBuffer), SystemConfigurator.Instance.GetParameterValue<int>(config.PlaceConfiguration.PlaceEnumValue,
+                    ParameterName.MaxSizeLostSamplesBuffer))
             {
                 Place = config.PlaceConfiguration.PlaceEnumValue
             };
@@ -407,16 +403,16 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             // for the place, nothing at all is refreshed.
             if (_detectors.Count - 1 >= (int)place)
             {
-                _detectors[(int) place].DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.AutoDetectionDebounce);
-                _detectors[(int) place].R50KidLL = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.Resistance50KThresholdLowerLimit);
-                _detectors[(int)place].R50KidUL = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.Resistance50KThresholdUpperLimit);
-                _detectors[(int) place].VOpenThreshold = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.VOpenThreshold);
-                _detectors[(int) place].VShortThreshold = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.VShortThreshold);
-                _detectors[(int) place].TChrHoldoff = SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.StorePostImpulseDelay);
+                _detectors[(int) place].DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.ProbeDetectDebounce);
+                _detectors[(int) place].R50KidLL = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.R50KidLl);
+                _detectors[(int)place].R50KidUL = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.R50KidUl);
+                _detectors[(int) place].VOpenThreshold = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.VOpenThr);
+                _detectors[(int) place].VShortThreshold = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.VShortThr);
+                _detectors[(int) place].TChrHoldoff = SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.TChrHoldoff);
                 _detectors[(int) place].InsulationResistorZero = SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.InsulationResistorZero);
                 _detectors[(int) place].InsulationResistorFullSpan = SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.InsulationResistorFullSpan);
-                _detectors[(int) place].SlacEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.EnableSlacComFault);
-                _detectors[(int)place].DiscardEMFForTemp = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.DisableEMFIfTempIsThermocouple);
+                _detectors[(int) place].SlacEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.SlacEnabled);
+                _detectors[(int)place].DiscardEMFForTemp = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.DiscardEmfForTempProbes);
                 _detectors[(int) place].EnabledApplications = SystemConfigurator.Instance.GetEnabledApplications(place);
                 //Check parameter change for disabled applications
                 _detectors[(int) place].ReStartEvaluationForDisabledApplications();
@@ -429,7 +425,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                 // refreshed here.
                 if (baseInitiator is DriverPlaceInitiator)
                 {
-                    (baseInitiator as DriverPlaceInitiator).ReInitializeMissingSamplesParameters(SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.WirelessMissingSamplesTimeout), SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.WirelessMissingSamplesErrorCount), SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.WirelessMissingSamplesDebounce));
+                    (baseInitiator as DriverPlaceInitiator).ReInitializeMissingSamplesParameters(SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.MaxNumberOfLostSamples), SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.MaxNumberOfLostSamplesInBuffer), SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.MaxSizeLostSamplesBuffer));
                 }
             }
         }
@@ -604,7 +600,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
         }
         public void TriggerProbeTypeChange(ProbeTypeChar probeTypeChar)
         {
-            ProbeDetector placeAHolder = _detectors.FirstOrDefault(d => d.Place == Places.PlaceAHolder);
+            ProbeDetector placeAHolder = _detectors.FirstOrDefault(d => d.Place == Places.Place1);
             // Acts only on the detector at PlaceAHolder. Other places never change probe type
             // here.
             if (placeAHolder == null) return;
@@ -620,17 +616,17 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             ProbeType newProbeType;
             switch (probeTypeChar)
             {
-                case ProbeTypeChar.Temperature:
+                case ProbeTypeChar.T:
                     newProbeType = ProbeType.Temperature;
                     break;
-                case ProbeTypeChar.Insulation:
-                    newProbeType = ProbeType.Insulation;
+                case ProbeTypeChar.S:
+                    newProbeType = ProbeType.CeloxSlac;
                     break;
-                case ProbeTypeChar.Esr:
-                    newProbeType = ProbeType.Esr;
+                case ProbeTypeChar.E:
+                    newProbeType = ProbeType.EconOCarb;
                     break;
-                case ProbeTypeChar.None:
-                    newProbeType = ProbeType.None;
+                case ProbeTypeChar.N:
+                    newProbeType = ProbeType.NoProbe;
                     break;
                 default:
                     // Unknown enum values throw instead of being ignored.
@@ -639,7 +635,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
 
 
             //Trigger detection of the new probe type
-            if (newProbeType != ProbeType.None)
+            if (newProbeType != ProbeType.NoProbe)
                 placeAHolder.TriggerProbeTypeChange(newProbeType);
 
         }
@@ -648,8 +644,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
         {
             // The place argument is not used. The result always comes from the PlaceAHolder
             // detector, or is None when that detector does not exist.
-            ProbeDetector placeAHolder = _detectors.FirstOrDefault(d => d.Place == Places.PlaceAHolder);
-            if (placeAHolder == null) return ProbeType.None;
+            ProbeDetector placeAHolder = _detectors.FirstOrDefault(d => d.Place == Places.Place1);
+            if (placeAHolder == null) return ProbeType.NoProbe;
 
             return placeAHolder.DetectedProbeType;
         }

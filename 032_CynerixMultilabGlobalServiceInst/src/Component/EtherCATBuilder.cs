@@ -6,7 +6,7 @@ using Cynerix.MultilabGlobal.Ads;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.SystemManagement.AbstractComponents;
 using Cynerix.MultilabGlobal.Service.General.SystemManagement.ActualComponents;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using TCatSysManagerTypeLib;
 
 namespace Cynerix.MultilabGlobal.Service.Instrument.Component

@@ -1,4 +1,5 @@
 using System;
+using Cynerix.iM2.General.Utils;
 using Cynerix.MultilabGlobal.Service.General.SystemManagement.ActualComponents;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using TCatSysManagerTypeLib;
@@ -14,7 +15,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
         public static General.SystemManagement.ActualComponents.System GetCurrentHardwareComponents()
         {
             var components = new General.SystemManagement.ActualComponents.System(new General.SystemManagement.AbstractComponents.System(),
-                General.Enums.SystemComponentState.Ok);
+                General.Enums.SystemComponentState.Operational);
             ITcSysManager tcCatSysManager = new TcSysManager();
             // The boot folder comes from the configuration file, with "C:/TwinCAT/Boot" as the
             // default.

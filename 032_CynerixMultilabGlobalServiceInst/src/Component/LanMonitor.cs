@@ -3,7 +3,7 @@ using System.Linq;
 using System.Threading;
 
 using Cynerix.MultilabGlobal.Ads;
-using Cynerix.MultilabGlobal.Service.General.Enums;
+using HardwareTestResults = Cynerix.MultilabGlobal.Service.General.DataEntities.HardwareTestResults;
 using Cynerix.MultilabGlobal.Service.General.Hardware;
 
 namespace Cynerix.MultilabGlobal.Service.Instrument.Component
@@ -107,8 +107,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
         /// </summary>
         void MonitorTerminals()
         {
-            HardwareComponent ekTestResult = HardwareTestResults.GetLatestTestResults().Components.FindAll(c => ((c.HardwareComponentType == HardwareComponentType.EK1121 || c.HardwareComponentType == HardwareComponentType.EtherNet)
-                                                                                                                   && c.OperationalState == OperationalState.Available)).FirstOrDefault();
+            HardwareComponent ekTestResult = HardwareTestResults.GetLatestTestResults().Components.FindAll(c => ((c.HardwareComponentType == HardwareComponentType.EthercatAdapter || c.HardwareComponentType == HardwareComponentType.ETHERNET_0)
+                                                                                                                   && c.OperationalState == OperationalState.Operational)).FirstOrDefault();
 
             if (ekTestResult != null && Instrument.Instrument.Instance.LANSettings != null && Instrument.Instrument.Instance.LANSettings.UseDHCP)
             {

@@ -7,10 +7,11 @@ using System.Net;
 using System.Threading;
 using Cynerix.iM2.Utils;
 using Cynerix.MultilabGlobal.Service.General;
+using HardwareTestResults = Cynerix.MultilabGlobal.Service.General.DataEntities.HardwareTestResults;
 using Cynerix.MultilabGlobal.Service.General.Hardware;
 using Cynerix.MultilabGlobal.Service.General.LAN;
 using Cynerix.MultilabGlobal.Service.Instrument.Instrument;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.Instrument.Component
 {
@@ -84,18 +85,18 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                 //Since the component with LanAdapter type is not introduced when this code is merged,
                 //for this moment if the component with the following Celox v2 component type (EtherCAT) is
                 //installed, then the component should be used.
-                HardwareComponent item = testResult.Components.FirstOrDefault(element => element.HardwareComponentType == HardwareComponentType.CeloxV2);
+                HardwareComponent item = testResult.Components.FirstOrDefault(element => element.HardwareComponentType == HardwareComponentType.EthercatAdapter);
                 if (item != null)
                 {
-                    retVal = item.InstallState == InstallState.InstalledConfirmed;
+                    retVal = item.InstallState == InstallState.Installed;
                 }
 
                 if (!retVal)
                 {
-                    item = testResult.Components.FirstOrDefault(element => element.HardwareComponentType == HardwareComponentType.Ethercat);
+                    item = testResult.Components.FirstOrDefault(element => element.HardwareComponentType == HardwareComponentType.LanAdapter);
                     if (item != null)
                     {
-                        retVal = item.InstallState == InstallState.InstalledConfirmed;
+                        retVal = item.InstallState == InstallState.Installed;
                     }
                 }
             }

@@ -4,23 +4,21 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 
+using Cynerix.iM2.General.Utils;
 using Cynerix.MultilabGlobal.Ads;
 using Cynerix.MultilabGlobal.Ads.Enums;
-using Cynerix.MultilabGlobal.Ads.Interfaces;
 using Cynerix.MultilabGlobal.Ads.EventsArgs;
-using Cynerix.MultilabGlobal.Ads.Exceptions;
 using Cynerix.MultilabGlobal.Clients.Classes;
 
 using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Sample;
-using Cynerix.MultilabGlobal.Service.General.Communication;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.Instrument.Instrument;
 
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.Instrument.Component
 {
@@ -152,10 +150,10 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
 
             // Position notifications fire only when the value changes.
             _place1Identifier = AdsManager.AddDeviceNotification(_plcServicePort, ".Place1Lance",
-                sizeof(double) * 3, TransferMode.NotifyOnChange, 4, 0, null);
+                sizeof(double) * 3, TransferMode.OnChange, 4, 0, null);
 
             _place2Identifier = AdsManager.AddDeviceNotification(_plcServicePort, ".Place2Lance",
-                sizeof(double) * 3, TransferMode.NotifyOnChange, 4, 0, null);
+                sizeof(double) * 3, TransferMode.OnChange, 4, 0, null);
 
             // Milliamp signals are sent cyclically instead, so clients keep getting a value even
             // while the signal is steady.
@@ -187,19 +185,19 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                 place = activeDevice.LanceInputStation;
                 switch (place)
                 {
-                    case CommunicationPlace.Device1:
+                    case CommunicationPlace.CommunicationPlaceA:
                         {
                             Configure(Places.Place1, activeDevice);
                         }
                         break;
-                    case CommunicationPlace.Device2:
+                    case CommunicationPlace.CommunicationPlaceB:
                         {
                             Configure(Places.Place2, activeDevice);
                         }
                         break;
                     // A device attached to the instrument itself supplies the lance position for
                     // both places.
-                    case CommunicationPlace.Instrument:
+                    case CommunicationPlace.CommunicationPlaceAB:
                         {
                             Configure(Places.Place1, activeDevice);
                             Configure(Places.Place2, activeDevice);
@@ -303,7 +301,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             {
                 // Input mode codes written to the controller: 1 milliamp, 2 Profibus/TapTip, 3
                 // Modbus, 4 Profinet, 5 digital, 6 pulse counter.
-                case CommunicationType.MilliAmpereIn:
+                case CommunicationType.MaIn1:
                     {
                         string placeNr = place == Places.Place1 ? "1" : "2";
 
@@ -330,7 +328,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                                 : mAInSetting.MaxMaInputSignalPlace2));
                     }
                     break;
-                case CommunicationType.Profibus:
+                case CommunicationType.Profibus1:
                     {
                         //enable profibus input 
                         AdsManager.WriteAny(_plcServicePort, string.Format(_placeLanceInputMode, (int) place), 2);
@@ -339,7 +337,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                             endianness);
                     }
                     break;
-                case CommunicationType.TapTip:
+                case CommunicationType.Profibus2:
                     {
                         //enable profibus input 
                         AdsManager.WriteAny(_plcServicePort, string.Format(_placeLanceInputMode, (int) place), 2);
@@ -350,14 +348,14 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                             endianness);
                     }
                     break;
-                case CommunicationType.Modbus:
+                case CommunicationType.ModbusTcp:
                     {
                         AdsManager.WriteAny(_plcServicePort, string.Format(_placeLanceInputMode, (int) place), 3);
                         AdsManager.WriteAny(_plcServicePort, string.Format(_lanceInputEndianness, (int) place),
                             endianness);
                     }
                     break;
-                case CommunicationType.Profinet:
+                case CommunicationType.Profinet1:
                     {
                         // enable profinet input
                         AdsManager.WriteAny(_plcServicePort, string.Format(_placeLanceInputMode, (int) place), 4);
@@ -366,7 +364,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                             endianness);
                     }
                     break;
-                case CommunicationType.ProfinetDualApplication:
+                case CommunicationType.Profinet2:
                     {
                         // enable profinet input
                         AdsManager.WriteAny(_plcServicePort, string.Format(_placeLanceInputMode, (int) place), 4);
@@ -379,7 +377,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                     break;
                 // Digital input uses no byte order setting; its logic flags are global, not per
                 // place.
-                case CommunicationType.DigitalInput:
+                case CommunicationType.DigitalIn:
                     {
                         DigitalInSetting digitalInSetting =
                             DigitalInSetting.SelectByCommunicationId(communication.CommunicationId);

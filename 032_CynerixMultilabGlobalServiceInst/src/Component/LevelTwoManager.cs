@@ -6,23 +6,12 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
     using System.Linq;
     using System.Net;
 
-    using Cynerix.MultilabGlobal.Ads.Ow;
     using Cynerix.MultilabGlobal.Service.General;
     using Cynerix.MultilabGlobal.Service.General.Argument;
-    using Cynerix.MultilabGlobal.Service.General.CelOxApplication.Argument;
     using Cynerix.MultilabGlobal.Service.General.DataEntities;
-    using Cynerix.MultilabGlobal.Service.General.DataEntities.Module;
-    using Cynerix.MultilabGlobal.Service.General.DataEntities.Sensor;
-    using Cynerix.MultilabGlobal.Service.General.DdLApplication.Data;
-    using Cynerix.MultilabGlobal.Service.General.EconoCarbApplication.Argument;
     using Cynerix.MultilabGlobal.Service.General.Enums;
-    using Cynerix.MultilabGlobal.Service.General.Module.Heraldry;
     using Cynerix.MultilabGlobal.Service.General.Place;
-    using Cynerix.MultilabGlobal.Service.General.TaptipApplication.Argument;
-    using Cynerix.MultilabGlobal.Service.General.UserWarning;
     using Cynerix.MultilabGlobal.Service.General.Utils;
-    using Cynerix.MultilabGlobal.Service.Instrument.Application.Argument;
-    using Cynerix.MultilabGlobal.Utils.CustomClasses;
     using Cynerix.MultilabGlobal.Clients.Classes;
 
     /// <summary>
@@ -39,8 +28,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
         public static void DispatchSettings()
         {
             MlgClientManager.Instance.Execute(new MlgOperationArgumentSettingsConfiguring());
-            DispatchSettings(Places.Left);
-            DispatchSettings(Places.Right);
+            DispatchSettings(Places.Place1);
+            DispatchSettings(Places.Place2);
             MlgClientManager.Instance.Execute(new MlgOperationArgumentSettingsConfigured());
         }
 
@@ -51,13 +40,13 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
         /// </summary>
         public static void DispatchSettings(Places place)
         {
-            SystemConfigurator.Instance.CurrentCommunicationSettings.FindAll(c => c.IsActive && c.CommunicationType != CommunicationType.None).ForEach(
+            SystemConfigurator.Instance.CurrentCommunicationSettings.FindAll(c => c.IsActive && c.CommunicationType != CommunicationType.Unknown).ForEach(
                 c =>
                     {
                         var sendOrder = true;
-                        if (c.CommunicationType == CommunicationType.BcdIn || c.CommunicationType == CommunicationType.BcdOut)
+                        if (c.CommunicationType == CommunicationType.BCD1 || c.CommunicationType == CommunicationType.BCD2)
                         {
-                            if (place != Places.Left)
+                            if (place != Places.Place1)
                             {
                                 sendOrder = false;
                             }
@@ -87,7 +76,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             communication.Register = Register.GetRegisterByCommunicationId(communicationId);
             switch (communication.CommunicationType)
             {
-                case CommunicationType.COM:
+                case CommunicationType.Serial:
                     var serialSettings = SerialSetting.SelectById(communication.CommunicationId);
                     if (serialSettings != null)
                     {
@@ -121,7 +110,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                                            HighPriority = serialSettings.HighPriority,
                                            SendDBNr = serialSettings.SendDBNr,
                                            RemoteDBNr = serialSettings.RemoteDBNr,
-                                           OutputTelegramType = TelegramOutputType.None,
+                                           OutputTelegramType = TelegramOutputType.Telegrams,
                                            Register = null
                                        };
                     }
@@ -139,12 +128,12 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                                            AfterEvaluation = ethernetSettings.AfterEvaluation,
                                            IP = new IPEndPoint(ethernetSettings.IPAddress, ethernetSettings.Port),        
                                            LinkXOnOff = ethernetSettings.LinkXOnOff,
-                                           Mode = ethernetSettings.Mode,
+                                           Mode = (MlgOperationArgumentOutputSettingsTCP.TCPMode)ethernetSettings.Mode,
                                            OnStatusChange = ethernetSettings.OnStatusChange,
                                            OnSample = ethernetSettings.OnSample,
                                            Place = place,
                                            Telegrams = ApplicationTelegram.GetTelegramString(communicationId),
-                                           OutputTelegramType = TelegramOutputType.None,
+                                           OutputTelegramType = TelegramOutputType.Telegrams,
                                            Register = null
                                        };
                     }
@@ -152,8 +141,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                     break;
                 // Profibus and Decentral share one message type. RequiredCommunicationType tells
                 // the receiver which of the two was configured.
-                case CommunicationType.Profibus:
-                case CommunicationType.Decentral:
+                case CommunicationType.Profibus1:
+                case CommunicationType.Profibus2:
                     var profibusSettings = ProfibusSetting.SelectByCommunicationId(communication.CommunicationId);
                     if (profibusSettings != null)
                     {
@@ -176,8 +165,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                     break;
                 // Profinet and ProfinetDecentral share one message type, told apart by
                 // RequiredCommunicationType.
-                case CommunicationType.Profinet:
-                case CommunicationType.ProfinetDecentral:
+                case CommunicationType.Profinet1:
+                case CommunicationType.Profinet2:
                     var profinetSettings = ProfinetSetting.SelectByCommunicationId(communication.CommunicationId);
                     if (profinetSettings != null)
                     {
@@ -222,7 +211,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
 
                     break;
                 // Unlike the fieldbus cases, no RequiredCommunicationType is set here.
-                case CommunicationType.EthernetIP:
+                case CommunicationType.EthernetIp:
                     var ethernetIpSettings = EthernetIpSetting.SelectByCommunicationId(communication.CommunicationId);
                     if (ethernetIpSettings != null)
                     {
@@ -242,7 +231,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                     }
 
                     break;
-                case CommunicationType.ModbusTCP:
+                case CommunicationType.ModbusTcp:
                     var modbusTCPSettings = ModbusTcpSetting.SelectByCommunicationId(communication.CommunicationId);
                     if (modbusTCPSettings != null)
                     {
@@ -265,8 +254,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                 // Place is never set for analog current, so the per-place loop sends the same
                 // content once for each place. All trigger flags are fixed to false, and the whole
                 // settings object travels as is.
-                case CommunicationType.MALow:
-                case CommunicationType.MAHigh:
+                case CommunicationType.MaOut1:
+                case CommunicationType.MaOut2:
                     var maOutputSettings = MilliAmpOutSetting.SelectByCommunicationId(communication.CommunicationId);
                     if (maOutputSettings != null)
                     {
@@ -278,7 +267,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                                            OnStatusChange = false,
                                            AfterEvaluation = false,
                                            AfterCalculation = false,
-                                           OutputTelegramType = TelegramOutputType.Other,
+                                           OutputTelegramType = TelegramOutputType.NotSupported,
                                            Register = null
                                        };
                     }
@@ -286,8 +275,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                     break;
                 // Only AfterCalculation is true for BCD. Place is not set here either;
                 // DispatchSettings limits BCD to the left place.
-                case CommunicationType.BcdIn:
-                case CommunicationType.BcdOut:
+                case CommunicationType.BCD1:
+                case CommunicationType.BCD2:
                     var bcdSettings = BcdOutputSettings.SelectByCommunicationId(communication.CommunicationId);
                     if (bcdSettings != null)
                     {
@@ -298,14 +287,14 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                                            OnStatusChange = false,
                                            AfterEvaluation = false,
                                            AfterCalculation = true,
-                                           OutputTelegramType = TelegramOutputType.Other,
+                                           OutputTelegramType = TelegramOutputType.NotSupported,
                                            Register = null,
                                            CommunicationType = communication.CommunicationType
                                        };
                     }
 
                     break;
-                case CommunicationType.ModbusRTU:
+                case CommunicationType.ModbusRtu1:
                     var modbusRTUSettings = ModbusRtuSetting.SelectById(communication.CommunicationId);
                     if (modbusRTUSettings != null)
                     {
@@ -327,7 +316,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                                            Telegrams = ApplicationTelegram.GetTelegramString(communicationId),
                                            CommunicationType = communication.CommunicationType,
                                            SlaveId = modbusRTUSettings.SlaveId,
-                                           OutputTelegramType = TelegramOutputType.Other,
+                                           OutputTelegramType = TelegramOutputType.NotSupported,
                                            Register = null
                                        };
                     }
@@ -335,7 +324,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                     break;
                 // Digital input needs no settings lookup, so this case always produces an
                 // argument. ProcessDivarInput is the inverse of UseForLanceInput.
-                case CommunicationType.DigitalInput:
+                case CommunicationType.DigitalIn:
                     argument = new MlgOperationArgumentOutputSettingsDigitalIn
                                {
                                    ProcessDivarInput = !communication.UseForLanceInput

@@ -7,9 +7,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
     using Microsoft.Win32;
 
     using Cynerix.MultilabGlobal.Service.General.Argument;
-    using Cynerix.MultilabGlobal.Service.Instrument.Application.Argument;
     using Cynerix.MultilabGlobal.Service.General;
-    using Cynerix.MultilabGlobal.Utils;
     using Cynerix.MultilabGlobal.Clients.Classes;
 
     /// <summary>

@@ -13,7 +13,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
     using General.Utils;
     using Hardware.Components;
     using Hardware.Region.Classes;
-    using Logging;
+    using Cynerix.iM2.Logging;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -36,7 +36,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
         private readonly List<InstrumentSample> _samplesBeforeDetection = new List<InstrumentSample>();
         private readonly List<InstrumentSample> _samplesAfterDetection = new List<InstrumentSample>();
 
-        private ProbeDetectorState _state = ProbeDetectorState.ProbeReleased;
+        private ProbeDetectorState _state = ProbeDetectorState.NoProbe;
         private bool _isActive;
         private bool _lastDetectedProbeIgnoredByInstrument;
 
@@ -86,7 +86,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
         public delegate void DoTransmitProbeDetectorBuffer(ProbeDetector sender, List<InstrumentSample> samplesBeforeDetection,
             List<InstrumentSample> samplesAfterDetection);
 
-        public Places Place { get; set; } = Places.PLACE_1;
+        public Places Place { get; set; } = Places.Place1;
 
         public double VOpenThreshold { get; set; }
 
@@ -146,16 +146,16 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
         /// otherwise detected.
         /// </summary>
         public void InitializeComponent() {
-            _state = StatusWord.Instance.GetValue<char>(Place, StatusWord.ProbeTypeCharSection) == ProbeTypeChar.NoProbe.ToString()[0]
-                ? ProbeDetectorState.ProbeReleased
-                : ProbeDetectorState.ProbeDetected;
+            _state = StatusWord.Instance.GetValue<char>(Place, StatusWord.ProbeTypeCharSection) == ProbeTypeChar.N.ToString()[0]
+                ? ProbeDetectorState.NoProbe
+                : ProbeDetectorState.Probe;
         }
 
         public void ReStartEvaluationForDisabledApplications() {
             // Restarts evaluation only if the last detection was ignored by the instrument and the
             // detector was reactivated because of that.
-            if (_isActive && _state == ProbeDetectorState.ProbeDetected && _lastDetectedProbeIgnoredByInstrument) {
-                _state = ProbeDetectorState.ProbeReleased;
+            if (_isActive && _state == ProbeDetectorState.Probe && _lastDetectedProbeIgnoredByInstrument) {
+                _state = ProbeDetectorState.NoProbe;
             }
         }
 
@@ -164,11 +164,11 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
         /// SetProbeDetectorActive lets detection start again at once.
         /// </summary>
         public void ProbeReleasedByExternalApplication() {
-            if (_state == ProbeDetectorState.ProbeDetected) {
+            if (_state == ProbeDetectorState.Probe) {
                 FireProbeReleased();
                 SetProbeDetectorActive();
-                DetectedProbeType = ProbeType.ReleaseProbe;
-                _state = ProbeDetectorState.ProbeReleased;
+                DetectedProbeType = ProbeType.NoProbe;
+                _state = ProbeDetectorState.NoProbe;
 
                 _channel0Values.Clear();
                 _channel1Values.Clear();
@@ -257,7 +257,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
             MlgOperationArgumentProbeDetected e = new MlgOperationArgumentProbeDetected()
             {
                 Place = Place,
-                ProbeType = ProbeType.ReleaseProbe,
+                ProbeType = ProbeType.NoProbe,
                 ApplicationEnabled = true,
                 SystemIsOperational = true
             };
@@ -311,7 +311,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
                 _newModuleConnected = false;
             }
 
-            if (_state == ProbeDetectorState.ProbeReleased) {
+            if (_state == ProbeDetectorState.NoProbe) {
                 _logFired = false;
                 _samplesBeforeDetection.Add(sample);
                 // A rolling window of the last 10 samples before detection.
@@ -365,7 +365,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
             else {
                 // A set flag expires only while released, after _detectDebounce + 10 samples; for
                 // example, a debounce of 5 clears it on the 15th sample.
-                if (_state == ProbeDetectorState.ProbeReleased) {
+                if (_state == ProbeDetectorState.NoProbe) {
                     _ch0R50ValidCounter++;
                     if (_ch0R50ValidCounter >= _detectDebounce+10) {
                         _ch0R50 = false;
@@ -389,7 +389,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
                     }
                 }
                 else {
-                    if (_state == ProbeDetectorState.ProbeReleased)
+                    if (_state == ProbeDetectorState.NoProbe)
                     {
                         _ch1R50ValidCounter++;
                         if (_ch1R50ValidCounter >= _detectDebounce+10)
@@ -401,8 +401,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
 
             //Get cjunction type
             ProbeType type = CalculateProbeType(channel0Status, channel1Status,
-                _ch0R50 && sample.Values[0].Resistance <= R50KidUL && _state == ProbeDetectorState.ProbeReleased, 
-                _ch1R50 && sample.Values[1].Resistance <= R50KidUL && _state == ProbeDetectorState.ProbeReleased,
+                _ch0R50 && sample.Values[0].Resistance <= R50KidUL && _state == ProbeDetectorState.NoProbe, 
+                _ch1R50 && sample.Values[1].Resistance <= R50KidUL && _state == ProbeDetectorState.NoProbe,
                 SlacEnabled,
                 DiscardEMFForTemp,
                 EnabledApplications);
@@ -430,8 +430,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
                     #region insulation checking
                     // Insulation is checked every 10th stable released or undefined sample, using
                     // the most recent buffered resistances.
-                    if (type == ProbeType.ReleaseProbe || type == ProbeType.Undefined) {
-                        if (_state == ProbeDetectorState.ProbeReleased) {
+                    if (type == ProbeType.NoProbe || type == ProbeType.Unknown) {
+                        if (_state == ProbeDetectorState.NoProbe) {
                             _insulationCheckCounter++;
                             if (_insulationCheckCounter >= 10) {
                                 PerformInsulationCheck(sample);
@@ -445,9 +445,9 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
                     // counter is reset right after, so a stable type is re-evaluated every
                     // _stabilityDebounce samples.
                     if (_stabilityCounter == _stabilityDebounce) {
-                        if (type != ProbeType.Undefined) {
+                        if (type != ProbeType.Unknown) {
                             #region changed lance Detection
-                            if (_state == ProbeDetectorState.ProbeReleased) {
+                            if (_state == ProbeDetectorState.NoProbe) {
                                 // History is stored only for a known module (nonzero id) and only
                                 // while released, so the stored resistances describe the probe
                                 // that is about to be detected.
@@ -457,15 +457,15 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
                                 }
                                 // A stable ReleaseProbe while already released still saves module
                                 // history above but raises no event.
-                                if (type != ProbeType.ReleaseProbe) {
-                                    _state = ProbeDetectorState.ProbeDetected;
+                                if (type != ProbeType.NoProbe) {
+                                    _state = ProbeDetectorState.Probe;
                                     DetectedProbeType = type;
                                     FireProbeDetected(DetectedProbeType);
                                 }
                             } else {
-                                if (type == ProbeType.ReleaseProbe) {
-                                    _state = ProbeDetectorState.ProbeReleased;
-                                    DetectedProbeType = ProbeType.ReleaseProbe;
+                                if (type == ProbeType.NoProbe) {
+                                    _state = ProbeDetectorState.NoProbe;
+                                    DetectedProbeType = ProbeType.NoProbe;
                                     FireProbeReleased();
                                 } else if (type != DetectedProbeType) {
                                     MlgLogger.Instance.WriteLogEntryAssync(string.Format("ProbeDetector found probe {0} while detected probe is {1}. No probe released raised.",
@@ -503,7 +503,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
             }
             else if (value < VShortThreshold && value > -VShortThreshold)
             {
-                return ChannelStatus.Short;
+                return ChannelStatus.ShortTC;
             }
             return ChannelStatus.InRange;
         }
@@ -536,42 +536,42 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
         private static ProbeType CalculateProbeType(ChannelStatus channel0Status, ChannelStatus channel1Status, bool channel0R50K, bool channel1R50K, bool slacEnabled,
             bool discardEmfForTemp, List<AppType> enabledApplications) {
             //channel 0 = temp, channel 1 = emf(ish)
-            if (channel0Status == ChannelStatus.Short) {
+            if (channel0Status == ChannelStatus.ShortTC) {
                 if ((!discardEmfForTemp && channel1Status == ChannelStatus.Open) || (discardEmfForTemp && enabledApplications.Contains(AppType.DDL))) {
                     //check if pt1000_r50k
                     if (!channel1R50K) {
-                        return ProbeType.Pt1000;
+                        return ProbeType.Temperature;
                     }
                 }
             }
 
             // ReSharper disable once RedundantBoolCompare -> equality removes readability
-            if (channel0Status == ChannelStatus.Short & channel1R50K == true) {
+            if (channel0Status == ChannelStatus.ShortTC & channel1R50K == true) {
                 //pt1000_emf
-                return ProbeType.Pt1000_EMF_R50K;
+                return ProbeType.CeloxSlac;
             }
 
-            if (channel0Status == ChannelStatus.Short && channel1Status == ChannelStatus.Short) {
-                return ProbeType.Pt1000_R50;
+            if (channel0Status == ChannelStatus.ShortTC && channel1Status == ChannelStatus.ShortTC) {
+                return ProbeType.Taptip;
             }
 
             // ReSharper disable once RedundantBoolCompare
             if (channel1Status == ChannelStatus.Open & channel0R50K == true) {
                 //  CELOX Lance port
-                return ProbeType.Lance;
+                return ProbeType.Ddl;
             }
 
-            if (channel0Status == ChannelStatus.Open && channel1Status == ChannelStatus.Short) {
-                return ProbeType.R50k_Pt1000;
+            if (channel0Status == ChannelStatus.Open && channel1Status == ChannelStatus.ShortTC) {
+                return ProbeType.EconOCarb;
             }
 
             if (channel0Status == ChannelStatus.Open && channel1Status == ChannelStatus.Open) {
                 //Release probe
-                return ProbeType.ReleaseProbe;
+                return ProbeType.NoProbe;
             }
 
             //Unknown probe
-            return ProbeType.Undefined;
+            return ProbeType.Unknown;
         }
 
         /// <summary>
@@ -585,9 +585,9 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
             };
 
             switch (DetectedProbeType) {
-                case ProbeType.Emf:
-                case ProbeType.Pt1000:
-                    TmpSampleValue tmpValue = (TmpSampleValue)SampleValue.NewInstance(ChannelType.TMP);
+                case ProbeType.Celox:
+                case ProbeType.Temperature:
+                    TmpSampleValue tmpValue = (TmpSampleValue)SampleValue.NewInstance(ChannelType.Tmp);
                     tmpValue.Voltage = sample.Values[0].Voltage;
                     tmpValue.Value = sample.Values[0].Temperature;
                     tmpValue.VoltageValue = sample.Values[0].Voltage;
@@ -595,7 +595,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
                     tmpValue.ChannelIsValid = sample.Values[0].IsValid;
                     appSample.Values.Add(tmpValue);
 
-                    EmfSampleValue emfValue = (EmfSampleValue)SampleValue.NewInstance(ChannelType.EMF);
+                    EmfSampleValue emfValue = (EmfSampleValue)SampleValue.NewInstance(ChannelType.Emf);
                     // Int32.MaxValue passes through unscaled; other voltages are multiplied by
                     // 1000.
                     emfValue.Value = sample.Values[1].Voltage == Int32.MaxValue ? sample.Values[1].Voltage : sample.Values[1].Voltage*1000;
@@ -603,7 +603,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
                     emfValue.ChannelIsValid = sample.Values[1].IsValid;
                     appSample.Values.Add(emfValue);
                     if (sample.LancePosition != null) {
-                        LancePositionSampleValue lanceSampleValue = (LancePositionSampleValue)SampleValue.NewInstance(ChannelType.LANCE_POSITION);
+                        LancePositionSampleValue lanceSampleValue = (LancePositionSampleValue)SampleValue.NewInstance(ChannelType.LancePosition);
                         lanceSampleValue.Value = sample.LancePosition.Position;
                         lanceSampleValue.State = sample.LancePosition.State;
                         lanceSampleValue.TimeStamp = sample.LancePosition.Timestamp;
@@ -611,14 +611,14 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
                         appSample.Values.Add(lanceSampleValue);
                     }
                     break;
-                case ProbeType.Pt1000_EMF_R50K:
-                    TmpSampleValue tmpValue2 = (TmpSampleValue)SampleValue.NewInstance(ChannelType.TMP);
+                case ProbeType.CeloxSlac:
+                    TmpSampleValue tmpValue2 = (TmpSampleValue)SampleValue.NewInstance(ChannelType.Tmp);
                     tmpValue2.Voltage = sample.Values[0].Voltage;
                     tmpValue2.Value = sample.Values[0].Temperature;
                     tmpValue2.VoltageValue = sample.Values[0].Voltage;
                     tmpValue2.ChannelIsValid = sample.Values[0].IsValid;
 
-                    EmfSampleValue emfValue2 = (EmfSampleValue)SampleValue.NewInstance(ChannelType.EMF);
+                    EmfSampleValue emfValue2 = (EmfSampleValue)SampleValue.NewInstance(ChannelType.Emf);
                     emfValue2.Value = sample.Values[1].Voltage == Int32.MaxValue ? sample.Values[1].Voltage : sample.Values[1].Voltage*1000;
                     emfValue2.VoltageValue = sample.Values[1].Voltage;
                     emfValue2.ChannelIsValid = sample.Values[1].IsValid;
@@ -626,14 +626,14 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
                     appSample.Values.Add(tmpValue2);
 
                     break;
-                case ProbeType.Lance:
-                    DdlSampleValue currentValue = (DdlSampleValue)SampleValue.NewInstance(ChannelType.DDL);
+                case ProbeType.Ddl:
+                    DdlSampleValue currentValue = (DdlSampleValue)SampleValue.NewInstance(ChannelType.Ddl);
                     currentValue.Value = sample.Values[0].Current;
                     currentValue.Voltage = sample.Values[0].Voltage;
                     currentValue.VoltageValue = sample.Values[0].Voltage;
                     currentValue.ChannelIsValid = true;
 
-                    DdlSampleValue mainSensorValue = (DdlSampleValue)SampleValue.NewInstance(ChannelType.DDL);
+                    DdlSampleValue mainSensorValue = (DdlSampleValue)SampleValue.NewInstance(ChannelType.Ddl);
                     mainSensorValue.Value = sample.Values[1].Voltage;
                     mainSensorValue.Voltage = sample.Values[1].Voltage;
                     mainSensorValue.VoltageValue = sample.Values[1].Voltage;
@@ -643,7 +643,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
                     appSample.Values.Add(mainSensorValue);
 
                     if (sample.LancePosition != null) {
-                        LancePositionSampleValue lanceSampleValue = (LancePositionSampleValue)SampleValue.NewInstance(ChannelType.LANCE_POSITION);
+                        LancePositionSampleValue lanceSampleValue = (LancePositionSampleValue)SampleValue.NewInstance(ChannelType.LancePosition);
                         lanceSampleValue.Value = sample.LancePosition.Position;
                         lanceSampleValue.State = sample.LancePosition.State;
                         lanceSampleValue.TimeStamp = sample.LancePosition.Timestamp;
@@ -651,16 +651,16 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
                         appSample.Values.Add(lanceSampleValue);
                     }
                     break;
-                case ProbeType.Pt1000_R50:
+                case ProbeType.Taptip:
 
-                    TmpSampleValue tmpValue3 = (TmpSampleValue)SampleValue.NewInstance(ChannelType.TMP);
+                    TmpSampleValue tmpValue3 = (TmpSampleValue)SampleValue.NewInstance(ChannelType.Tmp);
                     tmpValue3.Voltage = sample.Values[0].Voltage;
                     tmpValue3.Value = sample.Values[0].Temperature;
                     tmpValue3.VoltageValue = sample.Values[0].Voltage;
                     tmpValue3.CalculateState(sample.Values[0].Temperature);
                     tmpValue3.ChannelIsValid = sample.Values[0].IsValid;
 
-                    TmpSampleValue tmpValue4 = (TmpSampleValue)SampleValue.NewInstance(ChannelType.TMP);
+                    TmpSampleValue tmpValue4 = (TmpSampleValue)SampleValue.NewInstance(ChannelType.Tmp);
                     tmpValue4.Voltage = sample.Values[1].Voltage;
                     tmpValue4.Value = sample.Values[1].Temperature;
                     tmpValue4.VoltageValue = sample.Values[1].Voltage;
@@ -671,7 +671,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
                     appSample.Values.Add(tmpValue4);
 
                     if (sample.LancePosition != null) {
-                        LancePositionSampleValue lanceSampleValue = (LancePositionSampleValue)SampleValue.NewInstance(ChannelType.LANCE_POSITION);
+                        LancePositionSampleValue lanceSampleValue = (LancePositionSampleValue)SampleValue.NewInstance(ChannelType.LancePosition);
                         lanceSampleValue.Value = sample.LancePosition.Position;
                         lanceSampleValue.State = sample.LancePosition.State;
                         lanceSampleValue.TimeStamp = sample.LancePosition.Timestamp;
@@ -680,15 +680,15 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
                     }
                     break;
 
-                case ProbeType.R50k_Pt1000:
-                    TmpSampleValue tmpValue5 = (TmpSampleValue)SampleValue.NewInstance(ChannelType.TMP);
+                case ProbeType.EconOCarb:
+                    TmpSampleValue tmpValue5 = (TmpSampleValue)SampleValue.NewInstance(ChannelType.Tmp);
                     tmpValue5.Voltage = sample.Values[0].Voltage;
                     tmpValue5.Value = sample.Values[0].Temperature;
                     tmpValue5.VoltageValue = sample.Values[0].Voltage;
                     tmpValue5.CalculateState(sample.Values[0].Temperature);
                     tmpValue5.ChannelIsValid = sample.Values[0].IsValid;
 
-                    TmpSampleValue tmpValue6 = (TmpSampleValue)SampleValue.NewInstance(ChannelType.TMP);
+                    TmpSampleValue tmpValue6 = (TmpSampleValue)SampleValue.NewInstance(ChannelType.Tmp);
                     tmpValue6.Voltage = sample.Values[1].Voltage;
                     tmpValue6.Value = sample.Values[1].Temperature;
                     tmpValue6.VoltageValue = sample.Values[1].Voltage;
@@ -746,7 +746,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
         /// </summary>
         public void TriggerProbeTypeChange(ProbeType probeType) {
             DetectedProbeType = probeType;
-            _state = ProbeDetectorState.ProbeDetected;
+            _state = ProbeDetectorState.Probe;
             FireProbeDetected(probeType, forcedByLevel2: true);
         }
     }

@@ -47,7 +47,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             while (cancellationToken.IsCancellationRequested == false)
             {
                 QuikTapStatusByte.Instance.ToggleHeartBeat();
-                var argument = StatusWord.StatusWordChanged(Places.LeftPlace);
+                var argument = StatusWord.StatusWordChanged(Places.Place1);
                 MlgClientManager.Instance.Execute(argument);
                 await Task.Delay(_interval, cancellationToken);
             }

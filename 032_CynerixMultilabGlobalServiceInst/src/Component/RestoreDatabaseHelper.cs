@@ -10,7 +10,7 @@ using Cynerix.MultilabGlobal.Service.General.Exception;
 using Cynerix.MultilabGlobal.Service.General.ImportExportDatabase;
 using Cynerix.MultilabGlobal.Service.General.Instrument.State;
 using Cynerix.MultilabGlobal.Service.Instrument.Instrument;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.Instrument.Component
 {
@@ -36,7 +36,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                 
                 if (!filename.EndsWith(".zip", StringComparison.InvariantCultureIgnoreCase))
                 {
-                    return new ImportDatabaseResult(ImportDatabaseResultTypes.InvalidFile);
+                    return new ImportDatabaseResult(ImportDatabaseResultTypes.InvalidBackupFile);
                 }
 
                 var guid = Guid.NewGuid().ToString();
@@ -47,14 +47,14 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                     var bakEntry = zip.SelectEntries("MLGDB.bak", "").FirstOrDefault();
                     if (bakEntry == null)
                     {
-                        return new ImportDatabaseResult(ImportDatabaseResultTypes.InvalidFile);
+                        return new ImportDatabaseResult(ImportDatabaseResultTypes.InvalidBackupFile);
                     }
                     var totalFileSizeBak = bakEntry.UncompressedSize / 1048576d;
                     // Example: a 3000 MiB .bak needs at least 6000 MiB free, because the extracted
                     // copy and the restored database both need room.
                     if (availableFreeSpace < 2 * totalFileSizeBak)
                     {
-                        return new ImportDatabaseResult(ImportDatabaseResultTypes.FreeDiscSpaceToSmall) { AvailableFreeSpace = availableFreeSpace, MinimumRequiredFreeSpace = 2 * totalFileSizeBak };
+                        return new ImportDatabaseResult(ImportDatabaseResultTypes.InsufficientHardDiskSpace) { AvailableFreeSpace = availableFreeSpace, MinimumRequiredFreeSpace = 2 * totalFileSizeBak };
                     }
 
                     // Every entry must resolve to a location inside the temp directory
@@ -66,7 +66,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                         var entryFullPath = Path.GetFullPath(Path.Combine(tempDirPath, entry.FileName));
                         if (!entryFullPath.StartsWith(tempDirFullPath, StringComparison.OrdinalIgnoreCase))
                         {
-                            return new ImportDatabaseResult(ImportDatabaseResultTypes.InvalidFile);
+                            return new ImportDatabaseResult(ImportDatabaseResultTypes.InvalidBackupFile);
                         }
                     }
 
@@ -92,7 +92,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                     // restore go ahead.
                     if (deserializerResult?.DatabaseVersion != null && deserializerResult.DatabaseVersion > currentDatabaseVersion)
                     {
-                        return new ImportDatabaseResult(ImportDatabaseResultTypes.BackupHasNewerDatabaseVersion) { CurrentDatabaseVersion = currentDatabaseVersion.ToString(2), BackupDatabaseVersion = deserializerResult.DatabaseVersion.ToString(2) };
+                        return new ImportDatabaseResult(ImportDatabaseResultTypes.DatabaseVersionTooHigh) { CurrentDatabaseVersion = currentDatabaseVersion.ToString(2), BackupDatabaseVersion = deserializerResult.DatabaseVersion.ToString(2) };
                     }
                 }
 
@@ -111,12 +111,12 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                 // server.
                 if (metadata.TotalSize > availableFreeSpace)
                 {
-                    return new ImportDatabaseResult(ImportDatabaseResultTypes.FreeDiscSpaceToSmall) { AvailableFreeSpace = availableFreeSpace, MinimumRequiredFreeSpace = metadata.TotalSize};
+                    return new ImportDatabaseResult(ImportDatabaseResultTypes.InsufficientHardDiskSpace) { AvailableFreeSpace = availableFreeSpace, MinimumRequiredFreeSpace = metadata.TotalSize};
                 }
 
                 // Set only after the size checks, so early returns never report a blocked
                 // instrument; the finally block always resets it to Ok.
-                InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.Blocked, "ImportingDatabase"); // Prevent measurements from running
+                InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.ManualControl, "ImportingDatabase"); // Prevent measurements from running
 
                 // Do restore
                 EngineHelper.RestoreDatabase(serverConnectionString, DataManager.DataSourceLocation, DataManager.DatabaseCatalog, metadata);
@@ -124,18 +124,18 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
 
                 // True means the steel conversion changed rows, which the caller sees as
                 // SucceededWithSteelHardwareFound.
-                return ConvertDatabaseToSpecificHardware() ? new ImportDatabaseResult(ImportDatabaseResultTypes.SucceededWithSteelHardwareFound) : new ImportDatabaseResult(ImportDatabaseResultTypes.Succeeded);
+                return ConvertDatabaseToSpecificHardware() ? new ImportDatabaseResult(ImportDatabaseResultTypes.SuccessWithSettingSetChanges) : new ImportDatabaseResult(ImportDatabaseResultTypes.Success);
             }
             catch (Exception ex)
             {
                 // Any failure, including one in restore or conversion, is logged at Information
                 // level and reported as Failed.
                 MlgLogger.Instance.WriteLogEntryAssync(ex, "Error while restoring database", CategorySource.Framework, System.Diagnostics.TraceEventType.Information, PriorityFilter.Restore);
-                return new ImportDatabaseResult(ImportDatabaseResultTypes.Failed);
+                return new ImportDatabaseResult(ImportDatabaseResultTypes.Error);
             }
             finally
             {
-                InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.Ok);
+                InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.Normal);
                 if (tempDirPath != null && Directory.Exists(tempDirPath))
                 {
                     // Delete temp directory
@@ -231,7 +231,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                 ?.OpenSubKey(hardwareRegSubKey)?.GetValue(hardwareRegValueKey);
             
             // A missing key or value counts as non-steel hardware.
-            if (registryValue != null && Convert.ToInt32(registryValue) == (int)General.Instrument.InstrumentType.SteelPlate)
+            if (registryValue != null && Convert.ToInt32(registryValue) == (int)General.Enums.InstrumentType.SensorlabSteel)
             {
                 return true;
             }

@@ -1,9 +1,7 @@
 using System;
 using Cynerix.MultilabGlobal.Service.DataEngine;
-using Cynerix.MultilabGlobal.Service.DataEngine.TableAdapters;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
-using Cynerix.MultilabGlobal.Service.Instrument.Component.GeneralControl;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 using Cynerix.MultilabGlobal.Service.General.Instrument.State;
 using Cynerix.MultilabGlobal.Service.UserWarnings;
@@ -22,16 +20,16 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
 
         public static void PerformDatabaseMaintenanceWithLock() {
             try {
-                InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.Busy, "ActionDatabaseMaintenance");
+                InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.ManualControl, "ActionDatabaseMaintenance");
 
                 PerformDatabaseMaintenance();
             }
             finally {
                 // Runs even when maintenance throws, so the instrument is never left Busy and both
                 // side warnings are still cleared.
-                InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.Idle, "");
-                UserWarningManager.Instance.RemoveWarning(UserWarningType.ActionDatabaseMaintenance, Places.Left);
-                UserWarningManager.Instance.RemoveWarning(UserWarningType.ActionDatabaseMaintenance, Places.Right);
+                InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.Normal, "");
+                UserWarningManager.Instance.RemoveWarning(UserWarningType.DatabaseMaintenanceRequired, Places.Place1);
+                UserWarningManager.Instance.RemoveWarning(UserWarningType.DatabaseMaintenanceRequired, Places.Place2);
 
                 Measurement.ResetMeasurementCounter();
             }

@@ -5,7 +5,7 @@ using System.Threading;
 using Cynerix.MultilabGlobal.Ads;
 using Cynerix.MultilabGlobal.Ads.Enums;
 
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 
 
 namespace Cynerix.MultilabGlobal.Service.Instrument.Component {

@@ -1,3 +1,4 @@
+using Cynerix.iM2.General.Utils;
 using Cynerix.MultilabGlobal.Ads;
 using Cynerix.MultilabGlobal.Clients.Classes;
 using Cynerix.MultilabGlobal.Clients.InternalClients;
@@ -9,7 +10,7 @@ using Cynerix.MultilabGlobal.Service.General.Instrument.State;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.MultilabGlobal.Service.Instrument.Instrument;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -145,14 +146,14 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                 if (_activationInProgress)
                 {
                     throw new FaultException<ServiceFault>(new ServiceFault("activation denied: another activation is in progress",
-                        ServiceFaultType.FaultType));
+                        ServiceFaultType.Occupied));
                 }
 
                 // Activation is only allowed from the idle state; any other instrument state makes
                 // this throw before the flag is set, so the flag stays false.
-                if (InstrumentStateManager.Instance.CurrentInstrumentState != InstrumentState.idle)
+                if (InstrumentStateManager.Instance.CurrentInstrumentState != InstrumentState.Normal)
                 {
-                    throw new FaultException<ServiceFault>(new ServiceFault("activation denied: the server is busy", ServiceFaultType.FaultType));
+                    throw new FaultException<ServiceFault>(new ServiceFault("activation denied: the server is busy", ServiceFaultType.WaitForIdleFailure));
                 }
 
                 // From here on, every path must reach the outer finally, which resets the flag and
@@ -171,7 +172,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             {
                 // The instrument reports the activation state until the finally block sets it back
                 // to idle, even when a step below throws.
-                InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.activationset, "activationset");
+                InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.ManualControl, "activationset");
                 using (new ExecutionLogger("Activate Set", CategorySource.Hardware))
                 {
                     try
@@ -183,7 +184,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                     {
                         MlgLogger.Instance.WriteLogEntryAssync(e, "failure activating set",
                             System.Diagnostics.TraceEventType.Error, PriorityFilter.SetupUpdateDAQ);
-                        throw new FaultException<ServiceFault>(new ServiceFault(e.Message, ServiceFaultType.FaultType));
+                        throw new FaultException<ServiceFault>(new ServiceFault(e.Message, ServiceFaultType.ActivateSetFailure));
                     }
 
                     //wait until cycle overlay is done
@@ -260,8 +261,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                     {
                         //to avoid stopping twice when no change is made, we have to cache the old config first
 
-                        SystemConfigurator.Instance.GetParameterValue<int>(Places.Place1, ParameterName.TemperatureBurnoutDetection);
-                        SystemConfigurator.Instance.GetParameterValue<int>(Places.Place2, ParameterName.TemperatureBurnoutDetection);
+                        SystemConfigurator.Instance.GetParameterValue<int>(Places.Place1, ParameterName.Burnout);
+                        SystemConfigurator.Instance.GetParameterValue<int>(Places.Place2, ParameterName.Burnout);
 
                         contactMemoryActive = SystemConfigurator.Instance.GetParameterValue<bool>(Places.Place1, ParameterName.BathLevelDetectionContactMemoryActive);
 
@@ -332,8 +333,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                         // Only the first Profibus entry of each kind is compared; a station id
                         // change is detected only when both old and new settings contain that
                         // entry.
-                        Communication oldProfibus = oldCommunicationList.FindAll(c => c.CommunicationType == CommunicationType.ProfibusPlace1).FirstOrDefault();
-                        Communication newProfibus = newCommunicationList.FindAll(c => c.CommunicationType == CommunicationType.ProfibusPlace1).FirstOrDefault();
+                        Communication oldProfibus = oldCommunicationList.FindAll(c => c.CommunicationType == CommunicationType.Profibus1).FirstOrDefault();
+                        Communication newProfibus = newCommunicationList.FindAll(c => c.CommunicationType == CommunicationType.Profibus1).FirstOrDefault();
 
                         if (oldProfibus != null && newProfibus != null &&
                             oldProfibus.GetDetails<ProfibusSetting>().StationId != newProfibus.GetDetails<ProfibusSetting>().StationId)
@@ -341,8 +342,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                             stationIdChanged = true;
                         }
 
-                        Communication oldProfibus2 = oldCommunicationList.FindAll(c => c.CommunicationType == CommunicationType.ProfibusPlace2).FirstOrDefault();
-                        Communication newProfibus2 = newCommunicationList.FindAll(c => c.CommunicationType == CommunicationType.ProfibusPlace2).FirstOrDefault();
+                        Communication oldProfibus2 = oldCommunicationList.FindAll(c => c.CommunicationType == CommunicationType.Profibus2).FirstOrDefault();
+                        Communication newProfibus2 = newCommunicationList.FindAll(c => c.CommunicationType == CommunicationType.Profibus2).FirstOrDefault();
                         if (oldProfibus2 != null && newProfibus2 != null &&
                             oldProfibus2.GetDetails<ProfibusSetting>().StationId != newProfibus2.GetDetails<ProfibusSetting>().StationId)
                         {
@@ -352,8 +353,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                         // EtherNet/IP on place 1 and Modbus TCP on place 2 are compared by their
                         // active flag only; if either side lacks the entry, both changed and
                         // active stay false.
-                        var oldPlace1EthernetIp = oldCommunicationList.Where(c => c.CommunicationType == CommunicationType.EthernetIpPlace1).FirstOrDefault();
-                        var newPlace1EthernetIp = newCommunicationList.Where(c => c.CommunicationType == CommunicationType.EthernetIpPlace1).FirstOrDefault();
+                        var oldPlace1EthernetIp = oldCommunicationList.Where(c => c.CommunicationType == CommunicationType.EthernetIp).FirstOrDefault();
+                        var newPlace1EthernetIp = newCommunicationList.Where(c => c.CommunicationType == CommunicationType.EthernetIp).FirstOrDefault();
 
                         if (oldPlace1EthernetIp != null && newPlace1EthernetIp != null)
                         {
@@ -361,8 +362,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                             ethernetIpActive = newPlace1EthernetIp.IsActive;
                         }
 
-                        var oldPlace2ModbusTcp = oldCommunicationList.Where(c => c.CommunicationType == CommunicationType.ModbusTcpPlace2).FirstOrDefault();
-                        var newPlace2ModbusTcp = newCommunicationList.Where(c => c.CommunicationType == CommunicationType.ModbusTcpPlace2).FirstOrDefault();
+                        var oldPlace2ModbusTcp = oldCommunicationList.Where(c => c.CommunicationType == CommunicationType.ModbusTcp).FirstOrDefault();
+                        var newPlace2ModbusTcp = newCommunicationList.Where(c => c.CommunicationType == CommunicationType.ModbusTcp).FirstOrDefault();
 
                         if (oldPlace2ModbusTcp != null && newPlace2ModbusTcp != null)
                         {
@@ -415,11 +416,11 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                                         newCommunicationList.FindAll(
                                             c =>
                                                 c.CommunicationType ==
-                                                CommunicationType.ProfibusPlace1).FirstOrDefault()
+                                                CommunicationType.Profibus1).FirstOrDefault()
                                             .GetDetails<ProfibusSetting>()
                                             .
                                             StationId,
-                                            CommunicationType.ProfibusPlace1);
+                                            CommunicationType.Profibus1);
                                 }
 
                                 if (stationIdChanged2 || forceBeckhofReInit)
@@ -428,11 +429,11 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                                         newCommunicationList.FindAll(
                                             c =>
                                                 c.CommunicationType ==
-                                                CommunicationType.ProfibusPlace2).FirstOrDefault()
+                                                CommunicationType.Profibus2).FirstOrDefault()
                                             .GetDetails<ProfibusSetting>()
                                             .
                                             StationId,
-                                            CommunicationType.ProfibusPlace2);
+                                            CommunicationType.Profibus2);
                                 }
 
                                 if (ethernetIpChanged || forceBeckhofReInit)
@@ -612,7 +613,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                 {
                     // The nested finally clears the in-progress flag even if the state change back
                     // to idle throws.
-                    InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.idle, "");
+                    InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.Normal, "");
                 }
                 finally
                 {
@@ -629,7 +630,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
         {
             // One flag drives both filters: the suppression filter is on exactly when bath level
             // detection is off.
-            bool bath = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.BathLevelDetectionActive);
+            bool bath = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.BathLevelEnabled);
 
             MlgOperationArgumentConfigADC data = new MlgOperationArgumentConfigADC()
             {
@@ -642,25 +643,25 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                         // and internal cold-junction compensation come from the place parameters.
                         ChannelId = 0,
                             tcType = General.Enums.ThermoCoupleType.K,
-                            scale = General.Enums.TemperatureScale.Celsius,
+                            scale = General.Enums.TemperatureScale.GS_ITS_90,
                             ChannelBurnout =
                             (General.Enums.Burnout)SystemConfigurator.Instance.GetParameterValue<int>(place,
-                                ParameterName.TemperatureBurnoutDetection),
-                            adcType = General.Enums.AdcType.ThermoCoupleFast,
+                                ParameterName.Burnout),
+                            adcType = General.Enums.AdcType.ADC_TYPE_Thermocouple_K,
                             TempMode = (General.Enums.TemperatureModeEnum)SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
-                            CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.TemperatureInternalCJC)
+                            CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.ColdjunctionCompensationEnabled)
                         },
                         new MlgOperationArgumentConfigADC.AdcConfiguration()
                         {
                             ChannelId = 1,
                             tcType = General.Enums.ThermoCoupleType.K,
-                            scale = General.Enums.TemperatureScale.Celsius,
+                            scale = General.Enums.TemperatureScale.GS_ITS_90,
                             ChannelBurnout =
                             (General.Enums.Burnout)SystemConfigurator.Instance.GetParameterValue<int>(place,
-                                ParameterName.TemperatureBurnoutDetection),
-                            adcType = General.Enums.AdcType.ThermoCoupleFast,
+                                ParameterName.Burnout),
+                            adcType = General.Enums.AdcType.ADC_TYPE_Thermocouple_K,
                             TempMode = (General.Enums.TemperatureModeEnum)SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
-                            CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.TemperatureInternalCJC)
+                            CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.ColdjunctionCompensationEnabled)
                         }
                 },
                 Place = place,

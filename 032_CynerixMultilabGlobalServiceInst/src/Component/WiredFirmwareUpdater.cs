@@ -1,5 +1,5 @@
 using Cynerix.MultilabGlobal.Ads;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using System;
 using System.IO;
 using System.Reflection;

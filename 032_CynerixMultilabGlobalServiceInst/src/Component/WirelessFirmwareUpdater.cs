@@ -15,7 +15,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
         {
             try
             {
-                InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.WirelessUpdate, "ActionWirelessUpdate");
+                InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.ManualControl, "ActionWirelessUpdate");
                 Thread.Sleep(200);
 
                 return new Ads.WirelessFirmwareUpdater().UpdateModule(module.AdsPort, module.ID);
@@ -30,7 +30,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             }
             finally
             {
-                InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.Idle, "");
+                InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.Normal, "");
             }
         }
 
@@ -42,7 +42,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
         {
             try
             {
-                InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.WirelessUpdate, "ActionWirelessRecover");
+                InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.ManualControl, "ActionWirelessRecover");
                 Thread.Sleep(1000);
 
                 return new Ads.WirelessFirmwareUpdater().RecoverModule();
@@ -57,7 +57,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             }
             finally
             {
-                InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.Idle, "");
+                InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.Normal, "");
             }
         }
     }

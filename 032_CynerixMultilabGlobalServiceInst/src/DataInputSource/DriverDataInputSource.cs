@@ -4,23 +4,21 @@ using System.Collections.Specialized;
 using System.Diagnostics;
 using System.ServiceModel;
 using System.Threading;
+using Cynerix.iM2.General.Utils;
 using Cynerix.MultilabGlobal.Ads;
 using Cynerix.MultilabGlobal.Ads.Enums;
 using Cynerix.MultilabGlobal.Clients.Classes;
-using Cynerix.MultilabGlobal.CustomCollections.Containers;
-using Cynerix.MultilabGlobal.Service.CeloxApplication.Interfaces;
 using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Instrument;
-using Cynerix.MultilabGlobal.Service.General.Measurement;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Sample;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.MultilabGlobal.Service.Instrument.Instrument;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Service.UserWarnings;
-using Cynerix.MultilabGlobal.Service.UserWarnings.Entities;
+using TransferMode = Cynerix.MultilabGlobal.Ads.Enums.TransferMode;
 
 namespace Cynerix.MultilabGlobal.Service.Instrument.DataInputSource
 {
@@ -39,7 +37,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.DataInputSource
 
         private Service.General.Place.Places _currentPlace;
 
-        private WirelessRunMode _currentRunMode = WirelessRunMode.Unknown;
+        private WirelessRunMode _currentRunMode = WirelessRunMode.Sleep;
         private ulong _currentModuleId;
 
         private volatile bool _sourceIsReady;
@@ -108,8 +106,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.DataInputSource
             _sampleIntervalWatch.Stop();
             AdsManager.CloseClientConnection(_portNumber);
            
-            UserWarningManager.Instance.RemoveWarning(UserWarningType.WirelessModul_ToOld, _currentPlace);
-            UserWarningManager.Instance.RemoveWarning(UserWarningType.WirelessModul_ToNew, _currentPlace);
+            UserWarningManager.Instance.RemoveWarning(UserWarningType.WirelessFirmwareOutdated, _currentPlace);
+            UserWarningManager.Instance.RemoveWarning(UserWarningType.WirelessFirmwareNotSupported, _currentPlace);
             UserWarningManager.Instance.RemoveWarning(UserWarningType.AdsRuntimeError, _currentPlace);
         }
 
@@ -277,7 +275,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.DataInputSource
             
             switch (runMode)
             {
-                case WirelessRunMode.WaitForPairing:
+                case WirelessRunMode.AssociationMode:
                     if (wasRunningBeforeDetectionDone)
                         break;
 
@@ -289,7 +287,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.DataInputSource
                     AdsManager.WriteAny(this._portNumber,(int) _currentPlace, (long)BeckhoffOffset.ModuleId, reset);
                     break;
 
-                case WirelessRunMode.Paired:
+                case WirelessRunMode.Normal:
                     
                     // The stopwatch is restarted before configuration starts, so the time taken by
                     // pairing is not counted as a sample gap by the 2000 ms check.
@@ -297,11 +295,11 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.DataInputSource
                     MobileUnitStartsSending();
                     break;
 
-               case WirelessRunMode.DetectionUnavailable:
-               case WirelessRunMode.DetectionPeriod:
+               case WirelessRunMode.DegradedMode:
+               case WirelessRunMode.CalibrationMode:
                     break;
 
-               case WirelessRunMode.Dlbl:
+               case WirelessRunMode.Sleep:
 
                     _sourceIsReady = false;
                     MobileUnitGoesOffline();
@@ -330,7 +328,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.DataInputSource
             // The unit is forced offline only in keep-alive mode, while running, and below the
             // configured minimum. _minValidBatteryLevel stays -1 until a configuration succeeds,
             // so before that a ushort level can never be below it.
-            if (_isAutomLance && _currentRunMode == WirelessRunMode.Running && batteryPercentage < _minValidBatteryLevel)
+            if (_isAutomLance && _currentRunMode == WirelessRunMode.Normal && batteryPercentage < _minValidBatteryLevel)
                 MobileUnitGoesOffline();
         }
 
@@ -349,30 +347,30 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.DataInputSource
                     {
                         ChannelId = 0,
                         tcType = ThermoCoupleType.K,
-                        scale = TemperatureScale.DEGREE_CELSIUS,
-                        ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(_currentPlace, ParameterName.WirelessBurnout),
-                        adcType = AdcType.MAX31856,
+                        scale = TemperatureScale.GS_ITS_90,
+                        ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(_currentPlace, ParameterName.Burnout),
+                        adcType = AdcType.ADC_TYPE_Thermocouple_K,
                         TempMode =
                             (TemperatureModeEnum)
                                 SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
                         CJCEnabled =
                             SystemConfigurator.Instance.GetParameterValue<bool>(this._currentPlace,
-                                ParameterName.CjcInterval)
+                                ParameterName.ColdjunctionCompensationEnabled)
                     },
 
                     new MlgOperationArgumentConfigADC.AdcConfiguration
                     {
                         ChannelId = 1,
                         tcType = ThermoCoupleType.K,
-                        scale = TemperatureScale.DEGREE_CELSIUS,
-                        ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(_currentPlace, ParameterName.WirelessBurnout),
-                        adcType = AdcType.MAX31856,
+                        scale = TemperatureScale.GS_ITS_90,
+                        ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(_currentPlace, ParameterName.Burnout),
+                        adcType = AdcType.ADC_TYPE_Thermocouple_K,
                         TempMode =
                             (TemperatureModeEnum)
                                 SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
                         CJCEnabled =
                             SystemConfigurator.Instance.GetParameterValue<bool>(this._currentPlace,
-                                ParameterName.CjcInterval)
+                                ParameterName.ColdjunctionCompensationEnabled)
                     }
                 }
             };
@@ -438,7 +436,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.DataInputSource
                     };
                 MlgClientManager.Instance.Execute(invalidFirmware);
 
-                UserWarningManager.Instance.LogWarning(UserWarningType.WirelessModul_ToOld, this._currentPlace);
+                UserWarningManager.Instance.LogWarning(UserWarningType.WirelessFirmwareOutdated, this._currentPlace);
                 return;
 
             }
@@ -446,7 +444,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.DataInputSource
             if (fwVersion > 0x19B)
             {
                 this._sourceIsReady = false;
-                UserWarningManager.Instance.LogWarning(UserWarningType.WirelessModul_ToNew, this._currentPlace);
+                UserWarningManager.Instance.LogWarning(UserWarningType.WirelessFirmwareNotSupported, this._currentPlace);
                 return;
             }
             
@@ -466,8 +464,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.DataInputSource
             
             // Warnings are removed as soon as a matching firmware is seen, before the
             // configuration result is known.
-            UserWarningManager.Instance.RemoveWarning(UserWarningType.WirelessModul_ToOld, this._currentPlace);
-            UserWarningManager.Instance.RemoveWarning(UserWarningType.WirelessModul_ToNew, this._currentPlace);
+            UserWarningManager.Instance.RemoveWarning(UserWarningType.WirelessFirmwareOutdated, this._currentPlace);
+            UserWarningManager.Instance.RemoveWarning(UserWarningType.WirelessFirmwareNotSupported, this._currentPlace);
             UserWarningManager.Instance.RemoveWarning(UserWarningType.AdsRuntimeError, this._currentPlace);
         }
 

@@ -1,21 +1,16 @@
 using Cynerix.iM2.Utils;
 using Cynerix.iM2.Utils.TempConversion;
-using Cynerix.iM2.Wireless.Common.Utils.MLGC;
 using Cynerix.MultilabGlobal.Ads;
 using Cynerix.MultilabGlobal.Ads.Enums;
 using Cynerix.MultilabGlobal.Ads.EventsArgs;
-using Cynerix.MultilabGlobal.Ads.SetModifiers;
-using Cynerix.MultilabGlobal.ClientManager.Concurrency;
 using Cynerix.MultilabGlobal.Clients.Classes;
 using Cynerix.MultilabGlobal.Clients.InternalClients;
 using Cynerix.MultilabGlobal.CustomCollections;
-using Cynerix.MultilabGlobal.CustomExceptions.Instrument;
 using Cynerix.MultilabGlobal.Service.General.Application;
 using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.Beckhoff;
 using Cynerix.MultilabGlobal.Service.General.Constants;
 using Cynerix.MultilabGlobal.Service.General.Instrument;
-using Cynerix.MultilabGlobal.Service.General.Instrument.DataInputSourceConfig;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Sample;
 using Cynerix.MultilabGlobal.Service.General.State;
@@ -24,7 +19,7 @@ using Cynerix.MultilabGlobal.Service.Instrument.Component;
 using Cynerix.MultilabGlobal.Service.Instrument.DataInputSource;
 using Cynerix.MultilabGlobal.Service.Instrument.Instrument;
 using Cynerix.MultilabGlobal.Service.Instrument.Logging;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -488,7 +483,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.DataInputSource
                 {
 
                     _tempConverter.CjCompensation = settings.CjEnabled;
-                    _tempConverter.TempUnit = settings.TempUnit == HM.Enums.TemperatureModeEnum.c ? TempUnit.Celsius : TempUnit.Fahrenheit;
+                    _tempConverter.TempUnit = settings.TempUnit == HM.Enums.TemperatureModeEnum.Celsius ? TempUnit.Celsius : TempUnit.Fahrenheit;
                     _tempConverter.ThermoType = TemperatureScaleConverter.ConvertToThermoType(settings.ThermoCoupleType,
                                                                        settings.TemperatureScale);
                     // The voltage is multiplied by 1,000,000 before conversion. For example,
@@ -535,7 +530,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.DataInputSource
                     MlgLogger.Instance.WriteLogEntryAssync("Received notification for BathLevel TMP", CategorySource.Instrument, TraceEventType.Information, InstrumentPriorityFilter.Notification);
 
                     // The raw value is in thousandths. For example, 1550000 gives 1550.
-                    double temp = (int)AdsManager.ReadAny(_portNumber, string.Format(".OUT_Bath_Level_Temp[{0}]", _currentPlace == Places.First ? "0" : "1"), typeof(int)) / Math.Pow(10, 3);
+                    double temp = (int)AdsManager.ReadAny(_portNumber, string.Format(".OUT_Bath_Level_Temp[{0}]", _currentPlace == Places.Place1 ? "0" : "1"), typeof(int)) / Math.Pow(10, 3);
 
 
                     // A cleared detection stores null rather than the last temperature.
@@ -565,11 +560,11 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.DataInputSource
                         {
                             ExternalEvent eventObj = new ExternalEvent()
                             {
-                                EventType = HM.Enums.ExternalEventType.BathLevelDetectedTemp,
+                                EventType = HM.Enums.ExternalEventType.BathLevel,
                                 Timestamp = ti.Timestamp,
                                 CustomInformation = new System.Dynamic.ExpandoObject()
                             };
-                            eventObj.CustomInformation.SampleTime = ti.SampleTime;
+                            ((dynamic)eventObj.CustomInformation).SampleTime = ti.SampleTime;
                             Cynerix.MultilabGlobal.Service.Instrument.Instrument.Instrument.Instance.ExternalEventOccured(CurrentPlace, eventObj);
                         }
                     }
@@ -602,11 +597,11 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.DataInputSource
 
                         ExternalEvent eventObj = new ExternalEvent()
                         {
-                            EventType = HM.Enums.ExternalEventType.BathLevelRealTimeEmf,
+                            EventType = HM.Enums.ExternalEventType.BathLevelEmfRealTime,
                             Timestamp = ti.Timestamp,
                             CustomInformation = new System.Dynamic.ExpandoObject()
                         };
-                        eventObj.CustomInformation.SampleTime = ti.SampleTime;
+                        ((dynamic)eventObj.CustomInformation).SampleTime = ti.SampleTime;
                         Cynerix.MultilabGlobal.Service.Instrument.Instrument.Instrument.Instance.ExternalEventOccured(CurrentPlace, eventObj);
                     }
                     catch (Exception ex)
@@ -633,11 +628,11 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.DataInputSource
 
                         ExternalEvent eventObj = new ExternalEvent()
                         {
-                            EventType = HM.Enums.ExternalEventType.BathLevelPostCalcEmf,
+                            EventType = HM.Enums.ExternalEventType.BathLevelEmfPostCalc,
                             Timestamp = ti.Timestamp,
                             CustomInformation = new System.Dynamic.ExpandoObject()
                         };
-                        eventObj.CustomInformation.SampleTime = ti.SampleTime;
+                        ((dynamic)eventObj.CustomInformation).SampleTime = ti.SampleTime;
                         Cynerix.MultilabGlobal.Service.Instrument.Instrument.Instrument.Instance.ExternalEventOccured(CurrentPlace, eventObj);
                     }
                     catch (Exception ex)
@@ -664,11 +659,11 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.DataInputSource
 
                         ExternalEvent eventObj = new ExternalEvent()
                         {
-                            EventType = HM.Enums.ExternalEventType.BathLevelEmfOnlyEmf,
+                            EventType = HM.Enums.ExternalEventType.BathLevelEmf_EmfOnly,
                             Timestamp = ti.Timestamp,
                             CustomInformation = new System.Dynamic.ExpandoObject()
                         };
-                        eventObj.CustomInformation.SampleTime = ti.SampleTime;
+                        ((dynamic)eventObj.CustomInformation).SampleTime = ti.SampleTime;
                         Cynerix.MultilabGlobal.Service.Instrument.Instrument.Instrument.Instance.ExternalEventOccured(CurrentPlace, eventObj);
                     }
                     catch (Exception ex)

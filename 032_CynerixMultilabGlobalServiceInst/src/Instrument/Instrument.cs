@@ -7,6 +7,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
+using Cynerix.iM2.General.Utils;
 using Cynerix.iM2.Level2;
 using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Clients.Classes;
@@ -18,7 +19,6 @@ using Cynerix.MultilabGlobal.Licensing;
 using Cynerix.MultilabGlobal.Licensing.Contracts;
 using Cynerix.MultilabGlobal.Service.CeloxApplication.Application;
 using Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application;
-using Cynerix.MultilabGlobal.Service.DataEngine.DataEntities;
 using Cynerix.MultilabGlobal.Service.DdlApplication;
 using Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application;
 using Cynerix.MultilabGlobal.Service.General.Application;
@@ -35,11 +35,9 @@ using Cynerix.MultilabGlobal.Service.General.Module;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Probe;
 using Cynerix.MultilabGlobal.Service.General.State;
-using Cynerix.MultilabGlobal.Service.General.TelegramProtocol.Telegrams;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.MultilabGlobal.Service.Instrument.Component;
 using Cynerix.MultilabGlobal.Service.Instrument.PlaceInitiator;
-using Cynerix.MultilabGlobal.Service.Logging;
 using Cynerix.MultilabGlobal.Service.Simulation.Feeder;
 using Cynerix.MultilabGlobal.Service.TapTipApplication.Application;
 using Cynerix.MultilabGlobal.Service.UserWarnings;
@@ -92,8 +90,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
             HardwareManagerInstance = HardwareManager.Create(InstrumentType);
             _latestMeasurementIds = new Dictionary<Places, int?>
             {
-                { Places.Lance, null },
-                { Places.Bench, null }
+                { Places.Place1, null },
+                { Places.Place2, null }
             };
         }
 
@@ -168,7 +166,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
                     {
                         LANSettings = LanNetworkAdapterManager.GetLANSettings();
 
-                        InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.Testing, "hardwaretestaction");
+                        InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.ManualControl, "hardwaretestaction");
                         var performHardwareCheck = ConfigurationFile.readBool("PerformHardwareCheck", true);
                         if (startBeckhoffComunication & performHardwareCheck)
                         {
@@ -184,19 +182,19 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
                     }
                     finally
                     {
-                        InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.Ready, string.Empty);
+                        InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.Normal, string.Empty);
 
                         if (Factory != null)
                         {
-                            Factory.ActivateProbeDetector(Places.Lance);
-                            Factory.ActivateProbeDetector(Places.Bench);
+                            Factory.ActivateProbeDetector(Places.Place1);
+                            Factory.ActivateProbeDetector(Places.Place2);
 
                             if (Measurement.DatabaseMaintenanceRequired())
                             {
-                                UserWarningManager.Instance.LogWarning(UserWarningType.MeasurementDatatbaseMaintenanceNecessary,
-                                                                       Places.Lance);
-                                UserWarningManager.Instance.LogWarning(UserWarningType.MeasurementDatatbaseMaintenanceNecessary,
-                                                                       Places.Bench);
+                                UserWarningManager.Instance.LogWarning(UserWarningType.DatabaseMaintenanceRequired,
+                                                                       Places.Place1);
+                                UserWarningManager.Instance.LogWarning(UserWarningType.DatabaseMaintenanceRequired,
+                                                                       Places.Place2);
                             }
                         }
 
@@ -271,7 +269,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
 
             // Only the two slag probe types may start without a working cold junction; every other
             // type needs the CJ. The detector is left inactive in that case.
-            if (SystemComponentStateManager.Current.GetCjState(place) != SystemComponentState.Ok && type != ProbeType.CeloxSlac && type != ProbeType.EconoCarbSlac)
+            if (SystemComponentStateManager.Current.GetCjState(place) != SystemComponentState.Operational && type != ProbeType.CeloxSlac && type != ProbeType.EconOCarb)
             {
                 MlgLogger.Instance.WriteLogEntryAssync($@"{nameof(Instrument)}.{nameof(probeDetector_ProbeDetected)}->{type} detected but CJC is not operational and ProbeType requires CJC", CategorySource.Process,
                                                        TraceEventType.Information, PriorityFilter.Developer);
@@ -288,10 +286,10 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
             switch (type)
             {
                 //for the time being: if a thermocouple wire is connected, we assume that there is a Celox probe connected
-                case ProbeType.ThermocoupleWire:
+                case ProbeType.Temperature:
                 case ProbeType.Celox:
                 {
-                    if (SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.ParameterCeloxProbeAvailable))
+                    if (SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.EnableCelox))
                     {
                         //Mode 2 application
                         //if a signal is found on the power channel, the celox process will start up
@@ -303,49 +301,49 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
                         celox.MaxTemperatureMeasurementTime = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.MaxTemperatureMeasurementTime);
                         celox.SecondaryChannelTime = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.SecondaryChannelTime);
                         celox.ShowGreenLightDuringMeasurement = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.ShowGreenLightDuringMeasurement);
-                        celox.FixedMeasurement = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.FixedMeasurement);
+                        celox.FixedMeasurement = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.FixedMeasurementTime);
                         celox.BathLevelEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.BathLevelEnabled);
                         celox.MinValidLancePosition = LanceInputManager.MinValidLancePosition[place];
                         celox.MaxValidLancePosition = LanceInputManager.MaxValidLancePosition[place];
 
-                        if (SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.IsLWIMeasurementEnabled))
+                        if (SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.BathLevelEmf_Enabled))
                         {
                             // Determine applicationType to figure out whether a DDL or an Supertemp-Metrolab BathHeight Measurement should happen
                             var applicationType = CeloxApplicationTypeHelper.ConvertToTelegramApplicationType(
-                                SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.CeloxApplicationType));
+                                SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.CeloxParameterPresetMode));
 
                             // Bath-level EMF evaluation requires both a DDL-LWI application type
                             // and a DDL license that is valid or in its grace period.
-                            var isLWIMeasurementEnabled_ForDdl = applicationType == TelegramApplicationType.DDL_LWI ||
-                                                                 applicationType == TelegramApplicationType.DDL_LWI_NewFw;
+                            var isLWIMeasurementEnabled_ForDdl = applicationType == TelegramApplicationType.ApplicationTypeSteelSlagLevel ||
+                                                                 applicationType == TelegramApplicationType.ApplicationTypeSteelSlagLevel;
 
                             // Determine licenseStatus
                             var licenseManager = new SensorlabLicenseManager();
                             licenseManager.Initialize();
                             var status = licenseManager.Report.Status;
 
-                            var hasDdlLicense = status == LicenseStatus.SensorlabDdlLicenseValid ||
-                                                status == LicenseStatus.SensorlabDdlLicenseInGracePeriod;
+                            var hasDdlLicense = status == LicenseStatus.Ok ||
+                                                status == LicenseStatus.Warning;
 
                             var hasBathLevelEmfCapabilities = isLWIMeasurementEnabled_ForDdl && hasDdlLicense;
                             // Any license status not listed here throws. That exception is outside
                             // the try below and leaves the probe without an application.
                             switch (status)
                             {
-                                case LicenseStatus.NotValidDueToUnknownSignature:
-                                case LicenseStatus.NotValidDueToDateTimeManipulation:
-                                case LicenseStatus.NotValidDueToHardwareMismatch:
-                                case LicenseStatus.NotValidDueToInvalidFormat:
-                                case LicenseStatus.NotValidDueToNotExisting:
-                                    UserWarningManager.Instance.LogWarning(UserWarningType.PluginError, place);
-                                    UserWarningManager.Instance.RemoveWarning(UserWarningType.InstrumentLicenseInGracePeriod, place);
+                                case LicenseStatus.InvalidFile:
+                                case LicenseStatus.Expired:
+                                case LicenseStatus.DifferentHardwareId:
+                                // (an invalid format is InvalidFile too, the first label above)
+                                case LicenseStatus.NotAvailable:
+                                    UserWarningManager.Instance.LogWarning(UserWarningType.LicenseInvalid, place);
+                                    UserWarningManager.Instance.RemoveWarning(UserWarningType.LicenseStatusWarning, place);
                                     break;
-                                case LicenseStatus.SensorlabDdlLicenseValid:
-                                    UserWarningManager.Instance.RemoveWarning(UserWarningType.PluginError, place);
-                                    UserWarningManager.Instance.RemoveWarning(UserWarningType.InstrumentLicenseInGracePeriod, place);
+                                case LicenseStatus.Ok:
+                                    UserWarningManager.Instance.RemoveWarning(UserWarningType.LicenseInvalid, place);
+                                    UserWarningManager.Instance.RemoveWarning(UserWarningType.LicenseStatusWarning, place);
                                     break;
-                                case LicenseStatus.SensorlabDdlLicenseInGracePeriod:
-                                    UserWarningManager.Instance.LogWarning(UserWarningType.InstrumentLicenseInGracePeriod, place);
+                                case LicenseStatus.Warning:
+                                    UserWarningManager.Instance.LogWarning(UserWarningType.LicenseStatusWarning, place);
                                     break;
                                 default:
                                     throw new ArgumentOutOfRangeException();
@@ -353,13 +351,13 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
 
                             //Determine DataSourceType
                             var connectedToWirelessModule = false;
-                            var usedDataSourceType = DataSourceType.Undefined;
+                            var usedDataSourceType = DataSourceType.Unknown;
                             var placeType = SystemConfigurator.Instance.GetCurrentPlaceInformation(place).PlaceType;
                             // A wired place counts as connected to a module. A wireless place
                             // counts only when the connected module reports type LWM.
                             if (placeType == PlaceType.Wired)
                             {
-                                usedDataSourceType = DataSourceType.MLB;
+                                usedDataSourceType = DataSourceType.Wired;
                                 connectedToWirelessModule = true;
                             }
 
@@ -369,12 +367,12 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
                                 var message = new MlgOperationArgumentGetWirelessModules { Place = place };
                                 Clients.Classes.MlgClientManager.Instance.Execute(message);
 
-                                if (message.ConnectedModule != null && message.ConnectedModule.ModuleType == DataSourceType.LWM)
+                                if (message.ConnectedModule != null && message.ConnectedModule.ModuleType == DataSourceType.WirelessSteel)
                                 {
                                     connectedToWirelessModule = true;
                                 }
 
-                                usedDataSourceType = message.ConnectedModule?.ModuleType ?? DataSourceType.Undefined;
+                                usedDataSourceType = message.ConnectedModule?.ModuleType ?? DataSourceType.Unknown;
                             }
 
                             if (hasBathLevelEmfCapabilities && connectedToWirelessModule)
@@ -418,7 +416,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
                     var wiredWireless = currentPlaceInformation.DataSource.PlaceInputPreset.WiredWireless;
                     var useForAutoLance = dataSourcePlaceConfig.PlaceConfiguration.UseForAutoLance;
 
-                    if (SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.ParameterDdlProbeAvailable))
+                    if (SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.EnableDDL))
                     {
                         //Mode 1 application
                         //if a signal is found on the power channel, the celox process will start up
@@ -449,13 +447,13 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
 
                 case ProbeType.CeloxSlac:
                 {
-                    if (SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.SlacApplicationProcessActive))
+                    if (SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.SlacEnabled))
                     {
                         app = new SlacApplication(place,
                                                   HeatNumberServerManager.Instance[place].NextHeatNumber);
-                        ((SlacApplication) app).EnableFiltering = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.EnableCeloxSlacFiltering);
-                        ((SlacApplication) app).EnableAverageFiltering = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.EnableCeloxSlacAveraging);
-                        ((SlacApplication) app).MaxSlacMeasurementTime = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.MaxSlacMeasurementTime);
+                        ((SlacApplication) app).EnableFiltering = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.SlacFilteringEnabled);
+                        ((SlacApplication) app).EnableAverageFiltering = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.SlacAverageFilteringEnabled);
+                        ((SlacApplication) app).MaxSlacMeasurementTime = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.SlacMaximumMeasurementTime);
                         ((SlacApplication) app).ShowGreenLightDuringMeasurement = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.ShowGreenLightDuringMeasurement);
                         ((SlacApplication) app).SlacMode = (SlacMode) SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.SlacMode);
 
@@ -469,15 +467,15 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
 
                     break;
 
-                case ProbeType.TapTip:
+                case ProbeType.Taptip:
                 {
-                    if (SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.TapTipProbeActive))
+                    if (SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.EnableTapTip))
                     {
                         app = new TapTipApplication.Application.TapTipApplication(place, HeatNumberServerManager.Instance[place].NextHeatNumber);
                         ((TapTipApplication.Application.TapTipApplication) app).FixedDipTime = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.TapTipFixedDipTime);
                         ((TapTipApplication.Application.TapTipApplication) app).MaxMeasurementTime = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.TapTipMaximumMeasurementTime);
                         ((TapTipApplication.Application.TapTipApplication) app).ShowGreenLightDuringMeasurement = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.ShowGreenLightDuringMeasurement);
-                        ((TapTipApplication.Application.TapTipApplication) app).FixedMeasurement = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.TapTipFixedPositionEnabled);
+                        ((TapTipApplication.Application.TapTipApplication) app).FixedMeasurement = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.TapTipFixedMeasurement);
                         ((TapTipApplication.Application.TapTipApplication) app).BathLevelEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.BathLevelEnabled);
                         ((TapTipApplication.Application.TapTipApplication) app).MinValidLancePosition = LanceInputManager.MinValidLancePosition[place];
                         ((TapTipApplication.Application.TapTipApplication) app).MaxValidLancePosition = LanceInputManager.MaxValidLancePosition[place];
@@ -492,15 +490,15 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
 
                     break;
 
-                case ProbeType.EconoCarbSlac:
+                case ProbeType.EconOCarb:
                 {
-                    if (SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.EconoCarbProbeActive))
+                    if (SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.EnableEconoCarb))
                     {
                         app = new EconoCarbApplication.Application.EconoCarbApplication(place, HeatNumberServerManager.Instance[place].NextHeatNumber);
                         ((EconoCarbApplication.Application.EconoCarbApplication) app).FixedDipTime = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.EconoCarbFixedDipTime);
                         ((EconoCarbApplication.Application.EconoCarbApplication) app).MaxMeasurementTime = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.EconoCarbMaximumMeasurementTime);
                         ((EconoCarbApplication.Application.EconoCarbApplication) app).ShowGreenLightDuringMeasurement = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.ShowGreenLightDuringMeasurement);
-                        ((EconoCarbApplication.Application.EconoCarbApplication) app).FixedMeasurement = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.EconoCarbFixedPositionMeasurementEnabled);
+                        ((EconoCarbApplication.Application.EconoCarbApplication) app).FixedMeasurement = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.EconoCarbFixedMeasurement);
 
                         initializeSucceeded = true;
                     }
@@ -631,7 +629,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
         {
             if (Applications.ContainsKey(place))
             {
-                Applications[place].AbortApplication(ErrorCode.TestError_Sample_Lost);
+                Applications[place].AbortApplication(ErrorCode.LINK_BROKEN);
             }
         }
 
@@ -639,14 +637,14 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
         {
             if (Applications.ContainsKey(place))
             {
-                Applications[place].AbortApplication(ErrorCode.RfReceptionError);
+                Applications[place].AbortApplication(ErrorCode.LINK_BAD);
             }
         }
 
         /// <summary>
         /// Throws if no place configuration exists for Lance, because First is used.
         /// </summary>
-        internal bool IsQuikTapModeActive => SystemConfigurator.Instance.GetCurrentPlaceChannelConfig().First(c => c.PlaceConfiguration.PlaceEnumValue == Places.Lance).PlaceConfiguration.IsQuikTapMode;
+        internal bool IsQuikTapModeActive => SystemConfigurator.Instance.GetCurrentPlaceChannelConfig().First(c => c.PlaceConfiguration.PlaceEnumValue == Places.Place1).PlaceConfiguration.IsQuikTapMode;
 
         private void app_ApplicationDone(Places place, ApplicationBase application)
         {
@@ -866,22 +864,22 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
                             new MlgOperationArgumentConfigADC.AdcConfiguration
                         {
                             ChannelId = 0,
-                            tcType = ThermoCoupleType.TypeM,
-                            scale = TemperatureScale.Celcius,
+                            tcType = ThermoCoupleType.K,
+                            scale = TemperatureScale.GS_ITS_90,
                             ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.Burnout),
-                            adcType = AdcType.TMax512,
+                            adcType = AdcType.ADC_TYPE_Thermocouple_K,
                             TempMode = (TemperatureModeEnum)SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
-                            CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.CjFunctionality)
+                            CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.ColdjunctionCompensationEnabled)
                         },
                             new MlgOperationArgumentConfigADC.AdcConfiguration
                             {
                             ChannelId = 1,
-                            tcType = ThermoCoupleType.TypeM,
-                            scale = TemperatureScale.Celcius,
+                            tcType = ThermoCoupleType.K,
+                            scale = TemperatureScale.GS_ITS_90,
                             ChannelBurnout = (Burnout)SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.Burnout),
-                            adcType = AdcType.TMax512,
+                            adcType = AdcType.ADC_TYPE_Thermocouple_K,
                             TempMode = (TemperatureModeEnum)SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId,
-                            CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.CjFunctionality)
+                            CJCEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.ColdjunctionCompensationEnabled)
                         }
                         },
                         EnableSuppressionFilter = true
@@ -945,12 +943,12 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
                 // probeDetector_ProbeReleased sends after a release.
                 Clients.Classes.MlgClientManager.Instance.Execute(new MlgOperationArgumentApplicationInitializeFailure
                 {
-                    Place = Places.Lance,
+                    Place = Places.Place1,
                     Message = ""
                 });
                 Clients.Classes.MlgClientManager.Instance.Execute(new MlgOperationArgumentApplicationInitializeFailure
                 {
-                    Place = Places.Bench,
+                    Place = Places.Place2,
                     Message = ""
                 });
             }
@@ -965,8 +963,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
                 Factory.InitializeDAQ(_mlgClientRemoteViewerSender, config, probeDetector_ProbeDetected,
                                       probeDetector_ProbeReleased, probeDetector_RegisterInsulationDataAfterProbeRelease);
 
-                Factory.ActivateProbeDetector(Places.Lance);
-                Factory.ActivateProbeDetector(Places.Bench);
+                Factory.ActivateProbeDetector(Places.Place1);
+                Factory.ActivateProbeDetector(Places.Place2);
             }
         }
 
@@ -999,7 +997,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
         {
             // Once the type is set to a value other than Undefined, the registry is not read
             // again.
-            if (_instrumentType != InstrumentType.Undefined)
+            if (_instrumentType != InstrumentType.Unknown)
             {
                 return;
             }
@@ -1016,7 +1014,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
                 // singleton fails.
                 if (readKey == null)
                 {
-                    _instrumentType = InstrumentType.ManualControlLess;
+                    _instrumentType = InstrumentType.Sensorlab;
                     return;
                 }
 
@@ -1044,8 +1042,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
 
             if (Factory != null)
             {
-                Factory?.DeactivateProbeDetector(Places.Lance);
-                Factory?.DeactivateProbeDetector(Places.Bench);
+                Factory?.DeactivateProbeDetector(Places.Place1);
+                Factory?.DeactivateProbeDetector(Places.Place2);
             }
         }
 
@@ -1056,11 +1054,11 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
         /// </summary>
         public void TriggerQuikTapStart()
         {
-            var currentProbeType = Factory.CurrentProbe(Places.Lance);
+            var currentProbeType = Factory.CurrentProbe(Places.Place1);
             // Without a real probe, the stored probe type is forced onto the DAQ first. The 300 ms
             // wait gives the resulting detection time to create the Lance application before it is
             // looked up.
-            if (currentProbeType == ProbeType.SoftwareTrigger || currentProbeType == ProbeType.None)
+            if (currentProbeType == ProbeType.SoftwareTrigger || currentProbeType == ProbeType.NoProbe)
             {
                 MlgLogger.Instance.WriteLogEntryAssync($"No probe connected, forcing probe {_probeTypeChar}", CategorySource.Process, TraceEventType.Information, PriorityFilter.Developer);
 
@@ -1073,7 +1071,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
 
             // Check with apps
             MlgLogger.Instance.WriteLogEntryAssync($"Triggering start on application", CategorySource.Process, TraceEventType.Information, PriorityFilter.Developer);
-            if (Applications.TryGetValue(Places.Lance, out var app))
+            if (Applications.TryGetValue(Places.Place1, out var app))
             {
                 app.TriggerQuikTapStart();
             }
@@ -1102,7 +1100,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
                 // The flag must be set before the trigger so that the Celox detection caused by it
                 // starts in calibration mode. It is reset in finally even if the trigger throws.
                 _quikTapCalibration = true;
-                Factory.TriggerProbeTypeChange(ProbeTypeChar.QuikTapCalibration);
+                Factory.TriggerProbeTypeChange(ProbeTypeChar.T);
 
                 // wait for trigger to manifest
                 Task.Delay(TimeSpan.FromMilliseconds(300)).Wait();
@@ -1113,7 +1111,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
             }
 
             // Check with apps
-            if (Applications.TryGetValue(Places.Lance, out var app))
+            if (Applications.TryGetValue(Places.Place1, out var app))
             {
                 app.TriggerQuikTapStart();
             }

@@ -1,10 +1,11 @@
+using Cynerix.iM2.General.Utils;
 using Cynerix.MultilabGlobal.Ads;
 using Cynerix.MultilabGlobal.Ads.Enums;
 using Cynerix.MultilabGlobal.Ads.EventsArgs;
 using Cynerix.MultilabGlobal.Clients.InternalClients;
 using Cynerix.MultilabGlobal.Service.General.Instrument;
 using Cynerix.MultilabGlobal.Service.General.Utils;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using System.Collections.Generic;
 using System.Collections.Concurrent;
 using System.Diagnostics;

@@ -4,7 +4,7 @@ using System.Linq;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using System.Threading;
 using System.Diagnostics;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Service.General.Instrument;
 using System.Collections.Concurrent;
 #endregion

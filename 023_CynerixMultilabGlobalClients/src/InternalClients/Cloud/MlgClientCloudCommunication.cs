@@ -104,10 +104,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Cloud
 
                 switch (_settings.Protocol)
                 {
-                    case CloudCommunicationProtocol.UDP:
+                    case CloudCommunicationProtocol.Udp:
                         _sendStrategy = new UdpStrategy(ipEndpoint);
                         break;
-                    case CloudCommunicationProtocol.TCP:
+                    case CloudCommunicationProtocol.Tcp:
                         _sendStrategy = new TcpStrategy(ipEndpoint);
                         break;
                     default:

@@ -50,7 +50,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Framework
                     configuration.Telegram = telegram;
                     configuration.PhysicalConfiguration = physical;
                     // Channels send their telegram only when the value changes.
-                    configuration.WhenToSendOutTelegram = InstrumentOperation.OnChange;
+                    configuration.WhenToSendOutTelegram = InstrumentOperation.OnAnyChange;
                     channelConfigurations.Add(configuration);
                 }
             }

@@ -60,7 +60,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Framework
             {
                 // Unspecified or Int32.MaxValue telegram types stop the whole chain with null.
                 // Each node repeats this check before asking its own translator.
-                if (outputConfiguration == null || outputConfiguration.OutputTelegramType == TelegramOutputType.Unspecified || (int)outputConfiguration.OutputTelegramType == Int32.MaxValue)
+                if (outputConfiguration == null || outputConfiguration.OutputTelegramType == TelegramOutputType.NotSupported || (int)outputConfiguration.OutputTelegramType == Int32.MaxValue)
                 {
                     return null;
                 }
@@ -124,7 +124,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Framework
                 {
                     // The ModbusTCP input variable is assigned to OutputVar, and the output
                     // variable to InputVar.
-                    case Places.One:
+                    case Places.Place1:
 
                         outputVar = "ModbusTCP.Inputs.Modbus_IN1";
                         inputVar = "ModbusTCP.Outputs.Modbus_OUT1";
@@ -133,7 +133,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Framework
 
                         break;
 
-                    case Places.Two:
+                    case Places.Place2:
 
                         outputVar = "ModbusTCP.Inputs.Modbus_IN2";
                         inputVar = "ModbusTCP.Outputs.Modbus_OUT2";
@@ -181,7 +181,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Framework
 
                 switch (outputSetting.Place)
                 {
-                    case Places.One:
+                    case Places.Place1:
 
                         inputVar = "Internal Automation.Inputs.ProfibusLegacyIn0";
                         outputVar = "Internal Automation.Outputs.ProfibusLegacyOut0";
@@ -190,7 +190,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Framework
 
                         break;
 
-                    case Places.Two:
+                    case Places.Place2:
 
                         outputVar = "Internal Automation.Outputs.ProfibusLegacyOut1";
                         inputVar = "Internal Automation.Inputs.ProfibusLegacyIn1";
@@ -238,7 +238,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Framework
 
                 switch (outputSetting.Place)
                 {
-                    case Places.One:
+                    case Places.Place1:
 
                         outputVar = "ProfinetTask.Outputs.ProfinetOutputTerminal0";
                         inputVar = "ProfinetTask.Inputs.ProfinetInputTerminal0";
@@ -247,7 +247,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Framework
 
                         break;
 
-                    case Places.Two:
+                    case Places.Place2:
 
                         outputVar = "ProfinetTask.Outputs.ProfinetOutputTerminal1";
                         inputVar = "ProfinetTask.Inputs.ProfinetInputTerminal1";

@@ -1,5 +1,6 @@
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.iM2.Level2.Entities;
+using Telegram = Cynerix.iM2.Level2.Entities.Telegram;
 
 namespace Cynerix.MultilabGlobal.Clients.InternalClients.Framework
 {

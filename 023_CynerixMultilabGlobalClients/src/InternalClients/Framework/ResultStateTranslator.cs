@@ -5,11 +5,11 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Framework
     public sealed class ResultStateTranslator
     {
         /// <summary>
-        /// Depends on a conversion between the service ResultState and the instrument ResultState.
+        /// The service ResultState and the instrument ResultState share their numbers, so the value is cast.
         /// </summary>
         public ResultState GetResultState(Service.General.State.ResultState resultState)
         {
-            return resultState;
+            return (ResultState)resultState;
         }
     }
 }

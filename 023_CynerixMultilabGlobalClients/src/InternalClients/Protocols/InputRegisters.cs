@@ -12,6 +12,7 @@ using Cynerix.MultilabGlobal.Service.General.Extensions;
 using Cynerix.MultilabGlobal.Service.General.QuikTap;
 using Cynerix.MultilabGlobal.Telegrams.Input;
 using Cynerix.MultilabGlobal.Telegrams.Input.TelegramData;
+using Place = Cynerix.MultilabGlobal.Service.General.Place;
 
 namespace Cynerix.MultilabGlobal.Clients.InternalClients.Protocols
 {
@@ -50,13 +51,13 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Protocols
 
             switch (_inputType)
             {
-                case TelegramInputType.Level2NormalRegisterTelegram:
+                case TelegramInputType.Register:
                     {
                         //Create the normal register telegram
-                        _registerInput = RegisterTelegramExtensions.CreateFixedRegisterInput(byteOrder);
+                        _registerInput = RegisterTelegramExtensions.CreateFixedRegisterInput(byteOrder, false);
                         break;
                     }
-                case TelegramInputType.Level2QuikTapRegisterTelegram:
+                case TelegramInputType.RegisterQuikTap:
                     {
                         //Create the quikTap register telegram, without any fields inside, as we don't know them at this time
                         _registerInput = RegisterTelegramExtensions.CreateQuikTapInputTelegram();
@@ -82,11 +83,11 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Protocols
         /// </summary>
         void DataCollection_DataItemValueChanged_NormalRegisterTelegram(object sender, DataItem item, int offset)
         {
-            if (_inputType != TelegramInputType.Level2NormalRegisterTelegram)
+            if (_inputType != TelegramInputType.Register)
                 return;
 
             // Changes with a state other than Good are dropped and never reach the executor.
-            if (item.State != DataState.Good)
+            if (item.State != DataState.Valid)
                 return;
 
             MlgLogger.Instance.WriteLogEntryAssync(string.Format("Level2 DataItem block changed: {0}={1}", item.Name, item.Value), CategorySource.Level2Thread, TraceEventType.Verbose, PriorityFilter.WirelessTerminal);
@@ -98,7 +99,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Protocols
         {
             const string header = "HEN";
             const string protocolVerson = "02";
-            var statusFormat = StatusFormat.RegisterTelegram;
+            var statusFormat = StatusFormat.Marker;
 
             var variableDataItems = new List<VariableDataItem>();
             var commonData = new AsciiTelegramInputData
@@ -120,11 +121,11 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Protocols
             // right, any other ending stays Undefined.
             if (item.Name.EndsWith("1"))
             {
-                commonData.RequestedPlace = Place.Places.LeftPlace;
+                commonData.RequestedPlace = Place.Places.Place1;
             }
             else if (item.Name.EndsWith("2"))
             {
-                commonData.RequestedPlace = Place.Places.RightPlace;
+                commonData.RequestedPlace = Place.Places.Place2;
             }
 
             #endregion
@@ -156,7 +157,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Protocols
 
                         case "heatnumber":
                         {
-                            commonData.StatusFormat |= StatusFormat.HasHeatnumber;
+                            commonData.StatusFormat |= StatusFormat.Heatnumber;
                             commonData.HeatNumber = value;
                             break;
                         }
@@ -167,7 +168,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Protocols
 
                         case "date":
                         {
-                            commonData.StatusFormat |= StatusFormat.HasDate;
+                            commonData.StatusFormat |= StatusFormat.Date;
                             commonData.Date = value;
                             break;
                         }
@@ -178,7 +179,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Protocols
 
                         case "time":
                         {
-                            commonData.StatusFormat |= StatusFormat.HasTime;
+                            commonData.StatusFormat |= StatusFormat.Time;
                             commonData.Time = value;
                             break;
                         }
@@ -190,7 +191,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Protocols
 
                         case "presetname":
                         {
-                            commonData.StatusFormat |= StatusFormat.HasPresetInfo;
+                            commonData.StatusFormat |= StatusFormat.SettingsPreset;
                             commonData.SettingsPreset = value;
                             break;
                         }
@@ -211,11 +212,11 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Protocols
 
         void DataCollection_DataItemsValueChanged_QuikTapRegisterTelegram(object sender, DataItem[] items)
         {
-            if (_inputType != TelegramInputType.Level2QuikTapRegisterTelegram)
+            if (_inputType != TelegramInputType.RegisterQuikTap)
                 return;
 
             // Note: Only process data items with "Good" quality
-            var goodItems = items.Where(i => i.State == DataState.Good).ToArray();
+            var goodItems = items.Where(i => i.State == DataState.Valid).ToArray();
 
             var dateItem = goodItems.FirstOrDefault(i => i.Name.StartsWith("date", StringComparison.InvariantCultureIgnoreCase));
             var timeItem = goodItems.FirstOrDefault(i => i.Name.StartsWith("time", StringComparison.InvariantCultureIgnoreCase));
@@ -306,25 +307,25 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Protocols
             // Unknown.
             if (value.Length != 1)
             {
-                return ProbeTypeChar.Unknown;
+                return ProbeTypeChar.N;
             }
 
-            if (value == ProbeTypeChar.Echo.ToString())
+            if (value == ProbeTypeChar.E.ToString())
             {
-                return ProbeTypeChar.Echo;
+                return ProbeTypeChar.E;
             }
 
-            if (value == ProbeTypeChar.Edge.ToString())
+            if (value == ProbeTypeChar.D.ToString())
             {
-                return ProbeTypeChar.Edge;
+                return ProbeTypeChar.D;
             }
 
-            if (value == ProbeTypeChar.SmartMac.ToString())
+            if (value == ProbeTypeChar.S.ToString())
             {
-                return ProbeTypeChar.SmartMac;
+                return ProbeTypeChar.S;
             }
 
-            return ProbeTypeChar.Unknown;
+            return ProbeTypeChar.N;
         }
 
         #endregion
@@ -341,13 +342,13 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Protocols
 
             try
             {
-                _registerInput.DataCollection.Accept(buffer);
+                _registerInput.DataCollection.Accept(buffer, 0);
             }
             catch (Exception exception)
             {
                 // Errors while parsing the buffer are logged and swallowed, so one bad buffer does
                 // not stop later input from being handled.
-                SyncLogger.LogException(exception, "failure handling input", logTelegramLengths: false);
+                SyncLogger.LogException(exception, "failure handling input", logInnerExceptions: false);
             }
         }
 

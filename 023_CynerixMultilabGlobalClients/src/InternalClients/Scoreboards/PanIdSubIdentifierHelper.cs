@@ -71,12 +71,12 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Scoreboards
         /// </summary>
         public static char ToCharacter(Places place)
         {
-            if (place == Places.A)
+            if (place == Places.Place1)
             {
                 return 'A';
             }
 
-            if (place == Places.B)
+            if (place == Places.Place2)
             {
                 return 'B';
             }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cynerix.Core.Protocols.Rvp.Generation.V2;
-using Cynerix.MultilabGlobal.Ads.Receiver;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Place;
 
