@@ -44,6 +44,9 @@ namespace TwinCAT.Ads
 
         public StateInfo State { get; set; }
 
+        /// <summary>The runtime's name and version (ReadDeviceInfo); version 0.0.0 until set.</summary>
+        public DeviceInfo DeviceInfo { get; set; }
+
         public void SetSymbol(string name, byte[] value) => Store(SymbolKey(name), 0, value, true);
 
         public byte[] GetSymbol(string name)

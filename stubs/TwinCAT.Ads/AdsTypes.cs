@@ -1,5 +1,5 @@
 // Stand-in for the value types of Beckhoff TwinCAT.Ads (AmsNetId, AdsStream, AdsBinaryReader/Writer, StateInfo,
-// AdsState, AdsTransMode, the notification delegate and args, AdsErrorException): only the members the code calls.
+// AdsState, DeviceInfo/AdsVersion, AdsTransMode, the notification delegate and args, AdsErrorException): only the members the code calls.
 using System;
 using System.IO;
 using System.Linq;
@@ -35,6 +35,34 @@ namespace TwinCAT.Ads
 
         public AdsState AdsState { get; set; }
         public short DeviceState { get; set; }
+    }
+
+    public struct AdsVersion
+    {
+        public AdsVersion(byte version, byte revision, short build)
+        {
+            Version = version;
+            Revision = revision;
+            Build = build;
+        }
+
+        public byte Version { get; }
+        public byte Revision { get; }
+        public short Build { get; }
+
+        public override string ToString() => Version + "." + Revision + "." + Build;
+    }
+
+    public struct DeviceInfo
+    {
+        public DeviceInfo(string name, AdsVersion version)
+        {
+            Name = name;
+            Version = version;
+        }
+
+        public string Name { get; }
+        public AdsVersion Version { get; }
     }
 
     public class AmsNetId

@@ -1,5 +1,5 @@
 // Stand-in for Beckhoff TwinCAT.Ads.TcAdsClient: the calls 021 makes, served by the in-process AdsPlc at the
-// connected net id and port (variable handles, raw and typed reads/writes, state, device notifications).
+// connected net id and port (variable handles, raw and typed reads/writes, state, device info, device notifications).
 using System;
 
 namespace TwinCAT.Ads
@@ -28,6 +28,8 @@ namespace TwinCAT.Ads
         }
 
         public StateInfo ReadState() => Plc.State;
+
+        public DeviceInfo ReadDeviceInfo() => Plc.DeviceInfo;
 
         public void WriteControl(StateInfo stateInfo)
         {

@@ -41,7 +41,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 			}
 
 			internal PrivateCustomActionConfigureHttpPermissions(Installer installer)
-				: base(installer, "PrivateConfigureHttpPermissions", "Configures http permissions.", applyAfterInstall: false)
+				: base(installer, "PrivateConfigureHttpPermissions", "Configures http permissions.", critical: false)
 			{
 			}
 
@@ -135,7 +135,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 		private sealed class PrivateCustomActionConfigureApplicationPresets : CustomActionConfigurationFileAware
 		{
 			internal PrivateCustomActionConfigureApplicationPresets(Installer installer)
-				: base(installer, "PrivateConfigureApplicationPresets", "Configures the presets of the application.", applyAfterInstall: false)
+				: base(installer, "PrivateConfigureApplicationPresets", "Configures the presets of the application.", critical: false)
 			{
 			}
 
@@ -209,7 +209,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 			private const string DEFAULT_LOGS_DIR = "Log";
 
 			internal PrivateCustomActionConfigureRelativePaths(Installer installer)
-				: base(installer, "PrivateConfigureRelativePaths", "Configures relative paths.", applyAfterInstall: false)
+				: base(installer, "PrivateConfigureRelativePaths", "Configures relative paths.", critical: false)
 			{
 			}
 
@@ -344,7 +344,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 			private bool PromptCleanDatabase { get; set; }
 
 			internal PrivateCustomActionConfigureDatabase(Installer installer)
-				: base(installer, "PrivateConfigureDatabase", "Configures the database.", applyAfterInstall: true)
+				: base(installer, "PrivateConfigureDatabase", "Configures the database.", critical: true)
 			{
 			}
 
@@ -920,7 +920,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 		private sealed class PrivateCustomActionRunService : CustomActionServiceInstallerAware
 		{
 			public PrivateCustomActionRunService(Installer installer, ServiceInstaller serviceInstaller)
-				: base(installer, serviceInstaller, "PrivateRunService", "Runs a service.", applyAfterCommit: false)
+				: base(installer, serviceInstaller, "PrivateRunService", "Runs a service.", critical: false)
 			{
 			}
 
@@ -1016,7 +1016,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 		private sealed class PrivateCustomActionAuthorizeFolders : CustomAction
 		{
 			public PrivateCustomActionAuthorizeFolders(Installer installer)
-				: base(installer, "PrivateAuthorizeFolders", "Configures folders", applyAfterInstall: false)
+				: base(installer, "PrivateAuthorizeFolders", "Configures folders", critical: false)
 			{
 			}
 

@@ -8,9 +8,9 @@ using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.Fault;
 using Cynerix.MultilabGlobal.Service.General.Interface;
 using Cynerix.MultilabGlobal.Service.General.Place;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.iM2.Logging;
 using Cynerix.MultilabGlobal.Service.Service.GlobalErrorHandling;
-using Cynerix.MultilabGlobal.Service.Instrument.Component;
+using Cynerix.MultilabGlobal.Service.Instrument;
 
 namespace Cynerix.MultilabGlobal.Service.Service
 {

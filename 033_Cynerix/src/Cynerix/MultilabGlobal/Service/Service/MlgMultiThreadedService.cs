@@ -10,8 +10,8 @@ using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.MultilabGlobal.Service.Service.GlobalErrorHandling;
 using Cynerix.MultilabGlobal.Service.UserWarnings;
-using Cynerix.MultilabGlobal.Service.Instrument.Component;
-using Cynerix.MultilabGlobal.Service.Logging;
+using Cynerix.MultilabGlobal.Service.Instrument;
+using Cynerix.iM2.Logging;
 
 namespace Cynerix.MultilabGlobal.Service.Service
 {
@@ -62,13 +62,13 @@ namespace Cynerix.MultilabGlobal.Service.Service
 			List<MeasurementInfoView> result = null;
 			try
 			{
-				// Only Insulation and Temperature are taken from measurementTypes; any other type
+				// Only CheckMate and Normal are taken from measurementTypes; any other type
 				// in the list has no effect. A null list throws inside this try, so it is logged
 				// and null is returned.
 				result = MeasurementInfoView.SelectFiltered(step,
 					from,
-					(measurementTypes.Contains(MeasurementType.Insulation)),
-					(measurementTypes.Contains(MeasurementType.Temperature)),
+					(measurementTypes.Contains(MeasurementType.CheckMate)),
+					(measurementTypes.Contains(MeasurementType.Normal)),
 					errorsOnly,
 					applicationDisplayNames,
 					dateFrom,

@@ -24,12 +24,12 @@ namespace Cynerix.MultilabGlobal.Service.Service.GlobalErrorHandling
         public IFaultDetail ConvertExceptionToFaultDetail(Exception error)
         {
             // A "FaultType" entry in the exception's Data must hold a ServiceFaultType, or the
-            // cast throws; without the entry the fault type is Undefined.
+            // cast throws; without the entry the fault type is UnhandledException.
             return new ServiceFault(
                 "The service was not able to process the request: " + error.Message, 
                 error.Data != null && error.Data.Contains("FaultType")
                     ? (ServiceFaultType)error.Data["FaultType"]
-                    : ServiceFaultType.Undefined);
+                    : ServiceFaultType.UnhandledException);
         }
 
         #endregion

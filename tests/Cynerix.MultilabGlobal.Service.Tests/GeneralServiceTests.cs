@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.ServiceModel;
+using System.Transactions;
+using Cynerix.MultilabGlobal.CustomCollections;
+using Cynerix.MultilabGlobal.Service.DataEngine;
+using Cynerix.MultilabGlobal.Service.General.Adapters;
+using Cynerix.MultilabGlobal.Service.General.DataEntities;
+using Cynerix.MultilabGlobal.Service.General.Enums;
+using Cynerix.MultilabGlobal.Service.General.ImportExportDatabase;
+using Cynerix.MultilabGlobal.Service.General.MultiLanguage;
+using Cynerix.MultilabGlobal.Service.General.Place;
+using Cynerix.MultilabGlobal.Service.General.Utils;
+using Cynerix.MultilabGlobal.Wpf.Client.Proxies;
+using Ionic.Zip;
+using Xunit;
+
+namespace Cynerix.MultilabGlobal.Service.Tests
+{
+    /// <summary>
+    /// The general and revision services as a client reaches them: 031's adapters over its proxies,
+    /// net.tcp on 127.0.0.1, the database built from the installer scripts.
+    /// </summary>
+    public class GeneralServiceTests : IClassFixture<ServiceHosts>
+    {
+        private readonly ServiceHosts _hosts;
+
+        public GeneralServiceTests(ServiceHosts hosts)
+        {
+            _hosts = hosts;
+            DataManager.DataSourceLocation = hosts.Host;
+        }
+
+        private T General<T>(Func<MultiLabGeneralServiceAdapter, T> call)
+        {
+            using (var service = new MultiLabGeneralServiceAdapter(new MultiLabGeneralServiceProxy("GeneralServiceEndpoint", new EndpointAddress(_hosts.GeneralAddress))))
+                return call(service);
+        }
+
+        private T Revision<T>(Func<MlgRevisionServiceAdapter, T> call)
+        {
+            using (var service = new MlgRevisionServiceAdapter(new MlgRevisionServiceProxy("RevisionServiceEndpoint", new EndpointAddress(_hosts.RevisionAddress))))
+                return call(service);
+        }
+
+        /// <summary>
+        /// The test's own database work. Mono's WCF client leaves a transaction scope open on the
+        /// thread that opens a channel, in which SqlClient would enlist (a distributed transaction).
+        /// </summary>
+        private static T Direct<T>(Func<T> work)
+        {
+            using (new TransactionScope(TransactionScopeOption.Suppress))
+                return work();
+        }
+
+        [Fact]
+        public void ParameterChangedThroughTheServiceIsStoredAndServed()
+        {
+            UsedParameter interval = General(s => s.GetCurrentParameterValues())[Places.Place1][(int)ParameterName.SampleInterval];
+            Assert.Equal(0.1, interval.ParamDecimalValue);
+
+            interval.ParamDecimalValue = 0.25;
+            General(s => { s.SaveParameter(interval); return 0; });
+
+            Assert.Equal(0.25, Direct(() => UsedParameter.GetCurrentParameterValues(Places.Place1, LanguageEnum.ENG))[(int)ParameterName.SampleInterval].ParamDecimalValue);
+            Assert.Equal(0.25, General(s => s.GetCurrentParameterValues())[Places.Place1][(int)ParameterName.SampleInterval].ParamDecimalValue);
+            Assert.Equal(0.1, General(s => s.GetCurrentParameterValues())[Places.Place2][(int)ParameterName.SampleInterval].ParamDecimalValue);
+        }
+
+        [Fact]
+        public void SavedSettingsBecomeANewVersionThatDiffersOnlyInTheChange()
+        {
+            int current = General(s => s.GetCurrentVersionId());
+            SettingsDetails settings = General(s => s.GetSettingsDetailsByVersionId(current));
+            SettingsVersion version = General(s => s.GetSettings()).Single(v => v.VersionSetId == current);
+            settings.Parameters[Places.Place2][(int)ParameterName.CeloxApplicationDisplayName].ParamAlphanumericValue = "Celox B";
+            version.PresetName = "Plant B";
+
+            int saved = General(s => s.SaveSettings(settings, version, true));
+
+            Assert.Equal(new[] { saved, current }, General(s => s.GetSettings()).Select(v => v.VersionSetId).Take(2));
+            Assert.Equal(saved, General(s => s.GetAllSettingPresets()).Single(p => p.Name == "Plant B").VersionSetId);
+            VersionComparePropertyItem difference = General(s => s.GetSettingsVersionDifferencesById(current, saved)).Single();
+            Assert.Equal(new List<string> { "Celox", "Celox B" }, difference.Values);
+            Assert.Equal(current, General(s => s.GetCurrentVersionId()));
+        }
+
+        [Fact]
+        public void DatabaseExportHoldsABackupTheRestoreTakes()
+        {
+            string zip = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(zip);
+            try
+            {
+                using (Stream export = General(s => s.GetDatabase()))
+                using (ZipFile archive = ZipFile.Read(export))
+                    archive.ExtractAll(zip);
+                Direct(() => { InstrumentEntity.UpdateHeatNumber("after backup", Places.Place1); return 0; });
+
+                // As the restore does: the metadata's version is checked, the .bak put back.
+                Assert.Equal(EngineHelper.GetEngineVersion(), DatabaseExportMetadata.Deserialize(Path.Combine(zip, "Metadata.json")).DatabaseVersion);
+                Direct(() =>
+                {
+                    BakFileMetadata metadata = EngineHelper.GetBakFileMetadata(DataManager.GetConnectionString(), Path.Combine(zip, "MLGDB.bak"));
+                    EngineHelper.RestoreDatabase(DataManager.GetConnectionString(), _hosts.Host, "MLGDB", metadata);
+                    return 0;
+                });
+
+                Assert.Null(General(s => s.GetCurrentInstrumentEntity()).CurrentHeatNumberPlace1);
+            }
+            finally
+            {
+                Directory.Delete(zip, true);
+            }
+        }
+
+        [Fact]
+        public void PinChangesOnlyFromTheStoredPin()
+        {
+            string stored = General(s => s.GetSecurityLevels()).Single(l => l.LevelCode == LevelCodes.Engineer).PinHash;
+            string newPin = SecurityHelper.Hash("4711");
+
+            Assert.False(General(s => s.ChangePinCode(LevelCodes.Engineer, "not the stored hash", newPin)));
+            Assert.True(General(s => s.ChangePinCode(LevelCodes.Engineer, stored, newPin)));
+            Assert.True(General(s => s.GetSecurityLevels()).Single(l => l.LevelCode == LevelCodes.Engineer).VerifyPin("4711"));
+        }
+
+        [Fact]
+        public void RevisionServiceReportsVersions()
+        {
+            Version server = Revision(s => s.GetServerVersion());
+
+            Assert.Equal(EngineHelper.GetEngineVersion().ToString(), Revision(s => s.GetDatabaseVersion()));
+            Assert.True(Revision(s => s.IsVersionCompatible(new Version(server.Major, server.Minor, 99))));
+            Assert.False(Revision(s => s.IsVersionCompatible(new Version(server.Major + 1, 0))));
+            Assert.True(Revision(s => s.IsServerVersionOlder(new Version(server.Major + 1, 0))));
+        }
+
+        [Fact]
+        public void FailureReachesTheClientAsServiceFault()
+        {
+            var fault = Assert.Throws<FaultException<Cynerix.MultilabGlobal.Service.General.Fault.ServiceFault>>(
+                () => Revision(s => s.GetLatestClientVersion(MlgClientType.Remote)));
+            Assert.Contains("Cynerix.MultilabGlobal.Wpf.RemoteClient.Setup.msi", fault.Detail.FaultReasonDescription);
+        }
+    }
+}
