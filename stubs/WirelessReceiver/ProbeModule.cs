@@ -191,6 +191,8 @@ namespace WirelessReceiver
                         break;
                     }
                     return BitConverter.GetBytes(calibration.Item1).Concat(BitConverter.GetBytes(calibration.Item2)).ToArray();
+                case 0x68: // offset adjust of each requested channel: channel, voltage offset (Int32), temperature offset (Int16); none is set
+                    return data.SelectMany(channel => new[] { channel }.Concat(new byte[6])).ToArray();
                 case 0x6A: return BitConverter.GetBytes(BatteryInformation[data[0]]);
                 case 0x70: return data.Take(8).Concat(BitConverter.GetBytes(Now)).ToArray(); // To echoed, module time
             }

@@ -266,7 +266,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
 		/// <summary>
 		/// Runs the action on every sender in parallel on the thread pool and blocks until all have
-		/// finished. It returns true only if at least one sender reports Success and none reports
+		/// finished. It returns true only if at least one sender reports Done and none reports
 		/// Failed. A sender that throws adds no response, so it counts as neither. With no senders
 		/// it returns true.
 		/// </summary>

@@ -159,20 +159,16 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 			// Every handler runs on the single consumer, so per-place cache updates and sends
 			// happen one after another in arrival order, never concurrently with each other or
 			// with catch-up sends from Add.
-			System.Console.WriteLine("DBG queue " + arg.GetType().Name);
 			_consumer.ExecuteAsync(_ => {
 				try
 				{
-					System.Console.WriteLine("DBG run " + arg.GetType().Name);
                     // The dynamic cast dispatches at runtime to the most specific HandleArgument
                     // overload for the concrete argument type; types without their own overload
                     // fall through to the empty base overload.
                     HandleArgument((dynamic)arg);
-					System.Console.WriteLine("DBG done " + arg.GetType().Name);
                 }
                 catch (Exception e)
 				{
-					System.Console.WriteLine("DBG ex " + e);
 					// Any exception from a handler, including the mapping methods'
 					// ArgumentOutOfRangeException, is logged here and the argument is dropped, so
 					// one bad event does not stop later events.

@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.IO.Ports;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Cynerix.MultilabGlobal.Clients.Classes;
+using Cynerix.MultilabGlobal.Service.General.Argument;
+using Cynerix.MultilabGlobal.Service.General.Enums;
+using Cynerix.MultilabGlobal.Service.General.Place;
+using Cynerix.MultilabGlobal.Telegrams;
+using WirelessReceiver;
+using Xunit;
+
+/// <summary>
+/// A measurement's result leaves as the configured ASCII telegram on the TCP and serial links.
+/// </summary>
+[Collection("Level2")]
+public class Level2TelegramTests
+{
+    private readonly List<byte> _received = new List<byte>();
+
+    private void Receive(byte[] chunk, int count)
+    {
+        lock (_received) _received.AddRange(chunk.Take(count));
+    }
+
+    private string Received
+    {
+        get { lock (_received) return Encoding.ASCII.GetString(_received.ToArray()); }
+    }
+
+    [Theory]
+    [InlineData("TcpClient")]
+    [InlineData("TcpServer")]
+    [InlineData("Serial")]
+    public void MeasurementResultLeavesAsTheConfiguredTelegram(string link)
+    {
+        var cleanup = new List<IDisposable>();
+        try
+        {
+            MlgOperationArgumentOutputSettings settings;
+            int port = FreePort();
+            PseudoTerminal pty = null;
+            if (link == "TcpClient")
+            {
+                // A Level2 server on loopback that the client mode connects to.
+                var listener = new TcpListener(IPAddress.Loopback, port);
+                listener.Start();
+                cleanup.Add(new Disposer(listener.Stop));
+                new Thread(() => Pump(listener.AcceptTcpClient())) { IsBackground = true }.Start();
+                settings = new MlgOperationArgumentOutputSettingsTCP { Mode = MlgOperationArgumentOutputSettingsTCP.TCPMode.Client, IP = new IPEndPoint(IPAddress.Loopback, port) };
+            }
+            else if (link == "TcpServer")
+            {
+                settings = new MlgOperationArgumentOutputSettingsTCP { Mode = MlgOperationArgumentOutputSettingsTCP.TCPMode.Server, IP = new IPEndPoint(IPAddress.Any, port) };
+            }
+            else
+            {
+                pty = new PseudoTerminal();
+                cleanup.Add(pty);
+                pty.Received += chunk => Receive(chunk, chunk.Length);
+                settings = new MlgOperationArgumentOutputSettingsSerial
+                {
+                    COMPort = pty.SlavePath, BaudRate = 9600, DataBit = 8, Parity = Parity.None, StopBits = StopBits.One, Handshake = Handshake.None,
+                    Protocol = Protocol.STX_BCC_ETX
+                };
+            }
+            settings.Place = Places.Place1;
+            settings.AfterEvaluation = true;
+            settings.Telegrams = Level2Fixture.DefaultTelegram;
+            MlgClientManager.Instance.Execute(settings);
+
+            if (link == "TcpServer")
+            {
+                // A Level2 client connecting to the service's server.
+                var client = new TcpClient();
+                cleanup.Add(client);
+                Assert.True(Level2Fixture.WaitFor(() => { try { client.Connect(IPAddress.Loopback, port); return true; } catch (SocketException) { return false; } }));
+                new Thread(() => Pump(client)) { IsBackground = true }.Start();
+                Thread.Sleep(500);
+            }
+            else if (link == "TcpClient")
+            {
+                Thread.Sleep(1000);
+            }
+
+            Level2Fixture.Measure(Places.Place1, 1234.5);
+
+            Assert.True(Level2Fixture.WaitFor(() => Received.Contains("\r\n")), "nothing received");
+            string text = Received;
+            if (link == "Serial")
+            {
+                // STX, telegram, BCC (XOR of the telegram bytes), ETX.
+                byte[] frame = Encoding.ASCII.GetBytes(text);
+                Assert.True(Level2Fixture.WaitFor(() => Received.EndsWith("\x03")));
+                frame = Encoding.ASCII.GetBytes(Received);
+                Assert.Equal(0x02, frame[0]);
+                byte[] telegram = frame.Skip(1).Take(frame.Length - 3).ToArray();
+                Assert.Equal(telegram.Aggregate((byte)0, (a, b) => (byte)(a ^ b)), frame[frame.Length - 2]);
+                text = Encoding.ASCII.GetString(telegram);
+            }
+            Assert.StartsWith("Temp: 1234,5 Send time:", text);
+            Assert.EndsWith("\r\n", text);
+        }
+        finally
+        {
+            MlgClientManager.Instance.Execute(new MlgOperationArgumentLevel2Stop());
+            Thread.Sleep(300);
+            cleanup.ForEach(c => c.Dispose());
+        }
+    }
+
+    private void Pump(TcpClient client)
+    {
+        var buffer = new byte[1024];
+        try
+        {
+            var stream = client.GetStream();
+            int n;
+            while ((n = stream.Read(buffer, 0, buffer.Length)) > 0)
+                Receive(buffer, n);
+        }
+        catch (Exception)
+        {
+            // closed by the test
+        }
+    }
+
+    private static int FreePort()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    private sealed class Disposer : IDisposable
+    {
+        private readonly Action _action;
+        public Disposer(Action action) { _action = action; }
+        public void Dispose() { _action(); }
+    }
+}

@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Threading;
+using Cynerix.iM2.Wireless.Common;
+using Cynerix.iM2.Wireless.Driver;
+using Cynerix.MultilabGlobal.Clients.Classes;
+using Cynerix.MultilabGlobal.Clients.InternalClients;
+using Cynerix.MultilabGlobal.Service.General.Application;
+using Cynerix.MultilabGlobal.Service.General.Argument;
+using Cynerix.MultilabGlobal.Service.General.Enums;
+using Cynerix.MultilabGlobal.Service.General.Instrument;
+using Cynerix.MultilabGlobal.Service.General.Place;
+using WirelessReceiver;
+using Xunit;
+
+/// <summary>
+/// A wireless place: a lance module behind the receiver box stand-in (pseudo-terminal) and the iM2 wireless driver.
+/// </summary>
+[Collection("Level2")]
+public class WirelessTests
+{
+    private sealed class NoInstrument : InstrumentBase
+    {
+        public override void InitializeInstrument(System.Collections.ObjectModel.Collection<Cynerix.MultilabGlobal.Service.General.DataEntities.DataSourceConfiguration> config, bool startBeckhoffComunication = false, bool simulateMeasurements = false) { }
+        public override void DestroyInstrument() { }
+        public override void ExternalEventOccured(Places place, ExternalEvent occuredEvent) { }
+        public override void ProbeRemovalByExternalApplication(Places place) { }
+    }
+
+    [Fact]
+    public void ModuleSamplesReachTheService()
+    {
+        using (var box = new ReceiverBox(7))
+        using (var recorder = new Recorder(typeof(MlgOperationArgumentWirelessModuleState)))
+        {
+            IWirelessDriver driver = WirelessDriverFactory.Instance.GetDriver(new SerialSettings(box.PortName));
+            var applications = new ConcurrentDictionary<Places, ApplicationBase>();
+            InstrumentBase instrument = new NoInstrument();
+            var wireless = new MlgClientWirelessSteel(driver, box.PortName, 7, ref applications, ref instrument);
+            var samples = new BlockingCollection<InstrumentSample>();
+            wireless.NewSampleReceived += (place, sample) => { if (place == Places.Place1) samples.Add(sample); };
+            try
+            {
+                wireless.AddPlace(Places.Place1);
+                // A grey (thermocouple) module asking for place 1.
+                box.AddModule(new ProbeModule(0x1234, 1, 0) { ChannelVoltages = new[] { 409600, 204800 } });
+
+                Assert.True(samples.TryTake(out InstrumentSample first, 10000), "no sample");
+                Assert.Equal(0.004096, first.Values[0].Voltage, 6);
+                Assert.Equal(0.002048, first.Values[1].Voltage, 6);
+                Assert.True(Level2Fixture.WaitFor(() => recorder.Of<MlgOperationArgumentWirelessModuleState>().Any(s => s.Place == Places.Place1 && s.State == WirelessPlaceState.Online)));
+            }
+            finally
+            {
+                wireless.Dispose();
+                driver.Dispose();
+            }
+        }
+    }
+}
