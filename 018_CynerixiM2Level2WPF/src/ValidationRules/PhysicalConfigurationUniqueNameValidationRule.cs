@@ -1,29 +1,14 @@
 using System;
-using System.Collections.ObjectModel;
-using System.ComponentModel.DataAnnotations;
 using System.Globalization;
-using System.Linq;
-using Cynerix.iM2.Dal;
 using Cynerix.iM2.Level2.Entities;
-using Cynerix.iM2.Level2.WPF.Common;
 
 namespace Cynerix.iM2.Level2.WPF.ValidationRules
 {
     /// <summary>
     /// Rejects a link name that another link that is not deleted already uses (trimmed, ignoring case).
     /// </summary>
-    public class PhysicalConfigurationUniqueNameValidationRule : ValidationRuleBase
+    public class PhysicalConfigurationUniqueNameValidationRule : UniqueValueValidationRuleBase<PhysicalConfiguration>
     {
-        /// <summary>
-        /// The current physical configuration. Required.
-        /// </summary>
-        public PhysicalConfiguration Current { get; set; }
-
-        /// <summary>
-        /// The data source with the physical configurations. Required.
-        /// </summary>
-        public ObservableCollection<PhysicalConfiguration> DataSource { get; set; }
-
         protected override bool OnValidate(object value, CultureInfo cultureInfo)
         {
             if (!(value is String))
@@ -31,18 +16,7 @@ namespace Cynerix.iM2.Level2.WPF.ValidationRules
                 throw new ArgumentException("The value must be of type String.", "value");
             }
 
-            if (DataSource == null || Current == null)
-            {
-                return true;
-            }
-
-            if (DataSource.Any(config => !ReferenceEquals(config, Current) && config.ChangeTracker.State != ObjectState.Deleted
-                && String.Equals(config.Name?.Trim(), ((string)value).Trim(), StringComparison.OrdinalIgnoreCase)))
-            {
-                throw new ValidationException("The name is already in use.");
-            }
-
-            return true;
+            return RejectInUse(DataSource, config => String.Equals(config.Name?.Trim(), ((string)value).Trim(), StringComparison.OrdinalIgnoreCase), "The name is already in use.");
         }
 
         protected override string ProvideDefaultErrorMessage()

@@ -1,7 +1,6 @@
 using System;
 using Cynerix.Core.Protocols.Rvp.Commands.Elements;
 using Cynerix.Core.Protocols.Rvp.Commands.V2.Model;
-using Cynerix.Core.Protocols.Rvp.Exceptions;
 using Cynerix.Core.Protocols.Rvp.Utilities;
 
 namespace Cynerix.Core.Protocols.Rvp.Commands.V2
@@ -36,20 +35,7 @@ namespace Cynerix.Core.Protocols.Rvp.Commands.V2
 
         bool IRvpDeserializableCommand.CanAccept(byte[] networkBytes)
         {
-            if (networkBytes.Length < 8)
-            {
-                return false;
-            }
-
-            if (networkBytes[1] != 6)
-            {
-                throw new RvpProtocolViolationException($"Command length of command 0x{CommandId.AsByte():X2} ({CommandId}) was {networkBytes[1]}.")
-                {
-                    Data = { { "CommandId", $"{CommandId.AsByte():X2}" }, { "ExpectedCommandLength", 6 }, { "ActualCommandLength", networkBytes[1] } }
-                };
-            }
-
-            return true;
+            return FixedLengthFrame.CanAccept(networkBytes, CommandId, 6);
         }
 
         ushort IRvpDeserializableCommand.Accept(byte[] networkBytes)
