@@ -4,7 +4,9 @@
 # encryption, LOGIN7, SQL batches, RPC calls such as sp_executesql and stored procedures, transaction
 # manager requests, ERROR tokens) and runs the statements on SQLite, one database file per database
 # (<data>/<name>.mdf) after tsql.py has rewritten them. BACKUP/RESTORE use .bak files holding a copy of
-# the database. Logins are not checked (SQL Server's security is not stood in for).
+# the database. SqlBulkCopy gets what it asks for: the table's columns under SET FMTONLY ON,
+# sp_tablecollations_100, INSERT BULK and the rows of the BULK LOAD message. Logins are not checked
+# (SQL Server's security is not stood in for).
 # Usage: python3 sqlserver.py [--port N (default 1433, 0 = any free port)] [--data DIR (default <temp>/sqlserver-standin)];
 # it prints "READY <port>" once it listens.
 import argparse, datetime, decimal, json, os, re, socket, sqlite3, struct, sys, tempfile, threading, traceback, uuid
@@ -194,6 +196,26 @@ def encode_value(kind, ti, v):
     return struct.pack('<H', len(b)) + b
 
 
+def table_columns(conn, table):
+    """(name, TYPE_INFO, flags) of each column of a table, as SQL Server describes them under FMTONLY;
+    the sizes come from the declared types (tsql.create_table keeps them)."""
+    cols = []
+    for _, name, decl, notnull, _, pk in conn.execute('PRAGMA table_info("%s")' % table.replace('"', '""')):
+        base, size, scale = re.match(r'(\w*)(?:\((\d+)(?:,(\d+))?\))?', decl).groups()
+        identity = base.upper() == 'INTEGER' and pk   # create_table declares only IDENTITY columns INTEGER
+        kind = KIND_OF_TYPE.get('INT' if identity else base.upper(), str)
+        if kind is decimal.Decimal:
+            ti = bytes([0x6A, 17, int(size or 18), int(scale or 0)])
+        elif kind in (str, bytes):
+            ti = type_info(kind, [])[:1] + struct.pack('<H', int(size) * (2 if kind is str else 1) if size else 0xFFFF) + (COLLATION if kind is str else b'')
+        else:
+            ti = type_info(kind, [])
+        cols.append((name, ti, (0 if notnull or identity else 0x01) | (0x10 if identity else 0)))
+    if not cols:
+        raise SqlError(208, "Invalid object name '%s'." % table)
+    return cols
+
+
 def result_set(names, rows, hints):
     cols = list(zip(*rows)) if rows else [[] for _ in names]
     kinds, infos = [], []
@@ -243,31 +265,45 @@ def sql_datetime(days, seconds, micro=0):
     return (EPOCH + datetime.timedelta(days=days, seconds=seconds, microseconds=micro)).strftime('%Y-%m-%d %H:%M:%S.%f')[:-3]
 
 
-def read_value(r):
-    """Reads TYPE_INFO and value of one RPC parameter; returns the value to bind in SQLite."""
+FIXED = {0x30: 1, 0x32: 1, 0x34: 2, 0x38: 4, 0x3A: 4, 0x3B: 4, 0x3C: 8, 0x3D: 8, 0x3E: 8, 0x7A: 4, 0x7F: 8, 0x1F: 0}
+FIXED_AS = {0x30: 0x26, 0x32: 0x68, 0x34: 0x26, 0x38: 0x26, 0x7F: 0x26, 0x3B: 0x6D, 0x3E: 0x6D,
+            0x3A: 0x6F, 0x3D: 0x6F, 0x3C: 0x6E, 0x7A: 0x6E, 0x1F: 0x1F}
+
+
+def read_type(r):
+    """Reads a TYPE_INFO (of an RPC parameter or a BULK LOAD column); returns (type, max length, scale)."""
     t = r.u8()
-    fixed = {0x30: 1, 0x32: 1, 0x34: 2, 0x38: 4, 0x3A: 4, 0x3B: 4, 0x3C: 8, 0x3D: 8, 0x3E: 8, 0x7A: 4, 0x7F: 8, 0x1F: 0}
-    if t in fixed:
-        n = fixed[t]
-        kind = {0x30: 0x26, 0x32: 0x68, 0x34: 0x26, 0x38: 0x26, 0x7F: 0x26, 0x3B: 0x6D, 0x3E: 0x6D,
-                0x3A: 0x6F, 0x3D: 0x6F, 0x3C: 0x6E, 0x7A: 0x6E, 0x1F: 0x1F}[t]
-        return decode(kind, r.take(n), 0) if n else None
+    if t in FIXED:
+        return t, FIXED[t], 0
     if t in (0x24, 0x26, 0x68, 0x6D, 0x6E, 0x6F, 0x6A, 0x6C, 0x37, 0x3F):
-        r.u8()
-        scale = 0
+        n, scale = r.u8(), 0
         if t in (0x6A, 0x6C, 0x37, 0x3F):
             r.u8()
             scale = r.u8()
-        n = r.u8()
-        return decode(t, r.take(n), scale) if n else None
+        return t, n, scale
     if t in (0x28, 0x29, 0x2A, 0x2B):
-        scale = 0 if t == 0x28 else r.u8()
-        n = r.u8()
-        return decode(t, r.take(n), scale) if n else None
+        return t, 0, 0 if t == 0x28 else r.u8()
     if t in (0xA5, 0xA7, 0xAD, 0xAF, 0xE7, 0xEF):
         maxlen = r.u16()
         if t in (0xA7, 0xAF, 0xE7, 0xEF):
             r.take(5)
+        return t, maxlen, 0
+    if t in (0x23, 0x63, 0x22):
+        r.u32()
+        if t != 0x22:
+            r.take(5)
+        return t, 0, 0
+    raise SqlError(8016, 'The incoming TDS RPC protocol stream: data type 0x%02X is not supported.' % t)
+
+
+def read_data(r, t, maxlen, scale):
+    """Reads one value of type t; returns the value to bind in SQLite."""
+    if t in FIXED:
+        return decode(FIXED_AS[t], r.take(maxlen), 0) if maxlen else None
+    if t in (0x24, 0x26, 0x68, 0x6D, 0x6E, 0x6F, 0x6A, 0x6C, 0x37, 0x3F, 0x28, 0x29, 0x2A, 0x2B):
+        n = r.u8()
+        return decode(t, r.take(n), scale) if n else None
+    if t in (0xA5, 0xA7, 0xAD, 0xAF, 0xE7, 0xEF):
         if maxlen == 0xFFFF:
             b = r.plp()
         else:
@@ -278,16 +314,16 @@ def read_value(r):
         if t in (0xE7, 0xEF):
             return b.decode('utf-16-le')
         return b.decode('cp1252') if t in (0xA7, 0xAF) else b
-    if t in (0x23, 0x63, 0x22):
-        r.u32()
-        if t != 0x22:
-            r.take(5)
-        n = r.u32()
-        if n == 0xFFFFFFFF:
-            return None
-        b = r.take(n)
-        return b if t == 0x22 else b.decode('utf-16-le' if t == 0x63 else 'cp1252')
-    raise SqlError(8016, 'The incoming TDS RPC protocol stream: data type 0x%02X is not supported.' % t)
+    n = r.u32()
+    if n == 0xFFFFFFFF:
+        return None
+    b = r.take(n)
+    return b if t == 0x22 else b.decode('utf-16-le' if t == 0x63 else 'cp1252')
+
+
+def read_value(r):
+    """Reads TYPE_INFO and value of one RPC parameter; returns the value to bind in SQLite."""
+    return read_data(r, *read_type(r))
 
 
 def decode(t, b, scale):
@@ -428,6 +464,8 @@ class Session(Context):
         self.conn = None
         self.trancount = 0
         self.tx_id = 0
+        self.fmtonly = False     # SET FMTONLY ON: selects return their columns only
+        self.bulk_table = None   # the table of the last INSERT BULK, which the BULK LOAD message fills
         with server.lock:
             server.spid += 1
             self.spid = server.spid
@@ -490,6 +528,8 @@ class Session(Context):
                         out += self.rpc(data)
                     elif typ == 0x0E:
                         out += self.tm(data)
+                    elif typ == 0x07:
+                        out += self.bulk_load(data)
                     else:
                         raise SqlError(4002, 'Unsupported TDS message type 0x%02X.' % typ)
                 except SqlError as e:
@@ -554,6 +594,7 @@ class Session(Context):
         return 0
 
     def reset(self, keep_tx=False):
+        self.fmtonly = False
         if not keep_tx and self.conn is not None and self.conn.in_transaction:
             self.conn.rollback()
             self.trancount = 0
@@ -632,6 +673,28 @@ class Session(Context):
             out = self.call(proc, [(k[1:].lower() if k else None, v) for k, v in params], 0xFF)
         return out + [b'\x79' + struct.pack('<i', 0), done(0xFE, 0)]
 
+    # ---- bulk load
+    def bulk_load(self, data):
+        """The BULK LOAD message after INSERT BULK: COLMETADATA, ROW tokens and DONE; inserts the rows."""
+        table, self.bulk_table = self.bulk_table, None
+        r = Reader(data)
+        if table is None or r.u8() != 0x81:
+            raise SqlError(4804, 'While reading current row from host, a premature end-of-message was encountered.')
+        types, names = [], []
+        for _ in range(r.u16()):
+            r.take(6)
+            types.append(read_type(r))
+            names.append(r.b_varchar())
+        rows = []
+        while r.u8() == 0xD1:
+            rows.append([read_data(r, *t) for t in types])
+        sql = 'INSERT INTO "%s" (%s) VALUES (%s)' % (table, ', '.join('"%s"' % n for n in names), ', '.join('?' * len(names)))
+        try:
+            self.conn.executemany(sql, rows)
+        except sqlite3.Error as e:
+            raise sql_error(e, sql)
+        return [done(0xFD, 0x10, 0, len(rows))]
+
     # ---- batches
     def batch(self, sql, values, done_tok):
         out = []
@@ -676,6 +739,15 @@ class Session(Context):
             self.use(ident(toks[1]))
             out += [env_change(1, self.db, old), done(done_tok, 0)]
         elif w0 == 'SET' and not (len(toks) > 1 and toks[1].kind == 'var'):
+            if w1 == 'FMTONLY':
+                self.fmtonly = is_w(toks[2], 'ON')
+            out.append(done(done_tok, 0))
+        elif w0 == 'SELECT' and self.fmtonly:   # SqlBulkCopy's "SET FMTONLY ON select * from <table>"
+            cols = table_columns(self.conn, ident(toks[-1]))
+            meta = b''.join(struct.pack('<IH', 0, flags) + ti + b_varchar(name) for name, ti, flags in cols)
+            out += [b'\x81' + struct.pack('<H', len(cols)) + meta, done(done_tok, 0x10, 0xC1, 0)]
+        elif w0 == 'INSERT' and w1 == 'BULK':   # SqlBulkCopy: the rows follow in a BULK LOAD message
+            self.bulk_table = ident(toks[[t.text for t in toks].index('(') - 1])
             out.append(done(done_tok, 0))
         elif w0 == 'BEGIN' and w1 in ('TRAN', 'TRANSACTION', 'DISTRIBUTED'):
             out += self.begin() + [done(done_tok, 0)]
@@ -805,6 +877,10 @@ class Session(Context):
         if name.strip('[]').lower() == 'sp_executesql':
             inner = {('p_' + k): v for k, v in args[2:] if k}
             out += self.batch(args[0][1], inner, done_tok)
+        elif re.search(r'sp_tablecollations_(90|100)$', name, re.I):   # SqlBulkCopy: collation of each column
+            rows = [(I4(n + 1), col, COLLATION if ti[0] == 0xE7 else None, 'Latin1_General_CI_AS' if ti[0] == 0xE7 else None)
+                    for n, (col, ti, _) in enumerate(table_columns(self.conn, args[0][1].split('.')[-1].strip('[]')))]
+            out += [result_set(['colid', 'name', 'tds_collation_100', 'collation_name'], rows, {}), done(done_tok, 0x10, 0xC1, len(rows))]
         else:
             out += self.call(name, args, done_tok)
         out.append(done(done_tok, 0))

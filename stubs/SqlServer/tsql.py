@@ -551,7 +551,8 @@ def create_table(toks, ctx):
             cols.append('"%s" INTEGER PRIMARY KEY AUTOINCREMENT %s' % (col, rest_sql))
         else:
             coll = ' COLLATE NOCASE' if decl in ('NVARCHAR', 'UNIQUEIDENTIFIER') else ''
-            cols.append('"%s" %s%s %s' % (col, decl, coll, rest_sql))
+            size = ''.join(t.text for t in d[2:e]) if all(t.kind != 'word' for t in d[2:e]) else ''   # (50), (18,3): what FMTONLY reports; not (max)
+            cols.append('"%s" %s%s%s %s' % (col, decl, size, coll, rest_sql))
     body = []
     for c in cols:
         if isinstance(c, list):
