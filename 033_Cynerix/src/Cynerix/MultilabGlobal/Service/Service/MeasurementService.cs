@@ -51,12 +51,13 @@ namespace Cynerix.MultilabGlobal.Service.Service
 			// read here on the request thread and not inside the pool work item.
 			IMlgClientCallbackHandler callbackChannel = OperationContext.Current.GetCallbackChannel<IMlgClientCallbackHandler>();
 
-			// The client's remote address is stored with its registration.
+			// The client's remote address is stored with its registration (Mono's net.tcp does not
+			// give it: none then).
 			RemoteEndpointMessageProperty endpointProperty =
 				OperationContext.Current.IncomingMessageProperties[RemoteEndpointMessageProperty.Name] as
 					RemoteEndpointMessageProperty;
 
-			MlgClientManager.Instance.RegisterClient(callbackChannel, uniqueClientGuid, interests, endpointProperty.Address);
+			MlgClientManager.Instance.RegisterClient(callbackChannel, uniqueClientGuid, interests, endpointProperty?.Address);
 
 			// The current instrument state is pushed from a pool thread, so Register returns
 			// without waiting on the client's callback. If that push fails, it is only logged and
