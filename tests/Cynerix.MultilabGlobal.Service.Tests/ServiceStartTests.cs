@@ -8,6 +8,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
 using System.Xml.Linq;
+using Cynerix.MultilabGlobal.Service.DataEngine;
 using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Enums;
@@ -23,8 +24,8 @@ namespace Cynerix.MultilabGlobal.Service.Tests
 {
     /// <summary>
     /// The service program as it is started: Cynerix.MultilabGlobal.Service.exe as a child process, with its
-    /// App.config pointed at stubs/SqlServer (empty: the service creates MLGDB), its hosts on free loopback
-    /// ports and simulation mode replaying one Celox recording; a client through 031's proxies.
+    /// App.config pointed at stubs/SqlServer (empty: started with -db OTHERDB, the service creates OTHERDB), its hosts
+    /// on free loopback ports and simulation mode replaying one Celox recording; a client through 031's proxies.
     /// </summary>
     public class ServiceStartTests
     {
@@ -62,9 +63,10 @@ namespace Cynerix.MultilabGlobal.Service.Tests
             {
                 // The program's own App.config with the test's database, ports and recording.
                 XDocument config = XDocument.Load(Path.Combine(bin, "Cynerix.MultilabGlobal.Service.exe.config"));
+                string dbLocation = "127.0.0.1," + sql.StandardOutput.ReadLine().Split(' ')[1];
                 var settings = new Dictionary<string, string>
                 {
-                    { "DBLocation", "127.0.0.1," + sql.StandardOutput.ReadLine().Split(' ')[1] },
+                    { "DBLocation", dbLocation },
                     { "ConnectDAQ", "false" }, { "SimulateMeasurements", "true" }, { "SimulationDirectory", Path.Combine(run, "Simulation") }
                 };
                 foreach (XElement add in config.Root.Element("appSettings").Elements("add").Where(a => settings.ContainsKey((string)a.Attribute("key"))))
@@ -78,7 +80,7 @@ namespace Cynerix.MultilabGlobal.Service.Tests
                 }
                 config.Save(Path.Combine(run, "Cynerix.MultilabGlobal.Service.exe.config"));
 
-                var start = new ProcessStartInfo("mono", "\"" + Path.Combine(run, "Cynerix.MultilabGlobal.Service.exe") + "\"")
+                var start = new ProcessStartInfo("mono", "\"" + Path.Combine(run, "Cynerix.MultilabGlobal.Service.exe") + "\" -db OTHERDB")
                     { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = run };
                 start.EnvironmentVariables["MONO_PATH"] = bin;
                 service = Process.Start(start);
@@ -116,6 +118,10 @@ namespace Cynerix.MultilabGlobal.Service.Tests
                 using (var csv = new StreamReader(zip["output.csv"].OpenReader()))
                     Assert.Contains(";Celox;", csv.ReadToEnd());
                 multiThreaded.Close();
+                // Stored in the database the service was asked for; MLGDB is not made.
+                string master = "Data Source=" + dbLocation + ";Initial Catalog=master;User ID=mlgdb_user;Password=x";
+                Assert.True(EngineHelper.DatabaseExists("OTHERDB", master));
+                Assert.False(EngineHelper.DatabaseExists("MLGDB", master));
 
                 // The end of the input stops the service.
                 service.StandardInput.Close();

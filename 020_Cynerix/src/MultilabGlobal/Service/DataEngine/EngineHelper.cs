@@ -21,6 +21,8 @@ namespace Cynerix.MultilabGlobal.Service.DataEngine
     /// Update_&lt;version&gt;.sql lifts a database to that version.
     /// </summary>
     private static readonly Version BaseVersion = new Version(1, 0);
+    /// <summary>The database the embedded scripts create and fill.</summary>
+    private const string ScriptCatalog = "MLGDB";
     private static readonly Regex GoLine = new Regex(@"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase);
     private static readonly Regex UpdateScript = new Regex(@"^Update_(\d+(\.\d+){1,3})\.sql$", RegexOptions.IgnoreCase);
 
@@ -38,13 +40,18 @@ namespace Cynerix.MultilabGlobal.Service.DataEngine
     /// <summary>
     /// Writes the embedded script to a new temp file and returns its path (the caller deletes
     /// it). $(InstallFolder) in the script becomes the folder of this assembly, where the data and
-    /// backup folders of an installation are.
+    /// backup folders of an installation are. Given a catalog, the script's database MLGDB becomes
+    /// that catalog (as [name] and inside N'...', its file and logical names included).
     /// </summary>
-    public static string CreateTempScript(string scriptName)
+    public static string CreateTempScript(string scriptName, string catalog = null)
     {
       string installFolder = Path.GetDirectoryName(Assembly.GetAssembly(typeof(EngineHelper)).Location);
       string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + "_" + scriptName);
-      File.WriteAllText(path, ReadScript(Assembly.GetAssembly(typeof(EngineHelper)), scriptName).Replace("$(InstallFolder)", installFolder), Encoding.UTF8);
+      string script = ReadScript(Assembly.GetAssembly(typeof(EngineHelper)), scriptName).Replace("$(InstallFolder)", installFolder);
+      if (catalog != null)
+        script = Regex.Replace(script, @"\[" + ScriptCatalog + @"\]|" + ScriptCatalog,
+          m => m.Value[0] == '[' ? "[" + catalog.Replace("]", "]]") + "]" : catalog.Replace("'", "''"));
+      File.WriteAllText(path, script, Encoding.UTF8);
       return path;
     }
 

@@ -128,7 +128,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				log(DataManager.DatabaseCatalog + " is not available. Creating database ..");
 				foreach (string script in CreateScripts)
 				{
-					string file = EngineHelper.CreateTempScript(script);
+					string file = EngineHelper.CreateTempScript(script, DataManager.DatabaseCatalog);
 					try
 					{
 						EngineHelper.RunScriptsExt(host, log, File.ReadAllText(file));
