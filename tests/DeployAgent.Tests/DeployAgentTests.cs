@@ -51,6 +51,13 @@ namespace DeployAgent.Tests
             File.Copy(Path.Combine(Bin, "Packages", msi), Path.Combine(_agent, "Include", "SensorLab", msi));
         }
 
+        /// <summary>Installs a setup the machine has before the deployment, with the msiexec stand-in.</summary>
+        void Install(string msi)
+        {
+            using (var msiexec = Start("mono", "\"" + Path.Combine(Folder("ToolsFolder"), "msiexec.exe") + "\" /i \"" + Path.Combine(Bin, "Packages", msi) + "\" /qn"))
+                msiexec.WaitForExit();
+        }
+
         void SetMachineType(int henType)
         {
             string key = Path.Combine(_machine, "registry", "LocalMachine", "software", "microsoft", "windows", "currentversion", "hen");
@@ -124,8 +131,7 @@ namespace DeployAgent.Tests
                 "<configuration><appSettings><add key=\"MLGServer\" value=\"hostA;;hostB;\" /></appSettings></configuration>");
             Directory.CreateDirectory(Path.Combine(_machine, "MLG", "RemoteClient"));
             File.WriteAllText(Path.Combine(_machine, "MLG", "RemoteClient", "Cynerix.MultilabGlobal.Wpf.Client.exe.config"), "<configuration />");
-            using (var msiexec = Start("mono", "\"" + Path.Combine(Folder("ToolsFolder"), "msiexec.exe") + "\" /i \"" + Path.Combine(Bin, "Packages", "OldRemoteClient.msi") + "\" /qn"))
-                msiexec.WaitForExit();
+            Install("OldRemoteClient.msi");
             AddToPackage(RemoteClientMsi);
 
             Assert.Equal(0, Run("-s"));
@@ -133,6 +139,22 @@ namespace DeployAgent.Tests
             string json = File.ReadAllText(Path.Combine(_machine, "c:", "MLG", "RemoteClientConnections.json"));
             Assert.Contains("\"Host\": \"hostA\"", json);
             Assert.Contains("\"Host\": \"hostB\"", json);
+        }
+
+        [Fact]
+        public void InstrumentDeploymentEndsFromTheItemAfterItsLastWindowsOnlyStep()
+        {
+            // as the README goes on after "Uninstall verification", on an instrument whose TwinCAT folder holds System.xml
+            SetMachineType(0);
+            Install("TwinCAT.msi");
+            AddToPackage("Cynerix.MultilabGlobal.Service.Setup.msi");
+            AddToPackage("Cynerix.MultilabGlobal.Wpf.Client.Setup.msi");
+
+            Assert.Equal(0, Run("-s -t \"Client uninstall\""));
+
+            Assert.Contains("msiexec.exe /i " + Path.Combine(_agent, "Include", "SensorLab", "Cynerix.MultilabGlobal.Service.Setup.msi"), Calls);
+            Assert.Contains(@"C:\MLG\CLIENT\Cynerix.MultilabGlobal.Wpf.Client.exe", File.ReadAllText(Path.Combine(_machine, "registry",
+                "LocalMachine", "software", "microsoft", "windows nt", "currentversion", "winlogon", "values.xml")));
         }
 
         [Fact]
