@@ -5,7 +5,9 @@ using System.IO;
 using System.Threading;
 using Cynerix.MultilabGlobal.Clients.Classes;
 using Cynerix.MultilabGlobal.Clients.InternalClients;
+using Cynerix.MultilabGlobal.Service.Components;
 using Cynerix.MultilabGlobal.Service.DataEngine;
+using Cynerix.MultilabGlobal.Service.General.Application;
 using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Place;
@@ -53,19 +55,26 @@ public sealed class Level2Fixture : IDisposable
             { Places.Place1, new Dictionary<TelegramApplicationType, string> { { TelegramApplicationType.UnknownApplicationType, Telegrams.Default.SerializeToString() } } }
         };
 
-    /// <summary>A measurement on the place whose temperature (evaluation 1) is found.</summary>
-    public static void Measure(Places place, double temperature)
+    /// <summary>
+    /// A measurement on the place whose temperature (evaluation 1) is found, sent as the applications send it through
+    /// their propagator: ready, application info (heat number), measuring, result, probe removal, post-calculation
+    /// finished, transmission complete (status word), saved.
+    /// </summary>
+    public static void Measure(Places place, double temperature, ApplicationInfo info = null, System.DateTime? time = null)
     {
-        MlgClientManager.Instance.Execute(new MlgOperationArgumentMeasurement { Place = place, State = MeasurementState.StartMeasuring, Timestamp = System.DateTime.Now });
-        MlgClientManager.Instance.Execute(new MlgOperationArgumentEvaluatedResult
+        var propagator = new MeasurementPropagator { Place = place, ChannelNumbers = new List<int> { 0 } };
+        propagator.SendStatus(MeasurementState.ReadyToMeasure, System.DateTime.Now);
+        propagator.SendApplicationInfo(info ?? new ApplicationInfo());
+        propagator.SendStatus(MeasurementState.StartMeasuring, System.DateTime.Now);
+        propagator.SendEvaluatedResult(new EvaluatedResult
         {
-            Place = place,
-            EvaluatedResult = new EvaluatedResult
-            {
-                Value = temperature, NumberOfDecimals = 1, DisplayName = "Temp", State = ResultState.Valid, Quality = EvaluatedResultQuality.QualityOne,
-                EvaluationType = new EvaluationTypeEntity { EvaluationTypeId = 1 }
-            }
+            Value = temperature, NumberOfDecimals = 1, DisplayName = "Temp", State = ResultState.Valid, Quality = EvaluatedResultQuality.QualityOne,
+            EvaluationType = new EvaluationTypeEntity { EvaluationTypeId = 1 }
         });
+        propagator.SendStatus(MeasurementState.WaitingProbeRemoval, System.DateTime.Now);
+        propagator.SendStatus(MeasurementState.PostCalculationFinished, time ?? System.DateTime.Now);
+        propagator.SendTransmissionComplete();
+        propagator.SendStatus(MeasurementState.MeasurementSaved, System.DateTime.Now);
     }
 
     public static bool WaitFor(Func<bool> condition, int milliseconds = 5000)

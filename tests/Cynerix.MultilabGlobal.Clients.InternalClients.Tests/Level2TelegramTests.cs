@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using Cynerix.MultilabGlobal.Clients.Classes;
+using Cynerix.MultilabGlobal.Service.General.Application;
 using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Place;
@@ -96,7 +97,8 @@ public class Level2TelegramTests
                 // STX, telegram, BCC (XOR of the telegram bytes), ETX.
                 byte[] frame = Encoding.ASCII.GetBytes(text);
                 Assert.True(Level2Fixture.WaitFor(() => Received.EndsWith("\x03")));
-                frame = Encoding.ASCII.GetBytes(Received);
+                // The first frame: an after-evaluation link also sends when the calculations are done.
+                frame = Encoding.ASCII.GetBytes(Received.Substring(0, Received.IndexOf('\x03') + 1));
                 Assert.Equal(0x02, frame[0]);
                 byte[] telegram = frame.Skip(1).Take(frame.Length - 3).ToArray();
                 Assert.Equal(telegram.Aggregate((byte)0, (a, b) => (byte)(a ^ b)), frame[frame.Length - 2]);
@@ -110,6 +112,44 @@ public class Level2TelegramTests
             MlgClientManager.Instance.Execute(new MlgOperationArgumentLevel2Stop());
             Thread.Sleep(300);
             cleanup.ForEach(c => c.Dispose());
+        }
+    }
+
+    [Fact]
+    public void AfterCalculationLinkSendsEachMeasurementOnceWithItsHeatNumberAndTime()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        try
+        {
+            new Thread(() => Pump(listener.AcceptTcpClient())) { IsBackground = true }.Start();
+            var telegram = new Telegram();
+            telegram.Add(new HeatNumberBlock(new Ascii { FixedLength = 8 }));
+            telegram.Add(new TextBlock(";"));
+            telegram.Add(new MeasurementTimeBlock("HH:mm:ss"));
+            telegram.Add(new TextBlock(";"));
+            telegram.Add(new EvaluatedBlock(1, new DoubleText { DecSep = ',', FixedLength = -1 }));
+            telegram.AddRange(ControlCharBlock.NewLine);
+            MlgClientManager.Instance.Execute(new MlgOperationArgumentOutputSettingsTCP
+            {
+                Mode = MlgOperationArgumentOutputSettingsTCP.TCPMode.Client, IP = (IPEndPoint)listener.LocalEndpoint, Place = Places.Place1, AfterCalculation = true,
+                Telegrams = new Dictionary<Places, Dictionary<TelegramApplicationType, string>>
+                    { { Places.Place1, new Dictionary<TelegramApplicationType, string> { { TelegramApplicationType.UnknownApplicationType, telegram.SerializeToString() } } } }
+            });
+            Thread.Sleep(1000);
+
+            Level2Fixture.Measure(Places.Place1, 1234.5, new ApplicationInfo { HeatNumber = "H1" }, new System.DateTime(2024, 1, 31, 12, 30, 0));
+            Level2Fixture.Measure(Places.Place1, 1500.2, new ApplicationInfo { HeatNumber = "H2" }, new System.DateTime(2024, 1, 31, 13, 0, 5));
+
+            Assert.True(Level2Fixture.WaitFor(() => Received.Split('\n').Length > 2), Received);
+            Thread.Sleep(500);
+            Assert.Equal("H1      ;12:30:00;1234,5\r\nH2      ;13:00:05;1500,2\r\n", Received);
+        }
+        finally
+        {
+            MlgClientManager.Instance.Execute(new MlgOperationArgumentLevel2Stop());
+            Thread.Sleep(300);
+            listener.Stop();
         }
     }
 

@@ -75,9 +75,10 @@ public class PlcTests
     [Fact]
     public void ResultDrivesTheBcdAndMilliAmpOutputs()
     {
+        // As LevelTwoManager dispatches a BCD link: sent after calculation only.
         var bcd = new MlgOperationArgumentOutputSettingsBcd
         {
-            CommunicationType = CommunicationType.BCD1, Place = Places.Place1, AfterEvaluation = true,
+            CommunicationType = CommunicationType.BCD1, Place = Places.Place1, AfterCalculation = true,
             Settings = new BcdOutputSettings { ValidPulseTime = 0.05, Mappings = new ObservableCollection<BcdOutputMapping> { new BcdOutputMapping { Place = Places.Place1, DisplayName = "Temp" } } }
         };
         var milliAmp = new MlgOperationArgumentOutputSettingsMaOut

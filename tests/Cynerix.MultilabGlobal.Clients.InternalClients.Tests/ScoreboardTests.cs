@@ -35,23 +35,18 @@ public class ScoreboardTests
                 sender.Add(connection, true);
                 // The scoreboard is configured and pinged (the second ping follows the first reply) before the measurement.
                 Assert.True(Level2Fixture.WaitFor(() => viewer.ShownOf<PingCommand>().Length >= 2, 10000));
-                MlgClientManager.Instance.Execute(new MlgOperationArgumentApplicationInfo
+                Level2Fixture.Measure(Places.Place1, 1234.5, new ApplicationInfo
                 {
-                    Place = Places.Place1,
-                    ApplicationInformation = new ApplicationInfo
+                    HeatNumber = "H42",
+                    ScoreboardResults = new List<ScoreboardResultInfo>
                     {
-                        HeatNumber = "H42",
-                        ScoreboardResults = new List<ScoreboardResultInfo>
+                        new ScoreboardResultInfo
                         {
-                            new ScoreboardResultInfo
-                            {
-                                EvaluationId = 1, Color = ScoreboardResultColor.Green, NumberOfDecimals = 1,
-                                Result = new EvaluatedResult { DisplayName = "Temp", Unit = new Unit { Abbreviation = "C" } }
-                            }
+                            EvaluationId = 1, Color = ScoreboardResultColor.Green, NumberOfDecimals = 1,
+                            Result = new EvaluatedResult { DisplayName = "Temp", Unit = new Unit { Abbreviation = "C" } }
                         }
                     }
                 });
-                Level2Fixture.Measure(Places.Place1, 1234.5);
 
                 Assert.True(Level2Fixture.WaitFor(() => viewer.ShownOf<ResultCommand>().Any(), 10000), string.Join(", ", viewer.Shown.Select(c => c.GetType().Name)));
                 var start = viewer.ShownOf<StartMeasurementCommand>().Single();

@@ -222,7 +222,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 									   // with it false, so sender clients can tell a completed
 									   // result from an interim update.
 									   Send(_placeArgument.Place, sendDataClone, _placeArgument is MlgOperationArgumentEvaluatedResult
-												 || (_placeArgument is MlgOperationArgumentMeasurement && ((MlgOperationArgumentMeasurement)_placeArgument).State == MeasurementState.MeasurementSaved)
+												 || (_placeArgument is MlgOperationArgumentMeasurement && ((MlgOperationArgumentMeasurement)_placeArgument).State == MeasurementState.PostCalculationFinished)
 											   );
 								   }
 							   }
@@ -253,7 +253,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 				if (arg is MlgOperationArgumentEvaluatedResult
 						 || arg is MlgOperationArgumentStatusWordChanged
 					   || arg is MlgOperationArgumentSamples
-						 || (arg is MlgOperationArgumentMeasurement && ((MlgOperationArgumentMeasurement)arg).State == MeasurementState.MeasurementSaved)
+						 || (arg is MlgOperationArgumentMeasurement && ((MlgOperationArgumentMeasurement)arg).State == MeasurementState.PostCalculationFinished)
 				)
 				{
 					return true;

@@ -94,10 +94,10 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
             this.Application.ShortCircuitChannelObserver.Deactivate();
             this.Application.SlacAnalyzer.Deactivate();
             this.Application.MaxSlacMeasurementTimer.Deactivate();
-            // The Finished status carries the final error code, including any downgrade made
-            // above.
+            // The WaitingProbeRemoval status carries the final error code, including any downgrade
+            // made above.
             this.Application.Propagator.SendStatus(
-                MeasurementState.PostCalculationFinished,
+                MeasurementState.WaitingProbeRemoval,
                 this.Application.MeasurementData.Timestamp,
                 this.Application.MeasurementData.MeasurementErrorCode);
             // The results must be added to the recorder before StopRecording, or they would not be

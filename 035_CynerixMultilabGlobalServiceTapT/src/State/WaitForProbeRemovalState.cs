@@ -25,7 +25,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
 
             // Reports the finished status with the measurement's own timestamp rather than the
             // current time.
-            Application.Propagator.SendStatus(MeasurementState.PostCalculationFinished, Application.MeasurementData.Timestamp, ErrorCode.NO_ERROR);
+            Application.Propagator.SendStatus(MeasurementState.MeasurementSaved, Application.MeasurementData.Timestamp, ErrorCode.NO_ERROR);
             Application.ResetAdc();
             Application.FireApplicationDone();
             Application.StopProcessingSamples();

@@ -71,9 +71,10 @@ namespace Cynerix.MultilabGlobal.Telegrams.Data
                     }
                 }
 
-                // A Start measurement clears the place before the argument is saved, so the new
-                // measurement keeps only its own data.
-                if ((measurement != null) && measurement.State == MeasurementState.StartMeasuring)
+                // ReadyToMeasure (a new measurement's start, before its application info and heat
+                // number) clears the place before the argument is saved, so the new measurement
+                // keeps only its own data.
+                if ((measurement != null) && measurement.State == MeasurementState.ReadyToMeasure)
                 {
                     this[place].Clear();
                 }
