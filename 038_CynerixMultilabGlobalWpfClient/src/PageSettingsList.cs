@@ -1,7 +1,9 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;
+using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Wpf.Client;
 using Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers;
@@ -60,6 +62,13 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
         {
             LightBoxUtils.HideLoading();
             _viewModel.PopulateData(this);
+        }
+
+        /// <summary>The selected versions are the ones ticked for compare and export.</summary>
+        private void ListBoxConfigSettings_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            _viewModel.CheckedVersions.RemoveAll(v => e.RemovedItems.Contains(v));
+            _viewModel.CheckedVersions.AddRange(e.AddedItems.Cast<SettingsVersion>());
         }
 
     }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.ServiceModel;
 using System.Transactions;
+using System.Xml.Linq;
 using Cynerix.MultilabGlobal.CustomCollections;
 using Cynerix.MultilabGlobal.Service.DataEngine;
 using Cynerix.MultilabGlobal.Service.General.Adapters;
@@ -125,6 +126,43 @@ namespace Cynerix.MultilabGlobal.Service.Tests
             Assert.False(General(s => s.ChangePinCode(LevelCodes.Engineer, "not the stored hash", newPin)));
             Assert.True(General(s => s.ChangePinCode(LevelCodes.Engineer, stored, newPin)));
             Assert.True(General(s => s.GetSecurityLevels()).Single(l => l.LevelCode == LevelCodes.Engineer).VerifyPin("4711"));
+        }
+
+        /// <summary>
+        /// Runs the work in an application domain of its own, as the client: its own App.config with
+        /// the fixture's general service address, and no DataManager set up.
+        /// </summary>
+        private object InClient(CrossAppDomainDelegate work)
+        {
+            string config = Path.GetTempFileName();
+            XDocument document = XDocument.Load(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
+            document.Descendants("endpoint").Single(e => (string)e.Attribute("name") == "GeneralServiceEndpoint").SetAttributeValue("address", _hosts.GeneralAddress);
+            document.Save(config);
+            AppDomain client = AppDomain.CreateDomain("client", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+            try
+            {
+                client.DoCallBack(work);
+                return client.GetData("result");
+            }
+            finally
+            {
+                AppDomain.Unload(client);
+                File.Delete(config);
+            }
+        }
+
+        [Fact]
+        public void ClientLanguagesComeThroughTheGeneralService()
+        {
+            Assert.Equal(new[] { "en", "nl" }, InClient(() => AppDomain.CurrentDomain.SetData("result",
+                Utils.GetLanguages().Select(l => l.LanguageCode).OrderBy(c => c).ToArray())));
+        }
+
+        [Fact]
+        public void DefaultPinLogsInAtItsLevel()
+        {
+            Assert.Equal(LevelCodes.Expert, InClient(() => AppDomain.CurrentDomain.SetData("result",
+                SecurityManager.Instance.Login("2222") ? SecurityManager.Instance.Current.LevelCode : LevelCodes.Guest)));
         }
 
         [Fact]

@@ -28,9 +28,10 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
             return !string.IsNullOrWhiteSpace(value) && Enum.TryParse(value.Trim(), true, out clientType) ? clientType : MlgClientType.Local;
         }
 
+        /// <summary>The languages, from the general service (clients have no database of their own).</summary>
         public static List<Language> GetLanguages()
         {
-            return Language.SelectAll();
+            return General(s => s.GetAllLanguages());
         }
 
         /// <summary>

@@ -946,6 +946,15 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to License status.
+        /// </summary>
+        public static string LicenseStatus {
+            get {
+                return ResourceManager.GetString("LicenseStatus", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to License Status Different Hardware Id.
         /// </summary>
         public static string LicenseStatusDifferentHardwareId {

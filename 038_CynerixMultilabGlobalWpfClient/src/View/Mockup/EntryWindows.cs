@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Cynerix.iM2.Localization;
 using Cynerix.MultilabGlobal.Service.General.Place;
+using Cynerix.MultilabGlobal.Wpf.Client.Classes;
 using Cynerix.MultilabGlobal.Wpf.Client.Model;
 
 namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
@@ -118,8 +119,9 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
     }
 
     /// <summary>
-    /// The PIN prompt of the main window (a dialog despite its name): OK sets model.Pin and
-    /// DialogResult true; the caller checks the PIN with the security manager.
+    /// The PIN prompt of the main window (a dialog despite its name): OK sets model.Pin, logs in
+    /// at the PIN's security level (an unknown PIN changes nothing) and sets DialogResult true; the
+    /// caller checks the PIN against the reset PINs.
     /// </summary>
     public class PageLogin : Window
     {
@@ -128,7 +130,12 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
         public PageLogin(ModelLogin model)
         {
             Model = model;
-            var ok = EntryLayout.Button("Ok", (s, e) => { Model.Pin = _pin.Password; DialogResult = true; }, isDefault: true);
+            var ok = EntryLayout.Button("Ok", (s, e) =>
+            {
+                Model.Pin = _pin.Password;
+                SecurityInstance.Instance.SecurityManager?.Login(Model.Pin);
+                DialogResult = true;
+            }, isDefault: true);
             ok.IsEnabled = false;
             _pin.PasswordChanged += (s, e) => ok.IsEnabled = _pin.Password.Length >= Model.MinimumPinLength;
             Content = EntryLayout.Dialog(this, "EnterPin", _pin, ok,

@@ -10,7 +10,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
     {
         #region Constructors
         /// <summary>
-        /// Placeholder; its markup holds only an empty grid, so nothing binds yet.
+        /// Shows the ViewModelRegisterTelegram given as DataContext.
         /// </summary>
         public UserControlRegisterTelegram()
         {

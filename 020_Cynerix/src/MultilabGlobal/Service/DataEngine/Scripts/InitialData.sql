@@ -46,8 +46,12 @@ INSERT INTO ProbeTypeDesc (ProbeTypeId, LanguageId, Description) VALUES
 (0, 1, N'Unknown'), (1, 1, N'Celox'), (2, 1, N'Temperature'), (3, 1, N'Celox Slac'), (4, 1, N'DDL'), (5, 1, N'TapTip'), (6, 1, N'No probe'), (7, 1, N'EconoCarb')
 INSERT INTO ApplicationProbeType (ApplicationTypeId, ProbeTypeId) VALUES (1, 1), (1, 2), (3, 3), (4, 4), (5, 5), (6, 7)
 INSERT INTO ApplicationFormulaType (ApplicationFormulaTypeId, ApplicationTypeId, Name) VALUES (1, 1, N'Celox'), (2, 3, N'CeloxSlac'), (3, 4, N'DDL'), (4, 5, N'TapTip'), (5, 6, N'EconoCarb')
+-- PIN hashes as SecurityHelper.Hash makes them: default PINs 0000, 1111, 2222, 3333 by level; reset PIN 9999 for all levels
 INSERT INTO SecurityLevel (LevelCode, Name, PinHash, PinResetHash, PinDefaultHash) VALUES
-(0, N'Operator', NULL, NULL, NULL), (1, N'Engineer', NULL, NULL, NULL), (2, N'Expert', NULL, NULL, NULL), (3, N'Admin', NULL, NULL, NULL)
+(0, N'Operator', N'Ym43tlE3U4A/b2IqsnsPrQ==:oKrXbgb+sl1K7ANwVdq8/0pZxk4=', N'oo4zsfVJbJJrSOnv/MGWGw==:9ICamXRX36ooX5gcMfUgCdjbc/I=', N'Ym43tlE3U4A/b2IqsnsPrQ==:oKrXbgb+sl1K7ANwVdq8/0pZxk4='),
+(1, N'Engineer', N'bogI3OrQR6v9k1D/kXVNdA==:o2U/o2/YUGX1nBv5Z5vopjrmNIU=', N'Rug7Vu3fiB/4aZzCxxHBLA==:IqbCIycsy2z+UxZVjPMCxHfI8u8=', N'bogI3OrQR6v9k1D/kXVNdA==:o2U/o2/YUGX1nBv5Z5vopjrmNIU='),
+(2, N'Expert', N'PcZ80EWTKr67CSM1bwzEFg==:juYi0HxvxnuH5LS0HYJQDecXQKg=', N'FtuH99/Ek+sayqBM+tT8gg==:KwwPPiIP3NSJ1MyznUNzguwVJsM=', N'PcZ80EWTKr67CSM1bwzEFg==:juYi0HxvxnuH5LS0HYJQDecXQKg='),
+(3, N'Admin', N'elP2wE1hgYgsPRJ/+reYgA==:mjTVJEI8l2N/NNU/j25Wxn2svcA=', N'vZQy/YQr9a2/dkx5RRausA==:cAwIxM6Puf+zsgCWGXtjZZhJFqg=', N'elP2wE1hgYgsPRJ/+reYgA==:mjTVJEI8l2N/NNU/j25Wxn2svcA=')
 INSERT INTO PlaceInputPreset (PlaceInputPresetId, Description, PortNumber, WiredWireless, InputSourceString) VALUES
 (1, N'Wired input 1', 1, 0, N'Wired 1'), (2, N'Wired input 2', 2, 0, N'Wired 2'), (3, N'Wireless', 5, 1, N'Wireless'), (4, N'Serial', 6, 0, N'Serial')
 INSERT INTO ChannelInputPreset (ChannelInputPresetId, PlaceInputPresetId, ChannelNumber, BeckhoffVariableName, BeckhoffIndexOffset, SampleSpeed) VALUES
