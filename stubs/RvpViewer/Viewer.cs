@@ -1,6 +1,7 @@
-// Stands in for a remote viewer (a wireless scoreboard): it listens on 127.0.0.1, reads RVP frames
-// with the protocol's own CommandFactory, answers Ping with PingReply and RequestInteractionLevel
-// with ReplyInteractionLevel, and records every command it was shown.
+// Stands in for a remote viewer (a wireless scoreboard): it listens on 127.0.0.1 (or takes its bytes
+// from another link, as the display of the receiver box stand-in's scoreboard module), reads RVP
+// frames with the protocol's own CommandFactory, answers Ping with PingReply and
+// RequestInteractionLevel with ReplyInteractionLevel, and records every command it was shown.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -17,16 +18,29 @@ namespace RvpViewer
 {
     public sealed class Viewer : IDisposable, IRvpLogger
     {
-        private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
+        private readonly TcpListener _listener;
+        private readonly Action<byte[]> _send;
         private readonly CommandFactory _factory = new CommandFactory();
         private readonly List<IRvpDeserializableCommand> _shown = new List<IRvpDeserializableCommand>();
+        private readonly List<byte> _buffer = new List<byte>();
         private NetworkStream _stream;
 
         public Viewer()
         {
+            _listener = new TcpListener(IPAddress.Loopback, 0);
+            _send = data => { lock (_listener) _stream.Write(data, 0, data.Length); };
             _listener.Start();
             new Thread(Serve) { IsBackground = true, Name = "RVP viewer" }.Start();
         }
+
+        /// <summary>A viewer behind another link: it is handed the bytes with Read and answers through send.</summary>
+        public Viewer(Action<byte[]> send)
+        {
+            _send = send;
+        }
+
+        /// <summary>Raised with each command as it is shown.</summary>
+        public event Action<IRvpDeserializableCommand> Showing;
 
         public IPEndPoint EndPoint => (IPEndPoint)_listener.LocalEndpoint;
 
@@ -44,9 +58,25 @@ namespace RvpViewer
         public T[] ShownOf<T>() => Shown.OfType<T>().ToArray();
 
         /// <summary>Sends bytes to the asset as they are.</summary>
-        public void SendRaw(byte[] data)
+        public void SendRaw(byte[] data) => _send(data);
+
+        /// <summary>Bytes from the asset: each whole frame is recorded and answered.</summary>
+        public void Read(byte[] data)
         {
-            lock (_listener) _stream.Write(data, 0, data.Length);
+            lock (_buffer)
+            {
+                _buffer.AddRange(data);
+                while (_buffer.Count > 0 && _factory.TryCreate(_buffer[0], _buffer, this, out var command))
+                {
+                    lock (_shown) _shown.Add(command);
+                    Showing?.Invoke(command);
+                    var reply = Answer(command);
+                    if (reply != null && Answering)
+                    {
+                        SendRaw(reply.GetNetworkBytes());
+                    }
+                }
+            }
         }
 
         private void Serve()
@@ -58,6 +88,7 @@ namespace RvpViewer
                     using (var client = _listener.AcceptTcpClient())
                     {
                         _stream = client.GetStream();
+                        lock (_buffer) _buffer.Clear();
                         Read(_stream);
                     }
                 }
@@ -72,21 +103,11 @@ namespace RvpViewer
 
         private void Read(NetworkStream stream)
         {
-            var buffer = new List<byte>();
             var chunk = new byte[512];
             int count;
             while ((count = SafeRead(stream, chunk)) > 0)
             {
-                buffer.AddRange(chunk.Take(count));
-                while (buffer.Count > 0 && _factory.TryCreate(buffer[0], buffer, this, out var command))
-                {
-                    lock (_shown) _shown.Add(command);
-                    var reply = Answer(command);
-                    if (reply != null && Answering)
-                    {
-                        SendRaw(reply.GetNetworkBytes());
-                    }
-                }
+                Read(chunk.Take(count).ToArray());
             }
         }
 
@@ -119,6 +140,6 @@ namespace RvpViewer
         {
         }
 
-        public void Dispose() => _listener.Stop();
+        public void Dispose() => _listener?.Stop();
     }
 }

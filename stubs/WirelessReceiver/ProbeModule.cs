@@ -1,18 +1,23 @@
 // Stands in for one iM2 wireless probe module behind the receiver box: it announces itself with
 // Status frames, answers requests with code+1 (sequence byte, error code, data), sends Sample frames
 // once in run mode Normal, keeps a microsecond clock for time probes and takes a firmware image
-// block by block (replying with the next block number).
+// block by block (replying with the next block number). Each channel's sample carries the checksum
+// of the settings the module was given (gain, burnout, DDL). A scoreboard module (product 50) sends
+// no samples: the RVP bytes it gets as variable data go to its display (stubs/RvpViewer's Viewer),
+// whose answers go back as variable data.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
+using RvpViewer;
 
 namespace WirelessReceiver
 {
     public sealed class ProbeModule : IDisposable
     {
         private const byte Normal = 1, Association = 3, FirmwareUpdate = 4;
+        public const byte Scoreboard = 50;
         private readonly object _lock = new object();
         private readonly Stopwatch _clock = Stopwatch.StartNew();
         private readonly Timer _timer;
@@ -22,6 +27,8 @@ namespace WirelessReceiver
         private uint _imageStart, _imageEnd, _imageChecksum;
         private List<byte> _image = new List<byte>();
         private int _nextBlock, _lastBlock = -1;
+        private readonly Dictionary<int, byte[]> _settings = new Dictionary<int, byte[]>();
+        private byte _dataCount;
 
         public ProbeModule(uint mac, byte productId, byte place = 1)
         {
@@ -34,6 +41,10 @@ namespace WirelessReceiver
             for (byte ch = 0; ch < 2; ch++)
                 foreach (byte gain in new byte[] { 0, 3, 4, 5, 6, 7 })
                     Calibration[Tuple.Create(ch, gain)] = Tuple.Create(-12 * (ch + 1) - gain, 1 + gain / 1024.0);
+            if (productId == 5)
+                ChannelVoltages = new[] { 409600 }; // the blue module has one channel
+            if (productId == Scoreboard)
+                Display = new Viewer(rvp => Send(new byte[] { 0x92, _dataCount++ }, rvp));
             _timer = new Timer(o => Tick(), null, 50, 50);
         }
 
@@ -56,6 +67,8 @@ namespace WirelessReceiver
         public List<string> Requests { get; } = new List<string>();
         /// <summary>The last image that passed the result check.</summary>
         public byte[] ProgrammedImage { get; private set; }
+        /// <summary>The display of a scoreboard module: what it was shown.</summary>
+        public Viewer Display { get; }
 
         /// <summary>Module clock in microseconds, wrapping at 2^31.</summary>
         private int Now { get { return (int)((_clock.ElapsedTicks * 1000000L / Stopwatch.Frequency) & 0x7FFFFFFF); } }
@@ -76,7 +89,7 @@ namespace WirelessReceiver
             lock (_lock)
             {
                 _ticks++;
-                if (RunMode == Normal)
+                if (RunMode == Normal && Display == null)
                     SendSample();
                 if (_ticks % (RunMode == Association ? 4 : 20) == 0)
                     SendStatus();
@@ -105,12 +118,41 @@ namespace WirelessReceiver
             sample.AddRange(BitConverter.GetBytes(Now));
             sample.AddRange(BitConverter.GetBytes(CjTempHundredths));
             sample.Add((byte)ChannelVoltages.Length);
-            foreach (int voltage in ChannelVoltages)
+            for (int channel = 0; channel < ChannelVoltages.Length; channel++)
             {
-                sample.AddRange(BitConverter.GetBytes(voltage));
-                sample.AddRange(BitConverter.GetBytes((ushort)1));
+                sample.AddRange(BitConverter.GetBytes(ChannelVoltages[channel]));
+                sample.AddRange(BitConverter.GetBytes(SettingsChecksum(Settings(channel))));
             }
             Send(sample.ToArray());
+        }
+
+        /// <summary>
+        /// A channel's settings as the module keeps them, 12 bytes: temperature table (none here), gain
+        /// (the factor), sample rate (none), burnout enabled, burnout voltage in mV (Int16), DDL enabled.
+        /// All zero until the host sets them.
+        /// </summary>
+        private byte[] Settings(int channel)
+        {
+            byte[] block;
+            if (!_settings.TryGetValue(channel, out block))
+                _settings[channel] = block = new byte[12];
+            return block;
+        }
+
+        /// <summary>
+        /// The module's CRC unit: CRC-32 (polynomial 04C11DB7, start FFFFFFFF, no reflection) over the
+        /// block taken as little-endian 32-bit words; the sample carries the low 16 bits.
+        /// </summary>
+        private static ushort SettingsChecksum(byte[] block)
+        {
+            uint crc = 0xFFFFFFFF;
+            for (int i = 0; i < block.Length; i++)
+            {
+                crc ^= (uint)block[i / 4 * 4 + 3 - i % 4] << 24;
+                for (int bit = 0; bit < 8; bit++)
+                    crc = (crc & 0x80000000) != 0 ? crc << 1 ^ 0x04C11DB7 : crc << 1;
+            }
+            return (ushort)crc;
         }
 
         /// <summary>
@@ -126,6 +168,12 @@ namespace WirelessReceiver
                 byte[] sequence = hasSequence ? new[] { request[1] } : new byte[0];
                 byte[] data = request.Skip(hasSequence ? 2 : 1).ToArray();
                 Requests.Add(string.Format("{0:X2}({1})", code, BitConverter.ToString(data.Take(4).ToArray())));
+                if (code == 0x92 && Display != null)
+                {
+                    // Variable data out is one-way: the display reads it, nothing is acknowledged.
+                    Display.Read(data);
+                    return;
+                }
                 byte error;
                 if (ErrorCodes.TryGetValue(code, out error))
                 {
@@ -138,8 +186,10 @@ namespace WirelessReceiver
                     SendStatus();
                 else if (code == 0x24)
                 {
-                    // Restart: the module announces itself again and waits to be accepted.
+                    // Restart: the module announces itself again and waits to be accepted, with its
+                    // settings back to none.
                     RunMode = Association;
+                    _settings.Clear();
                     SendStatus();
                 }
             }
@@ -151,6 +201,22 @@ namespace WirelessReceiver
             switch (code)
             {
                 case 0x20: return data; // ping echo
+                case 0x10: // gain of each channel given: channel, gain code (the factor is 2^code)
+                    for (int i = 0; i + 1 < data.Length; i += 2)
+                        Settings(data[i])[1] = (byte)(1 << data[i + 1]);
+                    break;
+                case 0x26: // burnout of each channel given: channel, enabled, voltage (Int16 mV)
+                    for (int i = 0; i + 3 < data.Length; i += 4)
+                    {
+                        Settings(data[i])[3] = data[i + 1];
+                        Settings(data[i])[4] = data[i + 2];
+                        Settings(data[i])[5] = data[i + 3];
+                    }
+                    break;
+                case 0x14: // DDL: enabled, then the thresholds of channels 0 and 1
+                    for (int channel = 0; channel < 2; channel++)
+                        Settings(channel)[6] = data[0];
+                    break;
                 case 0x22: RunMode = data[0]; break;
                 case 0x2A: _output = BitConverter.ToUInt16(data, 0); break;
                 case 0x2C: return BitConverter.GetBytes(_output);
@@ -179,7 +245,10 @@ namespace WirelessReceiver
                     foreach (byte b in _image)
                         sum += b;
                     if (_image.Count == _imageEnd - _imageStart && sum == _imageChecksum)
+                    {
                         ProgrammedImage = _image.ToArray();
+                        _box?.Trace?.Invoke(string.Format("{0:X6} programmed: {1} bytes from 0x{2:X}", Mac, ProgrammedImage.Length, _imageStart));
+                    }
                     else
                         error = 1;
                     break;
@@ -202,6 +271,7 @@ namespace WirelessReceiver
         public void Dispose()
         {
             _timer.Dispose();
+            Display?.Dispose();
         }
     }
 }

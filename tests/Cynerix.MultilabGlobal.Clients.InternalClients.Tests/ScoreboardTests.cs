@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cynerix.Core.Protocols.Rvp.Commands.V2;
+using Cynerix.iM2.Wireless.Common;
+using Cynerix.iM2.Wireless.Driver;
 using Cynerix.Core.Protocols.Rvp.Commands.V2.Model;
 using Cynerix.MultilabGlobal.Clients.Classes;
 using Cynerix.MultilabGlobal.Clients.InternalClients;
@@ -12,12 +14,15 @@ using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Result;
+using OnOffState = Cynerix.MultilabGlobal.Service.General.State.OnOffState;
 using RvpViewer;
+using WirelessReceiver;
 using Xunit;
 using EvaluationTypeEntity = Cynerix.MultilabGlobal.Service.General.DataEntities.EvaluationTypeEntity;
 
 /// <summary>
-/// A scoreboard (the RVP viewer stand-in on loopback) follows a measurement of its place.
+/// A scoreboard (the RVP viewer stand-in on loopback, or a scoreboard module behind the receiver box stand-in)
+/// follows a measurement of its place.
 /// </summary>
 [Collection("Level2")]
 public class ScoreboardTests
@@ -35,23 +40,7 @@ public class ScoreboardTests
                 sender.Add(connection, true);
                 // The scoreboard is configured and pinged (the second ping follows the first reply) before the measurement.
                 Assert.True(Level2Fixture.WaitFor(() => viewer.ShownOf<PingCommand>().Length >= 2, 10000));
-                MlgClientManager.Instance.Execute(new MlgOperationArgumentApplicationInfo
-                {
-                    Place = Places.Place1,
-                    ApplicationInformation = new ApplicationInfo
-                    {
-                        HeatNumber = "H42",
-                        ScoreboardResults = new List<ScoreboardResultInfo>
-                        {
-                            new ScoreboardResultInfo
-                            {
-                                EvaluationId = 1, Color = ScoreboardResultColor.Green, NumberOfDecimals = 1,
-                                Result = new EvaluatedResult { DisplayName = "Temp", Unit = new Unit { Abbreviation = "C" } }
-                            }
-                        }
-                    }
-                });
-                Level2Fixture.Measure(Places.Place1, 1234.5);
+                Measure();
 
                 Assert.True(Level2Fixture.WaitFor(() => viewer.ShownOf<ResultCommand>().Any(), 10000), string.Join(", ", viewer.Shown.Select(c => c.GetType().Name)));
                 var start = viewer.ShownOf<StartMeasurementCommand>().Single();
@@ -66,5 +55,64 @@ public class ScoreboardTests
                 connection.Dispose();
             }
         }
+    }
+
+    [Fact]
+    public void MeasurementResultIsShownOnAWirelessScoreboardModule()
+    {
+        var sender = new MlgClientRemoteViewerSender();
+        MlgClientManager.Instance.RegisterClient(sender, sender.UniqueClientGuid, sender.ClientInterests);
+        using (var box = new ReceiverBox(7))
+        {
+            IWirelessDriver driver = WirelessDriverFactory.Instance.GetDriver(new SerialSettings(box.PortName));
+            // As the data acquisition joins a receiver box: its scoreboard C shows place 1.
+            var scoreboards = new MlgClientWirelessScoreboard(driver, sender, 7, CommunicationPlace.CommunicationPlaceA, CommunicationPlace.UnknownCommunicationPlace);
+            try
+            {
+                ProbeModule scoreboard = box.AddModule(new ProbeModule(0x5C0001, ProbeModule.Scoreboard, 2));
+                Assert.True(Level2Fixture.WaitFor(() => scoreboard.Display.ShownOf<PingCommand>().Length >= 2, 15000));
+                // A lamp to blink without an end state the display knows (an error's) is left out; the others show.
+                MlgClientManager.Instance.Execute(new MlgOperationArgumentAutomationDataPulsating
+                {
+                    Place = Places.Place1, Interval = TimeSpan.FromSeconds(1),
+                    Green = new MlgOperationArgumentAutomationDataPulsating.PulsatingInfo(OnOffState.Off, 2),
+                    Red = new MlgOperationArgumentAutomationDataPulsating.PulsatingInfo(OnOffState.Blinking, 3)
+                });
+                Measure();
+
+                Assert.True(Level2Fixture.WaitFor(() => scoreboard.Display.ShownOf<ResultCommand>().Any(), 15000));
+                Assert.Equal(1234.5f, scoreboard.Display.ShownOf<ResultCommand>().Single().Value);
+                Assert.Equal(SignalizationType.Green, scoreboard.Display.ShownOf<SignalizationAdvancedCommand>().Single().SignalizationElements.Single().Type);
+            }
+            finally
+            {
+                MlgClientManager.Instance.UnregisterClient(sender.UniqueClientGuid);
+                scoreboards.Dispose();
+                sender.Dispose();
+                driver.Dispose();
+            }
+        }
+    }
+
+    /// <summary>Place 1's application shows its temperature (evaluation 1) on the scoreboards, and measures 1234.5.</summary>
+    private static void Measure()
+    {
+        MlgClientManager.Instance.Execute(new MlgOperationArgumentApplicationInfo
+        {
+            Place = Places.Place1,
+            ApplicationInformation = new ApplicationInfo
+            {
+                HeatNumber = "H42",
+                ScoreboardResults = new List<ScoreboardResultInfo>
+                {
+                    new ScoreboardResultInfo
+                    {
+                        EvaluationId = 1, Color = ScoreboardResultColor.Green, NumberOfDecimals = 1,
+                        Result = new EvaluatedResult { DisplayName = "Temp", Unit = new Unit { Abbreviation = "C" } }
+                    }
+                }
+            }
+        });
+        Level2Fixture.Measure(Places.Place1, 1234.5);
     }
 }

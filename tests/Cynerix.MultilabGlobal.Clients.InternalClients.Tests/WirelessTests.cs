@@ -43,12 +43,18 @@ public class WirelessTests
             try
             {
                 wireless.AddPlace(Places.Place1);
-                // A grey (thermocouple) module asking for place 1.
-                box.AddModule(new ProbeModule(0x1234, 1, 0) { ChannelVoltages = new[] { 409600, 204800 } });
+                // An orange (thermocouple) module asking for place 1.
+                box.AddModule(new ProbeModule(0x1234, 3, 0) { ChannelVoltages = new[] { 409600, 204800 } });
 
                 Assert.True(samples.TryTake(out InstrumentSample first, 10000), "no sample");
                 Assert.Equal(0.004096, first.Values[0].Voltage, 6);
                 Assert.Equal(0.002048, first.Values[1].Voltage, 6);
+                // Once configured (type K), the samples carry the checksum of the settings the module was given:
+                // valid, and their temperatures follow the voltages.
+                InstrumentSample configured = null;
+                Assert.True(SpinWait.SpinUntil(() => samples.TryTake(out configured, 100) && configured.Values[0].Temperature < 1000, 10000), "no temperature");
+                Assert.True(configured.Values.All(v => v.IsValid));
+                Assert.Equal(new[] { 100.0, 50.6 }, configured.Values.Select(v => Math.Round(v.Temperature, 1)));
                 Assert.True(Level2Fixture.WaitFor(() => recorder.Of<MlgOperationArgumentWirelessModuleState>().Any(s => s.Place == Places.Place1 && s.State == WirelessPlaceState.Online)));
             }
             finally

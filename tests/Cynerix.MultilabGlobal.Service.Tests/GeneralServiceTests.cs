@@ -1,21 +1,31 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.ServiceModel;
+using System.Threading;
 using System.Transactions;
+using Cynerix.iM2.Wireless.Common;
+using Cynerix.iM2.Wireless.Driver;
+using Cynerix.MultilabGlobal.Clients.Classes;
+using Cynerix.MultilabGlobal.Clients.InternalClients;
 using Cynerix.MultilabGlobal.CustomCollections;
 using Cynerix.MultilabGlobal.Service.DataEngine;
 using Cynerix.MultilabGlobal.Service.General.Adapters;
+using Cynerix.MultilabGlobal.Service.General.Application;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.ImportExportDatabase;
+using Cynerix.MultilabGlobal.Service.General.Instrument;
 using Cynerix.MultilabGlobal.Service.General.MultiLanguage;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.MultilabGlobal.Wpf.Client.Proxies;
 using Ionic.Zip;
+using WirelessReceiver;
 using Xunit;
+using MlgInstrument = Cynerix.MultilabGlobal.Service.Instrument.Instrument.Instrument;
 
 namespace Cynerix.MultilabGlobal.Service.Tests
 {
@@ -125,6 +135,43 @@ namespace Cynerix.MultilabGlobal.Service.Tests
             Assert.False(General(s => s.ChangePinCode(LevelCodes.Engineer, "not the stored hash", newPin)));
             Assert.True(General(s => s.ChangePinCode(LevelCodes.Engineer, stored, newPin)));
             Assert.True(General(s => s.GetSecurityLevels()).Single(l => l.LevelCode == LevelCodes.Engineer).VerifyPin("4711"));
+        }
+
+        [Fact]
+        public void WirelessModuleFirmwareIsProgrammedWhereTheModuleIsConnected()
+        {
+            // The firmware file the wireless client programs tier modules from, beside its assembly (as loaded).
+            string efw = Path.Combine(Path.GetDirectoryName(typeof(MlgClientWirelessSteel).Assembly.Location), "Firmware/Wireless/Tier/LatestVersion.efw");
+            Directory.CreateDirectory(Path.GetDirectoryName(efw));
+            byte[] image = EfwImage.Write(efw, 0x8000, Enumerable.Range(0, 200).Select(i => (byte)i).ToArray());
+            using (var box = new ReceiverBox(7))
+            {
+                // Place 1 of a receiver box, as the instrument's data acquisition joins it; an orange module asks for it.
+                IWirelessDriver driver = WirelessDriverFactory.Instance.GetDriver(new SerialSettings(box.PortName));
+                var applications = new ConcurrentDictionary<Places, ApplicationBase>();
+                InstrumentBase instrument = MlgInstrument.Instance;
+                var wireless = new MlgClientWirelessSteel(driver, box.PortName, 7, ref applications, ref instrument);
+                MlgClientManager.Instance.RegisterClient(wireless, wireless.ID, wireless.ClientInterests);
+                try
+                {
+                    wireless.AddPlace(Places.Place1);
+                    ProbeModule probe = box.AddModule(new ProbeModule(0x123456, 3, 0));
+                    // configured: the offset request is the last step
+                    Assert.True(SpinWait.SpinUntil(() => probe.Requests.ToArray().Any(r => r.StartsWith("68")), 15000));
+
+                    // As GetConnectedModules reports modules of the box: the place as ID, no ADS port.
+                    Assert.Equal("WirelessUpdateSucces", General(s => s.UpdateWirelessModule(new WirelessModule { ID = (int)Places.Place1 })));
+                    Assert.Equal(image, probe.ProgrammedImage);
+                    Assert.Equal("WirelessUpdateError", General(s => s.UpdateWirelessModule(new WirelessModule { ID = (int)Places.Place2 })));
+                }
+                finally
+                {
+                    MlgClientManager.Instance.UnregisterClient(wireless.ID);
+                    wireless.Dispose();
+                    driver.Dispose();
+                    File.Delete(efw);
+                }
+            }
         }
 
         [Fact]

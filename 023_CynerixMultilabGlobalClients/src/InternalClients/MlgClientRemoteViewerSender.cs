@@ -245,6 +245,9 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 				elements.Add(element);
 			}
 
+			// An end state other than On or Off (the error display asks for Blinking) maps to no
+			// element: left out, as MapSignalization does, so the command never holds a null.
+			elements.RemoveAll(l => l == null);
 			if (elements.Any())
 			{
 				var lampStateCommand = new SignalizationAdvancedCommand(

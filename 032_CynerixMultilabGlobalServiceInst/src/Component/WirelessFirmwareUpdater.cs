@@ -1,6 +1,9 @@
+using Cynerix.MultilabGlobal.Clients.Classes;
+using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Exception;
 using Cynerix.MultilabGlobal.Service.General.Instrument.State;
+using Cynerix.MultilabGlobal.Service.General.Place;
 using System.Threading;
 
 namespace Cynerix.MultilabGlobal.Service.Instrument.Component
@@ -17,6 +20,15 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             {
                 InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.ManualControl, "ActionWirelessUpdate");
                 Thread.Sleep(200);
+
+                // A module the receiver box reports (no ADS port; ID is its place) is programmed by
+                // the wireless client it is connected to; State tells whether it was.
+                if (module.AdsPort == 0)
+                {
+                    var update = new MlgOperationArgumentWirelessFirmwareUpdate { Place = (Places)module.ID };
+                    MlgClientManager.Instance.Execute(update);
+                    return update.State ? "WirelessUpdateSucces" : "WirelessUpdateError";
+                }
 
                 return new Ads.WirelessFirmwareUpdater().UpdateModule(module.AdsPort, module.ID);
             }

@@ -136,6 +136,13 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
             // override alone is enough.
             if (startBeckhoffComunication || (ConfigurationFile.readBool("OveruleConnectDAQWireless", false) && config.All(c => c.PlaceConfiguration.DataSource.PlaceInputPreset.WiredWireless == PlaceType.Wireless)))
             {
+                // The cold junction of the wireless modules is judged by the system manager too; a
+                // wireless-only instrument (no Beckhoff communication) registers it here.
+                if (!startBeckhoffComunication)
+                {
+                    NewInternalClient(new MlgClientSystemManager());
+                }
+
                 Factory = new DataAquisitionFactory(_mlgClientRemoteViewerSender, new Collection<DataSourceConfiguration>(config),
                                                                       probeDetector_ProbeDetected, probeDetector_ProbeReleased, probeDetector_RegisterInsulationDataAfterProbeRelease);
 
