@@ -28,8 +28,10 @@ public class WirelessTests
         public override void ProbeRemovalByExternalApplication(Places place) { }
     }
 
-    [Fact]
-    public void ModuleSamplesReachTheService()
+    [Theory]
+    [InlineData(3)] // orange: settings checksum in the Tier123 layout
+    [InlineData(1)] // grey: the other layout, with the unsigned burnout voltage
+    public void ModuleSamplesReachTheService(byte productId)
     {
         using (var box = new ReceiverBox(7))
         using (var recorder = new Recorder(typeof(MlgOperationArgumentWirelessModuleState)))
@@ -43,8 +45,8 @@ public class WirelessTests
             try
             {
                 wireless.AddPlace(Places.Place1);
-                // An orange (thermocouple) module asking for place 1.
-                box.AddModule(new ProbeModule(0x1234, 3, 0) { ChannelVoltages = new[] { 409600, 204800 } });
+                // A thermocouple module asking for place 1.
+                box.AddModule(new ProbeModule(0x1234, productId, 0) { ChannelVoltages = new[] { 409600, 204800 } });
 
                 Assert.True(samples.TryTake(out InstrumentSample first, 10000), "no sample");
                 Assert.Equal(0.004096, first.Values[0].Voltage, 6);

@@ -1555,9 +1555,9 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         // GainSet stores 2 raised to the GainValue ordinal. For example, an
                         // ordinal of 7 gives 128, which assumes the enum ordinals follow powers of
                         // two.
-                        // Tier modules' settings are packed in the Tier123 layout, with the signed
-                        // burnout voltage sent to them.
-                        SampleSettingsManager.StoreNewSettings(arg.Place, j, new KeyValuePair<SettingVariableName, object>(SettingVariableName.BurnoutEnabled, (byte)(burnoutConfigs[j].Enabled ? 1 : 0)), new KeyValuePair<SettingVariableName, object>(SettingVariableName.BurnoutVoltageSinged, burnoutConfigs[j].Voltage), new KeyValuePair<SettingVariableName, object>(SettingVariableName.Gain, (byte)Math.Pow(2, ((int)gainConfigs[j].GainValue))), new KeyValuePair<SettingVariableName, object>(SettingVariableName.ChEnableChangeSet, (byte)0), new KeyValuePair<SettingVariableName, object>(SettingVariableName.ChEnableSet, true), new KeyValuePair<SettingVariableName, object>(SettingVariableName.IsTier123, isTier));
+                        // Tier modules' settings are packed in the Tier123 layout with the signed
+                        // burnout voltage, the others' with the unsigned one: both hold the voltage sent.
+                        SampleSettingsManager.StoreNewSettings(arg.Place, j, new KeyValuePair<SettingVariableName, object>(SettingVariableName.BurnoutEnabled, (byte)(burnoutConfigs[j].Enabled ? 1 : 0)), new KeyValuePair<SettingVariableName, object>(SettingVariableName.BurnoutVoltageSinged, burnoutConfigs[j].Voltage), new KeyValuePair<SettingVariableName, object>(SettingVariableName.BurnoutVoltage, (ushort)burnoutConfigs[j].Voltage), new KeyValuePair<SettingVariableName, object>(SettingVariableName.Gain, (byte)Math.Pow(2, ((int)gainConfigs[j].GainValue))), new KeyValuePair<SettingVariableName, object>(SettingVariableName.ChEnableChangeSet, (byte)0), new KeyValuePair<SettingVariableName, object>(SettingVariableName.ChEnableSet, true), new KeyValuePair<SettingVariableName, object>(SettingVariableName.IsTier123, isTier));
                     }
                 }
                 Places[arg.Place].InvalidSampleCounter = 0;
