@@ -81,7 +81,7 @@ namespace Cynerix.MultilabGlobal.Service.Tests
             return host;
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

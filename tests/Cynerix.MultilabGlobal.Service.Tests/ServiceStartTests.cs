@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.ServiceModel;
 using System.Xml.Linq;
 using Cynerix.MultilabGlobal.Service.DataEngine;
@@ -74,7 +72,7 @@ namespace Cynerix.MultilabGlobal.Service.Tests
                 var addresses = new Dictionary<string, EndpointAddress>();
                 foreach (XAttribute address in config.Descendants("service").Elements("endpoint").Attributes("address"))
                 {
-                    var uri = new UriBuilder(address.Value) { Port = FreePort() };
+                    var uri = new UriBuilder(address.Value) { Port = ServiceHosts.FreePort() };
                     address.Value = uri.ToString();
                     addresses[uri.Path.Trim('/')] = new EndpointAddress(uri.Uri);
                 }
@@ -137,15 +135,6 @@ namespace Cynerix.MultilabGlobal.Service.Tests
                 sql.WaitForExit();
                 Directory.Delete(run, true);
             }
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
     }
 }
