@@ -338,11 +338,16 @@ namespace DeployAgent.Utils
     /// </summary>
     public IEnumerator<E> GetEnumerator()
     {
-      int i = takeIndex;
-      while (i != putIndex) {
-        yield return (E)items[i];
-        i = Increment(i);
+      E[] snapshot;
+      lock (ThisLock) {
+        snapshot = new E[Count];
+        int i = takeIndex;
+        for (int k = 0; k < snapshot.Length; k++) {
+          snapshot[k] = (E)items[i];
+          i = Increment(i);
+        }
       }
+      foreach (E e in snapshot) yield return e;
     }
 
     IEnumerator IEnumerable.GetEnumerator()
