@@ -55,7 +55,7 @@ namespace DeployAgent.Utils
                     goto case ServiceControllerStatus.StartPending;
                 case ServiceControllerStatus.StopPending:
                     sc.WaitForStatus(ServiceControllerStatus.Stopped, timeout);
-                    goto case ServiceControllerStatus.StartPending;
+                    goto case ServiceControllerStatus.Stopped;
                 case ServiceControllerStatus.StartPending:
                 case ServiceControllerStatus.ContinuePending:
                     sc.WaitForStatus(ServiceControllerStatus.Running, timeout);
