@@ -52,7 +52,7 @@ namespace DeployAgent.Utils.Windows.Forms
 
         private void DeckWorkspace_ControlRemoved(object sender, ControlEventArgs e)
         {
-            Control child = ControlManager.GetChild(this, e.Control);
+            Control child = e.Control;
             if (child != null)
             {
                 child.Dock = DockStyle.None;
