@@ -33,7 +33,7 @@ namespace DeployAgent.Utils {
 
             ZipEntry entry = null;
 
-            entry = new ZipEntry(inputFilePath.Remove(0, i));
+            entry = new ZipEntry(Path.GetFullPath(inputFilePath).Remove(0, i));
 
             s.PutNextEntry(entry);
 
@@ -83,7 +83,7 @@ namespace DeployAgent.Utils {
         /// <param name="filterOut">method to filter some files out</param>
         /// <param name="compressionLevel">0 to 9 compression level value</param>
         public static void ZipFiles(string inputFolderPath, string outputPathAndFile, string password, Predicate<string> filterOut, int compressionLevel = 1) {
-            String[] filenames = GenerateFileList(inputFolderPath);
+            String[] filenames = GenerateFileList(Path.GetFullPath(inputFolderPath));
             // i drops the parent path and its separator, so entry names start with the folder's
             // own name: C:\data\pkg\x.txt gives pkg\x.txt. With a trailing separator, GetParent
             // returns the folder itself and names start below it.
