@@ -359,7 +359,7 @@ namespace Cynerix.iM2.WPF.FileFolderDialog
             {
                 path += "\\";
             }
-            string fileName = FileName.Trim();
+            string fileName = (FileName ?? string.Empty).Trim();
             // The extension is appended unless the filter is "*" or has none. The match ignores
             // case: "report" with "TXT" becomes "report.txt", while "Report.TXT" is kept as typed.
             if (SelectedExtensionFilter != null && SelectedExtensionFilter.Extension != null && SelectedExtensionFilter.Extension != "*")
@@ -427,7 +427,7 @@ namespace Cynerix.iM2.WPF.FileFolderDialog
             }
             else if (DialogMode == DialogMode.SaveFile)
             {
-                canSave = true;
+                canSave = IsValidFolder(TextBoxCurrentFolder.Text) && IsValidFile(tbCurrentFileName.Text);
             }
             return canSave;
         }
@@ -443,6 +443,18 @@ namespace Cynerix.iM2.WPF.FileFolderDialog
         private bool IsValidFile(string fileName)
         {
             return new ValidFileNameRule().Validate(fileName, null).IsValid;
+        }
+
+        private static string GetDirectoryNameOrNull(string path)
+        {
+            try
+            {
+                return Path.GetDirectoryName(path);
+            }
+            catch (ArgumentException)
+            {
+                return null;
+            }
         }
 
         private bool CanCancel()
@@ -719,7 +731,7 @@ namespace Cynerix.iM2.WPF.FileFolderDialog
             {
                 folder = Path.GetDirectoryName(new FolderChildWrapper(userPath).FolderChildFullPath);
             }
-            else if (Directory.Exists(Path.GetDirectoryName(userPath)))
+            else if (Directory.Exists(GetDirectoryNameOrNull(userPath)))
             {
                 folder = Path.GetDirectoryName(userPath);
             }
@@ -731,12 +743,21 @@ namespace Cynerix.iM2.WPF.FileFolderDialog
             if (folder != null)
             {
                 string root = Directory.GetDirectoryRoot(folder);
-                // The root must be one of the listed drives; First throws otherwise.
-                SelectedDrive = Drives.First(drive => string.Equals(drive.DriveRoot.FullName, root, StringComparison.OrdinalIgnoreCase));
+                // The root must be one of the listed drives; otherwise the typed path is ignored.
+                DriveInfoWrapper matchingDrive = Drives.FirstOrDefault(drive => string.Equals(drive.DriveRoot.FullName, root, StringComparison.OrdinalIgnoreCase));
+                if (matchingDrive == null)
+                {
+                    return;
+                }
+                SelectedDrive = matchingDrive;
                 RefreshFoldersAndFiles(new FolderChildWrapper(folder));
                 if (File.Exists(userPath))
                 {
-                    SelectedFolderChild = FoldersAndFiles.First(childEntry => childEntry.FolderChildType == FolderChildType.File && string.Equals(childEntry.FolderChildFullPath, userPath, StringComparison.OrdinalIgnoreCase));
+                    FolderChildWrapper matchingFile = FoldersAndFiles.FirstOrDefault(childEntry => childEntry.FolderChildType == FolderChildType.File && string.Equals(childEntry.FolderChildFullPath, userPath, StringComparison.OrdinalIgnoreCase));
+                    if (matchingFile != null)
+                    {
+                        SelectedFolderChild = matchingFile;
+                    }
                 }
             }
         }
