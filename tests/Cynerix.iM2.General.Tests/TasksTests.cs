@@ -31,6 +31,21 @@ namespace Cynerix.iM2.General.Tests
         }
 
         [Fact]
+        public void Consumer_close_runs_work_that_a_running_callback_posts()
+        {
+            var consumer = new Consumer();
+            var started = new ManualResetEventSlim();
+            var ran = new ManualResetEventSlim();
+            consumer.Post(() => { started.Set(); Thread.Sleep(300); consumer.Post(() => ran.Set()); });
+            started.Wait();
+            var closer = new Thread(consumer.Close) { IsBackground = true };
+            closer.Start();
+
+            Assert.True(closer.Join(5000));
+            Assert.True(ran.IsSet);
+        }
+
+        [Fact]
         public void Consumer_send_rethrows_the_callback_failure_and_keeps_running()
         {
             using (var consumer = new Consumer())

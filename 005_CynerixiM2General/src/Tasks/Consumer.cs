@@ -172,6 +172,15 @@ namespace Cynerix.iM2.General.Tasks
 				data = state,
 			};
 
+			// The consumer thread enqueues without the lock, since Close or Abort may hold it
+			// while joining this thread.
+			if (Thread.CurrentThread == _consumerThread)
+			{
+				_queue.Enqueue(workItem);
+				_signal.Set();
+				return;
+			}
+
 			lock (this)
 			{
 				// Checked again under the lock because OnShutdown runs under the same lock and
@@ -209,8 +218,8 @@ namespace Cynerix.iM2.General.Tasks
 			{
 				_signal.WaitOne(int.MaxValue);
 				// A drain already in progress continues on Close; only Abort stops between items.
-				// Items still queued when the thread next wakes are not run.
-				if (_closing || _aborting)
+				// On Close, items still queued are run before the thread ends.
+				if (_aborting)
 					break;
 				WorkItem workItem = null;
 				while (_queue.TryDequeue(out workItem))
@@ -219,6 +228,8 @@ namespace Cynerix.iM2.General.Tasks
 						break;
 					workItem.callback(workItem.data);
 				}
+				if (_closing && _queue.IsEmpty)
+					break;
 			}
 		}
 	}
