@@ -184,9 +184,11 @@ namespace Cynerix.iM2.General.Utils
 				var value = adress.Value;
 				if (baseAddress != null && !String.IsNullOrEmpty(value))
 				{
-					var startIndexOfIP = value.IndexOf('/') + 2;
-					var endIndexOfIP = value.IndexOf('/', startIndexOfIP);
-					if (startIndexOfIP != -1 && endIndexOfIP != -1)
+					var startIndexOfIP = value.IndexOf("://", StringComparison.Ordinal);
+					if (startIndexOfIP != -1)
+						startIndexOfIP += 3;
+					var endIndexOfIP = startIndexOfIP == -1 ? -1 : value.IndexOf('/', startIndexOfIP);
+					if (startIndexOfIP != -1 && endIndexOfIP > startIndexOfIP)
 					{
 						var oldIP = value.Substring(startIndexOfIP, endIndexOfIP - startIndexOfIP);
 						// Replace changes every occurrence of the old host within the value.
