@@ -37,10 +37,10 @@ namespace Cynerix.iM2.Wireless.Driver.Modules
 
         protected override void CleanUp(bool dispose)
         {
-            // Base cleanup runs first, and the queue is torn down only when dispose is false.
+            // Base cleanup runs first, and the queue is torn down only when dispose is true.
             base.CleanUp(dispose);
 
-            if (!dispose)
+            if (dispose)
             {
                 _commandQueue.WorkItemReceived -= base.HandleRequest;
 
