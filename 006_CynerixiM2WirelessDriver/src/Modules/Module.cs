@@ -580,6 +580,7 @@ namespace Cynerix.iM2.Wireless.Driver.Modules
          // Polls every 100 ms. The timer is restarted from its own handler, so at most one poll is
          // pending at a time.
          System.Timers.Timer checkTimer = new System.Timers.Timer(100);
+         checkTimer.AutoReset = false;
          checkTimer.Elapsed += (o, e) =>
          {
             try
