@@ -335,11 +335,12 @@ namespace Cynerix.iM2.Wireless.Driver
                 throw new WirelessDriverException("The driver is already in recovery mode");
             }
             
+            var oldPanId = VolatilePanId;
+            _searchForModulesHandle.Reset();
             _state = new DriverRecoveryState();
             WirelessLogger.LogMessage("Driver goes into recovery mode");
             _supportedTypes = new List<ProductIdentifier>(firmwareFiles.Keys);
             _isInRecoveryMode = true;
-            var oldPanId = VolatilePanId;
             Timer timeoutTimer = new Timer(timeout.TotalMilliseconds);
             try
             {                
