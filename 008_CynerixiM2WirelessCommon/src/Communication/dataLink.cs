@@ -248,7 +248,15 @@ namespace Cynerix.iM2.Wireless.Common.Communication
                 Thread.Sleep(1000);
                 try
                 {
-                    _serialPort.Open();
+                    if (!_serialPort.IsOpen)
+                    {
+                        _serialPort.Open();
+                    }
+                    if (_readFromSerialPortThread == null)
+                    {
+                        _readFromSerialPortThread = new Thread(ReadFromSerialPort);
+                        _readFromSerialPortThread.Start();
+                    }
                     // Clearing the flag ends the loop after this pass and makes IsConnected report
                     // true.
                     _isPolling = false;
@@ -259,7 +267,7 @@ namespace Cynerix.iM2.Wireless.Common.Communication
                     //
                     // we were not able to open the port we are now polling for.
                 }
-                WirelessLogger.LogMessage("Polled " + _serialPort.PortName + ": no device connected.");
+                WirelessLogger.LogMessage("Polled " + _serialPort?.PortName + ": no device connected.");
             }
         }
 
@@ -414,6 +422,7 @@ namespace Cynerix.iM2.Wireless.Common.Communication
                     WirelessLogger.LogSample(command);
                     _acknowledgementStopwatch.Reset();
                     _acknowledgementStopwatch.Start();
+                    _acknowledgementWaitHandle.Reset();
                     _serialPort.Write(tempBuffer, 0, frameLen);
                     //
                     // wait until acknowledged or 500ms.
@@ -709,10 +718,15 @@ namespace Cynerix.iM2.Wireless.Common.Communication
             //
             // copy the response to the local buffer for collection by whatever is waiting for it
             //
-            _atCommandResponseFrame = new byte[_atBytesPending];
+            int bytesPending = _atBytesPending;
+            if (bytesPending <= 0)
+            {
+                return;
+            }
+            _atCommandResponseFrame = new byte[bytesPending];
             // The frame is stored before the counter is cleared, because the waiting thread reads
             // it as soon as the counter drops below zero.
-            System.Array.Copy(_receivedBuffer, (offset + 1), _atCommandResponseFrame, 0, _atBytesPending);
+            System.Array.Copy(_receivedBuffer, (offset + 1), _atCommandResponseFrame, 0, bytesPending);
             _atBytesPending = -1;
         }
 
@@ -750,6 +764,12 @@ namespace Cynerix.iM2.Wireless.Common.Communication
             if (!_disposed)
             {
                 _isDisposing = true;
+                _isPolling = false;
+                if (_pollingThread != null)
+                {
+                    _pollingThread.Join();
+                    _pollingThread = null;
+                }
                 // The flag is cleared and the reader thread is joined before the port is closed,
                 // so the thread is not left reading a closed port. The join can take up to one 20
                 // ms wait cycle.
