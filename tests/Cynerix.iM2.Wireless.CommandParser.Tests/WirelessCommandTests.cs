@@ -69,6 +69,20 @@ namespace Cynerix.iM2.Wireless.CommandParser.Tests
         }
 
         [Fact]
+        public void Status_OfTheOldSteelModule_HasNoProductOrProtocol()
+        {
+            // id(8) firmware(2) bootloader(2) place(1) status(4) rtc(4) battery(1): 22 bytes after the code byte.
+            var command = new StatusCommand();
+            command.ReceivedData = new byte[] { 0x5A, 0x34, 0x12, 0, 0, 0, 0, 0, 7, 1, 2, 1, 2, 1, 0, 0, 0, 0, 0, 0, 0, 80 };
+            var status = command.Parse();
+
+            Assert.Equal(0x12345Au, status.ModuleID);
+            Assert.Equal(RunMode.Normal, status.RunMode);
+            Assert.Equal(80, status.BatteryCharge);
+            Assert.Equal(255, status.ProductId);
+        }
+
+        [Fact]
         public void ObsoleteCommand_SendsNoSequenceNumberAndMatchesItsReply()
         {
             var command = new SetRunModeObsoleteCommand(RunMode.Normal);

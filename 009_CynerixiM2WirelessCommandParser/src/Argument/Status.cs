@@ -11,10 +11,10 @@ namespace Cynerix.iM2.Wireless.CommandParser.Argument
     public class Status
     {
         /// <summary>
-        /// A 23-byte frame carries no product or protocol bytes: 8+2+2+1+4+4+1+1 would need one
-        /// more, so this length marks the older frame.
+        /// A 22-byte frame carries no product or protocol bytes: 8+2+2+1+4+4+1 fills it exactly,
+        /// so this length marks the older frame.
         /// </summary>
-        private const byte WirelessSteelStatusLength = 23;
+        private const byte WirelessSteelStatusLength = 22;
 
         public UInt64 ModuleID { get; private set; }
 
@@ -54,7 +54,7 @@ namespace Cynerix.iM2.Wireless.CommandParser.Argument
             this.RtcTimestamp = BitConverter.ToInt32(byteArrayIterator.NextItem(4), 0);
             this.BatteryCharge = byteArrayIterator.NextItem(1)[0];
 
-            // Any length other than 23 is read as the longer frame, so a shorter frame fails on
+            // Any length other than 22 is read as the longer frame, so a shorter frame fails on
             // the extra reads.
             if (data.Length == Status.WirelessSteelStatusLength)
             {
