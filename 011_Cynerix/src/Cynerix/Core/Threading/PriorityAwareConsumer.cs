@@ -35,9 +35,9 @@ namespace Cynerix.Core.Threading
             // Queues are inserted from the highest numeric value to the lowest, because OnDequeue
             // takes the first non-empty queue in enumeration order. For example, Low=0, High=5
             // gives High first. An enum with two names for one value yields that value twice, so
-            // Add throws on the second.
+            // repeated values are removed before they are added.
             foreach (var priority in
-                Enum.GetValues(typeof(TPriority)).Cast<TPriority>()
+                Enum.GetValues(typeof(TPriority)).Cast<TPriority>().Distinct()
                     .OrderByDescending(p => Convert.ChangeType(p, numericTypeOfEnum)))
             {
                 _queues.Add(priority, new List<IWorkItem>());
