@@ -32,6 +32,17 @@ public class ConsumerTests
     }
 
     [Fact]
+    public void WorkAfterAnAwaitingItemStillRunsOnTheConsumerThread()
+    {
+        using var consumer = new Consumer("test");
+        var worker = consumer.Execute(() => Thread.CurrentThread);
+
+        Assert.True(consumer.ExecuteAsync(_ => Task.Delay(50)).Wait(5000));
+
+        Assert.Same(worker, consumer.Execute(() => Thread.CurrentThread));
+    }
+
+    [Fact]
     public async Task FailuresReachTheCallerWrapped()
     {
         using var consumer = new Consumer("test");

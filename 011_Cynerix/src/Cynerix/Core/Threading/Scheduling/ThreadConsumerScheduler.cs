@@ -65,7 +65,7 @@ internal class ThreadConsumerScheduler : IScheduler
                     // The delegate returns true while more work remains. The loop runs until it
                     // returns false.
                     while (hasMore)
-                        hasMore = await _customWorkDelegate.Invoke().ConfigureAwait(false);
+                        hasMore = _customWorkDelegate.Invoke().GetAwaiter().GetResult();
                 }
                 catch (OperationCanceledException) when (_cancellationToken.IsCancellationRequested)
                 {
