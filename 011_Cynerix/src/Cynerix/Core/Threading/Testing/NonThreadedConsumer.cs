@@ -446,11 +446,19 @@ public class NonThreadedConsumer : IConsumer
             if (!skipDisposeTest)
                 _owner.ThrowIfDisposed();
 
-            // The increment comes before the check, and Dispose is reached even when the check
+            // The increment comes before the check, and the count is lowered again when the check
             // throws, so a rejected call never leaves the count raised.
             Interlocked.Increment(ref owner._activeWorkItems);
 
-            ThrowIfUnconcurrent();
+            try
+            {
+                ThrowIfUnconcurrent();
+            }
+            catch
+            {
+                Interlocked.Decrement(ref owner._activeWorkItems);
+                throw;
+            }
         }
 
         private void ThrowIfUnconcurrent()
