@@ -151,7 +151,7 @@ namespace Cynerix.Core.Workflow.Core
 
                 // process events until queue is empty and signal is reset...
 
-                while (true)
+                while (!IsTerminated)
                 {
                     // waits until a new event arrives:
 
@@ -171,7 +171,7 @@ namespace Cynerix.Core.Workflow.Core
                         {
                             // Leaves through the code below, so IsRunning is reset and Dispose()
                             // is still called.
-                            return;
+                            break;
                         }
                     }
                 }
@@ -259,6 +259,7 @@ namespace Cynerix.Core.Workflow.Core
 
                     // Subscribed before dispatching so a fast termination cannot be missed.
                     Terminated += (sender, e) => { signal.Set(); };
+                    if (IsTerminated) signal.Set();
                     Dispatch(new AbortEvent { AbortStateMachine = true });
 
                     // No timeout. Terminated is raised from a task, never on the state machine
