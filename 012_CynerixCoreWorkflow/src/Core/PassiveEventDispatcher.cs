@@ -66,10 +66,10 @@ namespace Cynerix.Core.Workflow.Core
             {
                 ThrowIfDisposed();
 
-                // process queue until its empty:
-                while (_eventQueue.Count > 0)
+                // process queue until its empty or traversal was terminated:
+                while (_eventQueue.Count > 0 && !IsTerminated)
                 {
-                    // The loop ends only on an empty queue, not on IsTerminated. An exception from
+                    // The loop ends on an empty queue or once IsTerminated is set. An exception from
                     // a subscriber or handler leaves Run() with the rest of the queue intact.
                     var ev = _eventQueue.Dequeue();
 
