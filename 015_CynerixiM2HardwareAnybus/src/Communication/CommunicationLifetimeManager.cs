@@ -117,7 +117,15 @@ namespace Cynerix.iM2.Hardware.Anybus.Communication
         private ICommunicationManager CreateCommuncationManager(IAnybusStateMachine stateMachine)
         {
             var communicationManager = CommunicationFactory.CreateCommunicationManager(_port, stateMachine);
-            communicationManager.StartCommunication();
+            try
+            {
+                communicationManager.StartCommunication();
+            }
+            catch
+            {
+                communicationManager.Dispose();
+                throw;
+            }
 
             return communicationManager;
         }
