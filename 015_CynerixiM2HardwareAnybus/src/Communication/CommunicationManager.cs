@@ -20,6 +20,7 @@ namespace Cynerix.iM2.Hardware.Anybus.Communication
         private volatile bool _disposing;
 
         private volatile bool _disposed;
+        private readonly CancellationTokenSource _disposeCancellation = new CancellationTokenSource();
         private readonly Consumer _stateConsumer;
         private readonly Consumer _eventConsumer;
         private byte _lastUsedMessageId;
@@ -118,8 +119,8 @@ namespace Cynerix.iM2.Hardware.Anybus.Communication
         }
 
         /// <summary>
-        /// Blocks the caller until the queued command raises Complete. If Complete is never raised,
-        /// this waits forever.
+        /// Blocks the caller until the queued command raises Complete. If the manager is disposed
+        /// first, the wait ends with an ObjectDisposedException.
         /// </summary>
         public T GetResponse<T>(ObjectMessageDataParserWrapper<T> message, Action customAction = null) 
         {
@@ -143,14 +144,22 @@ namespace Cynerix.iM2.Hardware.Anybus.Communication
             };
 
             Commands.Enqueue(command);
-            waitHandle.Wait();
+            try
+            {
+                waitHandle.Wait(_disposeCancellation.Token);
+            }
+            catch (OperationCanceledException)
+            {
+                throw new ObjectDisposedException(GetType().Name,
+                    "The " + GetType().Name + " is disposed. It is not possible to perform commands anymore.");
+            }
 
             return message.ParseIncomingData(result);
         }
 
         /// <summary>
-        /// Pending commands are dropped without raising Complete, so callers already blocked in
-        /// GetResponse are not released here.
+        /// Pending commands are dropped without raising Complete; callers already blocked in
+        /// GetResponse are released with an ObjectDisposedException.
         /// </summary>
         public void Dispose()
         {
@@ -162,6 +171,7 @@ namespace Cynerix.iM2.Hardware.Anybus.Communication
             // IsDisposed turns true from here, so new GetResponse calls are refused while teardown
             // runs.
             _disposing = true;
+            _disposeCancellation.Cancel();
 
 
             IHostCommand hostCommand;
