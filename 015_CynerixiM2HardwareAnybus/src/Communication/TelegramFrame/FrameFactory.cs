@@ -26,7 +26,7 @@ namespace Cynerix.iM2.Hardware.Anybus.Communication.TelegramFrame
             var messageBytes = messageToSend.ToBytes();
 
             // Data shall be aligned to MessageFrameSize
-            var fillerSize = messageFrameSize - messageBytes.Length % messageFrameSize;
+            var fillerSize = (messageFrameSize - messageBytes.Length % messageFrameSize) % messageFrameSize;
 
             var frameData = messageBytes.Concat(new byte[fillerSize]).ToArray();
 
