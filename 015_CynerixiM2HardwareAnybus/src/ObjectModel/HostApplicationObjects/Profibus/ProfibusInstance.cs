@@ -155,9 +155,9 @@ namespace Cynerix.iM2.Hardware.Anybus.ObjectModel.HostApplicationObjects.Profibu
                         AnybusLogger.Info("Rejecting empty Configuration Data from PROFIBUS master.");
                         return CommandErrorCode.ObjectSpecificError;
                     }
-                    // BitConverter.ToString throws on a null array, so ConfigurationData must be
-                    // set before a master writes this attribute.
-                    AnybusLogger.Info("Accepting different Configuration Data from PROFIBUS master. (MASTER => " + BitConverter.ToString(msgData) + " OUR => " + BitConverter.ToString(ConfigurationData) + ")");
+                    // BitConverter.ToString throws on a null array, so an unset ConfigurationData
+                    // is logged as an empty value.
+                    AnybusLogger.Info("Accepting different Configuration Data from PROFIBUS master. (MASTER => " + BitConverter.ToString(msgData) + " OUR => " + (ConfigurationData == null ? string.Empty : BitConverter.ToString(ConfigurationData)) + ")");
                     return null;
 
                 default:
