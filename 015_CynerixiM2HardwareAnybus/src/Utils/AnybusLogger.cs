@@ -35,7 +35,7 @@ namespace Cynerix.iM2.Hardware.Anybus.Utils
         /// </summary>
         public static void Exception(Exception exception, string message)
         {
-            _loggingInstance?.Exception(exception, message);
+            _loggingInstance?.Exception(exception, message?.Replace("{", "{{").Replace("}", "}}"));
         }
     }
 }
