@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text;
 using Cynerix.iM2.Dal;
 using Cynerix.iM2.Instrument.Common;
+using Cynerix.iM2.Level2.Configuration.RegisterTelegrams;
 using Cynerix.iM2.Level2.Configuration.RegisterTelegrams.Blocks;
 using Cynerix.iM2.Level2.DataLayer;
 using Cynerix.iM2.Level2.Entities;
@@ -50,6 +51,24 @@ namespace Cynerix.iM2.Level2.Tests
             Assert.Equal(5000, ((TcpIpClientConfiguration)copy.PhysicalConfiguration).Port);
             var block = (ResultBlock)((RegisterTelegram)copy.Telegram).DataCollection.Single();
             Assert.Equal(("C", 4), (block.ResultName, block.Capacity));
+        }
+
+        [Fact]
+        public void StoredRegisterLayoutWithANestedCollectionReadsBackWhole()
+        {
+            var register = new RegisterTelegram { Name = "R1" };
+            register.DataCollection.Capacity = 16;
+            var nested = new RegisterTelegramBlockCollection { Capacity = 8 };
+            nested.Add(new ResultBlock { PlaceId = 0, ResultName = "C" });
+            register.DataCollection.Add(nested);
+            register.DataCollection.Add(new ResultBlock { PlaceId = 0, ResultName = "Si" });
+
+            register.ConstructValue();
+            register.ConstructDataCollection();
+
+            var read = register.DataCollection.OfType<RegisterTelegramBlockCollection>().Single();
+            Assert.Equal("C", ((ResultBlock)read.Single()).ResultName);
+            Assert.Equal("Si", register.DataCollection.OfType<ResultBlock>().Single().ResultName);
         }
 
         [Fact]

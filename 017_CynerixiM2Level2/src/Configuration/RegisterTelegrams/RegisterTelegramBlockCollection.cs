@@ -107,19 +107,22 @@ namespace Cynerix.iM2.Level2.Configuration.RegisterTelegrams
             ByteSwappingMode = (ByteSwappingMode)Enum.Parse(typeof(ByteSwappingMode), reader.ReadElementContentAsString());
             ByteOrder = (ByteOrder)Enum.Parse(typeof(ByteOrder), reader.ReadElementContentAsString());
             Capacity = int.Parse(reader.ReadElementContentAsString());
-            while (true)
+            reader.MoveToContent();
+            bool hasBlockItems = !reader.IsEmptyElement;
+            reader.ReadStartElement("BlockItems");
+            while (hasBlockItems)
             {
                 int offset = 0;
                 Type blockType = null;
                 DataObjectBase dataObjectBase = null;
-                reader.ReadToFollowing("BlockItem");
-                // ReadToFollowing leaves the reader at NodeType None when no further BlockItem
-                // exists, which ends the loop.
-                if (reader.NodeType == System.Xml.XmlNodeType.None)
+                // The closing BlockItems element ends the loop, so only this collection's own
+                // items are read.
+                if (reader.MoveToContent() != System.Xml.XmlNodeType.Element)
                 {
+                    reader.ReadEndElement();
                     break;
                 }
-                reader.ReadToFollowing("Offset");
+                reader.ReadStartElement("BlockItem");
                 offset = int.Parse(reader.ReadElementContentAsString()); 
                 // The type name is the FullName written by WriteXml; a type outside the calling
                 // assembly or mscorlib does not resolve, and the call throws.
@@ -128,9 +131,12 @@ namespace Cynerix.iM2.Level2.Configuration.RegisterTelegrams
                 // element.
                 reader.ReadStartElement();
                 dataObjectBase = (DataObjectBase)GetSerializer(blockType, ref xmlSerializerDictionaryCache).Deserialize(reader);
+                reader.ReadEndElement();
+                reader.ReadEndElement();
                 // Children are added back at their saved offsets.
                 Add(dataObjectBase, offset);
             }
+            reader.ReadEndElement();
         }
 
         /// <summary>
