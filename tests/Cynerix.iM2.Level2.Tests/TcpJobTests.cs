@@ -30,6 +30,17 @@ namespace Cynerix.iM2.Level2.Tests
         }
 
         [Fact]
+        public void ASmallValueGoesOutAsItsFloatNotAsNaN()
+        {
+            var telegram = new ValueTelegram { Name = "T1", Value = "[Voltage:FH]", Parser = new FormattedValueTelegramParser() };
+            var data = new Cynerix.iM2.Level2.DataLayer.Data();
+            data.AddSample(new Cynerix.iM2.Fiber.Common.FiberSample { Voltage = 0.000025 });
+            byte[] expected = System.BitConverter.GetBytes(0.000025f);
+            System.Array.Reverse(expected);
+            Assert.Equal(expected, telegram.Parser.Parse(telegram, data));
+        }
+
+        [Fact]
         public void AsServerAConnectedClientReceivesTheTelegram()
         {
             int port = Wait.FreePort();

@@ -51,7 +51,7 @@ namespace Cynerix.iM2.Level2.DataLayer.Parsers.FormattedValue
             byte[] parsedSource;
             if (suffixes[0] == 'F')
             {
-                if (!float.TryParse(propertyName, NumberStyles.Number, this._formatProvider, out float parsedValue))
+                if (!float.TryParse(propertyName, NumberStyles.Number | NumberStyles.AllowExponent, this._formatProvider, out float parsedValue))
                 {
                     parsedValue = float.NaN;
                 }
