@@ -880,7 +880,7 @@ namespace Cynerix.iM2.Level2.Entities
                 int tmpLevel = level;
                 foreach (var item in nodeLevelDictionary.Where(i => i.Value == tmpLevel))
                 {
-                    addedEntities.AddRange(item.Key.GetNextLevelNodes(nodeLevelDictionary));
+                    addedEntities.AddRange(item.Key.GetNextLevelNodes(nodeLevelDictionary).Where(n => !addedEntities.Any(a => ReferenceEquals(a, n))).ToList());
                 }
                 entitiesAdded = addedEntities.Count > 0;
                 if (entitiesAdded)

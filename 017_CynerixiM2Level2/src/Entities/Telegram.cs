@@ -668,7 +668,7 @@ namespace Cynerix.iM2.Level2.Entities
         /// Assigns breadth-first levels starting at 1 for this node. Each pass asks every node of
         /// the current level for its next nodes and stops when a pass yields none. For example, a
         /// root with two children, each with one child, gives root=1, the children=2 and the
-        /// grandchildren=3. A node returned twice makes Dictionary.Add throw ArgumentException, so
+        /// grandchildren=3. A node returned by two nodes of one level is collected once, and
         /// GetNextLevelNodes must skip nodes already in the dictionary it is given.
         /// </summary>
         internal Dictionary<INodeLevel, int> GetNodeLevelDictionary()
@@ -682,7 +682,7 @@ namespace Cynerix.iM2.Level2.Entities
                 var thisLevel = level;
                 foreach (var node in nodeLevelDictionary.Where(i => i.Value == thisLevel))
                 {
-                    nextLevels.AddRange(node.Key.GetNextLevelNodes(nodeLevelDictionary));
+                    nextLevels.AddRange(node.Key.GetNextLevelNodes(nodeLevelDictionary).Where(n => !nextLevels.Any(a => ReferenceEquals(a, n))).ToList());
                 }
                 levelFound = nextLevels.Count > 0;
                 if (levelFound)

@@ -778,7 +778,7 @@ namespace Cynerix.iM2.Level2.Entities
                 List<INodeLevel> nextLevelNodes = new List<INodeLevel>();
                 foreach (var levelEntry in nodeLevelDictionary.Where(i => i.Value == currentLevel))
                 {
-                        nextLevelNodes.AddRange(levelEntry.Key.GetNextLevelNodes(nodeLevelDictionary));
+                        nextLevelNodes.AddRange(levelEntry.Key.GetNextLevelNodes(nodeLevelDictionary).Where(n => !nextLevelNodes.Any(a => ReferenceEquals(a, n))).ToList());
                 }
 
                 foundMoreNodes = nextLevelNodes.Count > 0;
