@@ -328,8 +328,9 @@ namespace Cynerix.iM2.Level2.Entities
                         }
 
                         
-                        // If the property value is null, ToString throws a NullReferenceException.
-                        valueList.Add(p.GetValue(level2Data.Samples.Last(), null).ToString());
+                        // A null property value adds an empty slot.
+                        object sampleValue = p.GetValue(level2Data.Samples.Last(), null);
+                        valueList.Add(sampleValue == null ? string.Empty : sampleValue.ToString());
                         break;
                     case TelegramDataType.Result:
                         // If several results share a name, the last one in Results is used. A
