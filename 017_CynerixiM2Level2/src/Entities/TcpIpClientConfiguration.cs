@@ -165,6 +165,11 @@ namespace Cynerix.iM2.Level2.Entities {
 	/// </summary>
 	[IgnoreDataMember]
 	public TimeSpan ReconnectDelay { get; set; }
+	[OnDeserializing]
+	private void SetDefaultReconnectDelay(StreamingContext context)
+	{
+		ReconnectDelay = TimeSpan.FromMilliseconds(100);
+	}
 	/// <summary>
 	/// Initializes a new instance of the TcpIpClientConfiguration class.
 	/// </summary>
