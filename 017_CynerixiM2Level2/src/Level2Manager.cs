@@ -229,7 +229,11 @@ namespace Cynerix.iM2.Level2
         /// </summary>
         protected void TwinCatRestarted(object sender, DateTimeEventArgs e)
         {
-            this.physicalManager.NotifyTwinCatRestarted(e.DateTime);
+            PhysicalManager localPhysicalManager = this.physicalManager;
+            if (localPhysicalManager != null)
+            {
+                localPhysicalManager.NotifyTwinCatRestarted(e.DateTime);
+            }
         }
 
         /// <summary>
