@@ -174,7 +174,7 @@ namespace Cynerix.iM2.Level2.PhysicalLayer
                     // The copy is made under the backlog lock, so callers get a snapshot that
                     // later receptions do not change; after disposal the list is null and this
                     // throws.
-                    return new ReadOnlyCollection<Transmission>(this.rxBacklog);
+                    return new ReadOnlyCollection<Transmission>(this.rxBacklog.ToList());
                 }
             }
         }
