@@ -41,5 +41,29 @@ namespace Cynerix.iM2.Level2.Tests
                 Assert.Equal(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 }, Wait.For(() => input, i => i != null)?.DataBuffer);
             }
         }
+
+        [Fact]
+        public void AfterATwinCatRestartTheLinkInUseTakesItsInputOnce()
+        {
+            var telegram = new RegisterTelegram { Name = "R1" };
+            telegram.DataCollection.Capacity = 8;
+            telegram.DataCollection.Add(new ResultBlock { PlaceId = 0, ResultName = "C" });
+            var physical = new AdsModbusTcpConfiguration
+            {
+                Name = "PLC", AdsPort = 30853, IndexGroup = 0x4020, Offset = 100, OutputVar = "MAIN.L2Out", InputVar = "MAIN.L2In",
+                BufferCapacity = 8, AllowsInput = true
+            };
+            AdsPlc plc = AdsPlc.Local(30853);
+            var instrument = new Instrument();
+            using (var manager = instrument.Configure(physical, telegram, InstrumentOperation.OnAnyChange))
+            {
+                Wait.For(() => plc.GetSymbol("MAIN.L2Out"), r => r.Length == 8);
+                instrument.Restart();
+                int reads = 0;
+                manager.DataRead += (s, e) => System.Threading.Interlocked.Increment(ref reads);
+                plc.SetSymbol("MAIN.L2In", new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 });
+                Assert.Equal(1, Wait.For(() => reads, r => r > 1, 500));
+            }
+        }
     }
 }

@@ -26,6 +26,8 @@ namespace Cynerix.iM2.Level2.Tests
         public void Result(string name, double value)
             => NewResult?.Invoke(this, new InstrumentResultEventArgs(new Result(name, value), 0));
 
+        public void Restart() => TwinCatRestarted?.Invoke(this, new DateTimeEventArgs(DateTime.UtcNow));
+
         /// <summary>A manager configured with one channel: telegram over physical, sent on the given event.</summary>
         public Level2Manager Configure(PhysicalConfiguration physical, Telegram telegram, InstrumentOperation sendOn)
         {

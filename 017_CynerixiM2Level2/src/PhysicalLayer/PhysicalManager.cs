@@ -87,11 +87,10 @@ namespace Cynerix.iM2.Level2.PhysicalLayer
 
         internal void NotifyTwinCatRestarted(DateTime restartDateTime)
         {
-            foreach (var physicalConfiguration in physicalConfigurations)
+            foreach (var physicalClient in physicalConnections.Values.Distinct().ToList())
             {
-                // Clients are looked up or created through GetPhysicalClient, so this call may
-                // open clients that did not exist yet.
-                INotifyTwinCatRestarted twinCatRestartNotifycation = GetPhysicalClient(physicalConfiguration) as INotifyTwinCatRestarted;
+                // Only the clients already opened are notified; no client is created here.
+                INotifyTwinCatRestarted twinCatRestartNotifycation = physicalClient as INotifyTwinCatRestarted;
                 if (twinCatRestartNotifycation != null)
                 {
                     twinCatRestartNotifycation.TwinCatRestarted(restartDateTime);
