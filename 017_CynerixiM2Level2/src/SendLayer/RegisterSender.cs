@@ -50,20 +50,29 @@ namespace Cynerix.iM2.Level2.SendLayer
 
             // The same telegram can belong to several channels; it is subscribed only once,
             // otherwise every change would be written and logged twice.
-            if (channelConfiguration.Telegram is RegisterTelegram
-                && !_telegrams.Contains((RegisterTelegram)channelConfiguration.Telegram))
+            if (channelConfiguration.Telegram is RegisterTelegram)
             {
                 var telegram = (RegisterTelegram)channelConfiguration.Telegram;
-                _telegrams.Add(telegram);
+                if (!_telegrams.Contains(telegram))
+                {
+                    _telegrams.Add(telegram);
 
-                telegram.DataChanged += telegram_DataChanged;
-                telegram.DataCollection.DataItemValueChanged += DataCollection_DataItemValueChanged;
+                    telegram.DataChanged += telegram_DataChanged;
+                    telegram.DataCollection.DataItemValueChanged += DataCollection_DataItemValueChanged;
+                }
 
                 // The buffer covers the whole register area, so the first write fills every
                 // register with the current values right after connecting.
                 var data = new byte[telegram.DataCollection.Capacity];
                 telegram.DataCollection.Apply(data, 0);
-                telegram_DataChanged(telegram, data, 0);
+                if (connection is IPhysicalBus)
+                {
+                    ((IPhysicalBus)connection).WriteRegisters(data, 0);
+                }
+                else
+                {
+                    connection.Write(data);
+                }
             }
         }
 
