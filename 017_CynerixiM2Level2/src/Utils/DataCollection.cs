@@ -217,7 +217,16 @@ namespace Cynerix.iM2.Level2.Utils
             {
                 if (_childsByOffset.ContainsKey(offset))
                 {
-                    Remove(_childsByOffset[offset]);
+                    bool isCollating = _isCollating;
+                    _isCollating = false;
+                    try
+                    {
+                        Remove(_childsByOffset[offset]);
+                    }
+                    finally
+                    {
+                        _isCollating = isCollating;
+                    }
                 }
                 Add(value, offset);
             }
@@ -242,7 +251,16 @@ namespace Cynerix.iM2.Level2.Utils
                 if (_childsByName.ContainsKey(name))
                 {
                     offset = _childsByOffset.First(entry => entry.Value.Name.Equals(name)).Key;
-                    Remove(_childsByName[name]);
+                    bool isCollating = _isCollating;
+                    _isCollating = false;
+                    try
+                    {
+                        Remove(_childsByName[name]);
+                    }
+                    finally
+                    {
+                        _isCollating = isCollating;
+                    }
                 }
                 else
                 {
@@ -383,7 +401,15 @@ namespace Cynerix.iM2.Level2.Utils
             // Both maps are filled before the guard runs, so ValidateInvariant sees the new child.
             // On failure Remove takes it out again and the exception is rethrown.
             _childsByOffset.Add(offset, item);
-            _childsByName.Add(item.Name, item);
+            try
+            {
+                _childsByName.Add(item.Name, item);
+            }
+            catch
+            {
+                _childsByOffset.Remove(offset);
+                throw;
+            }
 
             this.Attach(item);
             try
