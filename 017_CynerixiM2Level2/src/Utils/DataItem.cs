@@ -323,9 +323,9 @@ namespace Cynerix.iM2.Level2.Utils
                 case TypeCode.Object:
                     throw new ArgumentException("value.TypeCode");
                 case TypeCode.SByte:
-                    // An sbyte is widened to a 16-bit short for writing, yet GetValueFromBytes
-                    // reads back one byte with ToSByte.
-                    return new ByteConverter().GetBytes((short)(sbyte)value, ByteOrder);
+                    // An sbyte is written as its single raw byte, matching the one byte that
+                    // GetValueFromBytes reads back with ToSByte.
+                    return new ByteConverter().GetBytes(unchecked((byte)(sbyte)value));
                 case TypeCode.Single:
                     return new ByteConverter().GetBytes((float)value, ByteOrder);
                 case TypeCode.String:
