@@ -155,7 +155,7 @@ namespace Cynerix.iM2.Level2.WPF.Common
 
         protected virtual void OnCancel()
         {
-            OnCancelEdit();
+            CancelEdit();
             // A Closed event with Cancel set to true tells listeners the edits were discarded.
             OnClosed(new CancelEventArgs(true));
         }
