@@ -121,9 +121,9 @@ namespace Cynerix.iM2.Level2.WPF.Views.Physicals
 
         protected override  bool OnCanEdit()
         {
-            // SingleOrDefault returns null when nothing qualifies, so Edit is enabled only for
-            // exactly one selected unused link. More than one match would throw, not return null.
-            return DataSource != null && DataSource.SingleOrDefault(i => i.Selected && !i.Used) != null;
+            // Edit is enabled only for exactly one selected unused link.
+            return DataSource != null &&
+                   DataSource.Count((Func<PhysicalConfiguration, bool>) (i => i.Selected && !i.Used)) == 1;
         }
 
         protected override void OnBeginEdit()
