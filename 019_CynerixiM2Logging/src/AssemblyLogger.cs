@@ -17,11 +17,12 @@ namespace Cynerix.iM2.Logging
         /// <summary>
         /// Uses the calling assembly information as the category
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public AssemblyLogger()
         {
-            // This reads the module of the assembly that contains AssemblyLogger itself, not the
-            // caller's, so every instance made this way gets the same category.
-            this.logCategory = System.Reflection.Assembly.GetAssembly(typeof(AssemblyLogger)).ManifestModule.Name;
+            // This reads the module of the assembly whose code called this constructor, so each
+            // calling assembly gets its own category.
+            this.logCategory = System.Reflection.Assembly.GetCallingAssembly().ManifestModule.Name;
         }
 
         /// <summary>
