@@ -357,9 +357,8 @@ namespace Cynerix.MultilabGlobal.Service.DataEngine
             {
               foreach (KeyValuePair<string, object> param in parameters)
               {
-                // Unlike ExecuteNonQuery, null values are passed through unchanged rather than
-                // turned into DBNull.
-                cmd.Parameters.AddWithValue(param.Key, param.Value);
+                // As in ExecuteNonQuery, null values are sent as DBNull.
+                cmd.Parameters.AddWithValue(param.Key, param.Value ?? DBNull.Value);
               }
             }
 
