@@ -241,15 +241,20 @@ namespace Cynerix.MultilabGlobal.Ads
 
         public static void RemoveVariableHandle(int serverPort, int handleId)
         {
-            if (_variableHandles.ContainsKey(serverPort))
+            if (_variableHandles.ContainsKey(serverPort) && _variableHandles[serverPort].ContainsValue(handleId))
             {
-                // The same id is passed to both delete calls whenever the port has entries in the
-                // respective cache.
+                // The handle is deleted on the PLC and dropped from the cache, so a later
+                // CreateVariableHandle for the same name creates a new one.
                 GetBeckhoffClientChannel(serverPort).DeleteVariableHandle(handleId);
+                foreach (string name in _variableHandles[serverPort].Where(kv => kv.Value == handleId).Select(kv => kv.Key).ToList())
+                {
+                    _variableHandles[serverPort].Remove(name);
+                }
             }
-            if (_deviceNotifications.ContainsKey(serverPort))
+            if (_deviceNotifications.ContainsKey(serverPort) && _deviceNotifications[serverPort].Contains(handleId))
             {
                 GetBeckhoffClientChannel(serverPort).DeleteDeviceNotification(handleId);
+                _deviceNotifications[serverPort].Remove(handleId);
             }
         }
 
