@@ -84,7 +84,7 @@ namespace Cynerix.MultilabGlobal.Ads
             if (serverPort == 801)
             {
                 TwinCAT.Ads.StateInfo state = client.ReadState();
-                if (state.DeviceState != (short)0)
+                if (state.AdsState != AdsState.Run)
                 {
                     // Put PLC in run mode
                     client.WriteControl(new TwinCAT.Ads.StateInfo(AdsState.Run, state.DeviceState));

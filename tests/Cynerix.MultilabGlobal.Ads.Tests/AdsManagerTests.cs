@@ -143,6 +143,17 @@ namespace Cynerix.MultilabGlobal.Ads.Tests
             Assert.Equal(true, AdsManager.ReadAny(801, ".IN_LAMP_RED", typeof(bool)));
         }
 
+        [Fact]
+        public void AStoppedPlcIsPutInRunModeWhenItsClientIsOpened()
+        {
+            ClientFactory.Instance.CloseClient(801);
+            Plc.State = new TwinCAT.Ads.StateInfo(AdsState.Stop, 0);
+
+            ClientFactory.Instance.RetrieveClient(801);
+
+            Assert.Equal(AdsState.Run, Plc.State.AdsState);
+        }
+
         private class BlockingCollectionOf<T> : System.Collections.Concurrent.BlockingCollection<T>
         {
             public new T Take()
