@@ -19,7 +19,15 @@ namespace Cynerix.iM2.Level2.PhysicalLayer
         {
             TcpClient tcpClient = new TcpClient();
 
-            tcpClient.Connect(EndPoint);
+            try
+            {
+                tcpClient.Connect(EndPoint);
+            }
+            catch
+            {
+                tcpClient.Close();
+                throw;
+            }
 
             // Example: bytes 02 41 03 are logged as "0x 02 41 03".
             string hexData = "0x " + BitConverter.ToString(data).Replace('-', ' ');
@@ -30,8 +38,7 @@ namespace Cynerix.iM2.Level2.PhysicalLayer
 
             RaiseLevel2Log(string.Format("{0}: data sent: {1}", this.GetType().Name, hexData));
 
-            // Not reached when Connect or Write throws, so that client is left to the garbage
-            // collector.
+            // Not reached when Write throws, so that client is left to the garbage collector.
             this.CloseConnection(tcpClient);
         }
 

@@ -104,7 +104,15 @@ namespace Cynerix.MultilabGlobal.Clients.Classes.IO
             TcpClient tcpClient = new TcpClient();
             // Connect blocks, so with auto-reconnect on the checker thread can stay here while
             // holding ThisLock from EnsureConnectionOpen.
-            tcpClient.Connect(_endPoint);
+            try
+            {
+                tcpClient.Connect(_endPoint);
+            }
+            catch
+            {
+                tcpClient.Close();
+                throw;
+            }
             // Disables Nagle so small commands go out at once rather than being batched.
             tcpClient.NoDelay = true;
             return tcpClient;
