@@ -108,8 +108,7 @@ namespace Cynerix.MultilabGlobal.Clients.Classes.IO
         private void Read()
         {
             // A single buffer is reused for every read, and each DataRead handler gets a
-            // DataBuffer over that same array. A handler still running when the next read arrives
-            // can see its bytes overwritten.
+            // DataBuffer over its own copy of the bytes read.
             _readBuffer = new byte[_readBufferSize];
 
             while (true)
@@ -123,6 +122,9 @@ namespace Cynerix.MultilabGlobal.Clients.Classes.IO
                     if (bytesRead == 0)
                         throw new IOException("connection closed");
 
+                    byte[] received = new byte[bytesRead];
+                    Array.Copy(_readBuffer, received, bytesRead);
+
                     ThreadPool.QueueUserWorkItem(state =>
                         {
                             try
@@ -134,7 +136,7 @@ namespace Cynerix.MultilabGlobal.Clients.Classes.IO
                                 LogHelper.LogException(e,
                                     "failure processing data read from peer", TraceEventType.Error, PriorityFilter.TCPIP | PriorityFilter.TechnicalService);
                             }
-                        }, new DataBuffer(_readBuffer, 0, bytesRead));
+                        }, new DataBuffer(received, 0, bytesRead));
                 }
                 catch (ThreadAbortException)
                 {
