@@ -111,7 +111,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Cloud
                     return;
                 }
 
-                if (_cloudMessageDir == null || !_cloudMessageDir.Exists)
+                if (_cloudMessageDir == null || !Directory.Exists(_cloudMessageDir.FullName))
                 {
                     return;
                 }
