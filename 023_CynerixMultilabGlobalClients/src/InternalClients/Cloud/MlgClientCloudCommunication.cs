@@ -153,9 +153,9 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Cloud
             _consumer.ExecuteAsync(async t =>
             {
                 // _settings is null until the first settings-changed event has been handled, so
-                // this dereference throws if a measurement arrives first. The same applies to the
-                // heat-number and health checks.
-                if (!_settings.IsEnabled)
+                // a measurement that arrives first is skipped. The same applies to the
+                // heat-number check.
+                if (_settings == null || !_settings.IsEnabled)
                 {
                     return;
                 }
@@ -256,7 +256,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Cloud
         {
             _consumer.ExecuteAsync(async t =>
             {
-                if (!_settings.IsEnabled)
+                if (_settings == null || !_settings.IsEnabled)
                 {
                     return;
                 }
