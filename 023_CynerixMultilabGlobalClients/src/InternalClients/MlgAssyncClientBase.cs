@@ -81,6 +81,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 			// class's own MlgClientOperationsAll run later on the process thread.
 			base.MlgClientOperationsAll += QueueArgument;
 			_processThread = new Thread(ProcessQueue);
+			_processThread.IsBackground = true;
 			_processThread.Start();
 			MlgLogger.Instance.WriteLogEntryAssync("Process thread (internal client) started on" + GetType().Name, CategorySource.Message, TraceEventType.Information, PriorityFilter.All ^ PriorityFilter.Telegram);
 		}
