@@ -280,9 +280,9 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 			var @return = false;
 			var failed = false;
 
-			// waitHandles is static and is replaced on every call. Calls are made from the send
-			// thread, one after another, so each call waits only on the handles it created itself.
-			waitHandles = new WaitHandle[_clients.Count];
+			// Each call creates its own local array of handles, so it waits only on the handles
+			// it created itself.
+			var waitHandles = new WaitHandle[_clients.Count];
 			var responses = new ConcurrentBag<MlgClientLevel2SenderBase.ActionResult>();
 
 			for (var i = 0; i < _clients.Count; i++)
