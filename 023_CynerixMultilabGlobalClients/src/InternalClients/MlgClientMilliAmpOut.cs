@@ -18,6 +18,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         private Service.General.DataEntities.MilliAmpOutSetting _settings;
         private bool _onCheckmate;
         private Service.General.Enums.CommunicationType _comType;
+        private readonly object _settingsLock = new object();
         
         private string VariableName
         {
@@ -38,6 +39,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
         public override ActionResult StopAll()
         {
+            lock (_settingsLock)
             if(_settings != null)
             {
                 // Channels are numbered 1 to 4; each is parked at the configured minimum output
@@ -57,6 +59,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
         public override ActionResult MeasurementStatusChanged(MlgOperationArgumentMeasurement arg)
         {
+           lock (_settingsLock)
            if(_settings != null)
            {
                if (arg.State == Service.General.Enums.MeasurementState.StartMeasuring)
@@ -80,6 +83,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         {
             // Every output client sees each configuration; only the one whose communication type
             // matches applies it.
+            lock (_settingsLock)
             if (conf is MlgOperationArgumentOutputSettingsMaOut && (conf as MlgOperationArgumentOutputSettingsMaOut).CommunicationType == _comType)
             {
                 _settings =  (conf as MlgOperationArgumentOutputSettingsMaOut).Settings;
@@ -95,6 +99,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
         protected override ActionResult ExecuteSend(Service.General.Place.Places place, TelegramData data, Service.General.Enums.CommunicationType requestedCommunicationType, string requestedTelegramString = null, System.Dynamic.ExpandoObject AdditionalData = null)
         {
+            lock (_settingsLock)
             if (_settings != null)
             {
                 // Checkmate measurements are forwarded only when the configuration allows them.
