@@ -101,7 +101,8 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 			// scoreboard is configured before any broadcast can reach it.
 			var configuration = WirelessScoreboardConfigurationHelper.CreateConfiguration(rvpConnection.Places, clearTextAreas);
 			rvpConnection.Connect(configuration);
-			_connections.Add(rvpConnection);
+			lock (_connections)
+				_connections.Add(rvpConnection);
 
 			// Catch-up runs on the consumer queue, so it is ordered after events already queued
 			// and replays the cached state for both places to the new connection only.
@@ -135,7 +136,8 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 		/// <param name="guid">the unique identifier of the connection</param>
 		public void Remove(Guid guid)
 		{
-			_connections.RemoveAll(c => c.UniqueIdentifier == guid);
+			lock (_connections)
+				_connections.RemoveAll(c => c.UniqueIdentifier == guid);
 		}
 
 		protected override void FillDelegate()
@@ -467,7 +469,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 		/// </summary>
 		private void SendToAllScoreboards(IRvpSerializableCommand command)
 		{
-			foreach (var rvpConnection in _connections)
+			IRvpConnection<IPhysicalRvp>[] connections;
+			lock (_connections)
+				connections = _connections.ToArray();
+			foreach (var rvpConnection in connections)
 				rvpConnection.Send(command);
 		}
 
