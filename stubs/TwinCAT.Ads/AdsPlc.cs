@@ -85,8 +85,20 @@ namespace TwinCAT.Ads
 
         internal static object SymbolKey(string name) => name.ToUpperInvariant();
 
+        // An index offset with a high word (a CoE object, index << 16 | subindex) is an object of its own, not a
+        // place in its index group's area: a terminal's command (0x2100:01) and its answer (0x2100:02) don't overlap.
+        private static void Locate(ref object area, ref long offset)
+        {
+            if (area is long && offset >> 16 != 0)
+            {
+                area = Tuple.Create((long)area, offset);
+                offset = 0;
+            }
+        }
+
         internal byte[] Fetch(object area, long offset, int length)
         {
+            Locate(ref area, ref offset);
             var result = new byte[length];
             lock (this)
             {
@@ -100,6 +112,7 @@ namespace TwinCAT.Ads
         /// whose bytes changed.</summary>
         internal void Store(object area, long offset, byte[] data, bool replace)
         {
+            Locate(ref area, ref offset);
             lock (this)
             {
                 _areas.TryGetValue(area, out byte[] bytes);
@@ -127,6 +140,7 @@ namespace TwinCAT.Ads
         internal int AddNotification(TcAdsClient client, object area, long offset, AdsStream stream, AdsTransMode mode,
             int cycleTime, object userData)
         {
+            Locate(ref area, ref offset);
             lock (this)
             {
                 var n = new Notification

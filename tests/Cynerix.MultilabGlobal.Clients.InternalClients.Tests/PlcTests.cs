@@ -188,6 +188,12 @@ public class WiredTests
                 Assert.Equal(new object[] { 1, -120, 35.0 }, new object[] { offset.ChannelNumber, offset.VoltageOffset, offset.TempOffset });
                 // The request the terminal got: command 0x68 for module channel 1.
                 Assert.Equal(new byte[] { 0x68, 1 }, terminal.Read(0xF2C2, 0x21000001, 2));
+
+                // An ADC configuration also naming a channel the place lacks: channel 0 keeps its type S.
+                var channel0 = new MlgOperationArgumentConfigADC.AdcConfiguration { tcType = ThermoCoupleType.S, adcType = AdcType.ADC_TYPE_Thermocouple_S };
+                MlgClientManager.Instance.Execute(new MlgOperationArgumentConfigADC { Place = Places.Place1, Configurations =
+                    new List<MlgOperationArgumentConfigADC.AdcConfiguration> { channel0, new MlgOperationArgumentConfigADC.AdcConfiguration { ChannelId = 2, tcType = channel0.tcType, adcType = channel0.adcType } } });
+                Assert.Equal(ThermoCoupleType.S, Cynerix.MultilabGlobal.Service.General.Sample.SampleSettingsManager.GetSettings(Places.Place1, 0).ThermoCoupleType);
             }
             finally
             {

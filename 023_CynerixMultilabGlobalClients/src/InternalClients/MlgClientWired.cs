@@ -531,7 +531,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             // back at fixed strides of 4 and 3, which match the per-channel writes above.
             if (countADCConfigSend > 1 || countBurnOutConfigSend > 1)
             {
-                for (var i = 0; i < configurations.Count; i++)
+                for (var i = 0; i < (countADCConfigSend - 1) / 4; i++)
                 {
                     // WARNING: Do not create key value pairs with same key. This will throw runtime errors due to disallowed double keys!
                     SampleSettingsManager.StoreNewSettings(
@@ -548,6 +548,8 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
             // Each frame is sent only if it holds more than the command byte. A result left at its
             // default stands for a frame that was not sent.
+            Array.Resize(ref sendByte, countADCConfigSend);
+            Array.Resize(ref sendByteBurnOut, countBurnOutConfigSend);
             if (countADCConfigSend > 1)
             {
                 byte[] result = _adsCommandWriter.SendCommand(0xF2C2, 0x21000001, sendByte, _portNumber, PlaceType.Wired, _amsNetId);
@@ -560,10 +562,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             }
 
             //En error occured
-            if (occuredError != AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsNoReply && occuredError != AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsReplyThere
-                && burnOutOccuredError != AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsNoReply && burnOutOccuredError != AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsReplyThere)
+            if ((occuredError != AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsNoReply && occuredError != AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsReplyThere)
+                || (burnOutOccuredError != AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsNoReply && burnOutOccuredError != AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsReplyThere))
             {
-                // Raised only when both results are outside the two completion codes.
+                // Raised when either result is outside the two completion codes.
                 throw new Exception("ADC/BO commands failed");
             }
         }
