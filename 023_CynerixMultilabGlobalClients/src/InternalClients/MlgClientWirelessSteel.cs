@@ -748,6 +748,12 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             // Inform data acquisition process
             NewSampleReceived?.Invoke(place, iSample);
 
+            // The place may have been cleared by MonitorSampleState above.
+            if (Places[place].DipModule == null)
+            {
+                return;
+            }
+
             // Inform Main UI
             NotifyUi(place, Places[place], sample);
 
@@ -1014,6 +1020,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     var parg = arg as MlgOperationArgumentPlaceBase;
                     if (Places.ContainsKey(parg.Place) && Places[parg.Place].BaseModule != null)
                     {
+                        if (!HasTypedOverload(parg.GetType()))
+                        {
+                            throw new RuntimeBinderException($"No HandleArgument overload for {parg.GetType().Name}");
+                        }
                         HandleArgument((dynamic)parg);
                     }
                 }
@@ -1023,6 +1033,14 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 }
             }
         }       
+
+        private bool HasTypedOverload(Type argType)
+        {
+            return typeof(MlgClientWirelessSteel).GetMethods(BindingFlags.NonPublic | BindingFlags.Instance).Any(m => m.Name == nameof(HandleArgument)
+                && m.GetParameters().Length == 1
+                && m.GetParameters()[0].ParameterType != typeof(MlgOperationArgumentBase)
+                && m.GetParameters()[0].ParameterType.IsAssignableFrom(argType));
+        }
 
         private void HandleArgument(MlgOperationArgumentWirelessSafety arg)
         {
@@ -1360,10 +1378,9 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
         private void HandleArgument(MlgOperationArgumentPowerManagement arg)
         {
-            // MotionDetectionSamples is passed for both fields, so MotionDetectionTime is not
-            // used.
+            // The motion detection setting takes the sample count and the detection time.
             Places[arg.Place].DipModule.SetPowerManagement(new PowerSetting(arg.ModuleSleepTimeout,
-                                                                            new PowerSetting.MotionDetectionSetting(arg.MotionDetectionSamples, arg.MotionDetectionSamples),
+                                                                            new PowerSetting.MotionDetectionSetting(arg.MotionDetectionSamples, arg.MotionDetectionTime),
                                                                             arg.ThresholdWidth,
                                                                             new PowerSetting.ActivityThresholdSetting(arg.ActivityThresholdMotionDetection,
                                                                                                                         arg.ActivityThresholdStandby,
@@ -1520,9 +1537,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         {
                             minimumThreshold = Utils.ConvertFahrenheitToCelsius(minimumThreshold);
                             maximumThreshold = Utils.ConvertFahrenheitToCelsius(maximumThreshold);
-                            // The rise is a temperature difference, but it goes through the same
-                            // absolute Fahrenheit to Celsius conversion as the thresholds.
-                            minimumTemperatureRise = Utils.ConvertFahrenheitToCelsius(minimumTemperatureRise);
+                            coldJunctionTemp = Utils.ConvertFahrenheitToCelsius(coldJunctionTemp);
+                            // The rise is a temperature difference, so only the scale of the
+                            // Fahrenheit to Celsius conversion is applied, without its offset.
+                            minimumTemperatureRise = Utils.ConvertFahrenheitToCelsius(minimumTemperatureRise) - Utils.ConvertFahrenheitToCelsius(0);
                         }
 
                         var minimumTcVoltage = tConv.ConvertToMicroVolt(minimumThreshold, coldJunctionTemp);
