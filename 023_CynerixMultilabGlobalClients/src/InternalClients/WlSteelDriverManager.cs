@@ -128,6 +128,11 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 };
                 // start driver
                 process.Start();
+                if (startInfo.RedirectStandardOutput)
+                {
+                    process.BeginOutputReadLine();
+                    process.BeginErrorReadLine();
+                }
                 // wait for valid driver communication over ADS
                 var timeout = new Timeout(30);
                 int waitingCounter = 0;
