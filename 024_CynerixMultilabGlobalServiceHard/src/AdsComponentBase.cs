@@ -219,12 +219,13 @@ namespace Cynerix.MultilabGlobal.Service.Hardware.Components {
 			var xmlDocument = new XmlDocument();
 			xmlDocument.LoadXml(xmlContent);
 			var fieldBusAdressNode = xmlDocument.SelectSingleNode("//FieldbusAddress");
-			// A node whose fieldbus address is a defined component type is read and not descended
-			// into; any other node is searched through its children.
+			// A node whose fieldbus address is a defined component type and whose read succeeds is
+			// not descended into; any other node is searched through its children.
+			AdsItemInformation info = null;
 			if (fieldBusAdressNode != null && Enum.IsDefined(typeof(HardwareComponentType), Int32.Parse(fieldBusAdressNode.InnerText))) {
-				AdsItemInformation info = GetNodeInformation(startNode, (HardwareComponentType)(Int32.Parse(fieldBusAdressNode.InnerText)));
-				if (info != null) AvailableItems.Add(info);
+				info = GetNodeInformation(startNode, (HardwareComponentType)(Int32.Parse(fieldBusAdressNode.InnerText)));
 			}
+			if (info != null) AvailableItems.Add(info);
 			else {
 				foreach(ITcSmTreeItem childNode in startNode) {
        		ScanNode(childNode);
