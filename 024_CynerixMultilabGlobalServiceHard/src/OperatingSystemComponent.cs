@@ -109,11 +109,12 @@ namespace Cynerix.MultilabGlobal.Service.Hardware.Components {
 			prc.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;				
 
 			prc.Start();
+			var errorTask = prc.StandardError.ReadToEndAsync();
+			var outputMessage = prc.StandardOutput.ReadToEnd();
+			var errorMessage = errorTask.Result;
 			prc.WaitForExit();
 			
 			var exitCode = prc.ExitCode;
-			var errorMessage = prc.StandardError.ReadToEnd();
-			var outputMessage = prc.StandardOutput.ReadToEnd();
 			
   			// A non-zero exit throws, which the caller logs and turns into not configured.
   			if (exitCode != 0) {
