@@ -30,10 +30,14 @@ namespace Cynerix.MultilabGlobal.Service.Hardware.Components
         /// <returns></returns>
         protected override InstallState GetInstallState()
         {
-            // Only the base class result counts; GetComponentInstallState below is never called
-            // from here, so the Disabled flag in the TwinCAT configuration does not affect the
-            // reported install state.
-            return base.GetInstallState();
+            // When the base class reports Installed, the Disabled flag in the TwinCAT
+            // configuration is checked as well through GetComponentInstallState.
+            InstallState state = base.GetInstallState();
+            if (state == InstallState.Installed)
+            {
+                return GetComponentInstallState();
+            }
+            return state;
         }
 
         /// <summary>
