@@ -36,6 +36,21 @@ namespace Cynerix.Core.Protocols.Rvp.Tests
             Assert.Equal(new byte[] { 0xEE }, buffer);
         }
 
+        [Fact]
+        public void AChartAnnotationSplitAcrossReadsWaitsForItsLastByte()
+        {
+            var annotation = new ChartResultAnnotationCommand(1, 0, "Slag", "mm", 2.5f, 4f);
+            var frame = ((IRvpSerializableCommand)annotation).GetNetworkBytes();
+            var buffer = new List<byte>(frame);
+            buffer.RemoveAt(buffer.Count - 1);
+
+            Assert.False(new CommandFactory().TryCreate(buffer[0], buffer, this, out _));
+
+            buffer.Add(frame[frame.Length - 1]);
+            Assert.True(new CommandFactory().TryCreate(buffer[0], buffer, this, out var read));
+            Assert.Equal((object)annotation, read);
+        }
+
         void IRvpLogger.LogData(TraceEventType eventType, string message)
         {
         }

@@ -145,6 +145,12 @@ namespace Cynerix.Core.Protocols.Rvp.Commands.V2
                         }
                 };
             }
+
+            // The whole frame (id byte, length byte and declared payload) must have arrived.
+            if (networkBytes.Length < telegramLength + 2)
+            {
+                return false;
+            }
             
             return true;            
         }
