@@ -109,7 +109,7 @@ namespace Cynerix.Core.Protocols.Rvp.Commands.V2
 			// through.
 			throw new RvpProtocolViolationException(string.Format("TextItem with value {0} is not valid.", rawValue))
 			{ Data = { 
-				{ "CommandId", string.Format("{0:X2}", CommandId) }, 
+				{ "CommandId", string.Format("{0:X2}", CommandId.AsByte()) }, 
 				{ "CommandName", string.Format("{0}", CommandId) },
 				{ "RawTextItemValue", rawValue } } };
 		}

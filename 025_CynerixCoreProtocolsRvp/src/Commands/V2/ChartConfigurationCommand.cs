@@ -224,7 +224,7 @@ namespace Cynerix.Core.Protocols.Rvp.Commands.V2
             {
                 Data =
                 {
-                    {"CommandId", $"{CommandId:X2}"},
+                    {"CommandId", $"{CommandId.AsByte():X2}"},
                     {"CommandName", $"{CommandId}"},
                     {"RawXAxisLabelFormatValue", rawValue}
                 }
@@ -244,7 +244,7 @@ namespace Cynerix.Core.Protocols.Rvp.Commands.V2
             {
                 Data =
                 {
-                    {"CommandId", $"{CommandId:X2}"},
+                    {"CommandId", $"{CommandId.AsByte():X2}"},
                     {"CommandName", $"{CommandId}"},
                     {"RawAxisOverflowModeValue", rawValue}
                 }

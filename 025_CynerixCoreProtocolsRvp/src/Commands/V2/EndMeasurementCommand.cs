@@ -148,7 +148,7 @@ namespace Cynerix.Core.Protocols.Rvp.Commands.V2
                       {
                           Data =
                               {
-                                  { "CommandId", string.Format("{0:X2}", RemoteViewerCommand.EndOfMeasurement) },                             
+                                  { "CommandId", string.Format("{0:X2}", RemoteViewerCommand.EndOfMeasurement.AsByte()) },                             
                                   { "CommandName", string.Format("{0}", RemoteViewerCommand.EndOfMeasurement) },
                                   { "RawErrorCodeValue", rawValue },
                               }

@@ -170,7 +170,7 @@ namespace Cynerix.Core.Protocols.Rvp.Commands.V2
 			throw new RvpProtocolViolationException(string.Format("Signalization type with value {0} is not valid.", 
 				rawValue))
 			{ Data = { 
-				{ "CommandId", string.Format("{0:X2}", CommandId) }, 
+				{ "CommandId", string.Format("{0:X2}", CommandId.AsByte()) }, 
 				{ "CommandName", string.Format("{0}", CommandId) },
 				{ "RawSignalizationTypeValue", rawValue } } };
 		}
@@ -189,7 +189,7 @@ namespace Cynerix.Core.Protocols.Rvp.Commands.V2
 			throw new RvpProtocolViolationException(string.Format("Signalization state with value {0} is not valid.", 
 				rawValue))
 			{ Data = { 
-				{ "CommandId", string.Format("{0:X2}", CommandId) }, 
+				{ "CommandId", string.Format("{0:X2}", CommandId.AsByte()) }, 
 				{ "CommandName", string.Format("{0}", CommandId) },
 				{ "RawSignalizationStateValue", rawValue } } };
 		}

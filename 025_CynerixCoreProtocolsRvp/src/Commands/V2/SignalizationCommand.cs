@@ -194,7 +194,7 @@ namespace Cynerix.Core.Protocols.Rvp.Commands.V2
             {
                 Data =
                 {
-                    {"CommandId", $"{CommandId:X2}"},
+                    {"CommandId", $"{CommandId.AsByte():X2}"},
                     {"CommandName", $"{CommandId}"},
                     {"RawSignalizationTypeValue", rawValue}
                 }
@@ -214,7 +214,7 @@ namespace Cynerix.Core.Protocols.Rvp.Commands.V2
             {
                 Data =
                 {
-                    {"CommandId", $"{CommandId:X2}"},
+                    {"CommandId", $"{CommandId.AsByte():X2}"},
                     {"CommandName", $"{CommandId}"},
                     {"RawSignalizationStateValue", rawValue}
                 }
