@@ -161,7 +161,7 @@ namespace Cynerix.Core.Protocols.Rvp.Commands.V2
         public override int GetHashCode()
         {
             // ReSharper disable once NonReadonlyMemberInGetHashCode
-            return Places?.GetHashCode() ?? 0;
+            return Places != null ? StructuralComparisons.StructuralEqualityComparer.GetHashCode(Places) : 0;
         }
 
         public static bool operator ==(PlaceAssignmentCommand left, PlaceAssignmentCommand right)

@@ -149,7 +149,7 @@ namespace Cynerix.Core.Protocols.Rvp.Generation.V2 {
     /// </returns>
     public override Int32 GetHashCode() {
       unchecked {
-        return ( this.Places != null ? this.Places.GetHashCode() : 0 ) * 397;
+        return ( this.Places != null ? StructuralComparisons.StructuralEqualityComparer.GetHashCode( this.Places ) : 0 ) * 397;
       }
     }
 
@@ -444,8 +444,8 @@ namespace Cynerix.Core.Protocols.Rvp.Generation.V2 {
           var hashCode = ( this.Information != null ? this.Information.GetHashCode() : 0 );
           hashCode = ( hashCode * 397 ) ^ ( this.ChartConfiguration != null ? this.ChartConfiguration.GetHashCode() : 0 );
           hashCode = ( hashCode * 397 ) ^ ( this.DisplayConfiguration != null ? this.DisplayConfiguration.GetHashCode() : 0 );
-          hashCode = ( hashCode * 397 ) ^ ( this.Channels != null ? this.Channels.GetHashCode() : 0 );
-          hashCode = ( hashCode * 397 ) ^ ( this.AvailableSignalizationTypes != null ? this.AvailableSignalizationTypes.GetHashCode() : 0 );
+          hashCode = ( hashCode * 397 ) ^ ( this.Channels != null ? StructuralComparisons.StructuralEqualityComparer.GetHashCode( this.Channels ) : 0 );
+          hashCode = ( hashCode * 397 ) ^ ( this.AvailableSignalizationTypes != null ? StructuralComparisons.StructuralEqualityComparer.GetHashCode( this.AvailableSignalizationTypes ) : 0 );
           hashCode = ( hashCode * 397 ) ^ this.DefaultSampleInterval.GetHashCode();
           return hashCode;
         }
@@ -625,9 +625,8 @@ namespace Cynerix.Core.Protocols.Rvp.Generation.V2 {
       /// </returns>
       public override Int32 GetHashCode() {
         unchecked {
-          var hashCode = this._isSealed.GetHashCode();
-          hashCode = ( hashCode * 397 ) ^ ( this._resultAreas != null ? this._resultAreas.GetHashCode() : 0 );
-          hashCode = ( hashCode * 397 ) ^ ( this._textAreas != null ? this._textAreas.GetHashCode() : 0 );
+          var hashCode = ( this._resultAreas != null ? StructuralComparisons.StructuralEqualityComparer.GetHashCode( this._resultAreas ) : 0 );
+          hashCode = ( hashCode * 397 ) ^ ( this._textAreas != null ? StructuralComparisons.StructuralEqualityComparer.GetHashCode( this._textAreas ) : 0 );
           return hashCode;
         }
       }
@@ -785,7 +784,7 @@ namespace Cynerix.Core.Protocols.Rvp.Generation.V2 {
       /// </returns>
       public override Int32 GetHashCode() {
         unchecked {
-          return ( ( this._xAxis != null ? this._xAxis.GetHashCode() : 0 ) * 397 ) ^ ( this._yAxes != null ? this._yAxes.GetHashCode() : 0 );
+          return ( ( this._xAxis != null ? this._xAxis.GetHashCode() : 0 ) * 397 ) ^ ( this._yAxes != null ? StructuralComparisons.StructuralEqualityComparer.GetHashCode( this._yAxes ) : 0 );
         }
       }
 
