@@ -74,7 +74,8 @@ namespace Cynerix.Core.Protocols.Rvp.Generation.V2.Workflow.Components
 		private void PerformPinging()
 		{
 			Stopwatch stopwatch = new Stopwatch();
-			while (_cts != null && !_cts.IsCancellationRequested)
+			CancellationTokenSource cts = _cts;
+			while (cts != null && !cts.IsCancellationRequested)
 			{
 				stopwatch.Restart();
 				try
@@ -86,7 +87,7 @@ namespace Cynerix.Core.Protocols.Rvp.Generation.V2.Workflow.Components
 					TimeSpan timeSpan = _pingInterval - stopwatch.Elapsed;
 					if (timeSpan > TimeSpan.Zero)
 					{
-						ThreadExtensions.Sleep(timeSpan, _cts.Token);
+						ThreadExtensions.Sleep(timeSpan, cts.Token);
 					}
 				}
 				catch
@@ -96,8 +97,11 @@ namespace Cynerix.Core.Protocols.Rvp.Generation.V2.Workflow.Components
 			}
 			// Also reached after normal deactivation, so the place process is told of a ping
 			// failure then too.
-			Deactivate();
-			_placeProcess.HandleInternalPingFailed();
+			if (_cts == null || _cts == cts)
+			{
+				Deactivate();
+				_placeProcess.HandleInternalPingFailed();
+			}
 		}
 	}
 }
