@@ -19,6 +19,7 @@ namespace Cynerix.Core.Protocols.Rvp.Generation.V2.Workflow.Place
 
         private bool _isDisposing;
         private bool _isDisposed;
+        private bool _isStarted;
 
         private IPassiveWorkflow _workflowHost;
         private IPlaceProcess _placeProcess;
@@ -55,7 +56,7 @@ namespace Cynerix.Core.Protocols.Rvp.Generation.V2.Workflow.Place
 
         /// <summary>
         /// Any exception discards the workflow and process and builds fresh ones. The new process
-        /// is not started here, so its pinger stays inactive until Start is called again.
+        /// is started again when the driver was started before the failure.
         /// </summary>
         public void HandleInputEvent(IEvent data)
         {
@@ -71,16 +72,22 @@ namespace Cynerix.Core.Protocols.Rvp.Generation.V2.Workflow.Place
                 _workflowHost.Dispose();
                 _placeProcess.Dispose();
                 Initialize();
+                if (_isStarted)
+                {
+                    _placeProcess.Start();
+                }
             }
         }
 
         public void Start()
         {
+            _isStarted = true;
             _placeProcess.Start();
         }
 
         public void Stop()
         {
+            _isStarted = false;
             _placeProcess.Stop();
         }
 
