@@ -158,11 +158,12 @@ namespace Cynerix.Core.Protocols.Rvp.Generation.V2.Workflow.Place.Workflow.State
 			// twice.
 			if (eventToProcess.Command != _activeMeasurementParameters)
 			{
-				// A different measurement ID is only logged; the new command still replaces the
-				// active one and is sent.
+				// A different measurement ID is logged and the new command is dropped; the active
+				// measurement stays as it is.
 				if (eventToProcess.Command.MeasurementId != _activeMeasurementParameters.MeasurementId)
 				{
 					base.StateMachine.RvpLogger.LogData(TraceEventType.Warning, $"Cannot send new start measurement command with different measurement ID (old: {_activeMeasurementParameters.MeasurementId}, new: {eventToProcess.Command.MeasurementId}) during active measurement.");
+					return;
 				}
 				// A new start resets sample ignoring, matching what happens on entry.
 				_ignoreSamples = false;
