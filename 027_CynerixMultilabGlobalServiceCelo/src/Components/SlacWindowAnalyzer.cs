@@ -222,7 +222,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Components
 				if( count >= _discardEarliestValuesSampleCount )
 				{
 					// now check whether analysis need to start
-					if( count == _discardEarliestValuesSampleCount )
+					if( count == Math.Max( _discardEarliestValuesSampleCount, 1 ) )
 					{
 						CreateComponentChain();
 					}
@@ -273,8 +273,8 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Components
 				_windowLength = _sampleRate / 2 + 1;
 			}
 			// Unlike the slope observer no extra sample is added: 1.5 s at 100 Hz gives 150. A
-			// zero or negative result makes count == 0 unreachable, so the chain is never created.
-			_discardEarliestValuesSampleCount = Convert.ToInt32( Math.Ceiling( _discardEarliestValuesTime.TotalSeconds * _sampleRate ) );
+			// negative result is taken as zero, so the chain is created on the first valid sample.
+			_discardEarliestValuesSampleCount = Convert.ToInt32( Math.Max( 0.0, Math.Ceiling( _discardEarliestValuesTime.TotalSeconds * _sampleRate ) ) );
 		}
 	}
 }
