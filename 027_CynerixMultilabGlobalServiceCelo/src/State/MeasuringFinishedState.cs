@@ -55,8 +55,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
         /// </summary>
         public override MeasuringSubState SufficientSamplesBuffered()
         {
-            // Delegates to the base, so this event still throws in the finished state.
-            return base.SufficientSamplesBuffered();
+            return this;  // we stay in this state !!
         }
 
         #endregion
