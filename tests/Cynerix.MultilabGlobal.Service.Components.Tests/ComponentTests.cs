@@ -40,6 +40,28 @@ namespace Cynerix.MultilabGlobal.Service.Components.Tests
             Assert.Equal(new[] { 10, 12, 900, 13.6 }, output.Select(v => System.Math.Round(v, 6)));
         }
 
+        [Fact]
+        public void BathLevelEmfQuality1DetectorIgnoresAnEmfRiseBelowTheMinimum()
+        {
+            var detector = new BathLevelEmf.WirelessDetection.BathLevelEmfWirelessQuality1Detector
+            {
+                TmpChannelNumber = 0, EmfChannelNumber = 1, TmpFilterLength = 1, EmfFilterLength = 1, TmpPreviousSampleOffset = 1, EmfPreviousSampleOffset = 1,
+                TmpRiseThreshold = 5, EmfRiseThreshold = 5, MaxSamplesBetweenTriggerPoints = 3, MinimumEmfThresholdEnabled = true, MinimumEmfThreshold = 100
+            };
+            var detections = new List<bool>();
+            // The EMF rises to 20, below the minimum of 100, then the temperature rises.
+            foreach (var (tmp, emf) in new[] { (0.0, 0.0), (0.0, 20.0), (10.0, 20.0) })
+            {
+                var sample = Tmp(tmp, detections.Count);
+                var emfValue = SampleValue.NewInstance(ChannelType.Emf);
+                emfValue.Value = emf;
+                sample.Values.Add(emfValue);
+                detections.Add(detector.AddSample(sample, out _));
+            }
+
+            Assert.DoesNotContain(true, detections);
+        }
+
         [Theory]
         [InlineData(new double[] { 1200, 1250, 1300 }, true)]
         [InlineData(new double[] { 1200, 1900, 1250, 1300 }, false)] // out of range breaks the run

@@ -16,6 +16,7 @@ namespace Cynerix.MultilabGlobal.Service.Components.BathLevelEmf.WirelessDetecti
     {
         private readonly List<Sample> _sampleBuffer;
         private readonly List<DataPoint> _buffer;
+        private readonly List<bool> _emfMinimumBuffer;
 
         private Sample _previousSample;
 
@@ -40,6 +41,7 @@ namespace Cynerix.MultilabGlobal.Service.Components.BathLevelEmf.WirelessDetecti
         {
             _sampleBuffer = new List<Sample>();
             _buffer = new List<DataPoint>();
+            _emfMinimumBuffer = new List<bool>();
         }
 
         #region IBathLevelEmfWirelessDetector implementation
@@ -116,6 +118,7 @@ namespace Cynerix.MultilabGlobal.Service.Components.BathLevelEmf.WirelessDetecti
                 // This compares the raw EMF of the current sample, not the filtered value.
                 emfMinimumThresholdTriggered = sample.Values[EmfChannelNumber].Value > MinimumEmfThreshold;
             }
+            _emfMinimumBuffer.Add(emfMinimumThresholdTriggered);
 
             // Calculate slope of the buffered temperature value and EMF value compared to the offset sample.
             CalculateSlopes(newDataPoint);
@@ -141,7 +144,8 @@ namespace Cynerix.MultilabGlobal.Service.Components.BathLevelEmf.WirelessDetecti
             {
                 // Here the oldest EMF trigger in the window is taken, and its delta is the one
                 // reported.
-                DataPoint emfTrigger = _buffer.TakeLast(MaxSamplesBetweenTriggerPoints + 1).FirstOrDefault(i => i.EmfAboveThreshold);
+                int windowStart = Math.Max(0, _buffer.Count - (MaxSamplesBetweenTriggerPoints + 1));
+                DataPoint emfTrigger = _buffer.Skip(windowStart).Where((i, n) => _emfMinimumBuffer[windowStart + n]).FirstOrDefault(i => i.EmfAboveThreshold);
                 if (emfTrigger != null)
                 {
                     bathLevelEmfDetected = new BathLevelEmfDetected(newDataPoint.Sample, emfTrigger.PreviousSample, emfTrigger.EmfDelta);
