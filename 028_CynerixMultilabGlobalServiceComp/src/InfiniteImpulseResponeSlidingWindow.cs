@@ -52,7 +52,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
             // value also replaces the newest raw value in the buffer, so later averages are built
             // on earlier outputs. For a window of 3 with a buffer of 3,6,9, the output is 6 and
             // the buffer becomes 3,6,6.
-            if (_buffer.Count == _numberOfSamples)
+            if (SampleIsValid(sample) && _buffer.Count == _numberOfSamples)
             {
                 var averageValue = _buffer.Average();
 
