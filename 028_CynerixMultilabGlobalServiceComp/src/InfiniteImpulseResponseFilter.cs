@@ -39,8 +39,8 @@ namespace Cynerix.MultilabGlobal.Service.Components
             }
 
             // double.MinValue stands for "no history yet", so the first sample seeds the state. If
-            // that first value is invalid, it still becomes the seed.
-            if (_buffer == double.MinValue)
+            // that first value is invalid, it does not become the seed.
+            if (_buffer == double.MinValue && this.SampleIsValid(sample))
             {
                 _buffer = sample.Values[this.ChannelNumber].Value;
             }

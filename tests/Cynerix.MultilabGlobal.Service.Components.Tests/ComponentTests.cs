@@ -62,6 +62,21 @@ namespace Cynerix.MultilabGlobal.Service.Components.Tests
             Assert.DoesNotContain(true, detections);
         }
 
+        [Fact]
+        public void InfiniteImpulseResponseFilterIsNotSeededByAnInvalidFirstSample()
+        {
+            var filter = new InfiniteImpulseResponseFilter { ChannelNumber = 0, CoëfficientPercentage = 20 };
+            filter.InitializeComponent();
+            filter.Activate();
+            var output = new List<double>();
+            filter.TransmitSample += s => output.Add(s.Values[0].Value);
+
+            foreach (var sample in new[] { Tmp(double.NaN), Tmp(10), Tmp(20) })
+                filter.SampleArrived(sample);
+
+            Assert.Equal(new[] { 10.0, 12.0 }, output.Skip(1).Select(v => System.Math.Round(v, 6)));
+        }
+
         [Theory]
         [InlineData(new double[] { 1200, 1250, 1300 }, true)]
         [InlineData(new double[] { 1200, 1900, 1250, 1300 }, false)] // out of range breaks the run
