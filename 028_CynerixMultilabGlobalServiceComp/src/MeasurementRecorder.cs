@@ -139,7 +139,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
             }
 
             // The replay iterates over a copy of the pre-buffer list.
-            var preBufferArray = _preBuffer.ToArray();
+            var preBufferArray = _preBuffer?.ToArray() ?? new Sample[0];
             if (preBufferArray.Length > 0)
             {
                 var decimals = Utils.CalculateNumberOfDecimals(_sampleInterval);
