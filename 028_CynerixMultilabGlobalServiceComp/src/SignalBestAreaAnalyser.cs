@@ -295,7 +295,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
                     // Lowest derivative over the 11 samples from the begin, each clamped to [-1.5,
                     // -0.2]; it serves as the baseline for the bend-down checks.
                     double referenceSlope = double.PositiveInfinity;
-                    for (int idx = bestAreaBegin.BeginsAtIdx; idx <= bestAreaBegin.BeginsAtIdx + SignalBestAreaAnalyser.REFERENCE_SLOPE_SAMPLES; idx++)
+                    for (int idx = bestAreaBegin.BeginsAtIdx; idx <= Math.Min(bestAreaBegin.BeginsAtIdx + SignalBestAreaAnalyser.REFERENCE_SLOPE_SAMPLES, eof); idx++)
                     {
                         referenceSlope = Math.Min(referenceSlope, Math.Min(Math.Max(derivationSamples[idx], SignalBestAreaAnalyser.REFERENCE_SLOPE_MIN_RISE), SignalBestAreaAnalyser.REFERENCE_SLOPE_MAX_RISE));
                     }
@@ -317,7 +317,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
                     // stays FAILURE.
                     if (regionOfInterest.BeginsAtIdx <= bestAreaBegin.BeginsAtIdx + SignalBestAreaAnalyser.ROI_STARTS_WITHIN_FIRST_SAMPLES)
                     {
-                        for (int idx = regionOfInterest.BeginsAtIdx; idx <= bestAreaBegin.BeginsAtIdx + SignalBestAreaAnalyser.ROI_STARTS_WITHIN_FIRST_SAMPLES; idx++)
+                        for (int idx = regionOfInterest.BeginsAtIdx; idx <= Math.Min(bestAreaBegin.BeginsAtIdx + SignalBestAreaAnalyser.ROI_STARTS_WITHIN_FIRST_SAMPLES, eof); idx++)
                         {
                             // Strict range: stop at a steep rise, at a steep fall after sample 8,
                             // or after sample 15 at a slope 0.6 below the reference slope.

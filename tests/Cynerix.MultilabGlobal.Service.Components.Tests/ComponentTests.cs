@@ -77,6 +77,23 @@ namespace Cynerix.MultilabGlobal.Service.Components.Tests
             Assert.Equal(new[] { 10.0, 12.0 }, output.Skip(1).Select(v => System.Math.Round(v, 6)));
         }
 
+        [Fact]
+        public void SignalBestAreaAnalyserFinishesOnAWaveformThatRisesToItsEnd()
+        {
+            var analyser = new SignalBestAreaAnalyser
+            {
+                ChannelNumber = 0, SampleInterval = 0.1, WindowLength = 1, WindowHeight = 2, MinimumValidValue = 0, MaximumValidValue = 1800,
+                EvaluationType = Type(1, "TMP"), Unit = new Unit(), EvaluationQuality = EvaluatedResultQuality.QualityOne
+            };
+            analyser.InitializeComponent();
+            analyser.Activate();
+
+            for (int i = 0; i < 31; i++)
+                analyser.SampleArrived(Tmp(5 * i, i));
+
+            Assert.False(analyser.MeasurementIsDone());
+        }
+
         [Theory]
         [InlineData(new double[] { 1200, 1250, 1300 }, true)]
         [InlineData(new double[] { 1200, 1900, 1250, 1300 }, false)] // out of range breaks the run
