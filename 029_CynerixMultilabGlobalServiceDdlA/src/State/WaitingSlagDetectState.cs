@@ -59,7 +59,7 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication.State
         /// </summary>
         public override DdlState SlagLevelDetected()
         {
-            Application.IsValidProbe = false;
+            Application.IsValidProbe = true;
             Application.MeasurementData.HeatNumber = HeatNumberServerManager.Instance[Application.Place].NextHeatNumber;
             Application.SendApplicationInfoToClients();
             Application.Propagator.SendLampState(new Lamps() {Green = OnOffState.On, Red = OnOffState.On, Yellow = OnOffState.Off}, OnOffState.On, AutomationDataMode.All);
