@@ -345,9 +345,9 @@ namespace Cynerix.MultilabGlobal.Service.General.Application
                 applicationInformation.Channels.AddRange(ChannelInfo.GetChannelMeasurementId(measurementID, applicationInformation.ProbeType, dataManager));
 
                 Communication[] communications = dataManager.ExecuteSelect<Communication>(selectCommunication, parameterDictionary).ToArray();
-                // The scalar result is cast straight to bool; if the parameter row is missing the
-                // scalar is null and the cast throws.
-                bool visualizeLancePosition = (bool)dataManager.ExecuteScalar(selectVisualizeLancePosition, parameterDictionary);
+                // The scalar result is read as a nullable bool; if the parameter row is missing the
+                // flag is treated as false.
+                bool visualizeLancePosition = dataManager.ExecuteScalar(selectVisualizeLancePosition, parameterDictionary) as bool? ?? false;
 
                 // The place sequence id is cast directly to the Places enum, so its stored numbers
                 // must match the enum values.
