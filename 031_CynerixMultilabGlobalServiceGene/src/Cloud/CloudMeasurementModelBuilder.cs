@@ -180,7 +180,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Cloud
                                     Channels = new []
                                     {
                                         CreateMeasurementChannel(c, _measurement.Timestamp.ToUniversalTime(), ChannelData.Samples)
-                                    }
+                                    }.Where(d => d != null).ToArray()
                                 }
                             }
                         } 
