@@ -282,6 +282,11 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
                 this.XMaxValueMinimum = clone.XMaxValueMinimum;
                 this.XMinValueMaximum = clone.XMinValueMaximum;
                 this.XMinValueMinimum = clone.XMinValueMinimum;
+                this.RightYMaxValueLanceMaximum = clone.RightYMaxValueLanceMaximum;
+                this.RightYMaxValueLanceMinimum = clone.RightYMaxValueLanceMinimum;
+                this.RightYMinValueLanceMaximum = clone.RightYMinValueLanceMaximum;
+                this.RightYMinValueLanceMinimum = clone.RightYMinValueLanceMinimum;
+                this.LanceAxisSupport = clone.LanceAxisSupport;
                 // These two go through their setters, so they raise notifications when the value
                 // differs.
                 this.RightYMaxValueLance = clone.RightYMaxValueLance;
