@@ -1,4 +1,7 @@
+using System;
+using Cynerix.MultilabGlobal.CustomCollections;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
+using Cynerix.MultilabGlobal.Service.General.Place;
 using Xunit;
 
 namespace Cynerix.MultilabGlobal.Service.General.Tests
@@ -47,6 +50,31 @@ namespace Cynerix.MultilabGlobal.Service.General.Tests
         public void RangeRuleMessage()
         {
             Assert.Equal("should be in range [1000;65535]", new EthernetSetting { Port = 1 }["Port"]);
+        }
+
+        [Fact]
+        public void BathLevelThresholdIsEditedInTheStoredIntegerValue()
+        {
+            // Parameter 79 has type 'I': its value is in the integer slot, the decimal slot is empty.
+            var parameters = new SerializableDictionary<Places, SerializableDictionary<int, UsedParameter>>();
+            foreach (Places place in new[] { Places.Place1, Places.Place2 })
+            {
+                parameters[place] = new SerializableDictionary<int, UsedParameter>();
+                foreach (int id in Enum.GetValues(typeof(ParameterNumbers)))
+                    parameters[place][id] = new UsedParameter { ParamNameId = id, ParamBitValue = true, ParamIntegerValue = 1, ParamDecimalValue = 1,
+                        DefaultParamIntegerValue = 1, DefaultParamDecimalValue = 1, MaximumValue = 100 };
+                parameters[place][79].ParamIntegerValue = 30;
+                parameters[place][79].DefaultParamIntegerValue = 10;
+                parameters[place][79].ParamDecimalValue = null;
+            }
+            var configuration = new BathlevelConfiguration();
+
+            configuration.BeginEdit(ref parameters);
+            Assert.Equal(30, configuration.DetectionTempThresholdPlace1);
+            configuration.DetectionTempThresholdPlace1 = 40;
+            configuration.EndEdit(ref parameters);
+
+            Assert.Equal(40, parameters[Places.Place1][79].ParamIntegerValue);
         }
     }
 }

@@ -168,8 +168,8 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
         public double DetectionTempThresholdDefault { get; set; }
 
         /// <summary>
-        /// Held as a double although the stored default is an integer; BeginEdit widens the
-        /// integer, so no fraction is ever loaded here.
+        /// Held as a double although the stored default is an integer; BeginEdit loads the stored
+        /// value from the integer slot, where EndEdit writes it.
         /// </summary>
         private double _detectionTempThresholdPlace1;
         /// <summary> This value regulates the detection temperature in degrees threshold </summary>
@@ -302,7 +302,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
         #region Parameter: Detection temperature threshold in degrees
 
         /// <summary>
-        /// Place2 threshold; like Place1 it is a double that BeginEdit fills from an integer.
+        /// Place2 threshold; like Place1 it is a double that BeginEdit fills from the integer slot.
         /// </summary>
         private double _detectionTempThresholdPlace2;
         /// <summary> This value regulates the detection temperature in degrees threshold </summary>
@@ -677,8 +677,8 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
             MaxTempDropPlace1 = bathLevelPlace1[Convert.ToInt32(ParameterNumbers.MaximumTemperatureDropToDetectBathLevelPlace1)].ParamDecimalValue.Value;
             // Start temperature for Place1, loaded through its setter.
             DetectionStartTempPlace1 = bathLevelPlace1[Convert.ToInt32(ParameterNumbers.StartTemperatureToDetectBathLevel)].ParamDecimalValue.Value;
-            //Note: this one is different... it is int
-            DetectionTempThresholdPlace1 = bathLevelPlace1[Convert.ToInt32(ParameterNumbers.DetectionTemperatureInDegreesThreshold)].DefaultParamIntegerValue.Value;
+            //Note: this one is different... its default is int, its value is in the integer slot
+            DetectionTempThresholdPlace1 = bathLevelPlace1[Convert.ToInt32(ParameterNumbers.DetectionTemperatureInDegreesThreshold)].ParamIntegerValue.Value;
             // The end temperature is loaded after the maximum drop and the start temperatures, so
             // its relation check sees values that are already loaded.
             DetectionEndTempPlace1 = bathLevelPlace1[Convert.ToInt32(ParameterNumbers.EndTemperatureToDetectBathLevelPlace1)].ParamDecimalValue.Value;
@@ -691,8 +691,8 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
             MaxTempDropPlace2 = bathLevelPlace2[Convert.ToInt32(ParameterNumbers.MaximumTemperatureDropToDetectBathLevelPlace1)].ParamDecimalValue.Value;
             // Start temperature for Place2, loaded through its setter.
             DetectionStartTempPlace2 = bathLevelPlace2[Convert.ToInt32(ParameterNumbers.StartTemperatureToDetectBathLevel)].ParamDecimalValue.Value;
-            //Note: this one is different... it is int
-            DetectionTempThresholdPlace2 = bathLevelPlace2[Convert.ToInt32(ParameterNumbers.DetectionTemperatureInDegreesThreshold)].DefaultParamIntegerValue.Value;
+            //Note: this one is different... its default is int, its value is in the integer slot
+            DetectionTempThresholdPlace2 = bathLevelPlace2[Convert.ToInt32(ParameterNumbers.DetectionTemperatureInDegreesThreshold)].ParamIntegerValue.Value;
             // Loaded after the Place2 maximum drop, so its relation check sees the Place2 value.
             DetectionEndTempPlace2 = bathLevelPlace2[Convert.ToInt32(ParameterNumbers.EndTemperatureToDetectBathLevelPlace1)].ParamDecimalValue.Value;
 
@@ -858,8 +858,8 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
             bathLevelPlace1[Convert.ToInt32(ParameterNumbers.MaximumTemperatureDropToDetectBathLevelPlace1)].ParamDecimalValue = MaxTempDropPlace1;
             // Writes the Place1 start temperature back.
             bathLevelPlace1[Convert.ToInt32(ParameterNumbers.StartTemperatureToDetectBathLevel)].ParamDecimalValue = DetectionStartTempPlace1;
-            // The double threshold is stored in the decimal slot of the parameter.
-            bathLevelPlace1[Convert.ToInt32(ParameterNumbers.DetectionTemperatureInDegreesThreshold)].ParamDecimalValue = DetectionTempThresholdPlace1;
+            // The double threshold is stored in the integer slot of the parameter.
+            bathLevelPlace1[Convert.ToInt32(ParameterNumbers.DetectionTemperatureInDegreesThreshold)].ParamIntegerValue = Convert.ToInt32(DetectionTempThresholdPlace1);
             // Writes the Place1 end temperature back.
             bathLevelPlace1[Convert.ToInt32(ParameterNumbers.EndTemperatureToDetectBathLevelPlace1)].ParamDecimalValue = DetectionEndTempPlace1;
 
@@ -878,8 +878,8 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
             bathLevelPlace2[Convert.ToInt32(ParameterNumbers.MaximumTemperatureDropToDetectBathLevelPlace1)].ParamDecimalValue = MaxTempDropPlace2;
             // Writes the Place2 start temperature back.
             bathLevelPlace2[Convert.ToInt32(ParameterNumbers.StartTemperatureToDetectBathLevel)].ParamDecimalValue = DetectionStartTempPlace2;
-            // The double threshold is stored in the decimal slot of the Place2 parameter.
-            bathLevelPlace2[Convert.ToInt32(ParameterNumbers.DetectionTemperatureInDegreesThreshold)].ParamDecimalValue = DetectionTempThresholdPlace2;
+            // The double threshold is stored in the integer slot of the Place2 parameter.
+            bathLevelPlace2[Convert.ToInt32(ParameterNumbers.DetectionTemperatureInDegreesThreshold)].ParamIntegerValue = Convert.ToInt32(DetectionTempThresholdPlace2);
             // Writes the Place2 end temperature back.
             bathLevelPlace2[Convert.ToInt32(ParameterNumbers.EndTemperatureToDetectBathLevelPlace1)].ParamDecimalValue = DetectionEndTempPlace2;
 
