@@ -764,6 +764,10 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
             paramDictionary[MethodParameterIds.TmlDiagramTempMaxL].ParamDecimalValue = ApplicationDisplayConfiguration.LeftYMaxValue;
             paramDictionary[MethodParameterIds.TmlDiagramXMin].ParamDecimalValue = ApplicationDisplayConfiguration.XMinValue;
             paramDictionary[MethodParameterIds.TmlDiagramXMax].ParamDecimalValue = ApplicationDisplayConfiguration.XMaxValue;
+            paramDictionary[MethodParameterIds.TmlDiagramTempMinL].EndEdit();
+            paramDictionary[MethodParameterIds.TmlDiagramTempMaxL].EndEdit();
+            paramDictionary[MethodParameterIds.TmlDiagramXMin].EndEdit();
+            paramDictionary[MethodParameterIds.TmlDiagramXMax].EndEdit();
 
             // Every edited value is written into its table entry before that entry's EndEdit
             // commits it. Reversing the order would commit the old value.
@@ -788,7 +792,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
             paramDictionary[MethodParameterIds.UseFixedMeasTime].ParamBitValue = UseFixedMeasTime;
 
             // The commit covers the seventeen Carbon parameters. The four diagram entries are
-            // written above but do not appear in this list.
+            // written and committed above.
             paramDictionary[MethodParameterIds.TcType].EndEdit();
             paramDictionary[MethodParameterIds.TempScale].EndEdit();
             paramDictionary[MethodParameterIds.Burnout].EndEdit();
