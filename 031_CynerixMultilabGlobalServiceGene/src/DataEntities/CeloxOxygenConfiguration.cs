@@ -88,14 +88,14 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
                 {
                     _presetId = value;
                     OnPropertyChanged("PresetId");
-
-                    // Presets 1, 5 and 8 turn off proportional time, and only preset 8 turns off
-                    // both bath level options. These flags are recomputed only when PresetId
-                    // actually changes, so setting the same id again leaves them as they are.
-                    ProportionalTimeBasedAllowed = ((PresetId != 1) && (PresetId != 5) && (PresetId != 8)) ? true : false;
-                    BathLevelAllowed = (PresetId != 8);
-                    BathLevelEmfAllowed = (PresetId != 8);
                 }
+
+                // Presets 1, 5 and 8 turn off proportional time, and only preset 8 turns off
+                // both bath level options. These flags are recomputed on every set, so setting
+                // the same id again still brings them in line with it.
+                ProportionalTimeBasedAllowed = ((PresetId != 1) && (PresetId != 5) && (PresetId != 8)) ? true : false;
+                BathLevelAllowed = (PresetId != 8);
+                BathLevelEmfAllowed = (PresetId != 8);
 
             }
         }
@@ -1830,6 +1830,8 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
             paramDictionary[45].EndEdit();
             paramDictionary[273].EndEdit();
             paramDictionary[274].EndEdit();
+            paramDictionary[36].EndEdit();
+            paramDictionary[37].EndEdit();
             paramDictionary[35].EndEdit(); //Display String --> Display-Name Text
             paramDictionary[238].EndEdit();
             paramDictionary[48].EndEdit();
