@@ -727,7 +727,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
             //Part 1, convert data from display format to datatype
             paramDictionary[107].ParamDecimalValue = ApplicationDisplayConfiguration.LeftYMinValue;
             // The chart values go back into the same keys they were read from. Their entries are
-            // not committed in this method, unlike the procedure entries below.
+            // committed below together with the procedure entries.
             paramDictionary[106].ParamDecimalValue = (double)ApplicationDisplayConfiguration.LeftYMaxValue;
             paramDictionary[103].ParamDecimalValue = (double)ApplicationDisplayConfiguration.XMinValue;
             paramDictionary[104].ParamDecimalValue = (double)ApplicationDisplayConfiguration.XMaxValue;
@@ -751,6 +751,10 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
             paramDictionary[87].ParamIntegerValue = (int)CurrentSlacMode;
 
             // Commits follow all the writes, so every entry holds its new value before any commit.
+            paramDictionary[107].EndEdit();
+            paramDictionary[106].EndEdit();
+            paramDictionary[103].EndEdit();
+            paramDictionary[104].EndEdit();
             paramDictionary[93].EndEdit();
             paramDictionary[251].EndEdit();
             paramDictionary[94].EndEdit();
