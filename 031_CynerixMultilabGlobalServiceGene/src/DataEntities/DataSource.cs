@@ -139,7 +139,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
         public static DataSource SelectById(DataManager dm, int configDataSourceId)
         {
             // SQL
-            string selectSql = @"SELECT DataSource_Id DataSourceId, PlaceConfigSet_Id PlaceConfigSetId, PlaceInputPreset_Id PlaceInputPresetId, PanId, IsEnabled 'Enabled', AvailableOnSystem
+            string selectSql = @"SELECT DataSource_Id DataSourceId, PlaceConfigSet_Id PlaceConfigSetId, PlaceInputPreset_Id PlaceInputPresetId, PanId, IsEnabled 'Enabled', AvailableOnSystem, OutputStationsPlaceCharC, OutputStationsPlaceCharD
                       FROM DataSource
                       WHERE DataSource_ID = @dataSourceId";
 
