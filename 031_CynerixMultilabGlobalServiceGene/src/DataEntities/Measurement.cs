@@ -373,8 +373,9 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
                 catch (System.Exception ex)
                 {
                     // Any failure rolls back the whole measurement with all its children and is
-                    // only logged, so the caller is not told the save failed.
+                    // logged; the id is reset, so the caller sees the save failed.
                     transActionExecuter.Rollback();
+                    this.MeasurementId = 0;
                     MlgLogger.Instance.WriteLogEntryAssync(ex, "Exception saving measurement");
                 }
             }
