@@ -685,7 +685,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
                         thisMeasInfo.Place = (Places)(int)Convert.ToDecimal(row["Place"].ToString());
                         thisMeasInfo.SettingsTo = row["SettingsTo"].ToString();
                         thisMeasInfo.PlaceName = row["PlaceName"].ToString();
-                        thisMeasInfo.VersionSetId = Convert.ToInt32(row["VersionSetId"].ToString());
+                        thisMeasInfo.VersionSetId = string.IsNullOrEmpty(row["VersionSetId"].ToString()) ? 0 : Convert.ToInt32(row["VersionSetId"].ToString());
                         thisMeasInfo.ProbeTypeId = (ProbeType)(int)Convert.ToDecimal(row["ProbeTypeId"].ToString());
                         thisMeasInfo.ProbeName = row["ProbeName"].ToString();
                         thisMeasInfo.ApplicationName = row["ApplicationName"].ToString();
