@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
 using Cynerix.MultilabGlobal.CustomCollections;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Place;
@@ -75,6 +78,21 @@ namespace Cynerix.MultilabGlobal.Service.General.Tests
             configuration.EndEdit(ref parameters);
 
             Assert.Equal(40, parameters[Places.Place1][79].ParamIntegerValue);
+        }
+
+        [Fact]
+        public void DisplayValuesAfterADuplicateKeepTheirLinks()
+        {
+            var display = new ModelApplicationDisplay
+            {
+                DisplayValues = new List<DisplayVariableType> { new DisplayVariableType("T", "T", 5, false), new DisplayVariableType("T", "T", 5, false), new DisplayVariableType("O", "O", 7, false) },
+                EvaluationTypeList = new ObservableCollection<EvaluationLink>()
+            };
+
+            List<EvaluationLink> links = display.MergeDisplaySettingsIntoEvaluationLinks(new List<EvaluationLink>(), 1);
+
+            Assert.Equal(new[] { 5, 7 }, links.Select(l => l.EvaluationTypeId));
+            Assert.Equal(new[] { 0, 1 }, links.Select(l => l.DisplaySequenceId));
         }
     }
 }

@@ -189,9 +189,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
                 }
             }
 
-            // count is both the index into DisplayValues and the display sequence. It only
-            // advances when an entry is not a duplicate, so after a duplicate, the index and the
-            // foreach item no longer match.
+            // count is the display sequence. It only advances when an entry is not a duplicate.
             int count = 0;
 
             foreach (var displayIntNameValue in this.DisplayValues)
@@ -199,7 +197,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
                 EvaluationLink link = new EvaluationLink
                 {
                     ApplicationTypeId = applicationId,
-                    EvaluationTypeId = this.DisplayValues[count].ID,
+                    EvaluationTypeId = displayIntNameValue.ID,
                     DisplaySequenceId = count
                 };
 
