@@ -261,6 +261,8 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
             paramDictionary[133].BeginEdit();
             paramDictionary[124].BeginEdit();
             paramDictionary[125].BeginEdit();
+            paramDictionary[273].BeginEdit();
+            paramDictionary[274].BeginEdit();
 
 
 
@@ -330,6 +332,15 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
             paramDictionary[117].ParamDecimalValue = this.SensorSupplyCurrentMinimum;
             paramDictionary[116].ParamDecimalValue = this.SlagToSteelTravelTimeout;
 
+
+            paramDictionary[127].EndEdit();
+            paramDictionary[128].EndEdit();
+            paramDictionary[132].EndEdit();
+            paramDictionary[133].EndEdit();
+            paramDictionary[273].EndEdit();
+            paramDictionary[274].EndEdit();
+            paramDictionary[124].EndEdit();
+            paramDictionary[125].EndEdit();
 
             paramDictionary[114].EndEdit();
             paramDictionary[115].EndEdit();
