@@ -1655,6 +1655,13 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
             paramDictionary[273].EndEdit();
             paramDictionary[274].EndEdit();
 
+            paramDictionary[174].EndEdit();
+            paramDictionary[173].EndEdit();
+            paramDictionary[179].EndEdit();
+            paramDictionary[178].EndEdit();
+            paramDictionary[169].EndEdit();
+            paramDictionary[170].EndEdit();
+
             paramDictionary[141].EndEdit();
             paramDictionary[74].EndEdit();
             paramDictionary[142].EndEdit();
