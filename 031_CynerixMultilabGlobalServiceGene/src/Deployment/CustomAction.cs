@@ -37,9 +37,9 @@ namespace Cynerix.MultilabGlobal.Service.General.Deployment
             //
             // Perform further instance initialization
             //
-            Installer = installer;
-            // Name, Description and Installer reject null; the designer constructor passes
-            // string.Empty, so FullName never formats a null name.
+            _installer = installer;
+            // Name and Description reject null, while Installer may stay unset until assigned;
+            // the designer constructor passes string.Empty, so FullName never formats a null name.
             Name = name;
             Description = description;
             Critical = critical;
