@@ -15,7 +15,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Deployment.CustomActions
     public class CustomActionAllowFirewallRemoteDesktop : CustomAction
     {
         /// <remarks />
-        private const string REGISTRY_KEY = @"System\CurrentControlSet\Control\TerminalServer\WinStations\RDP-Tcp\";
+        private const string REGISTRY_KEY = @"System\CurrentControlSet\Control\Terminal Server\WinStations\RDP-Tcp\";
 
         /// <remarks />
         private const string REGISTRY_KEY_PORTNUMBER = "PortNumber";
