@@ -31,10 +31,10 @@ namespace Cynerix.MultilabGlobal.Service.General.LAN
         public string Description { get { return (string)NativeObject["Description"]; } }
         public bool DHCPEnabled { get { return (bool)NativeObject["DHCPEnabled"]; } }
         /// <summary>
-        /// Throws if WMI returns the raw datetime string rather than a DateTime.
+        /// Converts the raw WMI datetime string to a DateTime.
         /// </summary>
-        public DateTime DHCPLeaseExpires { get { return (DateTime)NativeObject["DHCPLeaseExpires"]; } }
-        public DateTime DHCPLeaseObtained { get { return (DateTime)NativeObject["DHCPLeaseObtained"]; } }
+        public DateTime DHCPLeaseExpires { get { return ManagementDateTimeConverter.ToDateTime((string)NativeObject["DHCPLeaseExpires"]); } }
+        public DateTime DHCPLeaseObtained { get { return ManagementDateTimeConverter.ToDateTime((string)NativeObject["DHCPLeaseObtained"]); } }
         public string DHCPServer { get { return (string)NativeObject["DHCPServer"]; } }
         public string DNSDomain { get { return (string)NativeObject["DNSDomain"]; } }
         public string[] DNSDomainSuffixSearchOrder { get { return (string[])NativeObject["DNSDomainSuffixSearchOrder"]; } }
@@ -44,7 +44,7 @@ namespace Cynerix.MultilabGlobal.Service.General.LAN
         public bool DomainDNSRegistrationEnabled { get { return (bool)NativeObject["DomainDNSRegistrationEnabled"]; } }
         public uint ForwardBufferMemory { get { return (uint)NativeObject["ForwardBufferMemory"]; } }
         public bool FullDNSRegistrationEnabled { get { return (bool)NativeObject["FullDNSRegistrationEnabled"]; } }
-        public ushort GatewayCostMetric { get { return (ushort)NativeObject["GatewayCostMetric"]; } }
+        public ushort GatewayCostMetric { get { return ((ushort[])NativeObject["GatewayCostMetric"])[0]; } }
         public byte IGMPLevel { get { return (byte)NativeObject["IGMPLevel"]; } }
         public uint Index { get { return (uint)NativeObject["Index"]; } }
         public uint InterfaceIndex { get { return (uint)NativeObject["InterfaceIndex"]; } }
