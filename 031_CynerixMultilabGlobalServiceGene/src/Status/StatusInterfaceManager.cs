@@ -81,9 +81,8 @@ namespace Cynerix.MultilabGlobal.Service.General.Status
         /// </summary>
         private void InitializeInterface(Places place)
         {
-            // On the first call Channels is null, so it only gets an empty list here. The four
-            // channel entries are created on a later call, for example by SetStatus with
-            // ReadyToMeasure.
+            // On the first call Channels is null, so a new list is created here. In both cases the
+            // list is filled with the four channel entries.
             if (_interface.PlaceData[place].Channels != null)
             {
                 _interface.PlaceData[place].Channels.Clear();
@@ -98,6 +97,10 @@ namespace Cynerix.MultilabGlobal.Service.General.Status
             else
             {
                 _interface.PlaceData[place].Channels = new List<StatusInterface.ChannelSpecificStatus>();
+                for (int i = 0; i < 4; i++)
+                {
+                    _interface.PlaceData[place].Channels.Add(new StatusInterface.ChannelSpecificStatus());
+                }
             }
 
             if (_interface.PlaceData[place].CurrentApplication == null)
