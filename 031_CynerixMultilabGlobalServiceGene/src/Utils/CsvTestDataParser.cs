@@ -54,10 +54,9 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
           return result;
         }
 
-        // Lines are split on the environment newline and blank lines are dropped, so files with
-        // other line endings stay one line.
-        var rawSamplesLines = samplesCsvContent != null ? samplesCsvContent.Split(new[] { NewLine }, StringSplitOptions.RemoveEmptyEntries) : null;
-        var rawResultsLines = resultsCsvContent != null ? resultsCsvContent.Split(new[] { NewLine }, StringSplitOptions.RemoveEmptyEntries) : null;
+        // Lines are split on CRLF, LF or CR and blank lines are dropped.
+        var rawSamplesLines = samplesCsvContent != null ? samplesCsvContent.Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.RemoveEmptyEntries) : null;
+        var rawResultsLines = resultsCsvContent != null ? resultsCsvContent.Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.RemoveEmptyEntries) : null;
 
         var samplesCollumnCount = -1;
         var resultCollumnCount = -1;
@@ -314,8 +313,8 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
           return result;
         }
 
-        var rawSamplesLines = samplesCsvContent != null ? samplesCsvContent.Split(new[] { NewLine }, StringSplitOptions.RemoveEmptyEntries) : null;
-        var rawResultsLines = resultsCsvContent != null ? resultsCsvContent.Split(new[] { NewLine }, StringSplitOptions.RemoveEmptyEntries) : null;
+        var rawSamplesLines = samplesCsvContent != null ? samplesCsvContent.Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.RemoveEmptyEntries) : null;
+        var rawResultsLines = resultsCsvContent != null ? resultsCsvContent.Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.RemoveEmptyEntries) : null;
 
         var samplesCollumnCount = -1;
         var resultCollumnCount = -1;
