@@ -60,7 +60,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
                 // counted above.
                 ipAddress = NetworkInterface.GetIPProperties().UnicastAddresses[0].Address.ToString();
             }
-            else ipAddress = RegistryInterface.UnicastIPAddress;
+            else if (RegistryInterface != null) ipAddress = RegistryInterface.UnicastIPAddress;
 
             return ipAddress;
         }
