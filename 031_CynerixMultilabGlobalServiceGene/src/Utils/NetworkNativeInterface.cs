@@ -78,14 +78,13 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
 
         public DateTime DHCPLeaseExpires
         {
-            // WMI delivers datetimes in its own text format, so this direct cast depends on the
-            // value already being a DateTime.
-            get { return (DateTime)NativeObject["DHCPLeaseExpires"]; }
+            // WMI delivers datetimes in its own text format, so the value is converted from that text.
+            get { return ManagementDateTimeConverter.ToDateTime((string)NativeObject["DHCPLeaseExpires"]); }
         }
 
         public DateTime DHCPLeaseObtained
         {
-            get { return (DateTime)NativeObject["DHCPLeaseObtained"]; }
+            get { return ManagementDateTimeConverter.ToDateTime((string)NativeObject["DHCPLeaseObtained"]); }
         }
 
         public string DHCPServer
@@ -135,7 +134,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
 
         public ushort GatewayCostMetric
         {
-            get { return (ushort)NativeObject["GatewayCostMetric"]; }
+            get { return ((ushort[])NativeObject["GatewayCostMetric"])[0]; }
         }
 
         public byte IGMPLevel
