@@ -285,8 +285,10 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
         /// <param name="versionSetId"></param>
         public void CacheSimulationParameterSet(Places originalPlace, int versionSetId)
         {
-            // Runs without _configurationLock, so concurrent readers of _parameterSet or
-            // _currentApplicationDetails may see the simulation entry missing or half built.
+            lock (_configurationLock)
+            {
+            // Runs under _configurationLock, so concurrent readers of _parameterSet or
+            // _currentApplicationDetails never see the simulation entry missing or half built.
             // Remove before Add keeps Add from throwing on a second load.
             _parameterSet.Remove(Places.Simulation);
             _parameterSet.Add(Places.Simulation, new SerializableDictionary<int, UsedParameter>());
@@ -310,6 +312,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
             // Throws NullReferenceException if CacheAll has not filled _currentApplicationDetails
             // yet.
             _currentApplicationDetails.Add(Places.Simulation, simulationAppSettings[Places.Place1]);
+            }
         }
 
         private void CacheCurrentParameterSet()
