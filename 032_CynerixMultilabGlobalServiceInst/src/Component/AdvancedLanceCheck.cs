@@ -92,8 +92,14 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                 // The wireless check runs with the probe detector off and re-enables it right
                 // after, before the unsupported-module test.
                 MlgOperationArgumentWirelessLanceCheck arg = new MlgOperationArgumentWirelessLanceCheck { Place = place, PrimaryChannelNumber = 0};
+                try
+                {
                     MlgClientManager.Instance.Execute(arg);
-                detector.SetProbeDetectorActive(false);
+                }
+                finally
+                {
+                    detector.SetProbeDetectorActive(false);
+                }
                 if (arg.UnsuportedModule)
                 {
                     throw new InvalidHardwareState("UnsuportedModule");
@@ -156,25 +162,36 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                 int MinChannelNumber = checks.FindAll(c => c.FromChannelNumber != -1).Min(c => c.FromChannelNumber);
 
                 detector.SetProbeDetectorDeActive();
-                // Samples from the initiator are buffered for GetSample while the checks run. On
-                // an exception the handler stays attached and the detector stays off.
+                // Samples from the initiator are buffered for GetSample while the checks run. The
+                // handler is detached and the detector re-enabled even on an exception.
                 initiator.TransmitSample += initiator_TransmitSample;
+                try
+                {
 
                 checks.ForEach(c =>
                     {
                         // The partner channel is the other of the pair: even 4 pairs with 5, odd 5
                         // pairs with 4.
                         SetMaxBurnout(place, c.FromChannelNumber, (c.FromChannelNumber % 2 == 0 ? c.FromChannelNumber + 1 : c.FromChannelNumber - 1));
-                        PerformLanceCheck(place, ref c, MinChannelNumber);
-                        // ADC settings are restored after each check so the next one starts from
-                        // the configured burnout.
-                        ResetADCSettings(place);
+                        try
+                        {
+                            PerformLanceCheck(place, ref c, MinChannelNumber);
+                        }
+                        finally
+                        {
+                            // ADC settings are restored after each check so the next one starts from
+                            // the configured burnout.
+                            ResetADCSettings(place);
+                        }
                     });
 
                 checks.ForEach(c => c.Place = place);
-
+                }
+                finally
+                {
                 initiator.TransmitSample -= initiator_TransmitSample;
                 detector.SetProbeDetectorActive(false);
+                }
                 return checks;
             }
             catch (InvalidHardwareState ihfe)
@@ -219,6 +236,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                 Place = place,
                 Switch = check.Switches
             });
+            try
+            {
 
             // The first read after switching the relay still holds the pre-switch sample and is
             // discarded.
@@ -254,12 +273,16 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                 check.CalculatedResistance = Double.NaN;
             }
 
+            }
+            finally
+            {
             // Relay output is returned to 0 after each check.
             MlgClientManager.Instance.Execute(new MlgOperationArgumentSetRelayOutput
             {
                 Place = place,
                 Switch = 0
             });
+            }
         }
 
         private InstrumentSample GetSample()
