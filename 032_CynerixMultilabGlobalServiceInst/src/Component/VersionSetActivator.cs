@@ -300,7 +300,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                         {
                             //if a connection fails the w7 driver still returns OK for enumerating the cards so they are there but not working
                             //therefore we check the link status to check if the connection was not established
-                            configAreEqual = (Instrument.Instrument.Instance.Factory != null && Instrument.Instrument.Instance.Factory.DaqFailed);
+                            configAreEqual = !(Instrument.Instrument.Instance.Factory != null && Instrument.Instrument.Instance.Factory.DaqFailed);
                         }
 
                         if (configAreEqual)
