@@ -60,6 +60,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.DataInputSource
 
         private long _mobileCheckThreadIndex;
 
+        private volatile Thread _checkerThread;
+
 
         public void InitializeSource(DataSourceConfiguration configuration, Action<InstrumentSample> destinationAction, Action<ulong> newModuleConnectedAction)
         {
@@ -104,6 +106,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.DataInputSource
         public void CleanUpSource()
         {
             _sampleIntervalWatch.Stop();
+            this._check = false;
             AdsManager.CloseClientConnection(_portNumber);
            
             UserWarningManager.Instance.RemoveWarning(UserWarningType.WirelessFirmwareOutdated, _currentPlace);
@@ -541,6 +544,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.DataInputSource
                         TraceEventType.Error, PriorityFilter.Wireless);
                 }
 
+                this._checkerThread = thread;
                 thread.Start();
                 MlgLogger.Instance.WriteLogEntryAssync("Driver mobileunit checker thread started", 
                     CategorySource.Watchdog, System.Diagnostics.TraceEventType.Information, PriorityFilter.Watchdog);
@@ -551,7 +555,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.DataInputSource
         {
             // The loop runs only outside keep-alive mode and stops once _check is cleared. Each
             // pass sleeps 100 ms, so roughly ten passes make a second.
-            while (this._check == true && !this._isAutomLance)
+            while (this._check == true && !this._isAutomLance && this._checkerThread == Thread.CurrentThread)
             {
                 try
                 {
