@@ -167,6 +167,37 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Tests
         }
 
         /// <summary>
+        /// Lost samples of a wireless place fill a window; a full window with too many of them signals bad reception,
+        /// also after new settings made the window smaller.
+        /// </summary>
+        [Fact]
+        public void BadReceptionIsSignalledAfterTheWindowWasMadeSmaller()
+        {
+            var initiator = new PlaceInitiator.DriverPlaceInitiator(1, 100, 3, 10) { Place = Places.Place2 };
+            int signals = 0;
+            initiator.BadReceptionSignal += place => Interlocked.Increment(ref signals);
+            initiator.Start();
+            try
+            {
+                // Samples at steps 1 and 12: the ten lost between them fill the window.
+                initiator.AddSampleToQueue(new InstrumentSample { Timestamp = 100000 });
+                initiator.AddSampleToQueue(new InstrumentSample { Timestamp = 1200000 });
+                SpinWait.SpinUntil(() => signals > 0, 5000);
+                Assert.Equal(1, signals);
+
+                initiator.ReInitializeMissingSamplesParameters(100, 3, 5);
+                // Steps 13 and 14 lost.
+                initiator.AddSampleToQueue(new InstrumentSample { Timestamp = 1500000 });
+                SpinWait.SpinUntil(() => signals > 1, 5000);
+                Assert.True(signals > 1);
+            }
+            finally
+            {
+                initiator.Stop();
+            }
+        }
+
+        /// <summary>
         /// One wired sample as the PLC hands it over: channel, timestamp, resistance, temperature (1e-3),
         /// voltage (1e-8 V), state, valid, and the checksum of the ADC settings the module runs with.
         /// </summary>

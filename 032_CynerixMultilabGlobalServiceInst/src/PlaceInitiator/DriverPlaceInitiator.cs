@@ -152,9 +152,9 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.PlaceInitiator
       // Delete first sample if buffer max increased
       if(_transmittedSamples.Count > _maxBufferLength)
       {
-        // Only one entry is removed per call, which keeps the window at its maximum since one
-        // sample is added each time.
-        _transmittedSamples.RemoveAt(0);
+        // The oldest entries are removed until the window is back at its maximum, also after the
+        // maximum was lowered.
+        _transmittedSamples.RemoveRange(0, _transmittedSamples.Count - System.Math.Max(_maxBufferLength, 0));
       }
 
       // Check if the number of lostSamples in the range of the buffer is increased
