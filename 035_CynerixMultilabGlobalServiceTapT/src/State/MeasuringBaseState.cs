@@ -84,6 +84,9 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
                 Application.QualityThreeSignalAnalyzerSecondaryChannel.Deactivate();
                 Application.QualityFourSignalAnalyzerSecondaryChannel.Deactivate();
 
+                //Set measurement channel error
+                Application.MeasurementData.SetChannelError(channelNumber, error);
+
                 // Channel 1 selects fallback candidates by a lower current bound rather than by
                 // quality.
                 if (Application.MeasurementData.Channels[channelNumber].EvaluatedResults.Count(r => r.Quality != EvaluatedResultQuality.Error) == 0)
