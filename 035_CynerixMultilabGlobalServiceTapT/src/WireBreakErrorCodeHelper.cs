@@ -26,9 +26,9 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication
 
             var primaryChannelWireBreakTreatment = SystemConfigurator.Instance.GetParameterValue<EvaluationType>(place, ParameterName.PRIMARY_WIRE_BREAK_EVALUATION_TYPE);
             var secondaryChannelWireBreakTreatment = SystemConfigurator.Instance.GetParameterValue<EvaluationType>(place, ParameterName.SECONDARY_WIRE_BREAK_EVALUATION_TYPE);
-            // Despite the name, this is true when either channel's wire break treatment is
-            // configured as a warning.
-            var primaryChannelWireBreakAndAllWireBreakResult = (primaryChannelWireBreakTreatment == EvaluationType.WARNING || secondaryChannelWireBreakTreatment == EvaluationType.WARNING);
+            // Despite the name, this is true when every channel without a usable result has its
+            // wire break treatment configured as a warning.
+            var primaryChannelWireBreakAndAllWireBreakResult = (primaryChannelHasUsableResult || primaryChannelWireBreakTreatment == EvaluationType.WARNING) && (secondaryChannelHasUsableResult || secondaryChannelWireBreakTreatment == EvaluationType.WARNING);
 
             if (primaryChannelWireBreakAndAllWireBreakResult)
             {
