@@ -151,8 +151,14 @@ namespace Cynerix.MultilabGlobal.Telegrams
                 if (reader.NodeType == XmlNodeType.CDATA)
                 {
                     _text = reader.ReadContentAsString();
-                    reader.ReadEndElement(); // end
                 }
+
+                while (reader.NodeType != XmlNodeType.EndElement && !reader.EOF)
+                {
+                    reader.Skip();
+                }
+
+                reader.ReadEndElement(); // end
             }
         }
 
