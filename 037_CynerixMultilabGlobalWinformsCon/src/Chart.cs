@@ -1032,7 +1032,8 @@ namespace Cynerix.MultilabGlobal.Winforms.Controls
 						    // does when clipping is on.
 						    y = Math.Max(Math.Min(y, Chart.ChartRegion.Bottom - 1), Chart.ChartRegion.Top);
 						}
-						Graphics g = Graphics.FromImage(Chart.Bitmap);
+						using (Graphics g = Graphics.FromImage(Chart.Bitmap))
+						{
 						g.SmoothingMode = SmoothingMode.AntiAlias;
 						g.PageUnit = GraphicsUnit.Pixel;
 						g.SetClip(Chart.ChartRegion);
@@ -1108,6 +1109,7 @@ namespace Cynerix.MultilabGlobal.Winforms.Controls
 									Chart.Invalidate();
 								}
 							}
+						}
 						}
 						// Stored even when no segment was drawn, so the next appended point joins
 						// this one.
@@ -4012,10 +4014,10 @@ namespace Cynerix.MultilabGlobal.Winforms.Controls
 			properties["ScaleColor"] = Color.Black;
 			properties["SubscaleColor"] = Color.Black;
 
-			// Default selection: y axis 0 on the left, 1 on the right, 2 as the second right axis.
+			// Default selection: y axis 0 on the left, 1 on the right, 3 as the second right axis.
 			properties["AxisLeft"] = 0;
 			properties["AxisRight"] = 1;
-			properties["AxisRight2"] = 2;
+			properties["AxisRight2"] = 3;
 
 			properties["EnableClipping"] = false;
 		}
@@ -4397,6 +4399,8 @@ namespace Cynerix.MultilabGlobal.Winforms.Controls
 		{
 			// Dropping the buffer makes the next paint render everything again. Repaint paints at
 			// once unless a batch is open.
+			if (visualBuffer != null)
+				visualBuffer.Dispose();
 			visualBuffer = null;
 			Invalidate();
 			Repaint();
