@@ -331,7 +331,7 @@ namespace Cynerix.MultilabGlobal.Winforms.Controls
                                 chart.GetChannel(1).AddPoint(x, 1000 - i * (i / 350000.0) - 50 + i * 0.1);
                                 if (i % 300 == 0)
                                 {
-                                    panel.LabelLeftValue.Text = (Math.Sin(i) * (int)(30 - x) / 4).ToString(chart.GetChannel(0).Axis.Format, chart.GetChannel(0).Axis.FormatProvider) + " " + chart.GetChannel(0).Axis.Unit;
+                                    panel.LabelLeftValue.Text = (Math.Sin(i) * ((int)(30 - x) / 4)).ToString(chart.GetChannel(0).Axis.Format, chart.GetChannel(0).Axis.FormatProvider) + " " + chart.GetChannel(0).Axis.Unit;
                                     panel.LabelRightValue.Text = (1000 - i * (i / 350000.0) - 50 + i * 0.1).ToString(chart.GetChannel(1).Axis.Format, chart.GetChannel(1).Axis.FormatProvider) + " " + chart.GetChannel(1).Axis.Unit;
                                 }
                                 if (i == 6000)
