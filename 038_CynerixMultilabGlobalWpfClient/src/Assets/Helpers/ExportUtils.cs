@@ -84,7 +84,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers
                 DataRow dataRow = resultsDataTable.NewRow();
 
                 dataRow["Value"] = rs.Value;
-                dataRow["Unit"] = rs.Unit.Abbreviation;
+                dataRow["Unit"] = null == rs.Unit || null == rs.Unit.Abbreviation ? "" : rs.Unit.Abbreviation;
                 dataRow["Name"] = rs.Name;
                 dataRow["NumberOfDecimals"] = rs.NumberOfDecimals;
 
@@ -489,6 +489,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers
 
                         // Samples, grouped by sample counter
                         SerializableDictionary<string, SerializableDictionary<string, object>> samples = new SerializableDictionary<string, SerializableDictionary<string, object>>();
+                        if (null != measurement.Channels)
                         foreach (Channel channel in measurement.Channels)
                         {
                             if (null == channel)
@@ -690,6 +691,11 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers
             {
                 foreach (ChannelSample chanSample in channel.Samples)
                 {
+                    if (null == chanSample.Value)
+                    {
+                        LogExportWarning("sample is NULL on channel {0} on timestamp {1} for measurement with id {2}", chanSample.ChannelNumber, chanSample.Timestamp, measurementToExport.MeasurementId);
+                        continue;
+                    }
                     measurementExportInfo.ChannelSamples.Add(new ExportChannelSample()
                     {
                         ChannelNumber = chanSample.ChannelNumber,
