@@ -48,9 +48,15 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers
 
         public static void HideLoading()
         {
-            // Only closes when visible; wl keeps referring to the closed window afterwards.
+            // A window whose queued ShowDialog has not run yet is closed as soon as it loads.
             if (wl != null && wl.IsVisible)
                 wl.Close();
+            else if (wl != null)
+            {
+                WindowLoading pending = wl;
+                pending.Loaded += (s, e) => pending.Close();
+            }
+            wl = null;
         }
 
 
