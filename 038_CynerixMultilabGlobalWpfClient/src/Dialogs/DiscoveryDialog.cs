@@ -288,7 +288,9 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Dialogs
             // clicked.
             if (_timeoutEnabled && DateTime.Now > _timeout)
             {
+                timer.Enabled = false;
                 btOk.PerformClick();
+                ShowRemaining();
             }
             else
             {
