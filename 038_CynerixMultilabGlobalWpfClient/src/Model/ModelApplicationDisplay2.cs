@@ -113,6 +113,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 					OnPropertyChanged("RightYUsed");
 
 					_chart.DrawYAxisRight = value;
+					_chart.RightYAxisColor = value ? this.RightYColor : System.Drawing.Color.Transparent;
 				}
 			}
 		}
@@ -128,6 +129,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 					OnPropertyChanged("LeftYUsed");
 
 					_chart.DrawYAxisLeft = value;
+					_chart.LeftYAxisColor = value ? this.LeftYColor : System.Drawing.Color.Transparent;
 				}
 			}
 		}
