@@ -478,6 +478,10 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
                                                       .ApplicationErrorEventHandler -= ModelChart_ApplicationErrorEventHandler;
             MeasurementCallbackHandlerFactory.Instance.GetHandler(place)
                                                       .MeasurementSavedOnServerEventHandler -= ModelChart_MeasurementSavedOnServerEventHandler;
+            MeasurementCallbackHandlerFactory.Instance.GetHandler(place)
+                                                      .SendRawSampleEventHandler -= ModelChart_SendRawSampleEventHandler;
+            MeasurementCallbackHandlerFactory.Instance.GetHandler(place)
+                                                      .WirelesModuleStateEventHandler -= ModelMeasurement_WirelessModuleStateEventHandler;
 
             // on place uninitialize, we should reset the Chart colors so that when main/place location is changed, chart is drawn with new colors
             if (Chart.Channels.Count() == 0)
@@ -624,6 +628,18 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
                                                           .ApplicationErrorEventHandler -= ModelChart_ApplicationErrorEventHandler;
                 MeasurementCallbackHandlerFactory.Instance.GetHandler(place)
                                                           .WirelesModuleStateEventHandler -= ModelMeasurement_WirelessModuleStateEventHandler;
+                MeasurementCallbackHandlerFactory.Instance.GetHandler(place)
+                                                          .SendRawSampleEventHandler -= ModelChart_SendRawSampleEventHandler;
+                MeasurementCallbackHandlerFactory.Instance.GetHandler(place)
+                                                          .MeasurementSavedOnServerEventHandler -= ModelChart_MeasurementSavedOnServerEventHandler;
+            }
+
+            if (_measurementIntervalTimer != null)
+            {
+                _measurementIntervalTimer.Stop();
+                _measurementIntervalTimer.Elapsed -= _measurementIntervalTimer_Elapsed;
+                _measurementIntervalTimer.Dispose();
+                _measurementIntervalTimer = null;
             }
         }
         #endregion
