@@ -179,7 +179,9 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
                 .Where(item => item.BaudRate != 110
                     && item.BaudRate != 150).ToList();
 
-            ((ViewModelTroubleShoot)App.Current.Properties["ViewModelTroubleShoot"]).ModelTroubleShoot.PropertyChanged += ModelTroubleShoot_PropertyChanged;
+            System.ComponentModel.PropertyChangedEventManager.AddHandler(
+                ((ViewModelTroubleShoot)App.Current.Properties["ViewModelTroubleShoot"]).ModelTroubleShoot,
+                ModelTroubleShoot_PropertyChanged, string.Empty);
         }
 
         /// <summary>
@@ -210,7 +212,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 
 
     	 /// <summary>
-    	 /// Removes the InitializeModel subscription, but only while the application and its
+    	 /// Removes any direct PropertyChanged handler, but only while the application and its
     	 /// trouble-shoot view model still exist.
     	 /// </summary>
     	 ~ModelCommunicationOutputModbusRtu()
