@@ -159,7 +159,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
         /// </summary>
         protected override void InitializeModel()
         {
-            ((ViewModelTroubleShoot)App.Current.Properties["ViewModelTroubleShoot"]).ModelTroubleShoot.PropertyChanged += new PropertyChangedEventHandler(ModelTroubleShoot_PropertyChanged);
+            PropertyChangedEventManager.AddHandler(((ViewModelTroubleShoot)App.Current.Properties["ViewModelTroubleShoot"]).ModelTroubleShoot, ModelTroubleShoot_PropertyChanged, string.Empty);
         }
 
         /// <summary>
