@@ -137,7 +137,9 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
         /// </summary>
         protected override void InitializeModel()
        {
-            ((ViewModelTroubleShoot)App.Current.Properties["ViewModelTroubleShoot"]).ModelTroubleShoot.PropertyChanged += ModelTroubleShoot_PropertyChanged;
+            System.ComponentModel.PropertyChangedEventManager.AddHandler(
+                ((ViewModelTroubleShoot)App.Current.Properties["ViewModelTroubleShoot"]).ModelTroubleShoot,
+                ModelTroubleShoot_PropertyChanged, string.Empty);
         }
 
         /// <summary>
