@@ -153,7 +153,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 			// "ViewModelTroubleShoot" by this point. Its Level2Log changes drive OutputLog
 			// refreshes.
 			var troubleShootViewModel = ((ViewModel.ViewModelTroubleShoot)App.Current.Properties["ViewModelTroubleShoot"]);
-			troubleShootViewModel.ModelTroubleShoot.PropertyChanged += ModelTroubleShoot_PropertyChanged;
+			PropertyChangedEventManager.AddHandler(troubleShootViewModel.ModelTroubleShoot, ModelTroubleShoot_PropertyChanged, String.Empty);
 		}
 
 		public ObservableCollection<Level2Log> OutputLog
