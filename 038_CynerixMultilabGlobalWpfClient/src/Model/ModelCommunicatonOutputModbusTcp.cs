@@ -112,7 +112,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 
         protected override void InitializeModel()
         {
-            ((ViewModelTroubleShoot)App.Current.Properties["ViewModelTroubleShoot"]).ModelTroubleShoot.PropertyChanged += ModelTroubleShoot_PropertyChanged;
+            System.ComponentModel.PropertyChangedEventManager.AddHandler(((ViewModelTroubleShoot)App.Current.Properties["ViewModelTroubleShoot"]).ModelTroubleShoot, ModelTroubleShoot_PropertyChanged, string.Empty);
         }
 
         public ObservableCollection<Level2Log> OutputLog
