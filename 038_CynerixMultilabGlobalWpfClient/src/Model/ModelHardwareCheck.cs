@@ -47,6 +47,20 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 
         ObservableCollection<HardwareComponentWrapper> _hardwareComponents = null;
         ObservableCollection<UserWarning> _userWarnings = null;
+        MlgClientMultiLabGlobal.UserWarningsHasChanged _userWarningsChangedHandler = null;
+
+        private static MlgClientMultiLabGlobal.UserWarningsHasChanged CreateWeakUserWarningsHandler(ModelHardwareCheck model)
+        {
+            WeakReference weakModel = new WeakReference(model);
+            return data =>
+            {
+                ModelHardwareCheck target = weakModel.Target as ModelHardwareCheck;
+                if (target != null)
+                {
+                    target.ModelHardwareCheck_UserWarningsChangedEventHandler(data);
+                }
+            };
+        }
 
         /// <summary>
         /// Wraps each component and orders the list by the converter's display text for its type.
@@ -111,12 +125,16 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
             base.InitializeModel();
             // Listens only on the Place1 handler. Warning changes reported for other places do not
             // reach this model.
-            MeasurementCallbackHandlerFactory.Instance.GetHandler(Places.Place1, true).UserWarningsChangedEventHandler += new MlgClientMultiLabGlobal.UserWarningsHasChanged(ModelHardwareCheck_UserWarningsChangedEventHandler);
+            _userWarningsChangedHandler = CreateWeakUserWarningsHandler(this);
+            MeasurementCallbackHandlerFactory.Instance.GetHandler(Places.Place1, true).UserWarningsChangedEventHandler += _userWarningsChangedHandler;
         }
 
         ~ModelHardwareCheck()
         {
-            MeasurementCallbackHandlerFactory.Instance.GetHandler(Places.Place1, true).UserWarningsChangedEventHandler -= new MlgClientMultiLabGlobal.UserWarningsHasChanged(ModelHardwareCheck_UserWarningsChangedEventHandler);
+            if (_userWarningsChangedHandler != null)
+            {
+                MeasurementCallbackHandlerFactory.Instance.GetHandler(Places.Place1, true).UserWarningsChangedEventHandler -= _userWarningsChangedHandler;
+            }
         }
 
         /// <summary>
