@@ -14,7 +14,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
                 if(_presetName != value)
                 {
                     this._presetName = value;
-                    this.OnPropertyChanged("presetNameChanged");
+                    this.OnPropertyChanged("PresetName");
                 }
             }
         }
