@@ -165,13 +165,19 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
             
             //Update BlueLampVisible if the parameters change and populate it initially.
             if (App.Current != null)
+            {
+                App.Current.ModelParameters.PropertyChanged -= ModelParameters_PropertyChanged;
                 App.Current.ModelParameters.PropertyChanged += ModelParameters_PropertyChanged;
+            }
 
             // While Place is Undefined this only sets BlueLampVisible to false.
             UpdateBlueLampVisible();
 
             if (App.Current != null)
+            {
+                App.Current.PropertyChanged -= Current_PropertyChanged;
                 App.Current.PropertyChanged += Current_PropertyChanged;
+            }
         }
 
         void Current_PropertyChanged(object sender, PropertyChangedEventArgs e)
