@@ -97,7 +97,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
         /// <summary>
         /// Handles the Click event of the ButtonBackOnce control.
         /// </summary>
-        /// <param name="sender">The parameter is not used.</param>
+        /// <param name="sender">Null when the caller navigates itself; then no navigation is started here.</param>
         /// <param name="evn">The parameter is not used.</param>
         private void ButtonBackOnce_Click(object sender, RoutedEventArgs evn)
         {
@@ -143,7 +143,10 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                 if (this.bCanContinue)
                 {
                     this._viewModelApplicationDisplay.SaveEditLogic(this.PageDialogResult);
-                    this.NavigationService.Navigate(new Uri(_viewModelApplicationDisplay.BackNavURI));
+                    if (sender != null)
+                    {
+                        this.NavigationService.Navigate(new Uri(_viewModelApplicationDisplay.BackNavURI));
+                    }
                 }
             }
         }
@@ -231,6 +234,10 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                         {
                             this.NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));
                         }
+                        else if (sender != null && sender.GetType() == typeof(CancelNavigationEventArgs))
+                        {
+                            (sender as CancelNavigationEventArgs).CancelNavigation = true;
+                        }
                     }
                     else
                     {
@@ -259,9 +266,9 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
             else
             {
                 // This call shows the prompt, calls SaveEditLogic, and sets bCanContinue and
-                // PageDialogResult, which the lines below rely on. It also starts a navigation to
-                // BackNavURI before the navigation to the overview.
-                this.ButtonBackOnce_Click(sender, e);
+                // PageDialogResult, which the lines below rely on. The null sender keeps it from
+                // navigating, so only the navigation to the overview runs.
+                this.ButtonBackOnce_Click(null, e);
                 if (this.bCanContinue)
                 {
                     SerializableDictionary<int, MultilabGlobal.Service.General.DataEntities.UsedParameter> parameters = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace];

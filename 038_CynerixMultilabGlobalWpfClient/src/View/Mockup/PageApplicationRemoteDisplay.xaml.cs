@@ -108,7 +108,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                 {
                     _viewModel.SaveEditLogic(PageDialogResult);
 
-                    NavigationService.Navigate(new Uri(_viewModel.BackNavURI));
+                    if (sender != null)
+                        NavigationService.Navigate(new Uri(_viewModel.BackNavURI));
                 }
             }
         }
@@ -251,8 +252,9 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
             {
                 // ButtonBackOnce_Click runs the duplicate and validation checks again, asks the
                 // save question, calls SaveEditLogic and sets bCanContinue and PageDialogResult.
-                // The lines below read those two values, so this call must come before them.
-                ButtonBackOnce_Click(sender, evn);
+                // The lines below read those two values, so this call must come before them. The
+                // null sender keeps it from navigating, so only the navigation to the overview runs.
+                ButtonBackOnce_Click(null, evn);
                 if (bCanContinue)
                 {
                     // The parameters for the selected place receive the committed or cancelled
