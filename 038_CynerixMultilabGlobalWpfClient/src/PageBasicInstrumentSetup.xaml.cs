@@ -153,6 +153,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                         // The page only commits into memory. Marking the set as changed lets the
                         // editor know there is something to save later.
                         SettingEditor.CurrentEditedSetViewModel.Model.HasChanges = true;
+                        SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place1].DeleteBackUp();
+                        SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place2].DeleteBackUp();
                     }
                     else
                     {
@@ -260,6 +262,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                         // fails, the page stays open and the committed edits are kept.
                         if (SettingEditor.SaveSettingsVersion())
                         {
+                            SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place1].DeleteBackUp();
+                            SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place2].DeleteBackUp();
                             NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));
                         }
                     }
@@ -322,6 +326,9 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                     break;
                 case MessageBoxResult.Yes:
                     PageDialogResult = true;
+                    SettingEditor.CurrentEditedSetViewModel.Model.HasChanges = true;
+                    SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place1].DeleteBackUp();
+                    SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place2].DeleteBackUp();
                     SettingEditor.CurrentEditedSetViewModel.Model.InstrumentInformation.EndEdit();
                     SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.EndEdit();
                     foreach (Places place in SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.ScoreboardMetadata.Keys)
