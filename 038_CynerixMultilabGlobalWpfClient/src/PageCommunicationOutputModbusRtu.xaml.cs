@@ -249,7 +249,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
             {
                 // Any other combination clears the marks and tooltips on both boxes, so fixing
                 // either one lifts the error from both.
-                _viewModel.HasValidationErrors = false;
+                _viewModel.HasValidationErrors = (_numberOfValidationErrors > 0);
                 System.Windows.Controls.Validation.ClearInvalid(ComboboxParity.GetBindingExpression(Selector.SelectedValueProperty));
                 System.Windows.Controls.Validation.ClearInvalid(ComboboxDatabits.GetBindingExpression(Selector.SelectedValueProperty));
                 ComboboxParity.SetValue(ToolTipProperty, null);
