@@ -266,6 +266,10 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                             SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.BasicInstrumentSetup.PlaceInputSettings[Places.Place2].DeleteBackUp();
                             NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));
                         }
+                        else if (sender != null && sender.GetType() == typeof(CancelNavigationEventArgs))
+                        {
+                            (sender as CancelNavigationEventArgs).CancelNavigation = true;
+                        }
                     }
                     else
                     {

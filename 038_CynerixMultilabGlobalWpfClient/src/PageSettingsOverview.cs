@@ -154,6 +154,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
             {
                 if (SettingEditor.SaveSettingsVersion())
                     NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));
+                else if (sender != null && sender.GetType() == typeof (CancelNavigationEventArgs))
+                    ((CancelNavigationEventArgs) sender).CancelNavigation = true;
             }
             else
                 NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));

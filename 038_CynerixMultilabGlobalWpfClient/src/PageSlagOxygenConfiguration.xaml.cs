@@ -197,6 +197,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                     //wir die Einstellungsliste geladen.
                     if (SettingEditor.SaveSettingsVersion())
                         NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));
+                    else if (sender != null && sender.GetType() == typeof(CancelNavigationEventArgs))
+                        (sender as CancelNavigationEventArgs).CancelNavigation = true;
                 }
                 else
                 {

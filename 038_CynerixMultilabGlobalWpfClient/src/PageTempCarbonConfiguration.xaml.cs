@@ -183,6 +183,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                     // user stays here with the edits kept in place.
                     if (SettingEditor.SaveSettingsVersion())
                         NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));
+                    else if (sender != null && sender.GetType() == typeof(Cynerix.MultilabGlobal.Wpf.Client.CustomEventArgs.CancelNavigationEventArgs))
+                        (sender as Cynerix.MultilabGlobal.Wpf.Client.CustomEventArgs.CancelNavigationEventArgs).CancelNavigation = true;
                 }
                 else
                 {

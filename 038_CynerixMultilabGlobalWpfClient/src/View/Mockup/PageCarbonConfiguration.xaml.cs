@@ -189,6 +189,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                     // open, with the configuration already committed by EndEdit.
                     if (SettingEditor.SaveSettingsVersion())
                         NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));
+                    else if (sender != null && sender.GetType() == typeof(CancelNavigationEventArgs))
+                        (sender as CancelNavigationEventArgs).CancelNavigation = true;
                 }
                 else
                 {

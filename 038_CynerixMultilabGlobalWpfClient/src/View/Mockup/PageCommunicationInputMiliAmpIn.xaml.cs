@@ -200,6 +200,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                             // returns true. Otherwise it stays, with the edits already ended.
                             if (Classes.SettingEditor.SaveSettingsVersion())
                                 NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));
+                            else if (sender != null && sender.GetType() == typeof(CustomEventArgs.CancelNavigationEventArgs))
+                                (sender as CustomEventArgs.CancelNavigationEventArgs).CancelNavigation = true;
                         }
                         else
                             NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));

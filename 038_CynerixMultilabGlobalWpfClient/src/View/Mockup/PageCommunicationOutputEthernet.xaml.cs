@@ -192,6 +192,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                             // page stays with its edits already committed.
                             if (Classes.SettingEditor.SaveSettingsVersion())
                                 NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));
+                            else if (sender != null && sender.GetType() == typeof(CancelNavigationEventArgs))
+                                (sender as CancelNavigationEventArgs).CancelNavigation = true;
                         }
                         else
                             NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));

@@ -260,6 +260,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                 {
                     // If save settingsVersion is false we will display a warning for the user and cancel the navigation else we navigate
                     if (SettingEditor.SaveSettingsVersion()) NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));
+                    else if (sender != null && sender.GetType() == typeof(CancelNavigationEventArgs))
+                        (sender as CancelNavigationEventArgs).CancelNavigation = true;
                 }
                 else
                 {

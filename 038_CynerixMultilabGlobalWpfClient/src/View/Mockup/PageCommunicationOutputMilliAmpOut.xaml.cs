@@ -211,6 +211,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                                 if (CurrentEditedSetViewModel.SaveSettingsVersion())
                                     // Navigate back to SettingsList
                                     NavigationService.Navigate(new Uri(@"pack://application:,,,/View/Mockup/PageSettingsList.xaml"));
+                                else if (sender != null && sender.GetType() == typeof(Cynerix.MultilabGlobal.Wpf.Client.CustomEventArgs.CancelNavigationEventArgs))
+                                    (sender as Cynerix.MultilabGlobal.Wpf.Client.CustomEventArgs.CancelNavigationEventArgs).CancelNavigation = true;
                             }
                             else
                             {

@@ -216,6 +216,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                     // stays here, although ApplyUserReply has already ended the edits.
                     if (SettingEditor.SaveSettingsVersion())
                         NavigationService.Navigate(new System.Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));
+                    else if (sender != null && sender.GetType() == typeof(CancelNavigationEventArgs))
+                        (sender as CancelNavigationEventArgs).CancelNavigation = true;
                 }
                 else
                     NavigationService.Navigate(new System.Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));

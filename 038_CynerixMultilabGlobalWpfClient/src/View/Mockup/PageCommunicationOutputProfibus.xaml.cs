@@ -258,6 +258,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                     // On Yes, navigation happens only if SaveSettingsVersion returns true. If it
                     // returns false, the page stays with the edits already committed.
                     if (SettingEditor.SaveSettingsVersion()) NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));
+                    else if (sender != null && sender.GetType() == typeof(CancelNavigationEventArgs))
+                        (sender as CancelNavigationEventArgs).CancelNavigation = true;
                 }
                 else
                 {

@@ -215,6 +215,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                     // stays, but the edits were already ended by ApplyUserReply.
                     if (SettingEditor.SaveSettingsVersion())
                         NavigationService.Navigate(new System.Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));
+                    else if (sender != null && sender.GetType() == typeof(CancelNavigationEventArgs))
+                        (sender as CancelNavigationEventArgs).CancelNavigation = true;
                 }
                 else
                     NavigationService.Navigate(new System.Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));

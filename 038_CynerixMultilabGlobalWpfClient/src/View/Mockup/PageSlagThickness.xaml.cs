@@ -178,6 +178,10 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                         // Set Navigation.
                         NavigationService.Navigate(new Uri(@"pack://application:,,,/View/Mockup/PageSettingsList.xaml"));
                     }
+                    else if (sender != null && sender.GetType() == typeof(CancelNavigationEventArgs))
+                    {
+                        (sender as CancelNavigationEventArgs).CancelNavigation = true;
+                    }
                 }
                 else
                 {

@@ -155,6 +155,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                         // stays on this page.
                         if (SaveSettingsVersion())
                             NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));
+                        else if (sender != null && sender.GetType() == typeof(CancelNavigationEventArgs))
+                            (sender as CancelNavigationEventArgs).CancelNavigation = true;
                     }
                     else
                         NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));

@@ -196,6 +196,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Pages
                         // returns false, the page stays open with the edits already committed.
                         if (SettingEditor.SaveSettingsVersion())
                             NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));
+                        else if (sender != null && sender.GetType() == typeof(CancelNavigationEventArgs))
+                            (sender as CancelNavigationEventArgs).CancelNavigation = true;
                     }
                     else
                     {

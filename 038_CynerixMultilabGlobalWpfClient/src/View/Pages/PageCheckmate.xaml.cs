@@ -165,6 +165,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Pages
                         // stays committed and the page remains open.
                         if (SettingEditor.SaveSettingsVersion())
                             NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));
+                        else if (sender != null && sender.GetType() == typeof(CancelNavigationEventArgs))
+                            (sender as CancelNavigationEventArgs).CancelNavigation = true;
                     }
                     else
                     {
