@@ -99,6 +99,9 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                 {
                     //EndEdit für die aktuelle Seite ausführen
                     _viewModel.Model.Configuration.EndEdit(ref currentParameters);
+
+                    SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.DeleteBackUp();
+                    SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay.DeleteBackUp();
                 }
                 else
                 {

@@ -104,6 +104,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                     // are passed by reference.
                     _viewModel.Model.Configuration.EndEdit(ref parametersForPlace);
                     SettingEditor.CurrentEditedSetViewModel.Model.TempCarbonConfiguration.EndEdit(ref parametersForPlace);
+                    SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.DeleteBackUp();
+                    SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay.DeleteBackUp();
                 }
                 else
                 {

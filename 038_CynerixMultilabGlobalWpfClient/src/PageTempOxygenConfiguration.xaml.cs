@@ -92,6 +92,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                         // the list.
                         Classes.SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[Classes.SettingEditor.CurrentEditedSetViewModel.SelectedPlace][(int)MultilabGlobal.Service.General.Utils.ParameterName.CeloxParameterPresetMode].ParamIntegerValue = Classes.SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.PresetId;
                         Classes.SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.EndEdit(ref mergedoder);
+                        Classes.SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.DeleteBackUp();
+                        Classes.SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay.DeleteBackUp();
                     }
                     else
                     {

@@ -107,6 +107,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                 if (PageDialogResult)
                 {
                     _viewModel.Model.Configuration.EndEdit(ref parameters);
+                    (SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay as DataEntityBase).DeleteBackUp();
+                    (SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay as DataEntityBase).DeleteBackUp();
                 }
                 else
                 {

@@ -98,6 +98,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                 if (PageDialogResult)
                 {
                     _viewModel.Model.Configuration.EndEdit(ref parameters);
+                    SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.DeleteBackUp();
+                    SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay.DeleteBackUp();
                 }
                 else
                 {
