@@ -164,6 +164,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                         // open, with the edits already committed by EndEdit.
                         if (Classes.SettingEditor.SaveSettingsVersion())
                             this.NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));
+                        else if (sender != null && sender.GetType() == typeof(CancelNavigationEventArgs))
+                            (sender as CancelNavigationEventArgs).CancelNavigation = true;
                     }
                     else
                     {
