@@ -28,7 +28,16 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Validation
             {
                 // The value is converted with the binding culture. Only ids 1 to 247 pass, so 0
                 // and 248 fail.
-                int slaveId = (value as System.IConvertible).ToInt32(cultureInfo);
+                int slaveId;
+                try
+                {
+                    slaveId = (value as System.IConvertible).ToInt32(cultureInfo);
+                }
+                catch (System.FormatException)
+                {
+                    slaveId = 0;
+                }
+
                 if ((slaveId < 1) || (slaveId > 247))
                 {
                     result = new ValidationResult(false, LocalizationManager.GetTranslatedText("InvalidModbusRtuSlaveId"));
