@@ -186,6 +186,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                     {
                         if (SettingEditor.SaveSettingsVersion())
                             NavigationService.Navigate(new Uri(@"pack://application:,,,/View/Mockup/PageSettingsList.xaml"));
+                        else if (sender != null && sender.GetType() == typeof(CancelNavigationEventArgs))
+                            (sender as CancelNavigationEventArgs).CancelNavigation = true;
                     }
                     else
                         NavigationService.Navigate(new Uri(@"pack://application:,,,/View/Mockup/PageSettingsList.xaml"));
@@ -249,7 +251,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
             {
                 // Any other combination clears the marks and tooltips on both boxes, so fixing
                 // either one lifts the error from both.
-                _viewModel.HasValidationErrors = false;
+                _viewModel.HasValidationErrors = (_numberOfValidationErrors > 0);
                 System.Windows.Controls.Validation.ClearInvalid(ComboboxParity.GetBindingExpression(Selector.SelectedValueProperty));
                 System.Windows.Controls.Validation.ClearInvalid(ComboboxDatabits.GetBindingExpression(Selector.SelectedValueProperty));
                 ComboboxParity.SetValue(ToolTipProperty, null);

@@ -99,6 +99,9 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                 {
                     //EndEdit für die aktuelle Seite ausführen
                     _viewModel.Model.Configuration.EndEdit(ref currentParameters);
+
+                    SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.DeleteBackUp();
+                    SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay.DeleteBackUp();
                 }
                 else
                 {
@@ -197,6 +200,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                     //wir die Einstellungsliste geladen.
                     if (SettingEditor.SaveSettingsVersion())
                         NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));
+                    else if (sender != null && sender.GetType() == typeof(CancelNavigationEventArgs))
+                        (sender as CancelNavigationEventArgs).CancelNavigation = true;
                 }
                 else
                 {

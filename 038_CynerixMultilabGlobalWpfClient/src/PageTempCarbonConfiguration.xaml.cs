@@ -104,6 +104,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                     // are passed by reference.
                     _viewModel.Model.Configuration.EndEdit(ref parametersForPlace);
                     SettingEditor.CurrentEditedSetViewModel.Model.TempCarbonConfiguration.EndEdit(ref parametersForPlace);
+                    SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.DeleteBackUp();
+                    SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay.DeleteBackUp();
                 }
                 else
                 {
@@ -183,6 +185,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                     // user stays here with the edits kept in place.
                     if (SettingEditor.SaveSettingsVersion())
                         NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));
+                    else if (sender != null && sender.GetType() == typeof(Cynerix.MultilabGlobal.Wpf.Client.CustomEventArgs.CancelNavigationEventArgs))
+                        (sender as Cynerix.MultilabGlobal.Wpf.Client.CustomEventArgs.CancelNavigationEventArgs).CancelNavigation = true;
                 }
                 else
                 {

@@ -92,6 +92,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                         // the list.
                         Classes.SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[Classes.SettingEditor.CurrentEditedSetViewModel.SelectedPlace][(int)MultilabGlobal.Service.General.Utils.ParameterName.CeloxParameterPresetMode].ParamIntegerValue = Classes.SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.PresetId;
                         Classes.SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.EndEdit(ref mergedoder);
+                        Classes.SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.DeleteBackUp();
+                        Classes.SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay.DeleteBackUp();
                     }
                     else
                     {
@@ -162,6 +164,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                         // open, with the edits already committed by EndEdit.
                         if (Classes.SettingEditor.SaveSettingsVersion())
                             this.NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));
+                        else if (sender != null && sender.GetType() == typeof(CancelNavigationEventArgs))
+                            (sender as CancelNavigationEventArgs).CancelNavigation = true;
                     }
                     else
                     {

@@ -40,6 +40,60 @@ namespace Cynerix.MultilabGlobal.Service.Components.Tests
             Assert.Equal(new[] { 10, 12, 900, 13.6 }, output.Select(v => System.Math.Round(v, 6)));
         }
 
+        [Fact]
+        public void BathLevelEmfQuality1DetectorIgnoresAnEmfRiseBelowTheMinimum()
+        {
+            var detector = new BathLevelEmf.WirelessDetection.BathLevelEmfWirelessQuality1Detector
+            {
+                TmpChannelNumber = 0, EmfChannelNumber = 1, TmpFilterLength = 1, EmfFilterLength = 1, TmpPreviousSampleOffset = 1, EmfPreviousSampleOffset = 1,
+                TmpRiseThreshold = 5, EmfRiseThreshold = 5, MaxSamplesBetweenTriggerPoints = 3, MinimumEmfThresholdEnabled = true, MinimumEmfThreshold = 100
+            };
+            var detections = new List<bool>();
+            // The EMF rises to 20, below the minimum of 100, then the temperature rises.
+            foreach (var (tmp, emf) in new[] { (0.0, 0.0), (0.0, 20.0), (10.0, 20.0) })
+            {
+                var sample = Tmp(tmp, detections.Count);
+                var emfValue = SampleValue.NewInstance(ChannelType.Emf);
+                emfValue.Value = emf;
+                sample.Values.Add(emfValue);
+                detections.Add(detector.AddSample(sample, out _));
+            }
+
+            Assert.DoesNotContain(true, detections);
+        }
+
+        [Fact]
+        public void InfiniteImpulseResponseFilterIsNotSeededByAnInvalidFirstSample()
+        {
+            var filter = new InfiniteImpulseResponseFilter { ChannelNumber = 0, CoëfficientPercentage = 20 };
+            filter.InitializeComponent();
+            filter.Activate();
+            var output = new List<double>();
+            filter.TransmitSample += s => output.Add(s.Values[0].Value);
+
+            foreach (var sample in new[] { Tmp(double.NaN), Tmp(10), Tmp(20) })
+                filter.SampleArrived(sample);
+
+            Assert.Equal(new[] { 10.0, 12.0 }, output.Skip(1).Select(v => System.Math.Round(v, 6)));
+        }
+
+        [Fact]
+        public void SignalBestAreaAnalyserFinishesOnAWaveformThatRisesToItsEnd()
+        {
+            var analyser = new SignalBestAreaAnalyser
+            {
+                ChannelNumber = 0, SampleInterval = 0.1, WindowLength = 1, WindowHeight = 2, MinimumValidValue = 0, MaximumValidValue = 1800,
+                EvaluationType = Type(1, "TMP"), Unit = new Unit(), EvaluationQuality = EvaluatedResultQuality.QualityOne
+            };
+            analyser.InitializeComponent();
+            analyser.Activate();
+
+            for (int i = 0; i < 31; i++)
+                analyser.SampleArrived(Tmp(5 * i, i));
+
+            Assert.False(analyser.MeasurementIsDone());
+        }
+
         [Theory]
         [InlineData(new double[] { 1200, 1250, 1300 }, true)]
         [InlineData(new double[] { 1200, 1900, 1250, 1300 }, false)] // out of range breaks the run

@@ -107,6 +107,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                 if (PageDialogResult)
                 {
                     _viewModel.Model.Configuration.EndEdit(ref parameters);
+                    (SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay as DataEntityBase).DeleteBackUp();
+                    (SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay as DataEntityBase).DeleteBackUp();
                 }
                 else
                 {
@@ -189,6 +191,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                     // open, with the configuration already committed by EndEdit.
                     if (SettingEditor.SaveSettingsVersion())
                         NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsList.xaml"));
+                    else if (sender != null && sender.GetType() == typeof(CancelNavigationEventArgs))
+                        (sender as CancelNavigationEventArgs).CancelNavigation = true;
                 }
                 else
                 {

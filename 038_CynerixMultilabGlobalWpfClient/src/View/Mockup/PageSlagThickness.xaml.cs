@@ -98,6 +98,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                 if (PageDialogResult)
                 {
                     _viewModel.Model.Configuration.EndEdit(ref parameters);
+                    SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.DeleteBackUp();
+                    SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay.DeleteBackUp();
                 }
                 else
                 {
@@ -177,6 +179,10 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                     {
                         // Set Navigation.
                         NavigationService.Navigate(new Uri(@"pack://application:,,,/View/Mockup/PageSettingsList.xaml"));
+                    }
+                    else if (sender != null && sender.GetType() == typeof(CancelNavigationEventArgs))
+                    {
+                        (sender as CancelNavigationEventArgs).CancelNavigation = true;
                     }
                 }
                 else
