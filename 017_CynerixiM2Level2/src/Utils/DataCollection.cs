@@ -203,6 +203,24 @@ namespace Cynerix.iM2.Level2.Utils
             OnPropertyChanged("ItemRemoved");
         }
 
+        /// <summary>
+        /// Removes a child that is about to be replaced. Collation is off meanwhile, so no later
+        /// child moves into the freed offset before the replacement is added there.
+        /// </summary>
+        private void RemoveWithoutCollating(DataObjectBase item)
+        {
+            bool isCollating = _isCollating;
+            _isCollating = false;
+            try
+            {
+                Remove(item);
+            }
+            finally
+            {
+                _isCollating = isCollating;
+            }
+        }
+
         public DataObjectBase this[int offset]
         {
             get
@@ -217,16 +235,7 @@ namespace Cynerix.iM2.Level2.Utils
             {
                 if (_childsByOffset.ContainsKey(offset))
                 {
-                    bool isCollating = _isCollating;
-                    _isCollating = false;
-                    try
-                    {
-                        Remove(_childsByOffset[offset]);
-                    }
-                    finally
-                    {
-                        _isCollating = isCollating;
-                    }
+                    RemoveWithoutCollating(_childsByOffset[offset]);
                 }
                 Add(value, offset);
             }
@@ -251,16 +260,7 @@ namespace Cynerix.iM2.Level2.Utils
                 if (_childsByName.ContainsKey(name))
                 {
                     offset = _childsByOffset.First(entry => entry.Value.Name.Equals(name)).Key;
-                    bool isCollating = _isCollating;
-                    _isCollating = false;
-                    try
-                    {
-                        Remove(_childsByName[name]);
-                    }
-                    finally
-                    {
-                        _isCollating = isCollating;
-                    }
+                    RemoveWithoutCollating(_childsByName[name]);
                 }
                 else
                 {
