@@ -65,14 +65,7 @@ namespace Cynerix.iM2.Level2.SendLayer
                 // register with the current values right after connecting.
                 var data = new byte[telegram.DataCollection.Capacity];
                 telegram.DataCollection.Apply(data, 0);
-                if (connection is IPhysicalBus)
-                {
-                    ((IPhysicalBus)connection).WriteRegisters(data, 0);
-                }
-                else
-                {
-                    connection.Write(data);
-                }
+                Write(connection, data, 0);
             }
         }
 
@@ -90,16 +83,20 @@ namespace Cynerix.iM2.Level2.SendLayer
             {
                 if (connection.Telegram == sender)
                 {
-                    IPhysicalClient c = connections[connection];
-                    if (c is IPhysicalBus)
-                    {
-                        ((IPhysicalBus)c).WriteRegisters(data, offset);
-                    }
-                    else
-                    {
-                        c.Write(data);
-                    }
+                    Write(connections[connection], data, offset);
                 }
+            }
+        }
+
+        private static void Write(IPhysicalClient c, byte[] data, int offset)
+        {
+            if (c is IPhysicalBus)
+            {
+                ((IPhysicalBus)c).WriteRegisters(data, offset);
+            }
+            else
+            {
+                c.Write(data);
             }
         }
 
