@@ -262,8 +262,6 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 			return false;
 		}
 
-		static WaitHandle[] waitHandles = null;
-
 		/// <summary>
 		/// Runs the action on every sender in parallel on the thread pool and blocks until all have
 		/// finished. It returns true only if at least one sender reports Done and none reports
