@@ -1034,12 +1034,16 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             }
         }       
 
+        // The argument types of the typed HandleArgument overloads, read once.
+        private static readonly Type[] TypedArgumentTypes = typeof(MlgClientWirelessSteel).GetMethods(BindingFlags.NonPublic | BindingFlags.Instance)
+            .Where(m => m.Name == nameof(HandleArgument) && m.GetParameters().Length == 1)
+            .Select(m => m.GetParameters()[0].ParameterType)
+            .Where(parameterType => parameterType != typeof(MlgOperationArgumentBase))
+            .ToArray();
+
         private bool HasTypedOverload(Type argType)
         {
-            return typeof(MlgClientWirelessSteel).GetMethods(BindingFlags.NonPublic | BindingFlags.Instance).Any(m => m.Name == nameof(HandleArgument)
-                && m.GetParameters().Length == 1
-                && m.GetParameters()[0].ParameterType != typeof(MlgOperationArgumentBase)
-                && m.GetParameters()[0].ParameterType.IsAssignableFrom(argType));
+            return TypedArgumentTypes.Any(parameterType => parameterType.IsAssignableFrom(argType));
         }
 
         private void HandleArgument(MlgOperationArgumentWirelessSafety arg)
