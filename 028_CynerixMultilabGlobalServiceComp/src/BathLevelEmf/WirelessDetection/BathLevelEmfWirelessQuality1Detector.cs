@@ -16,7 +16,6 @@ namespace Cynerix.MultilabGlobal.Service.Components.BathLevelEmf.WirelessDetecti
     {
         private readonly List<Sample> _sampleBuffer;
         private readonly List<DataPoint> _buffer;
-        private readonly List<bool> _emfMinimumBuffer;
 
         private Sample _previousSample;
 
@@ -41,7 +40,6 @@ namespace Cynerix.MultilabGlobal.Service.Components.BathLevelEmf.WirelessDetecti
         {
             _sampleBuffer = new List<Sample>();
             _buffer = new List<DataPoint>();
-            _emfMinimumBuffer = new List<bool>();
         }
 
         #region IBathLevelEmfWirelessDetector implementation
@@ -118,7 +116,7 @@ namespace Cynerix.MultilabGlobal.Service.Components.BathLevelEmf.WirelessDetecti
                 // This compares the raw EMF of the current sample, not the filtered value.
                 emfMinimumThresholdTriggered = sample.Values[EmfChannelNumber].Value > MinimumEmfThreshold;
             }
-            _emfMinimumBuffer.Add(emfMinimumThresholdTriggered);
+            newDataPoint.EmfAboveMinimum = emfMinimumThresholdTriggered;
 
             // Calculate slope of the buffered temperature value and EMF value compared to the offset sample.
             CalculateSlopes(newDataPoint);
@@ -144,8 +142,7 @@ namespace Cynerix.MultilabGlobal.Service.Components.BathLevelEmf.WirelessDetecti
             {
                 // Here the oldest EMF trigger in the window is taken, and its delta is the one
                 // reported.
-                int windowStart = Math.Max(0, _buffer.Count - (MaxSamplesBetweenTriggerPoints + 1));
-                DataPoint emfTrigger = _buffer.Skip(windowStart).Where((i, n) => _emfMinimumBuffer[windowStart + n]).FirstOrDefault(i => i.EmfAboveThreshold);
+                DataPoint emfTrigger = _buffer.TakeLast(MaxSamplesBetweenTriggerPoints + 1).FirstOrDefault(i => i.EmfAboveMinimum && i.EmfAboveThreshold);
                 if (emfTrigger != null)
                 {
                     bathLevelEmfDetected = new BathLevelEmfDetected(newDataPoint.Sample, emfTrigger.PreviousSample, emfTrigger.EmfDelta);

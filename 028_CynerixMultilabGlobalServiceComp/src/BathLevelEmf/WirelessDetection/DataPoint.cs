@@ -12,6 +12,12 @@ namespace Cynerix.MultilabGlobal.Service.Components.BathLevelEmf.WirelessDetecti
         public double TmpSlope { get; set; } = double.NaN;
         public double EmfSlope { get; set; } = double.NaN;
         public double EmfDelta { get; set; } = double.NaN;
+
+        /// <summary>
+        /// False when the minimum EMF check is on and this sample's raw EMF is not above it; such
+        /// a point's EMF rise never counts as a trigger.
+        /// </summary>
+        public bool EmfAboveMinimum { get; set; } = true;
         
         /// <summary>
         /// This overload leaves the temperature threshold at 0, but TmpSlope stays NaN, so there is
