@@ -33,16 +33,14 @@ namespace Cynerix.MultilabGlobal.Service.General.LAN
             myProcess.StartInfo.RedirectStandardOutput = true;
             myProcess.StartInfo.CreateNoWindow = true;
             myProcess.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-            var errorBuilder = new System.Text.StringBuilder();
-            myProcess.ErrorDataReceived += (s, e) => { if (e.Data != null) errorBuilder.AppendLine(e.Data); };
             myProcess.Start();
             // Both streams are drained while the child runs, so output larger than the pipe buffer
             // cannot stall the child before it exits.
-            myProcess.BeginErrorReadLine();
+            var errorTask = myProcess.StandardError.ReadToEndAsync();
             var std = myProcess.StandardOutput.ReadToEnd();
             myProcess.WaitForExit();
             var errorCode = myProcess.ExitCode;
-            var error = errorBuilder.ToString();
+            var error = errorTask.Result;
             if (errorCode != 0)
                 throw new Win32Exception(errorCode, "netsh command returned with code: " + errorCode + " -> " + error);
 
