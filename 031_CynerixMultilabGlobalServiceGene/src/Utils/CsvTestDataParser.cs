@@ -18,9 +18,9 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
     private static readonly IFormatProvider FormatProvider = new CultureInfo("en-US");
 
     /// <summary>
-    /// The NewLine
+    /// The line breaks a file may use: CRLF, LF or CR
     /// </summary>
-    private static readonly string NewLine = Environment.NewLine;
+    private static readonly string[] LineBreaks = { "\r\n", "\n", "\r" };
 
     /// <summary>
     /// The Delimiter
@@ -54,9 +54,9 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
           return result;
         }
 
-        // Lines are split on CRLF, LF or CR and blank lines are dropped.
-        var rawSamplesLines = samplesCsvContent != null ? samplesCsvContent.Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.RemoveEmptyEntries) : null;
-        var rawResultsLines = resultsCsvContent != null ? resultsCsvContent.Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.RemoveEmptyEntries) : null;
+        // Lines are split on any of the line breaks and blank lines are dropped.
+        var rawSamplesLines = samplesCsvContent != null ? samplesCsvContent.Split(LineBreaks, StringSplitOptions.RemoveEmptyEntries) : null;
+        var rawResultsLines = resultsCsvContent != null ? resultsCsvContent.Split(LineBreaks, StringSplitOptions.RemoveEmptyEntries) : null;
 
         var samplesCollumnCount = -1;
         var resultCollumnCount = -1;
@@ -313,8 +313,8 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
           return result;
         }
 
-        var rawSamplesLines = samplesCsvContent != null ? samplesCsvContent.Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.RemoveEmptyEntries) : null;
-        var rawResultsLines = resultsCsvContent != null ? resultsCsvContent.Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.RemoveEmptyEntries) : null;
+        var rawSamplesLines = samplesCsvContent != null ? samplesCsvContent.Split(LineBreaks, StringSplitOptions.RemoveEmptyEntries) : null;
+        var rawResultsLines = resultsCsvContent != null ? resultsCsvContent.Split(LineBreaks, StringSplitOptions.RemoveEmptyEntries) : null;
 
         var samplesCollumnCount = -1;
         var resultCollumnCount = -1;
