@@ -18,6 +18,10 @@ using Cynerix.MultilabGlobal.Wpf.Client.Proxies;
 using Ionic.Zip;
 using Xunit;
 
+// One test at a time: on two cores, the in-process hosts of GeneralServiceTests now and then never answered a
+// connection made while this test's service program ran or stopped beside them.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Cynerix.MultilabGlobal.Service.Tests
 {
     /// <summary>
@@ -129,6 +133,8 @@ namespace Cynerix.MultilabGlobal.Service.Tests
             }
             finally
             {
+                // Mono's WCF client leaves a transaction on this thread, which a fixture built next on it would enlist in.
+                System.Transactions.Transaction.Current = null;
                 if (service != null && !service.HasExited)
                     service.Kill();
                 sql.Kill();
