@@ -24,8 +24,8 @@ namespace Cynerix.MultilabGlobal.Service.Components.Tests
 
         private static EvaluationTypeEntity Type(int id, string name) => new EvaluationTypeEntity { EvaluationTypeId = id, Name = name, Description = name };
 
-        [Fact]
-        public void InfiniteImpulseResponseFilterBlendsValidSamplesIntoItsHistory()
+        // The values a 20 % filter on channel 0 hands on for the samples, in order.
+        private static List<double> Filtered(params Sample[] samples)
         {
             var filter = new InfiniteImpulseResponseFilter { ChannelNumber = 0, CoëfficientPercentage = 20 };
             filter.InitializeComponent();
@@ -33,8 +33,15 @@ namespace Cynerix.MultilabGlobal.Service.Components.Tests
             var output = new List<double>();
             filter.TransmitSample += s => output.Add(s.Values[0].Value);
 
-            foreach (var sample in new[] { Tmp(10), Tmp(20), Tmp(900, state: TmpSampleState.NoCJC), Tmp(20) })
+            foreach (var sample in samples)
                 filter.SampleArrived(sample);
+            return output;
+        }
+
+        [Fact]
+        public void InfiniteImpulseResponseFilterBlendsValidSamplesIntoItsHistory()
+        {
+            List<double> output = Filtered(Tmp(10), Tmp(20), Tmp(900, state: TmpSampleState.NoCJC), Tmp(20));
 
             // 20*20 + 80*10 = 12; the NoCJC sample passes unfiltered and leaves the history at 12.
             Assert.Equal(new[] { 10, 12, 900, 13.6 }, output.Select(v => System.Math.Round(v, 6)));
@@ -65,14 +72,7 @@ namespace Cynerix.MultilabGlobal.Service.Components.Tests
         [Fact]
         public void InfiniteImpulseResponseFilterIsNotSeededByAnInvalidFirstSample()
         {
-            var filter = new InfiniteImpulseResponseFilter { ChannelNumber = 0, CoëfficientPercentage = 20 };
-            filter.InitializeComponent();
-            filter.Activate();
-            var output = new List<double>();
-            filter.TransmitSample += s => output.Add(s.Values[0].Value);
-
-            foreach (var sample in new[] { Tmp(double.NaN), Tmp(10), Tmp(20) })
-                filter.SampleArrived(sample);
+            List<double> output = Filtered(Tmp(double.NaN), Tmp(10), Tmp(20));
 
             Assert.Equal(new[] { 10.0, 12.0 }, output.Skip(1).Select(v => System.Math.Round(v, 6)));
         }
