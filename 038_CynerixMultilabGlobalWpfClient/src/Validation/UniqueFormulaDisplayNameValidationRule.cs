@@ -31,7 +31,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Validation
         {
             var result = new ValidationResult(true, null);
 
-            if (value == (object)"")
+            if ((value as string) == "")
             {
                 result = new ValidationResult(false, LocalizationManager.GetTranslatedText("FormulaDisplayNameEmpty"));
                 return result;

@@ -34,7 +34,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Validation
             var result = new ValidationResult(true, null);
 
             // Handle problems
-            if (value == (object)"")
+            if ((value as string) == "")
             {
                 result = new ValidationResult(false, LocalizationManager.GetTranslatedText("FormulaNameEmpty"));
                 return result;
