@@ -329,6 +329,11 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
         /// <param name="e">The parameter is not used.</param>
         private void ButtonSave_Click(object sender, RoutedEventArgs e)
         {
+            if (this._viewModelApplicationDisplay.HasValidationErrors)
+            {
+                LightBoxUtils.GetValidationErrorsWarning();
+                return;
+            }
             // Commits and leaves directly, with no prompt.
             this._viewModelApplicationDisplay.SaveEditLogic(true);
             this.NavigationService.Navigate(new Uri(_viewModelApplicationDisplay.BackNavURI));

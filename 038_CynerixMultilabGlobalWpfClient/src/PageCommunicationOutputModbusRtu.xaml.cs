@@ -200,6 +200,12 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
         /// </summary>
         private void ButtonSave_Click(object sender, System.Windows.RoutedEventArgs e)
         {
+            if (_viewModel.HasValidationErrors || !_viewModel.Model.IsValid() || !_viewModel.Model.SelectedCommunication.IsValid()
+                    || !_viewModel.Model.SelectedCommunication.DetailSettings.IsValid())
+            {
+                LightBoxUtils.GetValidationErrorsWarning();
+                return;
+            }
             ApplyUserReply(true);
             NavigationService.Navigate(new Uri(@"pack://application:,,,/View/Mockup/PageSettingsOverview.xaml"));
         }

@@ -187,6 +187,11 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
         /// </summary>
         private void ButtonSave_Click(object sender, RoutedEventArgs e)
         {
+            if (_viewModel.HasValidationErrors)
+            {
+                LightBoxUtils.GetValidationErrorsWarning();
+                return;
+            }
             ApplyUserReply(true);
 
             NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsOverview.xaml"));

@@ -231,6 +231,11 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
         
         private void ButtonSave_Click(object sender, RoutedEventArgs e)
         {
+            if (_viewModel.HasValidationErrors || !_viewModel.Model.Configuration.IsValid())
+            {
+                LightBoxUtils.GetValidationErrorsWarning();
+                return;
+            }
             //EndEdit für die aktuelle Seite ausführen
             SerializableDictionary<int, UsedParameter> currentParameters = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace];
 

@@ -317,6 +317,11 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
 		/// </summary>
 		private void ButtonSave_Click(object sender, RoutedEventArgs e)
 		{
+			if(_viewModelApplicationFormulas.HasValidationErrors)
+			{
+				LightBoxUtils.GetValidationErrorsWarning();
+				return;
+			}
 			var formulas = new List<Formula>();
 			foreach(ApplicationFormula currentFormula in SettingEditor.CurrentEditedSetViewModel.Model.ApplicationFormulasModel.ApplicationFormulas)
 			{

@@ -308,6 +308,10 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                     messageBoxIcon: MessageBoxIcon.Hand
                 );
             }
+            else if (_viewModel.HasValidationErrors || _viewModel.Model.ScoreboardEvaluationLinks.Any(l => !l.IsValid()))
+            {
+                LightBoxUtils.GetValidationErrorsWarning();
+            }
             else
             {
                 _viewModel.SaveEditLogic(true);

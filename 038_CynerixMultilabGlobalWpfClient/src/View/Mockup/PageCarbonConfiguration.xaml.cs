@@ -222,11 +222,16 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
         }
 
         /// <summary>
-        /// Commits without validation or a prompt. The backups are deleted so that no later discard
+        /// Commits without a prompt. The backups are deleted so that no later discard
         /// can roll back to the state before this save.
         /// </summary>
         private void ButtonSave_Click(object sender, RoutedEventArgs e)
         {
+            if (_viewModel.HasValidationErrors || !_viewModel.Model.Configuration.IsValid())
+            {
+                LightBoxUtils.GetValidationErrorsWarning();
+                return;
+            }
             var parameters = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace];
             _viewModel.Model.Configuration.EndEdit(ref parameters);
 

@@ -161,10 +161,15 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
         }
 
         /// <summary>
-        /// Commits without validation or a prompt.
+        /// Commits without a prompt.
         /// </summary>
         private void ButtonSave_Click(object sender, RoutedEventArgs e)
         {
+            if (_viewModel.HasValidationErrors)
+            {
+                LightBoxUtils.GetValidationErrorsWarning();
+                return;
+            }
             ApplyUserReply(true);
             NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsOverview.xaml"));
         }

@@ -215,6 +215,12 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
         /// </summary>
         private void ButtonSave_Click(object sender, RoutedEventArgs e)
         {
+            if (_viewModel.HasValidationErrors || !_viewModel.Model.IsValid() || !_viewModel.Model.Communication.IsValid() ||
+                !_viewModel.Model.Communication.DetailSettings.IsValid())
+            {
+                LightBoxUtils.GetValidationErrorsWarning();
+                return;
+            }
             this.PageDialogResult = true;
             ApplyUserReply(true);
             NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsOverview.xaml"));

@@ -153,7 +153,13 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
 
 		private void ButtonSave_Click(object sender, RoutedEventArgs e)
 		{
-			// Commits and leaves without the validation check or the prompt the back buttons use.
+			if (!(!_viewModel.HasValidationErrors && _viewModel.Model.IsValid() && _viewModel.Model.Communication.IsValid()) ||
+				!_viewModel.Model.Communication.DetailSettings.IsValid())
+			{
+				LightBoxUtils.GetValidationErrorsWarning();
+				return;
+			}
+			// Commits and leaves without the prompt the back buttons use.
 			PageDialogResult = true;
 			ApplyUserReply(true);
 			NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsOverview.xaml"));

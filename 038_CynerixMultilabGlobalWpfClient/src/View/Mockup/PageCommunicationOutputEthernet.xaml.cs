@@ -207,6 +207,11 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
         /// </summary>
         private void ButtonSave_Click(object sender, RoutedEventArgs e)
         {
+            if (_viewModel.HasValidationErrors || !_viewModel.Model.IsValid() || !_viewModel.Model.SelectedCommunication.IsValid() || !_viewModel.Model.SelectedCommunication.DetailSettings.IsValid())
+            {
+                LightBoxUtils.GetValidationErrorsWarning();
+                return;
+            }
             PageDialogResult = true;
             ApplyUserReply(PageDialogResult);
             NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsOverview.xaml"));

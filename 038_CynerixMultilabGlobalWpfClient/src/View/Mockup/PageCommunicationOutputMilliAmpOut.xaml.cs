@@ -232,8 +232,12 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
         /// <param name="e"></param>
         private void ButtonSave_Click(object sender, RoutedEventArgs e)
         {
-            // Commits straight away, without the validation checks or the confirmation prompt that
-            // the back buttons use.
+            if (!(!_viewModel.HasValidationErrors) || !(_viewModel.Model.IsValid()) || !(_viewModel.Model.Communication.IsValid()) || (!(_viewModel.Model.Communication.DetailSettings.IsValid())))
+            {
+                LightBoxUtils.GetValidationErrorsWarning();
+                return;
+            }
+            // Commits straight away, without the confirmation prompt that the back buttons use.
             this.PageDialogResult = true;
             ApplyUserReply(true);
 

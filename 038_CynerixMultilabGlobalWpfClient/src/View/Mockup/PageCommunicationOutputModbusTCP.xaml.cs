@@ -230,6 +230,11 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
         /// </summary>
         private void ButtonSave_Click(object sender, RoutedEventArgs e)
         {
+            if (_viewModel.HasValidationErrors)
+            {
+                LightBoxUtils.GetValidationErrorsWarning();
+                return;
+            }
             PageDialogResult = true;
             ApplyUserReply(PageDialogResult);
             NavigationService.Navigate(new System.Uri("pack://application:,,,/View/Mockup/PageSettingsOverview.xaml"));

@@ -275,7 +275,12 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
         /// <param name="e">The <see cref="RoutedEventArgs"/> instance containing the event data.</param>
         private void ButtonSave_Click(object sender, RoutedEventArgs e)
         {
-            // Commits without a confirmation prompt and without a validation check.
+            if (_viewModel.HasValidationErrors)
+            {
+                LightBoxUtils.GetValidationErrorsWarning();
+                return;
+            }
+            // Commits without a confirmation prompt.
             ApplyUserReply(true);
             NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsOverview.xaml"));
         }

@@ -220,6 +220,11 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
         /// <param name="e"></param>
         private void ButtonSave_Click(object sender, RoutedEventArgs e)
         {
+            if (this._viewModel.HasValidationErrors)
+            {
+                LightBoxUtils.GetValidationErrorsWarning();
+                return;
+            }
             SaveChangesLogic(true);
             NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsOverview.xaml"));
         }

@@ -161,6 +161,11 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
 
         private void ButtonSave_Click(object sender, System.Windows.RoutedEventArgs e)
         {
+            if (_viewModel.HasValidationErrors || !_viewModel.Model.Settings.IsValid())
+            {
+                LightBoxUtils.GetValidationErrorsWarning();
+                return;
+            }
             PageDialogResult = true;
             ApplyUserReply(PageDialogResult);
             NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsOverview.xaml"));

@@ -208,6 +208,11 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Pages
         /// </summary>
         private void ButtonSave_Click(object sender, RoutedEventArgs e)
         {
+            if (_viewModel.HasValidationErrors || !_viewModel.Model.Configuration.IsValid())
+            {
+                LightBoxUtils.GetValidationErrorsWarning();
+                return;
+            }
 
             Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<Cynerix.MultilabGlobal.Service.General.Place.Places, Cynerix.MultilabGlobal.CustomCollections.SerializableDictionary<int, MultilabGlobal.Service.General.DataEntities.UsedParameter>> pars = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters;
             _viewModel.Model.Configuration.EndEdit(ref pars);
