@@ -272,6 +272,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                             // has that many rows.
                             if (DataGridSimulation.Items.Count > ((DataGrid)sender).SelectedIndex && DataGridSimulation.SelectedIndex != ((DataGrid)sender).SelectedIndex)
                                 DataGridSimulation.SelectedIndex = ((DataGrid)sender).SelectedIndex;
+                            if (!userTriggeredSelectionChange)
+                                DataGridHistory_SelectionChanged(sender, e);
                         }
                         else
                         {
@@ -397,6 +399,11 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                 if (column != null)
                 {
                     column.Visibility = chkBox.IsChecked == true ? Visibility.Visible : Visibility.Collapsed;
+                }
+                var historyColumn = DataGridHistorySelection.Columns.Where(x => (string)x.Header == (string)chkBox.Content).FirstOrDefault();
+                if (historyColumn != null)
+                {
+                    historyColumn.Visibility = chkBox.IsChecked == true ? Visibility.Visible : Visibility.Collapsed;
                 }
                 StoreNewColumnSettings();
             }
