@@ -47,6 +47,12 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
             // Lets PreFilterMessage see key and mouse-move messages pumped by a Windows Forms
             // message loop; the WndProc hook covers the window's own messages.
             System.Windows.Forms.Application.AddMessageFilter(this);
+            this.Closed += (_, e) =>
+            {
+                System.Windows.Forms.Application.RemoveMessageFilter(this);
+                if (_timer != null)
+                    _timer.Dispose();
+            };
 
             this.PreviewMouseDown += WindowRemoteInstrumentConnection_PreviewMouseDown;
             #region Timer for timeout initialization
