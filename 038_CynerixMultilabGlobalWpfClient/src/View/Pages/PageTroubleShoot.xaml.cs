@@ -86,7 +86,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Pages
                     }
                     catch (Exception)
                     {
-                        PromptHelper.PromptFileSaveException();
+                        _context.Send(_ => PromptHelper.PromptFileSaveException(), null);
+                        throw;
                     }
                 };
 
