@@ -17,6 +17,7 @@ using PdfSharp.Pdf;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Runtime.ExceptionServices;
 
 namespace Cynerix.MultilabGlobal.Wpf.Client.View.Printing
 {
@@ -77,16 +78,30 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Printing
                 // The chart is rendered through App.Current.Context, and this thread blocks until
                 // that work finishes. If the caller is the thread that Context runs work on, the
                 // posted work cannot start while Wait blocks, so the call always times out. If
-                // GenerateGraphImage throws, the handle is never set, and the caller also gets the
-                // TimeoutException after 10 s.
+                // GenerateGraphImage throws, its exception is rethrown on this thread.
+                Exception renderError = null;
                 App.Current.Context.Post(_ =>
                 {
-                    image = GenerateGraphImage(measurement, xMin, xMax, yLeftMin, yLeftMax, yRightMin, yRightMax, yLanceMin, yLanceMax);
-                    waitHandle.Set();
+                    try
+                    {
+                        image = GenerateGraphImage(measurement, xMin, xMax, yLeftMin, yLeftMax, yRightMin, yRightMax, yLanceMin, yLanceMax);
+                    }
+                    catch (Exception ex)
+                    {
+                        renderError = ex;
+                    }
+                    finally
+                    {
+                        waitHandle.Set();
+                    }
                 }, null);
                 if (!waitHandle.Wait(TimeSpan.FromSeconds(10)))
                 {
                     throw new TimeoutException("Timeout while rendering image");
+                }
+                if (renderError != null)
+                {
+                    ExceptionDispatchInfo.Capture(renderError).Throw();
                 }
 
                 XImage xImage = null;
