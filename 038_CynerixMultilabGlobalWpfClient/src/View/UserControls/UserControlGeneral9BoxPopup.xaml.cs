@@ -54,11 +54,11 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.UserControls
                 }
             };
 
-            // The XAML bindings use bare paths, so they resolve against this control. A
-            // DataContext set on this control from outside replaces it, and the inner bindings
-            // lose their source. Host bindings on this control's properties also resolve here
-            // unless they name a source.
-            DataContext = this;
+            // The XAML bindings use bare paths, so they resolve against this control through the
+            // DataContext of the root element. The control itself keeps the inherited DataContext,
+            // so host bindings on this control's properties resolve against the host's context.
+            var root = Content as FrameworkElement;
+            if (root != null) root.DataContext = this;
         }
 
         /// <summary>
