@@ -29,6 +29,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Windows
             this.InitHandlers();
 
             this.dispatcherTimer.Tick += new EventHandler(dispatcherTimer_Tick);
+            this.Closed += (s, e) => { this.dispatcherTimer.Stop(); };
             // One-second interval means UpTime counts whole seconds. With UpTime = 3, ticks at
             // roughly 1 s, 2 s and 3 s bring upTime to 2, 1 and 0, and the third tick closes the
             // window.
