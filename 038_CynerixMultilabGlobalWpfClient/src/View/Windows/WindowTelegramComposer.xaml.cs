@@ -172,6 +172,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Windows
                     ViewModel.Model.TelegramDefinitionBlocks.Insert(_targetIndex, _telegramBlockToDrop);
                 }
 
+                ViewModel.Model.HasChanges = ViewModel.TelegramHasChanges(e.Data);
+
                 // Marking the drop handled stops it from bubbling to ListBoxDefinition_Drop, which
                 // would append or move the block a second time.
                 e.Handled = true;
