@@ -197,8 +197,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             bgwLanceCheck.DoWork += (s, e) =>
             {
 
-                // Clients stay locked only while the check runs. The unlock below sits after the
-                // catch, so a service fault still unlocks them.
+                // Clients stay locked only while the check runs. The unlock below sits in a
+                // finally block, so any failure still unlocks them.
                 App.Current.ClientsLocked = true;
 
                 try
@@ -214,8 +214,10 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                     // message is shown.
                     ErrMessage = ex.Detail.FaultType.ToString();
                 }
-
-                App.Current.ClientsLocked = false;
+                finally
+                {
+                    App.Current.ClientsLocked = false;
+                }
             };
             // Runs after DoWork has finished, so results and ErrMessage are complete here. The
             // view is rebuilt before the error box is shown.
@@ -245,6 +247,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
 
                 if (!string.IsNullOrEmpty(ErrMessage))
                     WindowGeneralConfirmation.Show(LocalizationManager.GetTranslatedText(ErrMessage), "", MessageBoxButtons.OK, MessageBoxIcon.None);
+                else if (e.Error != null)
+                    WindowGeneralConfirmation.Show(e.Error.Message, "", MessageBoxButtons.OK, MessageBoxIcon.None);
             };
             bgwLanceCheck.RunWorkerAsync();
         }
