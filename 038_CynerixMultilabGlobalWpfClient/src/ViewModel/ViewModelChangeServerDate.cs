@@ -64,12 +64,12 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             {
                 if ((value != null) && (_timezoneID != value))
                 {
-                    // Moves the shown clock by the difference in whole base offset hours. For
+                    // Moves the shown clock by the difference in base offsets. For
                     // example, going from a +1 zone to a +3 zone adds 2 hours, so the same instant
                     // is shown in the new zone.
-                    _dto = _dto.AddHours(
-                        TimeZoneInfo.FindSystemTimeZoneById(value).BaseUtcOffset.Hours - 
-                        TimeZoneInfo.FindSystemTimeZoneById(_timezoneID).BaseUtcOffset.Hours);
+                    _dto = _dto.Add(
+                        TimeZoneInfo.FindSystemTimeZoneById(value).BaseUtcOffset - 
+                        TimeZoneInfo.FindSystemTimeZoneById(_timezoneID).BaseUtcOffset);
 
                     _timezoneID = value;
 
