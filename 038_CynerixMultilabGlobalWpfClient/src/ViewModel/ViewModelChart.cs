@@ -95,6 +95,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                 { 
                     _historicalMeasurement = value;
                     OnPropertyChanged(() => HistoricalMeasurement);
+                    OnPropertyChanged(() => ShowLiveValues);
                     OnPropertyChanged(() => MeasurementValueChannel1Visible);
                     OnPropertyChanged(() => MeasurementValueChannel2Visible);
                     OnPropertyChanged(() => LancePositionValueVisible);
