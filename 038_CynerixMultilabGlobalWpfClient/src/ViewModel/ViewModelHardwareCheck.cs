@@ -109,6 +109,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                 this.Model.UserWarnings = new ObservableCollection<UserWarning>(warnings ?? new List<UserWarning>());
                 InProgress = false;
                 // The busy flag is already cleared when the error is shown.
+                if (e.Error != null)
+                    WindowGeneralConfirmation.Show(e.Error.Message, "", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.None, null);
                 if (!string.IsNullOrEmpty(ErrMessage))
                     WindowGeneralConfirmation.Show(LocalizationManager.GetTranslatedText(ErrMessage), "", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.None, null);
             };
@@ -131,8 +133,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             var backgroundWorkerResults = new BackgroundWorker();
             backgroundWorkerResults.DoWork += (s, e) =>
             {
-                // ClientsLocked stays true for the duration of the test. It is reset after the try
-                // block, so a service fault also clears it.
+                // ClientsLocked stays true for the duration of the test. It is reset in the finally
+                // block, so any failure also clears it.
                 App.Current.ClientsLocked = true;
                 try
                 {
@@ -142,7 +144,10 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                 {
                     ErrMessage = fault.Detail.FaultType.ToString();
                 }
-                App.Current.ClientsLocked = false;
+                finally
+                {
+                    App.Current.ClientsLocked = false;
+                }
             };
             backgroundWorkerResults.RunWorkerCompleted += (s, e) =>
             {
@@ -154,6 +159,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                     this.Model.SetHardwareComponents(results.Components);
                 }
                 InProgress = false;
+                if (e.Error != null)
+                    WindowGeneralConfirmation.Show(e.Error.Message, "", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.None, null);
                 if (!string.IsNullOrEmpty(ErrMessage))
                     WindowGeneralConfirmation.Show(LocalizationManager.GetTranslatedText(ErrMessage), "", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.None, null);
             };
