@@ -182,7 +182,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             { return ModelPlace.Places; }
             set
             {
-                Places = value;
+                ModelPlace.Places = value;
                 OnPropertyChanged(() => Places);
             }
         }
