@@ -24,6 +24,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
         private bool _lanceInputPossible;
         private bool _trackChanges;
 
+        private readonly iM2.Level2.Utils.ByteOrder _originalByteOrder;
+
         private RelayCommand<object> _saveCommand;
 
         public Assets.Commands.RelayCommand<object> SaveCommand
@@ -101,6 +103,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             this.SupportsRegisterInput = supportsRegisterInput;
 
             this._communication = communication;
+            this._originalByteOrder = communication.InputRegisterByteOrder;
             if (communication.LanceInputSettings != null)
             {
                 this.ModelLanceInputSettings = communication.LanceInputSettings;
@@ -140,8 +143,9 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             }
             else
             {
-                // Byte order is not restored here; it is written to the communication as soon as
-                // it changes in the register telegram view.
+                // Byte order is written to the communication as soon as it changes in the register
+                // telegram view, so the value from construction is restored here.
+                this._communication.InputRegisterByteOrder = this._originalByteOrder;
                 this.ModelLanceInputSettings?.CancelEdit();
             }
         }
