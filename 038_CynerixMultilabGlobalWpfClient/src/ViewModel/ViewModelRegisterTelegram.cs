@@ -24,16 +24,15 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
     public class ViewModelRegisterTelegram : ViewModelBase
     {
         /// <summary>
-        /// Builds an editable view. The starting TypeCode comes from the first ResultBlock, so
-        /// First() throws if the converted telegram has none.
+        /// Builds an editable view. The starting TypeCode comes from the first ResultBlock, or from
+        /// the first other adjustable block if the converted telegram has none.
         /// </summary>
         public ViewModelRegisterTelegram(Register register)
         {
             _registerTelegram = register.Convert();
             // Written to the field rather than the TypeCode property, because the setter walks
             // TelegramEntries, which is still null at this point.
-            _typeCode =
-                ((DataItem) _registerTelegram.DataCollection.OfType<ResultBlock>().First()).TypeCode;
+            _typeCode = GetInitialTypeCode();
             // Must run before the entries are built, because they are built from the same telegram
             // and the selection lists are set up here.
             Initialize();
@@ -44,16 +43,25 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
         }
 
         /// <summary>
-        /// With readOnly set, every entry becomes ReadOnly. _typeCode is not set here and keeps its
-        /// default until the TypeCode property is assigned.
+        /// With readOnly set, every entry becomes ReadOnly. _typeCode starts from the telegram's
+        /// blocks, as in the other constructor.
         /// </summary>
         public ViewModelRegisterTelegram(RegisterTelegram register, bool readOnly)
         {
             _registerTelegram = register;
+            _typeCode = GetInitialTypeCode();
             Initialize();
             TelegramEntries =
                 new ObservableCollection<ModelRegisterTelegramEntry>(
                     ToModelRegisterTelegramEntry(_registerTelegram, readOnly));
+        }
+
+        private TypeCode GetInitialTypeCode()
+        {
+            var block = _registerTelegram.DataCollection.FirstOrDefault(b => b is ResultBlock)
+                        ?? _registerTelegram.DataCollection.FirstOrDefault(b =>
+                            b is ResistanceBlock || b is SampleIndexBlock || b is SampleBlock);
+            return (block as DataItem)?.TypeCode ?? default(TypeCode);
         }
 
         private void Initialize()
