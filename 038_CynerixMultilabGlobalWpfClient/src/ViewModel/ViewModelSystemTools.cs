@@ -674,16 +674,16 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                         // worker thread. The window itself is created on the UI thread.
                         App.Current.Context.Post(_ => {
                                                         LightBoxUtils.ShowWindowRelative(wl, null, 2.5, 1.8); }, null);
-                        // Exceptions from the save action are caught and prompted from inside the
-                        // worker. _e.Error below is set only for exceptions that escape this
-                        // handler.
+                        // Exceptions from the save action are caught and prompted on the UI
+                        // context, then rethrown so that _e.Error below is set for them.
                         try
                         {
                             saveAction(sd.SelectedPath);
                         }
                         catch (Exception)
                         {
-                            PromptHelper.PromptFileSaveException();
+                            App.Current.Context.Send(_ => PromptHelper.PromptFileSaveException(), null);
+                            throw;
                         }
                     };
 
