@@ -516,6 +516,11 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             bwSimulate.RunWorkerCompleted += (obj, Args) =>
             {
                 LightBoxUtils.HideLoading();
+                if (Args.Error != null)
+                {
+                    PromptHelper.PromptException(Args.Error);
+                    return;
+                }
                 // This handler runs on the UI thread, so the bound collection is replaced here
                 // rather than in DoWork.
                 Model.SimulatedValues = new ObservableCollection<MeasurementInfoView>(SimulatedData.Select(x => x.MeasurementInfoViewData));
