@@ -94,14 +94,16 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                 // translation key for the result message.
                 try { updateReturnMessage = Utils.UpdateWirelessModule(SelectedModule); }
                 catch (FaultException<ServiceFault> fe) { updateReturnMessage = fe.Detail.FaultType.ToString(); }
-
-                App.Current.ClientsLocked = false;
+                finally { App.Current.ClientsLocked = false; }
             };
             bw.RunWorkerCompleted += (s, e) =>
             {
                 LightBoxUtils.HideLoading();
 
-                WindowGeneralConfirmation.Show(LocalizationManager.GetTranslatedText(updateReturnMessage), "", MessageBoxButtons.OK, MessageBoxIcon.None);
+                if (e.Error != null)
+                    WindowGeneralConfirmation.Show(e.Error.Message, "", MessageBoxButtons.OK, MessageBoxIcon.None);
+                else
+                    WindowGeneralConfirmation.Show(LocalizationManager.GetTranslatedText(updateReturnMessage), "", MessageBoxButtons.OK, MessageBoxIcon.None);
                 // The module is removed whatever the outcome, so it appears again only after a new
                 // scan. SelectedModule is read at completion, not when the update started.
                 Model.Modules.Remove(SelectedModule);
@@ -163,8 +165,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                         LightBoxUtils.ShowLoading(LocalizationManager.GetTranslatedText("PerformWirelessRecover"));
                     }, null);
 
-                updateReturnMessage = Utils.RecoverWirelessModule();
-                App.Current.ClientsLocked = false;
+                try { updateReturnMessage = Utils.RecoverWirelessModule(); }
+                finally { App.Current.ClientsLocked = false; }
             };
             bw.RunWorkerCompleted += (s, e) =>
             {
