@@ -661,11 +661,12 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
             // Dispose the data context of the current page
             try
             {
-                // PageMain is skipped because its instance is cached in App.Properties and
-                // navigated to again, so its view model must stay alive. A null DataContext, a
+                // PageMain and PageHistory are skipped because their instances are cached in
+                // App.Properties and navigated to again, and PageTroubleShoot because its view
+                // model is, so those view models must stay alive. A null DataContext, a
                 // DataContext with no Dispose, or a null Content before the first navigation makes
                 // the dynamic call throw; that lands in the empty catch.
-                if (!(ContentFrame.Content is PageMain))
+                if (!(ContentFrame.Content is PageMain) && !(ContentFrame.Content is PageHistory) && !(ContentFrame.Content is PageTroubleShoot))
                 {
                     ((dynamic)ContentFrame.Content).DataContext.Dispose();
                 }
