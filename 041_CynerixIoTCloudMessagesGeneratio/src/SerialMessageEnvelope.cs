@@ -18,9 +18,8 @@ namespace Cynerix.IoT.CloudMessages.Generation
         public static SerialMessageEnvelope Create(HeaderV2 message, Func<HeaderV2, string> serialize)
         {
             var json = serialize.Invoke(message);
-            // ASCII encoding turns every non-ASCII character in the JSON into '?', unlike the TCP
-            // and UDP frames, which use UTF-8.
-            var compressedPayload = CompressionHelper.Compress(Encoding.ASCII.GetBytes(json));
+            // UTF-8 encoding, the same as the TCP and UDP frames.
+            var compressedPayload = CompressionHelper.Compress(Encoding.UTF8.GetBytes(json));
             return new SerialMessageEnvelope(message, json, compressedPayload);
         }
 

@@ -45,10 +45,10 @@ public class CloudMessageFramingTests
     }
 
     [Theory]
-    [InlineData("udp", "Ofen Süd")]
-    [InlineData("tcp", "Ofen Süd")]
-    [InlineData("serial", "Ofen S?d")] // the serial frame is ASCII: non-ASCII becomes '?'
-    public void SystemHealthMessageIsFramedAndReadBack(string transport, string deviceNameReadBack)
+    [InlineData("udp")]
+    [InlineData("tcp")]
+    [InlineData("serial")]
+    public void SystemHealthMessageIsFramedAndReadBack(string transport)
     {
         var at = new DateTime(2024, 1, 2, 3, 4, 5, DateTimeKind.Utc);
         var payload = new PayloadDeviceSystemHealth { Devices = new[] { new DeviceData { Id = Device, DateTime = at, StatusCode = SystemHealthStatusOptions.StatusCodeAllGood } } };
@@ -60,7 +60,7 @@ public class CloudMessageFramingTests
         var json = Unframe(transport, envelope.Command);
 
         var header = JsonConvert.DeserializeObject<HeaderV2>(json, SerializerOptions.Options);
-        Assert.Equal((message.Id, message.CreatedOn, Device, deviceNameReadBack, "SystemHealth"),
+        Assert.Equal((message.Id, message.CreatedOn, Device, "Ofen Süd", "SystemHealth"),
             (header.Id, header.CreatedOn, header.DeviceId, header.DeviceName, header.PayloadType));
         var device = ((JObject)header.Payload).ToObject<PayloadDeviceSystemHealth>(JsonSerializer.Create(SerializerOptions.Options)).Devices.Single();
         Assert.Equal(new DeviceData { Id = Device, DateTime = at, StatusCode = "All good!" }, device);
