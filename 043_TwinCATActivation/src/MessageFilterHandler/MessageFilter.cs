@@ -56,8 +56,8 @@ namespace MessageFilterHandler
             // 99999000 ms is about 27.8 hours, so in practice busy rejections keep being retried.
             int timeout = 99999000;
 
-            // Only retry-later rejections are retried; any other reject type gets 99 too, so it is
-            // retried as well.
+            // Only retry-later rejections are retried; any other reject type gets -1, so the call is
+            // cancelled.
             if (dwRejectType == 2)
             // flag = SERVERCALL_RETRYLATER.
             {
@@ -78,7 +78,7 @@ namespace MessageFilterHandler
             }
             // Too busy; cancel call.
 
-            return 99;
+            return -1;
         }
 
         /// <summary>
