@@ -98,7 +98,16 @@ namespace Cynerix.iM2.Level2.PhysicalLayer.Protocols
 
         public virtual void Dispose()
         {
-            _disposed = true;
+            lock (this)
+            {
+                _disposed = true;
+            }
+            // The reader leaves within one read timeout. The port is closed only after that, so the
+            // reader never reads its descriptor once the number is given to another file.
+            if (_reader != null && _reader != Thread.CurrentThread)
+            {
+                _reader.Join();
+            }
             SerialPort.Dispose();
             Read = null;
         }
