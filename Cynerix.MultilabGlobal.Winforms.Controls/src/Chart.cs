@@ -4140,28 +4140,28 @@ namespace Cynerix.MultilabGlobal.Winforms.Controls
 			{
 				throw new System.ArgumentNullException();
 			}
-			bool flag = false;
+			bool changed = false;
 			if (properties.ContainsKey(key))
 			{
-				object obj2 = properties[key];
+				object oldValue = properties[key];
 				// A value equal to the stored one (by Equals, or both null) is not stored and
 				// raises no PropertyChanged. Unknown keys are added.
-				if (((obj2 == null) || !obj2.Equals(value)) && ((obj2 != null) || (null != value)))
+				if (((oldValue == null) || !oldValue.Equals(value)) && ((oldValue != null) || (null != value)))
 				{
 					properties[key] = value;
-					flag = true;
+					changed = true;
 				}
 			}
 			else
 			{
 				properties.Add(key, value);
-				flag = true;
+				changed = true;
 			}
-			if (flag)
+			if (changed)
 			{
 				RaisePropertyChanged(new PropertyChangedEventArgs(key));
 			}
-			return flag;
+			return changed;
 		}
 
 		protected virtual object GetProperty(string key)
