@@ -17,7 +17,7 @@ namespace Cynerix.iM2.Wireless.Common.Modules
         /// Gets the counts, temperature and output.
         /// </summary>
         /// <returns>The current output.</returns>
-        Output GetOuput();
+        Output GetOutput();
 
         ///<summary>
         /// Sends a probe removal acknowledgement to the module that caused the event.

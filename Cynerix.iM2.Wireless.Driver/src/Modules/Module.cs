@@ -502,7 +502,7 @@ namespace Cynerix.iM2.Wireless.Driver.Modules
          this.HandleRequest(new Command.SetOutputCommand(output));
       }
 
-      public virtual Output GetOuput()
+      public virtual Output GetOutput()
       {
          Command.GetOutputCommand command = new Command.GetOutputCommand();
          this.HandleRequest(command);

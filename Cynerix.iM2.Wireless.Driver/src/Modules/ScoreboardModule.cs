@@ -106,7 +106,7 @@ namespace Cynerix.iM2.Wireless.Driver.Modules
         /// Throws rather than returning a default, so no caller gets an Output value that was never
         /// read from the module.
         /// </summary>
-        public override Output GetOuput()
+        public override Output GetOutput()
         {
             throw new InvalidOperationException("Cannot get output for " + GetType().Name + ".");
         }
