@@ -12,21 +12,21 @@ namespace Cynerix.iM2.Wireless.Driver
     {
         private ConcurrentQueue<QueuedWorkItem<T>> _queue;
         private AutoResetEvent _waitHandle;
-        private Thread _responseThread;
+        private Thread _workerThread;
         private bool _run;
         private bool _disposed;
 
         public event Action<T> WorkItemReceived;
 
-        public WorkerQueue(string assyncThreadName = "Module Queue Thread")
+        public WorkerQueue(string threadName = "Module Queue Thread")
         {
             _queue = new ConcurrentQueue<QueuedWorkItem<T>>();
             _waitHandle = new AutoResetEvent(false);
             _run = true;
             _disposed = false;
             // Background thread, so it does not keep the process alive.
-            _responseThread = new Thread(DoWork) { IsBackground = true, Name = assyncThreadName };
-            _responseThread.Start();
+            _workerThread = new Thread(DoWork) { IsBackground = true, Name = threadName };
+            _workerThread.Start();
         }
 
         /// <summary>
@@ -47,9 +47,9 @@ namespace Cynerix.iM2.Wireless.Driver
             {
                 handle.WaitOne();
             }
-            if (queuedItem.OccuredException != null)
+            if (queuedItem.OccurredException != null)
             {
-                throw queuedItem.OccuredException;
+                throw queuedItem.OccurredException;
             }
         }
 
@@ -74,7 +74,7 @@ namespace Cynerix.iM2.Wireless.Driver
                     {
                         // Kept for the blocked caller to rethrow, so one failing item does not end
                         // the worker thread.
-                        workItem.OccuredException = ex;
+                        workItem.OccurredException = ex;
                     }
                     finally
                     {
@@ -149,7 +149,7 @@ namespace Cynerix.iM2.Wireless.Driver
 
             public AutoResetEvent Handle { get; set; }
 
-            public Exception OccuredException { get; set; }
+            public Exception OccurredException { get; set; }
 
             public QueuedWorkItem(QT workItem, AutoResetEvent handle = null)
             {

@@ -255,9 +255,9 @@ namespace Cynerix.iM2.Wireless.Driver.Modules
          {
             try
             {
-               bool b = this.State.HandleRequest(command);
+               bool responded = this.State.HandleRequest(command);
                // False from the state means no response came within its time limit.
-               if (b)
+               if (responded)
                {
                   // One-way commands have no response, so they are not validated.
                   if (!command.OneWay)
@@ -722,9 +722,9 @@ namespace Cynerix.iM2.Wireless.Driver.Modules
          _eventingQueue.Enqueue(new EventAction(action, parameter), false);
       }
 
-      private void ExecuteQueuedEvent(EventAction obj)
+      private void ExecuteQueuedEvent(EventAction eventAction)
       {
-         obj.Action(obj.Parameter);
+         eventAction.Action(eventAction.Parameter);
       }
    }
 }

@@ -187,8 +187,8 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State
                         break;
                     case SpontaneousCommandCode.VariableData:
                         {
-                            var paylaod = ((command as VariableDataInCommand)).Parse();
-                            _module.OnVariableDataReceived(paylaod);
+                            var payload = ((command as VariableDataInCommand)).Parse();
+                            _module.OnVariableDataReceived(payload);
                             break;
                         }
                 }

@@ -91,7 +91,7 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State
         /// reads it.
         /// </summary>
         private volatile
-            bool _firmwareUpdateSuccesfull;
+            bool _firmwareUpdateSuccessful;
 
         public BaseFirmwareUpdateState(Module module, FileStream firmwareUpdateFile)
             : base(module, ModuleState.FirmwareUpdate)
@@ -234,12 +234,12 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State
         /// </summary>
         public void ProgramFirmware()
         {
-            _firmwareUpdateSuccesfull = false;
+            _firmwareUpdateSuccessful = false;
 
             ProgramFirmwareOnModule();
             _programmingOnGoing.WaitOne();
 
-            if (!_firmwareUpdateSuccesfull)
+            if (!_firmwareUpdateSuccessful)
             {
                 throw new WirelessDriverException("Firmware update failed");
             }
@@ -297,7 +297,7 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State
                 strategy.Until(true, () => ProgramGetSanity());
                 strategy.Until(true, () => ProgramEnd());
 
-                _firmwareUpdateSuccesfull = true;
+                _firmwareUpdateSuccessful = true;
             }
             catch (Exception e)
             {

@@ -19,10 +19,10 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State
             throw new NotImplementedException(string.Format("The {0} is not implemented by the {1}.", typeof(BaseRejectedState).Name, module.GetType().Name));
         }
 
-        public virtual BaseFirmwareUpdateState CreateFirmwareUpdateState(Module module, System.IO.FileStream _firmwareUpdateFile)
+        public virtual BaseFirmwareUpdateState CreateFirmwareUpdateState(Module module, System.IO.FileStream firmwareUpdateFile)
         {
             WirelessLogger.LogMessage(string.Format("Generic Module {0:X} -> FirmwareUpdateState", module.MAC));
-            return new BaseFirmwareUpdateState(module, _firmwareUpdateFile);
+            return new BaseFirmwareUpdateState(module, firmwareUpdateFile);
         }
 
         public UnknownState CreateUnknownState(Module module)
