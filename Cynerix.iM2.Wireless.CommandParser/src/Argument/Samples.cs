@@ -57,7 +57,7 @@ namespace Cynerix.iM2.Wireless.CommandParser.Argument
 
             // Number of high-frequency samples that follow. A zero count makes the interval
             // division below throw.
-            var neg50HzSamples = bai.NextItem(1)[0];
+            var numberOf50HzSamples = bai.NextItem(1)[0];
 
             // parse 50Hz measurements
 
@@ -65,16 +65,16 @@ namespace Cynerix.iM2.Wireless.CommandParser.Argument
             var startTimestamp = CalculateStartTimestamp(timestamp);
 
             // Integer division; for example with 5 samples the interval is 100000 / 5 = 20000.
-            var timestampInterval = TimestampInterval10Hz / neg50HzSamples;
+            var timestampInterval = TimestampInterval10Hz / numberOf50HzSamples;
 
             var samples = new List<Sample>();
-            for (var j = 0; j < neg50HzSamples; j++)
+            for (var j = 0; j < numberOf50HzSamples; j++)
             {
                 int intervalTimestamp;
 
                 // The last sample gets the frame timestamp itself, so rounding in the interval
                 // never moves it off the end.
-                if (j == neg50HzSamples - 1)
+                if (j == numberOf50HzSamples - 1)
                 {
                     intervalTimestamp = timestamp;
                 }
