@@ -185,7 +185,7 @@ namespace Cynerix.iM2.Wireless.Driver
                 if (wantBlockNum == nextBlock)
                 {
                     this._blockNum = nextBlock;
-                    this._offset += 72;
+                    this._offset += (int)EfwConstants.EFW_BLOCKTSIZE;
                     CurrentBlockAddress += (uint)EfwConstants.EFW_PAYLOADSIZE;
                 }
                 else

@@ -45,7 +45,7 @@ namespace Cynerix.iM2.Wireless.CommandParser.Argument
             Channels = new Channel[NumberOfChannels];
             for (var i = 0; i < NumberOfChannels; i++)
             {
-                Channels[i] = new Channel(bai.NextItem(6));
+                Channels[i] = new Channel(bai.NextItem(Channel.Size));
             }
         }
 

@@ -662,7 +662,7 @@ namespace Cynerix.iM2.Wireless.Common.Communication
                     // The payload starts at offset 7 and excludes the trailing checksum, so it is
                     // _expectedBytes minus 8 bytes. Frames with an empty payload are not passed
                     // on.
-                    System.Array.Copy(_receivedBuffer, (offset + 7), data, 0, (_expectedBytes - 7 - 1));
+                    System.Array.Copy(_receivedBuffer, (offset + (int)GeneralConstants.APIFRAME_OVERHEAD), data, 0, (_expectedBytes - (int)GeneralConstants.APIFRAME_OVERHEAD - 1));
 
                     //
                     // re-order mac bytes

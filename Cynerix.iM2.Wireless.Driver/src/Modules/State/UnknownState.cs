@@ -76,31 +76,31 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State
             Module concreteModule;
             switch (productID)
             {
-                case 1:
+                case (byte)ProductIdentifier.GreyModule:
                     concreteModule = new GreyModule(_module.MAC, _module.Driver);
                     break;
-                case 2:
+                case (byte)ProductIdentifier.CastModule:
                     concreteModule = new CastModule(_module.MAC, userID, isLost, _module.Driver);
                     break;
-                case 3:
+                case (byte)ProductIdentifier.OrangeModule:
                     concreteModule = new OrangeModule(_module.MAC, _module.Driver);
                     break;
-                case 4:
+                case (byte)ProductIdentifier.RedModule:
                     concreteModule = new RedModule(_module.MAC, _module.Driver);
                     break;
-                case 5:
+                case (byte)ProductIdentifier.BlueModule:
                     concreteModule = new BlueModule(_module.MAC, _module.Driver);
                     break;
-                case 7:
+                case (byte)ProductIdentifier.EnSonicModule:
                     concreteModule = new EnSonicModule(_module.MAC, _module.Driver);
                     break;
-                case 9:
+                case (byte)ProductIdentifier.SuperheatLt:
                     concreteModule = new SuperheatLtModule(_module.MAC, _module.Driver);
                     break;
-                case 50:
+                case (byte)ProductIdentifier.ScoreboardModule:
                     concreteModule = new ScoreboardModule(_module.MAC, _module.Driver);
                     break;
-                case 255:
+                case (byte)ProductIdentifier.WirelessSteelModule:
                     concreteModule = new WirelessSteelModule(_module.MAC, _module.Driver);
                     break;
                 default:
