@@ -176,7 +176,7 @@ namespace Cynerix.iM2.Wireless.Driver
             }
 
             // allow next block to be selected
-            int nextBlock = (int)(this._blockNum + 1) % (int)EfwConstants.EFW_BLOCKS_PER_PAGE;
+            int nextBlock = (this._blockNum + 1) % (int)EfwConstants.EFW_BLOCKS_PER_PAGE;
 
             // ping-pong buffer reset counter, continue with next block
             if (wantBlockNum != _blockNum)

@@ -29,7 +29,7 @@ namespace Cynerix.iM2.Wireless.CommandParser.Utils
     {
       // Each channel takes six bytes: a four-byte voltage, then two bytes of flags. Flags beyond
       // Int16 range throw OverflowException.
-      _channelBytes.Add(BitConverter.GetBytes(Convert.ToInt32(voltage)).Concat(BitConverter.GetBytes(Convert.ToInt16(settingFlags))).ToArray());
+      _channelBytes.Add(BitConverter.GetBytes(voltage).Concat(BitConverter.GetBytes(Convert.ToInt16(settingFlags))).ToArray());
       _nrOfChannels++;
       return this;
     }
@@ -39,7 +39,7 @@ namespace Cynerix.iM2.Wireless.CommandParser.Utils
       // Layout: 4-byte timestamp, 2-byte cold-junction temperature, 1-byte channel count, then the
       // channels. Example: 2 channels give 7 + 12 = 19 bytes. Convert.ToInt16 throws if cjTemp is
       // outside the Int16 range, and Convert.ToByte throws above 255 channels.
-      return new Sample(BitConverter.GetBytes(Convert.ToInt32(_timestamp)).Concat(BitConverter.GetBytes(Convert.ToInt16(_cjTemp))).Concat(new []{Convert.ToByte(_nrOfChannels)}).Concat(_channelBytes.SelectMany(b => { return b; })).ToArray());
+      return new Sample(BitConverter.GetBytes(_timestamp).Concat(BitConverter.GetBytes(Convert.ToInt16(_cjTemp))).Concat(new []{Convert.ToByte(_nrOfChannels)}).Concat(_channelBytes.SelectMany(b => { return b; })).ToArray());
     }
   }
 }

@@ -378,7 +378,7 @@ namespace Cynerix.iM2.Wireless.Common.Communication
                 // The frame is the payload plus 8 bytes: delimiter, length, a zero byte, retries,
                 // three MAC bytes and a trailing checksum. A 10-byte payload gives an 18-byte
                 // frame.
-                int frameLen = (int)buffer.Length;
+                int frameLen = buffer.Length;
                 frameLen += 8;
 
                 byte[] tempBuffer = new byte[frameLen];
@@ -397,9 +397,9 @@ namespace Cynerix.iM2.Wireless.Common.Communication
                 // Only the low three bytes of Destination are sent, most significant first, on a
                 // little-endian host. 0x00123456 goes out as 12 34 56, and the top byte is
                 // dropped. ProcessReceivedFrame rebuilds the same value from these three bytes.
-                tempBuffer[4] = (byte)frameArray[2];
-                tempBuffer[5] = (byte)frameArray[1];
-                tempBuffer[6] = (byte)frameArray[0];
+                tempBuffer[4] = frameArray[2];
+                tempBuffer[5] = frameArray[1];
+                tempBuffer[6] = frameArray[0];
 
                 buffer.CopyTo(tempBuffer, (int)GeneralConstants.APIFRAME_OVERHEAD); // We fill from position 7. The last byte is the checksum.
 
@@ -414,7 +414,7 @@ namespace Cynerix.iM2.Wireless.Common.Communication
                 // The checksum is 0xFF minus the byte-wrapped payload sum, so payload plus
                 // checksum sums to 0xFF. For payload 10 20 the sum is 0x30 and the checksum is
                 // 0xCF. This is the same test ProcessSerialRec applies to received frames.
-                tempBuffer[frameLen - 1] = (byte)((int)0xff - (int)(CheckSum & 0xffff));
+                tempBuffer[frameLen - 1] = (byte)(0xff - (CheckSum & 0xffff));
 
                 try
                 {

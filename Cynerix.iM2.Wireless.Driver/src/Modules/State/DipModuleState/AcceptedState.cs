@@ -46,12 +46,12 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State.DipModuleState
         {
             // The connection counts as lost after MaxMissingSamples sample periods. For example,
             // 20 missing samples × 100 ms gives 2000 ms.
-            get { return (1000 / Hz) * ((int)((DipModule)_module).Parameters.MaxMissingSamples); }
+            get { return (1000 / Hz) * ((DipModule)_module).Parameters.MaxMissingSamples; }
         }
 
         public override int RequestTimeout
         {
-            get { return (int)((DipModule)_module).Parameters.RequestTimeout; }
+            get { return ((DipModule)_module).Parameters.RequestTimeout; }
         }
     }
 }

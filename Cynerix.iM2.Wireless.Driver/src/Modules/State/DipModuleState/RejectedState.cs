@@ -17,7 +17,7 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State.DipModuleState
         public override long RejectTimeout
         {
             // Milliseconds, compared against the stopwatch in BaseRejectedState.
-            get { return (long)((DipModule)_module).Parameters.RejectTimeout; }
+            get { return ((DipModule)_module).Parameters.RejectTimeout; }
         }
 
         public void Accept()
