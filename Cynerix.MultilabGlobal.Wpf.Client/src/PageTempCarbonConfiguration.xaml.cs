@@ -71,7 +71,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                 return;
             }
 
-            bool wasActionSucessful = true;
+            bool wasActionSuccessful = true;
 
             if (_viewModel.Model.HasChanges || _viewModel.Model.Configuration.HasChanges)
             {
@@ -81,7 +81,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                 {
                     case MessageBoxResult.None:
                     case MessageBoxResult.Cancel:
-                        wasActionSucessful = false;
+                        wasActionSuccessful = false;
                         break;
                     case MessageBoxResult.No:
                         PageDialogResult = false;
@@ -94,7 +94,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
             else
                 PageDialogResult = false;
 
-            if (wasActionSucessful)
+            if (wasActionSuccessful)
             {
                 var parametersForPlace = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace];
 
@@ -148,7 +148,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                 return;
             }
 
-            bool wasActionSucessful = true;
+            bool wasActionSuccessful = true;
 
             if (_viewModel.Model.HasChanges || _viewModel.Model.Configuration.HasChanges || SettingEditor.CurrentEditedSetViewModel.ModelHasChanges || SettingEditor.CurrentEditedSetViewModel.Model.SettingsVersion.HasChanges)
             {
@@ -156,7 +156,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                 {
                     case MessageBoxResult.None:
                     case MessageBoxResult.Cancel:
-                        wasActionSucessful = false;
+                        wasActionSuccessful = false;
                         // Cancelling the confirmation also cancels a pending navigation, so a move
                         // started elsewhere does not leave the edits behind.
                         if (sender.GetType() == typeof(Cynerix.MultilabGlobal.Wpf.Client.CustomEventArgs.CancelNavigationEventArgs))
@@ -173,7 +173,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
             else
                 PageDialogResult = false;
 
-            if (wasActionSucessful)
+            if (wasActionSuccessful)
             {
                 var parametersForPlace = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace];
 

@@ -85,13 +85,13 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                 {
                     // Parameter list of the selected place, passed by ref to EndEdit or
                     // CancelEdit.
-                    var mergedoder = Classes.SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[Classes.SettingEditor.CurrentEditedSetViewModel.SelectedPlace];
+                    var placeParameters = Classes.SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[Classes.SettingEditor.CurrentEditedSetViewModel.SelectedPlace];
                     if (this.PageDialogResult == true)
                     {
                         // The preset id is written into its parameter slot before EndEdit receives
                         // the list.
                         Classes.SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[Classes.SettingEditor.CurrentEditedSetViewModel.SelectedPlace][(int)MultilabGlobal.Service.General.Utils.ParameterName.CeloxParameterPresetMode].ParamIntegerValue = Classes.SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.PresetId;
-                        Classes.SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.EndEdit(ref mergedoder);
+                        Classes.SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.EndEdit(ref placeParameters);
                         Classes.SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.DeleteBackUp();
                         Classes.SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay.DeleteBackUp();
                     }
@@ -103,7 +103,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                         // is restored, its backup is deleted so the next page visit takes a new
                         // one, and the restored settings are merged back into the place's
                         // evaluation or scoreboard links.
-                        Classes.SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.CancelEdit(ref mergedoder);
+                        Classes.SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.CancelEdit(ref placeParameters);
                         Classes.SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.RestoreBackUp();
                         Classes.SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.DeleteBackUp();
                         Classes.SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.EvalutionLinks[_viewModel.SelectedPlace] = Classes.SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.MergeDisplaySettingsIntoEvaluationLinks(Classes.SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.EvalutionLinks[_viewModel.SelectedPlace], currentApplicationType);
@@ -155,11 +155,11 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
 
                 if (ok)
                 {
-                    var mergedoder = Classes.SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[Classes.SettingEditor.CurrentEditedSetViewModel.SelectedPlace];
+                    var placeParameters = Classes.SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[Classes.SettingEditor.CurrentEditedSetViewModel.SelectedPlace];
                     if (this.PageDialogResult == true)
                     {
                         Classes.SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[Classes.SettingEditor.CurrentEditedSetViewModel.SelectedPlace][(int)MultilabGlobal.Service.General.Utils.ParameterName.CeloxParameterPresetMode].ParamIntegerValue = Classes.SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.PresetId;
-                        Classes.SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.EndEdit(ref mergedoder);
+                        Classes.SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.EndEdit(ref placeParameters);
                         // Navigation happens only if saving succeeds. Otherwise the page stays
                         // open, with the edits already committed by EndEdit.
                         if (Classes.SettingEditor.SaveSettingsVersion())
@@ -171,7 +171,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                     {
                         //Transfer all parameters back from merged order to our display model
                         var currentApplicationType = Classes.SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ApplicationTypeId;
-                        Classes.SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.CancelEdit(ref mergedoder);
+                        Classes.SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.CancelEdit(ref placeParameters);
                         Classes.SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.RestoreBackUp();
                         Classes.SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.DeleteBackUp();
                         Classes.SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.EvalutionLinks[_viewModel.SelectedPlace] = Classes.SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.MergeDisplaySettingsIntoEvaluationLinks(Classes.SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.EvalutionLinks[_viewModel.SelectedPlace], currentApplicationType);

@@ -89,9 +89,9 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
                     return false;
 
                 // For any type outside this list, this warning is never shown.
-                CommunicationType[] asciiSuppored = { CommunicationType.Serial, CommunicationType.Serial, CommunicationType.Serial, CommunicationType.Serial, CommunicationType.Ethernet };
+                CommunicationType[] asciiSupported = { CommunicationType.Serial, CommunicationType.Serial, CommunicationType.Serial, CommunicationType.Serial, CommunicationType.Ethernet };
 
-                if (asciiSuppored.Contains(SelectedLanceInputDeviceType) && SelectedLanceInputDevice.InputType != TelegramInputType.Register)
+                if (asciiSupported.Contains(SelectedLanceInputDeviceType) && SelectedLanceInputDevice.InputType != TelegramInputType.Register)
                 {
                     return true;
                 }

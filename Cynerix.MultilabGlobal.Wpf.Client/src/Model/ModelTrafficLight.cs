@@ -194,9 +194,9 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
             if (Place != MultilabGlobal.Service.General.Place.Places.Undefined && Place != MultilabGlobal.Service.General.Place.Places.Simulation)
             {
                 MultilabGlobal.CustomCollections.SerializableDictionary<int, MultilabGlobal.Service.General.DataEntities.UsedParameter> sd = App.Current.ModelParameters.Parameters[Place];
-                bool? tmpbool = sd[243].ParamBitValue;  //blue light param                             
-                if (tmpbool.HasValue)
-                    BlueLampVisible = tmpbool.Value;
+                bool? blueLampVisible = sd[243].ParamBitValue;  //blue light param                             
+                if (blueLampVisible.HasValue)
+                    BlueLampVisible = blueLampVisible.Value;
             }
             else
                 BlueLampVisible = false;

@@ -17,8 +17,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
     /// </summary>
     public class ViewModelAddTelegram : ViewModelBase
     {
-        private const int _MINLENGHT = 0;
-        private const int _MAXLENGHT = 30;
+        private const int _MINLENGTH = 0;
+        private const int _MAXLENGTH = 30;
 
         #region Fields
 
@@ -46,7 +46,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
         /// <summary>
         /// Bound limit for the name input; CanExecute of CommitCommand checks the same 30.
         /// </summary>
-        public int MaxLenght { get { return _MAXLENGHT; } }
+        public int MaxLenght { get { return _MAXLENGTH; } }
 
         /// <summary>
         /// Only Name and TelegramString are taken over; originalTelegram itself is never changed
@@ -111,7 +111,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                             nameAlreadyExists = this.Model.Telegrams.Where<MultilabGlobal.Service.General.DataEntities.Telegram>(w => w.Name.ToUpper().Trim() == this.Model.TelegramToAdd.Name.ToUpper().Trim()).Count() == 0;
                             // The blank check trims but the 30 limit does not: 30 letters plus a
                             // trailing space (31) fails.
-                            isW1250 = this.Model.TelegramToAdd.Name.Trim().Length > 0 && this.Model.TelegramToAdd.Name.Length <= _MAXLENGHT;
+                            isW1250 = this.Model.TelegramToAdd.Name.Trim().Length > 0 && this.Model.TelegramToAdd.Name.Length <= _MAXLENGTH;
                             result = nameAlreadyExists && isW1250 ;
                             // An empty or overlong unique name disables Commit without any
                             // message.

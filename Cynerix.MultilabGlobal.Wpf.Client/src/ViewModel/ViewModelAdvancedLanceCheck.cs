@@ -283,11 +283,11 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
 
             foreach (var item in AvailablePlaces)
             {
-                var daten = Utils.GetLanceCheckInitalData(item.PlaceInformation.Place);
+                var initialData = Utils.GetLanceCheckInitalData(item.PlaceInformation.Place);
                 // Initial data is stamped with the place it was requested for and scaled by 1000.
                 // Unlike fresh results, it is not capped.
-                daten.ForEach((x) => { x.Place = item.PlaceInformation.Place; x.CalculatedResistance = x.CalculatedResistance / 1000; });
-                result.AddRange(daten);
+                initialData.ForEach((x) => { x.Place = item.PlaceInformation.Place; x.CalculatedResistance = x.CalculatedResistance / 1000; });
+                result.AddRange(initialData);
             }
             LanceCheckResultBuffer = result;
 

@@ -388,18 +388,18 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
 
         /// <summary>
         /// Rebuilds the block list from the entries and returns the encoded telegram.
-        /// origDataOjects is captured before the clone's collection is replaced, because status and
+        /// origDataObjects is captured before the clone's collection is replaced, because status and
         /// unrecognised slots reuse those objects.
         /// </summary>
         public string GetRegisterTelegramString()
         {
-            var origDataOjects = _registerTelegram.DataCollection.ToArray();
+            var origDataObjects = _registerTelegram.DataCollection.ToArray();
             var registerTelegram = _registerTelegram.Clone();
             registerTelegram.DataCollection = new RegisterTelegramBlockCollection
                 {Capacity = 128, ByteOrder = ByteOrder, IsCollating = false, ByteSwappingMode = ByteSwappingMode.None, IsGuarding = false};
             // Loops over the original block count and indexes TelegramEntries with it, so both
             // must still have the same length and order.
-            for (int i = 0; i < origDataOjects.Length; i++)
+            for (int i = 0; i < origDataObjects.Length; i++)
             {
                 var entry = TelegramEntries[i];
                 DataObjectBase dataObject;
@@ -449,7 +449,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                 }
                 else if (entry.SelectedItem.BlockType == BlockTypes.StatusBlock)
                 {
-                    dataObject = origDataOjects[i];
+                    dataObject = origDataObjects[i];
                     // The original object is reused with its byte order forced to HighByteFirst,
                     // not the chosen order. This changes the object taken from _registerTelegram's
                     // collection.
@@ -478,7 +478,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                 else
                 {
                     // Unrecognised blocks keep their content but take the chosen byte order.
-                    dataObject = origDataOjects[i];
+                    dataObject = origDataObjects[i];
                     dataObject.ByteOrder = ByteOrder;
                 }
 

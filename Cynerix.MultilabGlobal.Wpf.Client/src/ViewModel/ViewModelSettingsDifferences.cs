@@ -34,8 +34,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
         public ViewModelSettingsDifferences(List<int> versions)
         {
             Model = new ModelSettingsDifferences();
-            var resutls = Utils.GetSettingsVersionDifferencesById(versions.ToArray());
-            Model.SettingsDifferencesCollection = new ObservableCollection<VersionComparePropertyItem>(resutls);
+            var results = Utils.GetSettingsVersionDifferencesById(versions.ToArray());
+            Model.SettingsDifferencesCollection = new ObservableCollection<VersionComparePropertyItem>(results);
             var names = Utils.GetSettingsVersionByVersionId(versions.ToArray());
             comparedVersions = new List<string>();
             versions.ForEach(id =>

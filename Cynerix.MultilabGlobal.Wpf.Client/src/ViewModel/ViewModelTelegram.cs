@@ -241,7 +241,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
         /// <param name="o"></param>
         private void Delete(object o)
         {
-            StringBuilder strBlds = new StringBuilder();
+            StringBuilder messageBuilder = new StringBuilder();
             // Taken as a list first because the confirmed removal below modifies the collection
             // being filtered.
             List<Telegram> deletionCandidates = Model.SettingsDetails.Telegrams.Where(f => f.IsSelected).ToList();
@@ -299,18 +299,18 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                 }
                 if (usage.Keys.Count() != 0)
                 {
-                    string strBld = "";
+                    string usageLines = "";
                     foreach (KeyValuePair<String, String> pair in usage)
-                        strBld += pair.Value;
-                    strBlds.AppendLine(telegram.Name);
-                    strBlds.AppendLine(Resources.TelegramInUse);
+                        usageLines += pair.Value;
+                    messageBuilder.AppendLine(telegram.Name);
+                    messageBuilder.AppendLine(Resources.TelegramInUse);
                     // Each blocked telegram adds its name, the in-use text and one "  -
                     // <communication name>" line per user. For example, "T1", the in-use text,
                     // then "  - Com1".
-                    strBlds.AppendLine(strBld);
+                    messageBuilder.AppendLine(usageLines);
                 }
             }
-            string message = strBlds.ToString();
+            string message = messageBuilder.ToString();
             // An empty message means no selected telegram is in use. If any one is in use, none of
             // the selected telegrams are deleted, including those not in use.
             if (message.Length == 0)

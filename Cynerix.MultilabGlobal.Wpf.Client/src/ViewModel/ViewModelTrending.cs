@@ -408,14 +408,14 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             if (numberOfDecimals <= 0)
                 return "0";
 
-            var stingBuilder = new System.Text.StringBuilder("0.");
+            var stringBuilder = new System.Text.StringBuilder("0.");
 
             for (int counter = 0; counter < numberOfDecimals; counter++)
             {
-                stingBuilder.Append("0");
+                stringBuilder.Append("0");
             }
 
-            return stingBuilder.ToString();
+            return stringBuilder.ToString();
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
         private ICommand _selectUserSettingGroupCommand;
         private ICommand _saveCommand;
         private ICommand _cancelCommand;
-        ObservableCollection<TranslatedItem> _ColorShemes;
+        ObservableCollection<TranslatedItem> _ColorSchemes;
         private List<UserSettingGroup> _userSettingGroups;
 
         /// <summary>
@@ -194,13 +194,13 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
         {
             get
             {
-                return _ColorShemes;
+                return _ColorSchemes;
             }
             set
             {
-                if (_ColorShemes != value)
+                if (_ColorSchemes != value)
                 {
-                    _ColorShemes = value;
+                    _ColorSchemes = value;
                     OnPropertyChanged(() => ColorSchemes);
                 }
             }

@@ -24,7 +24,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers
         /// </summary>
         public static string DoubleToText(double value, int? precision = null)
         {
-            CultureInfo formatingCulture = null;
+            CultureInfo formattingCulture = null;
 
             // check if the display settings are selected and the decimal separator is defined
             if (ServiceCache.CurrentDisplaySetting != null && Enum.IsDefined(typeof(DecimalSeparator), (App.Current.Properties["UserSettings"] as ViewModelUserSettings).Model.Separator))
@@ -34,24 +34,24 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers
                 {
                     // nl-BE is used for its comma decimal separator. Passing false ignores any
                     // Windows user overrides of that culture, so the separator stays fixed.
-                    formatingCulture = new CultureInfo("nl-BE", false);
+                    formattingCulture = new CultureInfo("nl-BE", false);
                 }
                 // dot separator
                 else
                 {
-                    formatingCulture = new CultureInfo("en-US", false);
+                    formattingCulture = new CultureInfo("en-US", false);
                 }
             }
             // default case
             else
-                formatingCulture = new CultureInfo("en-US", false);
+                formattingCulture = new CultureInfo("en-US", false);
 
             // Without a precision the default "G" format is used, so the number of decimals varies
             // with the value.
             if (!precision.HasValue)
-                return value.ToString(formatingCulture);
+                return value.ToString(formattingCulture);
             else
-                return value.ToString(GetFormat(precision.Value), formatingCulture);
+                return value.ToString(GetFormat(precision.Value), formattingCulture);
         }
 
         /// <summary>

@@ -103,7 +103,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
             InitializeComponent();
             DataContext = _viewModel;
             // Columns can only be added after InitializeComponent has created the grids.
-            AddDinamicColumns();
+            AddDynamicColumns();
 
             // The view model is shared through application properties, so leaving the page must
             // stop the running simulation and clear the chart.
@@ -132,7 +132,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
         /// </summary>
         private volatile bool columnMovingIdle = true;
 
-        private void AddDinamicColumns()
+        private void AddDynamicColumns()
         {
             columnMovingIdle = false;
             List<string> columns = MultilabGlobal.Service.General.Utils.Utils.GetAllDisplayValues();

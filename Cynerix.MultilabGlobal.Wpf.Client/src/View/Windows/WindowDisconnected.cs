@@ -74,14 +74,14 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Windows {
         /// </summary>
         public System.Windows.Input.ICommand RebootCommand {
             get {
-                if(_rebootCommand == null) _rebootCommand = new Assets.Commands.RelayCommand<object>(o => ExcecuteRebootCommand(), o => true);
+                if(_rebootCommand == null) _rebootCommand = new Assets.Commands.RelayCommand<object>(o => ExecuteRebootCommand(), o => true);
                 return _rebootCommand;
             }
         }
 
         public System.Windows.Input.ICommand BackCommand {
             get {
-                if(_backCommand == null) _backCommand = new Assets.Commands.RelayCommand<object>(o => ExcecuteBackCommand(), o => true);
+                if(_backCommand == null) _backCommand = new Assets.Commands.RelayCommand<object>(o => ExecuteBackCommand(), o => true);
                 return _backCommand;
             }
         }
@@ -107,12 +107,12 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Windows {
 
         #endregion
 
-        #region CommandExcecution
+        #region CommandExecution
 
         /// <summary>
         /// Excecute the reboot command and shutdown the application (so that the watchdog can do the reboot)
         /// </summary>
-        private void ExcecuteRebootCommand() {
+        private void ExecuteRebootCommand() {
             var dr = Mockup.WindowGeneralConfirmation.Show(LocalizationManager.GetTranslatedText("Rebootingthemachinewillabruptanymeasurementsinprogressareyousureyouwanttoreboot"),
                                                            LocalizationManager.GetTranslatedText("Rebootprompt"),
                                                            System.Windows.Forms.MessageBoxButtons.YesNoCancel,
@@ -134,7 +134,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Windows {
             }
         }
 
-        private void ExcecuteBackCommand() {
+        private void ExecuteBackCommand() {
             Cynerix.MultilabGlobal.Service.General.Utils.Utils.RestartClient(0); //reconnect
         }
 

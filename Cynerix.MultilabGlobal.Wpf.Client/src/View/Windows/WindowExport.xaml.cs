@@ -120,30 +120,30 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Windows
             // The heat number is copied from the text box because a TextBox binding updates its
             // source only on lost focus. The destination is likewise read from the combo box text.
             ViewModel.ViewModelSearch.Model.HeatNumber = TextBoxHeatNumber.Text;
-            var errorMesages = new List<string>();
+            var errorMessages = new List<string>();
             // Every check runs, so one message lists all the problems at once.
             if (string.IsNullOrEmpty(path))
             {
-                errorMesages.Add(LocalizationManager.GetTranslatedText("ExportDestinationEmpty"));
+                errorMessages.Add(LocalizationManager.GetTranslatedText("ExportDestinationEmpty"));
             }
             if(ViewModel.ViewModelSearch.Model.ApplicationTypeList.Where(application => application.IsChecked).Count() == 0)
             {
-                errorMesages.Add(LocalizationManager.GetTranslatedText("SelectApplication"));
+                errorMessages.Add(LocalizationManager.GetTranslatedText("SelectApplication"));
             }
             if(ViewModel.ViewModelSearch.Model.PlaceInformationViewList.Where(place => place.Selected).Count() == 0)
             {
-                errorMesages.Add(LocalizationManager.GetTranslatedText("SelectOneStation"));
+                errorMessages.Add(LocalizationManager.GetTranslatedText("SelectOneStation"));
             }
             if(ViewModel.ViewModelSearch.Model.MeasurementTypeList.Where(measurement => measurement.IsSelected).Count() == 0)
             {
                 //hack: If just error elements are exported, no measurement type may be selected
                 if (!ViewModel.ViewModelSearch.Model.ErrorsOnly)
                 {
-                    errorMesages.Add(LocalizationManager.GetTranslatedText("SelectTypeOrErrorExport"));
+                    errorMessages.Add(LocalizationManager.GetTranslatedText("SelectTypeOrErrorExport"));
                 }
             }
 
-            if (errorMesages.Count == 0)
+            if (errorMessages.Count == 0)
             {
                 // If the file exists, Yes keeps the path and moves to step 2. No clears the
                 // destination and stays on step 1.
@@ -174,7 +174,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Windows
             else
             {
                 string prompt = string.Empty;
-                foreach(string mes in errorMesages)
+                foreach(string mes in errorMessages)
                 {
                     // Each message becomes one bullet line; two errors A and B give "* A\r\n*
                     // B\r\n".

@@ -78,7 +78,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Windows
         private void ListBoxBlocks_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             _listBox = sender as ListBox;
-            _listBoxItem = FindAnchestor<ListBoxItem>((DependencyObject)e.OriginalSource);
+            _listBoxItem = FindAncestor<ListBoxItem>((DependencyObject)e.OriginalSource);
 
             if (_listBoxItem != null)
             {
@@ -103,7 +103,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Windows
         private void ListBoxDefinition_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             _listBox = sender as ListBox;
-            _listBoxItem = FindAnchestor<ListBoxItem>((DependencyObject)e.OriginalSource);
+            _listBoxItem = FindAncestor<ListBoxItem>((DependencyObject)e.OriginalSource);
 
             if (_listBoxItem != null)
             {
@@ -260,7 +260,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Windows
         /// unchanged. Returns null when no ancestor matches. VisualTreeHelper.GetParent requires a
         /// Visual or Visual3D at every step.
         /// </summary>
-        private static T FindAnchestor<T>(DependencyObject current) where T : DependencyObject
+        private static T FindAncestor<T>(DependencyObject current) where T : DependencyObject
         {
             do
             {
