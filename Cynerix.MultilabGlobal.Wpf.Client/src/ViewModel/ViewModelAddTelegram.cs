@@ -104,18 +104,18 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                             // message updates each time WPF requeries the command.
                             bool result = false;
                             // Names compare ignoring case and surrounding spaces, so " abc"
-                            // matches "ABC"; nameAlreadyExists is true when nothing matches.
-                            bool nameAlreadyExists = false;
-                            bool isW1250 = false;
+                            // matches "ABC"; nameIsUnique is true when nothing matches.
+                            bool nameIsUnique = false;
+                            bool lengthIsValid = false;
                             //Check to see if the name does already exist
-                            nameAlreadyExists = this.Model.Telegrams.Where<MultilabGlobal.Service.General.DataEntities.Telegram>(w => w.Name.ToUpper().Trim() == this.Model.TelegramToAdd.Name.ToUpper().Trim()).Count() == 0;
+                            nameIsUnique = this.Model.Telegrams.Where<MultilabGlobal.Service.General.DataEntities.Telegram>(w => w.Name.ToUpper().Trim() == this.Model.TelegramToAdd.Name.ToUpper().Trim()).Count() == 0;
                             // The blank check trims but the 30 limit does not: 30 letters plus a
                             // trailing space (31) fails.
-                            isW1250 = this.Model.TelegramToAdd.Name.Trim().Length > 0 && this.Model.TelegramToAdd.Name.Length <= _MAXLENGTH;
-                            result = nameAlreadyExists && isW1250 ;
+                            lengthIsValid = this.Model.TelegramToAdd.Name.Trim().Length > 0 && this.Model.TelegramToAdd.Name.Length <= _MAXLENGTH;
+                            result = nameIsUnique && lengthIsValid ;
                             // An empty or overlong unique name disables Commit without any
                             // message.
-                            if (!nameAlreadyExists)
+                            if (!nameIsUnique)
                                 this.ValidationMessage = LocalizationManager.GetTranslatedText("TelegramDefinitionAlreadyExists");
                             else this.ValidationMessage = string.Empty;
                             return result;
