@@ -481,7 +481,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
             MeasurementCallbackHandlerFactory.Instance.GetHandler(place)
                                                       .SendRawSampleEventHandler -= ModelChart_SendRawSampleEventHandler;
             MeasurementCallbackHandlerFactory.Instance.GetHandler(place)
-                                                      .WirelesModuleStateEventHandler -= ModelMeasurement_WirelessModuleStateEventHandler;
+                                                      .WirelessModuleStateEventHandler -= ModelMeasurement_WirelessModuleStateEventHandler;
 
             // on place uninitialize, we should reset the Chart colors so that when main/place location is changed, chart is drawn with new colors
             if (Chart.Channels.Count() == 0)
@@ -507,7 +507,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
             MeasurementCallbackHandlerFactory.Instance.GetHandler(place)
                                                       .MeasurementSavedOnServerEventHandler += ModelChart_MeasurementSavedOnServerEventHandler;
             MeasurementCallbackHandlerFactory.Instance.GetHandler(place)
-                                          .WirelesModuleStateEventHandler += ModelMeasurement_WirelessModuleStateEventHandler;
+                                          .WirelessModuleStateEventHandler += ModelMeasurement_WirelessModuleStateEventHandler;
 
             // lets start get measurement interval for both place every one second.
             if (_measurementIntervalTimer == null)
@@ -627,7 +627,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
                 MeasurementCallbackHandlerFactory.Instance.GetHandler(place)
                                                           .ApplicationErrorEventHandler -= ModelChart_ApplicationErrorEventHandler;
                 MeasurementCallbackHandlerFactory.Instance.GetHandler(place)
-                                                          .WirelesModuleStateEventHandler -= ModelMeasurement_WirelessModuleStateEventHandler;
+                                                          .WirelessModuleStateEventHandler -= ModelMeasurement_WirelessModuleStateEventHandler;
                 MeasurementCallbackHandlerFactory.Instance.GetHandler(place)
                                                           .SendRawSampleEventHandler -= ModelChart_SendRawSampleEventHandler;
                 MeasurementCallbackHandlerFactory.Instance.GetHandler(place)

@@ -59,7 +59,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Service
         public event SendSamples SendSamplesEventHandler;
         public event SendRawSample SendRawSampleEventHandler;
         public event ApplicationError ApplicationErrorEventHandler;
-        public event WirelessModuleState WirelesModuleStateEventHandler;
+        public event WirelessModuleState WirelessModuleStateEventHandler;
         public event WirelessSafetyChanged WirelessSafetyChangedEventHandler;
         public event UserWarningsHasChanged UserWarningsChangedEventHandler;
         public event SystemHasUserWarnings SystemHasUserWarningsEventHandler;
@@ -160,7 +160,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Service
             else if (argument is MlgOperationArgumentApplicationError)
                 ApplicationErrorEventHandler?.Invoke(((MlgOperationArgumentApplicationError)argument).Error);
             else if (argument is MlgOperationArgumentWirelessModuleState)
-                WirelesModuleStateEventHandler?.Invoke(((MlgOperationArgumentWirelessModuleState)argument).State);
+                WirelessModuleStateEventHandler?.Invoke(((MlgOperationArgumentWirelessModuleState)argument).State);
             else if (argument is MlgOperationArgumentWirelessSafety)
                 WirelessSafetyChangedEventHandler?.Invoke(((MlgOperationArgumentWirelessSafety)argument).InstrumentEntity);
             else if (argument is MlgOperationArgumentUserWarningsChanged)

@@ -73,7 +73,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
             {
                 _input.MaxLength = passwordBox.MaxLength;
             }
-            NewCarretPosition = caretAtEnd || textBox == null ? _input.Text.Length : Math.Min(textBox.CaretIndex, _input.Text.Length);
+            NewCaretPosition = caretAtEnd || textBox == null ? _input.Text.Length : Math.Min(textBox.CaretIndex, _input.Text.Length);
 
             Content = EntryLayout.Dialog(this, "Input", _input,
                 EntryLayout.Button("Ok", (s, e) => Accept(), isDefault: true),
@@ -81,7 +81,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
             Loaded += (s, e) =>
             {
                 _input.Focus();
-                _input.CaretIndex = NewCarretPosition;
+                _input.CaretIndex = NewCaretPosition;
             };
         }
 
@@ -89,12 +89,12 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
         public string InputText { get; private set; }
 
         /// <summary>Where the caret was in the entry box when OK was pressed.</summary>
-        public int NewCarretPosition { get; private set; }
+        public int NewCaretPosition { get; private set; }
 
         private void Accept()
         {
             InputText = _input.Text;
-            NewCarretPosition = _input.CaretIndex;
+            NewCaretPosition = _input.CaretIndex;
             DialogResult = true;
         }
     }

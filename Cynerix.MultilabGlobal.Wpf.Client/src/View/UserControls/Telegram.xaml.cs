@@ -25,7 +25,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.UserControls
     /// </summary>
     public partial class Telegram : UserControl
     {
-        public bool AscciMode { get { return _ascciMode; } set { _ascciMode = value; } }
+        public bool AsciiMode { get { return _asciiMode; } set { _asciiMode = value; } }
 
         public Telegram()
         {
@@ -228,7 +228,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.UserControls
 
         private ICommand _telegramComposerCommand;
         private ICommand _testCommand;
-        private bool _ascciMode = true;
+        private bool _asciiMode = true;
 
         #endregion
 

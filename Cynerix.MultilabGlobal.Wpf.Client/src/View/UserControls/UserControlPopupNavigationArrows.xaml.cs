@@ -125,7 +125,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.UserControls
                 // The dialog's text is written back either way; only the caret depends on whether
                 // the dialog was confirmed.
                 if (wf.DialogResult == true)
-                    (this.Target as TextBox).CaretIndex = wf.NewCarretPosition;
+                    (this.Target as TextBox).CaretIndex = wf.NewCaretPosition;
                 else
                     (this.Target as TextBox).CaretIndex = index;
             }
