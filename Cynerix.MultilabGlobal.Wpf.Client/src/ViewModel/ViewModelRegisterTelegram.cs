@@ -496,8 +496,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
 
             // Value is only read after ConstructValue has built it from the new collection.
             registerTelegram.ConstructValue();
-            var value = registerTelegram.Value;
-            return value;
+            return registerTelegram.Value;
         }
 
         /// <summary>
