@@ -10,7 +10,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 {
     /// <summary>
     /// Lamp states for one place, each mapped to a visual state name. Blue lamp visibility comes
-    /// from the place's parameter 243.
+    /// from the place's BlueLampVisible parameter.
     /// </summary>
     public class ModelTrafficLight : ModelBaseMeasurement
     {
@@ -194,7 +194,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
             if (Place != MultilabGlobal.Service.General.Place.Places.Undefined && Place != MultilabGlobal.Service.General.Place.Places.Simulation)
             {
                 MultilabGlobal.CustomCollections.SerializableDictionary<int, MultilabGlobal.Service.General.DataEntities.UsedParameter> sd = App.Current.ModelParameters.Parameters[Place];
-                bool? blueLampVisible = sd[243].ParamBitValue;  //blue light param                             
+                bool? blueLampVisible = sd[(int)MultilabGlobal.Service.General.Utils.ParameterName.BlueLampVisible].ParamBitValue;  //blue light param                             
                 if (blueLampVisible.HasValue)
                     BlueLampVisible = blueLampVisible.Value;
             }

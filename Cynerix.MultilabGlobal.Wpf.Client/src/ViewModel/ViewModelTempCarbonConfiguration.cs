@@ -137,9 +137,9 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                                 // o must be a Page, which is used to navigate back to the settings
                                 // page.
                                 var parameters = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace];
-                                // PresetId is written into parameter 275 of the current place
+                                // PresetId is written into the TapTipParameterPresetMode parameter of the current place
                                 // before EndEdit receives that parameter set.
-                                parameters[275].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.TempCarbonConfiguration.PresetId;
+                                parameters[(int)MultilabGlobal.Service.General.Utils.ParameterName.TapTipParameterPresetMode].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.TempCarbonConfiguration.PresetId;
                                 SettingEditor.CurrentEditedSetViewModel.Model.TempCarbonConfiguration.EndEdit(ref parameters);
                                 // The display and remote display backups are deleted once the
                                 // configuration is committed.
@@ -211,8 +211,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                         });
 
                     // Exactly one application of type 5 must exist for the place, or Single
-                    // throws. Its description comes from preset parameter 168.
-                    SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Applications[SelectedPlace].Single(a => a.ApplicationTypeId == 5).Description = preset.Parameters[168].ParamAlphanumericValue;
+                    // throws. Its description comes from the preset's TapTipApplicationDisplayName parameter.
+                    SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Applications[SelectedPlace].Single(a => a.ApplicationTypeId == 5).Description = preset.Parameters[(int)MultilabGlobal.Service.General.Utils.ParameterName.TapTipApplicationDisplayName].ParamAlphanumericValue;
                 }
 
                 // Display settings are merged into the place's evaluation links and replace that

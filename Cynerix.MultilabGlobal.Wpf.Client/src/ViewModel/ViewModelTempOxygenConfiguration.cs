@@ -54,10 +54,10 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                 if (_saveCommand == null)
                     _saveCommand = new RelayCommand<object>(delegate(object o)
                     {
-                        // Order matters: the preset id is written into the place's parameter 237
+                        // Order matters: the preset id is written into the place's CeloxParameterPresetMode parameter
                         // before EndEdit ends the configuration edit.
                         SerializableDictionary<int, UsedParameter> tmp = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace];
-                        SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace][237].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.PresetId;
+                        SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace][(int)MultilabGlobal.Service.General.Utils.ParameterName.CeloxParameterPresetMode].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.PresetId;
                         SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.EndEdit(ref tmp);
                         // Saving keeps the current local and remote display settings, so their
                         // backups are dropped and a later cancel has nothing to restore.
@@ -238,9 +238,9 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
 
                
                     // Single throws unless exactly one application of type 1 exists for the place;
-                    // it receives the preset's parameter 35 as description.
+                    // it receives the preset's CeloxApplicationDisplayName parameter as description.
                     SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Applications[SelectedPlace].Single(a => a.ApplicationTypeId == 1)
-                        .Description = parameterset.Parameters[35].ParamAlphanumericValue;
+                        .Description = parameterset.Parameters[(int)MultilabGlobal.Service.General.Utils.ParameterName.CeloxApplicationDisplayName].ParamAlphanumericValue;
                 }
 
                 //merge settings into evaluation links

@@ -206,11 +206,11 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                         {
                             // The preset id is written into the parameters before EndEdit receives
                             // them, so it is part of what EndEdit gets.
-                            parameters[237].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.PresetId;
+                            parameters[(int)MultilabGlobal.Service.General.Utils.ParameterName.CeloxParameterPresetMode].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.PresetId;
                         }
                         if (SettingEditor.CurrentEditedApplicationConfiguration is TempCarbonConfiguration)
                         {
-                            parameters[275].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.TempCarbonConfiguration.PresetId;
+                            parameters[(int)MultilabGlobal.Service.General.Utils.ParameterName.TapTipParameterPresetMode].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.TempCarbonConfiguration.PresetId;
                         }
                         SettingEditor.CurrentEditedApplicationConfiguration.EndEdit(ref parameters);
                         // The page navigates to the settings list only when saving the version
@@ -264,11 +264,11 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                     {
                         if (SettingEditor.CurrentEditedApplicationConfiguration is CeloxOxygenConfiguration)
                         {
-                            parameters[237].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.PresetId;
+                            parameters[(int)MultilabGlobal.Service.General.Utils.ParameterName.CeloxParameterPresetMode].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.CeloxOxgenConfiguration.PresetId;
                         }
                         if (SettingEditor.CurrentEditedApplicationConfiguration is TempCarbonConfiguration)
                         {
-                            parameters[275].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.TempCarbonConfiguration.PresetId;
+                            parameters[(int)MultilabGlobal.Service.General.Utils.ParameterName.TapTipParameterPresetMode].ParamIntegerValue = SettingEditor.CurrentEditedSetViewModel.Model.TempCarbonConfiguration.PresetId;
                         }
                         SettingEditor.CurrentEditedApplicationConfiguration.EndEdit(ref parameters);
                     }
