@@ -10,7 +10,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
 {
     /// <summary>
     /// Lamp states for one place, each mapped to a visual state name. Blue lamp visibility comes
-    /// from the place's parameter 243.
+    /// from the place's BlueLampVisible parameter.
     /// </summary>
     public class ModelTrafficLight : ModelBaseMeasurement
     {
@@ -194,9 +194,9 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
             if (Place != MultilabGlobal.Service.General.Place.Places.Undefined && Place != MultilabGlobal.Service.General.Place.Places.Simulation)
             {
                 MultilabGlobal.CustomCollections.SerializableDictionary<int, MultilabGlobal.Service.General.DataEntities.UsedParameter> sd = App.Current.ModelParameters.Parameters[Place];
-                bool? tmpbool = sd[243].ParamBitValue;  //blue light param                             
-                if (tmpbool.HasValue)
-                    BlueLampVisible = tmpbool.Value;
+                bool? blueLampVisible = sd[(int)MultilabGlobal.Service.General.Utils.ParameterName.BlueLampVisible].ParamBitValue;  //blue light param                             
+                if (blueLampVisible.HasValue)
+                    BlueLampVisible = blueLampVisible.Value;
             }
             else
                 BlueLampVisible = false;
