@@ -17,9 +17,8 @@ namespace Cynerix.Core.Protocols.Rvp.Generation.Common.Workflow.Events
         }
 
         /// <summary>
-        /// Hides the base property with a typed view; the cast through object is needed because
-        /// TCommand is unconstrained to a class.
+        /// Hides the base property with a typed view.
         /// </summary>
-        public new TCommand Command => (TCommand)(object)base.Command;
+        public new TCommand Command => (TCommand)base.Command;
     }
 }
