@@ -123,9 +123,7 @@ namespace Cynerix.Core.Protocols.Rvp.Commands.V2
 
 			// Serialize into command:
 			// CommandId, PayloadLength, Payload
-			byte[] output = ((byte)CommandId).Combine((byte)commandPayload.Length).Combine(commandPayload);
-
-			return output;
+			return ((byte)CommandId).Combine((byte)commandPayload.Length).Combine(commandPayload);
 		}
 		#endregion
 
