@@ -199,10 +199,10 @@ namespace Cynerix.iM2.Fiber.Common
         public static double GetSamplingFreq(this AdcSampleRate input)
         {
             //Get the name of the enum
-            String test = Enum.GetName(typeof(AdcSampleRate), input);
+            String name = Enum.GetName(typeof(AdcSampleRate), input);
 
             //Check the value for validity
-            if (test == null || test.Length < 1)
+            if (name == null || name.Length < 1)
             {
                 // Enum.GetName returns null for a byte with no defined member, for example
                 // (AdcSampleRate)0. That case is reported here as a null argument.
@@ -210,7 +210,7 @@ namespace Cynerix.iM2.Fiber.Common
             }
 
             //First character should be an underscore 
-            if (test[0] != '_')
+            if (name[0] != '_')
             {
                 // This fires only for a member whose name lacks the leading '_', since every
                 // member shown has one.
@@ -218,26 +218,26 @@ namespace Cynerix.iM2.Fiber.Common
             }
 
             //Remove the starting _
-            test = test.Remove(0, 1);
+            name = name.Remove(0, 1);
 
             //Replace the "_" the a decimal point
-            test = test.Replace("_", System.Globalization.NumberFormatInfo.InvariantInfo.NumberDecimalSeparator);
+            name = name.Replace("_", System.Globalization.NumberFormatInfo.InvariantInfo.NumberDecimalSeparator);
 
             //Attempt to remove a trailing A or B to the enum if it exists            
-            if (test.Length > 0)
+            if (name.Length > 0)
             {
                 // Only one trailing letter is removed, so a name ending in two letters makes
                 // Double.Parse throw FormatException.
-                if (Char.IsLetter(test[test.Length - 1]))
+                if (Char.IsLetter(name[name.Length - 1]))
                 {
                     // Parsing with InvariantInfo keeps '.' as the decimal point under any machine
                     // culture, matching the separator inserted above.
-                    test = test.Remove(test.Length - 1, 1);
+                    name = name.Remove(name.Length - 1, 1);
                 }
             }
 
             //Convert the string to a double
-            double rtnValue = Double.Parse(test, 
+            double rtnValue = Double.Parse(name, 
                 System.Globalization.NumberFormatInfo.InvariantInfo);
 
             //return result
