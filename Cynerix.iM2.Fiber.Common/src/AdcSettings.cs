@@ -237,11 +237,8 @@ namespace Cynerix.iM2.Fiber.Common
             }
 
             //Convert the string to a double
-            double rtnValue = Double.Parse(name, 
+            return Double.Parse(name, 
                 System.Globalization.NumberFormatInfo.InvariantInfo);
-
-            //return result
-            return rtnValue;            
         }
     }
 }
