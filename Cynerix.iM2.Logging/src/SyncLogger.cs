@@ -99,11 +99,11 @@ namespace Cynerix.iM2.Logging
                    .SpecialSources.UnprocessedCategory.WithOptions.ToSourceLevels(SourceLevels.All)
                    .SendTo.SharedListenerNamed("Formatted EventLog TraceListener");
 
-            var un = new DictionaryConfigurationSource();
-            builder.UpdateConfigurationWithReplace(un);
+            var configurationSource = new DictionaryConfigurationSource();
+            builder.UpdateConfigurationWithReplace(configurationSource);
             // This replaces the container for the whole process, so other users of Enterprise
             // Library see the fallback configuration too.
-            EnterpriseLibraryContainer.Current = EnterpriseLibraryContainer.CreateDefaultContainer(un);
+            EnterpriseLibraryContainer.Current = EnterpriseLibraryContainer.CreateDefaultContainer(configurationSource);
 
             writer = EnterpriseLibraryContainer.Current.GetInstance<LogWriter>();
         }
