@@ -590,7 +590,7 @@ namespace Cynerix.iM2.Logging
         /// <returns></returns>
         private Task CreateLogTask()
         {
-            var task = new Task((obj) =>
+            return new Task((obj) =>
             {
                 LogEntry entry;
 
@@ -604,8 +604,6 @@ namespace Cynerix.iM2.Logging
                     }
                 }
             }, canceller.Token, TaskCreationOptions.LongRunning);
-
-            return task;
         }
 
         /// <summary>
