@@ -38,7 +38,7 @@ namespace Cynerix.iM2.Hardware.Anybus.Communication
             var stateMachine = CommunicationFactory.CreateStateMachine();
             Provider.AssignStateMachine(stateMachine);
 
-            var communicationManager = CreateCommuncationManager(stateMachine);
+            var communicationManager = CreateCommunicationManager(stateMachine);
             Provider.AssignCommunicationManager(communicationManager);
         }
 
@@ -102,7 +102,7 @@ namespace Cynerix.iM2.Hardware.Anybus.Communication
             try
             {
                 AnybusLogger.Info("Trying to reconnect ...");
-                cManager = CreateCommuncationManager(stateMachine);
+                cManager = CreateCommunicationManager(stateMachine);
             }
             catch
             {
@@ -114,7 +114,7 @@ namespace Cynerix.iM2.Hardware.Anybus.Communication
             return cManager;
         }
 
-        private ICommunicationManager CreateCommuncationManager(IAnybusStateMachine stateMachine)
+        private ICommunicationManager CreateCommunicationManager(IAnybusStateMachine stateMachine)
         {
             var communicationManager = CommunicationFactory.CreateCommunicationManager(_port, stateMachine);
             try
