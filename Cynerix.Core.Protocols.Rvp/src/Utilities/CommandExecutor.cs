@@ -18,7 +18,7 @@ namespace Cynerix.Core.Protocols.Rvp.Utilities
         private readonly IRvpLogger _logger;
         private readonly IConsumer _queue;
         private readonly Stopwatch _timer;
-        private ActiveTransation _activeRequest;
+        private ActiveTransaction _activeRequest;
 
         public CommandExecutor(IPhysicalProxy physical, IRvpLogger logger)
         {
@@ -63,7 +63,7 @@ namespace Cynerix.Core.Protocols.Rvp.Utilities
                                    {
                                        // Must be set before sending so a fast reply arriving in
                                        // Handle can already find the pending transaction.
-                                       _activeRequest = new ActiveTransation
+                                       _activeRequest = new ActiveTransaction
                                            {
                                                RequestCommand = requestCommand, ReplyCommandType = typeof(TResponse)
                                            };
@@ -138,9 +138,9 @@ namespace Cynerix.Core.Protocols.Rvp.Utilities
             _queue?.Dispose();
         }
 
-        private class ActiveTransation : IDisposable
+        private class ActiveTransaction : IDisposable
         {
-            public ActiveTransation()
+            public ActiveTransaction()
             {
                 WaitHandle = new ManualResetEventSlim(false);
             }
