@@ -17,11 +17,11 @@ namespace Cynerix.iM2.Hardware.Anybus.Provider
 
         private IOperatableAnybusDriver _driver;
 
-        private static AnybusProvider _singetonInstance;
+        private static AnybusProvider _singletonInstance;
         /// <summary>
         /// Created on first access, without locking.
         /// </summary>
-        public static AnybusProvider Instance => _singetonInstance ?? (_singetonInstance = new AnybusProvider());
+        public static AnybusProvider Instance => _singletonInstance ?? (_singletonInstance = new AnybusProvider());
 
         private AnybusProvider()
         {
