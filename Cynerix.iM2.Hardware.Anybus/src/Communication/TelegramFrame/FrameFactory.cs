@@ -51,7 +51,7 @@ namespace Cynerix.iM2.Hardware.Anybus.Communication.TelegramFrame
             // HandshakeRegister (1)
             // Message (16)
             // CRC (2)
-            const int minFrameSize = 1 + 16 + 2;
+            const int minFrameSize = 1 + AbstractTelegramFrame.MessageSubfieldSize + 2;
             // Before setup completes, no process data is expected, so the minimum is 19 bytes.
             var maxInputFieldSize = Provider.StateMachine.SetupComplete ? Provider.Driver.InputFields.Length : 0;
 
