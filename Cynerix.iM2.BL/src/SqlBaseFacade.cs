@@ -121,11 +121,11 @@ namespace Cynerix.iM2.BL
             int lastIdentity = this.GetIdentity(destinationTableName, connection, transaction);
 
             // Now write all the dependants
-            foreach (NavigationProperty tpe in nextMemberGenerations)
+            foreach (NavigationProperty navigationProperty in nextMemberGenerations)
             {
                 // The child CLR type is looked up by end-member name in the parent's namespace and
                 // assembly, so the entity classes must follow that layout.
-                Type type = Type.GetType(string.Format("{0}.{1}, {2}", typeof(T).Namespace, tpe.ToEndMember.Name, typeof(T).Assembly.FullName));
+                Type type = Type.GetType(string.Format("{0}.{1}, {2}", typeof(T).Namespace, navigationProperty.ToEndMember.Name, typeof(T).Assembly.FullName));
                 // IDs are assumed to be the contiguous block just inserted, ending at the current
                 // identity. Example: 3 parents with IDENT_CURRENT 50 give a start of 47, so the
                 // parents get 48, 49, 50 in enumeration order.
@@ -134,7 +134,7 @@ namespace Cynerix.iM2.BL
                     foreach (var item in items)
                     {
                         counter++;
-                        dynamic list = typeof(T).GetProperty(tpe.Name).GetValue(item, null);
+                        dynamic list = typeof(T).GetProperty(navigationProperty.Name).GetValue(item, null);
                         if (list != null)
                         {
                             IList childrenList = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(type));
