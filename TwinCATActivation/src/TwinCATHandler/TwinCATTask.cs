@@ -41,7 +41,7 @@ namespace TwinCATHandler
             ActivationState result = ActivationState.INIT;
             if (config == null)
             {
-                result = (ActivationState)ActivationState.INVALIDARGUMENT;
+                result = ActivationState.INVALIDARGUMENT;
                 return result;
             }
             try
@@ -65,7 +65,7 @@ namespace TwinCATHandler
             ActivationState result = ActivationState.INIT;
             if (config == null)
             {
-                result = (ActivationState)ActivationState.INVALIDARGUMENT;
+                result = ActivationState.INVALIDARGUMENT;
                 return result;
             }
             try
