@@ -73,7 +73,7 @@ namespace DeployAgent.Utils
         /// </summary>
         public static string GetFolder(SpecialFolders folder)
         {
-            return Environment.GetFolderPath((Environment.SpecialFolder)(int)folder);
+            return Environment.GetFolderPath((Environment.SpecialFolder)folder);
         }
 
         public static string GetFolder(Environment.SpecialFolder folder)

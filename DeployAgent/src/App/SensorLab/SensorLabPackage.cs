@@ -102,7 +102,7 @@ namespace DeployAgent.App.SensorLab
         {
             // Only an instrument gets the full sequence. HMI gets one client task. Other, and any
             // out-of-range registry integer, gets the remote client task.
-            switch ((MachineType)ResolveMachineType(true))
+            switch (ResolveMachineType(true))
             {
                 case MachineType.Instrument:
                     Tasks.Add(new CompatibilityTask(this));

@@ -196,7 +196,7 @@ namespace DeployAgent.App.SensorLab.Twincat
                 
 
                 // find window and bring to front
-                var windows = WindowHelper.GetVisibleWindows().Where(w => (long)w.ProcessId == proc.Id);
+                var windows = WindowHelper.GetVisibleWindows().Where(w => w.ProcessId == proc.Id);
                 var windowArray = windows as WindowAdapter[] ?? windows.ToArray();
                 // If no visible window belongs to the process, the keystrokes are still sent to
                 // whatever window has focus.
