@@ -73,40 +73,35 @@ namespace DeployAgent.Utils
     [DebuggerHidden]
     public long Capacity {
       get {
-        long capacity = items.Length;
-        return capacity;
+        return items.Length;
       }
     }
 
     [DebuggerHidden]
     public long Count {
       get {
-        long count = Interlocked.Read(ref this.count);
-        return count;
+        return Interlocked.Read(ref this.count);
       }
     }
 
     [DebuggerHidden]
     public long RemainingCapacity {
       get {
-        long remainingCapacity = (Capacity - Count);
-        return remainingCapacity;
+        return Capacity - Count;
       }
     }
 
     [DebuggerHidden]
     public bool IsEmpty {
       get {
-        bool isEmpty = (Count == 0);
-        return isEmpty;
+        return Count == 0;
       }
     }
 
     [DebuggerHidden]
     public bool IsFull {
       get {
-        bool isFull = (RemainingCapacity == 0);
-        return isFull;
+        return RemainingCapacity == 0;
       }
     }
 

@@ -157,7 +157,7 @@ namespace DeployAgent.Utils
             // Every value is read once, while the list is built, so the result is a snapshot.
             // Array-valued properties are flattened with ToString below; the rest are strings
             // already or call ToString directly.
-            var properties = new StringDictionary
+            return new StringDictionary
             {
                 { "BitBucketFolder", BitBucketFolder },
                 { "ClassPath", ToString(ClassPath) },
@@ -216,8 +216,6 @@ namespace DeployAgent.Utils
                 { "WinSystemFolder", WinSystemFolder },
                 { "WinSystemX86Folder", WinSystemX86Folder },
             };
-
-            return properties;
         }
 
         /// <summary>

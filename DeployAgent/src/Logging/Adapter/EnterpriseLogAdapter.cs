@@ -60,8 +60,7 @@ namespace DeployAgent.Logging.Adapter
         {
             try
             {
-                var logger = EnterpriseLibraryContainer.Current.GetInstance<LogWriter>();
-                return logger;
+                return EnterpriseLibraryContainer.Current.GetInstance<LogWriter>();
             }
             catch (Exception exception)
             {
