@@ -194,7 +194,7 @@ namespace DeployAgent
 
                 System.Threading.Thread.Sleep(1000);
                 // Exit code 0 is OK, so OnExit runs no failure handling while the machine reboots.
-                Environment.Exit(0);
+                Environment.Exit((int)ExitCodes.OK);
                 return true;
             }
             catch
@@ -219,9 +219,8 @@ namespace DeployAgent
 
             if (!Reboot()) // on error, close
             {
-                // 2001 equals ERROR_RESTART_REBOOT, so OnExit treats this like a restart and skips
-                // the failure path.
-                Environment.Exit(2001);
+                // OnExit treats ERROR_RESTART_REBOOT like a restart and skips the failure path.
+                Environment.Exit((int)ExitCodes.ERROR_RESTART_REBOOT);
             }
 
         }
