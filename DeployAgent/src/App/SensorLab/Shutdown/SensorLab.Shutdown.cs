@@ -54,9 +54,9 @@ namespace DeployAgent.App.SensorLab.Shutdown
                     }
                 }, 2);
             }
-            catch (Exception exception2)
+            catch (Exception killException)
             {
-                Logger.Instance.Log("failed to kill service: " + exception2.Message, Priority.Medium, Severity.Warning);
+                Logger.Instance.Log("failed to kill service: " + killException.Message, Priority.Medium, Severity.Warning);
                 // If neither kill succeeds, the update does not proceed in this session; the
                 // package reboots and continues afterwards.
                 base.Task.Package.RebootAndContinue("Service kill", -1);
@@ -108,18 +108,18 @@ namespace DeployAgent.App.SensorLab.Shutdown
             {
                 try
                 {
-                    Win32Exception exception2 = exception.InnerException as Win32Exception;
+                    Win32Exception win32Exception = exception.InnerException as Win32Exception;
                     // Only an inner Win32Exception with native code 0x424 is ignored silently; any
                     // other error is rethrown into the catch below, logged, and the update
                     // continues.
-                    if ((exception2 == null) || (exception2.NativeErrorCode != 0x424))
+                    if ((win32Exception == null) || (win32Exception.NativeErrorCode != 0x424))
                     {
                         throw;
                     }
                 }
-                catch (Exception exception3)
+                catch (Exception stopException)
                 {
-                    Logger.Instance.Log("failure stopping service", exception3, Priority.Low, Severity.Warning);
+                    Logger.Instance.Log("failure stopping service", stopException, Priority.Low, Severity.Warning);
                 }
             }
         }

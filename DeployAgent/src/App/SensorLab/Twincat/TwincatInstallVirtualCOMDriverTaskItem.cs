@@ -69,10 +69,10 @@ namespace DeployAgent.App.SensorLab.Twincat
         {
             // check if the virtual serial COM driver is already installed
             var products = ProductManager.FindProducts();
-            var result1 = products.Any(x => string.Equals("TwinCAT Virtual Serial COM Driver", x.DisplayName, System.StringComparison.OrdinalIgnoreCase));
-            var result2 = products.Any(x => string.Equals("Beckhoff TS6360 Virtual Serial COM Driver", x.DisplayName, System.StringComparison.OrdinalIgnoreCase));
+            var twinCatNamedDriverInstalled = products.Any(x => string.Equals("TwinCAT Virtual Serial COM Driver", x.DisplayName, System.StringComparison.OrdinalIgnoreCase));
+            var beckhoffNamedDriverInstalled = products.Any(x => string.Equals("Beckhoff TS6360 Virtual Serial COM Driver", x.DisplayName, System.StringComparison.OrdinalIgnoreCase));
 
-            return result1 || result2;
+            return twinCatNamedDriverInstalled || beckhoffNamedDriverInstalled;
         }
     }
 }
