@@ -32,7 +32,7 @@ namespace Cynerix.iM2.General.Utils
 		/// Any failure, whether a missing key or an unparsable value, returns the second argument
 		/// instead. The same pattern applies to the other overloads below.
 		/// </summary>
-		public static bool readBool(string param, bool verbose)
+		public static bool readBool(string param, bool defaultValue)
 		{
 			try
 			{
@@ -40,7 +40,7 @@ namespace Cynerix.iM2.General.Utils
 			}
 			catch
 			{
-				return verbose;
+				return defaultValue;
 			}
 		}
 
@@ -58,7 +58,7 @@ namespace Cynerix.iM2.General.Utils
 			}
 		}
 
-		public static double readDouble(string param, double verbose)
+		public static double readDouble(string param, double defaultValue)
 		{
 			try
 			{
@@ -66,7 +66,7 @@ namespace Cynerix.iM2.General.Utils
 			}
 			catch
 			{
-				return verbose;
+				return defaultValue;
 			}
 		}
 
@@ -82,7 +82,7 @@ namespace Cynerix.iM2.General.Utils
 			}
 		}
 
-		public static int readInt(string param, int verbose)
+		public static int readInt(string param, int defaultValue)
 		{
 			try
 			{
@@ -90,7 +90,7 @@ namespace Cynerix.iM2.General.Utils
 			}
 			catch
 			{
-				return verbose;
+				return defaultValue;
 			}
 		}
 
@@ -106,7 +106,7 @@ namespace Cynerix.iM2.General.Utils
 			}
 		}
 
-		public static string readString(string param, string verbose)
+		public static string readString(string param, string defaultValue)
 		{
 			try
 			{
@@ -114,7 +114,7 @@ namespace Cynerix.iM2.General.Utils
 			}
 			catch
 			{
-				return verbose;
+				return defaultValue;
 			}
 		}
 
@@ -132,7 +132,7 @@ namespace Cynerix.iM2.General.Utils
 		public static void ConfigureWcfServiceAddresses()
 		{
 			string file = Assembly.GetEntryAssembly().Location.Replace("EXE", "exe") + ".config";
-			string baseAdress = null;
+			string baseAddress = null;
 			// The first IPv4 address of a static (non-DHCP) enabled adapter is preferred. Only
 			// when there is none is the DNS host name of the first DHCP adapter used. If neither
 			// is found the address stays null and no address in the file is changed.
@@ -140,30 +140,30 @@ namespace Cynerix.iM2.General.Utils
 			  "WHERE IPEnabled = 'TRUE' AND DHCPEnabled = 'FALSE'");
 			foreach (ManagementObject mo in moc.Get())
 			{
-				if (baseAdress != null)
+				if (baseAddress != null)
 					break;
-				var ipAdresseses = (String[])mo["IPAddress"];
-				foreach (var ipAdresse in ipAdresseses)
+				var ipAddresses = (String[])mo["IPAddress"];
+				foreach (var ipAddress in ipAddresses)
 				{
 					// IPAddress can also hold IPv6 entries, which the pattern skips.
-					if (IP4_PATTERN.IsMatch(ipAdresse))
+					if (IP4_PATTERN.IsMatch(ipAddress))
 					{
-						baseAdress = ipAdresse;
+						baseAddress = ipAddress;
 						break;
 					}
 				}
 			}
-			if (baseAdress == null)
+			if (baseAddress == null)
 			{
 				var moc2 = new ManagementObjectSearcher("SELECT DNSHostName FROM Win32_NetworkAdapterConfiguration WHERE IPEnabled = 'TRUE' AND DHCPEnabled = 'TRUE'");
 				foreach (ManagementObject mo in moc2.Get())
 				{
-					if (baseAdress != null)
+					if (baseAddress != null)
 						break;
-					baseAdress = (string)mo["DNSHostName"];
+					baseAddress = (string)mo["DNSHostName"];
 				}
 			}
-			ConfigureWcfServiceAddresses(file, baseAdress);
+			ConfigureWcfServiceAddresses(file, baseAddress);
 		}
 
 		[Obsolete("Same can be done with standard WCF code, no need to modify config file")]
@@ -179,9 +179,9 @@ namespace Cynerix.iM2.General.Utils
 			bool hasBeenModified = false;
 			// Selects baseAddress attributes under services/service and every address attribute
 			// anywhere in the document.
-			foreach (XmlNode adress in configDoc.SelectNodes("/descendant::*/services/service/descendant::*/@baseAddress|descendant::*/@address"))
+			foreach (XmlNode address in configDoc.SelectNodes("/descendant::*/services/service/descendant::*/@baseAddress|descendant::*/@address"))
 			{
-				var value = adress.Value;
+				var value = address.Value;
 				if (baseAddress != null && !String.IsNullOrEmpty(value))
 				{
 					var startIndexOfIP = value.IndexOf("://", StringComparison.Ordinal);
@@ -193,7 +193,7 @@ namespace Cynerix.iM2.General.Utils
 						var oldIP = value.Substring(startIndexOfIP, endIndexOfIP - startIndexOfIP);
 						// Replace changes every occurrence of the old host within the value.
 						var newAddress = value.Replace(oldIP, baseAddress);
-						adress.Value = newAddress;
+						address.Value = newAddress;
 						hasBeenModified = true;
 					}
 				}
