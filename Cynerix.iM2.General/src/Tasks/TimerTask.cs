@@ -28,9 +28,9 @@ namespace Cynerix.iM2.General.Tasks
 			{
 				OnTimerEvent();
 			}
-			catch (Exception e2)
+			catch (Exception exception)
 			{
-				OnTimerEventException(e2);
+				OnTimerEventException(exception);
 			}
 		}
 
