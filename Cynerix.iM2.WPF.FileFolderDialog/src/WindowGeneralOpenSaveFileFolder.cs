@@ -50,7 +50,7 @@ namespace Cynerix.iM2.WPF.FileFolderDialog
         private System.Timers.Timer _timer;
         private int _timeOut;
         private bool _showTimeOut;
-        private int _initialTimout;
+        private int _initialTimeOut;
         private ICommand _openCommand;
         private ICommand _saveCommand;
         private ICommand _cancelCommand;
@@ -65,16 +65,16 @@ namespace Cynerix.iM2.WPF.FileFolderDialog
         {
             InitializeComponent();
             DataContext = this;
-            IntitializeContext();
+            InitializeContext();
             InitializeFilters();
         }
 
         public WindowGeneralOpenSaveFileFolder(int timeOut, bool showTimeOut = true)
             : this()
         {
-            // _initialTimout keeps the starting value so mouse movement can restore it. A value of
+            // _initialTimeOut keeps the starting value so mouse movement can restore it. A value of
             // 0 or less creates no countdown timer and disables reset.
-            _initialTimout = _timeOut = timeOut;
+            _initialTimeOut = _timeOut = timeOut;
             _showTimeOut = showTimeOut;
             // Only this constructor hooks mouse movement. A window built with the parameterless
             // constructor never counts down.
@@ -508,7 +508,7 @@ namespace Cynerix.iM2.WPF.FileFolderDialog
             _managementEventWatcherWin32_CDROMDrive.Start();
         }
 
-        private void IntitializeContext()
+        private void InitializeContext()
         {
             // This must run on the UI thread so the captured context posts back to it. The
             // fallback binds to the dispatcher of the constructing thread.
@@ -614,7 +614,7 @@ namespace Cynerix.iM2.WPF.FileFolderDialog
             }
         }
 
-        private void UnitializeTimers()
+        private void UninitializeTimers()
         {
             if (_timer != null)
             {
@@ -770,11 +770,11 @@ namespace Cynerix.iM2.WPF.FileFolderDialog
             ExecuteInUI(() => Close());
         }
 
-        private void ResetTimout()
+        private void ResetTimeOut()
         {
-            if (_initialTimout > 0)
+            if (_initialTimeOut > 0)
             {
-                TimeOut = _initialTimout;
+                TimeOut = _initialTimeOut;
             }
         }
 
@@ -880,7 +880,7 @@ namespace Cynerix.iM2.WPF.FileFolderDialog
 
         private void Window_Closed(object sender, EventArgs e)
         {
-            UnitializeTimers();
+            UninitializeTimers();
             CleanUpEvents();
         }
 
@@ -1004,7 +1004,7 @@ namespace Cynerix.iM2.WPF.FileFolderDialog
 
         private void Window_MouseMove(object sender, MouseEventArgs e)
         {
-            ResetTimout();
+            ResetTimeOut();
         }
 
         private void Validation_Error(object sender, ValidationErrorEventArgs e)

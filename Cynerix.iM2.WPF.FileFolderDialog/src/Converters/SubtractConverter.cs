@@ -8,8 +8,8 @@ namespace Cynerix.iM2.WPF.FileFolderDialog.Converters {
             if (value != null) {
                 // The parameter must be a boxed int and the value a boxed double, or the casts
                 // throw. For example, 120.0 with parameter 20 gives 100.0.
-                int chhLeadin = (int)parameter;
-                return (double)value - chhLeadin;
+                int subtrahend = (int)parameter;
+                return (double)value - subtrahend;
             }
             return null;
         }
