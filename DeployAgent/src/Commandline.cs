@@ -100,8 +100,7 @@ Parameter List:
             get
             {
                 var currentVersion = System.Reflection.Assembly.GetAssembly(typeof(Program)).GetName().Version.ToString();
-                string orderedParameters = PARAMETER_DOCS;
-                return string.Format(HELP_TEXT, currentVersion, orderedParameters);
+                return string.Format(HELP_TEXT, currentVersion, PARAMETER_DOCS);
             }
         }
 
