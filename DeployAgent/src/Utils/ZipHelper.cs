@@ -248,9 +248,9 @@ namespace DeployAgent.Utils {
             // for each directory in the target directory, A recursion calls this method and puts it into the list
             foreach (String dirs in Directory.GetDirectories(Dir))
             {
-                foreach (String obj in GenerateFileList(dirs))
+                foreach (String file in GenerateFileList(dirs))
                 {
-                    fList.Add(obj);
+                    fList.Add(file);
                 }
             }
             return fList.ToArray();
