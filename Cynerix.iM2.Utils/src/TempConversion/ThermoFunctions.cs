@@ -13,7 +13,7 @@ namespace Cynerix.iM2.Utils.TempConversion
         /// Shared by every function built here, so changing it changes the behaviour of all sensor
         /// types at once.
         /// </summary>
-        private const double _underflowTreshold = -5000.0;
+        private const double _underflowThreshold = -5000.0;
 
         /// <summary>
         /// Gets the IPTS-90 thermo function (B type).
@@ -50,7 +50,7 @@ namespace Cynerix.iM2.Utils.TempConversion
                 };
 
                 // The last two arguments are null because this type has no second inverse table.
-                return new ThermoFunction(numberOfRanges, _underflowTreshold, ranges, inverseNumberOfRanges, inverseRanges, null, null);
+                return new ThermoFunction(numberOfRanges, _underflowThreshold, ranges, inverseNumberOfRanges, inverseRanges, null, null);
             }
         }
 
@@ -77,7 +77,7 @@ namespace Cynerix.iM2.Utils.TempConversion
                     new ThermoRange(    0, 1000, 11, new double[] { 0.0, 5.866550871e+01, 4.5032275582e-02, 2.8908407212e-05, -3.3056896652e-07, 6.502440327e-10, -1.9197495504e-13, -1.2536600497e-15, 2.1489217569e-18, -1.4388041782e-21, 3.5960899481e-25 })
                 };
 
-                return new ThermoFunction(numberOfRanges, _underflowTreshold, ranges, inverseNumberOfRanges, inverseRanges, null, null);
+                return new ThermoFunction(numberOfRanges, _underflowThreshold, ranges, inverseNumberOfRanges, inverseRanges, null, null);
             }
         }
 
@@ -105,7 +105,7 @@ namespace Cynerix.iM2.Utils.TempConversion
                     new ThermoRange(  760, 1200, 6, new double[] { 2.9645625681e+05, -1.4976127786e+03, 3.1787103924e+00, -3.1847686701e-03, 1.5720819004e-06, -3.0691369056e-10 })
                 };
 
-                return new ThermoFunction(numberOfRanges, _underflowTreshold, ranges, inverseNumberOfRanges, inverseRanges, null, null);
+                return new ThermoFunction(numberOfRanges, _underflowThreshold, ranges, inverseNumberOfRanges, inverseRanges, null, null);
             }
         }
 
@@ -133,7 +133,7 @@ namespace Cynerix.iM2.Utils.TempConversion
                     new ThermoRange(   0, 150, 11, new double[] { 1.5145599e-01, 3.9443809e+01, 2.1190345e-2, 3.180445e-4, -2.0009337e-5, 5.4505122e-7, -8.8679955e-9, 8.7621523e-11, -5.166628e-13, 1.6737445e-15, -2.2917725e-18 })
                 };
 
-                return new ThermoFunction(numberOfRanges, _underflowTreshold, ranges, inverseNumberOfRanges, inverseRanges, null, null);
+                return new ThermoFunction(numberOfRanges, _underflowThreshold, ranges, inverseNumberOfRanges, inverseRanges, null, null);
             }
         }
 
@@ -159,7 +159,7 @@ namespace Cynerix.iM2.Utils.TempConversion
                     new ThermoRange(    0, 1300, 11, new double[] { 0.0, 2.5929394601e+01, 1.571014188e-02, 4.3825627237e-05, -2.5261169794e-07, 6.4311819339e-10, -1.0063471519e-12, 9.9745338992e-16, -6.0863245607e-19, 2.0849229339e-22, -3.0682196151e-26 })
                 };
 
-                return new ThermoFunction(numberOfRanges, _underflowTreshold, ranges, inverseNumberOfRanges, inverseRanges, null, null);
+                return new ThermoFunction(numberOfRanges, _underflowThreshold, ranges, inverseNumberOfRanges, inverseRanges, null, null);
             }
         }
 
@@ -189,7 +189,7 @@ namespace Cynerix.iM2.Utils.TempConversion
                     new ThermoRange( 1664.5,  1768.1,  5, new double[] { 152232.118209, -268.819888545, 1.71280280471e-01, -3.45895706453e-05, -9.34633971046e-12 })
                 };
 
-                return new ThermoFunction(numberOfRanges, _underflowTreshold, ranges, inverseNumberOfRanges, inverseRanges, null, null);
+                return new ThermoFunction(numberOfRanges, _underflowThreshold, ranges, inverseNumberOfRanges, inverseRanges, null, null);
             }
         }
 
@@ -217,7 +217,7 @@ namespace Cynerix.iM2.Utils.TempConversion
                     new ThermoRange( 1664.5,  1768.1, 5, new double[] { 146628.232636, -258.430516752, 1.63693574641e-01, -3.30439046987e-05, -9.43223690612e-12 })
                 };
 
-                return new ThermoFunction(numberOfRanges, _underflowTreshold, ranges, inverseNumberOfRanges, inverseRanges, null, null);
+                return new ThermoFunction(numberOfRanges, _underflowThreshold, ranges, inverseNumberOfRanges, inverseRanges, null, null);
             }
         }
 
@@ -242,7 +242,7 @@ namespace Cynerix.iM2.Utils.TempConversion
                     new ThermoRange(   0, 400,  9, new double[] { 0.0, 3.8748106364e+01, 3.329222788e-02, 2.0618243404e-04, -2.1882256846e-06, 1.0996880928e-08, -3.0815758772e-11, 4.547913529e-14, -2.7512901673e-17 })
                 };
 
-                return new ThermoFunction(numberOfRanges, _underflowTreshold, ranges, inverseNumberOfRanges, inverseRanges, null, null);
+                return new ThermoFunction(numberOfRanges, _underflowThreshold, ranges, inverseNumberOfRanges, inverseRanges, null, null);
             }
         }
 
@@ -272,7 +272,7 @@ namespace Cynerix.iM2.Utils.TempConversion
                     new ThermoRange(    0,   900, 5, new double[] { 0.0, -2.3614224e-1, 0.57496551e-2, -5.6339756e-7, -1.1808558e-10 })
                 };
 
-                return new ThermoFunction(numberOfRanges, _underflowTreshold, ranges, inverseNumberOfRanges, inverseRanges, null, null);
+                return new ThermoFunction(numberOfRanges, _underflowThreshold, ranges, inverseNumberOfRanges, inverseRanges, null, null);
             }
         }
 
@@ -297,7 +297,7 @@ namespace Cynerix.iM2.Utils.TempConversion
                 int inverseNumberOfRanges = 0;
 
                 // Every table argument after the forward ranges is null here.
-                return new ThermoFunction(numberOfRanges, _underflowTreshold, ranges, inverseNumberOfRanges, null, null, null);
+                return new ThermoFunction(numberOfRanges, _underflowThreshold, ranges, inverseNumberOfRanges, null, null, null);
             }
         }
 
@@ -337,7 +337,7 @@ namespace Cynerix.iM2.Utils.TempConversion
 
                 // Each count is passed just before its table. Swapping a count and its table, or
                 // the two inverse pairs, would pair counts with the wrong arrays.
-                return new ThermoFunction(numberOfRanges, _underflowTreshold, ranges, inverseNumberOfRanges, inverseRanges, secondInverseNumberOfRanges, secondInverseRanges);
+                return new ThermoFunction(numberOfRanges, _underflowThreshold, ranges, inverseNumberOfRanges, inverseRanges, secondInverseNumberOfRanges, secondInverseRanges);
             }
         }
 
@@ -375,7 +375,7 @@ namespace Cynerix.iM2.Utils.TempConversion
                     new ThermoRange(1064.43,    1665, 4, new double[] { 1490.1702702, 2.8639867552, 8.0823631189e-3, -1.9338477638e-6 })
                 };
 
-                return new ThermoFunction(numberOfRanges, _underflowTreshold, ranges, inverseNumberOfRanges, inverseRanges, secondInverseNumberOfRanges, secondInverseRanges);
+                return new ThermoFunction(numberOfRanges, _underflowThreshold, ranges, inverseNumberOfRanges, inverseRanges, secondInverseNumberOfRanges, secondInverseRanges);
             }
         }
 
@@ -417,7 +417,7 @@ namespace Cynerix.iM2.Utils.TempConversion
                     new ThermoRange(   0, 1372,  9, new double[] { -18.533063273, 38.918344612, 1.6645154356e-2, -7.8702374448e-5, 2.2835785557e-7, -3.5700231258e-10, 2.9932909136e-13, -1.2849848798e-16, 2.2239974336e-20 })
                 };
 
-                return new ThermoFunction(numberOfRanges, _underflowTreshold, ranges, inverseNumberOfRanges, inverseRanges, secondInverseNumberOfRanges, secondInverseRanges);
+                return new ThermoFunction(numberOfRanges, _underflowThreshold, ranges, inverseNumberOfRanges, inverseRanges, secondInverseNumberOfRanges, secondInverseRanges);
             }
         }
 
@@ -444,7 +444,7 @@ namespace Cynerix.iM2.Utils.TempConversion
                     new ThermoRange(  -50,   100, 4, new double[] { -0.0927497, 5.46192, 0.0104543, -4.3e-6 })
                 };
 
-                return new ThermoFunction(numberOfRanges, _underflowTreshold, ranges, inverseNumberOfRanges, inverseRanges, null, null);
+                return new ThermoFunction(numberOfRanges, _underflowThreshold, ranges, inverseNumberOfRanges, inverseRanges, null, null);
             }
         }
 
@@ -471,7 +471,7 @@ namespace Cynerix.iM2.Utils.TempConversion
                     new ThermoRange(  -50,   100, 3, new double[] { -0.34284, 5.42258, 0.0106931 })
                 };
 
-                return new ThermoFunction(numberOfRanges, _underflowTreshold, ranges, inverseNumberOfRanges, inverseRanges, null, null);
+                return new ThermoFunction(numberOfRanges, _underflowThreshold, ranges, inverseNumberOfRanges, inverseRanges, null, null);
             }
         }
 
@@ -501,7 +501,7 @@ namespace Cynerix.iM2.Utils.TempConversion
                     new ThermoRange(  0, 150, 11, new double[] { -0.14718136, 39.354302, 6.5808614e-2, -5.951546e-3, 3.0739082e-4, -8.23908e-6, 1.2727145e-7, -1.1802097e-9, 6.491593e-12, -1.9540018e-14, 2.4821396e-17 })
                 };
 
-                return new ThermoFunction(numberOfRanges, _underflowTreshold, ranges, inverseNumberOfRanges, inverseRanges, null, null);
+                return new ThermoFunction(numberOfRanges, _underflowThreshold, ranges, inverseNumberOfRanges, inverseRanges, null, null);
             }
         }
 
@@ -525,7 +525,7 @@ namespace Cynerix.iM2.Utils.TempConversion
                 // No inverse table for this type, so the count is zero and the table is null.
                 int inverseNumberOfRanges = 0;
 
-                return new ThermoFunction(numberOfRanges, _underflowTreshold, ranges, inverseNumberOfRanges, null, null, null);
+                return new ThermoFunction(numberOfRanges, _underflowThreshold, ranges, inverseNumberOfRanges, null, null, null);
             }
         }
         #endregion
