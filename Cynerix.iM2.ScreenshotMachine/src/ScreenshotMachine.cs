@@ -106,10 +106,10 @@ namespace Cynerix.iM2.ScreenshotMachine
             CreateBitmapFromVisual((sender is Visual ? sender as Visual : _mainWindow), screenshotName + ".png");
         }
 
-        private void SetCulture(object sender, CultureInfo requireCultureInfo)
+        private void SetCulture(object sender, CultureInfo requiredCultureInfo)
         {
-            System.Threading.Thread.CurrentThread.CurrentUICulture = requireCultureInfo;
-            LocalizationManager.UpdateValues(requireCultureInfo);
+            System.Threading.Thread.CurrentThread.CurrentUICulture = requiredCultureInfo;
+            LocalizationManager.UpdateValues(requiredCultureInfo);
 
             // Layout is refreshed and bound values are pushed again after the culture switch, so
             // the texts in the new language are rendered before the capture.
