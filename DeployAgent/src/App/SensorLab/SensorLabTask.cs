@@ -1,30 +1,18 @@
-using System;
-
 using DeployAgent.Core;
 
 namespace DeployAgent.App.SensorLab
 {
-	public class SensorLabTask : Task
-	{
-		public SensorLabTask(SensorLabPackage package, string name, string description = null, params TaskItem[] taskItems)
-			: base(package, name, description, taskItems)
-		{
-		}
-	}
+    /// <summary>
+    /// Base for the package's tasks; Package is non-null because the constructor only accepts a
+    /// SensorLabPackage.
+    /// </summary>
+    public abstract class SensorLabTask : Task
+    {
+        protected SensorLabTask(SensorLabPackage package, string name, string description = null)
+            : base(package, name, description)
+        {
+        }
 
-	public abstract class SensorLabTaskItem : TaskItem
-	{
-		protected SensorLabTaskItem(SensorLabTask task, string name, string description = null, Action operation = null)
-			: base(task, name, description, operation)
-		{
-		}
-
-		/// <summary>
-		/// Null when the item's task is not a SensorLabTask.
-		/// </summary>
-		public new SensorLabTask Task
-		{
-			get { return base.Task as SensorLabTask; }
-		}
-	}
+        public new SensorLabPackage Package { get { return base.Package as SensorLabPackage; } }
+    }
 }
