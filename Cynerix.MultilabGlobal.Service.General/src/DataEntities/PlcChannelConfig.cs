@@ -27,9 +27,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
                 { "@pConfigId", pConfigId }
             };
 
-            var channelConfiguration = dm.ExecuteSelect<PlcChannelConfig>(strCmd.ToString(), parameters);
-
-            return channelConfiguration;
+            return dm.ExecuteSelect<PlcChannelConfig>(strCmd.ToString(), parameters);
         }
 
         [CLSCompliant(false)]

@@ -212,8 +212,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
 
             // Order follows the dictionary's enumeration, not any ORDER BY, since the query has
             // none.
-            List<SecurityLevel> returnEntities = new List<SecurityLevel>(entities.Values);
-            return returnEntities;
+            return new List<SecurityLevel>(entities.Values);
         }
 
         /// <summary>

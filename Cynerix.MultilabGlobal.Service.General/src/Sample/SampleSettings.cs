@@ -93,9 +93,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Sample
         {
             SampleCrc sampleCrc = new SampleCrc();
             // Only the first two bytes of the hash form the checksum, read in host byte order.
-            UInt16 checksum = BitConverter.ToUInt16(sampleCrc.ComputeHash(setting.GetSettingBytes()), 0);
-
-            return checksum;
+            return BitConverter.ToUInt16(sampleCrc.ComputeHash(setting.GetSettingBytes()), 0);
         }
 
 

@@ -41,8 +41,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
     public static Language GetLanguageCode(int languageId)
     {
       // Returns null when no language has the given id.
-      var result = Cynerix.MultilabGlobal.Service.General.Utils.Utils.GetLanguages().Find(o => o.LanguageId == languageId);
-      return result;
+      return Cynerix.MultilabGlobal.Service.General.Utils.Utils.GetLanguages().Find(o => o.LanguageId == languageId);
     }
 
     /// <summary>
