@@ -196,7 +196,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Application
         /// <param name="insulationCheck">The insulation check.</param>
         public void SetInsulationCheck(MeasurementInsulationCheck insulationCheck)
         {
-            MlgLogger.Instance.WriteLogEntryAssync(String.Format("Add insulation data (Place={0}|Time={1:T}|ResistanceCH0={2}|ResistanceCH1={3}|Insulation={4}", this.Place, insulationCheck.MeasuredTime, insulationCheck.ResistanceChannel0, insulationCheck.ResistanceChannel1, insulationCheck.InsulationValue), CategorySource.GeneralService, TraceEventType.Information, (PriorityFilter)(PriorityFilter.HeavyLoad | PriorityFilter.IoCommunication | PriorityFilter.Application));
+            MlgLogger.Instance.WriteLogEntryAssync(String.Format("Add insulation data (Place={0}|Time={1:T}|ResistanceCH0={2}|ResistanceCH1={3}|Insulation={4}", this.Place, insulationCheck.MeasuredTime, insulationCheck.ResistanceChannel0, insulationCheck.ResistanceChannel1, insulationCheck.InsulationValue), CategorySource.GeneralService, TraceEventType.Information, PriorityFilter.HeavyLoad | PriorityFilter.IoCommunication | PriorityFilter.Application);
             // Checks are added in call order, and no duplicate check is made.
             this.MeasurementData.InsulationChecks.Add(insulationCheck);
         }
@@ -218,7 +218,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Application
             }
             catch (System.Exception ex)
             {
-                MlgLogger.Instance.WriteLogEntryAssync(ex, string.Format("Place {0} InitializeComponents failed during InitializeApplication in ApplicationBase", Place), System.Diagnostics.TraceEventType.Information, (PriorityFilter)(PriorityFilter.HeavyLoad | PriorityFilter.IoCommunication | PriorityFilter.Application));
+                MlgLogger.Instance.WriteLogEntryAssync(ex, string.Format("Place {0} InitializeComponents failed during InitializeApplication in ApplicationBase", Place), System.Diagnostics.TraceEventType.Information, PriorityFilter.HeavyLoad | PriorityFilter.IoCommunication | PriorityFilter.Application);
 
                 throw new Cynerix.MultilabGlobal.Service.General.Exception.NotProperlyInitializedException("First component of an application needs to be set");
             }
@@ -488,7 +488,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Application
         public void ApplicationErrorOccured(Action<Lamps, OnOffState, AutomationDataMode> actionAutomationDataMode, Action<Places, byte> actionAutomationDataModePulsating,
             Action<OnOffState> actionBlinkingMode, double redLampTime, OnOffState greenState, OnOffState yellowState, bool leaveBlueOn = false)
         {
-            MlgLogger.Instance.WriteLogEntryAssync(string.Format("Place {0} ApplicationErrorOccured in {1}", Place, this.ToString()), CategorySource.GeneralService, TraceEventType.Information, (PriorityFilter)(PriorityFilter.HeavyLoad | PriorityFilter.IoCommunication | PriorityFilter.Application));
+            MlgLogger.Instance.WriteLogEntryAssync(string.Format("Place {0} ApplicationErrorOccured in {1}", Place, this.ToString()), CategorySource.GeneralService, TraceEventType.Information, PriorityFilter.HeavyLoad | PriorityFilter.IoCommunication | PriorityFilter.Application);
             // if switch to another app with red lamp error, when completely stopped->kill errapp
             RedLampControlManager.SetMaster(Place, UniqueApplicationGuid);
 
@@ -506,7 +506,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Application
             actionAutomationDataMode(lampStates, OnOffState.UnChanged, AutomationDataMode.All);
 
             // set red automation Data mode --> blinking Lamp --> is executed in own thread !!
-            actionAutomationDataModePulsating(Place, (byte)3);
+            actionAutomationDataModePulsating(Place, 3);
 
             // Lamp updates from the blinking thread never drive the wireless display.
             AutomationDataMode automationModeAllWithoutDisplay = AutomationDataMode.All.SetWirelessDisplay(false);
@@ -569,7 +569,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Application
         /// <param name="onMode"></param>
         public virtual void ApplicationEndLamp(double redLampTime, double hornTime, Action<Lamps, OnOffState, AutomationDataMode> outputMethod, AutomationDataMode onMode)
         {
-            MlgLogger.Instance.WriteLogEntryAssync(string.Format("Place {0} ApplicationEndLamp in {1}", Place, this.ToString()), CategorySource.GeneralService, TraceEventType.Information, (PriorityFilter)(PriorityFilter.HeavyLoad | PriorityFilter.IoCommunication | PriorityFilter.Application));
+            MlgLogger.Instance.WriteLogEntryAssync(string.Format("Place {0} ApplicationEndLamp in {1}", Place, this.ToString()), CategorySource.GeneralService, TraceEventType.Information, PriorityFilter.HeavyLoad | PriorityFilter.IoCommunication | PriorityFilter.Application);
             // if switch to another app with red lamp error, when completely stopped->kill errapp
             RedLampControlManager.SetMaster(Place, UniqueApplicationGuid);
 

@@ -55,9 +55,9 @@ namespace Cynerix.MultilabGlobal.Service.General.Component
             if (startDetectedEvent != null)
             {
                 MlgLogger.Instance.WriteLogEntryAssync($"StartDetected in {ToString()} detected = {detected}",
-                    (CategorySource)CategorySource.DataEngine,
+                    CategorySource.DataEngine,
                     System.Diagnostics.TraceEventType.Information,
-                    (PriorityFilter) PriorityFilter.Low);
+                    PriorityFilter.Low);
                 startDetectedEvent(detected);
             }
         }
@@ -77,9 +77,9 @@ namespace Cynerix.MultilabGlobal.Service.General.Component
             if (startDetectedOnSampleEvent != null)
             {
                 MlgLogger.Instance.WriteLogEntryAssync($"StartDetectedOnSample in {ToString()} detected on {sample.Timestamp.ToString()}",
-                   (CategorySource)CategorySource.DataEngine,
+                   CategorySource.DataEngine,
                    System.Diagnostics.TraceEventType.Information,
-                   (PriorityFilter)PriorityFilter.Low);
+                   PriorityFilter.Low);
                 startDetectedOnSampleEvent(sample);
             }
         }

@@ -20,16 +20,16 @@ namespace Cynerix.MultilabGlobal.Service.General.Constants
         /// <summary>
         /// Double Value indicating a temperature overflow
         /// </summary>
-        public static double TemperatureOverflowValue = (double)(2147483647 / Math.Pow(10, 3));
+        public static double TemperatureOverflowValue = 2147483647 / Math.Pow(10, 3);
 
         /// <summary>
         /// Double value indicating a temperature underflow.
         /// </summary>
-        public static double TemperatureUnderflowValue = (double)(-2147483648 / Math.Pow(10, 3));
+        public static double TemperatureUnderflowValue = -2147483648 / Math.Pow(10, 3);
 
         /// <summary>
         /// Double represents a CJC disconnect (out of range of hareware)
         /// </summary>
-        public static double TemperatureNoCJC = (double)(2147483646 / Math.Pow(10, 3));
+        public static double TemperatureNoCJC = 2147483646 / Math.Pow(10, 3);
     }
 }

@@ -412,7 +412,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
 
             // This is a reference check, so comparing an object with itself returns true without
             // any database reads.
-            if (obj == (object)this)
+            if (obj == this)
             {
                 return true;
             }

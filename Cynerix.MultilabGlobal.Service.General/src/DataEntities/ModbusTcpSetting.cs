@@ -279,7 +279,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
             }
 
             // Reference equality skips the field checks and the database reads.
-            if (obj == (object)this)
+            if (obj == this)
             {
                 return true;
             }

@@ -18,64 +18,64 @@ namespace Cynerix.MultilabGlobal.Service.General.Status
         /// sections shifts the whole reported word.
         /// </summary>
         public static readonly BitVector32.Section RedSection =
-            BitVector32.CreateSection((short)1);
+            BitVector32.CreateSection(1);
 
         public static readonly BitVector32.Section YellowSection =
-            BitVector32.CreateSection((short)1, RedSection);
+            BitVector32.CreateSection(1, RedSection);
 
         public static readonly BitVector32.Section GreenSection =
-            BitVector32.CreateSection((short)1, YellowSection);
+            BitVector32.CreateSection(1, YellowSection);
 
         public static readonly BitVector32.Section ErrorSection =
-            BitVector32.CreateSection((short)1, GreenSection);
+            BitVector32.CreateSection(1, GreenSection);
 
         public static readonly BitVector32.Section CarbonMeasSection =
-            BitVector32.CreateSection((short)1, ErrorSection);
+            BitVector32.CreateSection(1, ErrorSection);
 
         public static readonly BitVector32.Section BathLevelSection =
-            BitVector32.CreateSection((short)1, CarbonMeasSection);
+            BitVector32.CreateSection(1, CarbonMeasSection);
 
         public static readonly BitVector32.Section EmfMeasSection =
-            BitVector32.CreateSection((short)1, BathLevelSection);
+            BitVector32.CreateSection(1, BathLevelSection);
 
         public static readonly BitVector32.Section DataCompleteSection =
-            BitVector32.CreateSection((short)1, EmfMeasSection);
+            BitVector32.CreateSection(1, EmfMeasSection);
 
         public static readonly BitVector32.Section QubeOnlineSection =
-            BitVector32.CreateSection((short)1, DataCompleteSection);
+            BitVector32.CreateSection(1, DataCompleteSection);
 
         public static readonly BitVector32.Section LinesOpenSection =
-            BitVector32.CreateSection((short)1, QubeOnlineSection);
+            BitVector32.CreateSection(1, QubeOnlineSection);
 
         public static readonly BitVector32.Section EndMeasViewerSection =
-            BitVector32.CreateSection((short)1, LinesOpenSection);
+            BitVector32.CreateSection(1, LinesOpenSection);
 
         public static readonly BitVector32.Section DDLSection =
-            BitVector32.CreateSection((short)1, EndMeasViewerSection);
+            BitVector32.CreateSection(1, EndMeasViewerSection);
 
         public static readonly BitVector32.Section CeloxSlagSection =
-            BitVector32.CreateSection((short)1, DDLSection);
+            BitVector32.CreateSection(1, DDLSection);
 
         public static readonly BitVector32.Section LnsWarningSection =
-           BitVector32.CreateSection((short)1, CeloxSlagSection);
+           BitVector32.CreateSection(1, CeloxSlagSection);
 
         public static readonly BitVector32.Section BlinkActiveSection =
-            BitVector32.CreateSection((short)1, LnsWarningSection);
+            BitVector32.CreateSection(1, LnsWarningSection);
 
         public static readonly BitVector32.Section HornActiveSection =
-            BitVector32.CreateSection((short)1, BlinkActiveSection);
+            BitVector32.CreateSection(1, BlinkActiveSection);
 
         /// <summary>
         /// Only the low 8 bits of a char fit here. A character above 255 is truncated when stored.
         /// </summary>
         public static readonly BitVector32.Section ProbeTypeCharSection =
-            BitVector32.CreateSection((short)0xFF, HornActiveSection);
+            BitVector32.CreateSection(0xFF, HornActiveSection);
 
         /// <summary>
         /// With place 2 stored here the top byte is 2, so Data is 0x02000000 plus the lower bits.
         /// </summary>
         public static readonly BitVector32.Section MeasPlaceByteSection =
-            BitVector32.CreateSection((short)0xFF, ProbeTypeCharSection);
+            BitVector32.CreateSection(0xFF, ProbeTypeCharSection);
 
         SafeBitVector32 Place1Vector = new SafeBitVector32(0);
         SafeBitVector32 Place2Vector = new SafeBitVector32(0);

@@ -17,7 +17,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Aspects.Interception
         {
             MethodBase methodBase = RemotingServices.GetMethodBaseFromMethodMessage(message);
 
-            RequiresInterceptionAttribute requiresInterceptionAttribute = (RequiresInterceptionAttribute)Attribute.GetCustomAttribute((MemberInfo)message.MethodBase, typeof(RequiresInterceptionAttribute));
+            RequiresInterceptionAttribute requiresInterceptionAttribute = (RequiresInterceptionAttribute)Attribute.GetCustomAttribute(message.MethodBase, typeof(RequiresInterceptionAttribute));
 
             if (!methodBase.IsSpecialName && requiresInterceptionAttribute != null && returnMessage.Exception != null
                 && (requiresInterceptionAttribute.Options & InterceptionOptions.WcfExceptionLogging) == InterceptionOptions.WcfExceptionLogging)

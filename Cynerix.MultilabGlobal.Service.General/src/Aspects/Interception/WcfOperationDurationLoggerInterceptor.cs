@@ -35,7 +35,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Aspects.Interception
 
             // Only methods marked with the duration-logging option are timed; property accessors
             // are skipped through IsSpecialName.
-            RequiresInterceptionAttribute requiresInterceptionAttribute = (RequiresInterceptionAttribute)Attribute.GetCustomAttribute((MemberInfo)message.MethodBase, typeof(RequiresInterceptionAttribute));
+            RequiresInterceptionAttribute requiresInterceptionAttribute = (RequiresInterceptionAttribute)Attribute.GetCustomAttribute(message.MethodBase, typeof(RequiresInterceptionAttribute));
 
             if (!methodBase.IsSpecialName && requiresInterceptionAttribute != null && (requiresInterceptionAttribute.Options & InterceptionOptions.WcfOperationDurationLogging) == InterceptionOptions.WcfOperationDurationLogging)
             {
@@ -60,7 +60,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Aspects.Interception
         {
             MethodBase methodBase = RemotingServices.GetMethodBaseFromMethodMessage(message);
 
-            RequiresInterceptionAttribute requiresInterceptionAttribute = (RequiresInterceptionAttribute)Attribute.GetCustomAttribute((MemberInfo)message.MethodBase, typeof(RequiresInterceptionAttribute));
+            RequiresInterceptionAttribute requiresInterceptionAttribute = (RequiresInterceptionAttribute)Attribute.GetCustomAttribute(message.MethodBase, typeof(RequiresInterceptionAttribute));
 
             if (!methodBase.IsSpecialName && requiresInterceptionAttribute != null && (requiresInterceptionAttribute.Options & InterceptionOptions.WcfOperationDurationLogging) == InterceptionOptions.WcfOperationDurationLogging)
             {
