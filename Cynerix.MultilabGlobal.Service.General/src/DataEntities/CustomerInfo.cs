@@ -69,13 +69,13 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
             return ToStringFormat(" ");
         }
 
-        public string ToStringFormat(string seperator)
+        public string ToStringFormat(string separator)
         {
             // Order is Customer, City, Location, which differs from the declaration order. Null or
             // empty parts are skipped. Example: "Acme", null, "Lab" gives "Acme Lab". If all three
             // are empty, the result is "".
             IEnumerable<string> items = new List<string>(){ Customer, City, Location }.Where(s => !String.IsNullOrEmpty(s));
-            return string.Join(seperator, items);
+            return string.Join(separator, items);
         }
     }
 }

@@ -387,18 +387,18 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
                 byte[] result = null;
                 using (StreamWriter writer = new StreamWriter(stream, Encoding.UTF8))
                 {
-                    string seperator = "";
+                    string separator = "";
                     StringBuilder sb = new StringBuilder();
                     foreach (DataColumn col in table.Columns)
                     {
-                        sb.Append(seperator).Append(col.ColumnName);
-                        seperator = ";";
+                        sb.Append(separator).Append(col.ColumnName);
+                        separator = ";";
                     }
                     writer.WriteLine(sb.ToString());
                     int recordcounter = 0;
                     foreach (DataRow row in table.Rows)
                     {
-                        seperator = "";
+                        separator = "";
                         sb = new StringBuilder();
                         foreach (DataColumn col in table.Columns)
                         {
@@ -445,8 +445,8 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
                             }
                             // Values are appended without quoting, so a text value containing ";"
                             // or a line break shifts the columns of that row.
-                            sb.Append(seperator).Append(thisValue);
-                            seperator = ";";
+                            sb.Append(separator).Append(thisValue);
+                            separator = ";";
                         }
                         writer.WriteLine(sb.ToString());
                         recordcounter++;

@@ -79,13 +79,13 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
         {
             List<SystemComponentEntity> components = new List<SystemComponentEntity>();
 
-            StringBuilder comandBuilder = new StringBuilder();
-            comandBuilder.Append(@"SELECT * ");
-            comandBuilder.Append(@"FROM SystemComponent");
+            StringBuilder commandBuilder = new StringBuilder();
+            commandBuilder.Append(@"SELECT * ");
+            commandBuilder.Append(@"FROM SystemComponent");
 
             using (DataManager dm = new DataManager())
             {
-                components = dm.ExecuteSelect<SystemComponentEntity>(comandBuilder.ToString(), (SerializableDictionary<string, object>)null, (SqlTransaction)null);
+                components = dm.ExecuteSelect<SystemComponentEntity>(commandBuilder.ToString(), (SerializableDictionary<string, object>)null, (SqlTransaction)null);
             }
 
             return components;
