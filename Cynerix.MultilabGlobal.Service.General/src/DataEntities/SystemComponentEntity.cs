@@ -28,11 +28,11 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
         /// </summary>
         public static void SaveCurrentList(List<SystemComponentEntity> components)
         {
-            TransactionalExecuter ex = new TransactionalExecuter(IsolationLevel.ReadCommitted);
+            TransactionalExecuter executer = new TransactionalExecuter(IsolationLevel.ReadCommitted);
 
             try
             {
-                ex.BeginTransaction();
+                executer.BeginTransaction();
 
                 StringBuilder deleteCommandBuilder = new StringBuilder();
                 deleteCommandBuilder.Append(@"DELETE ");
@@ -40,7 +40,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
 
                 // Removes every row first, so no component from an earlier save remains unless it
                 // is in this list.
-                ex.ExecuteNonQuery(deleteCommandBuilder.ToString(), (SerializableDictionary<string, object>)null, 30);
+                executer.ExecuteNonQuery(deleteCommandBuilder.ToString(), (SerializableDictionary<string, object>)null, 30);
 
                 // Inserts one row per component with named parameters. Two entries with the same
                 // id would make the insert fail if that column is a key, and the whole save then
@@ -50,7 +50,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
                     StringBuilder commandBuilder = new StringBuilder();
                     commandBuilder.Append(@"INSERT INTO SystemComponent (SystemComponentId, TypeId, FriendlyName, IsPresent) ");
                     commandBuilder.Append(@"VALUES (@id, @typeId,  @name, @isPresent) ");
-                    ex.ExecuteSave(commandBuilder.ToString(),
+                    executer.ExecuteSave(commandBuilder.ToString(),
                         new SerializableDictionary<string, object>
                     {
                         {"@id", x.SystemComponentId},
@@ -62,12 +62,12 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
 
                 // The delete only becomes visible together with the inserts here, so readers never
                 // see the table half-emptied.
-                ex.Commit();
+                executer.Commit();
             }
-            catch (System.Exception ex1)
+            catch (System.Exception ex)
             {
-                MlgLogger.Instance.WriteLogEntryAssync(ex1, " SaveCurrentList(List<SystemComponentEntity> components) ", TraceEventType.Error, PriorityFilter.LicenseService);
-                ex.Rollback();
+                MlgLogger.Instance.WriteLogEntryAssync(ex, " SaveCurrentList(List<SystemComponentEntity> components) ", TraceEventType.Error, PriorityFilter.LicenseService);
+                executer.Rollback();
             }
         }
 

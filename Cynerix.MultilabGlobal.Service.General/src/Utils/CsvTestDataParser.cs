@@ -172,7 +172,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
               throw new FormatException("insufficient results on line " + line.ToString());
             }
 
-            var tmp = new ConvertMeasurement
+            var measurement = new ConvertMeasurement
                           {
                             MeasurementNumber = int.Parse(resultsLineParts[0]),
                             Place = resultsLineParts[2],
@@ -187,11 +187,11 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
               {
                 // StringDictionary lowercases keys and throws on a duplicate header name, which
                 // ends the parse with a FormatException.
-                tmp.Add(headerLine[i], resultsLineParts[i]);
+                measurement.Add(headerLine[i], resultsLineParts[i]);
               }
             }
 
-            result.Add(tmp);
+            result.Add(measurement);
           }
         }
 
@@ -420,7 +420,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
               throw new FormatException("insufficient results on line " + line.ToString());
             }
 
-            var tmp = new ConvertMeasurement
+            var measurement = new ConvertMeasurement
             {
                 MeasurementNumber = int.Parse(resultsLineParts[0]),
                 Place = resultsLineParts[1],
@@ -435,14 +435,14 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
               {
                   // Unlike the 040300 parser, a repeated extra header keeps the first value
                   // instead of failing.
-                  if (!tmp.ContainsKey(headerLine[i]))
+                  if (!measurement.ContainsKey(headerLine[i]))
                   {
-                      tmp.Add(headerLine[i], resultsLineParts[i]);
+                      measurement.Add(headerLine[i], resultsLineParts[i]);
                   }
               }
             }
 
-            result.Add(tmp);
+            result.Add(measurement);
           }
         }
 

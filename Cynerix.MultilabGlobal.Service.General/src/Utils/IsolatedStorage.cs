@@ -104,12 +104,12 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
         var fileStream = storage.OpenFile(fileName, FileMode.Open);
 
         var xmlSer = new XmlSerializer(typeof(T));
-        var temp = (T)xmlSer.Deserialize(fileStream);
+        var deserialized = (T)xmlSer.Deserialize(fileStream);
 
         fileStream.Close();
         fileStream.Dispose();
 
-        return temp;
+        return deserialized;
       }
       catch (Exception)
       {
