@@ -6,6 +6,7 @@ using Cynerix.MultilabGlobal.Service.General.Sample;
 using Cynerix.MultilabGlobal.Service.DataEngine;
 using Cynerix.MultilabGlobal.CustomCollections;
 using Cynerix.MultilabGlobal.Service.General.Channel;
+using Cynerix.MultilabGlobal.Service.General.Constants;
 
 namespace Cynerix.MultilabGlobal.Service.General.DataEntities
 {
@@ -87,12 +88,12 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
         /// <summary>
         /// Convenient wrapper property for a sample value <see cref="Cynerix.MultilabGlobal.Service.General.Sample.SampleValue.Value"/>
         /// </summary>
-        public double Val { set { Value = SampleValue.NewInstance(this.ChannelType); if (value == -9999d) Value.Value = double.NaN; else Value.Value = value; } }
+        public double Val { set { Value = SampleValue.NewInstance(this.ChannelType); if (value == DataAquisitionConstants.NanValue) Value.Value = double.NaN; else Value.Value = value; } }
 
         /// <summary>
         /// Convenient wrapper property for a sample value <see cref="Cynerix.MultilabGlobal.Service.General.Sample.SampleValue.OriginalValue"/>
         /// </summary>
-        public double OriginalValue { set { if (Value != null) { if (value == -9999d) Value.OriginalValue = double.NaN; else Value.OriginalValue = value; } } }
+        public double OriginalValue { set { if (Value != null) { if (value == DataAquisitionConstants.NanValue) Value.OriginalValue = double.NaN; else Value.OriginalValue = value; } } }
 
         /// <summary>
         /// Convenient wrapper property for a sample value <see cref="Cynerix.MultilabGlobal.Service.General.Sample.SampleValue.ChannelIsValid"/>
@@ -125,7 +126,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
             // back into NaN on load, so a real measured -9999 also comes back as NaN.
             if(double.IsNaN(Value.Value))
             {
-                dbParameters.Add("@Value", -9999d);
+                dbParameters.Add("@Value", DataAquisitionConstants.NanValue);
             }
             else
             {
@@ -134,7 +135,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
 
             if (double.IsNaN(Value.OriginalValue))
             {
-                dbParameters.Add("@OriginalValue", -9999d);
+                dbParameters.Add("@OriginalValue", DataAquisitionConstants.NanValue);
             }
             else
             {

@@ -1,4 +1,5 @@
 using Cynerix.MultilabGlobal.Service.DataEngine;
+using Cynerix.MultilabGlobal.Service.General.Constants;
 using Cynerix.MultilabGlobal.Service.General.DataEntitiesReadOnly;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling;
@@ -694,7 +695,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
                             // readers must treat -9999 as "no value".
                             if (double.IsNaN(value.Voltage))
                             {
-                                values.Add("@Voltage", -9999d);
+                                values.Add("@Voltage", DataAquisitionConstants.NanValue);
                             }
                             else
                             {
@@ -703,7 +704,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
 
                             if (double.IsNaN(value.Temperature))
                             {
-                                values.Add("@Temperature", -9999d);
+                                values.Add("@Temperature", DataAquisitionConstants.NanValue);
                             }
                             else
                             {
@@ -712,7 +713,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
 
                             if (double.IsNaN(value.Resistance))
                             {
-                                values.Add("@Resistance", -9999d);
+                                values.Add("@Resistance", DataAquisitionConstants.NanValue);
                             }
                             else
                             {
@@ -744,7 +745,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
 
                             if (double.IsNaN(value.Voltage))
                             {
-                                values.Add("@Voltage", -9999d);
+                                values.Add("@Voltage", DataAquisitionConstants.NanValue);
                             }
                             else
                             {
@@ -753,7 +754,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
 
                             if (double.IsNaN(value.Temperature))
                             {
-                                values.Add("@Temperature", -9999d);
+                                values.Add("@Temperature", DataAquisitionConstants.NanValue);
                             }
                             else
                             {
@@ -762,7 +763,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
 
                             if (double.IsNaN(value.Resistance))
                             {
-                                values.Add("@Resistance", -9999d);
+                                values.Add("@Resistance", DataAquisitionConstants.NanValue);
                             }
                             else
                             {

@@ -4,6 +4,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Sample
 {
     using Cynerix.MultilabGlobal.Service.DataEngine;
     using Cynerix.MultilabGlobal.Service.General.Channel;
+    using Cynerix.MultilabGlobal.Service.General.Constants;
     using System;
     using System.Runtime.Serialization;
     using System.Text;
@@ -43,7 +44,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Sample
             // NaN is stored as -9999 so the database column always receives a number.
             if (double.IsNaN(this.Voltage))
             {
-                parameter.Add("@Value", -9999d);
+                parameter.Add("@Value", DataAquisitionConstants.NanValue);
             }
             else
             {

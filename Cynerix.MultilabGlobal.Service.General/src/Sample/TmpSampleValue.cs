@@ -74,7 +74,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Sample
             // A NaN voltage is stored as -9999 rather than as NaN.
             if (double.IsNaN(this.Voltage))
             {
-                dictVoltage.Add("@Value", -9999d);
+                dictVoltage.Add("@Value", DataAquisitionConstants.NanValue);
             }
             else
             {
