@@ -448,12 +448,12 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
                 // The telegrams are re-read from the database by each object's CommunicationId
                 // rather than taken from the in-memory collections. Unsaved telegram edits
                 // therefore do not affect the result.
-                Dictionary<Places, Dictionary<Enums.TelegramApplicationType, string>> ob1 = ApplicationTelegram.GetTelegramString(other.CommunicationId);
-                Dictionary<Places, Dictionary<Enums.TelegramApplicationType, string>> ob2 = ApplicationTelegram.GetTelegramString(CommunicationId);
+                Dictionary<Places, Dictionary<Enums.TelegramApplicationType, string>> otherTelegram = ApplicationTelegram.GetTelegramString(other.CommunicationId);
+                Dictionary<Places, Dictionary<Enums.TelegramApplicationType, string>> currentTelegram = ApplicationTelegram.GetTelegramString(CommunicationId);
                 // SettingsChanged is called in both directions so that differences on either side
                 // are caught. The non-short-circuit | makes both calls run even when the first one
                 // already returns true.
-                if (ApplicationTelegram.SettingsChanged(ob1, ob2) | ApplicationTelegram.SettingsChanged(ob2, ob1))
+                if (ApplicationTelegram.SettingsChanged(otherTelegram, currentTelegram) | ApplicationTelegram.SettingsChanged(currentTelegram, otherTelegram))
                     return false;
             }
             return true;

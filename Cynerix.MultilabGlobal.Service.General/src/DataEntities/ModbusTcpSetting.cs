@@ -304,12 +304,12 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
             {
                 // Both telegram sets are loaded from the database by CommunicationId, so the
                 // result reflects saved state and ignores unsaved collection edits.
-                Dictionary<Places, Dictionary<Enums.TelegramApplicationType, string>> ob1 = ApplicationTelegram.GetTelegramString(other.CommunicationId);
-                Dictionary<Places, Dictionary<Enums.TelegramApplicationType, string>> ob2 = ApplicationTelegram.GetTelegramString(CommunicationId);
+                Dictionary<Places, Dictionary<Enums.TelegramApplicationType, string>> otherTelegram = ApplicationTelegram.GetTelegramString(other.CommunicationId);
+                Dictionary<Places, Dictionary<Enums.TelegramApplicationType, string>> currentTelegram = ApplicationTelegram.GetTelegramString(CommunicationId);
                 // The check runs in both directions, with the non-short-circuit | so that both
                 // calls always execute. A telegram that exists on only one side still makes the
                 // settings unequal.
-                if (ApplicationTelegram.SettingsChanged(ob1, ob2) | ApplicationTelegram.SettingsChanged(ob2, ob1))
+                if (ApplicationTelegram.SettingsChanged(otherTelegram, currentTelegram) | ApplicationTelegram.SettingsChanged(currentTelegram, otherTelegram))
                     return false;
             }
                 return true;

@@ -651,17 +651,17 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
                                         WHERE ProbeStates.IsEnabled = 1";
 
                     // Queried once per place with that place's current param set id.
-                    DataTable data1 = dm.ExecuteSelect(sql,
+                    DataTable place1ProbeStates = dm.ExecuteSelect(sql,
                         new SerializableDictionary<string, object>() { { "@setId", GetCurrentParamSetId(Places.Place1) } });
 
-                    DataTable data2 = dm.ExecuteSelect(sql,
+                    DataTable place2ProbeStates = dm.ExecuteSelect(sql,
                         new SerializableDictionary<string, object>() { { "@setId", GetCurrentParamSetId(Places.Place2) } });
 
                     _enabledProbeTypes = new Dictionary<Places, List<ProbeType>>();
                     _enabledProbeTypes.Add(Places.Place1,
-                        data1.AsEnumerable().Select(r => (ProbeType)(int)r["ProbeType"]).ToList());
+                        place1ProbeStates.AsEnumerable().Select(r => (ProbeType)(int)r["ProbeType"]).ToList());
                     _enabledProbeTypes.Add(Places.Place2,
-                        data2.AsEnumerable().Select(r => (ProbeType)(int)r["ProbeType"]).ToList());
+                        place2ProbeStates.AsEnumerable().Select(r => (ProbeType)(int)r["ProbeType"]).ToList());
                     // NoProbe and Unknown are always allowed for both places, so those states are
                     // never rejected as disabled.
                     _enabledProbeTypes[Places.Place1].Add(ProbeType.NoProbe);
