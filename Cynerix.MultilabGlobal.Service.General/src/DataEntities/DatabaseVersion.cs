@@ -9,7 +9,7 @@ namespace Cynerix.MultilabGlobal.Service.General.DataEntities
     /// </summary>
     public static class DatabaseVersion
     {
-        public static Version GetLatestDatabaseVersion2()
+        public static Version GetLatestDatabaseVersion()
         {
             using (DataManager dataManager = new DataManager())
             {

@@ -87,7 +87,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                 if (File.Exists(filepathExtractedMetadataFile))
                 {
                     var deserializerResult = DatabaseExportMetadata.Deserialize(filepathExtractedMetadataFile);
-                    var currentDatabaseVersion = DatabaseVersion.GetLatestDatabaseVersion2();
+                    var currentDatabaseVersion = DatabaseVersion.GetLatestDatabaseVersion();
                     // Only a newer backup is refused; a missing metadata file or version lets the
                     // restore go ahead.
                     if (deserializerResult?.DatabaseVersion != null && deserializerResult.DatabaseVersion > currentDatabaseVersion)
