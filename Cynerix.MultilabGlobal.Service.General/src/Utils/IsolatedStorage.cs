@@ -41,8 +41,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
     public static Language GetLanguageCode(int languageId)
     {
       // Returns null when no language has the given id.
-      var result = Cynerix.MultilabGlobal.Service.General.Utils.Utils.GetLanguages().Find(o => o.LanguageId == languageId);
-      return result;
+      return Cynerix.MultilabGlobal.Service.General.Utils.Utils.GetLanguages().Find(o => o.LanguageId == languageId);
     }
 
     /// <summary>
@@ -105,12 +104,12 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
         var fileStream = storage.OpenFile(fileName, FileMode.Open);
 
         var xmlSer = new XmlSerializer(typeof(T));
-        var temp = (T)xmlSer.Deserialize(fileStream);
+        var deserialized = (T)xmlSer.Deserialize(fileStream);
 
         fileStream.Close();
         fileStream.Dispose();
 
-        return temp;
+        return deserialized;
       }
       catch (Exception)
       {
