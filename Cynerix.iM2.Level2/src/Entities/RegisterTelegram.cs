@@ -56,7 +56,7 @@ namespace Cynerix.iM2.Level2.Entities
                     {
                         validationActions.ForEach((action) =>
                         {
-                            action((object)this);
+                            action(this);
                         });
                     }
                     else
@@ -100,7 +100,7 @@ namespace Cynerix.iM2.Level2.Entities
                 {
                     validationActions.ForEach((action) =>
                     {
-                        action((object)this);
+                        action(this);
                     });
                 }
                 else

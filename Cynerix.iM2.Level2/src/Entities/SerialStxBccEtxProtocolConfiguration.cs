@@ -114,7 +114,7 @@ namespace Cynerix.iM2.Level2.Entities
         {                            
             // Visited nodes are skipped, so cycles in the navigation graph end and each entity is
             // checked once.
-            if (visitedGraph.Any(n => n == (object)this))
+            if (visitedGraph.Any(n => n == this))
             {
                 return;
             }
@@ -304,7 +304,7 @@ namespace Cynerix.iM2.Level2.Entities
         internal override void EstimateObjectGraphSize(ref long size, ref List<object> visitedGraph)
         {
             // Visited entities are skipped, so a cycle cannot count the same size twice.
-            if (visitedGraph.Any(n => n == (object)this))
+            if (visitedGraph.Any(n => n == this))
             {
                 return;
             }
@@ -312,7 +312,7 @@ namespace Cynerix.iM2.Level2.Entities
             size += this.EstimateSize;
             // The base call may already have added this entity to the list. The check keeps it
             // from being listed twice.
-            if (visitedGraph.All(i => i != (object)this))
+            if (visitedGraph.All(i => i != this))
             {
                 visitedGraph.Add(this);
             }
