@@ -52,8 +52,7 @@ namespace Cynerix.iM2.Level2.WPF.Views.Physicals
         /// </summary>
         private static HmsEtherNetIpConfiguration CreateNew(PhysicalsListViewModel parentViewModel)
         {
-            var newPhysical = new HmsEtherNetIpConfiguration();
-            return newPhysical;
+            return new HmsEtherNetIpConfiguration();
         }
 
         #endregion

@@ -73,9 +73,8 @@ namespace Cynerix.iM2.Level2.Messaging.Converters
 
 		public string GetString(int stringLength)
 		{
-			var output = GetValue(ConverterProvider.Instance.CreateStringConverter(stringLength,
+			return GetValue(ConverterProvider.Instance.CreateStringConverter(stringLength,
 				StringConverter.FillCharachter.Whitespace));
-			return output;
 		}
 
 		public string GetStringTrailingNull(int stringLength)

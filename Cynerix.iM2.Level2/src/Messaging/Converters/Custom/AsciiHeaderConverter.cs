@@ -26,12 +26,11 @@ namespace Cynerix.iM2.Level2.Messaging.Converters.Custom
 
         protected override HeaderTelegram BuildType(ByteArrayIterator iterator)
         {
-            var headerTelegram = new HeaderTelegram
+            return new HeaderTelegram
             {
                 MessageId = (byte)iterator.GetWholeNumberFromString(1),
                 DataCount = iterator.GetWholeNumberFromString(2)
             };
-            return headerTelegram;
         }
     }
 }

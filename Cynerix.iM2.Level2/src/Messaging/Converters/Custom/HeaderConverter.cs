@@ -24,12 +24,11 @@ namespace Cynerix.iM2.Level2.Messaging.Converters.Custom
 
         protected override HeaderTelegram BuildType(ByteArrayIterator iterator)
         {
-            var headerTelegram = new HeaderTelegram
+            return new HeaderTelegram
             {
                 MessageId = iterator.GetByte(),
                 DataCount = iterator.GetUshort()
             };
-            return headerTelegram;
         }
     }
 }

@@ -37,8 +37,7 @@ namespace Cynerix.iM2.Level2.Messaging.Converters.Primitives
         {
             // Without a date part in the format, NoCurrentDateDefault gives the date 0001-01-01
             // instead of today's date.
-            var result = DateTime.ParseExact(StringConverter.GetValue(bytes), Format, FormatProvider, DateTimeStyles.NoCurrentDateDefault);
-            return result;
+            return DateTime.ParseExact(StringConverter.GetValue(bytes), Format, FormatProvider, DateTimeStyles.NoCurrentDateDefault);
         }
     }
 }
