@@ -74,13 +74,13 @@ namespace Cynerix.iM2.Level2.Messaging.Converters
 		public string GetString(int stringLength)
 		{
 			return GetValue(ConverterProvider.Instance.CreateStringConverter(stringLength,
-				StringConverter.FillCharachter.Whitespace));
+				StringConverter.FillCharacter.Whitespace));
 		}
 
 		public string GetStringTrailingNull(int stringLength)
 		{
 			return GetValue(ConverterProvider.Instance.CreateStringConverter(stringLength,
-				StringConverter.FillCharachter.Null));
+				StringConverter.FillCharacter.Null));
 		}
 
 		public string GetDynamicString(int integerStringLength)

@@ -67,7 +67,7 @@ namespace Cynerix.iM2.Level2.Messaging.Converters
         /// Converters that depend on a length or fill character are created fresh on every call
         /// rather than cached.
         /// </summary>
-        public StringConverter CreateStringConverter(int length, StringConverter.FillCharachter fillCharacter)
+        public StringConverter CreateStringConverter(int length, StringConverter.FillCharacter fillCharacter)
         {
             return new StringConverter(length, fillCharacter);
         }

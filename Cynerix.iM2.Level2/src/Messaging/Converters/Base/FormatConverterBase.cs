@@ -25,7 +25,7 @@ namespace Cynerix.iM2.Level2.Messaging.Converters.Base
 
             Format = format;
             FormatProvider = formatProvider;
-            StringConverter = new StringConverter(length, StringConverter.FillCharachter.Whitespace);
+            StringConverter = new StringConverter(length, StringConverter.FillCharacter.Whitespace);
             Length = length;
         }
 

@@ -21,7 +21,7 @@ namespace Cynerix.iM2.Level2.Messaging.Converters.Primitives
         public DynamicStringConverter(PrimitiveTypeConverterBase<ushort> headerConverter, int stringLength)
         {
             _headerConverter = headerConverter;
-            _bodyConverter = new StringConverter(stringLength, StringConverter.FillCharachter.Whitespace);
+            _bodyConverter = new StringConverter(stringLength, StringConverter.FillCharacter.Whitespace);
             Length = headerConverter.Length + _bodyConverter.Length;
         }
 

@@ -9,7 +9,7 @@ namespace Cynerix.iM2.Level2.Messaging.Converters.Primitives
     /// </summary>
     internal sealed class StringConverter : PrimitiveTypeConverterBase<string>
     {
-        internal enum FillCharachter
+        internal enum FillCharacter
         {
             Whitespace,
             Null,
@@ -19,15 +19,15 @@ namespace Cynerix.iM2.Level2.Messaging.Converters.Primitives
 
         public override int Length { get; }
 
-        public StringConverter(int length, FillCharachter fillCharacter)
+        public StringConverter(int length, FillCharacter fillCharacter)
         {
             Length = length;
             switch (fillCharacter)
             {
-                case FillCharachter.Whitespace:
+                case FillCharacter.Whitespace:
                     _fillCharacter = ' ';
                     break;
-                case FillCharachter.Null:
+                case FillCharacter.Null:
                     _fillCharacter = '\0';
                     break;
                 default:
