@@ -268,16 +268,16 @@ namespace Cynerix.iM2.Level2.WPF.Common
 
         #region AccessLevel
 
-        ObjectAccessLevel acessLevel;
+        ObjectAccessLevel accessLevel;
 
         public ObjectAccessLevel AccessLevel
         {
-            get { return acessLevel; }
+            get { return accessLevel; }
             set
             {
-                if (acessLevel != value)
+                if (accessLevel != value)
                 {
-                    acessLevel = value;
+                    accessLevel = value;
                     OnPropertyChanged("AccessLevel");
                 }
             }
