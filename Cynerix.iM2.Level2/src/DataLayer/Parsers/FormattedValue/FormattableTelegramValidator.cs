@@ -10,7 +10,7 @@ namespace Cynerix.iM2.Level2.DataLayer.Parsers.FormattedValue
     {
         public bool IsValid(string telegramDefinition, string[] propertyNamesInDataContainer)
         {
-            string[] strings = this.RetrieveStringChuncks(telegramDefinition);
+            string[] strings = this.RetrieveStringChunks(telegramDefinition);
 
             foreach (var text in strings)
             {
@@ -25,7 +25,7 @@ namespace Cynerix.iM2.Level2.DataLayer.Parsers.FormattedValue
                     continue;
                 }
 
-                if (ValueTextTelegramChunck.CanHandle(telegramChunkElement) && propertyNamesInDataContainer.Contains(telegramChunkElement))
+                if (ValueTextTelegramChunk.CanHandle(telegramChunkElement) && propertyNamesInDataContainer.Contains(telegramChunkElement))
                 {
                     continue;
                 }
@@ -41,7 +41,7 @@ namespace Cynerix.iM2.Level2.DataLayer.Parsers.FormattedValue
             return true;
         }
 
-        private string[] RetrieveStringChuncks(string target)
+        private string[] RetrieveStringChunks(string target)
         {
             return Regex.Matches(target, @"\[([^\]]+)\]|[^\[\]]+")
                         .OfType<Match>()

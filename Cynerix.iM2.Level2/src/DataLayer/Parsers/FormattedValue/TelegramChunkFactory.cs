@@ -13,10 +13,10 @@ namespace Cynerix.iM2.Level2.DataLayer.Parsers.FormattedValue
 
         public ITelegramChunk[] CreateChunks(string telegramDefinition, object dataContainer, IFormatProvider formatProvider)
         {
-            var telegramChuncks = this.RetrieveStringChuncks(telegramDefinition);
+            var telegramChunks = this.RetrieveStringChunks(telegramDefinition);
             var chunks = new List<ITelegramChunk>();
 
-            foreach (var text in telegramChuncks)
+            foreach (var text in telegramChunks)
             {
                 if (TextTelegramChunk.CanHandle(text))
                 {
@@ -29,9 +29,9 @@ namespace Cynerix.iM2.Level2.DataLayer.Parsers.FormattedValue
                     {
                         chunks.Add(new ControlCharTelegramChunk(telegramChunkElement));
                     }
-                    else if (ValueTextTelegramChunck.CanHandle(telegramChunkElement))
+                    else if (ValueTextTelegramChunk.CanHandle(telegramChunkElement))
                     {
-                        chunks.Add(new ValueTextTelegramChunck(telegramChunkElement, dataContainer));
+                        chunks.Add(new ValueTextTelegramChunk(telegramChunkElement, dataContainer));
                     }
                     else if (ValueTelegramChunk.CanHandle(telegramChunkElement))
                     {
@@ -43,7 +43,7 @@ namespace Cynerix.iM2.Level2.DataLayer.Parsers.FormattedValue
             return chunks.ToArray();
         }
 
-        private string[] RetrieveStringChuncks(string target)
+        private string[] RetrieveStringChunks(string target)
         {
             return Regex.Matches(target, SplitExpression)
                         .OfType<Match>()

@@ -5,14 +5,14 @@ namespace Cynerix.iM2.Level2.DataLayer.Parsers.FormattedValue
     using System.Text;
     #endregion
 
-    internal class ValueTextTelegramChunck : ITelegramChunk
+    internal class ValueTextTelegramChunk : ITelegramChunk
     {
         private readonly string _propertyName;
         private readonly object _dataContainer;
 
-        public ValueTextTelegramChunck(string properyName, object dataContainer)
+        public ValueTextTelegramChunk(string propertyName, object dataContainer)
         {
-            this._propertyName = properyName;
+            this._propertyName = propertyName;
             this._dataContainer = dataContainer;
         }
 
