@@ -90,10 +90,10 @@ namespace Cynerix.iM2.Level2.PhysicalLayer
             foreach (var physicalClient in physicalConnections.Values.Distinct().ToList())
             {
                 // Only the clients already opened are notified; no client is created here.
-                INotifyTwinCatRestarted twinCatRestartNotifycation = physicalClient as INotifyTwinCatRestarted;
-                if (twinCatRestartNotifycation != null)
+                INotifyTwinCatRestarted twinCatRestartNotification = physicalClient as INotifyTwinCatRestarted;
+                if (twinCatRestartNotification != null)
                 {
-                    twinCatRestartNotifycation.TwinCatRestarted(restartDateTime);
+                    twinCatRestartNotification.TwinCatRestarted(restartDateTime);
                 }
             }
         }

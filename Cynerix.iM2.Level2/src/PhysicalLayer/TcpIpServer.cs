@@ -398,12 +398,12 @@ namespace Cynerix.iM2.Level2.PhysicalLayer
             /// <param name="client">a TcpClient.</param>
             /// <param name="readBufferSize">the size of the custom buffer used to retrieve
             /// data.</param>
-            internal TcpPeer(TcpClient client, int readBufferSize, int rxBcklogCapacity)
+            internal TcpPeer(TcpClient client, int readBufferSize, int rxBacklogCapacity)
                 : base((IPEndPoint)client.Client.RemoteEndPoint)
             {
                 this.client = client;
                 this.readBufferSize = readBufferSize;
-                this.RxBacklogCapacity = rxBcklogCapacity;
+                this.RxBacklogCapacity = rxBacklogCapacity;
             }
 
             #endregion
