@@ -24,10 +24,10 @@ namespace Cynerix.iM2.Level2.WPF.Controls
         /// </summary>
         private static void OnOffsetChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var scrollViwer = d as ScrollViewer;
-            if (scrollViwer != null)
+            var scrollViewer = d as ScrollViewer;
+            if (scrollViewer != null)
             {
-                scrollViwer.ScrollToHorizontalOffset((double)e.NewValue);
+                scrollViewer.ScrollToHorizontalOffset((double)e.NewValue);
             }
         }
     }

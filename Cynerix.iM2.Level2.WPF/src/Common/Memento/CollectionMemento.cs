@@ -9,25 +9,25 @@ namespace Cynerix.iM2.Level2.WPF.Common.Memento
     /// membership and then each item's state. TMemento needs a public constructor that takes a
     /// single item.
     /// </summary>
-    public class CollectionMemento<T, TCollection, TMemento, TMememtoCollection> : MementoBase<TCollection, TMememtoCollection>
+    public class CollectionMemento<T, TCollection, TMemento, TMementoCollection> : MementoBase<TCollection, TMementoCollection>
         where TCollection : ICollection<T>, new()
         where TMemento : MementoBase
-        where TMememtoCollection : ICollection<TMemento>, new()
+        where TMementoCollection : ICollection<TMemento>, new()
     {
         public CollectionMemento(TCollection itemToTrack) : base(itemToTrack)
         {
             
         }
 
-        protected override TMememtoCollection StartTracking(TCollection itemToTrack)
+        protected override TMementoCollection StartTracking(TCollection itemToTrack)
         {
             // A null collection gives a null snapshot, and rollback then does nothing.
             if (itemToTrack == null)
             {
-                return default(TMememtoCollection);
+                return default(TMementoCollection);
             }
 
-            TMememtoCollection result = new TMememtoCollection();
+            TMementoCollection result = new TMementoCollection();
 
             foreach (var item in itemToTrack)
             {
@@ -38,7 +38,7 @@ namespace Cynerix.iM2.Level2.WPF.Common.Memento
             return result;
         }
 
-        protected override void RollbackChanges(TCollection itemToTrack, TMememtoCollection memento)
+        protected override void RollbackChanges(TCollection itemToTrack, TMementoCollection memento)
         {
             if (memento == null)
             {

@@ -54,7 +54,7 @@ namespace Cynerix.iM2.Level2.WPF.Views.Physicals
         protected override void OnAdd() 
         {
             Type physicalTypeSelected = null;
-            ProtocolId protocololIdSelected = default(ProtocolId);
+            ProtocolId protocolIdSelected = default(ProtocolId);
             // With a single option the chooser dialog is skipped. The protocol then stays at its
             // default value.
             if (model.PhysicalOptions.Count == 1)
@@ -68,7 +68,7 @@ namespace Cynerix.iM2.Level2.WPF.Views.Physicals
                 if (result.HasValue && result.Value)
                 {
                     physicalTypeSelected = physicalOptionViewModel.Selected;
-                    protocololIdSelected = physicalOptionViewModel.SelectedProtocol;
+                    protocolIdSelected = physicalOptionViewModel.SelectedProtocol;
                 }
                 // Disposed whichever way the dialog closed. Its selections have already been
                 // copied out.
@@ -78,7 +78,7 @@ namespace Cynerix.iM2.Level2.WPF.Views.Physicals
             if (physicalTypeSelected != null)
             {
                 PhysicalConfiguration result;
-                bool? added = new PhysicalDetailsViewSelector().ResultDetailsViewAdd(this, physicalTypeSelected, protocololIdSelected, out result);
+                bool? added = new PhysicalDetailsViewSelector().ResultDetailsViewAdd(this, physicalTypeSelected, protocolIdSelected, out result);
                 if (added.HasValue && added == true)
                 {
                     DataSource.Add(result);
