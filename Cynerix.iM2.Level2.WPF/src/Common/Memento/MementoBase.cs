@@ -28,10 +28,10 @@ namespace Cynerix.iM2.Level2.WPF.Common.Memento
         protected virtual Object ConstructNew(Object target, Object[] parameters = null)
         {
             Type constructType = target.GetType();
-            object[] kti = constructType.GetCustomAttributes(typeof(KnownTypeAttribute), true);
-            if (kti != null && kti.Any(i=> ((KnownTypeAttribute)i).Type.Equals(constructType)))
+            object[] knownTypeAttributes = constructType.GetCustomAttributes(typeof(KnownTypeAttribute), true);
+            if (knownTypeAttributes != null && knownTypeAttributes.Any(i=> ((KnownTypeAttribute)i).Type.Equals(constructType)))
             {
-                constructType = ((KnownTypeAttribute)kti.First(i => ((KnownTypeAttribute)i).Type.Equals(constructType))).Type;
+                constructType = ((KnownTypeAttribute)knownTypeAttributes.First(i => ((KnownTypeAttribute)i).Type.Equals(constructType))).Type;
             }
 
             if (parameters == null)
