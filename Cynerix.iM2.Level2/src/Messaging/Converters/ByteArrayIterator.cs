@@ -73,15 +73,14 @@ namespace Cynerix.iM2.Level2.Messaging.Converters
 
 		public string GetString(int stringLength)
 		{
-			var output = GetValue(ConverterProvider.Instance.CreateStringConverter(stringLength,
-				StringConverter.FillCharachter.Whitespace));
-			return output;
+			return GetValue(ConverterProvider.Instance.CreateStringConverter(stringLength,
+				StringConverter.FillCharacter.Whitespace));
 		}
 
 		public string GetStringTrailingNull(int stringLength)
 		{
 			return GetValue(ConverterProvider.Instance.CreateStringConverter(stringLength,
-				StringConverter.FillCharachter.Null));
+				StringConverter.FillCharacter.Null));
 		}
 
 		public string GetDynamicString(int integerStringLength)
