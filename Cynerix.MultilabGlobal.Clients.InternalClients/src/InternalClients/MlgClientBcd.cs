@@ -251,23 +251,23 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             // now switch the order in every nibble
             for (int i = 0; i < 16; i += 4)
             {
-                bool[] intmediate = new bool[4];
-                Array.ConstrainedCopy(part1, i, intmediate, 0, 4);
+                bool[] intermediate = new bool[4];
+                Array.ConstrainedCopy(part1, i, intermediate, 0, 4);
 
                 for (int j = 0; j < 4; j++)
                 {
-                    part1[j + i] = intmediate[3 - j];
+                    part1[j + i] = intermediate[3 - j];
                 }
             }
 
             for (int i = 0; i < 12; i += 4)
             {
-                bool[] intmediate = new bool[4];
-                Array.ConstrainedCopy(part2, i, intmediate, 0, 4);
+                bool[] intermediate = new bool[4];
+                Array.ConstrainedCopy(part2, i, intermediate, 0, 4);
 
                 for (int j = 0; j < 4; j++)
                 {
-                    part2[j + i] = intmediate[3 - j];
+                    part2[j + i] = intermediate[3 - j];
                 }
             }
 

@@ -49,17 +49,17 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
                 if (e.NotificationHandle == _valueIn)
                 {
-                    string reasontodeny = null;
+                    string reasonToDeny = null;
 
                     if (!IsActive)
                     {
-                        reasontodeny = String.Format("data received on {0}: skipped -> processing input is not allowed in the current state", this.GetType().Name);
+                        reasonToDeny = String.Format("data received on {0}: skipped -> processing input is not allowed in the current state", this.GetType().Name);
                     }
 
-                    if (reasontodeny != null)
+                    if (reasonToDeny != null)
                     {
-                        LogHelper.Log(reasontodeny, TraceEventType.Verbose, PriorityFilter.Priority2);
-                        MlgClientManager.Instance.Execute(new MlgOperationArgumentLevel2ActionLog(CommunicationType, reasontodeny));
+                        LogHelper.Log(reasonToDeny, TraceEventType.Verbose, PriorityFilter.Priority2);
+                        MlgClientManager.Instance.Execute(new MlgOperationArgumentLevel2ActionLog(CommunicationType, reasonToDeny));
                     }
                     else
                     {

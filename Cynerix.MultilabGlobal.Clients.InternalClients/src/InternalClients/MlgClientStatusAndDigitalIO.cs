@@ -164,10 +164,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             }
             else
             {
-                BasicSetup setuup = BasicSetup.GetCurrentSetup();
+                BasicSetup setup = BasicSetup.GetCurrentSetup();
                 // Only SingleStationMode counts as single-station. Until the first configuration-change
                 // event arrives, the flag stays false and nothing is mirrored.
-                _isSingleStationSetup = (setuup.StationMode == InstrumentMode.SingleStationMode);
+                _isSingleStationSetup = (setup.StationMode == InstrumentMode.SingleStationMode);
             }
         }
 
@@ -1278,19 +1278,19 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         /// </summary>
         private bool GeneralClearNeeded(MlgOperationArgumentBase argument, bool noClearOnGreen = false)
         {
-            MlgOperationArgumentProbeDetected pargument = argument as MlgOperationArgumentProbeDetected;
-            MlgOperationArgumentAutomationData aargument = argument as MlgOperationArgumentAutomationData;
+            MlgOperationArgumentProbeDetected probeDetected = argument as MlgOperationArgumentProbeDetected;
+            MlgOperationArgumentAutomationData automationData = argument as MlgOperationArgumentAutomationData;
 
-            if (pargument != null && pargument.ProbeType == ProbeType.NoProbe && !StatusWord.Instance.GetValue<bool>(pargument.Place, StatusWord.RedSection))
+            if (probeDetected != null && probeDetected.ProbeType == ProbeType.NoProbe && !StatusWord.Instance.GetValue<bool>(probeDetected.Place, StatusWord.RedSection))
                 return true;
 
-            if (aargument != null && aargument.Red == OnOffState.On && aargument.Mode.HasStatus && StatusWord.Instance.GetValue<char>(aargument.Place, StatusWord.ProbeTypeCharSection) == System.Enum.GetName(typeof(ProbeTypeChar), ProbeTypeChar.N)[0])
+            if (automationData != null && automationData.Red == OnOffState.On && automationData.Mode.HasStatus && StatusWord.Instance.GetValue<char>(automationData.Place, StatusWord.ProbeTypeCharSection) == System.Enum.GetName(typeof(ProbeTypeChar), ProbeTypeChar.N)[0])
                 return true;
 
             // A green Off event without status decides here and returns false. Later rules are not
             // evaluated.
-            if (!noClearOnGreen && aargument != null && aargument.Green == OnOffState.Off)
-                return aargument.Mode.HasStatus;
+            if (!noClearOnGreen && automationData != null && automationData.Green == OnOffState.Off)
+                return automationData.Mode.HasStatus;
 
             return false;
         }

@@ -78,9 +78,9 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             /// <param name="data">the data sent</param>
             private void OnClientDataSend(IpConnection connection, DataBuffer data, Exception fault)
             {
-                // The buffer may be a window into a larger array, so only Lenght bytes from Offset
-                // are copied. Example: Offset 4 and Lenght 3 copy bytes 4 to 6.
-                byte[] buffer = new byte[data.Lenght];
+                // The buffer may be a window into a larger array, so only Length bytes from Offset
+                // are copied. Example: Offset 4 and Length 3 copy bytes 4 to 6.
+                byte[] buffer = new byte[data.Length];
                 Array.Copy(data.Data, data.Offset, buffer, 0, buffer.Length);
                 // BitConverter yields "41-42"; with the dashes replaced this becomes "0x 41 42".
                 string hexString = "0x " + BitConverter.ToString(buffer).Replace('-', ' ');

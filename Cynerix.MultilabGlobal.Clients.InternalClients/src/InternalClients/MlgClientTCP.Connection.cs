@@ -62,7 +62,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 try
                 {
                     // The copy keeps parsing and logging to the received window only.
-                    byte[] buffer = new byte[data.Lenght];
+                    byte[] buffer = new byte[data.Length];
                     Array.Copy(data.Data, data.Offset, buffer, 0, buffer.Length);
                     string hexString = "0x " + BitConverter.ToString(buffer).Replace('-', ' ');
                     string asciiString = ByteConverter.ExtendedASCIIEncoding.GetString(buffer);

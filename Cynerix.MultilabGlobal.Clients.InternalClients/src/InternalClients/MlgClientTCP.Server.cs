@@ -116,7 +116,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     peer = "<remote connection>";
                 }
 
-                byte[] buffer = new byte[data.Lenght];
+                byte[] buffer = new byte[data.Length];
                 Array.Copy(data.Data, data.Offset, buffer, 0, buffer.Length);
                 string hexString = "0x " + BitConverter.ToString(buffer).Replace('-', ' ');
                 string asciiString = ByteConverter.ExtendedASCIIEncoding.GetString(buffer);

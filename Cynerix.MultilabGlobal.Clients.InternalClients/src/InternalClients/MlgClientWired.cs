@@ -182,10 +182,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         {
             if (operationarg != null && operationarg is MlgOperationArgumentConfigADC)
             {
-                var recivedConfigAdc = operationarg as MlgOperationArgumentConfigADC;
-                if (WiredPlaces.ContainsKey(recivedConfigAdc.Place))
+                var receivedConfigAdc = operationarg as MlgOperationArgumentConfigADC;
+                if (WiredPlaces.ContainsKey(receivedConfigAdc.Place))
                 {
-                    CMD_ConfigADC(recivedConfigAdc.Configurations, recivedConfigAdc.Place, recivedConfigAdc.EnableSuppressionFilter);
+                    CMD_ConfigADC(receivedConfigAdc.Configurations, receivedConfigAdc.Place, receivedConfigAdc.EnableSuppressionFilter);
                 }
             }
         }
@@ -362,12 +362,12 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     SampleSettingsManager.StoreNewSettings(place, channel, new KeyValuePair<SettingVariableName, object>(SettingVariableName.DDLEnabled, ddlStatus));
                 }
                 byte[] result = _adsCommandWriter.SendCommand(0xF2C2, 0x21000001, sendByte, _portNumber, PlaceType.Wired, _amsNetId);
-                var occuredError = (AdsCommandWriter.AdsCommandResponse)result[0];
+                var occurredError = (AdsCommandWriter.AdsCommandResponse)result[0];
             }
         }
         #endregion Methods
 
-        #region Helper Methode
+        #region Helper Methods
 
         /// <summary>
         /// Every handler is attached to the same multicast delegate. Each one filters on its own
@@ -408,7 +408,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         /// Send the Adc Configuration info to plc.
         /// </summary>
         /// <param name="configurations">a list of configurations for each channel.</param>
-        private void CMD_ConfigADC(List<MlgOperationArgumentConfigADC.AdcConfiguration> configurations, Places place, bool enableSupressionFilter)
+        private void CMD_ConfigADC(List<MlgOperationArgumentConfigADC.AdcConfiguration> configurations, Places place, bool enableSuppressionFilter)
         {
             // Builds two frames. The ADC frame has the command byte plus 4 bytes per channel
             // (channel, config bits, gain setting, filter). The burnout frame has the command byte
@@ -474,7 +474,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         gainStorage.Add((int)WiredPlaces[place][config.ChannelId], (byte)adcGainCfg.Gain);
                         countADCConfigSend += 1;
                         //--
-                        sendByte[countADCConfigSend] = (byte)(enableSupressionFilter ? 0x80 : 0x00); // FILTER
+                        sendByte[countADCConfigSend] = (byte)(enableSuppressionFilter ? 0x80 : 0x00); // FILTER
                         countADCConfigSend += 1;
 
                         //-- burnout block
@@ -524,8 +524,8 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 }
             }
 
-            AdsCommandWriter.AdsCommandResponse occuredError = AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsNoReply;
-            AdsCommandWriter.AdsCommandResponse burnOutOccuredError = AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsNoReply;
+            AdsCommandWriter.AdsCommandResponse occurredError = AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsNoReply;
+            AdsCommandWriter.AdsCommandResponse burnOutOccurredError = AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsNoReply;
 
             // Settings are stored only when at least one channel produced bytes. They are read
             // back at fixed strides of 4 and 3, which match the per-channel writes above.
@@ -553,17 +553,17 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             if (countADCConfigSend > 1)
             {
                 byte[] result = _adsCommandWriter.SendCommand(0xF2C2, 0x21000001, sendByte, _portNumber, PlaceType.Wired, _amsNetId);
-                occuredError = (AdsCommandWriter.AdsCommandResponse)result[0];
+                occurredError = (AdsCommandWriter.AdsCommandResponse)result[0];
             }
             if (countBurnOutConfigSend > 1)
             {
                 byte[] burnOutResult = _adsCommandWriter.SendCommand(0xF2C2, 0x21000001, sendByteBurnOut, _portNumber, PlaceType.Wired, _amsNetId);
-                burnOutOccuredError = (AdsCommandWriter.AdsCommandResponse)burnOutResult[0];
+                burnOutOccurredError = (AdsCommandWriter.AdsCommandResponse)burnOutResult[0];
             }
 
             //En error occured
-            if ((occuredError != AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsNoReply && occuredError != AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsReplyThere)
-                || (burnOutOccuredError != AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsNoReply && burnOutOccuredError != AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsReplyThere))
+            if ((occurredError != AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsNoReply && occurredError != AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsReplyThere)
+                || (burnOutOccurredError != AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsNoReply && burnOutOccurredError != AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsReplyThere))
             {
                 // Raised when either result is outside the two completion codes.
                 throw new Exception("ADC/BO commands failed");
@@ -691,12 +691,12 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         /// <summary>
         /// Send ADS command to get Adc offset
         /// </summary>
-        /// <param name="operatationArg">The Received Command to process</param>
-        private void GetOffsetAdjust(MlgOperationArgumentBase operatationArg)
+        /// <param name="operationArg">The Received Command to process</param>
+        private void GetOffsetAdjust(MlgOperationArgumentBase operationArg)
         {
-            if (operatationArg != null && operatationArg is MlgOperationArgumentGetOffsetAdjust)
+            if (operationArg != null && operationArg is MlgOperationArgumentGetOffsetAdjust)
             {
-                var arg = operatationArg as MlgOperationArgumentGetOffsetAdjust;
+                var arg = operationArg as MlgOperationArgumentGetOffsetAdjust;
                 if (WiredPlaces.ContainsKey(arg.Place))
                 {
                     byte[] sendByte;
@@ -741,6 +741,6 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 }
             }
         }
-        #endregion Helper Methode
+        #endregion Helper Methods
     }
 }

@@ -381,11 +381,11 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     _driver.NewWirelessSteelModule -= NewOutdatedWirelessSteelModuleConnected;
                 }
 
-                foreach (Place.Places plce in Enum.GetValues(typeof(Place.Places)))
+                foreach (Place.Places place in Enum.GetValues(typeof(Place.Places)))
                 {
-                    if (Places.ContainsKey(plce) && Places[plce].DipModule != null)
+                    if (Places.ContainsKey(place) && Places[place].DipModule != null)
                     {
-                        ClearPlace(Places[plce].DipModule, plce);
+                        ClearPlace(Places[place].DipModule, place);
                     }
                 }
             }

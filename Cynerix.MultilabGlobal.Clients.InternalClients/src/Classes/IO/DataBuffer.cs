@@ -3,17 +3,17 @@ namespace Cynerix.MultilabGlobal.Clients.Classes.IO
     public class DataBuffer
     {
         /// <summary>
-        /// Data is held by reference, so Offset and Lenght describe the valid slice of a possibly
+        /// Data is held by reference, so Offset and Length describe the valid slice of a possibly
         /// shared array.
         /// </summary>
         public byte[] Data { get; private set; }
         public int Offset { get; private set; }
-        public int Lenght { get; private set; }
+        public int Length { get; private set; }
         public DataBuffer(byte[] data, int offset, int length)
         {
             Data = data;
             Offset = offset;
-            Lenght = length;
+            Length = length;
         }
     }
 }

@@ -20,14 +20,14 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Framework
             List<Telegram> telegrams = new List<Telegram>();
             List<PhysicalConfiguration> physicalConfigurations = new List<PhysicalConfiguration>();
             Dictionary<PhysicalConfiguration, MlgOperationArgumentOutputSettings> configMap = new Dictionary<PhysicalConfiguration, MlgOperationArgumentOutputSettings>();
-            foreach (MlgOperationArgumentOutputSettings mlgOperationArgumentOutputSettingses in configurationBuffer)
+            foreach (MlgOperationArgumentOutputSettings outputSettings in configurationBuffer)
             {
-                PhysicalConfiguration configuration = this.GetPhysicalConfiguration(mlgOperationArgumentOutputSettingses);
+                PhysicalConfiguration configuration = this.GetPhysicalConfiguration(outputSettings);
                 // Settings with no matching fieldbus translator are skipped and get no channel.
                 if (configuration != null)
                 {
                     physicalConfigurations.Add(configuration);
-                    configMap.Add(configuration, mlgOperationArgumentOutputSettingses);
+                    configMap.Add(configuration, outputSettings);
                 }
             }
 
