@@ -99,10 +99,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 				{
 					array = ByteConverter.SwapLoByteHiByte(array);
 				}
-				string arg = "0x " + BitConverter.ToString(array).Replace('-', ' ');
-				string arg2 = ByteConverter.ExtendedASCIIEncoding.GetString(array);
-				LogHelper.Log("data read on " + GetType().Name + ": " + arg + " -> " + arg2, TraceEventType.Verbose, PriorityFilter.All ^ PriorityFilter.Telegram);
-				MlgClientManager.Instance.Execute(new MlgOperationArgumentLevel2ActionLog(CommunicationType, "Data received on " + GetType().Name + ": " + arg + " -> " + arg2));
+				string hexText = "0x " + BitConverter.ToString(array).Replace('-', ' ');
+				string asciiText = ByteConverter.ExtendedASCIIEncoding.GetString(array);
+				LogHelper.Log("data read on " + GetType().Name + ": " + hexText + " -> " + asciiText, TraceEventType.Verbose, PriorityFilter.All ^ PriorityFilter.Telegram);
+				MlgClientManager.Instance.Execute(new MlgOperationArgumentLevel2ActionLog(CommunicationType, "Data received on " + GetType().Name + ": " + hexText + " -> " + asciiText));
 				switch (_inputProcessing)
 				{
 				case TelegramInputType.AsciiTelegram:
@@ -236,14 +236,14 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 						Array.Resize(ref array, BufferCapacity);
 						// The log text is taken before the byte swap so it shows the telegram in
 						// its logical order.
-						string arg = "0x " + BitConverter.ToString(array).Replace('-', ' ');
-						string arg2 = ByteConverter.ExtendedASCIIEncoding.GetString(array);
+						string hexText = "0x " + BitConverter.ToString(array).Replace('-', ' ');
+						string asciiText = ByteConverter.ExtendedASCIIEncoding.GetString(array);
 						if (SwapLoByteHiByte)
 						{
 							array = ByteConverter.SwapLoByteHiByte(array);
 						}
 						WriteData(array, place);
-						MlgClientManager.Instance.Execute(new MlgOperationArgumentLevel2ActionLog(CommunicationType, $"{CommunicationType} on place {place} data send {arg} -> {arg2}"));
+						MlgClientManager.Instance.Execute(new MlgOperationArgumentLevel2ActionLog(CommunicationType, $"{CommunicationType} on place {place} data send {hexText} -> {asciiText}"));
 					}
 					result = ActionResult.Done;
 				}

@@ -119,8 +119,8 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             // have been sent.
             if (toSend && suppressCheckmate)
             {
-                string message2 = "The telegram has not been sent. Checkmate measurements are suppressed.";
-                MlgClientManager.Instance.Execute(new MlgOperationArgumentLevel2ActionLog(communicationType, message2));
+                string suppressionMessage = "The telegram has not been sent. Checkmate measurements are suppressed.";
+                MlgClientManager.Instance.Execute(new MlgOperationArgumentLevel2ActionLog(communicationType, suppressionMessage));
             }
 
             // Suppression overrides every trigger, including a matching place and state.

@@ -419,11 +419,11 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 try
                 {
                     //Dummy because the SerialPort driver needs to be setup at least once before communication to PLC
-                    SerialPort s1 = new SerialPort( PortName, BaudRate, Parity, DataBits, StopBits );
+                    SerialPort dummyPort = new SerialPort( PortName, BaudRate, Parity, DataBits, StopBits );
 
-                    s1.Open();
-                    s1.Close();
-                    s1.Dispose();
+                    dummyPort.Open();
+                    dummyPort.Close();
+                    dummyPort.Dispose();
                 }
 
                 catch ( Exception e )

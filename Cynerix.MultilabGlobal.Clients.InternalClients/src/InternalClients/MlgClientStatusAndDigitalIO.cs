@@ -184,7 +184,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 MlgOperationArgumentPlaceBase opArgPlaceBase = argument as MlgOperationArgumentPlaceBase;
                 if (opArgPlaceBase != null)
                 {
-                    MlgOperationArgumentPlaceBase c1 = null;
+                    MlgOperationArgumentPlaceBase place2Copy = null;
                     try
                     {
                         // Round-tripping through XmlSerializer for the runtime type gives an
@@ -200,19 +200,19 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         }
                         using (StringReader sr = new StringReader(xml))
                         {
-                            c1 = ser.Deserialize(sr) as MlgOperationArgumentPlaceBase;
+                            place2Copy = ser.Deserialize(sr) as MlgOperationArgumentPlaceBase;
                         }
-                        c1.Place = Places.Place2;
+                        place2Copy.Place = Places.Place2;
                     }
-                    catch (Exception e1)
+                    catch (Exception e)
                     {
                         // A failure here escapes after the original place has already been
                         // processed, so Place2 is simply left without this event.
-                        throw new ApplicationException("failure duplicating data for Place2 in SinglaStationMode: " + e1.Message, e1);
+                        throw new ApplicationException("failure duplicating data for Place2 in SinglaStationMode: " + e.Message, e);
                     }
-                    if (c1 != null)
+                    if (place2Copy != null)
                     {
-                        ProcessArgument(c1);
+                        ProcessArgument(place2Copy);
                     }
                 }
             }

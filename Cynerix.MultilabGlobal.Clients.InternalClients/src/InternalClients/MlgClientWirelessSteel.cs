@@ -558,9 +558,9 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                             WirelessConnectionLogger.LogMessage($"{_panId}{PanIdSubIdentifierHelper.ToCharacter(module.RequestedPlace)} Qube '{module.MAC:X2}' accepted", TraceEventType.Verbose);
 
 
-                            PlaceFirmwareVersions.VersionNumber versionNumber2 = new PlaceFirmwareVersions.VersionNumber((Place.Places)module.RequestedPlace, Convert.ToUInt16(versionNumber), Convert.ToUInt16(TryGetBootloaderAppVersion(module)));
-                            VerifyQubeBathlevelSupport(module, place, versionNumber2);
-                            PlaceFirmwareVersions.setVersion((Place.Places)module.RequestedPlace, versionNumber2, "Wireless");
+                            PlaceFirmwareVersions.VersionNumber firmwareVersion = new PlaceFirmwareVersions.VersionNumber((Place.Places)module.RequestedPlace, Convert.ToUInt16(versionNumber), Convert.ToUInt16(TryGetBootloaderAppVersion(module)));
+                            VerifyQubeBathlevelSupport(module, place, firmwareVersion);
+                            PlaceFirmwareVersions.setVersion((Place.Places)module.RequestedPlace, firmwareVersion, "Wireless");
                         }
                         catch (Exception ex)
                         {
@@ -687,15 +687,15 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
                         // - reset all outputs to avoid wrong signals 
                         // - e.g. when there is a high-low changing between signal for Rejected sample and End of Application Sequence for Approved sample
-                        MlgOperationArgumentAutomationData automationData2 = new MlgOperationArgumentAutomationData() { Place = (Place.Places)((IDipModule)module).RequestedPlace, Green = OnOffState.Off, Yellow = OnOffState.Off, Blue = OnOffState.Off, Horn = OnOffState.Off, Red = OnOffState.On, Mode = AutomationDataMode.None.SetDio(true), BlueLampOnAcOutActive = false };
-                        MlgClientManager.Instance.Execute(automationData2);
+                        MlgOperationArgumentAutomationData automationData = new MlgOperationArgumentAutomationData() { Place = (Place.Places)((IDipModule)module).RequestedPlace, Green = OnOffState.Off, Yellow = OnOffState.Off, Blue = OnOffState.Off, Horn = OnOffState.Off, Red = OnOffState.On, Mode = AutomationDataMode.None.SetDio(true), BlueLampOnAcOutActive = false };
+                        MlgClientManager.Instance.Execute(automationData);
 
                         // wait until detection timestamp has been written on DDL
-                        automationData2.TimestampSetOnDio.WaitOne();
+                        automationData.TimestampSetOnDio.WaitOne();
                         ExternalEvent steelEvent = new ExternalEvent() { EventType = ExternalEventType.DDL_Steel, Timestamp = e.Value.TranslatedLocalTime };
                         steelEvent.CustomInformation = new System.Dynamic.ExpandoObject();
-                        ((dynamic)steelEvent.CustomInformation).TimeStampDIO = automationData2.TimestampDataWrittenOnDIO;
-                        WirelessConnectionLogger.LogMessage($"{_panId}{PanIdSubIdentifierHelper.ToCharacter(((IDipModule)module).RequestedPlace)} Qube '{module.MAC:X2}' Steel found (LocalMachineTime={e.Value.TranslatedLocalTime:HH:mm:ss:fff}|IoSetAtLocalMachineTime={automationData2.TimestampDataWrittenOnDIO:HH:mm:ss:fff}", TraceEventType.Verbose);
+                        ((dynamic)steelEvent.CustomInformation).TimeStampDIO = automationData.TimestampDataWrittenOnDIO;
+                        WirelessConnectionLogger.LogMessage($"{_panId}{PanIdSubIdentifierHelper.ToCharacter(((IDipModule)module).RequestedPlace)} Qube '{module.MAC:X2}' Steel found (LocalMachineTime={e.Value.TranslatedLocalTime:HH:mm:ss:fff}|IoSetAtLocalMachineTime={automationData.TimestampDataWrittenOnDIO:HH:mm:ss:fff}", TraceEventType.Verbose);
                         _currentInstrument.ExternalEventOccured((Place.Places)((IDipModule)module).RequestedPlace, steelEvent);
                         break;
                     }
