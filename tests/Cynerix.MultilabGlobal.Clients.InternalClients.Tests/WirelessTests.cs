@@ -22,7 +22,7 @@ public class WirelessTests
 {
     private sealed class NoInstrument : InstrumentBase
     {
-        public override void InitializeInstrument(System.Collections.ObjectModel.Collection<Cynerix.MultilabGlobal.Service.General.DataEntities.DataSourceConfiguration> config, bool startBeckhoffComunication = false, bool simulateMeasurements = false) { }
+        public override void InitializeInstrument(System.Collections.ObjectModel.Collection<Cynerix.MultilabGlobal.Service.General.DataEntities.DataSourceConfiguration> config, bool startBeckhoffCommunication = false, bool simulateMeasurements = false) { }
         public override void DestroyInstrument() { }
         public override void ExternalEventOccured(Places place, ExternalEvent occuredEvent) { }
         public override void ProbeRemovalByExternalApplication(Places place) { }

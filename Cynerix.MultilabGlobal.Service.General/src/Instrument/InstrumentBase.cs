@@ -11,7 +11,7 @@ namespace Cynerix.MultilabGlobal.Service.General.Instrument
     /// </summary>
     public abstract class InstrumentBase
     {
-        public abstract void InitializeInstrument(Collection<DataSourceConfiguration> config, bool startBeckhoffComunication = false,
+        public abstract void InitializeInstrument(Collection<DataSourceConfiguration> config, bool startBeckhoffCommunication = false,
                                                   bool simulateMeasurements = false);
 
         public abstract void DestroyInstrument();

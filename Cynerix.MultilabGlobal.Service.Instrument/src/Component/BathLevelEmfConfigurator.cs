@@ -116,12 +116,12 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
 
             // These bounds must match the .IN_Place_Config dimensions; -1 marks a slot with no
             // channel until LinkPlaceChannels fills it.
-            int numberOfrows = 2,
-            numberOfCollumns = 2;
+            int numberOfRows = 2,
+            numberOfColumns = 2;
 
-            for (int p = 0; p < numberOfrows; p++)
+            for (int p = 0; p < numberOfRows; p++)
             {
-                for (int s = 0; s < numberOfCollumns; s++)
+                for (int s = 0; s < numberOfColumns; s++)
                 {
                     AdsManager.WriteAny(
                             801,

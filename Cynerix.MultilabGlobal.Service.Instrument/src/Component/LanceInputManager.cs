@@ -146,7 +146,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
         public static void HookUpAllTwincatEvents()
         {
             _cts = new CancellationTokenSource();
-            AdsManager.AdsNotification(_plcServicePort, AdsNotifcationReceived);
+            AdsManager.AdsNotification(_plcServicePort, AdsNotificationReceived);
 
             // Position notifications fire only when the value changes.
             _place1Identifier = AdsManager.AddDeviceNotification(_plcServicePort, ".Place1Lance",
@@ -410,7 +410,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
         /// Shared callback for all four handles. It is dispatched by comparing handles, so it
         /// depends on the identifiers set in HookUpAllTwincatEvents.
         /// </summary>
-        private static void AdsNotifcationReceived(object e, NotificationEventArgs args)
+        private static void AdsNotificationReceived(object e, NotificationEventArgs args)
         {
             if (args.NotificationHandle == _place1Identifier && _place1ProcessInput)
             {

@@ -612,18 +612,18 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
                     }
                     break;
                 case ProbeType.CeloxSlac:
-                    TmpSampleValue tmpValue2 = (TmpSampleValue)SampleValue.NewInstance(ChannelType.Tmp);
-                    tmpValue2.Voltage = sample.Values[0].Voltage;
-                    tmpValue2.Value = sample.Values[0].Temperature;
-                    tmpValue2.VoltageValue = sample.Values[0].Voltage;
-                    tmpValue2.ChannelIsValid = sample.Values[0].IsValid;
+                    TmpSampleValue slacTmpValue = (TmpSampleValue)SampleValue.NewInstance(ChannelType.Tmp);
+                    slacTmpValue.Voltage = sample.Values[0].Voltage;
+                    slacTmpValue.Value = sample.Values[0].Temperature;
+                    slacTmpValue.VoltageValue = sample.Values[0].Voltage;
+                    slacTmpValue.ChannelIsValid = sample.Values[0].IsValid;
 
-                    EmfSampleValue emfValue2 = (EmfSampleValue)SampleValue.NewInstance(ChannelType.Emf);
-                    emfValue2.Value = sample.Values[1].Voltage == Int32.MaxValue ? sample.Values[1].Voltage : sample.Values[1].Voltage*1000;
-                    emfValue2.VoltageValue = sample.Values[1].Voltage;
-                    emfValue2.ChannelIsValid = sample.Values[1].IsValid;
-                    appSample.Values.Add(emfValue2);
-                    appSample.Values.Add(tmpValue2);
+                    EmfSampleValue slacEmfValue = (EmfSampleValue)SampleValue.NewInstance(ChannelType.Emf);
+                    slacEmfValue.Value = sample.Values[1].Voltage == Int32.MaxValue ? sample.Values[1].Voltage : sample.Values[1].Voltage*1000;
+                    slacEmfValue.VoltageValue = sample.Values[1].Voltage;
+                    slacEmfValue.ChannelIsValid = sample.Values[1].IsValid;
+                    appSample.Values.Add(slacEmfValue);
+                    appSample.Values.Add(slacTmpValue);
 
                     break;
                 case ProbeType.Ddl:
@@ -653,22 +653,22 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
                     break;
                 case ProbeType.Taptip:
 
-                    TmpSampleValue tmpValue3 = (TmpSampleValue)SampleValue.NewInstance(ChannelType.Tmp);
-                    tmpValue3.Voltage = sample.Values[0].Voltage;
-                    tmpValue3.Value = sample.Values[0].Temperature;
-                    tmpValue3.VoltageValue = sample.Values[0].Voltage;
-                    tmpValue3.CalculateState(sample.Values[0].Temperature);
-                    tmpValue3.ChannelIsValid = sample.Values[0].IsValid;
+                    TmpSampleValue taptipChannel0Value = (TmpSampleValue)SampleValue.NewInstance(ChannelType.Tmp);
+                    taptipChannel0Value.Voltage = sample.Values[0].Voltage;
+                    taptipChannel0Value.Value = sample.Values[0].Temperature;
+                    taptipChannel0Value.VoltageValue = sample.Values[0].Voltage;
+                    taptipChannel0Value.CalculateState(sample.Values[0].Temperature);
+                    taptipChannel0Value.ChannelIsValid = sample.Values[0].IsValid;
 
-                    TmpSampleValue tmpValue4 = (TmpSampleValue)SampleValue.NewInstance(ChannelType.Tmp);
-                    tmpValue4.Voltage = sample.Values[1].Voltage;
-                    tmpValue4.Value = sample.Values[1].Temperature;
-                    tmpValue4.VoltageValue = sample.Values[1].Voltage;
-                    tmpValue4.CalculateState(sample.Values[1].Temperature);
-                    tmpValue4.ChannelIsValid = sample.Values[1].IsValid;
+                    TmpSampleValue taptipChannel1Value = (TmpSampleValue)SampleValue.NewInstance(ChannelType.Tmp);
+                    taptipChannel1Value.Voltage = sample.Values[1].Voltage;
+                    taptipChannel1Value.Value = sample.Values[1].Temperature;
+                    taptipChannel1Value.VoltageValue = sample.Values[1].Voltage;
+                    taptipChannel1Value.CalculateState(sample.Values[1].Temperature);
+                    taptipChannel1Value.ChannelIsValid = sample.Values[1].IsValid;
 
-                    appSample.Values.Add(tmpValue3);
-                    appSample.Values.Add(tmpValue4);
+                    appSample.Values.Add(taptipChannel0Value);
+                    appSample.Values.Add(taptipChannel1Value);
 
                     if (sample.LancePosition != null) {
                         LancePositionSampleValue lanceSampleValue = (LancePositionSampleValue)SampleValue.NewInstance(ChannelType.LancePosition);
@@ -681,22 +681,22 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
                     break;
 
                 case ProbeType.EconOCarb:
-                    TmpSampleValue tmpValue5 = (TmpSampleValue)SampleValue.NewInstance(ChannelType.Tmp);
-                    tmpValue5.Voltage = sample.Values[0].Voltage;
-                    tmpValue5.Value = sample.Values[0].Temperature;
-                    tmpValue5.VoltageValue = sample.Values[0].Voltage;
-                    tmpValue5.CalculateState(sample.Values[0].Temperature);
-                    tmpValue5.ChannelIsValid = sample.Values[0].IsValid;
+                    TmpSampleValue econOCarbChannel0Value = (TmpSampleValue)SampleValue.NewInstance(ChannelType.Tmp);
+                    econOCarbChannel0Value.Voltage = sample.Values[0].Voltage;
+                    econOCarbChannel0Value.Value = sample.Values[0].Temperature;
+                    econOCarbChannel0Value.VoltageValue = sample.Values[0].Voltage;
+                    econOCarbChannel0Value.CalculateState(sample.Values[0].Temperature);
+                    econOCarbChannel0Value.ChannelIsValid = sample.Values[0].IsValid;
 
-                    TmpSampleValue tmpValue6 = (TmpSampleValue)SampleValue.NewInstance(ChannelType.Tmp);
-                    tmpValue6.Voltage = sample.Values[1].Voltage;
-                    tmpValue6.Value = sample.Values[1].Temperature;
-                    tmpValue6.VoltageValue = sample.Values[1].Voltage;
-                    tmpValue6.CalculateState(sample.Values[1].Temperature);
-                    tmpValue6.ChannelIsValid = sample.Values[1].IsValid;
+                    TmpSampleValue econOCarbChannel1Value = (TmpSampleValue)SampleValue.NewInstance(ChannelType.Tmp);
+                    econOCarbChannel1Value.Voltage = sample.Values[1].Voltage;
+                    econOCarbChannel1Value.Value = sample.Values[1].Temperature;
+                    econOCarbChannel1Value.VoltageValue = sample.Values[1].Voltage;
+                    econOCarbChannel1Value.CalculateState(sample.Values[1].Temperature);
+                    econOCarbChannel1Value.ChannelIsValid = sample.Values[1].IsValid;
 
-                    appSample.Values.Add(tmpValue6);
-                    appSample.Values.Add(tmpValue5);
+                    appSample.Values.Add(econOCarbChannel1Value);
+                    appSample.Values.Add(econOCarbChannel0Value);
                     break;
                 default:
                     break;

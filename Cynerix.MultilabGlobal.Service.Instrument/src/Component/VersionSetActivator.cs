@@ -64,17 +64,17 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             {
                 try
                 {
-                    string preset2 = (string)arg;
+                    string presetName = (string)arg;
                     // The name match is exact and case-sensitive; the first match wins when names
                     // repeat.
-                    SettingPreset set = SettingPreset.SelectAll().FirstOrDefault((SettingPreset item) => string.Equals(item.Name, preset2));
+                    SettingPreset set = SettingPreset.SelectAll().FirstOrDefault((SettingPreset item) => string.Equals(item.Name, presetName));
                     //Check if this is the current version
                     int currentVersionId = SettingsVersion.GetCurrentVersionId();
 
                     // An unknown preset name is only logged, with no fault for the caller.
                     if (set == null)
                     {
-                        MlgLogger.Instance.WriteLogEntryAssync("Preset with name '" + preset2 + "' not found",
+                        MlgLogger.Instance.WriteLogEntryAssync("Preset with name '" + presetName + "' not found",
                             CategorySource.Hardware, System.Diagnostics.TraceEventType.Information, PriorityFilter.ApplcationHardwareSpecificSystemConfigSetupDefineSequence);
                         return;
                     }
@@ -83,17 +83,17 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                     // not stopped and restarted for no change.
                     if (set.VersionSetId == currentVersionId)
                     {
-                        MlgLogger.Instance.WriteLogEntryAssync("Preset with name '" + preset2 + "' already active",
+                        MlgLogger.Instance.WriteLogEntryAssync("Preset with name '" + presetName + "' already active",
                             CategorySource.Hardware, System.Diagnostics.TraceEventType.Information, PriorityFilter.ApplcationHardwareSpecificSystemConfigSetupDefineSequence);
                         return;
                     }
 
                     //Activate the set for the preset
-                    MlgLogger.Instance.WriteLogEntryAssync("Activating preset '" + preset2 + "'",
+                    MlgLogger.Instance.WriteLogEntryAssync("Activating preset '" + presetName + "'",
                         CategorySource.Hardware, System.Diagnostics.TraceEventType.Information, PriorityFilter.ApplcationHardwareSpecificSystemConfigSetupDefineSequence);
                     // Uses the named overload, which looks the preset up again and then marks it
                     // active.
-                    Activate(preset2, true);
+                    Activate(presetName, true);
                 }
                 catch (Exception e)
                 {
@@ -517,13 +517,13 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                     try
                     {
                         //reinitialize applications if parameters have changed
-                        var plaveConfigChanged = new MlgOperationArgumentPlaceConfigChanged();
+                        var placeConfigChanged = new MlgOperationArgumentPlaceConfigChanged();
                         // The place information is read after caching, so applications receive the
                         // new settings.
-                        plaveConfigChanged.Place1 = SystemConfigurator.Instance.GetCurrentPlaceInformation(Places.Place1);
-                        plaveConfigChanged.Place2 = SystemConfigurator.Instance.GetCurrentPlaceInformation(Places.Place2);
+                        placeConfigChanged.Place1 = SystemConfigurator.Instance.GetCurrentPlaceInformation(Places.Place1);
+                        placeConfigChanged.Place2 = SystemConfigurator.Instance.GetCurrentPlaceInformation(Places.Place2);
 
-                        MlgClientManager.Instance.Execute(plaveConfigChanged);
+                        MlgClientManager.Instance.Execute(placeConfigChanged);
 
                         // Level-two links are restarted when the communication settings differ or
                         // when the contact memory flag read before caching differs from the value

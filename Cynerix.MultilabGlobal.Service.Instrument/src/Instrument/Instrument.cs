@@ -101,7 +101,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
 
         public LANSettings LANSettings { get; internal set; }
 
-        public override void InitializeInstrument(Collection<DataSourceConfiguration> config, bool startBeckhoffComunication = false,
+        public override void InitializeInstrument(Collection<DataSourceConfiguration> config, bool startBeckhoffCommunication = false,
                                                   bool simulateMeasurements = false)
         {
             // Limits the thread pool to 50 worker threads and 50 I/O completion threads.
@@ -115,7 +115,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
             }
             else
             {
-                IsConnectedToDAQ = startBeckhoffComunication;
+                IsConnectedToDAQ = startBeckhoffCommunication;
             }
 
             NewInternalClient(new MlgClientLevel2StatusByteLogger());
@@ -125,7 +125,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
             _mlgClientRemoteViewerSender = new MlgClientRemoteViewerSender();
             NewInternalClient(_mlgClientRemoteViewerSender);
 
-            if (startBeckhoffComunication)
+            if (startBeckhoffCommunication)
             {
                 NewInternalClient(new MlgClientSystemManager());
                 NewInternalClient(new MlgClientStatusAndDigitalIO());
@@ -134,11 +134,11 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
             // A DAQ factory is also built without Beckhoff when the config override is set and
             // every configured place is wireless. With an empty config, All() returns true, so the
             // override alone is enough.
-            if (startBeckhoffComunication || (ConfigurationFile.readBool("OveruleConnectDAQWireless", false) && config.All(c => c.PlaceConfiguration.DataSource.PlaceInputPreset.WiredWireless == PlaceType.Wireless)))
+            if (startBeckhoffCommunication || (ConfigurationFile.readBool("OveruleConnectDAQWireless", false) && config.All(c => c.PlaceConfiguration.DataSource.PlaceInputPreset.WiredWireless == PlaceType.Wireless)))
             {
                 // The cold junction of the wireless modules is judged by the system manager too; a
                 // wireless-only instrument (no Beckhoff communication) registers it here.
-                if (!startBeckhoffComunication)
+                if (!startBeckhoffCommunication)
                 {
                     NewInternalClient(new MlgClientSystemManager());
                 }
@@ -146,7 +146,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
                 Factory = new DataAquisitionFactory(_mlgClientRemoteViewerSender, new Collection<DataSourceConfiguration>(config),
                                                                       probeDetector_ProbeDetected, probeDetector_ProbeReleased, probeDetector_RegisterInsulationDataAfterProbeRelease);
 
-                if (startBeckhoffComunication)
+                if (startBeckhoffCommunication)
                 {
                     LanceInputManager.Configure();
                 }
@@ -175,7 +175,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
 
                         InstrumentStateManager.Instance.InstrumentStateChange(InstrumentState.ManualControl, "hardwaretestaction");
                         var performHardwareCheck = ConfigurationFile.readBool("PerformHardwareCheck", true);
-                        if (startBeckhoffComunication & performHardwareCheck)
+                        if (startBeckhoffCommunication & performHardwareCheck)
                         {
                             var settings = SettingsDetails.GetSettingsByVersionId(SettingsVersion.GetCurrentVersionId());
                             Instance.HardwareManagerInstance.ExecuteTest(settings);
@@ -208,7 +208,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
                         // The first-boot registry value activates the current settings set once.
                         // The value is then deleted in finally, even if activation failed, so
                         // activation is never retried.
-                        if (startBeckhoffComunication)
+                        if (startBeckhoffCommunication)
                         {
                             LanMonitor.Instance.StartMonitoringEthernetSwitches();
 
