@@ -233,7 +233,7 @@ namespace Cynerix.MultilabGlobal.Ads
         {
             // Connections are closed without deleting handles or notifications individually. Only
             // the local caches are cleared afterwards.
-            ClientFactory.Instance.CloseAllConnnections();
+            ClientFactory.Instance.CloseAllConnections();
             _deviceNotifications.Clear();
             _notificationHandlers.Clear();
             _variableHandles.Clear();

@@ -44,7 +44,7 @@ namespace Cynerix.MultilabGlobal.Ads
         /// Disposes every cached client and empties the cache, so the next retrieve opens new
         /// connections.
         /// </summary>
-        public void CloseAllConnnections()
+        public void CloseAllConnections()
         {
             foreach (KeyValuePair<int, TcAdsClient> client in this.clients)
             {

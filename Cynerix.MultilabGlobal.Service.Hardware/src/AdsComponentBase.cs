@@ -101,19 +101,19 @@ namespace Cynerix.MultilabGlobal.Service.Hardware.Components {
       _masterNetId = (byte[])AdsManager.ReadAny(301, 0xF020, 0x10, typeof(byte[]), new int[] { 6 });
 			ScanTsm();			
 			lock (AvailableItems) {
-				IEnumerable<AdsItemInformation> item = AvailableItems.Where(i=>i.Component == HardwareComponentType);
+				IEnumerable<AdsItemInformation> matchingItems = AvailableItems.Where(i=>i.Component == HardwareComponentType);
 				// Addresses are taken only when exactly one scanned item has this component's
 				// type; otherwise the previous values, -1 at first, stay.
-				if (item != null && item.Count() == 1) {
-					_port = item.FirstOrDefault().Port;
-					_indexGroup = item.FirstOrDefault().IndexGroup;
-					_indexOffset = item.FirstOrDefault().IndexOffset;
+				if (matchingItems != null && matchingItems.Count() == 1) {
+					_port = matchingItems.FirstOrDefault().Port;
+					_indexGroup = matchingItems.FirstOrDefault().IndexGroup;
+					_indexOffset = matchingItems.FirstOrDefault().IndexOffset;
 				}
 			}
 		}
     #endregion
 
-		#region retrieve mapps of all hardware components by scanning product netids
+		#region retrieve maps of all hardware components by scanning product netids
 		/// <summary>
 		/// Shared by all components, so the first one to start a cycle fills it and the others
 		/// reuse it.
@@ -140,8 +140,8 @@ namespace Cynerix.MultilabGlobal.Service.Hardware.Components {
 			try {
 				// Unresolved addresses never match any state.
 				if(_port == -1 || _indexOffset == -1 || _indexGroup == -1) return false;
-				var navigator = GetDeviceState();
-				return navigator != null && navigator.Contains(requestedState);
+				var states = GetDeviceState();
+				return states != null && states.Contains(requestedState);
 			}
 			catch {
 				// A failed read counts as undefined, so the component shows as not found and not
@@ -218,12 +218,12 @@ namespace Cynerix.MultilabGlobal.Service.Hardware.Components {
 			var xmlContent = startNode.ProduceXml(true);
 			var xmlDocument = new XmlDocument();
 			xmlDocument.LoadXml(xmlContent);
-			var fieldBusAdressNode = xmlDocument.SelectSingleNode("//FieldbusAddress");
+			var fieldBusAddressNode = xmlDocument.SelectSingleNode("//FieldbusAddress");
 			// A node whose fieldbus address is a defined component type and whose read succeeds is
 			// not descended into; any other node is searched through its children.
 			AdsItemInformation info = null;
-			if (fieldBusAdressNode != null && Enum.IsDefined(typeof(HardwareComponentType), Int32.Parse(fieldBusAdressNode.InnerText))) {
-				info = GetNodeInformation(startNode, (HardwareComponentType)(Int32.Parse(fieldBusAdressNode.InnerText)));
+			if (fieldBusAddressNode != null && Enum.IsDefined(typeof(HardwareComponentType), Int32.Parse(fieldBusAddressNode.InnerText))) {
+				info = GetNodeInformation(startNode, (HardwareComponentType)(Int32.Parse(fieldBusAddressNode.InnerText)));
 			}
 			if (info != null) AvailableItems.Add(info);
 			else {
