@@ -197,14 +197,12 @@ namespace Cynerix.MultilabGlobal.Service.Hardware.Components {
 					doc.LoadXml(item.ProduceXml(true));
 					var adsInfo = doc.SelectSingleNode ("TreeItem/VarDef/AdsInfo");
 					
-					var result = new AdsItemInformation {
+					return new AdsItemInformation {
 						Port = Int32.Parse(adsInfo["AmsAddress"]["AmsPort"].InnerText),
 						IndexGroup = Int32.Parse (adsInfo["IndexGroup"].InnerText),
 						IndexOffset = Int32.Parse (adsInfo["IndexOffset"].InnerText),
 						Component = componentType                    
 					};
-				
-					return result;
 				}
 				catch(Exception) {
 					return null;
