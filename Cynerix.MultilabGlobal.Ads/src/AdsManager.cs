@@ -275,7 +275,7 @@ namespace Cynerix.MultilabGlobal.Ads
 
             instrumentSample.ChannelNumber = binReader.ReadInt32();
             instrumentSample.Timestamp = binReader.ReadInt32();
-            instrumentSample.Resistance = (double)(binReader.ReadInt32());
+            instrumentSample.Resistance = binReader.ReadInt32();
             // The raw integer is in thousandths. For example, 1234567 becomes 1234.567.
             instrumentSample.Temperature = binReader.ReadInt32() / Math.Pow(10, 3);
             // The raw integer is in units of 1e-8 V. For example, 100000000 becomes 1.0 V.
@@ -444,7 +444,7 @@ namespace Cynerix.MultilabGlobal.Ads
                     BeckhoffSample instrumentSample = new BeckhoffSample();
                     instrumentSample.ChannelNumber = reader.ReadInt32();
                     instrumentSample.Timestamp = reader.ReadInt32();
-                    instrumentSample.Resistance = (double)(reader.ReadInt32());
+                    instrumentSample.Resistance = reader.ReadInt32();
                     instrumentSample.Temperature = reader.ReadInt32() / Math.Pow(10, 3);
                     instrumentSample.Voltage = reader.ReadInt32() / Math.Pow(10, 8);
                     instrumentSample.State = (Cynerix.MultilabGlobal.Service.General.State.TmpSampleState) reader.ReadInt32();

@@ -123,8 +123,8 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
                     // Baud rate and data frame go to the controller terminal at offsets that
                     // depend on whether this is place A.
-                    AdsManager.WriteAny(_masterNetId, 1022, 62210L, (long)BeckhoffSerialPortHelper.BaudRateOffset(_commtype == Service.General.Enums.CommunicationType.ModbusRtu1), BeckhoffSerialPortHelper.TranslateBaudRate(sett.BaudRate));
-                    AdsManager.WriteAny(_masterNetId, 1022, 62210L, (long)BeckhoffSerialPortHelper.DataFrameOffset(_commtype == Service.General.Enums.CommunicationType.ModbusRtu1), BeckhoffSerialPortHelper.TranslateDataFrame(sett.DataBit, (int)sett.StopBits, sett.Parity));
+                    AdsManager.WriteAny(_masterNetId, 1022, 62210L, BeckhoffSerialPortHelper.BaudRateOffset(_commtype == Service.General.Enums.CommunicationType.ModbusRtu1), BeckhoffSerialPortHelper.TranslateBaudRate(sett.BaudRate));
+                    AdsManager.WriteAny(_masterNetId, 1022, 62210L, BeckhoffSerialPortHelper.DataFrameOffset(_commtype == Service.General.Enums.CommunicationType.ModbusRtu1), BeckhoffSerialPortHelper.TranslateDataFrame(sett.DataBit, (int)sett.StopBits, sett.Parity));
 
                     if (_commtype == Service.General.Enums.CommunicationType.ModbusRtu1)
                         AdsManager.WriteAny(_adsPort, ".SlaveID_PlaceA", (ushort)sett.SlaveId);

@@ -94,7 +94,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         {
             // Several Profibus clients share the settings type, so a configuration is accepted
             // only when its RequiredCommunicationType matches this instance's terminal.
-            return base.OnShouldUseConfig(conf) && ((MlgOperationArgumentOutputSettings)(conf as MlgOperationArgumentOutputSettingsProfibus)).RequiredCommunicationType == CommunicationType;
+            return base.OnShouldUseConfig(conf) && (conf as MlgOperationArgumentOutputSettingsProfibus).RequiredCommunicationType == CommunicationType;
         }
 
         protected override void WriteData(byte[] data, Places place)

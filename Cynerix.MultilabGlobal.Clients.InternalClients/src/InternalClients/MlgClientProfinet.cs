@@ -50,7 +50,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 deviceNetId = System.BitConverter.ToString(((byte[])AdsManager.ReadAny(_masterNetId,
                     (int)hardwareType,
                     0xF302L,
-                    (long)(System.BitConverter.IsLittleEndian ?
+                    (System.BitConverter.IsLittleEndian ?
                             BitConverter.ToInt32(new byte[4] { 1, 0, 0xF0, 0xF8 }, 0) :
                             BitConverter.ToInt32(new byte[4] { 0xF8, 0xF0, 0, 1 }, 0)),
                     typeof(byte[]),
@@ -157,7 +157,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         {
             // Both Profinet terminals share the settings type, so only a configuration aimed at
             // this instance's terminal is used.
-            return base.OnShouldUseConfig(conf) && ((MlgOperationArgumentOutputSettings)(conf as MlgOperationArgumentOutputSettingProfinet)).RequiredCommunicationType == CommunicationType;
+            return base.OnShouldUseConfig(conf) && (conf as MlgOperationArgumentOutputSettingProfinet).RequiredCommunicationType == CommunicationType;
         }
     }
 }

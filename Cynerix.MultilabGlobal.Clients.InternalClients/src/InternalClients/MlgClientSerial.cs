@@ -436,8 +436,8 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 #region Configure interface (CONFIGURE_INTERFACE)
                 // Baud rate and data frame are written as translated codes at offsets that depend
                 // on the port. This must happen before the PLC variables below enable the port.
-                AdsManager.WriteAny( this._masterNetId, 1008, 62210L /*SERIAL_PORTS*/, (long)BeckhoffSerialPortHelper.BaudRateOffset( this.PortName == "COM7" ), BeckhoffSerialPortHelper.TranslateBaudRate( BaudRate ) );
-                AdsManager.WriteAny( this._masterNetId, 1008, 62210L /*SERIAL_PORTS*/, (long)BeckhoffSerialPortHelper.DataFrameOffset( this.PortName == "COM7" ), BeckhoffSerialPortHelper.TranslateDataFrame( DataBits, (int)StopBits, Parity ) );
+                AdsManager.WriteAny( this._masterNetId, 1008, 62210L /*SERIAL_PORTS*/, BeckhoffSerialPortHelper.BaudRateOffset( this.PortName == "COM7" ), BeckhoffSerialPortHelper.TranslateBaudRate( BaudRate ) );
+                AdsManager.WriteAny( this._masterNetId, 1008, 62210L /*SERIAL_PORTS*/, BeckhoffSerialPortHelper.DataFrameOffset( this.PortName == "COM7" ), BeckhoffSerialPortHelper.TranslateDataFrame( DataBits, (int)StopBits, Parity ) );
                 #endregion
 
                 // The port is enabled first. Framing, priority and block numbers are then set for

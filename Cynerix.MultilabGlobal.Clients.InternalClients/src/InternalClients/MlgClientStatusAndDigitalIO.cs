@@ -883,7 +883,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             {
                 SetDigitalOutPin(CalculateDcOutPinId(((MlgOperationArgumentPlaceBase)argument).Place, DC_OUT_PINS.BathLvl), false);
                 SafeAds((int)AdsPort.MLGVariables, System.String.Format(".OUT_Bath_Level_Temp_Found[{0}]", (int)((MlgOperationArgumentPlaceBase)argument).Place), false);
-                SafeAds((int)AdsPort.MLGVariables, System.String.Format(".OUT_Bath_Level_Temp[{0}]", (int)((MlgOperationArgumentPlaceBase)argument).Place), (int)0);
+                SafeAds((int)AdsPort.MLGVariables, System.String.Format(".OUT_Bath_Level_Temp[{0}]", (int)((MlgOperationArgumentPlaceBase)argument).Place), 0);
             }
         }
 
@@ -1056,27 +1056,27 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             {
                 if (arg.Red == OnOffState.Off)
                 {
-                    if (((MlgOperationArgumentPlaceBase)arg).Place == Places.Place1)
+                    if (arg.Place == Places.Place1)
                     {
-                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)0, true);
+                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 0, true);
                     }
                     else
-                        if (((MlgOperationArgumentPlaceBase)arg).Place == Places.Place2)
+                        if (arg.Place == Places.Place2)
                         {
-                            SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)4, true);
+                            SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 4, true);
                         }
                 }
 
                 if (arg.Red == OnOffState.On)
                 {
-                    if (((MlgOperationArgumentPlaceBase)arg).Place == Places.Place1)
+                    if (arg.Place == Places.Place1)
                     {
-                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)0, false);
+                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 0, false);
                     }
                     else
-                        if (((MlgOperationArgumentPlaceBase)arg).Place == Places.Place2)
+                        if (arg.Place == Places.Place2)
                         {
-                            SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)4, false);
+                            SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 4, false);
                         }
                 }
             }
@@ -1093,27 +1093,27 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             {
                 if (arg.Yellow == OnOffState.Off)
                 {
-                    if (((MlgOperationArgumentPlaceBase)arg).Place == Places.Place1)
+                    if (arg.Place == Places.Place1)
                     {
-                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)1, true);
+                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 1, true);
                     }
                     else
-                        if (((MlgOperationArgumentPlaceBase)arg).Place == Places.Place2)
+                        if (arg.Place == Places.Place2)
                         {
-                            SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)5, true);
+                            SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 5, true);
                         }
                 }
 
                 if (arg.Yellow == OnOffState.On)
                 {
-                    if (((MlgOperationArgumentPlaceBase)arg).Place == Places.Place1)
+                    if (arg.Place == Places.Place1)
                     {
-                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)1, false);
+                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 1, false);
                     }
                     else
-                        if (((MlgOperationArgumentPlaceBase)arg).Place == Places.Place2)
+                        if (arg.Place == Places.Place2)
                         {
-                            SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)5, false);
+                            SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 5, false);
                         }
                 }
             }
@@ -1130,27 +1130,27 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             {
                 if (arg.Green == OnOffState.Off)
                 {
-                    if (((MlgOperationArgumentPlaceBase)arg).Place == Places.Place1)
+                    if (arg.Place == Places.Place1)
                     {
-                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)2, true);
+                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 2, true);
                     }
                     else
-                        if (((MlgOperationArgumentPlaceBase)arg).Place == Places.Place2)
+                        if (arg.Place == Places.Place2)
                         {
-                            SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)6, true);
+                            SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 6, true);
                         }
                 }
 
                 if (arg.Green == OnOffState.On)
                 {
-                    if (((MlgOperationArgumentPlaceBase)arg).Place == Places.Place1)
+                    if (arg.Place == Places.Place1)
                     {
-                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)2, false);
+                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 2, false);
                     }
                     else
-                        if (((MlgOperationArgumentPlaceBase)arg).Place == Places.Place2)
+                        if (arg.Place == Places.Place2)
                         {
-                            SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)6, false);
+                            SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 6, false);
                         }
                 }
             }
@@ -1204,12 +1204,12 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
                 if (((MlgOperationArgumentPlaceBase)argument).Place == Places.Place1)
                 {
-                    SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)3, true);
+                    SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 3, true);
                 }
                 else
                     if (((MlgOperationArgumentPlaceBase)argument).Place == Places.Place2)
                     {
-                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)7, true);
+                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 7, true);
                     }
             }
             // The output is switched off on Horn On in horn mode, on a non-green general clear
@@ -1226,12 +1226,12 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             {
                 if (((MlgOperationArgumentPlaceBase)argument).Place == Places.Place1)
                 {
-                    SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)3, false);
+                    SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 3, false);
                 }
                 else
                     if (((MlgOperationArgumentPlaceBase)argument).Place == Places.Place2)
                     {
-                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)7, false);
+                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 7, false);
                     }
             }
             // On the same clear or probe conditions, a follow-up event is dispatched through the

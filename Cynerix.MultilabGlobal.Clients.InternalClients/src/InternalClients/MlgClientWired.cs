@@ -439,10 +439,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         // The bits are packed as follows: type in bits 0-3, scale in bits 4-5,
                         // unit in bit 6, CJC in bit 7. Example: type 3, scale 1, Fahrenheit, CJC
                         // on gives 3 + 16 + 64 + 128 = 211, which still fits the single byte sent.
-                        var curTempType = BitVector32.CreateSection((short)0xF);
-                        var curTempScale = BitVector32.CreateSection((short)0x3, curTempType);
-                        var curTempMode = BitVector32.CreateSection((short)0x1, curTempScale);
-                        var curCjcMode = BitVector32.CreateSection((short)0x1, curTempMode);
+                        var curTempType = BitVector32.CreateSection(0xF);
+                        var curTempScale = BitVector32.CreateSection(0x3, curTempType);
+                        var curTempMode = BitVector32.CreateSection(0x1, curTempScale);
+                        var curCjcMode = BitVector32.CreateSection(0x1, curTempMode);
                         var tempCfgADC = new BitVector32(0);
 
                         tempCfgADC[curTempType] = (int)config.tcType;
@@ -471,7 +471,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         sendByte[countADCConfigSend] = (byte)adcGainCfg.GainSetting; // GAIN
                         // Keyed by module channel, so two configurations for the same channel make
                         // Add throw.
-                        gainStorage.Add((int)WiredPlaces[place][config.ChannelId], (byte)adcGainCfg.Gain);
+                        gainStorage.Add(WiredPlaces[place][config.ChannelId], (byte)adcGainCfg.Gain);
                         countADCConfigSend += 1;
                         //--
                         sendByte[countADCConfigSend] = (byte)(enableSuppressionFilter ? 0x80 : 0x00); // FILTER
@@ -487,19 +487,19 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                             countBurnOutConfigSend += 1;
                             if (config.ChannelBurnout == Burnout.BO_Enabled_Positive)
                             {
-                                burnOutResults.Add((int)WiredPlaces[place][config.ChannelId], 1);
+                                burnOutResults.Add(WiredPlaces[place][config.ChannelId], 1);
                                 burnOutDacValue = adcGainCfg.PositiveDacSet;
                             }
                             else
                             {
-                                burnOutResults.Add((int)WiredPlaces[place][config.ChannelId], 1);
+                                burnOutResults.Add(WiredPlaces[place][config.ChannelId], 1);
                                 burnOutDacValue = adcGainCfg.NegativeDacSet;
                             }
                         }
                         else
                         {
                             sendByteBurnOut[countBurnOutConfigSend] = (byte)WiredPlaces[place][config.ChannelId];
-                            burnOutResults.Add((int)WiredPlaces[place][config.ChannelId], 0);
+                            burnOutResults.Add(WiredPlaces[place][config.ChannelId], 0);
 
                             countBurnOutConfigSend += 1;
                         }

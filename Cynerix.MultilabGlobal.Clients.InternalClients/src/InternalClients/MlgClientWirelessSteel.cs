@@ -512,7 +512,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
                             // The log letter is derived here from RequestedPlace 0 versus any
                             // other value, rather than from the helper used elsewhere.
-                            string placeIdentifier = ((IDipModule)module).RequestedPlace == 0 ? "A" : "B";
+                            string placeIdentifier = module.RequestedPlace == 0 ? "A" : "B";
                             WirelessConnectionLogger.LogMessage($"{_panId}{placeIdentifier} Qube '{module.MAC:X2}' connected", TraceEventType.Information);
 
                             Places[place].BatteryPercentage = module.BatteryCharge;
@@ -523,7 +523,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                             {
                                 if (currentInstrument.UseWirelessLock)
                                 {                                    
-                                    InstrumentEntity.UpdateWirelessModuleIdentifier((long)module.MAC, place);
+                                    InstrumentEntity.UpdateWirelessModuleIdentifier(module.MAC, place);
                                     updateModuleIdentifier = true;
                                 }
 
@@ -639,17 +639,17 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         private void Module_NewEvent(object sender, WirelessEventArgs<OccurredEventExtended> e)
         {           
             IColorModule module = sender as IColorModule;
-            MlgLogger.Instance.WriteLogEntryAssync(string.Format("Event of type {0} in module on place {1}", e.Value.Event.OccurredEventType.ToString(), ((Place.Places)((IDipModule)module).RequestedPlace).ToString()), CategorySource.Clients, TraceEventType.Information, PriorityFilter.Wireless);
+            MlgLogger.Instance.WriteLogEntryAssync(string.Format("Event of type {0} in module on place {1}", e.Value.Event.OccurredEventType.ToString(), ((Place.Places)module.RequestedPlace).ToString()), CategorySource.Clients, TraceEventType.Information, PriorityFilter.Wireless);
 
             switch (e.Value.Event.OccurredEventType)
             {
                 case EventType.BathLevelDetection:
                     {
-                        WirelessLogger.LogMessage($"{_panId}{PanIdSubIdentifierHelper.ToCharacter(((IDipModule)module).RequestedPlace)} Qube '{module.MAC:X2}' BathLevel event received, start setting DIO");
+                        WirelessLogger.LogMessage($"{_panId}{PanIdSubIdentifierHelper.ToCharacter(module.RequestedPlace)} Qube '{module.MAC:X2}' BathLevel event received, start setting DIO");
 						
                         // Temperature int.MaxValue is passed because the event carries no measured
                         // temperature.
-                        MlgOperationArgumentBathLevelDetected bathlevelDetected = new MlgOperationArgumentBathLevelDetected() { Place = (Place.Places)((IDipModule)module).RequestedPlace, Detected = true, Temperature = int.MaxValue, TemperatureMode = SystemConfigurator.Instance.GetCurrentTemperatureMode().Unit.Abbreviation };
+                        MlgOperationArgumentBathLevelDetected bathlevelDetected = new MlgOperationArgumentBathLevelDetected() { Place = (Place.Places)module.RequestedPlace, Detected = true, Temperature = int.MaxValue, TemperatureMode = SystemConfigurator.Instance.GetCurrentTemperatureMode().Unit.Abbreviation };
                         MlgClientManager.Instance.Execute(bathlevelDetected);
 
                         // wait until detection timestamp has been written on DDL
@@ -658,17 +658,17 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         bathlevelEvent.CustomInformation = new System.Dynamic.ExpandoObject();
                         ((dynamic)bathlevelEvent.CustomInformation).TimeStampDIO = bathlevelDetected.TimestampDataWrittenOnDIO;
                         ((dynamic)bathlevelEvent.CustomInformation).SampleTime = e.Value.Event.TimeStamp;
-                        WirelessConnectionLogger.LogMessage($"{_panId}{PanIdSubIdentifierHelper.ToCharacter(((IDipModule)module).RequestedPlace)} Qube '{module.MAC:X2}' BathLevel found (LocalMachineTime={e.Value.TranslatedLocalTime:HH:mm:ss:fff}|IoSetAtLocalMachineTime={bathlevelDetected.TimestampDataWrittenOnDIO:HH:mm:ss:fff}", TraceEventType.Verbose);
-                        _currentInstrument.ExternalEventOccured((Place.Places)((IDipModule)module).RequestedPlace, bathlevelEvent);
+                        WirelessConnectionLogger.LogMessage($"{_panId}{PanIdSubIdentifierHelper.ToCharacter(module.RequestedPlace)} Qube '{module.MAC:X2}' BathLevel found (LocalMachineTime={e.Value.TranslatedLocalTime:HH:mm:ss:fff}|IoSetAtLocalMachineTime={bathlevelDetected.TimestampDataWrittenOnDIO:HH:mm:ss:fff}", TraceEventType.Verbose);
+                        _currentInstrument.ExternalEventOccured((Place.Places)module.RequestedPlace, bathlevelEvent);
                         break;
                     }
                 case EventType.DDLSlagSensorDetection:
                     {
-                        WirelessConnectionLogger.LogMessage($"{_panId}{PanIdSubIdentifierHelper.ToCharacter(((IDipModule)module).RequestedPlace)} Qube '{module.MAC:X2}' Slag event received, start setting DIO", TraceEventType.Verbose);
+                        WirelessConnectionLogger.LogMessage($"{_panId}{PanIdSubIdentifierHelper.ToCharacter(module.RequestedPlace)} Qube '{module.MAC:X2}' Slag event received, start setting DIO", TraceEventType.Verbose);
 
-                        MlgOperationArgumentBathLevelDetected bathlevelDetected = new MlgOperationArgumentBathLevelDetected() { Place = (Place.Places)((IDipModule)module).RequestedPlace, Detected = true, Temperature = int.MaxValue, TemperatureMode = SystemConfigurator.Instance.GetCurrentTemperatureMode().Unit.Abbreviation };
+                        MlgOperationArgumentBathLevelDetected bathlevelDetected = new MlgOperationArgumentBathLevelDetected() { Place = (Place.Places)module.RequestedPlace, Detected = true, Temperature = int.MaxValue, TemperatureMode = SystemConfigurator.Instance.GetCurrentTemperatureMode().Unit.Abbreviation };
                         MlgClientManager.Instance.Execute(bathlevelDetected);
-                        MlgOperationArgumentAutomationData automationData = new MlgOperationArgumentAutomationData() { Place = (Place.Places)((IDipModule)module).RequestedPlace, Green = OnOffState.Off, Yellow = OnOffState.On, Blue = OnOffState.Off, Horn = OnOffState.Off, Red = OnOffState.Off, Mode = AutomationDataMode.None.SetDio(true), BlueLampOnAcOutActive = false };
+                        MlgOperationArgumentAutomationData automationData = new MlgOperationArgumentAutomationData() { Place = (Place.Places)module.RequestedPlace, Green = OnOffState.Off, Yellow = OnOffState.On, Blue = OnOffState.Off, Horn = OnOffState.Off, Red = OnOffState.Off, Mode = AutomationDataMode.None.SetDio(true), BlueLampOnAcOutActive = false };
                         MlgClientManager.Instance.Execute(automationData);
 
                         // wait until detection timestamp has been written on DDL
@@ -676,18 +676,18 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         ExternalEvent removalEvent = new ExternalEvent() { EventType = ExternalEventType.DDL_Slag, Timestamp = e.Value.TranslatedLocalTime };
                         removalEvent.CustomInformation = new System.Dynamic.ExpandoObject();
                         ((dynamic)removalEvent.CustomInformation).TimeStampDIO = automationData.TimestampDataWrittenOnDIO;
-                        WirelessConnectionLogger.LogMessage($"{_panId}{PanIdSubIdentifierHelper.ToCharacter(((IDipModule)module).RequestedPlace)} Qube '{module.MAC:X2}' Slag found (LocalMachineTime={e.Value.TranslatedLocalTime:HH:mm:ss:fff}|IoSetAtLocalMachineTime={bathlevelDetected.TimestampDataWrittenOnDIO:HH:mm:ss:fff}", TraceEventType.Verbose);
-                        _currentInstrument.ExternalEventOccured((Place.Places)((IDipModule)module).RequestedPlace, removalEvent);
+                        WirelessConnectionLogger.LogMessage($"{_panId}{PanIdSubIdentifierHelper.ToCharacter(module.RequestedPlace)} Qube '{module.MAC:X2}' Slag found (LocalMachineTime={e.Value.TranslatedLocalTime:HH:mm:ss:fff}|IoSetAtLocalMachineTime={bathlevelDetected.TimestampDataWrittenOnDIO:HH:mm:ss:fff}", TraceEventType.Verbose);
+                        _currentInstrument.ExternalEventOccured((Place.Places)module.RequestedPlace, removalEvent);
                         break;
                     }
                 case EventType.DDLSteelSensorDetection:
                     {
 
-                        WirelessConnectionLogger.LogMessage($"{_panId}{PanIdSubIdentifierHelper.ToCharacter(((IDipModule)module).RequestedPlace)} Qube '{module.MAC:X2}' Steel event received, start setting DIO", TraceEventType.Verbose);
+                        WirelessConnectionLogger.LogMessage($"{_panId}{PanIdSubIdentifierHelper.ToCharacter(module.RequestedPlace)} Qube '{module.MAC:X2}' Steel event received, start setting DIO", TraceEventType.Verbose);
 
                         // - reset all outputs to avoid wrong signals 
                         // - e.g. when there is a high-low changing between signal for Rejected sample and End of Application Sequence for Approved sample
-                        MlgOperationArgumentAutomationData automationData = new MlgOperationArgumentAutomationData() { Place = (Place.Places)((IDipModule)module).RequestedPlace, Green = OnOffState.Off, Yellow = OnOffState.Off, Blue = OnOffState.Off, Horn = OnOffState.Off, Red = OnOffState.On, Mode = AutomationDataMode.None.SetDio(true), BlueLampOnAcOutActive = false };
+                        MlgOperationArgumentAutomationData automationData = new MlgOperationArgumentAutomationData() { Place = (Place.Places)module.RequestedPlace, Green = OnOffState.Off, Yellow = OnOffState.Off, Blue = OnOffState.Off, Horn = OnOffState.Off, Red = OnOffState.On, Mode = AutomationDataMode.None.SetDio(true), BlueLampOnAcOutActive = false };
                         MlgClientManager.Instance.Execute(automationData);
 
                         // wait until detection timestamp has been written on DDL
@@ -695,8 +695,8 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         ExternalEvent steelEvent = new ExternalEvent() { EventType = ExternalEventType.DDL_Steel, Timestamp = e.Value.TranslatedLocalTime };
                         steelEvent.CustomInformation = new System.Dynamic.ExpandoObject();
                         ((dynamic)steelEvent.CustomInformation).TimeStampDIO = automationData.TimestampDataWrittenOnDIO;
-                        WirelessConnectionLogger.LogMessage($"{_panId}{PanIdSubIdentifierHelper.ToCharacter(((IDipModule)module).RequestedPlace)} Qube '{module.MAC:X2}' Steel found (LocalMachineTime={e.Value.TranslatedLocalTime:HH:mm:ss:fff}|IoSetAtLocalMachineTime={automationData.TimestampDataWrittenOnDIO:HH:mm:ss:fff}", TraceEventType.Verbose);
-                        _currentInstrument.ExternalEventOccured((Place.Places)((IDipModule)module).RequestedPlace, steelEvent);
+                        WirelessConnectionLogger.LogMessage($"{_panId}{PanIdSubIdentifierHelper.ToCharacter(module.RequestedPlace)} Qube '{module.MAC:X2}' Steel found (LocalMachineTime={e.Value.TranslatedLocalTime:HH:mm:ss:fff}|IoSetAtLocalMachineTime={automationData.TimestampDataWrittenOnDIO:HH:mm:ss:fff}", TraceEventType.Verbose);
+                        _currentInstrument.ExternalEventOccured((Place.Places)module.RequestedPlace, steelEvent);
                         break;
                     }
                 case EventType.BathLevelPostCalculationDetection:
@@ -716,7 +716,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         }
 
                         WirelessLogger.LogMessage($"BathlevelPostCalculation found on local machine time {e.Value.TranslatedLocalTime:HH:mm:ss:fff}");
-                        _currentInstrument.ExternalEventOccured((Place.Places)((IDipModule)module).RequestedPlace, bathlevelPostCalcEvent);
+                        _currentInstrument.ExternalEventOccured((Place.Places)module.RequestedPlace, bathlevelPostCalcEvent);
                         break;
                     }
                 default:
@@ -1060,7 +1060,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                             var module = place.Value.BaseModule;
                             if (module != null && IsModulePaired(currentInstrument, module, place.Key))
                             {
-                                InstrumentEntity.UpdateWirelessModuleIdentifier((long)module.MAC, place.Key);
+                                InstrumentEntity.UpdateWirelessModuleIdentifier(module.MAC, place.Key);
                             }
                         }
                     }
@@ -1082,7 +1082,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                             DataSourceType moduleType = DetermineModuleType(module.Value.BaseModule);
                             // A tier module requires firmware 528 and its newest is 590. Other
                             // modules require 411, which is also their newest.
-                            connectedModule = new WirelessModule() { FirmwareVersion = (int)TryGetFirmwareAppVersion(module.Value.BaseModule), BootLoaderVersion = (int)TryGetBootloaderAppVersion(module.Value.BaseModule), ID = (int)module.Key, Location = module.Key == Place.Places.Place1 ? "A" : "B", ModuleType = moduleType, ModuleID = string.Format("{0:X}", module.Value.BaseModule.MAC) + " (" + moduleType.ToString() + ")", RequiredFirmwareVersion = module.Value.IsTier ? 528 : 411, LatestFirmwareVersion = module.Value.IsTier ? 590 : 411 };
+                            connectedModule = new WirelessModule() { FirmwareVersion = TryGetFirmwareAppVersion(module.Value.BaseModule), BootLoaderVersion = TryGetBootloaderAppVersion(module.Value.BaseModule), ID = (int)module.Key, Location = module.Key == Place.Places.Place1 ? "A" : "B", ModuleType = moduleType, ModuleID = string.Format("{0:X}", module.Value.BaseModule.MAC) + " (" + moduleType.ToString() + ")", RequiredFirmwareVersion = module.Value.IsTier ? 528 : 411, LatestFirmwareVersion = module.Value.IsTier ? 590 : 411 };
                         }
                     }
                 }
@@ -1229,7 +1229,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     catch (Exception ex)
                     {
                         WirelessConnectionLogger.LogException(ex, $"{_panId}{PanIdSubIdentifierHelper.ToCharacter(module.RequestedPlace)} Qube '{module.MAC:X2}' {"SetDLL"} is a workflow critical command. SoftRreset the module");
-                        ((IDipModule)Places[arg.Place].ColorModule).SoftRestart();
+                        Places[arg.Place].ColorModule.SoftRestart();
                         ClearPlace(Places[arg.Place].ColorModule, arg.Place);                        
                         _currentInstrument.ProbeRemovalByExternalApplication(arg.Place);
                         throw ex;
@@ -1261,7 +1261,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     catch (Exception ex)
                     {
                         WirelessConnectionLogger.LogException(ex, $"{_panId}{PanIdSubIdentifierHelper.ToCharacter(module.RequestedPlace)} Qube '{module.MAC:X2}' {"SetDLL"} is a workflow critical command. SoftRreset the module");
-                        ((IDipModule)Places[arg.Place].ColorModule).SoftRestart();
+                        Places[arg.Place].ColorModule.SoftRestart();
                         ClearPlace(Places[arg.Place].ColorModule, arg.Place);                        
                         _currentInstrument.ProbeRemovalByExternalApplication(arg.Place);
                         throw ex;
@@ -1587,7 +1587,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             catch (Exception ex)
             {
                 WirelessConnectionLogger.LogException(ex, $"{_panId}{PanIdSubIdentifierHelper.ToCharacter(arg.Place)} Error while handling {"MlgOperationArgumentConfigADC"}. {"SetBurnout"}/{"SetGain"} are critical commands, SoftReset module");
-                ((IDipModule)Places[arg.Place].ColorModule).SoftRestart();
+                Places[arg.Place].ColorModule.SoftRestart();
                 ClearPlace(Places[arg.Place].ColorModule, arg.Place);                
                 _currentInstrument.ProbeRemovalByExternalApplication(arg.Place);
                 throw ex;
@@ -1618,7 +1618,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             catch (Exception)
             {                
                 WirelessLogger.LogMessage("Gain, Burnout, DDL and bathlevel are workflow critical commands. One of them failed, softreset the module.");
-                ((IDipModule)Places[arg.Place].ColorModule).SoftRestart();
+                Places[arg.Place].ColorModule.SoftRestart();
                 ClearPlace(Places[arg.Place].ColorModule, arg.Place);                
                 _currentInstrument.ProbeRemovalByExternalApplication(arg.Place);
                 throw;
@@ -1646,7 +1646,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             catch (Exception)
             {                
                 WirelessLogger.LogMessage("Gain, Burnout, DDL and bathlevel are workflow critical commands. One of them failed, softreset the module.");
-                ((IDipModule)Places[arg.Place].ColorModule).SoftRestart();
+                Places[arg.Place].ColorModule.SoftRestart();
                 ClearPlace(Places[arg.Place].ColorModule, arg.Place);                
                 _currentInstrument.ProbeRemovalByExternalApplication(arg.Place);
                 throw;

@@ -142,7 +142,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 foreach (WirelessDriverMonitor monitor in _drivers)
                 {
                     monitor.Stop();
-                    ((IDisposable) monitor.WirelessDriver).Dispose();
+                    monitor.WirelessDriver.Dispose();
                 }
 
                 _drivers.Clear();

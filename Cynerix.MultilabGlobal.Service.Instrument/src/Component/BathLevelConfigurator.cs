@@ -106,7 +106,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             int i = 0;
             foreach (PlcChannelConfig placeChannelConfigEntity in configuration.DetailConfiguration)
             {
-                PlcChannelConfig localInstancePlaceChannelConfigEntity = (PlcChannelConfig)placeChannelConfigEntity;
+                PlcChannelConfig localInstancePlaceChannelConfigEntity = placeChannelConfigEntity;
                 AdsManager.WriteAny(
                     801,
                     string.Format(".IN_Place_Config[{0},{1}]", (int)configuration.PlaceConfiguration.PlaceEnumValue, i++),

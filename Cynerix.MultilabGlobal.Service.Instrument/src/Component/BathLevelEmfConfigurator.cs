@@ -46,7 +46,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                         // Temperature mode 2 scales the rise by 5/9, which turns a Fahrenheit
                         // difference into Celsius without an offset; e.g. 90 becomes 50 and 100
                         // becomes 56 after rounding.
-                        rampUpTempBathStove = (int)Math.Round((double)rampUpTempBath * 0.5555555555555556, 0);
+                        rampUpTempBathStove = (int)Math.Round(rampUpTempBath * 0.5555555555555556, 0);
                     }
                     else
                     {
@@ -95,7 +95,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             // two columns that InitializePlaceConfig clears.
             foreach (PlcChannelConfig placeChannelConfigEntity in configuration.DetailConfiguration)
             {
-                PlcChannelConfig localInstancePlaceChannelConfigEntity = (PlcChannelConfig)placeChannelConfigEntity;
+                PlcChannelConfig localInstancePlaceChannelConfigEntity = placeChannelConfigEntity;
                 AdsManager.WriteAny(
                     801,
                     string.Format(".IN_Place_Config[{0},{1}]", (int)configuration.PlaceConfiguration.PlaceEnumValue, i++),

@@ -67,7 +67,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             {
                 // Configure Batch level measuring with PLC when available
                 int numberOfNotConfiguredWirelessProbes = configuration.Where(c => c.PlaceConfiguration.DataSource.PlaceInputPreset.WiredWireless == PlaceType.Wired).Count();
-                bool wiredProbesInConfiguration = (int)(numberOfNotConfiguredWirelessProbes) > 0 ? true : false; 
+                bool wiredProbesInConfiguration = numberOfNotConfiguredWirelessProbes > 0 ? true : false; 
                 if (wiredProbesInConfiguration) BathLevelConfigurator.InitializePlaceConfig();
 
                 // Configure the wireless scoreboard if enabled, even before going thru configuration of places

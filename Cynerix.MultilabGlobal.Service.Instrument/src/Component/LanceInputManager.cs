@@ -484,7 +484,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                 // error flag on each notification.
                 var value = new mAInValue
                 {
-                    CurrentValue = (double) AdsManager.ReadInt32(args)/2047.9375d + 4,
+                    CurrentValue = AdsManager.ReadInt32(args)/2047.9375d + 4,
                     IsValid = !(bool) AdsManager.ReadAny(_plcServicePort, ".Place1MaInputError", typeof (bool))
                 };
 
@@ -500,7 +500,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             {
                 var value = new mAInValue
                 {
-                    CurrentValue = (double) AdsManager.ReadInt32(args)/2047.9375d + 4,
+                    CurrentValue = AdsManager.ReadInt32(args)/2047.9375d + 4,
                     IsValid = !(bool) AdsManager.ReadAny(_plcServicePort, ".Place2MaInputError", typeof (bool))
                 };
 

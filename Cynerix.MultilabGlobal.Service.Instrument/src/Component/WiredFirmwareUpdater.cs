@@ -19,7 +19,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                 // offset 6; both identify the fieldbus master queried below.
                 var netId = (byte[])AdsManager.ReadAny(301, 61472L, 0L, typeof(byte[]), 6);
                 var port = (ushort)AdsManager.ReadAny(301, 61472L, 6L, typeof(ushort));
-                var slaveState = (ushort)AdsManager.ReadAny(netId, (int)port, 62210L, 536870914L, typeof(ushort));
+                var slaveState = (ushort)AdsManager.ReadAny(netId, port, 62210L, 536870914L, typeof(ushort));
 
                 // Only a slave state below 303 triggers an update; otherwise the method just
                 // resets the start flag in finally.

@@ -356,7 +356,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.DataInputSource
             HM.Instrument.InstrumentSample sample = new HM.Instrument.InstrumentSample();
             // All merged samples share one timestamp at this point, so the first one stands for
             // all.
-            sample.Timestamp = (long)samples.FirstOrDefault().Value.Timestamp;
+            sample.Timestamp = samples.FirstOrDefault().Value.Timestamp;
             sample.LancePosition = LanceInputManager.GetCurrentPosition(_currentPlace);
 
             foreach (KeyValuePair<int, HM.Beckhoff.BeckhoffSample> s in samples)
@@ -437,7 +437,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.DataInputSource
 
             // Only a reply with 105 in byte 2 carries an offset. Any other reply yields NaN, which
             // later leaves temperatures uncorrected.
-            if (retvalue[2] == (byte)105)
+            if (retvalue[2] == 105)
             {
                 var index = 5;
                 // The four bytes at index 5 are read and discarded. The returned value comes from

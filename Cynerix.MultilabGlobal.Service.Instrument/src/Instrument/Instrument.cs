@@ -813,7 +813,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Instrument
         private void NewInternalClient(MlgClientInternal client)
         {
             _internalClients.Add(client);
-            Clients.Classes.MlgClientManager.Instance.RegisterClient((IMlgClientCallbackHandler) client, client.UniqueClientGuid,
+            Clients.Classes.MlgClientManager.Instance.RegisterClient(client, client.UniqueClientGuid,
                                                                client.ClientInterests, "Not defined.");
         }
 

@@ -61,7 +61,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.PlaceInitiator
       this._maxNumberLostSamplesInBuffer = maxNumberOfLostSamplesInBuffer;
 
       // Calculate the biggest allowed number of not received samples
-      _maxNumberOfLostSamples = (int)(((double)_secondsOfLostSamples / (double)_sampleInterval));
+      _maxNumberOfLostSamples = (int)(_secondsOfLostSamples / _sampleInterval);
 
       _pulseAfterLastSample = 0;
 
@@ -94,7 +94,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.PlaceInitiator
       this._maxNumberLostSamplesInBuffer = maxNumberOfLostSamplesInBuffer;
 
       // Calculate the biggest allowed number of not received samples
-      _maxNumberOfLostSamples = (int)(((double)_secondsOfLostSamples / (double)_sampleInterval));
+      _maxNumberOfLostSamples = (int)(_secondsOfLostSamples / _sampleInterval);
     }
 
     public override void Reset()
