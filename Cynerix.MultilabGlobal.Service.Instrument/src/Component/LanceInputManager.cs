@@ -112,8 +112,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             // -99998 is the placeholder position used whenever a place has no valid reading yet.
             _currentPositions = new Dictionary<Places, LancePosition>()
             {
-                {Places.Place1, new LancePosition(DateTime.MinValue, -99998) }
-                ,{ Places.Place2 , new LancePosition(DateTime.MinValue, -99998) }
+                {Places.Place1, new LancePosition(DateTime.MinValue, LancePosition.Error) }
+                ,{ Places.Place2 , new LancePosition(DateTime.MinValue, LancePosition.Error) }
             };
             _currentPositionsLock = new LockingObject();
             MinValidLancePosition = new Dictionary<Places, double>() { { Places.Place1, 0.0 }, { Places.Place2, 0.0 } };
@@ -243,8 +243,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             _place2ProcessInput = false;
             lock (_currentPositions)
             {
-                _currentPositions[Places.Place1] = new LancePosition(DateTime.MinValue, -99998);
-                _currentPositions[Places.Place2] = new LancePosition(DateTime.MinValue, -99998);
+                _currentPositions[Places.Place1] = new LancePosition(DateTime.MinValue, LancePosition.Error);
+                _currentPositions[Places.Place2] = new LancePosition(DateTime.MinValue, LancePosition.Error);
             }
         }
 
@@ -417,9 +417,9 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                 LancePosition lancePosition = AdsManager.GetLancePosition(args);
 
                 // A position equal to Int32.MaxValue is stored as the no-reading placeholder.
-                if (Math.Abs(lancePosition.Position - 2147483647) < 0.001)
+                if (Math.Abs(lancePosition.Position - Int32.MaxValue) < 0.001)
                 {
-                    lancePosition.Position = -99998;
+                    lancePosition.Position = LancePosition.Error;
                 }
 
 
@@ -451,9 +451,9 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             {
                 LancePosition lancePosition = AdsManager.GetLancePosition(args);
 
-                if (Math.Abs(lancePosition.Position - 2147483647) < 0.001)
+                if (Math.Abs(lancePosition.Position - Int32.MaxValue) < 0.001)
                 {
-                    lancePosition.Position = -99998;
+                    lancePosition.Position = LancePosition.Error;
                 }
 
                 lock (_currentPositions)

@@ -43,7 +43,7 @@ namespace Cynerix.MultilabGlobal.Ads.SampleBufferParsers.Converter
                 // calculated.
                 if (sSample.LancePosition == int.MaxValue) 
                 {
-                    h.Value = -99998;
+                    h.Value = LancePosition.Error;
                 }
                 else
                 {
