@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using Cynerix.MultilabGlobal.Ads.Constants;
 using Cynerix.MultilabGlobal.Ads.Enums;
 using Cynerix.MultilabGlobal.Ads.EventsArgs;
 using Cynerix.MultilabGlobal.Ads.SampleBufferParsers;
@@ -352,8 +353,8 @@ namespace Cynerix.MultilabGlobal.Ads
             // The buffer holds 2000 records of 24 bytes, 48000 bytes in all. It must match the
             // loop count below and the PLC array size.
             AdsStream stream = new AdsStream(2000 * 24);
-            Int32 handle = CreateVariableHandle(801, variableName);
-            ClientFactory.Instance.RetrieveClient(801).Read(handle, stream);
+            Int32 handle = CreateVariableHandle(PortNumbers.Plc_Port_1, variableName);
+            ClientFactory.Instance.RetrieveClient(PortNumbers.Plc_Port_1).Read(handle, stream);
             BinaryReader reader = new BinaryReader(stream);
 
             stream.Position = 0;
@@ -423,14 +424,14 @@ namespace Cynerix.MultilabGlobal.Ads
             var variableHandle = -1;
             if (place == Places.Place1)
             {
-                variableHandle = CreateVariableHandle(801, ".OUT_DDL_BUFFER_PLACE1");
+                variableHandle = CreateVariableHandle(PortNumbers.Plc_Port_1, ".OUT_DDL_BUFFER_PLACE1");
             }
             else
             {
-                variableHandle = CreateVariableHandle(801, ".OUT_DDL_BUFFER_PLACE2");
+                variableHandle = CreateVariableHandle(PortNumbers.Plc_Port_1, ".OUT_DDL_BUFFER_PLACE2");
             }
             
-            ClientFactory.Instance.RetrieveClient(801).Read(variableHandle, stream);
+            ClientFactory.Instance.RetrieveClient(PortNumbers.Plc_Port_1).Read(variableHandle, stream);
             
             stream.Position = 0;
             try
@@ -541,7 +542,7 @@ namespace Cynerix.MultilabGlobal.Ads
             var reader = new SampleBufferReader<TimeAwareSample>(new BathLevelEmfSampleParser(),
                 new BathLevelEmfConverter());
 
-            var samples = reader.Parse(801, bufferVariable, bufferSize)
+            var samples = reader.Parse(PortNumbers.Plc_Port_1, bufferVariable, bufferSize)
                 .ToArray();
 
             MlgLogger.Instance.WriteLogEntryAssync("Retrieving buffered samples", CategorySource.Beckhoff, TraceEventType.Information, PriorityFilter.Diagnostics);

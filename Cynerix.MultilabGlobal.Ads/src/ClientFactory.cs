@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Cynerix.MultilabGlobal.Ads.Constants;
 using Cynerix.MultilabGlobal.CustomCollections;
 using Cynerix.iM2.General.Utils;
 using TwinCAT;
@@ -81,7 +82,7 @@ namespace Cynerix.MultilabGlobal.Ads
             this.clients.Add(serverPort, client);
 
             // Are we connected to PLC?
-            if (serverPort == 801)
+            if (serverPort == PortNumbers.Plc_Port_1)
             {
                 TwinCAT.Ads.StateInfo state = client.ReadState();
                 if (state.AdsState != AdsState.Run)
