@@ -274,8 +274,8 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             foreach (bool write in boolArray)
                 content += (write) ? "1" : "0";
 
-            AdsManager.WriteAny(301, (_comType == CommunicationType.BCD1 ? "Internal Automation.Outputs.BcdOut1_0" : "Internal Automation.Outputs.BcdOut2_0"), part1);
-            AdsManager.WriteAny(301, (_comType == CommunicationType.BCD1 ? "Internal Automation.Outputs.BcdOut1_1" : "Internal Automation.Outputs.BcdOut2_1"), part2);
+            AdsManager.WriteAny((int)AdsPort.TCProcessImage, (_comType == CommunicationType.BCD1 ? "Internal Automation.Outputs.BcdOut1_0" : "Internal Automation.Outputs.BcdOut2_0"), part1);
+            AdsManager.WriteAny((int)AdsPort.TCProcessImage, (_comType == CommunicationType.BCD1 ? "Internal Automation.Outputs.BcdOut1_1" : "Internal Automation.Outputs.BcdOut2_1"), part2);
             MlgClientManager.Instance.Execute(new MlgOperationArgumentLevel2ActionLog(_comType, $"Writing value [{content}] on terminal"));
         }
 

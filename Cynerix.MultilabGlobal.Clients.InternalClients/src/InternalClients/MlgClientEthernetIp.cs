@@ -43,8 +43,8 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             //define output PLC variables for each device
             var varNameIn = "Internal Automation.Inputs.EthernetIpLegacyIn0";
 
-            _valueIn = AdsManager.AddDeviceNotification(301, varNameIn, BufferCapacity, Ads.Enums.TransferMode.OnChange, 100, 100, null);
-            AdsManager.AdsNotification(301, (sender, e) =>
+            _valueIn = AdsManager.AddDeviceNotification((int)AdsPort.TCProcessImage, varNameIn, BufferCapacity, Ads.Enums.TransferMode.OnChange, 100, 100, null);
+            AdsManager.AdsNotification((int)AdsPort.TCProcessImage, (sender, e) =>
             {
 
                 if (e.NotificationHandle == _valueIn)
@@ -101,7 +101,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     throw new NotSupportedException("This place is not supported for EthernetIp");
             }
             MlgLogger.Instance.WriteLogEntryAssync(string.Format("{0}: writing Ads {1}", this.GetType().Name, varNameOut), CategorySource.CLIENT);
-            AdsManager.WriteAny(301, varNameOut, data);
+            AdsManager.WriteAny((int)AdsPort.TCProcessImage, varNameOut, data);
         }
 
         /// <summary>

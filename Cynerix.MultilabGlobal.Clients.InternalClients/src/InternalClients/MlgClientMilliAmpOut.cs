@@ -173,7 +173,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             // overflow Int16 and throw.
             short val = Convert.ToInt16((32767.0 / 20) * value);
 
-            Ads.AdsManager.WriteAny(301, variableName, val);
+            Ads.AdsManager.WriteAny((int)AdsPort.TCProcessImage, variableName, val);
         }
     }
 }

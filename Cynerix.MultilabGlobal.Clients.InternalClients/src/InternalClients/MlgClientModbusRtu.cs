@@ -41,7 +41,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             _commtype = communicationType;
             // Reads the controller's six-byte net id once, for later writes to the serial terminal
             // settings.
-            _masterNetId = (byte[])Ads.AdsManager.ReadAny(301, 61472L, 16L, typeof(byte[]), new int[] { 6 });
+            _masterNetId = (byte[])Ads.AdsManager.ReadAny((int)AdsPort.TCProcessImage, 61472L, 16L, typeof(byte[]), new int[] { 6 });
 
             RegisterInputEvents();
         }

@@ -29,7 +29,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         {
             // Reads the 6-byte master AMS NetId from port 301; the device reads below are
             // addressed through it.
-            _masterNetId = (byte[])AdsManager.ReadAny(301,
+            _masterNetId = (byte[])AdsManager.ReadAny((int)AdsPort.TCProcessImage,
                                                           0xF020L,
                                                           16L,
                                                           typeof(byte[]),

@@ -401,7 +401,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 PortName = portName;
                 // The net id is read once at construction and used for the interface configuration
                 // in Open. Construction therefore already needs a working ADS connection.
-                this._masterNetId = (byte[])AdsManager.ReadAny( 301, 0xF030, 16, typeof( byte[] ), new int[] { 6 } );
+                this._masterNetId = (byte[])AdsManager.ReadAny( (int)AdsPort.TCProcessImage, 0xF030, 16, typeof( byte[] ), new int[] { 6 } );
             }
 
             public void Close()
@@ -959,7 +959,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     s = s + ( config.COMPort == RS232_1 ? "1" : "2" );
 
 
-                    AdsManager.WriteAny( 301, s, param );
+                    AdsManager.WriteAny( (int)AdsPort.TCProcessImage, s, param );
 
                     LogHelper.Log( "MlgClientSerial: Ads serial output automation written for " + Port.PortName, System.Diagnostics.TraceEventType.Information, PriorityFilter.Communication );
                 }

@@ -96,11 +96,11 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             if (initBeckhoff)
             {
                 // set default port & netId
-                _amsNetId = (byte[])AdsManager.ReadAny(301, 0xF020, 0, typeof(byte[]), new[] { 6 });
+                _amsNetId = (byte[])AdsManager.ReadAny((int)AdsPort.TCProcessImage, 0xF020, 0, typeof(byte[]), new[] { 6 });
                 // The net id is read as a 6-byte array first, and the port follows at offset
                 // 0x0006 in the same area. Both must be known before the firmware versions can be
                 // read from that target.
-                _portNumber = (ushort)AdsManager.ReadAny(301, 0xF020, 0x0006, typeof(ushort));
+                _portNumber = (ushort)AdsManager.ReadAny((int)AdsPort.TCProcessImage, 0xF020, 0x0006, typeof(ushort));
 
                 _wiredVersionNumber = (ushort)AdsManager.ReadAny(_amsNetId, _portNumber, 0xF2C2, 0x20000002, typeof(ushort));
                 _bootloaderVersionNumber = (ushort)AdsManager.ReadAny(_amsNetId, _portNumber, 0xF2C2, 0x20000003, typeof(ushort));
@@ -201,11 +201,11 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 var receivedMeasurementArgument = operationArgument as MlgOperationArgumentMeasurement;
                 if (receivedMeasurementArgument.State == MeasurementState.StartMeasuring)
                 {
-                    AdsManager.WriteAny(801, string.Format(".IN_Bath_Level_StartSearching[{0}]", (int)receivedMeasurementArgument.Place), true);
+                    AdsManager.WriteAny((int)AdsPort.MLGVariables, string.Format(".IN_Bath_Level_StartSearching[{0}]", (int)receivedMeasurementArgument.Place), true);
                 }
                 if (receivedMeasurementArgument.State == MeasurementState.WaitingProbeRemoval)
                 {
-                    AdsManager.WriteAny(801, string.Format(".IN_Bath_Level_StartSearching[{0}]", (int)receivedMeasurementArgument.Place), false);
+                    AdsManager.WriteAny((int)AdsPort.MLGVariables, string.Format(".IN_Bath_Level_StartSearching[{0}]", (int)receivedMeasurementArgument.Place), false);
                 }
             }
         }
@@ -218,7 +218,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         {
             if (operationArgument != null && operationArgument is MlgOperationArgumentStopSearchingBathLevel)
             {
-                AdsManager.WriteAny(801, string.Format(".IN_Bath_Level_StartSearching[{0}]", (int)(operationArgument as MlgOperationArgumentStopSearchingBathLevel).Place), false);
+                AdsManager.WriteAny((int)AdsPort.MLGVariables, string.Format(".IN_Bath_Level_StartSearching[{0}]", (int)(operationArgument as MlgOperationArgumentStopSearchingBathLevel).Place), false);
             }
         }
 
@@ -244,10 +244,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     emfEvalWindowOffsetRelToFourSigmaIn10_Mikrovolt = (int)((arg.EmfEvaluation + arg.EmfEvalWindowOffset) * 1000.0);
                 }
                 string strBathLevelEmfEmfMinThreshold = string.Format(".IN_BATHLEVEL_EMF_EMF_MINIMUM_THRESHOLD[{0}]", (int)arg.Place);
-                AdsManager.WriteBathLevelEmfStructMinimumThreshold(801, strBathLevelEmfEmfMinThreshold, emfEvalWindowOffsetEnabled, emfEvalWindowOffsetRelToFourSigmaIn10_Mikrovolt);
+                AdsManager.WriteBathLevelEmfStructMinimumThreshold((int)AdsPort.MLGVariables, strBathLevelEmfEmfMinThreshold, emfEvalWindowOffsetEnabled, emfEvalWindowOffsetRelToFourSigmaIn10_Mikrovolt);
 
                 //Turn on BathLevelEmfDetection in PLC
-                AdsManager.WriteAny(801, string.Format(".IN_BATHLEVEL_EMF_SEARCHING[{0}]", (int)arg.Place), true);
+                AdsManager.WriteAny((int)AdsPort.MLGVariables, string.Format(".IN_BATHLEVEL_EMF_SEARCHING[{0}]", (int)arg.Place), true);
 
                 MlgLogger.Instance.WriteLogEntryAssync("Activating BathLevel EMF in PLC: DONE", CategorySource.CrashReport, TraceEventType.Information, PriorityFilter.High | PriorityFilter.Low | PriorityFilter.CrashReport);
             }
@@ -267,11 +267,11 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             MlgLogger.Instance.WriteLogEntryAssync("Deactivating BathLevel EMF in PLC", CategorySource.CrashReport, TraceEventType.Information, PriorityFilter.High | PriorityFilter.Low | PriorityFilter.CrashReport);
 
             //Turn off BathLevelEmfDetection in PLC
-            AdsManager.WriteAny(801, string.Format(".IN_BATHLEVEL_EMF_SEARCHING[{0}]", (int)arg.Place), false);
+            AdsManager.WriteAny((int)AdsPort.MLGVariables, string.Format(".IN_BATHLEVEL_EMF_SEARCHING[{0}]", (int)arg.Place), false);
 
             //Reset BathLevelEmfDetection Struct in PLC
             string strBathLevelEmfEmfMinThreshold = string.Format(".IN_BATHLEVEL_EMF_EMF_MINIMUM_THRESHOLD[{0}]", (int)arg.Place);
-            AdsManager.WriteBathLevelEmfStructMinimumThreshold(801, strBathLevelEmfEmfMinThreshold, false, -1);
+            AdsManager.WriteBathLevelEmfStructMinimumThreshold((int)AdsPort.MLGVariables, strBathLevelEmfEmfMinThreshold, false, -1);
 
             MlgLogger.Instance.WriteLogEntryAssync("Deactivating BathLevel EMF in PLC: DONE", CategorySource.CrashReport, TraceEventType.Information, PriorityFilter.High | PriorityFilter.Low | PriorityFilter.CrashReport);
         }
@@ -302,9 +302,9 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 {
                     // Both thresholds are written before the enable flag, so the PLC enables
                     // detection with the new limits.
-                    AdsManager.WriteAny(801, string.Format(".IN_DDL_SLAG_DETECT_THR_CURRENT[{0}]", (int)ddlStartRequest.Place), ddlStartRequest.SlagDetectThreshold);
-                    AdsManager.WriteAny(801, string.Format(".IN_DDL_STEEL_DETECT_THR_CURRENT[{0}]", (int)ddlStartRequest.Place), ddlStartRequest.SteelDetectThreshold);
-                    AdsManager.WriteAny(801, string.Format(".IN_ENABLE_DDL[{0}]", (int)ddlStartRequest.Place), true);
+                    AdsManager.WriteAny((int)AdsPort.MLGVariables, string.Format(".IN_DDL_SLAG_DETECT_THR_CURRENT[{0}]", (int)ddlStartRequest.Place), ddlStartRequest.SlagDetectThreshold);
+                    AdsManager.WriteAny((int)AdsPort.MLGVariables, string.Format(".IN_DDL_STEEL_DETECT_THR_CURRENT[{0}]", (int)ddlStartRequest.Place), ddlStartRequest.SteelDetectThreshold);
+                    AdsManager.WriteAny((int)AdsPort.MLGVariables, string.Format(".IN_ENABLE_DDL[{0}]", (int)ddlStartRequest.Place), true);
                 }
             }
         }
@@ -322,7 +322,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 {
                     // The PLC flag is cleared first, then the per-channel flags are sent as a
                     // module command.
-                    AdsManager.WriteAny(801, string.Format(".IN_ENABLE_DDL[{0}]", (int)ddlDisableRequest.Place), false);
+                    AdsManager.WriteAny((int)AdsPort.MLGVariables, string.Format(".IN_ENABLE_DDL[{0}]", (int)ddlDisableRequest.Place), false);
                     SetDDL(WiredPlaces[ddlDisableRequest.Place], ddlDisableRequest.Place, false);
                 }
             }
@@ -587,11 +587,11 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
                     var cjcTempInSpecificUnit = -1.0;
                     // The raw integer is in thousandths. Example: 23456 becomes 23.456.
-                    cjcTempInCelsius = ((int)AdsManager.ReadAny(301, 0xF020, 12, typeof(int))) / 1000.0;
+                    cjcTempInCelsius = ((int)AdsManager.ReadAny((int)AdsPort.TCProcessImage, 0xF020, 12, typeof(int))) / 1000.0;
 
                     var cjcTempInCelsiusForUpdate = cjcTempInCelsius;
 
-                    cjcTempInSpecificUnit = Convert.ToDouble((int)AdsManager.ReadAny(301, 0xF020, 8, typeof(int)));
+                    cjcTempInSpecificUnit = Convert.ToDouble((int)AdsManager.ReadAny((int)AdsPort.TCProcessImage, 0xF020, 8, typeof(int)));
                     string cjcUnitDescription = "";
                     if (SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId == (int)TemperatureModeEnum.Celsius)
                         cjcUnitDescription = "°C";

@@ -78,9 +78,9 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 {
                     // Ports other than 1 and 2 are ignored without a log entry.
                     if (arg.Port == 1)
-                        AdsManager.WriteAny(301, "Internal Automation.Outputs.SerialPower1", arg.State); //port 1 @ location1
+                        AdsManager.WriteAny((int)AdsPort.TCProcessImage, "Internal Automation.Outputs.SerialPower1", arg.State); //port 1 @ location1
                     else if (arg.Port == 2)
-                        AdsManager.WriteAny(301, "Internal Automation.Outputs.SerialPower2", arg.State);
+                        AdsManager.WriteAny((int)AdsPort.TCProcessImage, "Internal Automation.Outputs.SerialPower2", arg.State);
                 }
                 catch (Exception ex)
                 {
