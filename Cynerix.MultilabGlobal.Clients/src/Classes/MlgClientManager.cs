@@ -320,7 +320,7 @@ namespace Cynerix.MultilabGlobal.Clients.Classes
         {
           MlgClientWCFWrapper remoteClient = client.Value.Client.ClientInstance as MlgClientWCFWrapper;
           // Lists each IP once, with the timestamp of the first session found for it.
-          if (remoteClient != null && result.Find(obj => obj.RemoteConnection == remoteClient.IP) == null)
+          if (remoteClient != null && result.Find(connection => connection.RemoteConnection == remoteClient.IP) == null)
           {
             result.Add(new ClientConnectionInfo(remoteClient.Timestamp, remoteClient.IP));
           }
