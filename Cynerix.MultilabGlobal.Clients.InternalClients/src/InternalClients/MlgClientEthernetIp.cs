@@ -43,23 +43,23 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             //define output PLC variables for each device
             var varNameIn = "Internal Automation.Inputs.EthernetIpLegacyIn0";
 
-            _valueIn = AdsManager.AddDeviceNotification(301, varNameIn, BufferCapacity, Ads.Enums.TransferMode.OnChange, 100, 100, null);
-            AdsManager.AdsNotification(301, (sender, e) =>
+            _valueIn = AdsManager.AddDeviceNotification((int)AdsPort.TCProcessImage, varNameIn, BufferCapacity, Ads.Enums.TransferMode.OnChange, 100, 100, null);
+            AdsManager.AdsNotification((int)AdsPort.TCProcessImage, (sender, e) =>
             {
 
                 if (e.NotificationHandle == _valueIn)
                 {
-                    string reasontodeny = null;
+                    string reasonToDeny = null;
 
                     if (!IsActive)
                     {
-                        reasontodeny = String.Format("data received on {0}: skipped -> processing input is not allowed in the current state", this.GetType().Name);
+                        reasonToDeny = String.Format("data received on {0}: skipped -> processing input is not allowed in the current state", this.GetType().Name);
                     }
 
-                    if (reasontodeny != null)
+                    if (reasonToDeny != null)
                     {
-                        LogHelper.Log(reasontodeny, TraceEventType.Verbose, PriorityFilter.Priority2);
-                        MlgClientManager.Instance.Execute(new MlgOperationArgumentLevel2ActionLog(CommunicationType, reasontodeny));
+                        LogHelper.Log(reasonToDeny, TraceEventType.Verbose, PriorityFilter.Priority2);
+                        MlgClientManager.Instance.Execute(new MlgOperationArgumentLevel2ActionLog(CommunicationType, reasonToDeny));
                     }
                     else
                     {
@@ -101,7 +101,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     throw new NotSupportedException("This place is not supported for EthernetIp");
             }
             MlgLogger.Instance.WriteLogEntryAssync(string.Format("{0}: writing Ads {1}", this.GetType().Name, varNameOut), CategorySource.CLIENT);
-            AdsManager.WriteAny(301, varNameOut, data);
+            AdsManager.WriteAny((int)AdsPort.TCProcessImage, varNameOut, data);
         }
 
         /// <summary>

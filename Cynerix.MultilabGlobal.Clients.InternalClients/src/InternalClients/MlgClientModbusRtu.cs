@@ -41,7 +41,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             _commtype = communicationType;
             // Reads the controller's six-byte net id once, for later writes to the serial terminal
             // settings.
-            _masterNetId = (byte[])Ads.AdsManager.ReadAny(301, 61472L, 16L, typeof(byte[]), new int[] { 6 });
+            _masterNetId = (byte[])Ads.AdsManager.ReadAny((int)AdsPort.TCProcessImage, 61472L, 16L, typeof(byte[]), new int[] { 6 });
 
             RegisterInputEvents();
         }
@@ -123,8 +123,8 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
                     // Baud rate and data frame go to the controller terminal at offsets that
                     // depend on whether this is place A.
-                    AdsManager.WriteAny(_masterNetId, 1022, 62210L, (long)BeckhoffSerialPortHelper.BaudRateOffset(_commtype == Service.General.Enums.CommunicationType.ModbusRtu1), BeckhoffSerialPortHelper.TranslateBaudRate(sett.BaudRate));
-                    AdsManager.WriteAny(_masterNetId, 1022, 62210L, (long)BeckhoffSerialPortHelper.DataFrameOffset(_commtype == Service.General.Enums.CommunicationType.ModbusRtu1), BeckhoffSerialPortHelper.TranslateDataFrame(sett.DataBit, (int)sett.StopBits, sett.Parity));
+                    AdsManager.WriteAny(_masterNetId, 1022, 62210L, BeckhoffSerialPortHelper.BaudRateOffset(_commtype == Service.General.Enums.CommunicationType.ModbusRtu1), BeckhoffSerialPortHelper.TranslateBaudRate(sett.BaudRate));
+                    AdsManager.WriteAny(_masterNetId, 1022, 62210L, BeckhoffSerialPortHelper.DataFrameOffset(_commtype == Service.General.Enums.CommunicationType.ModbusRtu1), BeckhoffSerialPortHelper.TranslateDataFrame(sett.DataBit, (int)sett.StopBits, sett.Parity));
 
                     if (_commtype == Service.General.Enums.CommunicationType.ModbusRtu1)
                         AdsManager.WriteAny(_adsPort, ".SlaveID_PlaceA", (ushort)sett.SlaveId);

@@ -401,7 +401,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 PortName = portName;
                 // The net id is read once at construction and used for the interface configuration
                 // in Open. Construction therefore already needs a working ADS connection.
-                this._masterNetId = (byte[])AdsManager.ReadAny( 301, 0xF030, 16, typeof( byte[] ), new int[] { 6 } );
+                this._masterNetId = (byte[])AdsManager.ReadAny( (int)AdsPort.TCProcessImage, 0xF030, 16, typeof( byte[] ), new int[] { 6 } );
             }
 
             public void Close()
@@ -419,11 +419,11 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 try
                 {
                     //Dummy because the SerialPort driver needs to be setup at least once before communication to PLC
-                    SerialPort s1 = new SerialPort( PortName, BaudRate, Parity, DataBits, StopBits );
+                    SerialPort dummyPort = new SerialPort( PortName, BaudRate, Parity, DataBits, StopBits );
 
-                    s1.Open();
-                    s1.Close();
-                    s1.Dispose();
+                    dummyPort.Open();
+                    dummyPort.Close();
+                    dummyPort.Dispose();
                 }
 
                 catch ( Exception e )
@@ -436,8 +436,8 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 #region Configure interface (CONFIGURE_INTERFACE)
                 // Baud rate and data frame are written as translated codes at offsets that depend
                 // on the port. This must happen before the PLC variables below enable the port.
-                AdsManager.WriteAny( this._masterNetId, 1008, 62210L /*SERIAL_PORTS*/, (long)BeckhoffSerialPortHelper.BaudRateOffset( this.PortName == "COM7" ), BeckhoffSerialPortHelper.TranslateBaudRate( BaudRate ) );
-                AdsManager.WriteAny( this._masterNetId, 1008, 62210L /*SERIAL_PORTS*/, (long)BeckhoffSerialPortHelper.DataFrameOffset( this.PortName == "COM7" ), BeckhoffSerialPortHelper.TranslateDataFrame( DataBits, (int)StopBits, Parity ) );
+                AdsManager.WriteAny( this._masterNetId, 1008, 62210L /*SERIAL_PORTS*/, BeckhoffSerialPortHelper.BaudRateOffset( this.PortName == "COM7" ), BeckhoffSerialPortHelper.TranslateBaudRate( BaudRate ) );
+                AdsManager.WriteAny( this._masterNetId, 1008, 62210L /*SERIAL_PORTS*/, BeckhoffSerialPortHelper.DataFrameOffset( this.PortName == "COM7" ), BeckhoffSerialPortHelper.TranslateDataFrame( DataBits, (int)StopBits, Parity ) );
                 #endregion
 
                 // The port is enabled first. Framing, priority and block numbers are then set for
@@ -959,7 +959,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     s = s + ( config.COMPort == RS232_1 ? "1" : "2" );
 
 
-                    AdsManager.WriteAny( 301, s, param );
+                    AdsManager.WriteAny( (int)AdsPort.TCProcessImage, s, param );
 
                     LogHelper.Log( "MlgClientSerial: Ads serial output automation written for " + Port.PortName, System.Diagnostics.TraceEventType.Information, PriorityFilter.Communication );
                 }

@@ -164,10 +164,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             }
             else
             {
-                BasicSetup setuup = BasicSetup.GetCurrentSetup();
+                BasicSetup setup = BasicSetup.GetCurrentSetup();
                 // Only SingleStationMode counts as single-station. Until the first configuration-change
                 // event arrives, the flag stays false and nothing is mirrored.
-                _isSingleStationSetup = (setuup.StationMode == InstrumentMode.SingleStationMode);
+                _isSingleStationSetup = (setup.StationMode == InstrumentMode.SingleStationMode);
             }
         }
 
@@ -184,7 +184,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 MlgOperationArgumentPlaceBase opArgPlaceBase = argument as MlgOperationArgumentPlaceBase;
                 if (opArgPlaceBase != null)
                 {
-                    MlgOperationArgumentPlaceBase c1 = null;
+                    MlgOperationArgumentPlaceBase place2Copy = null;
                     try
                     {
                         // Round-tripping through XmlSerializer for the runtime type gives an
@@ -200,19 +200,19 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         }
                         using (StringReader sr = new StringReader(xml))
                         {
-                            c1 = ser.Deserialize(sr) as MlgOperationArgumentPlaceBase;
+                            place2Copy = ser.Deserialize(sr) as MlgOperationArgumentPlaceBase;
                         }
-                        c1.Place = Places.Place2;
+                        place2Copy.Place = Places.Place2;
                     }
-                    catch (Exception e1)
+                    catch (Exception e)
                     {
                         // A failure here escapes after the original place has already been
                         // processed, so Place2 is simply left without this event.
-                        throw new ApplicationException("failure duplicating data for Place2 in SinglaStationMode: " + e1.Message, e1);
+                        throw new ApplicationException("failure duplicating data for Place2 in SinglaStationMode: " + e.Message, e);
                     }
-                    if (c1 != null)
+                    if (place2Copy != null)
                     {
-                        ProcessArgument(c1);
+                        ProcessArgument(place2Copy);
                     }
                 }
             }
@@ -883,7 +883,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             {
                 SetDigitalOutPin(CalculateDcOutPinId(((MlgOperationArgumentPlaceBase)argument).Place, DC_OUT_PINS.BathLvl), false);
                 SafeAds((int)AdsPort.MLGVariables, System.String.Format(".OUT_Bath_Level_Temp_Found[{0}]", (int)((MlgOperationArgumentPlaceBase)argument).Place), false);
-                SafeAds((int)AdsPort.MLGVariables, System.String.Format(".OUT_Bath_Level_Temp[{0}]", (int)((MlgOperationArgumentPlaceBase)argument).Place), (int)0);
+                SafeAds((int)AdsPort.MLGVariables, System.String.Format(".OUT_Bath_Level_Temp[{0}]", (int)((MlgOperationArgumentPlaceBase)argument).Place), 0);
             }
         }
 
@@ -1056,27 +1056,27 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             {
                 if (arg.Red == OnOffState.Off)
                 {
-                    if (((MlgOperationArgumentPlaceBase)arg).Place == Places.Place1)
+                    if (arg.Place == Places.Place1)
                     {
-                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)0, true);
+                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 0, true);
                     }
                     else
-                        if (((MlgOperationArgumentPlaceBase)arg).Place == Places.Place2)
+                        if (arg.Place == Places.Place2)
                         {
-                            SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)4, true);
+                            SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 4, true);
                         }
                 }
 
                 if (arg.Red == OnOffState.On)
                 {
-                    if (((MlgOperationArgumentPlaceBase)arg).Place == Places.Place1)
+                    if (arg.Place == Places.Place1)
                     {
-                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)0, false);
+                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 0, false);
                     }
                     else
-                        if (((MlgOperationArgumentPlaceBase)arg).Place == Places.Place2)
+                        if (arg.Place == Places.Place2)
                         {
-                            SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)4, false);
+                            SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 4, false);
                         }
                 }
             }
@@ -1093,27 +1093,27 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             {
                 if (arg.Yellow == OnOffState.Off)
                 {
-                    if (((MlgOperationArgumentPlaceBase)arg).Place == Places.Place1)
+                    if (arg.Place == Places.Place1)
                     {
-                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)1, true);
+                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 1, true);
                     }
                     else
-                        if (((MlgOperationArgumentPlaceBase)arg).Place == Places.Place2)
+                        if (arg.Place == Places.Place2)
                         {
-                            SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)5, true);
+                            SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 5, true);
                         }
                 }
 
                 if (arg.Yellow == OnOffState.On)
                 {
-                    if (((MlgOperationArgumentPlaceBase)arg).Place == Places.Place1)
+                    if (arg.Place == Places.Place1)
                     {
-                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)1, false);
+                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 1, false);
                     }
                     else
-                        if (((MlgOperationArgumentPlaceBase)arg).Place == Places.Place2)
+                        if (arg.Place == Places.Place2)
                         {
-                            SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)5, false);
+                            SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 5, false);
                         }
                 }
             }
@@ -1130,27 +1130,27 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             {
                 if (arg.Green == OnOffState.Off)
                 {
-                    if (((MlgOperationArgumentPlaceBase)arg).Place == Places.Place1)
+                    if (arg.Place == Places.Place1)
                     {
-                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)2, true);
+                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 2, true);
                     }
                     else
-                        if (((MlgOperationArgumentPlaceBase)arg).Place == Places.Place2)
+                        if (arg.Place == Places.Place2)
                         {
-                            SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)6, true);
+                            SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 6, true);
                         }
                 }
 
                 if (arg.Green == OnOffState.On)
                 {
-                    if (((MlgOperationArgumentPlaceBase)arg).Place == Places.Place1)
+                    if (arg.Place == Places.Place1)
                     {
-                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)2, false);
+                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 2, false);
                     }
                     else
-                        if (((MlgOperationArgumentPlaceBase)arg).Place == Places.Place2)
+                        if (arg.Place == Places.Place2)
                         {
-                            SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)6, false);
+                            SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 6, false);
                         }
                 }
             }
@@ -1204,12 +1204,12 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
                 if (((MlgOperationArgumentPlaceBase)argument).Place == Places.Place1)
                 {
-                    SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)3, true);
+                    SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 3, true);
                 }
                 else
                     if (((MlgOperationArgumentPlaceBase)argument).Place == Places.Place2)
                     {
-                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)7, true);
+                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 7, true);
                     }
             }
             // The output is switched off on Horn On in horn mode, on a non-green general clear
@@ -1226,12 +1226,12 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             {
                 if (((MlgOperationArgumentPlaceBase)argument).Place == Places.Place1)
                 {
-                    SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)3, false);
+                    SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 3, false);
                 }
                 else
                     if (((MlgOperationArgumentPlaceBase)argument).Place == Places.Place2)
                     {
-                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, (long)7, false);
+                        SafeAds((int)AdsPort.TCProcessImage, (long)IndexGroup.Output, 7, false);
                     }
             }
             // On the same clear or probe conditions, a follow-up event is dispatched through the
@@ -1278,19 +1278,19 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         /// </summary>
         private bool GeneralClearNeeded(MlgOperationArgumentBase argument, bool noClearOnGreen = false)
         {
-            MlgOperationArgumentProbeDetected pargument = argument as MlgOperationArgumentProbeDetected;
-            MlgOperationArgumentAutomationData aargument = argument as MlgOperationArgumentAutomationData;
+            MlgOperationArgumentProbeDetected probeDetected = argument as MlgOperationArgumentProbeDetected;
+            MlgOperationArgumentAutomationData automationData = argument as MlgOperationArgumentAutomationData;
 
-            if (pargument != null && pargument.ProbeType == ProbeType.NoProbe && !StatusWord.Instance.GetValue<bool>(pargument.Place, StatusWord.RedSection))
+            if (probeDetected != null && probeDetected.ProbeType == ProbeType.NoProbe && !StatusWord.Instance.GetValue<bool>(probeDetected.Place, StatusWord.RedSection))
                 return true;
 
-            if (aargument != null && aargument.Red == OnOffState.On && aargument.Mode.HasStatus && StatusWord.Instance.GetValue<char>(aargument.Place, StatusWord.ProbeTypeCharSection) == System.Enum.GetName(typeof(ProbeTypeChar), ProbeTypeChar.N)[0])
+            if (automationData != null && automationData.Red == OnOffState.On && automationData.Mode.HasStatus && StatusWord.Instance.GetValue<char>(automationData.Place, StatusWord.ProbeTypeCharSection) == System.Enum.GetName(typeof(ProbeTypeChar), ProbeTypeChar.N)[0])
                 return true;
 
             // A green Off event without status decides here and returns false. Later rules are not
             // evaluated.
-            if (!noClearOnGreen && aargument != null && aargument.Green == OnOffState.Off)
-                return aargument.Mode.HasStatus;
+            if (!noClearOnGreen && automationData != null && automationData.Green == OnOffState.Off)
+                return automationData.Mode.HasStatus;
 
             return false;
         }

@@ -96,11 +96,11 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             if (initBeckhoff)
             {
                 // set default port & netId
-                _amsNetId = (byte[])AdsManager.ReadAny(301, 0xF020, 0, typeof(byte[]), new[] { 6 });
+                _amsNetId = (byte[])AdsManager.ReadAny((int)AdsPort.TCProcessImage, 0xF020, 0, typeof(byte[]), new[] { 6 });
                 // The net id is read as a 6-byte array first, and the port follows at offset
                 // 0x0006 in the same area. Both must be known before the firmware versions can be
                 // read from that target.
-                _portNumber = (ushort)AdsManager.ReadAny(301, 0xF020, 0x0006, typeof(ushort));
+                _portNumber = (ushort)AdsManager.ReadAny((int)AdsPort.TCProcessImage, 0xF020, 0x0006, typeof(ushort));
 
                 _wiredVersionNumber = (ushort)AdsManager.ReadAny(_amsNetId, _portNumber, 0xF2C2, 0x20000002, typeof(ushort));
                 _bootloaderVersionNumber = (ushort)AdsManager.ReadAny(_amsNetId, _portNumber, 0xF2C2, 0x20000003, typeof(ushort));
@@ -182,10 +182,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         {
             if (operationarg != null && operationarg is MlgOperationArgumentConfigADC)
             {
-                var recivedConfigAdc = operationarg as MlgOperationArgumentConfigADC;
-                if (WiredPlaces.ContainsKey(recivedConfigAdc.Place))
+                var receivedConfigAdc = operationarg as MlgOperationArgumentConfigADC;
+                if (WiredPlaces.ContainsKey(receivedConfigAdc.Place))
                 {
-                    CMD_ConfigADC(recivedConfigAdc.Configurations, recivedConfigAdc.Place, recivedConfigAdc.EnableSuppressionFilter);
+                    CMD_ConfigADC(receivedConfigAdc.Configurations, receivedConfigAdc.Place, receivedConfigAdc.EnableSuppressionFilter);
                 }
             }
         }
@@ -201,11 +201,11 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 var receivedMeasurementArgument = operationArgument as MlgOperationArgumentMeasurement;
                 if (receivedMeasurementArgument.State == MeasurementState.StartMeasuring)
                 {
-                    AdsManager.WriteAny(801, string.Format(".IN_Bath_Level_StartSearching[{0}]", (int)receivedMeasurementArgument.Place), true);
+                    AdsManager.WriteAny((int)AdsPort.MLGVariables, string.Format(".IN_Bath_Level_StartSearching[{0}]", (int)receivedMeasurementArgument.Place), true);
                 }
                 if (receivedMeasurementArgument.State == MeasurementState.WaitingProbeRemoval)
                 {
-                    AdsManager.WriteAny(801, string.Format(".IN_Bath_Level_StartSearching[{0}]", (int)receivedMeasurementArgument.Place), false);
+                    AdsManager.WriteAny((int)AdsPort.MLGVariables, string.Format(".IN_Bath_Level_StartSearching[{0}]", (int)receivedMeasurementArgument.Place), false);
                 }
             }
         }
@@ -218,7 +218,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         {
             if (operationArgument != null && operationArgument is MlgOperationArgumentStopSearchingBathLevel)
             {
-                AdsManager.WriteAny(801, string.Format(".IN_Bath_Level_StartSearching[{0}]", (int)(operationArgument as MlgOperationArgumentStopSearchingBathLevel).Place), false);
+                AdsManager.WriteAny((int)AdsPort.MLGVariables, string.Format(".IN_Bath_Level_StartSearching[{0}]", (int)(operationArgument as MlgOperationArgumentStopSearchingBathLevel).Place), false);
             }
         }
 
@@ -244,10 +244,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     emfEvalWindowOffsetRelToFourSigmaIn10_Mikrovolt = (int)((arg.EmfEvaluation + arg.EmfEvalWindowOffset) * 1000.0);
                 }
                 string strBathLevelEmfEmfMinThreshold = string.Format(".IN_BATHLEVEL_EMF_EMF_MINIMUM_THRESHOLD[{0}]", (int)arg.Place);
-                AdsManager.WriteBathLevelEmfStructMinimumThreshold(801, strBathLevelEmfEmfMinThreshold, emfEvalWindowOffsetEnabled, emfEvalWindowOffsetRelToFourSigmaIn10_Mikrovolt);
+                AdsManager.WriteBathLevelEmfStructMinimumThreshold((int)AdsPort.MLGVariables, strBathLevelEmfEmfMinThreshold, emfEvalWindowOffsetEnabled, emfEvalWindowOffsetRelToFourSigmaIn10_Mikrovolt);
 
                 //Turn on BathLevelEmfDetection in PLC
-                AdsManager.WriteAny(801, string.Format(".IN_BATHLEVEL_EMF_SEARCHING[{0}]", (int)arg.Place), true);
+                AdsManager.WriteAny((int)AdsPort.MLGVariables, string.Format(".IN_BATHLEVEL_EMF_SEARCHING[{0}]", (int)arg.Place), true);
 
                 MlgLogger.Instance.WriteLogEntryAssync("Activating BathLevel EMF in PLC: DONE", CategorySource.CrashReport, TraceEventType.Information, PriorityFilter.High | PriorityFilter.Low | PriorityFilter.CrashReport);
             }
@@ -267,11 +267,11 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             MlgLogger.Instance.WriteLogEntryAssync("Deactivating BathLevel EMF in PLC", CategorySource.CrashReport, TraceEventType.Information, PriorityFilter.High | PriorityFilter.Low | PriorityFilter.CrashReport);
 
             //Turn off BathLevelEmfDetection in PLC
-            AdsManager.WriteAny(801, string.Format(".IN_BATHLEVEL_EMF_SEARCHING[{0}]", (int)arg.Place), false);
+            AdsManager.WriteAny((int)AdsPort.MLGVariables, string.Format(".IN_BATHLEVEL_EMF_SEARCHING[{0}]", (int)arg.Place), false);
 
             //Reset BathLevelEmfDetection Struct in PLC
             string strBathLevelEmfEmfMinThreshold = string.Format(".IN_BATHLEVEL_EMF_EMF_MINIMUM_THRESHOLD[{0}]", (int)arg.Place);
-            AdsManager.WriteBathLevelEmfStructMinimumThreshold(801, strBathLevelEmfEmfMinThreshold, false, -1);
+            AdsManager.WriteBathLevelEmfStructMinimumThreshold((int)AdsPort.MLGVariables, strBathLevelEmfEmfMinThreshold, false, -1);
 
             MlgLogger.Instance.WriteLogEntryAssync("Deactivating BathLevel EMF in PLC: DONE", CategorySource.CrashReport, TraceEventType.Information, PriorityFilter.High | PriorityFilter.Low | PriorityFilter.CrashReport);
         }
@@ -302,9 +302,9 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 {
                     // Both thresholds are written before the enable flag, so the PLC enables
                     // detection with the new limits.
-                    AdsManager.WriteAny(801, string.Format(".IN_DDL_SLAG_DETECT_THR_CURRENT[{0}]", (int)ddlStartRequest.Place), ddlStartRequest.SlagDetectThreshold);
-                    AdsManager.WriteAny(801, string.Format(".IN_DDL_STEEL_DETECT_THR_CURRENT[{0}]", (int)ddlStartRequest.Place), ddlStartRequest.SteelDetectThreshold);
-                    AdsManager.WriteAny(801, string.Format(".IN_ENABLE_DDL[{0}]", (int)ddlStartRequest.Place), true);
+                    AdsManager.WriteAny((int)AdsPort.MLGVariables, string.Format(".IN_DDL_SLAG_DETECT_THR_CURRENT[{0}]", (int)ddlStartRequest.Place), ddlStartRequest.SlagDetectThreshold);
+                    AdsManager.WriteAny((int)AdsPort.MLGVariables, string.Format(".IN_DDL_STEEL_DETECT_THR_CURRENT[{0}]", (int)ddlStartRequest.Place), ddlStartRequest.SteelDetectThreshold);
+                    AdsManager.WriteAny((int)AdsPort.MLGVariables, string.Format(".IN_ENABLE_DDL[{0}]", (int)ddlStartRequest.Place), true);
                 }
             }
         }
@@ -322,7 +322,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 {
                     // The PLC flag is cleared first, then the per-channel flags are sent as a
                     // module command.
-                    AdsManager.WriteAny(801, string.Format(".IN_ENABLE_DDL[{0}]", (int)ddlDisableRequest.Place), false);
+                    AdsManager.WriteAny((int)AdsPort.MLGVariables, string.Format(".IN_ENABLE_DDL[{0}]", (int)ddlDisableRequest.Place), false);
                     SetDDL(WiredPlaces[ddlDisableRequest.Place], ddlDisableRequest.Place, false);
                 }
             }
@@ -362,12 +362,12 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     SampleSettingsManager.StoreNewSettings(place, channel, new KeyValuePair<SettingVariableName, object>(SettingVariableName.DDLEnabled, ddlStatus));
                 }
                 byte[] result = _adsCommandWriter.SendCommand(0xF2C2, 0x21000001, sendByte, _portNumber, PlaceType.Wired, _amsNetId);
-                var occuredError = (AdsCommandWriter.AdsCommandResponse)result[0];
+                var occurredError = (AdsCommandWriter.AdsCommandResponse)result[0];
             }
         }
         #endregion Methods
 
-        #region Helper Methode
+        #region Helper Methods
 
         /// <summary>
         /// Every handler is attached to the same multicast delegate. Each one filters on its own
@@ -408,7 +408,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         /// Send the Adc Configuration info to plc.
         /// </summary>
         /// <param name="configurations">a list of configurations for each channel.</param>
-        private void CMD_ConfigADC(List<MlgOperationArgumentConfigADC.AdcConfiguration> configurations, Places place, bool enableSupressionFilter)
+        private void CMD_ConfigADC(List<MlgOperationArgumentConfigADC.AdcConfiguration> configurations, Places place, bool enableSuppressionFilter)
         {
             // Builds two frames. The ADC frame has the command byte plus 4 bytes per channel
             // (channel, config bits, gain setting, filter). The burnout frame has the command byte
@@ -439,10 +439,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         // The bits are packed as follows: type in bits 0-3, scale in bits 4-5,
                         // unit in bit 6, CJC in bit 7. Example: type 3, scale 1, Fahrenheit, CJC
                         // on gives 3 + 16 + 64 + 128 = 211, which still fits the single byte sent.
-                        var curTempType = BitVector32.CreateSection((short)0xF);
-                        var curTempScale = BitVector32.CreateSection((short)0x3, curTempType);
-                        var curTempMode = BitVector32.CreateSection((short)0x1, curTempScale);
-                        var curCjcMode = BitVector32.CreateSection((short)0x1, curTempMode);
+                        var curTempType = BitVector32.CreateSection(0xF);
+                        var curTempScale = BitVector32.CreateSection(0x3, curTempType);
+                        var curTempMode = BitVector32.CreateSection(0x1, curTempScale);
+                        var curCjcMode = BitVector32.CreateSection(0x1, curTempMode);
                         var tempCfgADC = new BitVector32(0);
 
                         tempCfgADC[curTempType] = (int)config.tcType;
@@ -471,10 +471,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         sendByte[countADCConfigSend] = (byte)adcGainCfg.GainSetting; // GAIN
                         // Keyed by module channel, so two configurations for the same channel make
                         // Add throw.
-                        gainStorage.Add((int)WiredPlaces[place][config.ChannelId], (byte)adcGainCfg.Gain);
+                        gainStorage.Add(WiredPlaces[place][config.ChannelId], (byte)adcGainCfg.Gain);
                         countADCConfigSend += 1;
                         //--
-                        sendByte[countADCConfigSend] = (byte)(enableSupressionFilter ? 0x80 : 0x00); // FILTER
+                        sendByte[countADCConfigSend] = (byte)(enableSuppressionFilter ? 0x80 : 0x00); // FILTER
                         countADCConfigSend += 1;
 
                         //-- burnout block
@@ -487,19 +487,19 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                             countBurnOutConfigSend += 1;
                             if (config.ChannelBurnout == Burnout.BO_Enabled_Positive)
                             {
-                                burnOutResults.Add((int)WiredPlaces[place][config.ChannelId], 1);
+                                burnOutResults.Add(WiredPlaces[place][config.ChannelId], 1);
                                 burnOutDacValue = adcGainCfg.PositiveDacSet;
                             }
                             else
                             {
-                                burnOutResults.Add((int)WiredPlaces[place][config.ChannelId], 1);
+                                burnOutResults.Add(WiredPlaces[place][config.ChannelId], 1);
                                 burnOutDacValue = adcGainCfg.NegativeDacSet;
                             }
                         }
                         else
                         {
                             sendByteBurnOut[countBurnOutConfigSend] = (byte)WiredPlaces[place][config.ChannelId];
-                            burnOutResults.Add((int)WiredPlaces[place][config.ChannelId], 0);
+                            burnOutResults.Add(WiredPlaces[place][config.ChannelId], 0);
 
                             countBurnOutConfigSend += 1;
                         }
@@ -524,8 +524,8 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 }
             }
 
-            AdsCommandWriter.AdsCommandResponse occuredError = AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsNoReply;
-            AdsCommandWriter.AdsCommandResponse burnOutOccuredError = AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsNoReply;
+            AdsCommandWriter.AdsCommandResponse occurredError = AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsNoReply;
+            AdsCommandWriter.AdsCommandResponse burnOutOccurredError = AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsNoReply;
 
             // Settings are stored only when at least one channel produced bytes. They are read
             // back at fixed strides of 4 and 3, which match the per-channel writes above.
@@ -553,17 +553,17 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             if (countADCConfigSend > 1)
             {
                 byte[] result = _adsCommandWriter.SendCommand(0xF2C2, 0x21000001, sendByte, _portNumber, PlaceType.Wired, _amsNetId);
-                occuredError = (AdsCommandWriter.AdsCommandResponse)result[0];
+                occurredError = (AdsCommandWriter.AdsCommandResponse)result[0];
             }
             if (countBurnOutConfigSend > 1)
             {
                 byte[] burnOutResult = _adsCommandWriter.SendCommand(0xF2C2, 0x21000001, sendByteBurnOut, _portNumber, PlaceType.Wired, _amsNetId);
-                burnOutOccuredError = (AdsCommandWriter.AdsCommandResponse)burnOutResult[0];
+                burnOutOccurredError = (AdsCommandWriter.AdsCommandResponse)burnOutResult[0];
             }
 
             //En error occured
-            if ((occuredError != AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsNoReply && occuredError != AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsReplyThere)
-                || (burnOutOccuredError != AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsNoReply && burnOutOccuredError != AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsReplyThere))
+            if ((occurredError != AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsNoReply && occurredError != AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsReplyThere)
+                || (burnOutOccurredError != AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsNoReply && burnOutOccurredError != AdsCommandWriter.AdsCommandResponse.LastCommandCompletedNoErrorsReplyThere))
             {
                 // Raised when either result is outside the two completion codes.
                 throw new Exception("ADC/BO commands failed");
@@ -587,11 +587,11 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
                     var cjcTempInSpecificUnit = -1.0;
                     // The raw integer is in thousandths. Example: 23456 becomes 23.456.
-                    cjcTempInCelsius = ((int)AdsManager.ReadAny(301, 0xF020, 12, typeof(int))) / 1000.0;
+                    cjcTempInCelsius = ((int)AdsManager.ReadAny((int)AdsPort.TCProcessImage, 0xF020, 12, typeof(int))) / 1000.0;
 
                     var cjcTempInCelsiusForUpdate = cjcTempInCelsius;
 
-                    cjcTempInSpecificUnit = Convert.ToDouble((int)AdsManager.ReadAny(301, 0xF020, 8, typeof(int)));
+                    cjcTempInSpecificUnit = Convert.ToDouble((int)AdsManager.ReadAny((int)AdsPort.TCProcessImage, 0xF020, 8, typeof(int)));
                     string cjcUnitDescription = "";
                     if (SystemConfigurator.Instance.GetCurrentTemperatureMode().TemperatureModeId == (int)TemperatureModeEnum.Celsius)
                         cjcUnitDescription = "°C";
@@ -691,12 +691,12 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         /// <summary>
         /// Send ADS command to get Adc offset
         /// </summary>
-        /// <param name="operatationArg">The Received Command to process</param>
-        private void GetOffsetAdjust(MlgOperationArgumentBase operatationArg)
+        /// <param name="operationArg">The Received Command to process</param>
+        private void GetOffsetAdjust(MlgOperationArgumentBase operationArg)
         {
-            if (operatationArg != null && operatationArg is MlgOperationArgumentGetOffsetAdjust)
+            if (operationArg != null && operationArg is MlgOperationArgumentGetOffsetAdjust)
             {
-                var arg = operatationArg as MlgOperationArgumentGetOffsetAdjust;
+                var arg = operationArg as MlgOperationArgumentGetOffsetAdjust;
                 if (WiredPlaces.ContainsKey(arg.Place))
                 {
                     byte[] sendByte;
@@ -741,6 +741,6 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 }
             }
         }
-        #endregion Helper Methode
+        #endregion Helper Methods
     }
 }

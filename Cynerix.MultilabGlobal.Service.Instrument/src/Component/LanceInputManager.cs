@@ -112,8 +112,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             // -99998 is the placeholder position used whenever a place has no valid reading yet.
             _currentPositions = new Dictionary<Places, LancePosition>()
             {
-                {Places.Place1, new LancePosition(DateTime.MinValue, -99998) }
-                ,{ Places.Place2 , new LancePosition(DateTime.MinValue, -99998) }
+                {Places.Place1, new LancePosition(DateTime.MinValue, LancePosition.Error) }
+                ,{ Places.Place2 , new LancePosition(DateTime.MinValue, LancePosition.Error) }
             };
             _currentPositionsLock = new LockingObject();
             MinValidLancePosition = new Dictionary<Places, double>() { { Places.Place1, 0.0 }, { Places.Place2, 0.0 } };
@@ -146,7 +146,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
         public static void HookUpAllTwincatEvents()
         {
             _cts = new CancellationTokenSource();
-            AdsManager.AdsNotification(_plcServicePort, AdsNotifcationReceived);
+            AdsManager.AdsNotification(_plcServicePort, AdsNotificationReceived);
 
             // Position notifications fire only when the value changes.
             _place1Identifier = AdsManager.AddDeviceNotification(_plcServicePort, ".Place1Lance",
@@ -243,8 +243,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             _place2ProcessInput = false;
             lock (_currentPositions)
             {
-                _currentPositions[Places.Place1] = new LancePosition(DateTime.MinValue, -99998);
-                _currentPositions[Places.Place2] = new LancePosition(DateTime.MinValue, -99998);
+                _currentPositions[Places.Place1] = new LancePosition(DateTime.MinValue, LancePosition.Error);
+                _currentPositions[Places.Place2] = new LancePosition(DateTime.MinValue, LancePosition.Error);
             }
         }
 
@@ -410,16 +410,16 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
         /// Shared callback for all four handles. It is dispatched by comparing handles, so it
         /// depends on the identifiers set in HookUpAllTwincatEvents.
         /// </summary>
-        private static void AdsNotifcationReceived(object e, NotificationEventArgs args)
+        private static void AdsNotificationReceived(object e, NotificationEventArgs args)
         {
             if (args.NotificationHandle == _place1Identifier && _place1ProcessInput)
             {
                 LancePosition lancePosition = AdsManager.GetLancePosition(args);
 
                 // A position equal to Int32.MaxValue is stored as the no-reading placeholder.
-                if (Math.Abs(lancePosition.Position - 2147483647) < 0.001)
+                if (Math.Abs(lancePosition.Position - Int32.MaxValue) < 0.001)
                 {
-                    lancePosition.Position = -99998;
+                    lancePosition.Position = LancePosition.Error;
                 }
 
 
@@ -451,9 +451,9 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             {
                 LancePosition lancePosition = AdsManager.GetLancePosition(args);
 
-                if (Math.Abs(lancePosition.Position - 2147483647) < 0.001)
+                if (Math.Abs(lancePosition.Position - Int32.MaxValue) < 0.001)
                 {
-                    lancePosition.Position = -99998;
+                    lancePosition.Position = LancePosition.Error;
                 }
 
                 lock (_currentPositions)
@@ -484,7 +484,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                 // error flag on each notification.
                 var value = new mAInValue
                 {
-                    CurrentValue = (double) AdsManager.ReadInt32(args)/2047.9375d + 4,
+                    CurrentValue = AdsManager.ReadInt32(args)/2047.9375d + 4,
                     IsValid = !(bool) AdsManager.ReadAny(_plcServicePort, ".Place1MaInputError", typeof (bool))
                 };
 
@@ -500,7 +500,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             {
                 var value = new mAInValue
                 {
-                    CurrentValue = (double) AdsManager.ReadInt32(args)/2047.9375d + 4,
+                    CurrentValue = AdsManager.ReadInt32(args)/2047.9375d + 4,
                     IsValid = !(bool) AdsManager.ReadAny(_plcServicePort, ".Place2MaInputError", typeof (bool))
                 };
 
