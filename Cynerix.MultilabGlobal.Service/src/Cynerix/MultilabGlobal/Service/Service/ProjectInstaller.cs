@@ -60,7 +60,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 
 			protected override void OnExecute(IDictionary state)
 			{
-				string arg = "Everyone";
+				string user = "Everyone";
 				try
 				{
 					DeleteUrlReservation("http://+:80/");
@@ -68,15 +68,15 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				catch
 				{
 				}
-				Log("Authorizing " + arg + " to http://+:80/");
+				Log("Authorizing " + user + " to http://+:80/");
 				try
 				{
-					AddUrlReservation("http://+:80/", arg);
-					Log(arg + " authorized to http://+:80/");
+					AddUrlReservation("http://+:80/", user);
+					Log(user + " authorized to http://+:80/");
 				}
 				catch (Exception ex)
 				{
-					Log("failure authorizing " + arg + " to http://+:80/: " + ex.Message);
+					Log("failure authorizing " + user + " to http://+:80/: " + ex.Message);
 				}
 			}
 
@@ -85,14 +85,14 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				List<string> list = new List<string>();
 				foreach (ManagementObject item in new ManagementObjectSearcher(new SelectQuery("Win32_SystemUsers")).Get())
 				{
-					IEnumerator enumerator2 = Regex.Matches(item["PartComponent"].ToString(), "[\"].*?[\"]").GetEnumerator();
-					while (enumerator2.MoveNext())
+					IEnumerator enumerator = Regex.Matches(item["PartComponent"].ToString(), "[\"].*?[\"]").GetEnumerator();
+					while (enumerator.MoveNext())
 					{
-						string text = (enumerator2.Current as Match).Value.Trim('"');
-						if (Regex.IsMatch(text, "^(a|ext|oth)[0-9]+$"))
+						string userName = (enumerator.Current as Match).Value.Trim('"');
+						if (Regex.IsMatch(userName, "^(a|ext|oth)[0-9]+$"))
 						{
-							enumerator2.MoveNext();
-							list.Add($"{(enumerator2.Current as Match).Value.Trim('"')}\\{text}");
+							enumerator.MoveNext();
+							list.Add($"{(enumerator.Current as Match).Value.Trim('"')}\\{userName}");
 						}
 					}
 				}
@@ -123,10 +123,10 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				process.WaitForExit();
 				if (process.ExitCode != 0)
 				{
-					string text = process.StandardOutput.ReadToEnd();
-					if (!text.ToLower().Contains("error: 183"))
+					string output = process.StandardOutput.ReadToEnd();
+					if (!output.ToLower().Contains("error: 183"))
 					{
-						throw new ApplicationException("failure executing netsh command: " + text);
+						throw new ApplicationException("failure executing netsh command: " + output);
 					}
 				}
 			}
@@ -178,20 +178,20 @@ namespace Cynerix.MultilabGlobal.Service.Service
 
 			private void EnsureAppSetting(Configuration config, string key, string value)
 			{
-				bool flag = true;
+				bool settingExists = true;
 				KeyValueConfigurationElement keyValueConfigurationElement = config.AppSettings.Settings[key];
 				if (keyValueConfigurationElement == null)
 				{
-					flag = false;
+					settingExists = false;
 					keyValueConfigurationElement = new KeyValueConfigurationElement(key, value);
 					config.AppSettings.Settings.Add(keyValueConfigurationElement);
 					Log("Default {0} preset added to settings: {1}", key, value);
 				}
-				if (flag)
+				if (settingExists)
 				{
-					string value2 = keyValueConfigurationElement.Value;
-					string value3 = (keyValueConfigurationElement.Value = value);
-					Log("{0} preset configured: OLD VALUE = {1} ; NEW VALUE = {2}", key, value2, value3);
+					string oldValue = keyValueConfigurationElement.Value;
+					string newValue = (keyValueConfigurationElement.Value = value);
+					Log("{0} preset configured: OLD VALUE = {1} ; NEW VALUE = {2}", key, oldValue, newValue);
 				}
 			}
 		}
@@ -231,57 +231,57 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				string configFile = GetConfigFile(state);
 				string directoryName = Path.GetDirectoryName(GetValue<string>(state, Properties.AssemblyPath));
 				Configuration configuration = OpenConfigFile(configFile);
-				bool flag = true;
-				KeyValueConfigurationElement keyValueConfigurationElement = configuration.AppSettings.Settings[SETTING_DB_LOCATION];
-				string text = "(local)\\SqlExpress";
-				if (keyValueConfigurationElement == null)
+				bool dbLocationExists = true;
+				KeyValueConfigurationElement dbLocationSetting = configuration.AppSettings.Settings[SETTING_DB_LOCATION];
+				string dbLocation = "(local)\\SqlExpress";
+				if (dbLocationSetting == null)
 				{
-					flag = false;
-					keyValueConfigurationElement = new KeyValueConfigurationElement(SETTING_DB_LOCATION, text);
-					configuration.AppSettings.Settings.Add(keyValueConfigurationElement);
-					Log("Default database path added to settings: {0}", text);
+					dbLocationExists = false;
+					dbLocationSetting = new KeyValueConfigurationElement(SETTING_DB_LOCATION, dbLocation);
+					configuration.AppSettings.Settings.Add(dbLocationSetting);
+					Log("Default database path added to settings: {0}", dbLocation);
 				}
-				if (flag)
+				if (dbLocationExists)
 				{
-					string value = keyValueConfigurationElement.Value;
-					string value2 = (keyValueConfigurationElement.Value = text);
-					Log("Database path configured: OLD PATH = {0} ; NEW PATH = {1}", value, value2);
+					string oldValue = dbLocationSetting.Value;
+					string newValue = (dbLocationSetting.Value = dbLocation);
+					Log("Database path configured: OLD PATH = {0} ; NEW PATH = {1}", oldValue, newValue);
 				}
-				bool flag2 = true;
-				KeyValueConfigurationElement keyValueConfigurationElement2 = configuration.AppSettings.Settings[SETTING_LOGS_DIR];
-				string text2 = Path.Combine(directoryName, "Log");
-				if (!Directory.Exists(text2))
+				bool logsDirExists = true;
+				KeyValueConfigurationElement logsDirSetting = configuration.AppSettings.Settings[SETTING_LOGS_DIR];
+				string logsDir = Path.Combine(directoryName, "Log");
+				if (!Directory.Exists(logsDir))
 				{
-					Directory.CreateDirectory(text2);
+					Directory.CreateDirectory(logsDir);
 				}
-				if (keyValueConfigurationElement2 == null)
+				if (logsDirSetting == null)
 				{
-					flag2 = false;
-					keyValueConfigurationElement2 = new KeyValueConfigurationElement(SETTING_LOGS_DIR, text2);
-					configuration.AppSettings.Settings.Add(keyValueConfigurationElement2);
-					Log("Default logs path added to settings: {0}", text2);
+					logsDirExists = false;
+					logsDirSetting = new KeyValueConfigurationElement(SETTING_LOGS_DIR, logsDir);
+					configuration.AppSettings.Settings.Add(logsDirSetting);
+					Log("Default logs path added to settings: {0}", logsDir);
 				}
-				if (flag2)
+				if (logsDirExists)
 				{
-					string value = keyValueConfigurationElement2.Value;
-					string value2 = (keyValueConfigurationElement2.Value = text2);
-					Log("Logs path configured: OLD PATH = {0} ; NEW PATH = {1}", value, value2);
+					string oldValue = logsDirSetting.Value;
+					string newValue = (logsDirSetting.Value = logsDir);
+					Log("Logs path configured: OLD PATH = {0} ; NEW PATH = {1}", oldValue, newValue);
 				}
-				bool flag3 = true;
-				KeyValueConfigurationElement keyValueConfigurationElement3 = configuration.AppSettings.Settings[SETTING_DB_CATALOG];
-				string text3 = "MLGDB";
-				if (keyValueConfigurationElement3 == null)
+				bool dbCatalogExists = true;
+				KeyValueConfigurationElement dbCatalogSetting = configuration.AppSettings.Settings[SETTING_DB_CATALOG];
+				string dbCatalog = "MLGDB";
+				if (dbCatalogSetting == null)
 				{
-					flag3 = false;
-					keyValueConfigurationElement3 = new KeyValueConfigurationElement(SETTING_DB_CATALOG, text3);
-					configuration.AppSettings.Settings.Add(keyValueConfigurationElement3);
-					Log("Default db catalog added to settings: {0}", text3);
+					dbCatalogExists = false;
+					dbCatalogSetting = new KeyValueConfigurationElement(SETTING_DB_CATALOG, dbCatalog);
+					configuration.AppSettings.Settings.Add(dbCatalogSetting);
+					Log("Default db catalog added to settings: {0}", dbCatalog);
 				}
-				if (flag3)
+				if (dbCatalogExists)
 				{
-					string value = keyValueConfigurationElement3.Value;
-					string value2 = (keyValueConfigurationElement3.Value = text3);
-					Log("Default db catalog configured: OLD PATH = {0} ; NEW PATH = {1}", value, value2);
+					string oldValue = dbCatalogSetting.Value;
+					string newValue = (dbCatalogSetting.Value = dbCatalog);
+					Log("Default db catalog configured: OLD PATH = {0} ; NEW PATH = {1}", oldValue, newValue);
 				}
 				configuration.Save(ConfigurationSaveMode.Modified);
 			}
@@ -483,31 +483,31 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				if (PromptCleanDatabase)
 				{
 					Log("PromptCleanDatabase flag set to 1");
-					bool flag = EngineHelper.DatabaseExists("MLGDB", MasterConnectionString);
-					bool flag2 = new FileInfo(BackupDbBackupLocation).Exists;
-					if (flag || flag2)
+					bool databaseExists = EngineHelper.DatabaseExists("MLGDB", MasterConnectionString);
+					bool backupExists = new FileInfo(BackupDbBackupLocation).Exists;
+					if (databaseExists || backupExists)
 					{
 						Log("There is a database available or a previous installation failed.");
-						string text = null;
-						if (flag && flag2)
+						string message = null;
+						if (databaseExists && backupExists)
 						{
-							text = "Updating the database failed during previous installation.";
+							message = "Updating the database failed during previous installation.";
 						}
-						else if (flag)
+						else if (databaseExists)
 						{
-							text = "There is already a database available.";
+							message = "There is already a database available.";
 						}
-						else if (flag2)
+						else if (backupExists)
 						{
-							text = "Creating the database failed during previous installation.";
+							message = "Creating the database failed during previous installation.";
 						}
-						text += " Do you wish to clean the database?";
-						if (Prompt.Popup(text, "Database management", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes)
+						message += " Do you wish to clean the database?";
+						if (Prompt.Popup(message, "Database management", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes)
 						{
 							Log("The user opted for cleaning the database.");
 							try
 							{
-								if (flag2)
+								if (backupExists)
 								{
 									DeleteFile(BackupDbBackupLocation);
 								}
@@ -528,11 +528,11 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				if (File.Exists(DataDbLocation) || File.Exists(DataLogLocation))
 				{
 					Prompt.Popup("Database is corrupted, a new database will be created. Please contact Cynerix to retreive the corrupted data.", "Database management", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-					string text = Path.Combine(DataFolder, "CorruptBackup");
-					string text2 = Path.Combine(text, "MLGDB.mdf");
-					string text3 = Path.Combine(text, "MLGDB_log.ldf");
-					FolderUtils.TryCreatePath(text);
-					if (Directory.Exists(text))
+					string corruptBackupFolder = Path.Combine(DataFolder, "CorruptBackup");
+					string corruptDbLocation = Path.Combine(corruptBackupFolder, "MLGDB.mdf");
+					string corruptLogLocation = Path.Combine(corruptBackupFolder, "MLGDB_log.ldf");
+					FolderUtils.TryCreatePath(corruptBackupFolder);
+					if (Directory.Exists(corruptBackupFolder))
 					{
 						Log("Creating backup of corrupted database files");
 						if (File.Exists(DataDbLocation))
@@ -540,7 +540,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 							try
 							{
 								Log("Creating backup of corrupted database file");
-								File.Copy(DataDbLocation, text2, overwrite: true);
+								File.Copy(DataDbLocation, corruptDbLocation, overwrite: true);
 							}
 							catch (Exception ex)
 							{
@@ -552,11 +552,11 @@ namespace Cynerix.MultilabGlobal.Service.Service
 							try
 							{
 								Log("Creating backup of corrupted database log file");
-								File.Copy(DataLogLocation, text3, overwrite: true);
+								File.Copy(DataLogLocation, corruptLogLocation, overwrite: true);
 							}
-							catch (Exception ex2)
+							catch (Exception ex)
 							{
-								Log("Failed creating backup of corrupted database log file with message: " + ex2.Message);
+								Log("Failed creating backup of corrupted database log file with message: " + ex.Message);
 							}
 						}
 					}
@@ -575,17 +575,17 @@ namespace Cynerix.MultilabGlobal.Service.Service
 					EnsureCorruptDbBackup();
 					DeleteFile(DataDbLocation);
 					DeleteFile(DataLogLocation);
-					string sqlScriptFile = EngineHelper.CreateTempScript("CreateDatabaseAndUser.sql");
-					string sqlScriptFile2 = EngineHelper.CreateTempScript("CreateTable.sql");
-					string sqlScriptFile3 = EngineHelper.CreateTempScript("InitialData.sql");
-					string sqlScriptFile4 = EngineHelper.CreateTempScript("InitialDataTelegrams.sql");
+					string createDatabaseScript = EngineHelper.CreateTempScript("CreateDatabaseAndUser.sql");
+					string createTableScript = EngineHelper.CreateTempScript("CreateTable.sql");
+					string initialDataScript = EngineHelper.CreateTempScript("InitialData.sql");
+					string initialDataTelegramsScript = EngineHelper.CreateTempScript("InitialDataTelegrams.sql");
 					Log("{0} is not available. Creating database ..", "MLGDB");
 					try
 					{
-						MonitorProcess("sqlcmd.exe", $"-S \"{SqlHost}\" -i \"{sqlScriptFile}\"");
-						MonitorProcess("sqlcmd.exe", $"-S \"{SqlHost}\" -i \"{sqlScriptFile2}\"");
-						MonitorProcess("sqlcmd.exe", $"-S \"{SqlHost}\" -i \"{sqlScriptFile3}\"");
-						MonitorProcess("sqlcmd.exe", $"-S \"{SqlHost}\" -i \"{sqlScriptFile4}\"");
+						MonitorProcess("sqlcmd.exe", $"-S \"{SqlHost}\" -i \"{createDatabaseScript}\"");
+						MonitorProcess("sqlcmd.exe", $"-S \"{SqlHost}\" -i \"{createTableScript}\"");
+						MonitorProcess("sqlcmd.exe", $"-S \"{SqlHost}\" -i \"{initialDataScript}\"");
+						MonitorProcess("sqlcmd.exe", $"-S \"{SqlHost}\" -i \"{initialDataTelegramsScript}\"");
 						Log("Database created");
 					}
 					catch (Exception ex)
@@ -595,10 +595,10 @@ namespace Cynerix.MultilabGlobal.Service.Service
 					}
 					finally
 					{
-						DeleteFile(sqlScriptFile);
-						DeleteFile(sqlScriptFile2);
-						DeleteFile(sqlScriptFile3);
-						DeleteFile(sqlScriptFile4);
+						DeleteFile(createDatabaseScript);
+						DeleteFile(createTableScript);
+						DeleteFile(initialDataScript);
+						DeleteFile(initialDataTelegramsScript);
 					}
 					if (!EngineHelper.DatabaseExists("MLGDB", MasterConnectionString))
 					{
@@ -841,17 +841,17 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				process.StartInfo.RedirectStandardOutput = true;
 				process.StartInfo.Verb = "runas";
 				process.Start();
-				string text;
-				while ((text = process.StandardOutput.ReadLine()) != null)
+				string line;
+				while ((line = process.StandardOutput.ReadLine()) != null)
 				{
-					Log(text);
+					Log(line);
 				}
-				string text2 = process.StandardError.ReadToEnd();
+				string error = process.StandardError.ReadToEnd();
 				process.WaitForExit();
 				int exitCode = process.ExitCode;
 				if (exitCode != 0)
 				{
-					throw new System.ComponentModel.Win32Exception(exitCode, text2);
+					throw new System.ComponentModel.Win32Exception(exitCode, error);
 				}
 			}
 
@@ -901,7 +901,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 
 			private static int CountCharacterOccurence(string value, char character)
 			{
-				int num = 0;
+				int count = 0;
 				if (value != null)
 				{
 					string text = value;
@@ -909,11 +909,11 @@ namespace Cynerix.MultilabGlobal.Service.Service
 					{
 						if (text[i] == character)
 						{
-							num++;
+							count++;
 						}
 					}
 				}
-				return num;
+				return count;
 			}
 		}
 
@@ -1064,12 +1064,12 @@ namespace Cynerix.MultilabGlobal.Service.Service
 			public static void CreateFolder(string folder)
 			{
 				DirectoryInfo directoryInfo = new DirectoryInfo(folder);
-				string text = Path.GetPathRoot(directoryInfo.FullName);
-				if (text != null)
+				string root = Path.GetPathRoot(directoryInfo.FullName);
+				if (root != null)
 				{
-					text = text.TrimEnd('\\');
+					root = root.TrimEnd('\\');
 				}
-				if (!directoryInfo.FullName.TrimEnd('\\').Equals(text))
+				if (!directoryInfo.FullName.TrimEnd('\\').Equals(root))
 				{
 					CreateFolder(Directory.GetParent(directoryInfo.FullName).FullName);
 					if (!directoryInfo.Exists)
