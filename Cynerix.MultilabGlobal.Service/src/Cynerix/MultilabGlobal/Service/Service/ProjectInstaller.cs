@@ -469,7 +469,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				MasterConnectionString = $"Data Source={SqlHost};Initial Catalog=master;Integrated Security=True";
 				Log("User account: {0}", WindowsIdentity.GetCurrent().Name);
 				EnsureAuthenticationRegistrySettings();
-				EnsureIdentitiyIsSqlAdmin();
+				EnsureIdentityIsSqlAdmin();
 				EnsureUserCanCleanDb();
 				EnsureDbExists();
 				EnsureDbRestoration();
@@ -789,7 +789,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				}
 			}
 
-			private void EnsureIdentitiyIsSqlAdmin()
+			private void EnsureIdentityIsSqlAdmin()
 			{
 			}
 
