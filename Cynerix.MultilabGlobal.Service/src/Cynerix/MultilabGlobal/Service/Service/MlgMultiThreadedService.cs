@@ -89,9 +89,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 		public TimeSpan GetCurrentMeasurementInterval(Places place)
 		{
 			// The interval comes from the instrument state manager for the requested place.
-			var x = InstrumentStateManager.Instance.GetMeasurementInterval(place);
-
-			return x;
+			return InstrumentStateManager.Instance.GetMeasurementInterval(place);
 		}
 
 		public DateTime GetServerDateTime()

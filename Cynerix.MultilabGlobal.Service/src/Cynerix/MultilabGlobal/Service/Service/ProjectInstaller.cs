@@ -463,8 +463,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				{
 					FolderUtils.TryCreatePath(BackupFolder);
 				}
-				string value = Configuration.AppSettings.Settings["DBLocation"].Value;
-				SqlHost = value;
+				SqlHost = Configuration.AppSettings.Settings["DBLocation"].Value;
 				ConnectionString = $"Data Source={SqlHost};Initial Catalog=MLGDB;Persist Security Info=True;User ID=mlgdb_user;Password='<database-password>'";
 				MasterConnectionString = $"Data Source={SqlHost};Initial Catalog=master;Integrated Security=True";
 				Log("User account: {0}", WindowsIdentity.GetCurrent().Name);
@@ -904,10 +903,9 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				int count = 0;
 				if (value != null)
 				{
-					string text = value;
-					for (int i = 0; i < text.Length; i++)
+					for (int i = 0; i < value.Length; i++)
 					{
-						if (text[i] == character)
+						if (value[i] == character)
 						{
 							count++;
 						}
@@ -1036,13 +1034,12 @@ namespace Cynerix.MultilabGlobal.Service.Service
 			protected override void OnExecute(IDictionary state)
 			{
 				string directoryName = Path.GetDirectoryName(GetValue<string>(state, Properties.AssemblyPath));
-				string[] obj = new string[2]
+				string[] folders = new string[2]
 				{
 					directoryName,
 					Path.Combine(directoryName, "Log")
 				};
-				string[] array = obj;
-				foreach (string folder in array)
+				foreach (string folder in folders)
 				{
 					ConfigureFolder(folder);
 				}
