@@ -49,8 +49,8 @@ namespace Cynerix.MultilabGlobal.Service.Service
 			{
 				if (base.OnShouldExecute(state))
 				{
-					string value = GetValue<string>(state, "ServerType");
-					if (value.Length > 0 && "Viewer".ToLower().Equals(value.ToLower()))
+					string value = GetValue<string>(state, SERVER_TYPE);
+					if (value.Length > 0 && SERVER_TYPE_VIEWER.ToLower().Equals(value.ToLower()))
 					{
 						return true;
 					}
@@ -158,8 +158,8 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				Path.GetDirectoryName(GetValue<string>(state, Properties.AssemblyPath));
 				Configuration configuration = OpenConfigFile(configFile);
 				EnsureAppSetting(configuration, "EnableMissingSamples", "true");
-				string value = GetValue<string>(state, "ServerType");
-				if (value.Length > 0 && "Viewer".ToLower().Equals(value.ToLower()))
+				string value = GetValue<string>(state, SERVER_TYPE);
+				if (value.Length > 0 && SERVER_TYPE_VIEWER.ToLower().Equals(value.ToLower()))
 				{
 					EnsureAppSetting(configuration, "ConnectDAQ", "false");
 					EnsureAppSetting(configuration, "EnableSerial", "false");
@@ -249,7 +249,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				}
 				bool logsDirExists = true;
 				KeyValueConfigurationElement logsDirSetting = configuration.AppSettings.Settings[SETTING_LOGS_DIR];
-				string logsDir = Path.Combine(directoryName, "Log");
+				string logsDir = Path.Combine(directoryName, DEFAULT_LOGS_DIR);
 				if (!Directory.Exists(logsDir))
 				{
 					Directory.CreateDirectory(logsDir);
@@ -269,7 +269,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				}
 				bool dbCatalogExists = true;
 				KeyValueConfigurationElement dbCatalogSetting = configuration.AppSettings.Settings[SETTING_DB_CATALOG];
-				string dbCatalog = "MLGDB";
+				string dbCatalog = DEFAULT_DB_CATALOG;
 				if (dbCatalogSetting == null)
 				{
 					dbCatalogExists = false;
@@ -384,8 +384,8 @@ namespace Cynerix.MultilabGlobal.Service.Service
 			{
 				if (base.OnShouldExecute(state))
 				{
-					string value = GetValue<string>(state, "ServerType");
-					if (value.Length > 0 && "Viewer".ToLower().Equals(value.ToLower()))
+					string value = GetValue<string>(state, SERVER_TYPE);
+					if (value.Length > 0 && SERVER_TYPE_VIEWER.ToLower().Equals(value.ToLower()))
 					{
 						return false;
 					}
@@ -398,7 +398,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 						throw new InvalidOperationException("AssemblyPath not properly set");
 					}
 					string configFile = GetConfigFile(state);
-					if (OpenConfigFile(configFile).AppSettings.Settings["DBLocation"] == null)
+					if (OpenConfigFile(configFile).AppSettings.Settings[SETTING_DB_LOCATION] == null)
 					{
 						throw new InvalidOperationException("DBLocation not available in app.config");
 					}
@@ -414,13 +414,13 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				MsiPath = GetValue<string>(state, Properties.OriginalDatabase);
 				AssemblyPath = GetValue<string>(state, Properties.AssemblyPath);
 				AssemblyFolder = Path.GetDirectoryName(AssemblyPath);
-				DataFolder = Path.Combine(AssemblyFolder, "Data");
-				DataDbLocation = Path.Combine(DataFolder, "MLGDB.mdf");
-				DataLogLocation = Path.Combine(DataFolder, "MLGDB_log.ldf");
-				BackupFolder = Path.Combine(AssemblyFolder, "Backup");
-				BackupDbBackupLocation = Path.Combine(BackupFolder, "MLGDB.bak");
-				BackupDbBackupSuccessLocation = Path.Combine(BackupFolder, "MLGDB_success.bak");
-				BackupMsiLocation = Path.Combine(BackupFolder, "Cynerix.MultilabGlobal.Service.Setup.msi");
+				DataFolder = Path.Combine(AssemblyFolder, PATH_DATA);
+				DataDbLocation = Path.Combine(DataFolder, MLG_DATABASE_MDF);
+				DataLogLocation = Path.Combine(DataFolder, MLG_DATABASE_LDF);
+				BackupFolder = Path.Combine(AssemblyFolder, PATH_BACKUP);
+				BackupDbBackupLocation = Path.Combine(BackupFolder, MLG_DATABASE_BAK);
+				BackupDbBackupSuccessLocation = Path.Combine(BackupFolder, MLG_DATABASE_SUCCESS_BAK);
+				BackupMsiLocation = Path.Combine(BackupFolder, FILENAME_MSI);
 				XmlDocument xmlDocument = new XmlDocument();
 				xmlDocument.XmlResolver = null;
 				LogFilename = "";
@@ -463,7 +463,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				{
 					FolderUtils.TryCreatePath(BackupFolder);
 				}
-				SqlHost = Configuration.AppSettings.Settings["DBLocation"].Value;
+				SqlHost = Configuration.AppSettings.Settings[SETTING_DB_LOCATION].Value;
 				ConnectionString = $"Data Source={SqlHost};Initial Catalog=MLGDB;Persist Security Info=True;User ID=mlgdb_user;Password='<database-password>'";
 				MasterConnectionString = $"Data Source={SqlHost};Initial Catalog=master;Integrated Security=True";
 				Log("User account: {0}", WindowsIdentity.GetCurrent().Name);
@@ -482,7 +482,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				if (PromptCleanDatabase)
 				{
 					Log("PromptCleanDatabase flag set to 1");
-					bool databaseExists = EngineHelper.DatabaseExists("MLGDB", MasterConnectionString);
+					bool databaseExists = EngineHelper.DatabaseExists(MLG_DATABASE, MasterConnectionString);
 					bool backupExists = new FileInfo(BackupDbBackupLocation).Exists;
 					if (databaseExists || backupExists)
 					{
@@ -528,8 +528,8 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				{
 					Prompt.Popup("Database is corrupted, a new database will be created. Please contact Cynerix to retreive the corrupted data.", "Database management", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					string corruptBackupFolder = Path.Combine(DataFolder, "CorruptBackup");
-					string corruptDbLocation = Path.Combine(corruptBackupFolder, "MLGDB.mdf");
-					string corruptLogLocation = Path.Combine(corruptBackupFolder, "MLGDB_log.ldf");
+					string corruptDbLocation = Path.Combine(corruptBackupFolder, MLG_DATABASE_MDF);
+					string corruptLogLocation = Path.Combine(corruptBackupFolder, MLG_DATABASE_LDF);
 					FolderUtils.TryCreatePath(corruptBackupFolder);
 					if (Directory.Exists(corruptBackupFolder))
 					{
@@ -568,8 +568,8 @@ namespace Cynerix.MultilabGlobal.Service.Service
 
 			private void EnsureDbExists()
 			{
-				Log("Checking master database for {0} ..", "MLGDB");
-				if (!EngineHelper.DatabaseExists("MLGDB", MasterConnectionString))
+				Log("Checking master database for {0} ..", MLG_DATABASE);
+				if (!EngineHelper.DatabaseExists(MLG_DATABASE, MasterConnectionString))
 				{
 					EnsureCorruptDbBackup();
 					DeleteFile(DataDbLocation);
@@ -578,7 +578,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 					string createTableScript = EngineHelper.CreateTempScript("CreateTable.sql");
 					string initialDataScript = EngineHelper.CreateTempScript("InitialData.sql");
 					string initialDataTelegramsScript = EngineHelper.CreateTempScript("InitialDataTelegrams.sql");
-					Log("{0} is not available. Creating database ..", "MLGDB");
+					Log("{0} is not available. Creating database ..", MLG_DATABASE);
 					try
 					{
 						MonitorProcess("sqlcmd.exe", $"-S \"{SqlHost}\" -i \"{createDatabaseScript}\"");
@@ -599,21 +599,21 @@ namespace Cynerix.MultilabGlobal.Service.Service
 						DeleteFile(initialDataScript);
 						DeleteFile(initialDataTelegramsScript);
 					}
-					if (!EngineHelper.DatabaseExists("MLGDB", MasterConnectionString))
+					if (!EngineHelper.DatabaseExists(MLG_DATABASE, MasterConnectionString))
 					{
-						throw new InvalidOperationException($"{"MLGDB"} did not get properly created");
+						throw new InvalidOperationException($"{MLG_DATABASE} did not get properly created");
 					}
 				}
 				else if (!File.Exists(DataDbLocation) || !File.Exists(DataLogLocation))
 				{
-					Log("{0} is available in master, but the database file or its log file could not be located.", "MLGDB");
+					Log("{0} is available in master, but the database file or its log file could not be located.", MLG_DATABASE);
 					Prompt.Popup("Database is corrupted, a new database will be created. All data will be lost.", "Database management", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					EnsureDbDeleted();
 					EnsureDbExists();
 				}
 				else
 				{
-					Log("{0} is available in master and the database exists on disk", "MLGDB");
+					Log("{0} is available in master and the database exists on disk", MLG_DATABASE);
 				}
 			}
 
@@ -761,7 +761,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 
 			private void EnsureDbDeleted()
 			{
-				if (EngineHelper.DatabaseExists("MLGDB", MasterConnectionString))
+				if (EngineHelper.DatabaseExists(MLG_DATABASE, MasterConnectionString))
 				{
 					string sqlScriptFile = EngineHelper.CreateTempScript("DropDatabaseAndUser.sql");
 					Log("Dropping database ..");
@@ -779,9 +779,9 @@ namespace Cynerix.MultilabGlobal.Service.Service
 					{
 						DeleteFile(sqlScriptFile);
 					}
-					if (EngineHelper.DatabaseExists("MLGDB", MasterConnectionString))
+					if (EngineHelper.DatabaseExists(MLG_DATABASE, MasterConnectionString))
 					{
-						throw new InvalidOperationException($"{"MLGDB"} did not get properly dropped");
+						throw new InvalidOperationException($"{MLG_DATABASE} did not get properly dropped");
 					}
 					DeleteFile(DataDbLocation);
 					DeleteFile(DataLogLocation);
@@ -924,8 +924,8 @@ namespace Cynerix.MultilabGlobal.Service.Service
 
 			protected sealed override bool OnShouldExecute(IDictionary state)
 			{
-				string value = GetValue<string>(state, "ServerType");
-				if (value.Length > 0 && "Viewer".ToLower().Equals(value.ToLower()))
+				string value = GetValue<string>(state, SERVER_TYPE);
+				if (value.Length > 0 && SERVER_TYPE_VIEWER.ToLower().Equals(value.ToLower()))
 				{
 					return false;
 				}
@@ -956,8 +956,8 @@ namespace Cynerix.MultilabGlobal.Service.Service
 			{
 				if (base.OnShouldExecute(state))
 				{
-					string value = GetValue<string>(state, "ServerType");
-					if (value.Length > 0 && "Viewer".ToLower().Equals(value.ToLower()))
+					string value = GetValue<string>(state, SERVER_TYPE);
+					if (value.Length > 0 && SERVER_TYPE_VIEWER.ToLower().Equals(value.ToLower()))
 					{
 						return false;
 					}
@@ -978,8 +978,8 @@ namespace Cynerix.MultilabGlobal.Service.Service
 			{
 				if (base.OnShouldExecute(state))
 				{
-					string value = GetValue<string>(state, "ServerType");
-					if (value.Length > 0 && "Viewer".ToLower().Equals(value.ToLower()))
+					string value = GetValue<string>(state, SERVER_TYPE);
+					if (value.Length > 0 && SERVER_TYPE_VIEWER.ToLower().Equals(value.ToLower()))
 					{
 						return false;
 					}
@@ -1000,8 +1000,8 @@ namespace Cynerix.MultilabGlobal.Service.Service
 			{
 				if (base.OnShouldExecute(state))
 				{
-					string value = GetValue<string>(state, "ServerType");
-					if (value.Length > 0 && "Viewer".ToLower().Equals(value.ToLower()))
+					string value = GetValue<string>(state, SERVER_TYPE);
+					if (value.Length > 0 && SERVER_TYPE_VIEWER.ToLower().Equals(value.ToLower()))
 					{
 						return false;
 					}
@@ -1151,7 +1151,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 
 		private void ProcessWinServiceInterop(IDictionary cache)
 		{
-			if (GetValue<string>(cache, "ServerType").ToLower().Equals("Viewer".ToLower()))
+			if (GetValue<string>(cache, SERVER_TYPE).ToLower().Equals(SERVER_TYPE_VIEWER.ToLower()))
 			{
 				if (base.Installers.Contains(_process))
 				{
@@ -1194,11 +1194,11 @@ namespace Cynerix.MultilabGlobal.Service.Service
 			SaveValue(cache, "ConfigFile", GetParameterValue(parameters, Properties.AssemblyPath) + ".config");
 			try
 			{
-				SaveValue(cache, "ServerType", GetParameterValue(parameters, "ServerType"));
+				SaveValue(cache, SERVER_TYPE, GetParameterValue(parameters, SERVER_TYPE));
 			}
 			catch (KeyNotFoundException)
 			{
-				SaveValue(cache, "ServerType", string.Empty);
+				SaveValue(cache, SERVER_TYPE, string.Empty);
 			}
 		}
 	}
