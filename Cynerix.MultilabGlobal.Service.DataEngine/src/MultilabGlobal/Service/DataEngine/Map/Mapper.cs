@@ -27,7 +27,7 @@ namespace Cynerix.MultilabGlobal.Service.DataEngine.Map
             {
                 // T needs a public parameterless constructor, or CreateInstance throws outside the
                 // try block.
-                Object typeIstance = Activator.CreateInstance(myObjectType);
+                Object typeInstance = Activator.CreateInstance(myObjectType);
                 foreach (PropertyInfo property in properties)
                 {
                     try
@@ -50,14 +50,14 @@ namespace Cynerix.MultilabGlobal.Service.DataEngine.Map
                                 if (!dataRow[property.Name].GetType().Equals(property.PropertyType) && property.PropertyType.Equals(typeof(double)))
                                 {
                                     double value = double.Parse(dataRow[property.Name].ToString());
-                                    property.SetValue(typeIstance, value, null);
+                                    property.SetValue(typeInstance, value, null);
                                 }
                                 else
                                 {
                                     // Otherwise the cell is assigned as is, so a column type that
                                     // differs from a non-nullable property type throws and ends
                                     // the call.
-                                    property.SetValue(typeIstance, dataRowValue, null);
+                                    property.SetValue(typeInstance, dataRowValue, null);
                                 }
                             }
                         }
@@ -69,7 +69,7 @@ namespace Cynerix.MultilabGlobal.Service.DataEngine.Map
                         return null;
                     }
                 }
-                T myType = (T)typeIstance;
+                T myType = (T)typeInstance;
                 resultList.Add(myType);
             }
 
@@ -89,10 +89,10 @@ namespace Cynerix.MultilabGlobal.Service.DataEngine.Map
             Type myKeyObjectType = typeof(K);
             foreach (DataRow dataRow in dataTable.Rows)
             {
-                Object typeIstance = Activator.CreateInstance(myObjectType);
+                Object typeInstance = Activator.CreateInstance(myObjectType);
                 // K also needs a parameterless constructor. If the key column is DBNull or
                 // missing, this default instance stays the key.
-                Object myKeyTypeIstance = Activator.CreateInstance(myKeyObjectType);
+                Object myKeyTypeInstance = Activator.CreateInstance(myKeyObjectType);
 
                 foreach (PropertyInfo property in properties)
                 {
@@ -110,18 +110,18 @@ namespace Cynerix.MultilabGlobal.Service.DataEngine.Map
                                 if (!dataRow[property.Name].GetType().Equals(property.PropertyType) && property.PropertyType.Equals(typeof(double)))
                                 {
                                     double value = double.Parse(dataRow[property.Name].ToString());
-                                    property.SetValue(typeIstance, value, null);
+                                    property.SetValue(typeInstance, value, null);
                                 }
                                 else
                                 {
-                                    property.SetValue(typeIstance, dataRowValue, null);
+                                    property.SetValue(typeInstance, dataRowValue, null);
                                 }
 
                                 // The key takes the value after any Nullable conversion, not after
                                 // the double parse.
                                 if (property.Name.Equals(keyPropertyName))
                                 {
-                                    myKeyTypeIstance = dataRowValue;
+                                    myKeyTypeInstance = dataRowValue;
                                 }
 
                             }
@@ -134,10 +134,10 @@ namespace Cynerix.MultilabGlobal.Service.DataEngine.Map
                         return null;
                     }
                 }
-                V myType = (V)typeIstance;
+                V myType = (V)typeInstance;
                 // Add sits outside the try, so a duplicate key or a key that cannot be cast to K
                 // throws to the caller instead of returning null.
-                resultList.Add((K)myKeyTypeIstance, myType);
+                resultList.Add((K)myKeyTypeInstance, myType);
             }
 
             return resultList;
@@ -155,7 +155,7 @@ namespace Cynerix.MultilabGlobal.Service.DataEngine.Map
             PropertyInfo[] properties = myObjectType.GetProperties();
             DataRow dataRow = datatable.Rows[0];
 
-            Object typeIstance = Activator.CreateInstance(myObjectType);
+            Object typeInstance = Activator.CreateInstance(myObjectType);
             foreach (PropertyInfo property in properties)
             {
                 try
@@ -171,12 +171,12 @@ namespace Cynerix.MultilabGlobal.Service.DataEngine.Map
                                 && property.PropertyType.Equals(typeof(double)))
                             {
                                 double value = double.Parse(dataRow[property.Name].ToString());
-                                property.SetValue(typeIstance, value, null);
+                                property.SetValue(typeInstance, value, null);
                             }
                             else
                             {
 
-                                property.SetValue(typeIstance, dataRowValue, null);
+                                property.SetValue(typeInstance, dataRowValue, null);
                             }
                         }
                     }
@@ -188,7 +188,7 @@ namespace Cynerix.MultilabGlobal.Service.DataEngine.Map
                     return default(T);
                 }
             }
-            return (T)typeIstance;
+            return (T)typeInstance;
         }
     }
 }
