@@ -504,7 +504,7 @@ namespace Cynerix.MultilabGlobal.Service.DataEngine
               object value = DBNull.Value;
               if (param.Value != null)
               {
-                value = (object)param.Value;
+                value = param.Value;
               }
               cmd.Parameters.AddWithValue(param.Key, value);
             }
@@ -659,7 +659,7 @@ namespace Cynerix.MultilabGlobal.Service.DataEngine
               object value = DBNull.Value;
               if (param.Value != null)
               {
-                value = (object)param.Value;
+                value = param.Value;
               }
               cmd.Parameters.AddWithValue(param.Key, value);
             }
