@@ -743,9 +743,9 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Application
 
             if (this.EnableAverageFiltering)
             {
-                this.SecondarySampleFilter = new InfiniteImpulseResponeSlidingWindow();
-                ((InfiniteImpulseResponeSlidingWindow)this.SecondarySampleFilter).NumberOfSamples = 3;
-                ((InfiniteImpulseResponeSlidingWindow)this.SecondarySampleFilter).ChannelNumber = ChannelNumber;
+                this.SecondarySampleFilter = new InfiniteImpulseResponseSlidingWindow();
+                ((InfiniteImpulseResponseSlidingWindow)this.SecondarySampleFilter).NumberOfSamples = 3;
+                ((InfiniteImpulseResponseSlidingWindow)this.SecondarySampleFilter).ChannelNumber = ChannelNumber;
             }
             else
             {

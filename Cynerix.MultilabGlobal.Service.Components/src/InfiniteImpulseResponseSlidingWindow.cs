@@ -12,7 +12,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
     /// Running mean over the last NumberOfSamples valid values of one channel. Invalid samples pass
     /// through unchanged and are not added to the buffer.
     /// </summary>
-    public class InfiniteImpulseResponeSlidingWindow : ComponentBase
+    public class InfiniteImpulseResponseSlidingWindow : ComponentBase
     {
         private int _numberOfSamples = -1;
         private int _channelNumber = -1;
