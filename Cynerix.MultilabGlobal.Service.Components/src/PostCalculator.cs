@@ -291,8 +291,7 @@ namespace Cynerix.MultilabGlobal.Service.Components
         {
             // Returns the zero-based index of the formula's evaluation type in DisplayPositions,
             // or -1 if it is absent.
-            int indexOf = (_displayPositions.Contains(formula.EvaluationTypeId)) ? _displayPositions.IndexOf(formula.EvaluationTypeId) : -1;
-            return indexOf;
+            return (_displayPositions.Contains(formula.EvaluationTypeId)) ? _displayPositions.IndexOf(formula.EvaluationTypeId) : -1;
         }
 
 
