@@ -29,8 +29,7 @@ namespace Cynerix.MultilabGlobal.Telegrams
         /// </summary>
         private static FormatBase EnsureFormatSet(FormatBase format)
         {
-            var f = format ?? new Ascii { FixedLength = 8, Truncate = false };
-            return f;
+            return format ?? new Ascii { FixedLength = 8, Truncate = false };
         }
 
         /// <summary>

@@ -65,8 +65,7 @@ namespace Cynerix.MultilabGlobal.Telegrams
         {
             // The default is one null entry, not an empty array. IsAdvicedFormatter skips null
             // entries, so a block that does not override this method advises no type.
-            Type[] ls = new Type[1];
-            return ls;
+            return new Type[1];
         }
 
         /// <summary>
