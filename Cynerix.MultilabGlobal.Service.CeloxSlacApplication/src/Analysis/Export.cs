@@ -172,9 +172,9 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Analysis
             // CreateNew throws if the file reappeared after the delete above.
             using (var stream = new FileStream(file.FullName, FileMode.CreateNew, FileAccess.ReadWrite))
             {
-                using (var writter = new StreamWriter(stream))
+                using (var writer = new StreamWriter(stream))
                 {
-                    writter.Write(text);
+                    writer.Write(text);
                 }
             }
         }

@@ -102,13 +102,13 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
                 this.Application.MeasurementData.MeasurementErrorCode);
             // The results must be added to the recorder before StopRecording, or they would not be
             // part of the recording.
-            var result2 = this.Application.Calculator.DoCalculation(Cynerix.MultilabGlobal.Service.Components.PostCalculator.CalculationType.EndOfMeasurement);
-            foreach (CalculatedResult calcRes in result2)
+            var calculatedResults = this.Application.Calculator.DoCalculation(Cynerix.MultilabGlobal.Service.Components.PostCalculator.CalculationType.EndOfMeasurement);
+            foreach (CalculatedResult calcRes in calculatedResults)
             {
                 this.Application.Recorder.AddCalculatedResult(calcRes);
             }
 
-            this.Application.Propagator.SendCalculatedResult(result2);
+            this.Application.Propagator.SendCalculatedResult(calculatedResults);
             this.Application.Propagator.SendStatus(MeasurementState.PostCalculationFinished, DateTime.Now);
             this.Application.Recorder.StopRecording();
 
