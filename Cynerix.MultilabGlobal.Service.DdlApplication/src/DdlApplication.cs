@@ -500,11 +500,11 @@ namespace Cynerix.MultilabGlobal.Service.DdlApplication
 
             // Both commands are always executed, even if the ADC configuration fails. The method
             // reports success only when both succeed.
-            bool result = MlgClientManager.Instance.Execute(setAdcArg);
+            bool adcConfigured = MlgClientManager.Instance.Execute(setAdcArg);
 
-            bool result2 = MlgClientManager.Instance.Execute(enableDdlArg);
+            bool ddlEnabled = MlgClientManager.Instance.Execute(enableDdlArg);
 
-            return result && result2;
+            return adcConfigured && ddlEnabled;
         }
 
         public override void ResetAdc()
