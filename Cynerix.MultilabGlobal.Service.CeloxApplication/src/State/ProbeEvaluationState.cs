@@ -68,7 +68,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
             }
 
             // in QuikTap-Mode the secondary channel is not evaluated
-            if (Application.CeloxPresetMode != (short)Cynerix.MultilabGlobal.Service.CeloxApplication.Application.CeloxApplication.QuikTapPresetMode)
+            if (Application.CeloxPresetMode != Cynerix.MultilabGlobal.Service.CeloxApplication.Application.CeloxApplication.QuikTapPresetMode)
             {
                 // Activate the timer which waits for a while, so that in the primary channel obtained values can be evaluated 
                 // with values from the secondary channel. (That means we wait until the steatite has melted, so both channels have values) 
@@ -84,7 +84,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
             Application.MaxMeasurementTimer.Activate();
 
             // Activate the temperature observers for the temperature events
-            if (Application.CeloxPresetMode == (short)Cynerix.MultilabGlobal.Service.CeloxApplication.Application.CeloxApplication.QuikTapPresetMode)
+            if (Application.CeloxPresetMode == Cynerix.MultilabGlobal.Service.CeloxApplication.Application.CeloxApplication.QuikTapPresetMode)
             {
                 Application.TemperatureObserver400.Activate();
                 Application.TemperatureObserver800.Activate();
@@ -145,7 +145,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
             // Activate the start detector for primary channel - QuikTap supports a second probe so this has to be activated at this point
             // The start detector will not be activated when the bath level routine was started in this measurement
             // -> the bath level signalAnalyzer is running in this state - the bath level will be updated with the result from the bath level signalAnalyzer finished event
-            if (Application.CeloxPresetMode == (short)Cynerix.MultilabGlobal.Service.CeloxApplication.Application.CeloxApplication.QuikTapPresetMode)
+            if (Application.CeloxPresetMode == Cynerix.MultilabGlobal.Service.CeloxApplication.Application.CeloxApplication.QuikTapPresetMode)
             {
                 Application.StartDetectorPrimaryChannel.Activate();
             }

@@ -35,7 +35,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
             Application.Propagator.Activate();
 
             // In QuikTap-Mode no start detector is used
-            if (Application.CeloxPresetMode != (short)Cynerix.MultilabGlobal.Service.CeloxApplication.Application.CeloxApplication.QuikTapPresetMode)
+            if (Application.CeloxPresetMode != Cynerix.MultilabGlobal.Service.CeloxApplication.Application.CeloxApplication.QuikTapPresetMode)
             {
                 Application.StartDetectorPrimaryChannel.Activate();
             }
@@ -44,7 +44,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
             Application.Recorder.Activate();
 
             // Activate the primary channel observer unless the probe type in QuikTap preset mode comes from level 2
-            if (!(Application.CeloxPresetMode == (short)Cynerix.MultilabGlobal.Service.CeloxApplication.Application.CeloxApplication.QuikTapPresetMode
+            if (!(Application.CeloxPresetMode == Cynerix.MultilabGlobal.Service.CeloxApplication.Application.CeloxApplication.QuikTapPresetMode
                 && Application.ProbeTypeFromLevel2))
             {
                 Application.PrimaryChannelObserver.Activate();
@@ -74,7 +74,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
         /// </summary>
         public override CeloxState StartDetectedExternalPulse()
         {
-            if (Application.CeloxPresetMode != (short)Cynerix.MultilabGlobal.Service.CeloxApplication.Application.CeloxApplication.QuikTapPresetMode)
+            if (Application.CeloxPresetMode != Cynerix.MultilabGlobal.Service.CeloxApplication.Application.CeloxApplication.QuikTapPresetMode)
             {
                 return this;
             }
