@@ -68,7 +68,7 @@ namespace Cynerix.MultilabGlobal.Service.CeloxApplication.State
                 // results is treated as empty.
                 if (channel.EvaluatedResults.Count(r => r.Quality != EvaluatedResultQuality.Undefined) == 0)
                 {
-                    // Coverity issue 15508: Explicitly handle this case by giving error.
+                    // Explicitly handle this case by giving error.
                     if (firstWarningGenerated)
                     {
                         Application.MeasurementData.MeasurementErrorCode = ErrorCode.NO_EVALUATION;
