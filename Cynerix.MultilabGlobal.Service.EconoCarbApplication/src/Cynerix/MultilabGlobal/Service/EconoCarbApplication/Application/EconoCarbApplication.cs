@@ -569,7 +569,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
                         {
                             // Channel 0 always uses the fixed 24-bit thermocouple converter type.
                             // Its thermocouple type comes from SecondaryChannelType.
-                            ChannelId = (int)EconoCarbApplication.ChannelNumber,
+                            ChannelId = EconoCarbApplication.ChannelNumber,
                             tcType = (ThermoCoupleType)SystemConfigurator.Instance.
                                         GetParameterValue<int>(this.Place, ParameterName.EconoCarbUsedThermocoupleType),
                             scale = (TemperatureScale)SystemConfigurator.Instance.
@@ -618,7 +618,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
                     {
                     new MlgOperationArgumentConfigADC.AdcConfiguration()
                         {
-                        ChannelId = (int)EconoCarbApplication.ChannelNumber,
+                        ChannelId = EconoCarbApplication.ChannelNumber,
                         tcType = ThermoCoupleType.S,
                         scale = TemperatureScale.GS_ITS_90,
                         ChannelBurnout = (Burnout)SystemConfigurator.Instance.
