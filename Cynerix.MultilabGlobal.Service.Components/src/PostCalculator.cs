@@ -363,20 +363,20 @@ namespace Cynerix.MultilabGlobal.Service.Components
                             DisplayPosition = GetDisplayPosition(formula)
                         };
 
-                        object obj = pair.Value;
+                        object outcome = pair.Value;
                         // A boolean false result means the formula's condition did not hold. It is
                         // reported as NotExecuted, not as an error.
-                        if (typeof(bool).IsInstanceOfType(obj) && (bool)obj == false)
+                        if (typeof(bool).IsInstanceOfType(outcome) && (bool)outcome == false)
                         {
                             calc.State = ResultState.ConditionNotSatisfied;
                             calc.ErrorString = "Failed to pass condition";
                         }
-                        else if (typeof(ExpressionEvaluator.EvaluationResultCodes).IsInstanceOfType(obj) && (ExpressionEvaluator.EvaluationResultCodes)obj == ExpressionEvaluator.EvaluationResultCodes.FormattingError)
+                        else if (typeof(ExpressionEvaluator.EvaluationResultCodes).IsInstanceOfType(outcome) && (ExpressionEvaluator.EvaluationResultCodes)outcome == ExpressionEvaluator.EvaluationResultCodes.FormattingError)
                         {
                             calc.State = ResultState.Error;
                             calc.ErrorString = "Failed to parse or evaluate the expression";
                         }
-                        else if (typeof(ExpressionEvaluator.EvaluationResultCodes).IsInstanceOfType(obj) && (ExpressionEvaluator.EvaluationResultCodes)obj == ExpressionEvaluator.EvaluationResultCodes.ReferenceError)
+                        else if (typeof(ExpressionEvaluator.EvaluationResultCodes).IsInstanceOfType(outcome) && (ExpressionEvaluator.EvaluationResultCodes)outcome == ExpressionEvaluator.EvaluationResultCodes.ReferenceError)
                         {
                             calc.State = ResultState.ConditionNotSatisfied;
                             calc.ErrorString = "Reference failure in the expression";
