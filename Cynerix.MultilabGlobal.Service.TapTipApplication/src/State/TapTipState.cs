@@ -82,13 +82,13 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
         /// </summary>
         public void OnEnter(Service.General.Application.ApplicationBase app)
         {
-            var temp = app as Application.TapTipApplication;
-            if (temp == null)
+            var tapTipApp = app as Application.TapTipApplication;
+            if (tapTipApp == null)
             {
                 throw new NotSupportedException(typeof (Application.TapTipApplication).Name + " is the only allowed application for state " + ToString());
             }
 
-            OnEnter(temp);
+            OnEnter(tapTipApp);
         }
 
         /// <summary>
@@ -96,13 +96,13 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
         /// </summary>
         public void OnExit(Service.General.Application.ApplicationBase app)
         {
-            var temp = app as Application.TapTipApplication;
-            if (temp == null)
+            var tapTipApp = app as Application.TapTipApplication;
+            if (tapTipApp == null)
             {
                 throw new NotSupportedException(typeof (Application.TapTipApplication).Name + " is the only allowed application for state " + ToString());
             }
 
-            OnExit(temp);
+            OnExit(tapTipApp);
         }
 
         /// <summary>
