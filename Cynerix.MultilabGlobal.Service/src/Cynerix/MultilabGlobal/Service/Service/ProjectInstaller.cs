@@ -49,8 +49,8 @@ namespace Cynerix.MultilabGlobal.Service.Service
 			{
 				if (base.OnShouldExecute(state))
 				{
-					string value = GetValue<string>(state, "ServerType");
-					if (value.Length > 0 && "Viewer".ToLower().Equals(value.ToLower()))
+					string value = GetValue<string>(state, SERVER_TYPE);
+					if (value.Length > 0 && SERVER_TYPE_VIEWER.ToLower().Equals(value.ToLower()))
 					{
 						return true;
 					}
@@ -60,7 +60,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 
 			protected override void OnExecute(IDictionary state)
 			{
-				string arg = "Everyone";
+				string user = "Everyone";
 				try
 				{
 					DeleteUrlReservation("http://+:80/");
@@ -68,15 +68,15 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				catch
 				{
 				}
-				Log("Authorizing " + arg + " to http://+:80/");
+				Log("Authorizing " + user + " to http://+:80/");
 				try
 				{
-					AddUrlReservation("http://+:80/", arg);
-					Log(arg + " authorized to http://+:80/");
+					AddUrlReservation("http://+:80/", user);
+					Log(user + " authorized to http://+:80/");
 				}
 				catch (Exception ex)
 				{
-					Log("failure authorizing " + arg + " to http://+:80/: " + ex.Message);
+					Log("failure authorizing " + user + " to http://+:80/: " + ex.Message);
 				}
 			}
 
@@ -85,14 +85,14 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				List<string> list = new List<string>();
 				foreach (ManagementObject item in new ManagementObjectSearcher(new SelectQuery("Win32_SystemUsers")).Get())
 				{
-					IEnumerator enumerator2 = Regex.Matches(item["PartComponent"].ToString(), "[\"].*?[\"]").GetEnumerator();
-					while (enumerator2.MoveNext())
+					IEnumerator enumerator = Regex.Matches(item["PartComponent"].ToString(), "[\"].*?[\"]").GetEnumerator();
+					while (enumerator.MoveNext())
 					{
-						string text = (enumerator2.Current as Match).Value.Trim('"');
-						if (Regex.IsMatch(text, "^(a|ext|oth)[0-9]+$"))
+						string userName = (enumerator.Current as Match).Value.Trim('"');
+						if (Regex.IsMatch(userName, "^(a|ext|oth)[0-9]+$"))
 						{
-							enumerator2.MoveNext();
-							list.Add($"{(enumerator2.Current as Match).Value.Trim('"')}\\{text}");
+							enumerator.MoveNext();
+							list.Add($"{(enumerator.Current as Match).Value.Trim('"')}\\{userName}");
 						}
 					}
 				}
@@ -123,10 +123,10 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				process.WaitForExit();
 				if (process.ExitCode != 0)
 				{
-					string text = process.StandardOutput.ReadToEnd();
-					if (!text.ToLower().Contains("error: 183"))
+					string output = process.StandardOutput.ReadToEnd();
+					if (!output.ToLower().Contains("error: 183"))
 					{
-						throw new ApplicationException("failure executing netsh command: " + text);
+						throw new ApplicationException("failure executing netsh command: " + output);
 					}
 				}
 			}
@@ -158,8 +158,8 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				Path.GetDirectoryName(GetValue<string>(state, Properties.AssemblyPath));
 				Configuration configuration = OpenConfigFile(configFile);
 				EnsureAppSetting(configuration, "EnableMissingSamples", "true");
-				string value = GetValue<string>(state, "ServerType");
-				if (value.Length > 0 && "Viewer".ToLower().Equals(value.ToLower()))
+				string value = GetValue<string>(state, SERVER_TYPE);
+				if (value.Length > 0 && SERVER_TYPE_VIEWER.ToLower().Equals(value.ToLower()))
 				{
 					EnsureAppSetting(configuration, "ConnectDAQ", "false");
 					EnsureAppSetting(configuration, "EnableSerial", "false");
@@ -178,20 +178,20 @@ namespace Cynerix.MultilabGlobal.Service.Service
 
 			private void EnsureAppSetting(Configuration config, string key, string value)
 			{
-				bool flag = true;
+				bool settingExists = true;
 				KeyValueConfigurationElement keyValueConfigurationElement = config.AppSettings.Settings[key];
 				if (keyValueConfigurationElement == null)
 				{
-					flag = false;
+					settingExists = false;
 					keyValueConfigurationElement = new KeyValueConfigurationElement(key, value);
 					config.AppSettings.Settings.Add(keyValueConfigurationElement);
 					Log("Default {0} preset added to settings: {1}", key, value);
 				}
-				if (flag)
+				if (settingExists)
 				{
-					string value2 = keyValueConfigurationElement.Value;
-					string value3 = (keyValueConfigurationElement.Value = value);
-					Log("{0} preset configured: OLD VALUE = {1} ; NEW VALUE = {2}", key, value2, value3);
+					string oldValue = keyValueConfigurationElement.Value;
+					string newValue = (keyValueConfigurationElement.Value = value);
+					Log("{0} preset configured: OLD VALUE = {1} ; NEW VALUE = {2}", key, oldValue, newValue);
 				}
 			}
 		}
@@ -231,57 +231,57 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				string configFile = GetConfigFile(state);
 				string directoryName = Path.GetDirectoryName(GetValue<string>(state, Properties.AssemblyPath));
 				Configuration configuration = OpenConfigFile(configFile);
-				bool flag = true;
-				KeyValueConfigurationElement keyValueConfigurationElement = configuration.AppSettings.Settings[SETTING_DB_LOCATION];
-				string text = "(local)\\SqlExpress";
-				if (keyValueConfigurationElement == null)
+				bool dbLocationExists = true;
+				KeyValueConfigurationElement dbLocationSetting = configuration.AppSettings.Settings[SETTING_DB_LOCATION];
+				string dbLocation = "(local)\\SqlExpress";
+				if (dbLocationSetting == null)
 				{
-					flag = false;
-					keyValueConfigurationElement = new KeyValueConfigurationElement(SETTING_DB_LOCATION, text);
-					configuration.AppSettings.Settings.Add(keyValueConfigurationElement);
-					Log("Default database path added to settings: {0}", text);
+					dbLocationExists = false;
+					dbLocationSetting = new KeyValueConfigurationElement(SETTING_DB_LOCATION, dbLocation);
+					configuration.AppSettings.Settings.Add(dbLocationSetting);
+					Log("Default database path added to settings: {0}", dbLocation);
 				}
-				if (flag)
+				if (dbLocationExists)
 				{
-					string value = keyValueConfigurationElement.Value;
-					string value2 = (keyValueConfigurationElement.Value = text);
-					Log("Database path configured: OLD PATH = {0} ; NEW PATH = {1}", value, value2);
+					string oldValue = dbLocationSetting.Value;
+					string newValue = (dbLocationSetting.Value = dbLocation);
+					Log("Database path configured: OLD PATH = {0} ; NEW PATH = {1}", oldValue, newValue);
 				}
-				bool flag2 = true;
-				KeyValueConfigurationElement keyValueConfigurationElement2 = configuration.AppSettings.Settings[SETTING_LOGS_DIR];
-				string text2 = Path.Combine(directoryName, "Log");
-				if (!Directory.Exists(text2))
+				bool logsDirExists = true;
+				KeyValueConfigurationElement logsDirSetting = configuration.AppSettings.Settings[SETTING_LOGS_DIR];
+				string logsDir = Path.Combine(directoryName, DEFAULT_LOGS_DIR);
+				if (!Directory.Exists(logsDir))
 				{
-					Directory.CreateDirectory(text2);
+					Directory.CreateDirectory(logsDir);
 				}
-				if (keyValueConfigurationElement2 == null)
+				if (logsDirSetting == null)
 				{
-					flag2 = false;
-					keyValueConfigurationElement2 = new KeyValueConfigurationElement(SETTING_LOGS_DIR, text2);
-					configuration.AppSettings.Settings.Add(keyValueConfigurationElement2);
-					Log("Default logs path added to settings: {0}", text2);
+					logsDirExists = false;
+					logsDirSetting = new KeyValueConfigurationElement(SETTING_LOGS_DIR, logsDir);
+					configuration.AppSettings.Settings.Add(logsDirSetting);
+					Log("Default logs path added to settings: {0}", logsDir);
 				}
-				if (flag2)
+				if (logsDirExists)
 				{
-					string value = keyValueConfigurationElement2.Value;
-					string value2 = (keyValueConfigurationElement2.Value = text2);
-					Log("Logs path configured: OLD PATH = {0} ; NEW PATH = {1}", value, value2);
+					string oldValue = logsDirSetting.Value;
+					string newValue = (logsDirSetting.Value = logsDir);
+					Log("Logs path configured: OLD PATH = {0} ; NEW PATH = {1}", oldValue, newValue);
 				}
-				bool flag3 = true;
-				KeyValueConfigurationElement keyValueConfigurationElement3 = configuration.AppSettings.Settings[SETTING_DB_CATALOG];
-				string text3 = "MLGDB";
-				if (keyValueConfigurationElement3 == null)
+				bool dbCatalogExists = true;
+				KeyValueConfigurationElement dbCatalogSetting = configuration.AppSettings.Settings[SETTING_DB_CATALOG];
+				string dbCatalog = DEFAULT_DB_CATALOG;
+				if (dbCatalogSetting == null)
 				{
-					flag3 = false;
-					keyValueConfigurationElement3 = new KeyValueConfigurationElement(SETTING_DB_CATALOG, text3);
-					configuration.AppSettings.Settings.Add(keyValueConfigurationElement3);
-					Log("Default db catalog added to settings: {0}", text3);
+					dbCatalogExists = false;
+					dbCatalogSetting = new KeyValueConfigurationElement(SETTING_DB_CATALOG, dbCatalog);
+					configuration.AppSettings.Settings.Add(dbCatalogSetting);
+					Log("Default db catalog added to settings: {0}", dbCatalog);
 				}
-				if (flag3)
+				if (dbCatalogExists)
 				{
-					string value = keyValueConfigurationElement3.Value;
-					string value2 = (keyValueConfigurationElement3.Value = text3);
-					Log("Default db catalog configured: OLD PATH = {0} ; NEW PATH = {1}", value, value2);
+					string oldValue = dbCatalogSetting.Value;
+					string newValue = (dbCatalogSetting.Value = dbCatalog);
+					Log("Default db catalog configured: OLD PATH = {0} ; NEW PATH = {1}", oldValue, newValue);
 				}
 				configuration.Save(ConfigurationSaveMode.Modified);
 			}
@@ -384,8 +384,8 @@ namespace Cynerix.MultilabGlobal.Service.Service
 			{
 				if (base.OnShouldExecute(state))
 				{
-					string value = GetValue<string>(state, "ServerType");
-					if (value.Length > 0 && "Viewer".ToLower().Equals(value.ToLower()))
+					string value = GetValue<string>(state, SERVER_TYPE);
+					if (value.Length > 0 && SERVER_TYPE_VIEWER.ToLower().Equals(value.ToLower()))
 					{
 						return false;
 					}
@@ -398,7 +398,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 						throw new InvalidOperationException("AssemblyPath not properly set");
 					}
 					string configFile = GetConfigFile(state);
-					if (OpenConfigFile(configFile).AppSettings.Settings["DBLocation"] == null)
+					if (OpenConfigFile(configFile).AppSettings.Settings[SETTING_DB_LOCATION] == null)
 					{
 						throw new InvalidOperationException("DBLocation not available in app.config");
 					}
@@ -414,13 +414,13 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				MsiPath = GetValue<string>(state, Properties.OriginalDatabase);
 				AssemblyPath = GetValue<string>(state, Properties.AssemblyPath);
 				AssemblyFolder = Path.GetDirectoryName(AssemblyPath);
-				DataFolder = Path.Combine(AssemblyFolder, "Data");
-				DataDbLocation = Path.Combine(DataFolder, "MLGDB.mdf");
-				DataLogLocation = Path.Combine(DataFolder, "MLGDB_log.ldf");
-				BackupFolder = Path.Combine(AssemblyFolder, "Backup");
-				BackupDbBackupLocation = Path.Combine(BackupFolder, "MLGDB.bak");
-				BackupDbBackupSuccessLocation = Path.Combine(BackupFolder, "MLGDB_success.bak");
-				BackupMsiLocation = Path.Combine(BackupFolder, "Cynerix.MultilabGlobal.Service.Setup.msi");
+				DataFolder = Path.Combine(AssemblyFolder, PATH_DATA);
+				DataDbLocation = Path.Combine(DataFolder, MLG_DATABASE_MDF);
+				DataLogLocation = Path.Combine(DataFolder, MLG_DATABASE_LDF);
+				BackupFolder = Path.Combine(AssemblyFolder, PATH_BACKUP);
+				BackupDbBackupLocation = Path.Combine(BackupFolder, MLG_DATABASE_BAK);
+				BackupDbBackupSuccessLocation = Path.Combine(BackupFolder, MLG_DATABASE_SUCCESS_BAK);
+				BackupMsiLocation = Path.Combine(BackupFolder, FILENAME_MSI);
 				XmlDocument xmlDocument = new XmlDocument();
 				xmlDocument.XmlResolver = null;
 				LogFilename = "";
@@ -463,13 +463,12 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				{
 					FolderUtils.TryCreatePath(BackupFolder);
 				}
-				string value = Configuration.AppSettings.Settings["DBLocation"].Value;
-				SqlHost = value;
+				SqlHost = Configuration.AppSettings.Settings[SETTING_DB_LOCATION].Value;
 				ConnectionString = $"Data Source={SqlHost};Initial Catalog=MLGDB;Persist Security Info=True;User ID=mlgdb_user;Password='<database-password>'";
 				MasterConnectionString = $"Data Source={SqlHost};Initial Catalog=master;Integrated Security=True";
 				Log("User account: {0}", WindowsIdentity.GetCurrent().Name);
 				EnsureAuthenticationRegistrySettings();
-				EnsureIdentitiyIsSqlAdmin();
+				EnsureIdentityIsSqlAdmin();
 				EnsureUserCanCleanDb();
 				EnsureDbExists();
 				EnsureDbRestoration();
@@ -483,31 +482,31 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				if (PromptCleanDatabase)
 				{
 					Log("PromptCleanDatabase flag set to 1");
-					bool flag = EngineHelper.DatabaseExists("MLGDB", MasterConnectionString);
-					bool flag2 = new FileInfo(BackupDbBackupLocation).Exists;
-					if (flag || flag2)
+					bool databaseExists = EngineHelper.DatabaseExists(MLG_DATABASE, MasterConnectionString);
+					bool backupExists = new FileInfo(BackupDbBackupLocation).Exists;
+					if (databaseExists || backupExists)
 					{
 						Log("There is a database available or a previous installation failed.");
-						string text = null;
-						if (flag && flag2)
+						string message = null;
+						if (databaseExists && backupExists)
 						{
-							text = "Updating the database failed during previous installation.";
+							message = "Updating the database failed during previous installation.";
 						}
-						else if (flag)
+						else if (databaseExists)
 						{
-							text = "There is already a database available.";
+							message = "There is already a database available.";
 						}
-						else if (flag2)
+						else if (backupExists)
 						{
-							text = "Creating the database failed during previous installation.";
+							message = "Creating the database failed during previous installation.";
 						}
-						text += " Do you wish to clean the database?";
-						if (Prompt.Popup(text, "Database management", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes)
+						message += " Do you wish to clean the database?";
+						if (Prompt.Popup(message, "Database management", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes)
 						{
 							Log("The user opted for cleaning the database.");
 							try
 							{
-								if (flag2)
+								if (backupExists)
 								{
 									DeleteFile(BackupDbBackupLocation);
 								}
@@ -528,11 +527,11 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				if (File.Exists(DataDbLocation) || File.Exists(DataLogLocation))
 				{
 					Prompt.Popup("Database is corrupted, a new database will be created. Please contact Cynerix to retreive the corrupted data.", "Database management", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-					string text = Path.Combine(DataFolder, "CorruptBackup");
-					string text2 = Path.Combine(text, "MLGDB.mdf");
-					string text3 = Path.Combine(text, "MLGDB_log.ldf");
-					FolderUtils.TryCreatePath(text);
-					if (Directory.Exists(text))
+					string corruptBackupFolder = Path.Combine(DataFolder, "CorruptBackup");
+					string corruptDbLocation = Path.Combine(corruptBackupFolder, MLG_DATABASE_MDF);
+					string corruptLogLocation = Path.Combine(corruptBackupFolder, MLG_DATABASE_LDF);
+					FolderUtils.TryCreatePath(corruptBackupFolder);
+					if (Directory.Exists(corruptBackupFolder))
 					{
 						Log("Creating backup of corrupted database files");
 						if (File.Exists(DataDbLocation))
@@ -540,7 +539,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 							try
 							{
 								Log("Creating backup of corrupted database file");
-								File.Copy(DataDbLocation, text2, overwrite: true);
+								File.Copy(DataDbLocation, corruptDbLocation, overwrite: true);
 							}
 							catch (Exception ex)
 							{
@@ -552,11 +551,11 @@ namespace Cynerix.MultilabGlobal.Service.Service
 							try
 							{
 								Log("Creating backup of corrupted database log file");
-								File.Copy(DataLogLocation, text3, overwrite: true);
+								File.Copy(DataLogLocation, corruptLogLocation, overwrite: true);
 							}
-							catch (Exception ex2)
+							catch (Exception ex)
 							{
-								Log("Failed creating backup of corrupted database log file with message: " + ex2.Message);
+								Log("Failed creating backup of corrupted database log file with message: " + ex.Message);
 							}
 						}
 					}
@@ -569,23 +568,23 @@ namespace Cynerix.MultilabGlobal.Service.Service
 
 			private void EnsureDbExists()
 			{
-				Log("Checking master database for {0} ..", "MLGDB");
-				if (!EngineHelper.DatabaseExists("MLGDB", MasterConnectionString))
+				Log("Checking master database for {0} ..", MLG_DATABASE);
+				if (!EngineHelper.DatabaseExists(MLG_DATABASE, MasterConnectionString))
 				{
 					EnsureCorruptDbBackup();
 					DeleteFile(DataDbLocation);
 					DeleteFile(DataLogLocation);
-					string sqlScriptFile = EngineHelper.CreateTempScript("CreateDatabaseAndUser.sql");
-					string sqlScriptFile2 = EngineHelper.CreateTempScript("CreateTable.sql");
-					string sqlScriptFile3 = EngineHelper.CreateTempScript("InitialData.sql");
-					string sqlScriptFile4 = EngineHelper.CreateTempScript("InitialDataTelegrams.sql");
-					Log("{0} is not available. Creating database ..", "MLGDB");
+					string createDatabaseScript = EngineHelper.CreateTempScript("CreateDatabaseAndUser.sql");
+					string createTableScript = EngineHelper.CreateTempScript("CreateTable.sql");
+					string initialDataScript = EngineHelper.CreateTempScript("InitialData.sql");
+					string initialDataTelegramsScript = EngineHelper.CreateTempScript("InitialDataTelegrams.sql");
+					Log("{0} is not available. Creating database ..", MLG_DATABASE);
 					try
 					{
-						MonitorProcess("sqlcmd.exe", $"-S \"{SqlHost}\" -i \"{sqlScriptFile}\"");
-						MonitorProcess("sqlcmd.exe", $"-S \"{SqlHost}\" -i \"{sqlScriptFile2}\"");
-						MonitorProcess("sqlcmd.exe", $"-S \"{SqlHost}\" -i \"{sqlScriptFile3}\"");
-						MonitorProcess("sqlcmd.exe", $"-S \"{SqlHost}\" -i \"{sqlScriptFile4}\"");
+						MonitorProcess("sqlcmd.exe", $"-S \"{SqlHost}\" -i \"{createDatabaseScript}\"");
+						MonitorProcess("sqlcmd.exe", $"-S \"{SqlHost}\" -i \"{createTableScript}\"");
+						MonitorProcess("sqlcmd.exe", $"-S \"{SqlHost}\" -i \"{initialDataScript}\"");
+						MonitorProcess("sqlcmd.exe", $"-S \"{SqlHost}\" -i \"{initialDataTelegramsScript}\"");
 						Log("Database created");
 					}
 					catch (Exception ex)
@@ -595,26 +594,26 @@ namespace Cynerix.MultilabGlobal.Service.Service
 					}
 					finally
 					{
-						DeleteFile(sqlScriptFile);
-						DeleteFile(sqlScriptFile2);
-						DeleteFile(sqlScriptFile3);
-						DeleteFile(sqlScriptFile4);
+						DeleteFile(createDatabaseScript);
+						DeleteFile(createTableScript);
+						DeleteFile(initialDataScript);
+						DeleteFile(initialDataTelegramsScript);
 					}
-					if (!EngineHelper.DatabaseExists("MLGDB", MasterConnectionString))
+					if (!EngineHelper.DatabaseExists(MLG_DATABASE, MasterConnectionString))
 					{
-						throw new InvalidOperationException($"{"MLGDB"} did not get properly created");
+						throw new InvalidOperationException($"{MLG_DATABASE} did not get properly created");
 					}
 				}
 				else if (!File.Exists(DataDbLocation) || !File.Exists(DataLogLocation))
 				{
-					Log("{0} is available in master, but the database file or its log file could not be located.", "MLGDB");
+					Log("{0} is available in master, but the database file or its log file could not be located.", MLG_DATABASE);
 					Prompt.Popup("Database is corrupted, a new database will be created. All data will be lost.", "Database management", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					EnsureDbDeleted();
 					EnsureDbExists();
 				}
 				else
 				{
-					Log("{0} is available in master and the database exists on disk", "MLGDB");
+					Log("{0} is available in master and the database exists on disk", MLG_DATABASE);
 				}
 			}
 
@@ -762,7 +761,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 
 			private void EnsureDbDeleted()
 			{
-				if (EngineHelper.DatabaseExists("MLGDB", MasterConnectionString))
+				if (EngineHelper.DatabaseExists(MLG_DATABASE, MasterConnectionString))
 				{
 					string sqlScriptFile = EngineHelper.CreateTempScript("DropDatabaseAndUser.sql");
 					Log("Dropping database ..");
@@ -780,16 +779,16 @@ namespace Cynerix.MultilabGlobal.Service.Service
 					{
 						DeleteFile(sqlScriptFile);
 					}
-					if (EngineHelper.DatabaseExists("MLGDB", MasterConnectionString))
+					if (EngineHelper.DatabaseExists(MLG_DATABASE, MasterConnectionString))
 					{
-						throw new InvalidOperationException($"{"MLGDB"} did not get properly dropped");
+						throw new InvalidOperationException($"{MLG_DATABASE} did not get properly dropped");
 					}
 					DeleteFile(DataDbLocation);
 					DeleteFile(DataLogLocation);
 				}
 			}
 
-			private void EnsureIdentitiyIsSqlAdmin()
+			private void EnsureIdentityIsSqlAdmin()
 			{
 			}
 
@@ -841,17 +840,17 @@ namespace Cynerix.MultilabGlobal.Service.Service
 				process.StartInfo.RedirectStandardOutput = true;
 				process.StartInfo.Verb = "runas";
 				process.Start();
-				string text;
-				while ((text = process.StandardOutput.ReadLine()) != null)
+				string line;
+				while ((line = process.StandardOutput.ReadLine()) != null)
 				{
-					Log(text);
+					Log(line);
 				}
-				string text2 = process.StandardError.ReadToEnd();
+				string error = process.StandardError.ReadToEnd();
 				process.WaitForExit();
 				int exitCode = process.ExitCode;
 				if (exitCode != 0)
 				{
-					throw new System.ComponentModel.Win32Exception(exitCode, text2);
+					throw new System.ComponentModel.Win32Exception(exitCode, error);
 				}
 			}
 
@@ -901,19 +900,18 @@ namespace Cynerix.MultilabGlobal.Service.Service
 
 			private static int CountCharacterOccurence(string value, char character)
 			{
-				int num = 0;
+				int count = 0;
 				if (value != null)
 				{
-					string text = value;
-					for (int i = 0; i < text.Length; i++)
+					for (int i = 0; i < value.Length; i++)
 					{
-						if (text[i] == character)
+						if (value[i] == character)
 						{
-							num++;
+							count++;
 						}
 					}
 				}
-				return num;
+				return count;
 			}
 		}
 
@@ -926,8 +924,8 @@ namespace Cynerix.MultilabGlobal.Service.Service
 
 			protected sealed override bool OnShouldExecute(IDictionary state)
 			{
-				string value = GetValue<string>(state, "ServerType");
-				if (value.Length > 0 && "Viewer".ToLower().Equals(value.ToLower()))
+				string value = GetValue<string>(state, SERVER_TYPE);
+				if (value.Length > 0 && SERVER_TYPE_VIEWER.ToLower().Equals(value.ToLower()))
 				{
 					return false;
 				}
@@ -958,8 +956,8 @@ namespace Cynerix.MultilabGlobal.Service.Service
 			{
 				if (base.OnShouldExecute(state))
 				{
-					string value = GetValue<string>(state, "ServerType");
-					if (value.Length > 0 && "Viewer".ToLower().Equals(value.ToLower()))
+					string value = GetValue<string>(state, SERVER_TYPE);
+					if (value.Length > 0 && SERVER_TYPE_VIEWER.ToLower().Equals(value.ToLower()))
 					{
 						return false;
 					}
@@ -980,8 +978,8 @@ namespace Cynerix.MultilabGlobal.Service.Service
 			{
 				if (base.OnShouldExecute(state))
 				{
-					string value = GetValue<string>(state, "ServerType");
-					if (value.Length > 0 && "Viewer".ToLower().Equals(value.ToLower()))
+					string value = GetValue<string>(state, SERVER_TYPE);
+					if (value.Length > 0 && SERVER_TYPE_VIEWER.ToLower().Equals(value.ToLower()))
 					{
 						return false;
 					}
@@ -1002,8 +1000,8 @@ namespace Cynerix.MultilabGlobal.Service.Service
 			{
 				if (base.OnShouldExecute(state))
 				{
-					string value = GetValue<string>(state, "ServerType");
-					if (value.Length > 0 && "Viewer".ToLower().Equals(value.ToLower()))
+					string value = GetValue<string>(state, SERVER_TYPE);
+					if (value.Length > 0 && SERVER_TYPE_VIEWER.ToLower().Equals(value.ToLower()))
 					{
 						return false;
 					}
@@ -1036,13 +1034,12 @@ namespace Cynerix.MultilabGlobal.Service.Service
 			protected override void OnExecute(IDictionary state)
 			{
 				string directoryName = Path.GetDirectoryName(GetValue<string>(state, Properties.AssemblyPath));
-				string[] obj = new string[2]
+				string[] folders = new string[2]
 				{
 					directoryName,
 					Path.Combine(directoryName, "Log")
 				};
-				string[] array = obj;
-				foreach (string folder in array)
+				foreach (string folder in folders)
 				{
 					ConfigureFolder(folder);
 				}
@@ -1064,12 +1061,12 @@ namespace Cynerix.MultilabGlobal.Service.Service
 			public static void CreateFolder(string folder)
 			{
 				DirectoryInfo directoryInfo = new DirectoryInfo(folder);
-				string text = Path.GetPathRoot(directoryInfo.FullName);
-				if (text != null)
+				string root = Path.GetPathRoot(directoryInfo.FullName);
+				if (root != null)
 				{
-					text = text.TrimEnd('\\');
+					root = root.TrimEnd('\\');
 				}
-				if (!directoryInfo.FullName.TrimEnd('\\').Equals(text))
+				if (!directoryInfo.FullName.TrimEnd('\\').Equals(root))
 				{
 					CreateFolder(Directory.GetParent(directoryInfo.FullName).FullName);
 					if (!directoryInfo.Exists)
@@ -1154,7 +1151,7 @@ namespace Cynerix.MultilabGlobal.Service.Service
 
 		private void ProcessWinServiceInterop(IDictionary cache)
 		{
-			if (GetValue<string>(cache, "ServerType").ToLower().Equals("Viewer".ToLower()))
+			if (GetValue<string>(cache, SERVER_TYPE).ToLower().Equals(SERVER_TYPE_VIEWER.ToLower()))
 			{
 				if (base.Installers.Contains(_process))
 				{
@@ -1197,11 +1194,11 @@ namespace Cynerix.MultilabGlobal.Service.Service
 			SaveValue(cache, "ConfigFile", GetParameterValue(parameters, Properties.AssemblyPath) + ".config");
 			try
 			{
-				SaveValue(cache, "ServerType", GetParameterValue(parameters, "ServerType"));
+				SaveValue(cache, SERVER_TYPE, GetParameterValue(parameters, SERVER_TYPE));
 			}
 			catch (KeyNotFoundException)
 			{
-				SaveValue(cache, "ServerType", string.Empty);
+				SaveValue(cache, SERVER_TYPE, string.Empty);
 			}
 		}
 	}
