@@ -277,11 +277,11 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
     CeloxSecondaryChannelEvaluationType = 224,
     EnableCelox = 225,
 
-    // Task 4 Calculation error concept - Feature 255 Concept not available for release
+    // Calculation error concept: Concept not available for release
     CalculationError = 226,
-    // Task 4 Calculation error concept - Feature 255 Distinguish Missing data for quality 3 R2.1 and Quality 4/R2.2.
+    // Calculation error concept: Distinguish Missing data for quality 3 R2.1 and Quality 4/R2.2.
     MissingDataError = 227,
-    // Task 4 Calculation error concept - Feature 255 QualityTwo-Four - Not applicable error must later be configurable
+    // Calculation error concept: QualityTwo-Four - Not applicable error must later be configurable
     NotApplicableError = 228,
 
     // The following primary, secondary and tertiary axis thickness parameter are used for evaluation curve display (Master Screen - Curve Tab) per application and probe type
@@ -405,7 +405,6 @@ namespace Cynerix.MultilabGlobal.Service.General.Utils
     TapTipParameterPresetMode=275,
     VisualizeLancePositionCurve=276,
 
-    //Task 9891-#-v1.6
     QuiKTapEmfStopThreshold=286,
 
     /// <summary>
