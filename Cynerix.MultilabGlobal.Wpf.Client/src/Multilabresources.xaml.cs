@@ -101,7 +101,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                 // cast gives null for the other type.
                 Utils.TryAction(() =>
                 {
-                    var model = ((ListBox) WPFUtils.FindParent<ListBox>(sender as ListBoxItem)).DataContext as
+                    var model = WPFUtils.FindParent<ListBox>(sender as ListBoxItem).DataContext as
                                 ViewModelApplicationFormulas;
                     if (!selected)
                         model.Model.SelectedAppliationFormula = ((dynamic) (sender as ListBoxItem).DataContext);
@@ -118,7 +118,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                 });
                 Utils.TryAction(() =>
                 {
-                    var model = ((ListBox) WPFUtils.FindParent<ListBox>(sender as ListBoxItem)).DataContext as
+                    var model = WPFUtils.FindParent<ListBox>(sender as ListBoxItem).DataContext as
                                 ViewModelTelegram;
                     var olditems = model.Model.SettingsDetails.Telegrams.ToList();
                     if (!selected)

@@ -107,7 +107,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
         {
             if (userReply)
             {
-                ((DataEntityBase)SettingEditor.CurrentEditedSetViewModel.Model.SelectedCommunication).EndEdit();
+                SettingEditor.CurrentEditedSetViewModel.Model.SelectedCommunication.EndEdit();
                 SettingEditor.CurrentEditedSetViewModel.Model.SelectedCommunication.DetailSettings.EndEdit();
                 // Flags the whole set as changed so the committed channel edit is not lost when
                 // the set is saved.
@@ -115,7 +115,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
             }
             else
             {
-                ((DataEntityBase)SettingEditor.CurrentEditedSetViewModel.Model.SelectedCommunication).CancelEdit();
+                SettingEditor.CurrentEditedSetViewModel.Model.SelectedCommunication.CancelEdit();
                 SettingEditor.CurrentEditedSetViewModel.Model.SelectedCommunication.DetailSettings.CancelEdit();
             }
             
@@ -139,7 +139,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
                 // Unlike the Back button, this also asks when the edited set or its settings
                 // version changed elsewhere, because leaving for the list ends editing of the
                 // whole set.
-                if (changesInPage || SettingEditor.CurrentEditedSetViewModel.ModelHasChanges || ((DataEntityBase)SettingEditor.CurrentEditedSetViewModel.Model.SettingsVersion).HasChanges)
+                if (changesInPage || SettingEditor.CurrentEditedSetViewModel.ModelHasChanges || SettingEditor.CurrentEditedSetViewModel.Model.SettingsVersion.HasChanges)
                 {
                     switch (LightBoxUtils.GetSaveConfirmation())
                     {

@@ -22,7 +22,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
                     this._editModel = value;
                     // This copies BathLevelEmfInfo into the vector. The section setters below edit
                     // only this copy and never write back to TelegramData.
-                    _vector = new BitVector32((int)EditModel.TelegramData.BathLevelEmfInfo);
+                    _vector = new BitVector32(EditModel.TelegramData.BathLevelEmfInfo);
                     this.OnPropertyChanged("EditModel");
                 }
             }

@@ -31,9 +31,9 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
                     // Channel 0 reads the channel 0 byte. Every other value, not just 1, reads the
                     // channel 1 byte.
                     if(Channel == 0)
-                        _vector = new BitVector32((int)EditModel.TelegramData.EvaluationByteChannel0);
+                        _vector = new BitVector32(EditModel.TelegramData.EvaluationByteChannel0);
                     else
-                        _vector = new BitVector32((int)EditModel.TelegramData.EvaluationByteChannel1);
+                        _vector = new BitVector32(EditModel.TelegramData.EvaluationByteChannel1);
 
                     this.OnPropertyChanged("EditModel");
                 }

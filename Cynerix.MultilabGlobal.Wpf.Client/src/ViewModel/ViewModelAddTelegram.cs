@@ -63,7 +63,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                 this.Model.TelegramToAdd.Name = _originalTelegram.Name;
                 this.Model.TelegramToAdd.TelegramString = _originalTelegram.TelegramString;
                 if (!String.IsNullOrEmpty(this.Model.TelegramToAdd.TelegramString))
-                    ((DataEntityBase)this.Model.TelegramToAdd).HasChanges = true;
+                    this.Model.TelegramToAdd.HasChanges = true;
             }
         }
         public ModelAddTelegram Model { get; set; }

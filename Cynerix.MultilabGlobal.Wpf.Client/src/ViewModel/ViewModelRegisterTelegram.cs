@@ -68,7 +68,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
         {
             // The collection's own byte order is the starting value. It goes through the property
             // so the view is notified.
-            ByteOrder = ((DataObjectBase) _registerTelegram.DataCollection).ByteOrder;
+            ByteOrder = _registerTelegram.DataCollection.ByteOrder;
             AvailableResults = BuildAvailableResults();
             // PlaceId is zero-based and shown one higher, so place 0 is "P1" and place 1 is "P2".
             AvailablePlaceIdOrInfoBlockItems = new[]

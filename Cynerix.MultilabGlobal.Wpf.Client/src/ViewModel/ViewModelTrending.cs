@@ -270,9 +270,9 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                     // axis 0.
                     var channel = ChartHandle.AddChannel(channelCounter++, 0, GetChannelColor(-1));
                     channel.AddLine(1, LocalizationManager.GetTranslatedText("HundredPercent"),
-                                (double)(thresholdHundred / 1000), Cynerix.MultilabGlobal.Winforms.Controls.Chart.Dimension.Vertical, 3, false);
+                                thresholdHundred / 1000, Cynerix.MultilabGlobal.Winforms.Controls.Chart.Dimension.Vertical, 3, false);
                     channel.AddLine(0, LocalizationManager.GetTranslatedText("ZeroPercent"),
-                                (double)(thresholdZero / 1000), Cynerix.MultilabGlobal.Winforms.Controls.Chart.Dimension.Vertical, 3, false);
+                                thresholdZero / 1000, Cynerix.MultilabGlobal.Winforms.Controls.Chart.Dimension.Vertical, 3, false);
 
                 }
 

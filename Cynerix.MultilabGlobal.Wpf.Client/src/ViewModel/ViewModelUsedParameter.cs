@@ -86,7 +86,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
                 bool? commit = dialogWindow.DialogResult;
                 // Only an explicit true DialogResult commits. False or null, as when the window is
                 // closed without a result, cancels.
-                if ((bool)(commit.HasValue ? commit.Value : false)) UsedParameter.EndEdit(); else UsedParameter.CancelEdit();
+                if (commit.HasValue ? commit.Value : false) UsedParameter.EndEdit(); else UsedParameter.CancelEdit();
                 // ParametersChanged is set after a cancel as well.
                 _modelSetup.ParametersChanged = true;
             });

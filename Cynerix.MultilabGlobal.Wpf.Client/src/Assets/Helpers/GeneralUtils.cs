@@ -162,7 +162,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Assets.Helpers
 
                 tel.Value = register.RegisterString;
 
-                tel.ID = (long)register.RegisterId;
+                tel.ID = register.RegisterId;
 
                 tel.ConstructDataCollection();
 

@@ -123,7 +123,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                 var evaluations = group.ToArray();
                 // An area with evaluation types 1, 2 and 2 has 2 distinct types for 3 links, so 2
                 // < 3 reports a duplicate. An area with a single link never counts as a duplicate.
-                if (evaluations.Select(e => (int)e.EvaluationTypeId).Distinct().Count() < evaluations.Length)
+                if (evaluations.Select(e => e.EvaluationTypeId).Distinct().Count() < evaluations.Length)
                 {
                     return true;
                 }

@@ -107,8 +107,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                 if (PageDialogResult)
                 {
                     _viewModel.Model.Configuration.EndEdit(ref parameters);
-                    (SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay as DataEntityBase).DeleteBackUp();
-                    (SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay as DataEntityBase).DeleteBackUp();
+                    SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.DeleteBackUp();
+                    SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay.DeleteBackUp();
                 }
                 else
                 {
@@ -121,16 +121,16 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                     _viewModel.Model.Configuration.CancelEdit(ref parameters);
 
                     // Ergebnisdisplay
-                    (SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay as DataEntityBase).RestoreBackUp();
-                    (SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay as DataEntityBase).DeleteBackUp();
+                    SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.RestoreBackUp();
+                    SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.DeleteBackUp();
 
                     // Evaluation links for the place are rebuilt from the restored display, so
                     // they match the settings just brought back.
                     SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.EvalutionLinks[_viewModel.SelectedPlace] = SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.MergeDisplaySettingsIntoEvaluationLinks(SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.EvalutionLinks[_viewModel.SelectedPlace], oldAppType);
                     
                     // Remoteanzeige
-                    (SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay as DataEntityBase).RestoreBackUp();
-                    (SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay as DataEntityBase).DeleteBackUp();
+                    SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay.RestoreBackUp();
+                    SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay.DeleteBackUp();
 
                     // Scoreboard links for the place are merged into the restored remote display.
                     SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay.Merge(SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.ScoreboardEvaluationLinks[_viewModel.SelectedPlace], oldAppType);
@@ -203,14 +203,14 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                     _viewModel.Model.Configuration.CancelEdit(ref parameters);
 
                     // Ergebnisdisplay
-                    (SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay as DataEntityBase).RestoreBackUp();
-                    (SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay as DataEntityBase).DeleteBackUp();
+                    SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.RestoreBackUp();
+                    SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.DeleteBackUp();
 
                     SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.EvalutionLinks[_viewModel.SelectedPlace] = SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.MergeDisplaySettingsIntoEvaluationLinks(SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.EvalutionLinks[_viewModel.SelectedPlace], oldAppType);
 
                     // Remoteanzeige
-                    (SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay as DataEntityBase).RestoreBackUp();
-                    (SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay as DataEntityBase).DeleteBackUp();
+                    SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay.RestoreBackUp();
+                    SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay.DeleteBackUp();
 
                     SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay.Merge(SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.ScoreboardEvaluationLinks[_viewModel.SelectedPlace], oldAppType);
                     #endregion
@@ -235,8 +235,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
             var parameters = SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.Parameters[SettingEditor.CurrentEditedSetViewModel.SelectedPlace];
             _viewModel.Model.Configuration.EndEdit(ref parameters);
 
-            (SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay as DataEntityBase).DeleteBackUp();
-            (SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay as DataEntityBase).DeleteBackUp();
+            SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.DeleteBackUp();
+            SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay.DeleteBackUp();
 
             NavigationService.Navigate(new Uri("pack://application:,,,/View/Mockup/PageSettingsOverview.xaml"));
         }
@@ -256,14 +256,14 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
             _viewModel.Model.Configuration.CancelEdit(ref parameters);
 
             // Ergebnisdisplay
-            (SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay as DataEntityBase).RestoreBackUp();
-            (SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay as DataEntityBase).DeleteBackUp();
+            SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.RestoreBackUp();
+            SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.DeleteBackUp();
 
             SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.EvalutionLinks[_viewModel.SelectedPlace] = SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppDisplay.MergeDisplaySettingsIntoEvaluationLinks(SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.EvalutionLinks[_viewModel.SelectedPlace], oldAppType);
 
             // Remoteanzeige
-            (SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay as DataEntityBase).RestoreBackUp();
-            (SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay as DataEntityBase).DeleteBackUp();
+            SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay.RestoreBackUp();
+            SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay.DeleteBackUp();
 
             SettingEditor.CurrentEditedSetViewModel.CurrentEditedApplication.ModelAppRemoteDisplay.Merge(SettingEditor.CurrentEditedSetViewModel.Model.SettingsDetails.ScoreboardEvaluationLinks[oldAppPlace], oldAppType);
 

@@ -273,7 +273,7 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                 for (int i = 0; i < elements.Count; i++)
                     if (elements[i] == sender as TextBox && i < (elements.Count - 1))
                     {
-                        ((TextBox)elements[i + 1]).Focus();
+                        elements[i + 1].Focus();
                         return;
                     }
             }

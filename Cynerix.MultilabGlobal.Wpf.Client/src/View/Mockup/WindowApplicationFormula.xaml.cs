@@ -53,14 +53,14 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.View.Mockup
                     if (_cacheWorker != null)
                         _cacheWorker.CancelAsync();
                 }
-                ((_viewModel.OwnerModel as ModelApplicationFormulas).SelectedAppliationFormula as DataEntityBase).PropertyChanged -= SelectedAppliationFormula_PropertyChanged;
+                (_viewModel.OwnerModel as ModelApplicationFormulas).SelectedAppliationFormula.PropertyChanged -= SelectedAppliationFormula_PropertyChanged;
                 // Undo and Done set DialogResult before closing, so r only applies when the window
                 // closes another way.
                 if (!this.DialogResult.HasValue) 
                     this.DialogResult = r;
             };
 
-            ((_viewModel.OwnerModel as ModelApplicationFormulas).SelectedAppliationFormula as DataEntityBase).PropertyChanged += SelectedAppliationFormula_PropertyChanged;
+            (_viewModel.OwnerModel as ModelApplicationFormulas).SelectedAppliationFormula.PropertyChanged += SelectedAppliationFormula_PropertyChanged;
 
             InitializeComponent();
             FormulaNamesContext.ModelApplicationFormulas = (ownerModel as ModelApplicationFormulas);
