@@ -499,7 +499,7 @@ namespace Cynerix.MultilabGlobal.Winforms.Controls
 					{
 						// One pen per bar. Thickness defaults to 1 px, and the width, colour and
 						// caps changed further down affect only this bar.
-						using (Pen pen = new Pen(Color, (float)(evaluationbar.Thickness.HasValue ? evaluationbar.Thickness.Value : 1)))
+						using (Pen pen = new Pen(Color, evaluationbar.Thickness.HasValue ? evaluationbar.Thickness.Value : 1))
 						{
 							using (Brush evbarbrush = new SolidBrush(pen.Color))
 							{

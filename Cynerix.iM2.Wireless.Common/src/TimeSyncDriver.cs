@@ -244,10 +244,10 @@ namespace Cynerix.iM2.Wireless.Common
 			// values small.
 			DateTime dt_bottomValue = currentWindow[0].pc;
 			// calculate time corresponding to translated timestamp using linear regression
-			var tmp_x_vals = currentWindow.ConvertAll<decimal>(p => (decimal) p.module);
+			var tmp_x_vals = currentWindow.ConvertAll<decimal>(p => p.module);
 			Trendline ab = new Trendline(
 				// y values = pc
-				currentWindow.ConvertAll<decimal>(p => (decimal) (p.pc - dt_bottomValue).Ticks), 
+				currentWindow.ConvertAll<decimal>(p => (p.pc - dt_bottomValue).Ticks), 
 				// x values = module
 				tmp_x_vals);
 			var calc_a = ab.a;

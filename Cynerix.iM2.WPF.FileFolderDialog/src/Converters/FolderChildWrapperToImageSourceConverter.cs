@@ -36,7 +36,7 @@ namespace Cynerix.iM2.WPF.FileFolderDialog.Converters {
                         break;
                     case FolderChildType.File:
                         try {
-                            return ((ShellObject)ShellFile.FromFilePath(folderChildWrapper.FolderChildFullPath)).Thumbnail.BitmapSource;
+                            return ShellFile.FromFilePath(folderChildWrapper.FolderChildFullPath).Thumbnail.BitmapSource;
                         }
                         catch {
                             try {
