@@ -802,7 +802,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             };
             SecondaryTempChannelObserver.InitializeComponent();
 
-            var evaluationTypePrimaryChannel = (EvaluationType)SystemConfigurator.Instance.GetParameterValue<EvaluationType>(base.Place, ParameterName.TapTipPrimaryChannelEvaluationType);
+            var evaluationTypePrimaryChannel = SystemConfigurator.Instance.GetParameterValue<EvaluationType>(base.Place, ParameterName.TapTipPrimaryChannelEvaluationType);
             // Only StartToEnd and EndToStart create analyzers. The property assignments below need
             // one of these two values.
             switch (evaluationTypePrimaryChannel)
@@ -877,7 +877,7 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             QualityFourSignalAnalyzerPrimaryChannel.DisplayPositions = displayPositions;
             QualityFourSignalAnalyzerPrimaryChannel.InitializeComponent();
 
-            var evaluationTypeSecondaryChannel = (EvaluationType)SystemConfigurator.Instance.GetParameterValue<EvaluationType>(base.Place, ParameterName.TapTipSecondaryChannelEvaluationType);
+            var evaluationTypeSecondaryChannel = SystemConfigurator.Instance.GetParameterValue<EvaluationType>(base.Place, ParameterName.TapTipSecondaryChannelEvaluationType);
             switch (evaluationTypeSecondaryChannel)
             {
                 case EvaluationType.StartToEnd:

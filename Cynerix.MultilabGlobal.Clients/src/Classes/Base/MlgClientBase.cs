@@ -113,7 +113,7 @@ namespace Cynerix.MultilabGlobal.Clients.Classes.Base
 
     public IMeasurementContract ServiceConnection
     {
-      get { return this._serviceConnection as IMeasurementContract; }
+      get { return this._serviceConnection; }
     }
 
     public void Register()

@@ -122,7 +122,7 @@ namespace Cynerix.Core.Protocols.Rvp.Generation.V2.Workflow.Place.Workflow.State
 			string text = eventToProcess.Command.Name + " (" + eventToProcess.Command.Unit + ")";
 			// Annotations are only sent against a declared chart; without one this is logged at
 			// information level, not as a warning.
-			if (base.StateMachine.PlaceConfiguration.ChartConfiguration == (RvpConfiguration.ChartConfiguration)null)
+			if (base.StateMachine.PlaceConfiguration.ChartConfiguration == null)
 			{
 				base.StateMachine.RvpLogger.LogData(TraceEventType.Information, base.StateMachine.PlaceConfiguration.Information.Name + ": Cannot send chart annotation (" + text + ") because no chart configuration is provided.");
 			}
