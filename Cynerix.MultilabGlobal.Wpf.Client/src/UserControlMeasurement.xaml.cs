@@ -51,9 +51,9 @@ namespace Cynerix.MultilabGlobal.Wpf.Client
 			{
 				MlgLogger.Instance.WriteLogEntryAssync(e, "UserControlMeasurement: handle NullReferenceException", System.Diagnostics.TraceEventType.Error, PriorityFilter.High);
 				// Logs each inner exception down the chain; the outer one is logged above.
-				for (Exception ex2 = e; ex2.InnerException != null; ex2 = ex2.InnerException)
+				for (Exception outer = e; outer.InnerException != null; outer = outer.InnerException)
 				{
-					MlgLogger.Instance.WriteLogEntryAssync(ex2.InnerException, "UserControlMeasurement Inner Exceptions", System.Diagnostics.TraceEventType.Error, PriorityFilter.High);
+					MlgLogger.Instance.WriteLogEntryAssync(outer.InnerException, "UserControlMeasurement Inner Exceptions", System.Diagnostics.TraceEventType.Error, PriorityFilter.High);
 				}
 
 				// Rethrows with the original stack, so a failed InitializeComponent still fails
