@@ -46,13 +46,15 @@ namespace Cynerix.MultilabGlobal.Service.Tests
 
         private T General<T>(Func<MultiLabGeneralServiceAdapter, T> call)
         {
-            using (var service = new MultiLabGeneralServiceAdapter(new MultiLabGeneralServiceProxy("GeneralServiceEndpoint", new EndpointAddress(_hosts.GeneralAddress))))
+            MultiLabGeneralServiceProxy proxy = ServiceHosts.Opened(() => new MultiLabGeneralServiceProxy("GeneralServiceEndpoint", new EndpointAddress(_hosts.GeneralAddress)));
+            using (var service = new MultiLabGeneralServiceAdapter(proxy))
                 return call(service);
         }
 
         private T Revision<T>(Func<MlgRevisionServiceAdapter, T> call)
         {
-            using (var service = new MlgRevisionServiceAdapter(new MlgRevisionServiceProxy("RevisionServiceEndpoint", new EndpointAddress(_hosts.RevisionAddress))))
+            MlgRevisionServiceProxy proxy = ServiceHosts.Opened(() => new MlgRevisionServiceProxy("RevisionServiceEndpoint", new EndpointAddress(_hosts.RevisionAddress)));
+            using (var service = new MlgRevisionServiceAdapter(proxy))
                 return call(service);
         }
 
@@ -195,7 +197,7 @@ namespace Cynerix.MultilabGlobal.Service.Tests
                     wireless.AddPlace(Places.Place1);
                     ProbeModule probe = box.AddModule(new ProbeModule(0x123456, 3, 0));
                     // configured: the offset request is the last step
-                    Assert.True(SpinWait.SpinUntil(() => probe.Requests.ToArray().Any(r => r.StartsWith("68")), 15000));
+                    Assert.True(SpinWait.SpinUntil(() => probe.Requests.Any(r => r.StartsWith("68")), 15000));
 
                     // As GetConnectedModules reports modules of the box: the place as ID, no ADS port.
                     Assert.Equal("WirelessUpdateSucces", General(s => s.UpdateWirelessModule(new WirelessModule { ID = (int)Places.Place1 })));

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.ExceptionServices;
 using System.ServiceModel;
 using System.Threading;
 using Cynerix.MultilabGlobal.Service.DataEngine;
@@ -79,6 +80,39 @@ namespace Cynerix.MultilabGlobal.Service.Tests
             host.AddServiceEndpoint(contract, new NetTcpBinding(SecurityMode.None) { MaxReceivedMessageSize = 64 << 20 }, address);
             host.Open();
             return host;
+        }
+
+        /// <summary>
+        /// A client's channel, opened. Mono's net.tcp listener drops a connection that comes while it closes the one
+        /// before (its look at the open channels' addresses throws), and that client waits for ever for the answer to
+        /// its preamble: a channel not open within 10 s is aborted, and a new one is opened.
+        /// </summary>
+        internal static TProxy Opened<TProxy>(Func<TProxy> create) where TProxy : ICommunicationObject
+        {
+            TProxy proxy = create();
+            Exception failure = null;
+            var opening = new Thread(() =>
+            {
+                try
+                {
+                    proxy.Open();
+                }
+                catch (Exception e)
+                {
+                    failure = e;
+                }
+            }) { IsBackground = true };
+            opening.Start();
+            if (opening.Join(TimeSpan.FromSeconds(10)))
+            {
+                if (failure != null)
+                    ExceptionDispatchInfo.Capture(failure).Throw();
+                return proxy;
+            }
+            proxy.Abort();
+            TProxy again = create();
+            again.Open();
+            return again;
         }
 
         internal static int FreePort()
