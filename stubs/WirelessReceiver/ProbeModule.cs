@@ -63,8 +63,9 @@ namespace WirelessReceiver
         public Dictionary<Tuple<byte, byte>, Tuple<int, double>> Calibration { get; } = new Dictionary<Tuple<byte, byte>, Tuple<int, double>>();
         /// <summary>Request code -> error code the module answers with.</summary>
         public Dictionary<byte, byte> ErrorCodes { get; } = new Dictionary<byte, byte>();
-        /// <summary>Requests seen, as "code(data)" in hex, e.g. "22(01)".</summary>
-        public List<string> Requests { get; } = new List<string>();
+        private readonly List<string> _requests = new List<string>();
+        /// <summary>Requests seen so far, as "code(data)" in hex, e.g. "22(01)".</summary>
+        public string[] Requests { get { lock (_lock) return _requests.ToArray(); } }
         /// <summary>The last image that passed the result check.</summary>
         public byte[] ProgrammedImage { get; private set; }
         /// <summary>The display of a scoreboard module: what it was shown.</summary>
@@ -167,7 +168,7 @@ namespace WirelessReceiver
                 byte code = request[0];
                 byte[] sequence = hasSequence ? new[] { request[1] } : new byte[0];
                 byte[] data = request.Skip(hasSequence ? 2 : 1).ToArray();
-                Requests.Add(string.Format("{0:X2}({1})", code, BitConverter.ToString(data.Take(4).ToArray())));
+                _requests.Add(string.Format("{0:X2}({1})", code, BitConverter.ToString(data.Take(4).ToArray())));
                 if (code == 0x92 && Display != null)
                 {
                     // Variable data out is one-way: the display reads it, nothing is acknowledged.
