@@ -52,10 +52,10 @@ public class WirelessTests
                 Assert.Equal(0.004096, first.Values[0].Voltage, 6);
                 Assert.Equal(0.002048, first.Values[1].Voltage, 6);
                 // Once configured (type K), the samples carry the checksum of the settings the module was given:
-                // valid, and their temperatures follow the voltages.
+                // valid, and their temperatures follow the voltages. The channels take their settings one after the
+                // other: a sample may have the first channel valid and not yet the second.
                 InstrumentSample configured = null;
-                Assert.True(SpinWait.SpinUntil(() => samples.TryTake(out configured, 100) && configured.Values[0].Temperature < 1000, 10000), "no temperature");
-                Assert.True(configured.Values.All(v => v.IsValid));
+                Assert.True(SpinWait.SpinUntil(() => samples.TryTake(out configured, 100) && configured.Values[0].Temperature < 1000 && configured.Values.All(v => v.IsValid), 10000), "no valid temperature");
                 Assert.Equal(new[] { 100.0, 50.6 }, configured.Values.Select(v => Math.Round(v.Temperature, 1)));
                 Assert.True(Level2Fixture.WaitFor(() => recorder.Of<MlgOperationArgumentWirelessModuleState>().Any(s => s.Place == Places.Place1 && s.State == WirelessPlaceState.Online)));
             }
