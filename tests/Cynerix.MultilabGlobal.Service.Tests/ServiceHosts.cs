@@ -47,23 +47,11 @@ namespace Cynerix.MultilabGlobal.Service.Tests
                 // Each host listens on a port of its own: Mono's net.tcp does not share a port between hosts.
                 // Mono's net.tcp listener leaves a transaction scope open on the thread that opens it, in
                 // which later SqlClient connections would enlist: the hosts are opened on a thread of their own.
-                Exception failure = null;
-                var opener = new Thread(() =>
+                OnThreadOfItsOwn(() =>
                 {
-                    try
-                    {
-                        _general = Open(new GeneralService(), typeof(IMultiLabGeneralContract), GeneralAddress);
-                        _revision = Open(new RevisionService(), typeof(IMlgRevision), RevisionAddress);
-                    }
-                    catch (Exception e)
-                    {
-                        failure = e;
-                    }
-                });
-                opener.Start();
-                opener.Join();
-                if (failure != null)
-                    throw failure;
+                    _general = Open(new GeneralService(), typeof(IMultiLabGeneralContract), GeneralAddress);
+                    _revision = Open(new RevisionService(), typeof(IMlgRevision), RevisionAddress);
+                }, Timeout.InfiniteTimeSpan);
             }
             catch
             {
@@ -90,29 +78,37 @@ namespace Cynerix.MultilabGlobal.Service.Tests
         internal static TProxy Opened<TProxy>(Func<TProxy> create) where TProxy : ICommunicationObject
         {
             TProxy proxy = create();
+            if (OnThreadOfItsOwn(proxy.Open, TimeSpan.FromSeconds(10)))
+                return proxy;
+            proxy.Abort();
+            TProxy again = create();
+            again.Open();
+            return again;
+        }
+
+        /// <summary>
+        /// Runs work on a thread of its own and throws what it threw; false when it has not ended within the timeout.
+        /// </summary>
+        private static bool OnThreadOfItsOwn(Action work, TimeSpan timeout)
+        {
             Exception failure = null;
-            var opening = new Thread(() =>
+            var thread = new Thread(() =>
             {
                 try
                 {
-                    proxy.Open();
+                    work();
                 }
                 catch (Exception e)
                 {
                     failure = e;
                 }
             }) { IsBackground = true };
-            opening.Start();
-            if (opening.Join(TimeSpan.FromSeconds(10)))
-            {
-                if (failure != null)
-                    ExceptionDispatchInfo.Capture(failure).Throw();
-                return proxy;
-            }
-            proxy.Abort();
-            TProxy again = create();
-            again.Open();
-            return again;
+            thread.Start();
+            if (!thread.Join(timeout))
+                return false;
+            if (failure != null)
+                ExceptionDispatchInfo.Capture(failure).Throw();
+            return true;
         }
 
         internal static int FreePort()
