@@ -167,9 +167,16 @@ namespace Cynerix.iM2.Level2.WPF.Common
 
         protected virtual void OnClose()
         {
-            OnCanSave();
+            // Edits that can be saved are kept, discarded or left open as the user answers; others are discarded.
+            var result = OnCanSave()
+                ? MessageBox.Show(
+                    "Do you want to save your changes? Press Yes to save, No to discard them, or Cancel to keep editing.",
+                    "Action required",
+                    MessageBoxButton.YesNoCancel,
+                    MessageBoxImage.Question)
+                : MessageBoxResult.No;
 
-            switch (MessageBoxResult.No)
+            switch (result)
             {
                 case MessageBoxResult.Yes:
                     EndEdit();
