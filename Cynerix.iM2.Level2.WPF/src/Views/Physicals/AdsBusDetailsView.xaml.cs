@@ -43,6 +43,10 @@ namespace Cynerix.iM2.Level2.WPF.Views.Physicals
                 UpdateNameValidationRules();
                 UpdateOutputVarValidationRules();
                 UpdateInputVarValidationRules();
+                UpdateAddressSpaceValidationRules(TextBoxAdsPort, AdsBusAddressSpaceValidationRule.PropertyType.AdsPort);
+                UpdateAddressSpaceValidationRules(TextBoxBufferCapacity, AdsBusAddressSpaceValidationRule.PropertyType.Capacity);
+                UpdateAddressSpaceValidationRules(TextBoxIndexGroup, AdsBusAddressSpaceValidationRule.PropertyType.IndexGroup);
+                UpdateAddressSpaceValidationRules(TextBoxOffset, AdsBusAddressSpaceValidationRule.PropertyType.Offset);
             }
         }
 
