@@ -596,9 +596,9 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
                     appSample.Values.Add(tmpValue);
 
                     EmfSampleValue emfValue = (EmfSampleValue)SampleValue.NewInstance(ChannelType.Emf);
-                    // Int32.MaxValue passes through unscaled; other voltages are multiplied by
-                    // 1000.
-                    emfValue.Value = sample.Values[1].Voltage == Int32.MaxValue ? sample.Values[1].Voltage : sample.Values[1].Voltage*1000;
+                    // The Int32.MaxValue marker, scaled to volts like any voltage, is passed on
+                    // as Int32.MaxValue; other voltages are multiplied by 1000.
+                    emfValue.Value = sample.Values[1].Voltage == Int32.MaxValue / Math.Pow(10, 8) ? Int32.MaxValue : sample.Values[1].Voltage*1000;
                     emfValue.VoltageValue = sample.Values[1].Voltage;
                     emfValue.ChannelIsValid = sample.Values[1].IsValid;
                     appSample.Values.Add(emfValue);
@@ -619,7 +619,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
                     slacTmpValue.ChannelIsValid = sample.Values[0].IsValid;
 
                     EmfSampleValue slacEmfValue = (EmfSampleValue)SampleValue.NewInstance(ChannelType.Emf);
-                    slacEmfValue.Value = sample.Values[1].Voltage == Int32.MaxValue ? sample.Values[1].Voltage : sample.Values[1].Voltage*1000;
+                    slacEmfValue.Value = sample.Values[1].Voltage == Int32.MaxValue / Math.Pow(10, 8) ? Int32.MaxValue : sample.Values[1].Voltage*1000;
                     slacEmfValue.VoltageValue = sample.Values[1].Voltage;
                     slacEmfValue.ChannelIsValid = sample.Values[1].IsValid;
                     appSample.Values.Add(slacEmfValue);

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Cynerix.MultilabGlobal.Service.General.Beckhoff;
 using Cynerix.MultilabGlobal.Service.General.Channel;
@@ -34,9 +35,9 @@ namespace Cynerix.MultilabGlobal.Ads.SampleBufferParsers.Converter
                 t.State = TmpSampleState.Valid;
 
                 e.ChannelIsValid = true;
-                // int.MaxValue is passed through unscaled as a marker. Any other value is
-                // multiplied by 1000.
-                e.Value = sSample.VoltageChannel1 == int.MaxValue ? sSample.VoltageChannel1 : sSample.VoltageChannel1 * 1000;
+                // The PLC's int.MaxValue marker, scaled by the parser like any voltage, is passed
+                // on as int.MaxValue. Any other value is multiplied by 1000.
+                e.Value = sSample.VoltageChannel1 == int.MaxValue / Math.Pow(10, 8) ? int.MaxValue : sSample.VoltageChannel1 * 1000;
                 e.VoltageValue = sSample.VoltageChannel1;
 
                 // An int.MaxValue lance position is replaced with -99998 before the state is
