@@ -263,7 +263,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients.Framework
                     return null;
                 }
                 
-                return new AdsModbusTcpConfiguration
+                return new AdsProfinetConfiguration
                 {
                     AdsPort = 303,
                     BufferCapacity = 200,
