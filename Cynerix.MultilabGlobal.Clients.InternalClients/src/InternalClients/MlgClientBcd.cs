@@ -158,7 +158,13 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
         public override ActionResult StopAll()
         {
             _isActive = false;
-            _settings = null;
+            // Released on the worker after the sends and clears queued before, which still use
+            // them; settings configured again in the meantime are kept.
+            (_comType == CommunicationType.BCD1 ? WorkerThreadCatalog.BCD1Worker : WorkerThreadCatalog.BCD2Worker).QueueUserWorkItem((arg) =>
+            {
+                if (!_isActive)
+                    _settings = null;
+            });
             return ActionResult.Done;
         }
 
