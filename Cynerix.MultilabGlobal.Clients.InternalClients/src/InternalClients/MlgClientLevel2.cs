@@ -219,8 +219,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 								   {
 									   // Only a final evaluated result or a successful measurement
 									   // sets the trigger flag. Status words and samples are sent
-									   // with it false, so sender clients can tell a completed
-									   // result from an interim update.
+									   // with it false; Send does not pass it on to the senders.
 									   Send(_placeArgument.Place, sendDataClone, _placeArgument is MlgOperationArgumentEvaluatedResult
 												 || (_placeArgument is MlgOperationArgumentMeasurement && ((MlgOperationArgumentMeasurement)_placeArgument).State == MeasurementState.PostCalculationFinished)
 											   );
