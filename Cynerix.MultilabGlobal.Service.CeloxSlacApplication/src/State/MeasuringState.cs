@@ -42,9 +42,9 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State
             // together with the application info.
             Application.SendApplicationInfoToClients();
 
-            // When this flag is set, the green lamp is turned off for the measurement. Otherwise
+            // Unless this flag is set, the green lamp is turned off for the measurement. Otherwise
             // green stays on. Red is on in both cases.
-            if (Application.ShowGreenLightDuringMeasurement)
+            if (!Application.ShowGreenLightDuringMeasurement)
             {
                 Application.Propagator.SendLampState(new Lamps
                       {
