@@ -152,9 +152,10 @@ namespace Cynerix.MultilabGlobal.Service.Components
         private double CalculateFilteredValue()
         {
             double filteredValue = 0;
+            int coefficientIndex = 0;
             foreach (double value in _samplesBuffer)
             {
-                filteredValue = value * _filterCoefficient[0];
+                filteredValue += value * _filterCoefficient[coefficientIndex++];
             }
             _samplesFilter.Add(filteredValue);
             return filteredValue / _normalizationCoefficient;
