@@ -31,8 +31,10 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.State
             {
                 redLampTimer.Stop();
                 // Runs on a timer thread after the state has already moved on, so it overwrites
-                // whatever lamp state was sent in the meantime.
-                Application.Propagator.SendLampState(new Lamps { Green = OnOffState.Blinking, Red = OnOffState.Off, Yellow = OnOffState.Blinking, Blue = OnOffState.On }, OnOffState.Blinking);
+                // whatever lamp state was sent in the meantime. The horn blinks on only while the
+                // horn timer below has not yet switched it off.
+                Application.Propagator.SendLampState(new Lamps { Green = OnOffState.Blinking, Red = OnOffState.Off, Yellow = OnOffState.Blinking, Blue = OnOffState.On },
+                    SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.HornTime) > SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.DurationOfRedLampInSeconds) ? OnOffState.Blinking : OnOffState.Off);
                 redLampTimer.Dispose();
             };
             redLampTimer.Start();
@@ -41,7 +43,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.State
             Timer hornTimer = new Timer(SystemConfigurator.Instance.GetParameterValue<int>(Application.Place, ParameterName.HornTime) * 1000);
 
             // Both timers start together, so the lamp state sent last depends on which of the
-            // red-lamp and horn durations is longer.
+            // red-lamp and horn durations is longer; the horn stays off either way once this fires.
             hornTimer.AutoReset = false;
             hornTimer.Elapsed += (sender, args) =>
             {
