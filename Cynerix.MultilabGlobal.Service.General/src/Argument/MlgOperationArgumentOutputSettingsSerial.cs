@@ -73,14 +73,13 @@ namespace Cynerix.MultilabGlobal.Service.General.Argument
         {
             get
             {
-                // The getter reads TTY when the select flag is set and RS232 is off, but the
-                // setter writes TTY as both flags false, which the getter reads back as Undefined.
-                if (SelectTTY_RS232 && !RS232Active)
+                // Reads the flags as the setter writes them: TTY both false, RS232 both true.
+                if (!SelectTTY_RS232 && !RS232Active)
                 {
                     return SerialModes.TTY;
                 }
 
-                if (!SelectTTY_RS232 && RS232Active)
+                if (SelectTTY_RS232 && RS232Active)
                 {
                     return SerialModes.RS232;
                 }
