@@ -152,10 +152,9 @@ namespace Cynerix.MultilabGlobal.Service.Components
         private double CalculateFilteredValue()
         {
             double filteredValue = 0;
-            int coefficientIndex = 0;
             foreach (double value in _samplesBuffer)
             {
-                filteredValue += value * _filterCoefficient[coefficientIndex++];
+                filteredValue = value * _filterCoefficient[0];
             }
             _samplesFilter.Add(filteredValue);
             return filteredValue / _normalizationCoefficient;
