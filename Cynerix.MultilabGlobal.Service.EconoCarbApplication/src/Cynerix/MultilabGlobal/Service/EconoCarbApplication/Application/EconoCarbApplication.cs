@@ -1090,7 +1090,7 @@ namespace Cynerix.MultilabGlobal.Service.EconoCarbApplication.Application
             sender.Deactivate();
 
             //only quality 1 evaluation gets checked for minimum value
-            if (result.Quality != EvaluatedResultQuality.QualityOne ||
+            if (result.Quality == EvaluatedResultQuality.QualityOne &&
                 result.Value >= SystemConfigurator.Instance.GetParameterValue<double>(Place, ParameterName.EconoCarbMinimumThreshold))
             {
                 Recorder.AddEvaluatedResultToChannel(result.ChannelNumber, result);
