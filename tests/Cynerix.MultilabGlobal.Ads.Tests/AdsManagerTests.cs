@@ -51,8 +51,8 @@ namespace Cynerix.MultilabGlobal.Ads.Tests
                 for (int ts = 10; ts <= 40; ts += 10)
                 {
                     WriteTime(w, new DateTime(2020, 5, 6, 7, 8, 9, ts));
-                    // timestamp; V0, T0, R0; V1, T1, R1; lance position
-                    foreach (int value in new[] { ts, 1000000, 1500000 + ts, 10, 2000000 + ts, 0, 20 })
+                    // timestamp; V0, T0, R0; V1 (int.MaxValue: the PLC's marker at 30), T1, R1; lance position
+                    foreach (int value in new[] { ts, 1000000, 1500000 + ts, 10, ts == 30 ? int.MaxValue : 2000000 + ts, 0, 20 })
                         w.Write(value);
                     w.Write(1.25 * ts);
                 }
@@ -69,6 +69,7 @@ namespace Cynerix.MultilabGlobal.Ads.Tests
             Assert.Equal(1500.020, first.Values.OfType<TmpSampleValue>().Single().Value, 6);
             Assert.Equal(20.0002, first.Values.OfType<EmfSampleValue>().Single().Value, 6);
             Assert.Equal(25.0, first.Values.OfType<LancePositionSampleValue>().Single().Value);
+            Assert.Equal(int.MaxValue, samples[1].Values.OfType<EmfSampleValue>().Single().Value);
         }
 
         [Fact]
