@@ -108,6 +108,12 @@ public class PlcTests
             // The first word holds the digits 2 3 4 5 (one nibble each, least significant bit first); 1 and the
             // decimal point are in the second word.
             Assert.True(Level2Fixture.WaitFor(() => Digits(plc.GetSymbol("Internal Automation.Outputs.BcdOut1_0")) == "2345"));
+
+            // Stopped while the next transfer waits on the BCD worker behind the clear of the measurement: it still
+            // runs (the settings are released after it), 1876.5 shows as 8 7 6 5.
+            Level2Fixture.Measure(Places.Place1, 1876.5);
+            MlgClientManager.Instance.Execute(new MlgOperationArgumentLevel2Stop());
+            Assert.True(Level2Fixture.WaitFor(() => Digits(plc.GetSymbol("Internal Automation.Outputs.BcdOut1_0")) == "8765"));
         }
         finally
         {
