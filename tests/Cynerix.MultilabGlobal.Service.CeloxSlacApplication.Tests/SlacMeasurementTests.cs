@@ -1,9 +1,15 @@
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Cynerix.MultilabGlobal.Clients.Classes;
+using Cynerix.MultilabGlobal.Clients.Interfaces;
+using Cynerix.MultilabGlobal.Service.CeloxSlacApplication.State;
+using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.Channel;
 using Cynerix.MultilabGlobal.Service.General.Enums;
 using Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling;
+using Cynerix.MultilabGlobal.Service.General.Interface;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Result;
 using Cynerix.MultilabGlobal.Service.General.Sample;
@@ -52,6 +58,33 @@ namespace Cynerix.MultilabGlobal.Service.CeloxSlacApplication.Tests
                 // The analysis export: a row per sample with the best point found so far (column 5).
                 Assert.Equal(emf.Value.ToString(System.Globalization.CultureInfo.InvariantCulture), File.ReadAllLines(analysis).Reverse().Skip(1).First().Split(';')[4]);
                 File.Delete(analysis);
+
+                // With ShowGreenLightDuringMeasurement the lamps sent on entering the measurement (red on, yellow off)
+                // keep green on. Lamp commands go out only for a real place, so this propagator speaks for Place1.
+                var lit = new Slac(Places.Simulation, "H3") { MaxSlacMeasurementTime = 8, SlacMode = SlacMode.Usa, ShowGreenLightDuringMeasurement = true, StoreMeasurement = false };
+                var lamps = new LampRecorder();
+                MlgClientManager.Instance.RegisterClient(lamps, lamps.Id, new List<string> { typeof(MlgOperationArgumentAutomationData).FullName.ToUpperInvariant() });
+                lit.InitializeApplication();
+                lit.Propagator.Place = Places.Place1;
+                foreach (Sample sample in Recording().TakeWhile(s => !(lit.State is MeasuringState)))
+                    lit.SampleArrived(sample);
+                MlgClientManager.Instance.UnregisterClient(lamps.Id);
+                Assert.Equal(OnOffState.On, lamps.Sent.Single(l => l.Yellow == OnOffState.Off).Green);
+            }
+        }
+
+        /// <summary>
+        /// An in-service client on the client manager that keeps the lamp commands sent.
+        /// </summary>
+        private sealed class LampRecorder : IMlgClientCallbackHandler, IMlgClientInternal
+        {
+            public readonly System.Guid Id = System.Guid.NewGuid();
+            public readonly ConcurrentQueue<MlgOperationArgumentAutomationData> Sent = new ConcurrentQueue<MlgOperationArgumentAutomationData>();
+
+            public void Excecute(MlgOperationArgumentBase operationArgument)
+            {
+                if (operationArgument is MlgOperationArgumentAutomationData lamps)
+                    Sent.Enqueue(lamps);
             }
         }
 
