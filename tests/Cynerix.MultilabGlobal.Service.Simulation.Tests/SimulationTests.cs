@@ -1,14 +1,22 @@
 using System;
+using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using Cynerix.MultilabGlobal.Clients.Classes;
+using Cynerix.MultilabGlobal.Clients.Interfaces;
+using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Exception.ErrorHandling;
+using Cynerix.MultilabGlobal.Service.General.Interface;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Probe;
 using Cynerix.MultilabGlobal.Service.General.Result;
 using Cynerix.MultilabGlobal.Service.General.Sample;
 using Cynerix.MultilabGlobal.Service.General.State;
+using Cynerix.MultilabGlobal.Service.General.Utils;
 using Cynerix.MultilabGlobal.Service.Simulation.Feeder;
 using Cynerix.MultilabGlobal.Service.Simulation.Simulation;
 using Xunit;
@@ -54,6 +62,35 @@ namespace Cynerix.MultilabGlobal.Service.Simulation.Tests
         }
 
         /// <summary>
+        /// A fixed measurement at a live place runs past its dip time, which sounds the alarm; with
+        /// the red lamp lasting longer than the horn, the horn stays off once its time is over.
+        /// </summary>
+        [Fact]
+        public void DipExpiredHornStopsAfterHornTime()
+        {
+            var recording = Recording("econocarb.csv");
+            var lamps = new LampClient();
+            var id = Guid.NewGuid();
+            MlgClientManager.Instance.RegisterClient(lamps, id, new List<string> { typeof(MlgOperationArgumentAutomationData).FullName.ToUpperInvariant() });
+            try
+            {
+                using (new Settings(Places.Place1) { { ParameterName.EconoCarbFixedMeasurement, true }, { ParameterName.HornTime, 1 }, { ParameterName.DurationOfRedLampInSeconds, 2 } })
+                {
+                    // Place 1, as the file feed simulates: the simulation place sends no lamp states.
+                    new MeasurementSimulator().SimulateMeasurement(recording.Probe, recording.Samples, Places.Place1, 0, false);
+
+                    // The dip-expired red lamp timer (2 s) sends red off, yellow blinking; the horn timer (1 s) came first.
+                    Assert.True(SpinWait.SpinUntil(() => lamps.Sent.Any(a => a.Red == OnOffState.Off && a.Yellow == OnOffState.Blinking), 5000));
+                    Assert.Equal(OnOffState.Off, lamps.Sent.Last(a => a.Horn != OnOffState.UnChanged).Horn);
+                }
+            }
+            finally
+            {
+                MlgClientManager.Instance.UnregisterClient(id);
+            }
+        }
+
+        /// <summary>
         /// A recording that ends before any plateau: the padding after it aborts the measurement with
         /// a broken link on channel 0 and no valid result.
         /// </summary>
@@ -71,6 +108,47 @@ namespace Cynerix.MultilabGlobal.Service.Simulation.Tests
             Assert.Equal(ErrorCode.LINK_BROKEN, measurement.Channels[0].ChannelErrorCode);
             Assert.NotEqual(ErrorCode.NO_ERROR, measurement.MeasurementErrorCode);
             Assert.DoesNotContain(measurement.Channels.SelectMany(c => c.EvaluatedResults), r => r.Quality == EvaluatedResultQuality.QualityOne && r.State == ResultState.Valid);
+        }
+
+        /// <summary>
+        /// Sets parameters of a place's cached set for one test, as an operator would; disposing puts
+        /// the set's own values back.
+        /// </summary>
+        private sealed class Settings : IDisposable, IEnumerable
+        {
+            private readonly Dictionary<int, UsedParameter> _set;
+            private readonly Dictionary<int, UsedParameter> _saved = new Dictionary<int, UsedParameter>();
+
+            public Settings(Places place) => _set = SystemConfigurator.Instance.GetCurrentParameterValues[place];
+
+            public void Add(ParameterName name, object value)
+            {
+                _saved[(int)name] = _set[(int)name];
+                _set[(int)name] = value is bool ? new UsedParameter { ParamValueType = "B", ParamBitValue = (bool)value }
+                    : new UsedParameter { ParamValueType = "I", ParamIntegerValue = (int)value };
+            }
+
+            public void Dispose()
+            {
+                foreach (var saved in _saved)
+                    _set[saved.Key] = saved.Value;
+            }
+
+            IEnumerator IEnumerable.GetEnumerator() => _saved.Values.GetEnumerator();
+        }
+
+        /// <summary>
+        /// An in-service client that keeps the lamp and horn states sent to the places.
+        /// </summary>
+        private class LampClient : IMlgClientCallbackHandler, IMlgClientInternal
+        {
+            public readonly ConcurrentQueue<MlgOperationArgumentAutomationData> Sent = new ConcurrentQueue<MlgOperationArgumentAutomationData>();
+            public void Excecute(MlgOperationArgumentBase argument)
+            {
+                // Errors reach every client, whatever it registered for.
+                if (argument is MlgOperationArgumentAutomationData lamps)
+                    Sent.Enqueue(lamps);
+            }
         }
     }
 }
