@@ -23,6 +23,15 @@ namespace Cynerix.MultilabGlobal.Service.General.Tests
 
             Assert.Equal(Places.Place1, received.Place);
             Assert.Equal(StatusWord.Instance.Place1StatusWord, received.StatusWord);
+
+            // The serial mode does not travel; it is read back from the two flags that do.
+            foreach (var mode in new[] { MlgOperationArgumentOutputSettingsSerial.SerialModes.TTY, MlgOperationArgumentOutputSettingsSerial.SerialModes.RS232 })
+            {
+                stream = new MemoryStream();
+                serializer.WriteObject(stream, new MlgOperationArgumentOutputSettingsSerial { SerialMode = mode });
+                stream.Position = 0;
+                Assert.Equal(mode, Assert.IsType<MlgOperationArgumentOutputSettingsSerial>(serializer.ReadObject(stream)).SerialMode);
+            }
         }
     }
 }
