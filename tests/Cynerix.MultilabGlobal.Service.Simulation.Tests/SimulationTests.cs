@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
@@ -71,22 +70,26 @@ namespace Cynerix.MultilabGlobal.Service.Simulation.Tests
             var recording = Recording("econocarb.csv");
             var lamps = new LampClient();
             var id = Guid.NewGuid();
+            var parameters = SystemConfigurator.Instance.GetCurrentParameterValues[Places.Place1];
+            var saved = new Dictionary<int, UsedParameter>(parameters);
+            parameters[(int)ParameterName.EconoCarbFixedMeasurement] = new UsedParameter { ParamValueType = "B", ParamBitValue = true };
+            parameters[(int)ParameterName.HornTime] = new UsedParameter { ParamValueType = "I", ParamIntegerValue = 1 };
+            parameters[(int)ParameterName.DurationOfRedLampInSeconds] = new UsedParameter { ParamValueType = "I", ParamIntegerValue = 2 };
             MlgClientManager.Instance.RegisterClient(lamps, id, new List<string> { typeof(MlgOperationArgumentAutomationData).FullName.ToUpperInvariant() });
             try
             {
-                using (new Settings(Places.Place1) { { ParameterName.EconoCarbFixedMeasurement, true }, { ParameterName.HornTime, 1 }, { ParameterName.DurationOfRedLampInSeconds, 2 } })
-                {
-                    // Place 1, as the file feed simulates: the simulation place sends no lamp states.
-                    new MeasurementSimulator().SimulateMeasurement(recording.Probe, recording.Samples, Places.Place1, 0, false);
+                // Place 1, as the file feed simulates: the simulation place sends no lamp states.
+                new MeasurementSimulator().SimulateMeasurement(recording.Probe, recording.Samples, Places.Place1, 0, false);
 
-                    // The dip-expired red lamp timer (2 s) sends red off, yellow blinking; the horn timer (1 s) came first.
-                    Assert.True(SpinWait.SpinUntil(() => lamps.Sent.Any(a => a.Red == OnOffState.Off && a.Yellow == OnOffState.Blinking), 5000));
-                    Assert.Equal(OnOffState.Off, lamps.Sent.Last(a => a.Horn != OnOffState.UnChanged).Horn);
-                }
+                // The dip-expired red lamp timer (2 s) sends red off, yellow blinking; the horn timer (1 s) came first.
+                Assert.True(SpinWait.SpinUntil(() => lamps.Sent.Any(a => a.Red == OnOffState.Off && a.Yellow == OnOffState.Blinking), 5000));
+                Assert.Equal(OnOffState.Off, lamps.Sent.Last(a => a.Horn != OnOffState.UnChanged).Horn);
             }
             finally
             {
                 MlgClientManager.Instance.UnregisterClient(id);
+                foreach (var parameter in saved)
+                    parameters[parameter.Key] = parameter.Value;
             }
         }
 
@@ -108,33 +111,6 @@ namespace Cynerix.MultilabGlobal.Service.Simulation.Tests
             Assert.Equal(ErrorCode.LINK_BROKEN, measurement.Channels[0].ChannelErrorCode);
             Assert.NotEqual(ErrorCode.NO_ERROR, measurement.MeasurementErrorCode);
             Assert.DoesNotContain(measurement.Channels.SelectMany(c => c.EvaluatedResults), r => r.Quality == EvaluatedResultQuality.QualityOne && r.State == ResultState.Valid);
-        }
-
-        /// <summary>
-        /// Sets parameters of a place's cached set for one test, as an operator would; disposing puts
-        /// the set's own values back.
-        /// </summary>
-        private sealed class Settings : IDisposable, IEnumerable
-        {
-            private readonly Dictionary<int, UsedParameter> _set;
-            private readonly Dictionary<int, UsedParameter> _saved = new Dictionary<int, UsedParameter>();
-
-            public Settings(Places place) => _set = SystemConfigurator.Instance.GetCurrentParameterValues[place];
-
-            public void Add(ParameterName name, object value)
-            {
-                _saved[(int)name] = _set[(int)name];
-                _set[(int)name] = value is bool ? new UsedParameter { ParamValueType = "B", ParamBitValue = (bool)value }
-                    : new UsedParameter { ParamValueType = "I", ParamIntegerValue = (int)value };
-            }
-
-            public void Dispose()
-            {
-                foreach (var saved in _saved)
-                    _set[saved.Key] = saved.Value;
-            }
-
-            IEnumerator IEnumerable.GetEnumerator() => _saved.Values.GetEnumerator();
         }
 
         /// <summary>
