@@ -236,6 +236,8 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
             ApplicationFormula formula = FormulaNamesContext.ModelApplicationFormulas.ApplicationFormulas.Where(x => x.Name == (o as DisplayVariableType).UniqueName).FirstOrDefault();
             if (formula != null)
             {
+                // The matched formula becomes the selected one, which the dialog edits.
+                FormulaNamesContext.ModelApplicationFormulas.SelectedAppliationFormula = formula;
                 // BeginEdit is called before the dialog opens so that CancelEdit can undo whatever
                 // the dialog changed.
                 FormulaNamesContext.ModelApplicationFormulas.SelectedAppliationFormula.BeginEdit();
