@@ -259,11 +259,15 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
 
                 if (Model.TrendingEntity == TrendingEntity.Insulation)
                 {
-                    foreach (KeyValuePair<int, List<TrendingValue>> kvp in Model.TrendingValues)
+                    // Only lists just fetched are scaled, so a redraw does not scale them again.
+                    if (refreshListFromServer)
                     {
-                        // Scales in place on the lists held by Model.TrendingValues, from the
-                        // stored value to the kΩ shown as axis unit.
-                        kvp.Value.ForEach(v => { v.Value = v.Value / 1000; });
+                        foreach (KeyValuePair<int, List<TrendingValue>> kvp in Model.TrendingValues)
+                        {
+                            // Scales in place on the lists held by Model.TrendingValues, from the
+                            // stored value to the kΩ shown as axis unit.
+                            kvp.Value.ForEach(v => { v.Value = v.Value / 1000; });
+                        }
                     }
 
                     // The threshold lines get their own channel in the theme foreground colour, on
