@@ -216,29 +216,29 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.Model
                             }
                     );
                 }
-
-
-                // Q1 is Delta, Q2 is Synthesized, and "Q1 + Q2" evaluates both.
-                AvailableEvaluationMethods = new[]
-                    {
-                        new EvaluationMethodSelectionItem()
-                            {
-                                EvaluationMethod = BathLevelEmfEvaluationMethod.Quality1,
-                                Description = "Q1"
-                            },
-                        new EvaluationMethodSelectionItem()
-                            {
-                                EvaluationMethod = BathLevelEmfEvaluationMethod.Quality2,
-                                Description = "Q2"
-                            },
-                        new EvaluationMethodSelectionItem()
-                            {
-                                EvaluationMethod = BathLevelEmfEvaluationMethod.Quality1AndQuality2,
-                                Description = "Q1 + Q2"
-                            },
-                        
-                    };
             }
+
+
+            // Q1 is Delta, Q2 is Synthesized, and "Q1 + Q2" evaluates both.
+            AvailableEvaluationMethods = new[]
+                {
+                    new EvaluationMethodSelectionItem()
+                        {
+                            EvaluationMethod = BathLevelEmfEvaluationMethod.Quality1,
+                            Description = "Q1"
+                        },
+                    new EvaluationMethodSelectionItem()
+                        {
+                            EvaluationMethod = BathLevelEmfEvaluationMethod.Quality2,
+                            Description = "Q2"
+                        },
+                    new EvaluationMethodSelectionItem()
+                        {
+                            EvaluationMethod = BathLevelEmfEvaluationMethod.Quality1AndQuality2,
+                            Description = "Q1 + Q2"
+                        },
+                        
+                };
         }
     }
 
