@@ -66,9 +66,6 @@ internal class TransientTaskConsumerScheduler : IScheduler
 
     private async Task DoWork()
     {
-        // Recorded before the first await, so after a resume on another pool thread the id may not
-        // match the thread actually running the work.
-        _taskId = Thread.CurrentThread.ManagedThreadId;
         try
         {
             var infinit = true;
@@ -76,7 +73,15 @@ internal class TransientTaskConsumerScheduler : IScheduler
             {
                 var repeat = true;
                 while (repeat)
-                    repeat = await _customWorkDelegate().ConfigureAwait(false);
+                {
+                    // Recorded on the thread that runs the item and cleared when the call returns to
+                    // await: after an await the work goes on on another pool thread, and this one
+                    // serves unrelated work.
+                    _taskId = Thread.CurrentThread.ManagedThreadId;
+                    var work = _customWorkDelegate();
+                    _taskId = null;
+                    repeat = await work.ConfigureAwait(false);
+                }
 
                 using (await _taskRunningLock.Access(_cancellationToken).ConfigureAwait(false))
                 {
