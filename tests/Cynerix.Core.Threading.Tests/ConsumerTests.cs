@@ -77,6 +77,17 @@ public class ConsumerTests
         release.Set();
 
         Assert.True(Task.WhenAll(outer, inner.Task, fromOutside).Wait(5000));
+
+        // After an awaiting item the work goes on on the thread that ended the wait; a blocking
+        // call from there would wait for itself.
+        var gate = new TaskCompletionSource<bool>();
+        var started = new ManualResetEventSlim();
+        var awaiting = consumer.ExecuteAsync(_ => { started.Set(); return gate.Task; });
+        var nested = consumer.ExecuteAsync(_ => consumer.Execute(() => { }));
+        new Thread(() => { started.Wait(5000); Thread.Sleep(100); gate.SetResult(true); }) { IsBackground = true }.Start();
+        var e = Assert.Throws<AggregateException>(() => nested.Wait(5000));
+        Assert.IsType<ConsumerDeadlockException>(e.InnerException.InnerException);
+        Assert.True(awaiting.Wait(5000));
         consumer.Dispose();
     }
 }
