@@ -22,12 +22,12 @@ namespace Cynerix.iM2.Hardware.Anybus.Utils
 
         public static void Info(string message)
         {
-            _loggingInstance?.Info(message);
+            _loggingInstance?.Info(message?.Replace("{", "{{").Replace("}", "}}"));
         }
 
         public static void Warning(string message)
         {
-            _loggingInstance?.Warning(message);
+            _loggingInstance?.Warning(message?.Replace("{", "{{").Replace("}", "}}"));
         }
 
         /// <summary>
