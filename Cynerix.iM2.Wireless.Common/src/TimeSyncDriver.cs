@@ -176,9 +176,12 @@ namespace Cynerix.iM2.Wireless.Common
 
 		public int TranslateTimestamp(int timestamp, out DateTime translated) {
 			m_lock.WaitOne();
-			int result = priv_translateTimestamp(timestamp, out translated);
-			m_lock.ReleaseMutex();
-			return result;
+			try {
+				int result = priv_translateTimestamp(timestamp, out translated);
+				return result;
+			} finally {
+				m_lock.ReleaseMutex();
+			}
 		}
 
 		private void logLine(string text) {
