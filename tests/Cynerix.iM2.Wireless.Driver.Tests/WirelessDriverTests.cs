@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Cynerix.iM2.Wireless.CommandParser.Argument;
 using Cynerix.iM2.Wireless.CommandParser.Command;
 using Cynerix.iM2.Wireless.CommandParser.Enum;
@@ -106,6 +107,23 @@ namespace Cynerix.iM2.Wireless.Driver.Tests
             var to = BitConverter.GetBytes(DateTime.Now.AddMilliseconds(-roundtripMs).ToBinary());
             command.ReceivedData = new byte[] { 1, 0 }.Concat(to).Concat(BitConverter.GetBytes(1000)).ToArray();
             Assert.Equal(expected, new TimeSyncDriver().AddTimeProbe(command.Parse()));
+        }
+
+        [Fact]
+        public void TimeProbesWithOneModuleStamp_FailTheTranslation_AndLeaveTheSharedLockFree()
+        {
+            var timeSync = new TimeSyncDriver();
+            for (int i = 0; i < 2; i++)
+            {
+                var command = new GetTimeProbeCommand();
+                command.CreateRequestSequenceNumber(1);
+                var to = BitConverter.GetBytes(DateTime.Now.AddMilliseconds(-50).ToBinary());
+                command.ReceivedData = new byte[] { 1, 0 }.Concat(to).Concat(BitConverter.GetBytes(1000)).ToArray();
+                Assert.Equal(0, timeSync.AddTimeProbe(command.Parse()));
+            }
+            Assert.Throws<DivideByZeroException>(() => timeSync.TranslateTimestamp(1000, out _));
+            // The lock is shared by every driver, so another thread must still get it.
+            Assert.True(Task.Run(() => new TimeSyncDriver().TpSendCount).Wait(2000));
         }
 
         [Theory]
