@@ -117,6 +117,10 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State
 
         private void ConnectionLost()
         {
+            // Disposed first, as on going to sleep, so the timer that responses restarted cannot
+            // fire ConnectionLost a second time after the update has ended.
+            _deprecatedTimer.Dispose();
+
             // Releases the waiter in ProgramFirmware before the state is swapped, so the caller is
             // not left blocked when the link drops.
             _programmingOnGoing.Set();
