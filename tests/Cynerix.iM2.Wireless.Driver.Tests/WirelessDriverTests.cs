@@ -137,6 +137,8 @@ namespace Cynerix.iM2.Wireless.Driver.Tests
             new Random(mac.GetHashCode()).NextBytes(code);
             var path = Path.Combine(Path.GetTempPath(), mac.ToString("X") + ".efw");
             var image = EfwImage.Write(path, 0x8000, code);
+            var lost = 0;
+            module.ConnectionLost += (o, e) => Interlocked.Increment(ref lost);
 
             module.ProgramFirmware(path);
 
@@ -145,6 +147,9 @@ namespace Cynerix.iM2.Wireless.Driver.Tests
             Assert.Equal(ModuleState.Deprecated, module.ModuleState);
             Assert.Contains(probe.Requests, r => r.StartsWith("38"));
             File.Delete(path);
+            // The update ends with one connection lost; its timer, restarted by the replies, raises no second one.
+            Thread.Sleep(11000);
+            Assert.Equal(1, lost);
         }
 
         [Fact]
