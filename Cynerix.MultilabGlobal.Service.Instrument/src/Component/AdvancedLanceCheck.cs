@@ -244,9 +244,10 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
             InstrumentSample sample = GetSample(); //=> first sample after selector change is the old one
             int validCounter = 0;
             // Waits for ten consecutive valid readings about 100 ms apart; any invalid one
-            // restarts the count, and the loop has no time limit. A null sample before the first
-            // transmit throws.
-            while (!(validCounter >= 10))
+            // restarts the count. After 30 s without them (the wireless lance check's limit) the
+            // check ends with a NaN resistance. A null sample before the first transmit throws.
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!(validCounter >= 10) && watch.Elapsed < TimeSpan.FromSeconds(30))
             {
                 sample = GetSample();
                 if (!sample.Values[index].IsValid)
@@ -266,7 +267,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                 // Divider formula: R = -V*374000/(V-1.597). For V=0.5, R = 187000/1.097, about
                 // 170465. Double division never throws, so V=1.597 gives infinity or NaN rather
                 // than reaching the catch.
-                check.CalculatedResistance = (-sample.Values[index].Voltage * 374000d) / (sample.Values[index].Voltage - 1.597);
+                check.CalculatedResistance = validCounter >= 10 ? (-sample.Values[index].Voltage * 374000d) / (sample.Values[index].Voltage - 1.597) : Double.NaN;
             }
             catch
             {
