@@ -219,7 +219,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
 
         private void FireProbeDetectionLogFull() {
             _logFired = true;
-            // Buffers are cleared only if both hold samples; otherwise they are kept.
+            // Buffers are sent only if both hold samples; they are cleared either way, so the next
+            // detection collects its own 10 samples after detection.
             if (_samplesBeforeDetection.Count > 0 && _samplesAfterDetection.Count > 0) {
                 if (TransmitProbeDetectorBuffer != null) {
                     // Copies are passed so handlers keep their lists after the buffers are cleared
@@ -232,10 +233,10 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component {
 
                     TransmitProbeDetectorBuffer(this, beforeSamples, afterSamples);
                 }
-
-                _samplesAfterDetection.Clear();
-                _samplesBeforeDetection.Clear();
             }
+
+            _samplesAfterDetection.Clear();
+            _samplesBeforeDetection.Clear();
         }
 
         /// <summary>
