@@ -32,10 +32,10 @@ namespace Cynerix.MultilabGlobal.Service.Instrument
         {
             lock (_mitLocker)
             {
-                // Dictionary.Add throws if a place already has a timer, so a second call without
-                // clearing fails.
-                _measurementIntervalTimers.Add(Places.Place1, new Stopwatch());
-                _measurementIntervalTimers.Add(Places.Place2, new Stopwatch());
+                // A new timer replaces the one of an earlier start, so the timers start again after
+                // a stop.
+                _measurementIntervalTimers[Places.Place1] = new Stopwatch();
+                _measurementIntervalTimers[Places.Place2] = new Stopwatch();
 
                 _measurementIntervalTimers.Values.ToList().ForEach(s => s.Start());
             }
