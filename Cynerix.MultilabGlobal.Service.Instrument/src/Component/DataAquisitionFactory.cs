@@ -397,25 +397,24 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
 
         public void SetComponentParams(Places place)
         {
-            // The detector list is indexed by the numeric value of the place, so this relies on
-            // the detectors having been added in place-value order, with one entry per place
-            // starting at zero. The check only guards the upper bound; when the count is too small
-            // for the place, nothing at all is refreshed.
-            if (_detectors.Count - 1 >= (int)place)
+            // The detector is found by its place, as the detector list holds only the places that
+            // were configured; without a detector for the place, nothing at all is refreshed.
+            ProbeDetector detector = _detectors.Find(delegate(ProbeDetector d) { return d.Place == place; });
+            if (detector != null)
             {
-                _detectors[(int) place].DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.ProbeDetectDebounce);
-                _detectors[(int) place].R50KidLL = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.R50KidLl);
-                _detectors[(int)place].R50KidUL = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.R50KidUl);
-                _detectors[(int) place].VOpenThreshold = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.VOpenThr);
-                _detectors[(int) place].VShortThreshold = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.VShortThr);
-                _detectors[(int) place].TChrHoldoff = SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.TChrHoldoff);
-                _detectors[(int) place].InsulationResistorZero = SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.InsulationResistorZero);
-                _detectors[(int) place].InsulationResistorFullSpan = SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.InsulationResistorFullSpan);
-                _detectors[(int) place].SlacEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.SlacEnabled);
-                _detectors[(int)place].DiscardEMFForTemp = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.DiscardEmfForTempProbes);
-                _detectors[(int) place].EnabledApplications = SystemConfigurator.Instance.GetEnabledApplications(place);
+                detector.DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.ProbeDetectDebounce);
+                detector.R50KidLL = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.R50KidLl);
+                detector.R50KidUL = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.R50KidUl);
+                detector.VOpenThreshold = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.VOpenThr);
+                detector.VShortThreshold = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.VShortThr);
+                detector.TChrHoldoff = SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.TChrHoldoff);
+                detector.InsulationResistorZero = SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.InsulationResistorZero);
+                detector.InsulationResistorFullSpan = SystemConfigurator.Instance.GetParameterValue<int>(place, ParameterName.InsulationResistorFullSpan);
+                detector.SlacEnabled = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.SlacEnabled);
+                detector.DiscardEMFForTemp = SystemConfigurator.Instance.GetParameterValue<bool>(place, ParameterName.DiscardEmfForTempProbes);
+                detector.EnabledApplications = SystemConfigurator.Instance.GetEnabledApplications(place);
                 //Check parameter change for disabled applications
-                _detectors[(int) place].ReStartEvaluationForDisabledApplications();
+                detector.ReStartEvaluationForDisabledApplications();
 
                 // The dictionary indexer throws KeyNotFoundException when no initiator was created
                 // for this place.
