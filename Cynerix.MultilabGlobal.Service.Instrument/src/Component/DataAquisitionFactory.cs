@@ -564,9 +564,9 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
 
         public ProbeDetector GetDetector(Places place)
         {
-            // Indexes by the numeric place value, not by a search on Place. An index beyond the
-            // list throws ArgumentOutOfRangeException.
-            return _detectors[(int) place];
+            // Searches by Place, as the list holds only the configured places. An unknown place
+            // gives null.
+            return _detectors.Find(delegate(ProbeDetector d) { return d.Place == place; });
         }
 
         public PlcPlaceInitiator GetPlcPlaceInitiator(Places place)
