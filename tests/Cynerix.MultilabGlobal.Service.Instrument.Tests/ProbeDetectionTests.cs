@@ -1,13 +1,19 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
+using Cynerix.MultilabGlobal.Clients.Classes;
+using Cynerix.MultilabGlobal.Clients.Classes.Base;
+using Cynerix.MultilabGlobal.Clients.Interfaces;
 using Cynerix.MultilabGlobal.CustomCollections;
 using Cynerix.MultilabGlobal.Service.DataEngine;
 using Cynerix.MultilabGlobal.Service.General.Application;
+using Cynerix.MultilabGlobal.Service.General.Argument;
 using Cynerix.MultilabGlobal.Service.General.Instrument;
 using Cynerix.MultilabGlobal.Service.Instrument.Component;
 using Cynerix.MultilabGlobal.Service.General.DataEntities;
@@ -167,6 +173,44 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Tests
         }
 
         /// <summary>
+        /// A wired lance check whose channel reads only invalid samples (a broken lance) ends after its 30 s with
+        /// no resistance.
+        /// </summary>
+        [Fact]
+        public void LanceCheckOnAChannelReadingInvalidEnds()
+        {
+            var initiator = new PlaceInitiator.PlcPlaceInitiator { Place = Places.Place2 };
+            var detector = new ProbeDetector(ProbeDetector.ProbeDetectionModes.Normal, new ResistanceBuffer()) { Place = Places.Place2 };
+            var checks = new List<LanceCheck> { new LanceCheck { FromChannelNumber = 0, ToChannelNumber = 1, Switches = 1 } };
+            bool stopped = false;
+            var relay = new Relay();
+            initiator.Start();
+            new Thread(() =>
+            {
+                while (!stopped)
+                {
+                    var sample = new InstrumentSample();
+                    sample.Values.Add(new InstrumentSampleValue { IsValid = false });
+                    sample.Values.Add(new InstrumentSampleValue { IsValid = false });
+                    initiator.AddSampleToQueue(sample);
+                    Thread.Sleep(2);
+                }
+            }) { IsBackground = true }.Start();
+            try
+            {
+                var check = Task.Run(() => new AdvancedLanceCheck().PerformLanceCheck(Places.Place2, checks, detector, initiator, false));
+                Assert.True(check.Wait(TimeSpan.FromSeconds(60)));
+                Assert.True(double.IsNaN(Assert.Single(check.Result).CalculatedResistance));
+            }
+            finally
+            {
+                stopped = true;
+                initiator.Stop();
+                relay.Dispose();
+            }
+        }
+
+        /// <summary>
         /// Lost samples of a wireless place fill a window; a full window with too many of them signals bad reception,
         /// also after new settings made the window smaller.
         /// </summary>
@@ -195,6 +239,22 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Tests
             {
                 initiator.Stop();
             }
+        }
+
+        /// <summary>
+        /// The relays of the lance check: switching takes them a moment, while the place's samples go on.
+        /// </summary>
+        private sealed class Relay : MlgClientBase, IMlgClientInternal, IDisposable
+        {
+            public Relay()
+            {
+                RegisterInterest(typeof(MlgOperationArgumentSetRelayOutput));
+                MlgClientManager.Instance.RegisterClient(this, UniqueClientGuid, ClientInterests);
+            }
+
+            protected override void InvokeOperations(MlgOperationArgumentBase operationArgument) => Thread.Sleep(50);
+
+            public void Dispose() => MlgClientManager.Instance.UnregisterClient(UniqueClientGuid);
         }
 
         /// <summary>
