@@ -211,6 +211,38 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Tests
         }
 
         /// <summary>
+        /// Settings with place 1 off and place 2 on (its own wired input): the DAQ finds place 2's detector by
+        /// its place and refreshes it with place 2's parameters.
+        /// </summary>
+        [Fact]
+        public void Place2DetectorIsFoundWithPlace1Off()
+        {
+            var config = SystemConfigurator.Instance.GetCurrentPlaceChannelConfig();
+            DataAquisitionFactory before = MlgInstrument.Instance.Factory;
+            config.ForEach(c => c.PlaceConfiguration.IsEnabled = c.PlaceConfiguration.PlaceEnumValue == Places.Place2);
+            try
+            {
+                MlgInstrument.Instance.ResetDaq(new Collection<DataSourceConfiguration>(config));
+                DataAquisitionFactory factory = MlgInstrument.Instance.Factory;
+                Assert.Null(factory.GetDetector(Places.Place1));
+                ProbeDetector detector = factory.GetDetector(Places.Place2);
+                Assert.Equal(Places.Place2, detector.Place);
+                detector.DetectDebounce = 1;
+                factory.SetComponentParams(Places.Place2);
+                Assert.Equal(3.0, detector.DetectDebounce);
+            }
+            finally
+            {
+                config.ForEach(c => c.PlaceConfiguration.IsEnabled = c.PlaceConfiguration.PlaceEnumValue == Places.Place1);
+                MlgInstrument.Instance.StopDAQ();
+                if (before != null)
+                    MlgInstrument.Instance.StartDAQ(new Collection<DataSourceConfiguration>(config));
+                else
+                    MlgInstrument.Instance.Factory = null;
+            }
+        }
+
+        /// <summary>
         /// Lost samples of a wireless place fill a window; a full window with too many of them signals bad reception,
         /// also after new settings made the window smaller.
         /// </summary>
