@@ -20,6 +20,7 @@ using Cynerix.MultilabGlobal.Service.General.DataEntities;
 using Cynerix.MultilabGlobal.Service.General.Place;
 using Cynerix.MultilabGlobal.Service.General.Probe;
 using Cynerix.MultilabGlobal.Service.General.Sample;
+using Cynerix.MultilabGlobal.Service.General.Status;
 using Cynerix.MultilabGlobal.Service.General.Utils;
 using TwinCAT.Ads;
 using Xunit;
@@ -170,6 +171,36 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Tests
                 detector.DoInternalWork(sample);
             }
             Assert.Equal(expected, detected);
+        }
+
+        /// <summary>
+        /// A probe that was in when the service started (no samples before its detection) sends no buffers; the
+        /// next probe's detection still sends its 10 samples after detection.
+        /// </summary>
+        [Fact]
+        public void DetectionAfterAProbeInAtStartSendsItsBuffers()
+        {
+            var buffer = new ResistanceBuffer();
+            var detector = new ProbeDetector(ProbeDetector.ProbeDetectionModes.Normal, buffer)
+            {
+                Place = Places.Place2, DetectDebounce = 3, TChrHoldoff = 5, VOpenThreshold = 1.0, VShortThreshold = 0.01
+            };
+            int samplesAfter = 0;
+            detector.TransmitProbeDetectorBuffer += (sender, before, after) => samplesAfter = after.Count;
+            StatusWord.Instance.SetValue(Places.Place2, StatusWord.ProbeTypeCharSection, 'T');
+            detector.InitializeComponent();
+            StatusWord.Instance.SetValue(Places.Place2, StatusWord.ProbeTypeCharSection, 'N');
+            for (int i = 0; i < 50; i++)
+            {
+                // the probe of the start is taken out at 20; a thermocouple comes in at 30
+                if (i == 20) detector.ProbeReleasedByExternalApplication();
+                var sample = new InstrumentSample { Timestamp = i * 10000L };
+                sample.Values.Add(new InstrumentSampleValue { Voltage = i < 30 ? 2.0 : 0.0001, Resistance = 50, IsValid = true });
+                sample.Values.Add(new InstrumentSampleValue { Voltage = 2.0, Resistance = 100000, IsValid = true });
+                buffer.DoInternalWork(sample);
+                detector.DoInternalWork(sample);
+            }
+            Assert.Equal(10, samplesAfter);
         }
 
         /// <summary>
