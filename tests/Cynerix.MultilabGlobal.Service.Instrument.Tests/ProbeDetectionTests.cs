@@ -274,6 +274,19 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Tests
         }
 
         /// <summary>
+        /// The measurement interval timers run again when started after a stop (the service stopped and started).
+        /// </summary>
+        [Fact]
+        public void MeasurementIntervalTimersStartAgainAfterAStop()
+        {
+            InstrumentStateManager.Instance.StartMeasurementIntervalTimers();
+            InstrumentStateManager.Instance.StopMeasurementIntervalTimers();
+            InstrumentStateManager.Instance.StartMeasurementIntervalTimers();
+            Thread.Sleep(20);
+            Assert.True(InstrumentStateManager.Instance.GetMeasurementInterval(Places.Place1) > TimeSpan.Zero);
+        }
+
+        /// <summary>
         /// Lost samples of a wireless place fill a window; a full window with too many of them signals bad reception,
         /// also after new settings made the window smaller.
         /// </summary>
