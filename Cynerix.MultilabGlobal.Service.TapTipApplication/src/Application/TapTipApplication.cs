@@ -299,10 +299,10 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
         {
             EvaluatedResult GenerateNoCalc(TemperatureObserver temperatureObserver)
             {
-                // An observer that was never started but has already detected an evaluation gets
-                // no placeholder. Every other case, including a started observer that did detect
-                // one, gets a no-calc result.
-                if (temperatureObserver.State != Cynerix.MultilabGlobal.Service.General.State.ComponentState.Inactive || !temperatureObserver.EvaluationDetected)
+                // A started observer that has detected its evaluation already sent its result and
+                // gets no placeholder. An observer that was never started or detected nothing gets
+                // a no-calc result.
+                if (temperatureObserver.State != Cynerix.MultilabGlobal.Service.General.State.ComponentState.Active || !temperatureObserver.EvaluationDetected)
                 {
                     return temperatureObserver.GenerateNoCalcEvaluation();
                 }
