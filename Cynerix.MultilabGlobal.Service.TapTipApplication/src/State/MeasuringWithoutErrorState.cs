@@ -27,6 +27,13 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
             Application.MeasurementEndAlreadySignaled = true;
 
             Application.PostCalculate();
+
+            // When the measurement is already done, post-processing starts at once instead of
+            // waiting for the maximum measurement timer.
+            if (Application.MeasurementIsDone())
+            {
+                Application.State = new PostProcessingState();
+            }
         }
         
         public override void MaximumMeasurementTimerExpired(Application.TapTipApplication Application)
