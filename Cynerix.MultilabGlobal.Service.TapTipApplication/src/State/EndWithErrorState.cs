@@ -10,8 +10,8 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
     {
         public override void OnEnter(Application.TapTipApplication Application)
         {
-            // When the end was already signalled on entry to cool-down, nothing is sent and the
-            // state is left unchanged here.
+            // When the end was already signalled on entry to cool-down, nothing is sent again;
+            // probe removal is awaited either way.
             if (!Application.MeasurementEndAlreadySignaled)
             {
                 // Although named for the horn, this reads the lamp signal duration parameter.
@@ -25,10 +25,9 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.State
                     OnOffState.Off,
                     false
                 );
-
-                // Only reached when the end was not yet signalled.
-                Application.State = new WaitForProbeRemovalState();
             }
+
+            Application.State = new WaitForProbeRemovalState();
         }
     }
 }
