@@ -1196,14 +1196,18 @@ namespace Cynerix.MultilabGlobal.Service.TapTipApplication.Application
             StartDetectorPrimaryChannel.StartDetected += (_) =>
             {
                 StartDetectorPrimaryChannel.Deactivate();
-                // The analyzer delays start here only in the QuikTap preset. In other presets the
-                // start detection does not activate them.
+                // The analyzer delays start here only in the QuikTap preset, where the external
+                // pulse has already started the measurement. In other presets the start detection
+                // does not activate them but starts the measurement.
                 if (TapTipPresetMode == QuikTapTcPresetMode)
                 {
                     SignalAnalyzerPrimaryChannelDelay.Activate();
                     SignalAnalyzerSecondaryChannelDelay.Activate();
                 }
-                State.StartDetectedPrimaryChannel(this);
+                else
+                {
+                    State.StartDetectedPrimaryChannel(this);
+                }
             };
 
             PrimaryChannelCjcStateMonitor.TempSampleStateChanged += (_, _2) =>
