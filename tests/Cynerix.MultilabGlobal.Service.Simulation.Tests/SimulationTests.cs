@@ -114,6 +114,20 @@ namespace Cynerix.MultilabGlobal.Service.Simulation.Tests
         }
 
         /// <summary>
+        /// A TapTip recording that ends after the dip time with both plateaus found: the measurement
+        /// is done then, so it ends good before the padding, without waiting for the maximum time.
+        /// </summary>
+        [Fact]
+        public void TapTipRecordingThatEndsAfterItsPlateausEndsGood()
+        {
+            var recording = Recording("taptip.csv");
+
+            var measurement = Simulate(recording.Probe, recording.Samples.Take(80).ToList());
+
+            Assert.Equal(ErrorCode.NO_ERROR, measurement.MeasurementErrorCode);
+        }
+
+        /// <summary>
         /// An in-service client that keeps the lamp and horn states sent to the places.
         /// </summary>
         private class LampClient : IMlgClientCallbackHandler, IMlgClientInternal
