@@ -128,6 +128,41 @@ namespace Cynerix.MultilabGlobal.Service.Simulation.Tests
         }
 
         /// <summary>
+        /// The TapTip QuikTap preset, started by Level2's pulse: beside the plateau, the measurement
+        /// keeps the times to 400 to 1500 degrees that its temperature observers found, each once.
+        /// </summary>
+        [Fact]
+        public void QuikTapMeasurementKeepsItsTemperatureTimes()
+        {
+            var recording = Recording("taptip.csv");
+            var parameters = SystemConfigurator.Instance.GetCurrentParameterValues[Places.Simulation];
+            var saved = parameters[(int)ParameterName.TapTipParameterPresetMode];
+            parameters[(int)ParameterName.TapTipParameterPresetMode] = new UsedParameter { ParamValueType = "I", ParamIntegerValue = 9 };
+            try
+            {
+                var app = new TapTipApplication.Application.TapTipApplication(Places.Simulation, "H1") { Probe = ProbeType.Taptip, StoreMeasurement = false, FixedDipTime = 5.0, MaxMeasurementTime = 10.0 };
+                bool done = false;
+                app.ApplicationDone += (p, a) => done = true;
+                app.InitializeApplication();
+                for (int i = 0; !done && i < recording.Samples.Count; i++)
+                {
+                    if (i == 5) app.TriggerQuikTapStart();
+                    app.SampleArrived(recording.Samples[i]);
+                }
+
+                Assert.True(done);
+                var results = app.MeasurementData.Channels[0].EvaluatedResults;
+                Assert.Contains(results, r => r.Quality == EvaluatedResultQuality.QualityOne && r.State == ResultState.Valid);
+                foreach (var name in new[] { "T4", "T8", "T12", "T14", "T15" })
+                    Assert.Equal(ResultState.Valid, results.Single(r => r.Name == name).State);
+            }
+            finally
+            {
+                parameters[(int)ParameterName.TapTipParameterPresetMode] = saved;
+            }
+        }
+
+        /// <summary>
         /// An in-service client that keeps the lamp and horn states sent to the places.
         /// </summary>
         private class LampClient : IMlgClientCallbackHandler, IMlgClientInternal
