@@ -400,7 +400,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
             format = "{0:" + leadingZeros + determinator + "}";
 
-            return String.Format(new CultureInfo("en-US"), format, value);
+            // rounding at the requested precision can carry into a sixth digit (9999.96 -> 10000.0 at one decimal),
+            // which the five bcd digits can't hold either
+            string formattedString = String.Format(new CultureInfo("en-US"), format, value);
+            return formattedString.Count(Char.IsDigit) > 5 ? "00000" : formattedString;
         }
 
         private BitVector32 CalculateBCDArray(double value, int requestedPrecision)
