@@ -109,6 +109,15 @@ public class PlcTests
             // decimal point are in the second word.
             Assert.True(Level2Fixture.WaitFor(() => Digits(plc.GetSymbol("Internal Automation.Outputs.BcdOut1_0")) == "2345"));
 
+            // 9999.96 at one decimal rounds to 10000.0, six digits: the transfer still goes out, as the error pattern
+            // (its three writes follow the clear of the measurement).
+            using (var recorder = new Recorder(typeof(MlgOperationArgumentLevel2ActionLog)))
+            {
+                Level2Fixture.Measure(Places.Place1, 9999.96);
+                Assert.True(Level2Fixture.WaitFor(() => recorder.Of<MlgOperationArgumentLevel2ActionLog>().Select(a => a.Log)
+                    .SkipWhile(log => log != "Sending variable Temp on mux A").Count(log => log.StartsWith("Writing value")) == 3));
+            }
+
             // Stopped while the next transfer waits on the BCD worker behind the clear of the measurement: it still
             // runs (the settings are released after it), 1876.5 shows as 8 7 6 5.
             Level2Fixture.Measure(Places.Place1, 1876.5);
