@@ -148,7 +148,7 @@ namespace Cynerix.MultilabGlobal.Ads
             return notificationHandle;
         }
 
-        public static void AdsNotification(int serverPort, NotificationHandler handler)
+        public static AdsNotificationEventHandler AdsNotification(int serverPort, NotificationHandler handler)
         {
             // The wrapper converts the library event args into NotificationEventArgs. It is stored
             // so the same delegate instance can be unsubscribed later.
@@ -163,6 +163,18 @@ namespace Cynerix.MultilabGlobal.Ads
                 _notificationHandlers.Add(serverPort, new Collection<AdsNotificationEventHandler>());
             }
             _notificationHandlers[serverPort].Add(onAdsNotification);
+            return onAdsNotification;
+        }
+
+        /// <summary>
+        /// Unsubscribes a wrapper that AdsNotification returned, unless the port's connection was closed since.
+        /// </summary>
+        public static void RemoveAdsNotification(int serverPort, AdsNotificationEventHandler onAdsNotification)
+        {
+            if (_notificationHandlers.ContainsKey(serverPort) && _notificationHandlers[serverPort].Remove(onAdsNotification))
+            {
+                GetBeckhoffClientChannel(serverPort).AdsNotification -= onAdsNotification;
+            }
         }
 
         public static void CloseClientConnection(int serverPort)

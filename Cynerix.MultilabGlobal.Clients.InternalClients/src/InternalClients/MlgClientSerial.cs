@@ -389,6 +389,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             //As the twincat 3.1 supports serial communication via ams port number 811  we are using it.
             private int _plcPort = 811;
             private int _receivedDataNotifier = -1;
+            private TwinCAT.Ads.AdsNotificationEventHandler _receivedDataHandler;
 
             /// <summary>
             /// Initializes a new instance of the <see cref="PlcSerialPort"/> class.
@@ -407,9 +408,10 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             public void Close()
             {
                 AdsManager.WriteAny( this._plcPort, PortName == "COM7" ? ".UsePlcCOMPort1" : ".UsePlcCOMPort2", false );
-                // The notification handle is released on close. Open creates a new one, so open
-                // and close must stay paired.
+                // The notification handle and its handler are released on close. Open creates new
+                // ones, so open and close must stay paired.
                 AdsManager.RemoveVariableHandle( this._plcPort, this._receivedDataNotifier );
+                AdsManager.RemoveAdsNotification( this._plcPort, this._receivedDataHandler );
                 this._isOpen = false;
             }
 
@@ -468,7 +470,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         AdsManager.WriteAny( this._plcPort, PortName == "COM7" ? ".DB10" : ".DB12", new byte[recvStreamLength] );
                     }
                 } );
-                AdsManager.AdsNotification( this._plcPort, hndlr );
+                this._receivedDataHandler = AdsManager.AdsNotification( this._plcPort, hndlr );
                 this._isOpen = true;
             }
 
