@@ -130,6 +130,35 @@ public class PlcTests
         }
     }
 
+    [Fact]
+    public void PlcSerialPortPassesEachInputOnOnceAfterItIsReopened()
+    {
+        using (var recorder = new Recorder(typeof(MlgOperationArgumentLevel2ActionLog)))
+        {
+            try
+            {
+                // COM7 is the PLC's first serial terminal (ADS port 811); a changed baud rate closes it and opens it again.
+                foreach (int baudRate in new[] { 9600, 19200 })
+                    MlgClientManager.Instance.Execute(new MlgOperationArgumentOutputSettingsSerial
+                    {
+                        COMPort = "COM7", BaudRate = baudRate, DataBit = 8, Parity = System.IO.Ports.Parity.None, StopBits = System.IO.Ports.StopBits.One,
+                        Protocol = Protocol.Serial_3964R, Place = Places.Place1, InputType = TelegramInputType.AsciiTelegram, Telegrams = Level2Fixture.DefaultTelegram
+                    });
+                Assert.True(Level2Fixture.WaitFor(() => recorder.Of<MlgOperationArgumentLevel2ActionLog>().Count(a => a.Log == "MlgClientSerial: Configured port COM7") == 2));
+
+                byte[] hen = Encoding.ASCII.GetBytes("HEN01").Concat(new byte[] { 0x00, 0x01 }).Concat(Encoding.ASCII.GetBytes("1S4712   20240131" + "12:30:00")).ToArray();
+                AdsPlc.Local(811).SetSymbol(".DB10", hen.Concat(new byte[255 - hen.Length]).ToArray());
+                Assert.True(Level2Fixture.WaitFor(() => HeatNumberServerManager.Instance[Places.Place1].HeatNumber == "S4712"));
+                System.Threading.Thread.Sleep(500);
+                Assert.Single(recorder.Of<MlgOperationArgumentLevel2ActionLog>(), a => a.Log.StartsWith("COM port COM7 data received"));
+            }
+            finally
+            {
+                MlgClientManager.Instance.Execute(new MlgOperationArgumentLevel2Stop());
+            }
+        }
+    }
+
     private static string Digits(byte[] bits)
     {
         return string.Concat(Enumerable.Range(0, bits.Length / 4).Select(n => Enumerable.Range(0, 4).Sum(j => bits[4 * n + j] != 0 ? 1 << j : 0)));
