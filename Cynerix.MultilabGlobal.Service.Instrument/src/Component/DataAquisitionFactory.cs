@@ -399,7 +399,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
         {
             // The detector is found by its place, as the detector list holds only the places that
             // were configured; without a detector for the place, nothing at all is refreshed.
-            ProbeDetector detector = _detectors.Find(delegate(ProbeDetector d) { return d.Place == place; });
+            ProbeDetector detector = GetDetector(place);
             if (detector != null)
             {
                 detector.DetectDebounce = SystemConfigurator.Instance.GetParameterValue<double>(place, ParameterName.ProbeDetectDebounce);
