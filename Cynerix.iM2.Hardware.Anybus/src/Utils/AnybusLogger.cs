@@ -22,12 +22,12 @@ namespace Cynerix.iM2.Hardware.Anybus.Utils
 
         public static void Info(string message)
         {
-            _loggingInstance?.Info(message?.Replace("{", "{{").Replace("}", "}}"));
+            _loggingInstance?.Info(AsFormat(message));
         }
 
         public static void Warning(string message)
         {
-            _loggingInstance?.Warning(message?.Replace("{", "{{").Replace("}", "}}"));
+            _loggingInstance?.Warning(AsFormat(message));
         }
 
         /// <summary>
@@ -35,7 +35,12 @@ namespace Cynerix.iM2.Hardware.Anybus.Utils
         /// </summary>
         public static void Exception(Exception exception, string message)
         {
-            _loggingInstance?.Exception(exception, message?.Replace("{", "{{").Replace("}", "}}"));
+            _loggingInstance?.Exception(exception, AsFormat(message));
         }
+
+        /// <summary>
+        /// A plain message as a format string with no arguments: its braces are escaped.
+        /// </summary>
+        private static string AsFormat(string message) => message?.Replace("{", "{{").Replace("}", "}}");
     }
 }
