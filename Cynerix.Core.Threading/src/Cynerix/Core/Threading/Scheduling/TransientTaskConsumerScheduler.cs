@@ -91,8 +91,6 @@ internal class TransientTaskConsumerScheduler : IScheduler
                     _newWork = false;
                     if (!infinit)
                     {
-                        // A pool thread that later calls in is not this consumer's thread.
-                        _taskId = null;
                         _taskRunning = false;
                         _idleIndicator.Set();
                     }
