@@ -34,7 +34,7 @@ namespace Cynerix.MultilabGlobal.Ads
         /// </summary>
         private const int BeckhoffSampleLength = 185;
         /// <summary>
-        /// 5000 samples of 25 bytes each
+        /// 5000 samples of 27 bytes each
         /// </summary>
         private const int DDLBufferLength = 5000;
         private static SerializableDictionary<int, SerializableDictionary<String, int>> _variableHandles = new SerializableDictionary<int, SerializableDictionary<string, int>>();
@@ -427,10 +427,9 @@ namespace Cynerix.MultilabGlobal.Ads
             List<Sample> returnList = new List<Sample>();
             List<BeckhoffSample> beckhoffSampleList = new List<BeckhoffSample>();
 
-            // This is 125025 bytes. Each loop pass below consumes 27 bytes: six Int32, one bool
-            // and one UInt16. The loop stops at the end of the stream or after DDLBufferLength
-            // records.
-            AdsStream stream = new AdsStream(125025);
+            // Each loop pass below consumes 27 bytes: six Int32, one bool and one UInt16, so the
+            // stream holds exactly DDLBufferLength records.
+            AdsStream stream = new AdsStream(27 * DDLBufferLength);
             BinaryReader reader = new BinaryReader(stream);
             
             var variableHandle = -1;
