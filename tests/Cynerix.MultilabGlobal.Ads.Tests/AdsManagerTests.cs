@@ -93,6 +93,25 @@ namespace Cynerix.MultilabGlobal.Ads.Tests
         }
 
         [Fact]
+        public void AFullDdlBufferIsReadToItsLastRecord()
+        {
+            // 5000 records: 2500 pairs of channel 0 and channel 1
+            Plc.SetSymbol(".OUT_DDL_BUFFER_PLACE2", Bytes(w =>
+            {
+                for (int ts = 1; ts <= 2500; ts++)
+                {
+                    WriteWired(w, 0, ts, 11000);
+                    WriteWired(w, 1, ts, 300);
+                }
+            }));
+
+            var samples = AdsManager.GetWiredDDLSamples(Places.Place2, 100.0);
+
+            Assert.Equal(2500, samples.Count);
+            Assert.Equal(2500, samples.Last().Timestamp);
+        }
+
+        [Fact]
         public void LancePositionIsInterpolatedBetweenBufferedPositions()
         {
             var t0 = new DateTime(2021, 1, 2, 3, 4, 5, 0);
