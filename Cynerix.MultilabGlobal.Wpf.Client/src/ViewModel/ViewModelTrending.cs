@@ -292,14 +292,14 @@ namespace Cynerix.MultilabGlobal.Wpf.Client.ViewModel
 
                     // Insulation axes span 0 to ten times the 100 % threshold in kΩ, computed in
                     // integer arithmetic: 5000 gives 5 * 10 = 50. Other series use only OK
-                    // results, so a series needs at least one OK value, because LINQ Max and Min
-                    // throw on an empty sequence.
+                    // results; a series without any OK value spans around 0, so its failure
+                    // markers are still drawn.
                     double maximum = Model.TrendingEntity == TrendingEntity.Insulation
                                          ? thresholdHundred / 1000 * INSULATION_THRESHOLD_FACTOR
-                                         : trendingValueKVP.Value.Where(value => value.ResultState == ResultState.Valid).Max(v => v.Value);
+                                         : trendingValueKVP.Value.Where(value => value.ResultState == ResultState.Valid).Select(v => v.Value).DefaultIfEmpty().Max();
                     double minimum = Model.TrendingEntity == TrendingEntity.Insulation
                                          ? 0
-                                         : trendingValueKVP.Value.Where(value => value.ResultState == ResultState.Valid).Min(v => v.Value);
+                                         : trendingValueKVP.Value.Where(value => value.ResultState == ResultState.Valid).Select(v => v.Value).DefaultIfEmpty().Min();
 
                     if (Model.TrendingEntity != TrendingEntity.Insulation)
                     {
