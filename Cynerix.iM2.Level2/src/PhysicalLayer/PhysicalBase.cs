@@ -245,8 +245,8 @@ namespace Cynerix.iM2.Level2.PhysicalLayer
                 }, data);
             }
 
-            // There is no timeout; if the write thread is aborted before running this item, the
-            // signal is never set and the caller waits forever.
+            // There is no timeout; an item still queued when Dispose closes the write thread runs
+            // then and ends this wait with its disposing failure.
             signal.Wait();
             if (lastException != null)
             {
@@ -333,10 +333,11 @@ namespace Cynerix.iM2.Level2.PhysicalLayer
         /// </param>        
         protected virtual void Dispose(bool disposing)
         {            
-            // Aborting the consumers drops any queued writes and reads that have not yet run.
+            // Closing the write thread runs its queued writes, which fail while disposing and so
+            // release a waiting Send; aborting the read thread drops the reads not yet run.
             if (this.writeThread != null)
             {
-                this.writeThread.Abort();
+                this.writeThread.Close();
             }
 
             if (this.readThread != null)
