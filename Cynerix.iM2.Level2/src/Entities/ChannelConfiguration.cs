@@ -648,10 +648,11 @@ namespace Cynerix.iM2.Level2.Entities
         /// <param name="entity">The 'source' object whose scalar properties will be copied to the current instance of the entity type.</param>
         public virtual void Accept(object entity)
         {
-			// A null or foreign argument is ignored. Only Name and the two references are copied;
-			// ID and SendEvent keep their current values.
+			// A null or foreign argument is ignored. SendEvent, Name and the two references are
+			// copied; ID keeps its current value.
 			if(entity is ChannelConfiguration)
 			{
+			    SendEvent = ((ChannelConfiguration)entity).SendEvent;
 			    Name = ((ChannelConfiguration)entity).Name;
                 PhysicalConfiguration = ((ChannelConfiguration)entity).PhysicalConfiguration;
                 Telegram = ((ChannelConfiguration)entity).Telegram;
