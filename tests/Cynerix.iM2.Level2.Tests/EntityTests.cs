@@ -54,6 +54,19 @@ namespace Cynerix.iM2.Level2.Tests
         }
 
         [Fact]
+        public void SavingAnEditedChannelCopiesItsSendEventOntoTheStoredOne()
+        {
+            var stored = new ChannelConfiguration { ID = 1, Name = "C1", WhenToSendOutTelegram = InstrumentOperation.OnNewSample };
+            stored.AcceptChanges();
+            ChannelConfiguration edited = stored.Clone();
+            edited.WhenToSendOutTelegram = InstrumentOperation.OnNewResult;
+
+            stored.Accept(edited);
+            Assert.Equal(InstrumentOperation.OnNewResult, stored.WhenToSendOutTelegram);
+            Assert.Equal(ObjectState.Modified, stored.ChangeTracker.State);
+        }
+
+        [Fact]
         public void StoredRegisterLayoutWithANestedCollectionReadsBackWhole()
         {
             var register = new RegisterTelegram { Name = "R1" };
