@@ -31,7 +31,7 @@ namespace Cynerix.iM2.Level2.Tests
             Task first = Task.Run(() => physical.Send(new byte[] { 1 }));
             Assert.True(physical.Writing.Wait(5000));
             Task second = Task.Run(() => physical.Send(new byte[] { 2 }));
-            Wait.For(() => 0, _ => false, 300);
+            Thread.Sleep(300);
             Task dispose = Task.Run(() => physical.Dispose());
             Wait.For(() => physical.IsDisposing, disposing => disposing);
             physical.Release.Set();
