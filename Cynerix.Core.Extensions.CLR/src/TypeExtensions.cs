@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
@@ -17,9 +18,9 @@ namespace Cynerix.Core.Extensions.CLR
 		/// </summary>
 		private static readonly Dictionary<Type, String> Aliases = new Dictionary<Type, String>();
 		/// <summary>
-		/// Plain Dictionary shared by every caller with no locking, keyed by type and level count.
+		/// Shared by every caller and thread, keyed by type and level count.
 		/// </summary>
-		private static readonly Dictionary<TypeKey, String> CachedPrintableNames = new Dictionary<TypeKey, String>();
+		private static readonly ConcurrentDictionary<TypeKey, String> CachedPrintableNames = new ConcurrentDictionary<TypeKey, String>();
 
 		static TypeExtensions()
 		{
@@ -150,8 +151,8 @@ namespace Cynerix.Core.Extensions.CLR
 		{
 			var printableName = BuildPrintableName(key.TargetType, key.AmountOfLevels);
 
-			// Add throws on an existing key, so callers only insert after a failed lookup.
-			CachedPrintableNames.Add(key, printableName);
+			// Another thread may have inserted the same key since the failed lookup; its name is kept.
+			CachedPrintableNames.TryAdd(key, printableName);
 		}
 
 		[DebuggerStepThrough]
