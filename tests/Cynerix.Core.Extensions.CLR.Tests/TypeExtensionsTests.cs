@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using Xunit;
 
 namespace Cynerix.Core.Extensions.CLR.Tests
@@ -37,6 +40,34 @@ namespace Cynerix.Core.Extensions.CLR.Tests
             var methods = typeof(AB).GetInterfaceMethods(typeof(IAB));
 
             Assert.Equal(new[] { "AB.Sum", "AB.get_A", "AB.get_B", "AB.set_A", "AB.set_B" }, methods.Select(Name).OrderBy(n => n, StringComparer.Ordinal));
+        }
+
+        [Fact]
+        public void GetPrintableName_NamesANewGenericTypeAskedForOnManyThreadsAtOnce()
+        {
+            var arguments = new[] { typeof(byte), typeof(short), typeof(int), typeof(long), typeof(double), typeof(decimal), typeof(bool), typeof(char), typeof(string), typeof(object) };
+            var types = (from key in arguments from value in arguments select typeof(KeyValuePair<,>).MakeGenericType(key, value)).ToArray();
+            var names = new ConcurrentBag<string>();
+            var errors = new ConcurrentBag<Exception>();
+
+            // Four threads ask for each type, not yet cached, at the same moment.
+            using (var barrier = new Barrier(4))
+            {
+                var threads = Enumerable.Range(0, 4).Select(_ => new Thread(() =>
+                {
+                    foreach (var type in types)
+                    {
+                        barrier.SignalAndWait();
+                        try { names.Add(type.GetPrintableName()); }
+                        catch (Exception e) { errors.Add(e); }
+                    }
+                }) { IsBackground = true }).ToList();
+                threads.ForEach(t => t.Start());
+                Assert.All(threads, t => Assert.True(t.Join(TimeSpan.FromSeconds(30))));
+            }
+
+            Assert.Empty(errors);
+            Assert.Equal(4, names.Count(n => n == "KeyValuePair<int, string>"));
         }
     }
 }
