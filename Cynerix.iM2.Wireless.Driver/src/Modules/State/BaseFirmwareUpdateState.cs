@@ -125,6 +125,10 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State
             // not left blocked when the link drops.
             _programmingOnGoing.Set();
 
+            // Going to sleep, or an earlier connection lost, has already ended the update and
+            // swapped the state; that is not done or raised a second time.
+            if (_module.State != this) { return; }
+
             _module.State = _module.StateFactory.CreateDeprecatedState(_module);
             WirelessLogger.LogMessage(string.Format("{0}({1}) -> State changed to {2}.", GetType().Name, _module.MAC, _module.State.GetType().Name));
             _module.OnConnectionLost();
@@ -137,6 +141,9 @@ namespace Cynerix.iM2.Wireless.Driver.Modules.State
         /// </summary>
         public override bool HandleRequest(WirelessCommand command)
         {
+            // Once the update has ended (the state was swapped), the programming thread stops at
+            // its next request instead of running out its retries.
+            if (_module.State != this) { throw new WirelessDriverException("The firmware update has ended"); }
             _command = command;
             _command.RoundTripTimer.Start();
             _command.CreateRequestSequenceNumber(_module.SequenceGenerator.Generate());
