@@ -74,6 +74,17 @@ namespace WirelessReceiver
         /// <summary>Module clock in microseconds, wrapping at 2^31.</summary>
         private int Now { get { return (int)((_clock.ElapsedTicks * 1000000L / Stopwatch.Frequency) & 0x7FFFFFFF); } }
 
+        /// <summary>The module goes to sleep: it says so in a status frame and is heard no more.</summary>
+        public void GoToSleep()
+        {
+            lock (_lock)
+            {
+                RunMode = 0;
+                SendStatus();
+                Silent = true;
+            }
+        }
+
         internal void Attach(ReceiverBox box)
         {
             _box = box;

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -150,6 +151,28 @@ namespace Cynerix.iM2.Wireless.Driver.Tests
             // The update ends with one connection lost; its timer, restarted by the replies, raises no second one.
             Thread.Sleep(11000);
             Assert.Equal(1, lost);
+        }
+
+        [Fact]
+        public void FirmwareUpdate_ModuleGoingToSleep_EndsTheUpdate()
+        {
+            var probe = new ProbeModule(0x12345C, 3);
+            var module = _f.Accept<IColorModule>(probe);
+            var path = Path.Combine(Path.GetTempPath(), "12345C.efw");
+            EfwImage.Write(path, 0x8000, new byte[64 * 40]);
+            int lost = 0, asleep = 0;
+            module.ConnectionLost += (o, e) => Interlocked.Increment(ref lost);
+            module.GoingToSleep += (o, e) => Interlocked.Increment(ref asleep);
+            Task.Run(() => { while (probe.Requests.Count(r => r.StartsWith("32")) < 5) Thread.Sleep(1); probe.GoToSleep(); });
+
+            var watch = Stopwatch.StartNew();
+            Assert.Throws<WirelessDriverException>(() => module.ProgramFirmware(path));
+            // The update stops at its next request instead of running out its retries, and ends as going to sleep only.
+            Assert.InRange(watch.Elapsed.TotalSeconds, 0, 10);
+            Thread.Sleep(500);
+            Assert.Equal(0, lost);
+            Assert.Equal(1, asleep);
+            File.Delete(path);
         }
 
         [Fact]
