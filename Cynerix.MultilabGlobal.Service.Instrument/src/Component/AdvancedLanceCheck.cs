@@ -157,8 +157,9 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                     return new List<LanceCheck>();
                 }
 
-                // Channel -1 entries are excluded from the minimum; if every check is -1, Min on
-                // an empty sequence throws and the general catch returns an empty list.
+                // Channel -1 entries (no channel) are excluded from the minimum and are not
+                // checked; if every check is -1, Min on an empty sequence throws and the general
+                // catch returns an empty list.
                 int MinChannelNumber = checks.FindAll(c => c.FromChannelNumber != -1).Min(c => c.FromChannelNumber);
 
                 detector.SetProbeDetectorDeActive();
@@ -168,7 +169,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                 try
                 {
 
-                checks.ForEach(c =>
+                checks.FindAll(c => c.FromChannelNumber != -1).ForEach(c =>
                     {
                         // The partner channel is the other of the pair: even 4 pairs with 5, odd 5
                         // pairs with 4.
