@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
@@ -205,14 +206,18 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Tests
 
         /// <summary>
         /// A wired lance check whose channel reads only invalid samples (a broken lance) ends after its 30 s with
-        /// no resistance.
+        /// no resistance; a check on no channel (-1) beside it is skipped.
         /// </summary>
         [Fact]
         public void LanceCheckOnAChannelReadingInvalidEnds()
         {
             var initiator = new PlaceInitiator.PlcPlaceInitiator { Place = Places.Place2 };
             var detector = new ProbeDetector(ProbeDetector.ProbeDetectionModes.Normal, new ResistanceBuffer()) { Place = Places.Place2 };
-            var checks = new List<LanceCheck> { new LanceCheck { FromChannelNumber = 0, ToChannelNumber = 1, Switches = 1 } };
+            var checks = new List<LanceCheck>
+            {
+                new LanceCheck { FromChannelNumber = -1, ToChannelNumber = -1, Switches = 2 },
+                new LanceCheck { FromChannelNumber = 0, ToChannelNumber = 1, Switches = 1 }
+            };
             bool stopped = false;
             var relay = new Relay();
             initiator.Start();
@@ -231,7 +236,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Tests
             {
                 var check = Task.Run(() => new AdvancedLanceCheck().PerformLanceCheck(Places.Place2, checks, detector, initiator, false));
                 Assert.True(check.Wait(TimeSpan.FromSeconds(60)));
-                Assert.True(double.IsNaN(Assert.Single(check.Result).CalculatedResistance));
+                Assert.True(double.IsNaN(check.Result.Single(c => c.FromChannelNumber == 0).CalculatedResistance));
             }
             finally
             {
