@@ -401,9 +401,9 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
             format = "{0:" + leadingZeros + determinator + "}";
 
             // rounding at the requested precision can carry into a sixth digit (9999.96 -> 10000.0 at one decimal),
-            // which the five bcd digits can't hold either
+            // which the five bcd digits can't hold either, nor a minus sign (it would be taken for a decimal point)
             string formattedString = String.Format(new CultureInfo("en-US"), format, value);
-            return formattedString.Count(Char.IsDigit) > 5 ? "00000" : formattedString;
+            return formattedString.Count(Char.IsDigit) > 5 || formattedString.Contains("-") ? "00000" : formattedString;
         }
 
         private BitVector32 CalculateBCDArray(double value, int requestedPrecision)
