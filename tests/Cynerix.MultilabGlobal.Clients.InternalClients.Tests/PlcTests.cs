@@ -118,6 +118,18 @@ public class PlcTests
                     .SkipWhile(log => log != "Sending variable Temp on mux A").Count(log => log.StartsWith("Writing value")) == 3));
             }
 
+            // -123.4: the bcd digits carry no sign, so it goes out as the error pattern too, not as 1 2 3 4 with the
+            // minus sign taken for a decimal point.
+            using (var recorder = new Recorder(typeof(MlgOperationArgumentLevel2ActionLog)))
+            {
+                Level2Fixture.Measure(Places.Place1, -123.4);
+                Func<string[]> writes = () => recorder.Of<MlgOperationArgumentLevel2ActionLog>().Select(a => a.Log)
+                    .SkipWhile(log => log != "Sending variable Temp on mux A").Where(log => log.StartsWith("Writing value")).Take(3).ToArray();
+                Assert.True(Level2Fixture.WaitFor(() => writes().Length == 3));
+                Assert.Equal(new[] { "0000000000000000000000000000", "0000000000000000000100000000", "0000000000000000000000000000" }
+                    .Select(bits => $"Writing value [{bits}] on terminal"), writes());
+            }
+
             // Stopped while the next transfer waits on the BCD worker behind the clear of the measurement: it still
             // runs (the settings are released after it), 1876.5 shows as 8 7 6 5.
             Level2Fixture.Measure(Places.Place1, 1876.5);
