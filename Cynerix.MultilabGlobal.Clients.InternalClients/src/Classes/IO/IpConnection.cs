@@ -30,6 +30,11 @@ namespace Cynerix.MultilabGlobal.Clients.Classes.IO
         /// Pause after each write, so queued sends go out at most about every 10 ms.
         /// </summary>
         private const int _interSendDelayMilliSeconds = 10;
+        /// <summary>
+        /// A write the peer takes nothing of for this long fails, so Send, which holds ThisLock while it
+        /// waits for the write, lets Close and Dispose through to a peer that has stopped reading.
+        /// </summary>
+        private const int _sendTimeoutMilliSeconds = 5000;
         protected TcpClient _client;
 
         protected abstract TcpClient EstablishConnection();
@@ -243,6 +248,7 @@ namespace Cynerix.MultilabGlobal.Clients.Classes.IO
             _readThread = new Thread(Read);
             _readThread.IsBackground = true;
             _readThread.Start();
+            _client.SendTimeout = _sendTimeoutMilliSeconds;
             // A new send worker is created for every connection because Close disposes the old
             // one.
             _sendThread = new WorkerThread("IpConnection SendThread", TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(1));
@@ -349,6 +355,9 @@ namespace Cynerix.MultilabGlobal.Clients.Classes.IO
                         }
                         catch (Exception writeException)
                         {
+                            // After a timed out write the stream may hold part of the buffer, so it is shut
+                            // down and the read loop closes the connection as for any other peer failure.
+                            Try(() => _client?.Client.Shutdown(SocketShutdown.Both), "Socket.Shutdown");
                             ThreadPool.QueueUserWorkItem((_) =>
                                 {
                                     try
