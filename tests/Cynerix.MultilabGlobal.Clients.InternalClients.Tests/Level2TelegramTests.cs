@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Cynerix.MultilabGlobal.Clients.Classes;
 using Cynerix.MultilabGlobal.Service.General.Application;
 using Cynerix.MultilabGlobal.Service.General.Argument;
@@ -149,6 +150,31 @@ public class Level2TelegramTests
         {
             MlgClientManager.Instance.Execute(new MlgOperationArgumentLevel2Stop());
             Thread.Sleep(300);
+            listener.Stop();
+        }
+    }
+
+    [Fact]
+    public void TcpLinkClosesWhileItsServerTakesNoData()
+    {
+        // A Level2 server that accepts the link and reads nothing: once the socket buffers are full, the write blocks.
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        try
+        {
+            var client = new Cynerix.MultilabGlobal.Clients.Classes.IO.IpClient((IPEndPoint)listener.LocalEndpoint);
+            client.Open();
+            TcpClient server = listener.AcceptTcpClient();
+            var send = Task.Run(() => client.Send(new byte[64 << 20]));
+            Thread.Sleep(1000);
+
+            // Stopping the link (as a Level2 stop does) is not held up for ever by the blocked write, which fails.
+            Assert.True(Task.Run(() => client.Dispose()).Wait(15000), "close waits on the blocked send");
+            Assert.False(send.Result);
+            server.Close();
+        }
+        finally
+        {
             listener.Stop();
         }
     }
