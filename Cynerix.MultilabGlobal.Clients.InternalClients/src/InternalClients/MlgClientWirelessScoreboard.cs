@@ -72,14 +72,9 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                         module.Reject();
                         return;
                     }
-                    // A module seen for the first time gets a full programmator answer from the
+                    // A module connecting for the first time gets a full programmator answer from the
                     // remote viewer; a reconnecting module gets only the shorter one.
                     var isNew = _knownModulesDuringActiveSet.All(m => m != moduleMac);
-
-                    if (isNew)
-                    {
-                        this._knownModulesDuringActiveSet.Add(moduleMac);
-                    }
 
                     // The raw requested place is kept for the physical scoreboard, while its
                     // character form decides which configured output position applies.
@@ -130,6 +125,12 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
 
                         var writeFullProgrammatorAnswer = isNew;
                         _mlgClientRemoteViewerSender.Add(connection, writeFullProgrammatorAnswer);
+
+                        // Recorded once it is connected, not when a request is left unanswered above.
+                        if (isNew)
+                        {
+                            this._knownModulesDuringActiveSet.Add(moduleMac);
+                        }
                     }
                     catch
                     {
