@@ -69,8 +69,16 @@ public class ScoreboardTests
             var scoreboards = new MlgClientWirelessScoreboard(driver, sender, 7, CommunicationPlace.CommunicationPlaceA, CommunicationPlace.UnknownCommunicationPlace);
             try
             {
+                // It first asks to join while the hardware is under external control, and is left unanswered; when it
+                // joins after that, it still gets the full answer of a first connection (its text areas cleared).
+                int tries = 0;
+                driver.NewScoreboardModule += module => tries++;
+                AdsCommandWriter.HardwareInExternalControl = true;
                 ProbeModule scoreboard = box.AddModule(new ProbeModule(0x5C0001, ProbeModule.Scoreboard, 2));
+                Assert.True(Level2Fixture.WaitFor(() => tries >= 3, 15000));
+                AdsCommandWriter.HardwareInExternalControl = false;
                 Assert.True(Level2Fixture.WaitFor(() => scoreboard.Display.ShownOf<PingCommand>().Length >= 2, 15000));
+                Assert.NotEmpty(scoreboard.Display.ShownOf<RemoveDisplayConfigurationsCommand>());
                 // A lamp to blink without an end state the display knows (an error's) is left out; the others show.
                 MlgClientManager.Instance.Execute(new MlgOperationArgumentAutomationDataPulsating
                 {
@@ -86,6 +94,7 @@ public class ScoreboardTests
             }
             finally
             {
+                AdsCommandWriter.HardwareInExternalControl = false;
                 MlgClientManager.Instance.UnregisterClient(sender.UniqueClientGuid);
                 scoreboards.Dispose();
                 sender.Dispose();
