@@ -80,7 +80,7 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                 {
                     //section for OS and hardware surveillance
                     var controller = this._controllerCollection.EnsureAvailable( port.COMPort, port.Protocol );
-                    // Configure closes the port when line parameters change and does not reopen
+                    // Configure closes the port when its settings change and does not reopen
                     // it, so OpenPort must follow it.
                     controller.Configure( port );
                     controller.OpenPort();
@@ -657,6 +657,12 @@ namespace Cynerix.MultilabGlobal.Clients.InternalClients
                     return true;
                 }
                 if ( Port.Handshake != config.Handshake )
+                {
+                    return true;
+                }
+                // The PLC port hands protocol, priority and block numbers to the PLC on open.
+                if ( Port.UsedProtocol != config.Protocol || Port.HighPriority != config.HighPriority
+                || Port.SendDBNr != config.SendDBNr || Port.RemoteDBNr != config.RemoteDBNr )
                 {
                     return true;
                 }
