@@ -171,6 +171,34 @@ public class PlcTests
         }
     }
 
+    [Fact]
+    public void PlcSerialPortSendsWithTheProtocolOfItsLatestConfiguration()
+    {
+        AdsPlc plc = AdsPlc.Local(811);
+        plc.SetSymbol(".Send1", new byte[1]);
+        plc.SetSymbol(".P3964R1_TxStart", new byte[1]);
+        try
+        {
+            // COM7 configured again with the same line settings, its protocol changed from 3964R to STX, BCC, ETX.
+            foreach (Protocol protocol in new[] { Protocol.Serial_3964R, Protocol.STX_BCC_ETX })
+                MlgClientManager.Instance.Execute(new MlgOperationArgumentOutputSettingsSerial
+                {
+                    COMPort = "COM7", BaudRate = 9600, DataBit = 8, Parity = System.IO.Ports.Parity.None, StopBits = System.IO.Ports.StopBits.One,
+                    Protocol = protocol, Place = Places.Place1, AfterEvaluation = true, Telegrams = Level2Fixture.DefaultTelegram
+                });
+
+            Level2Fixture.Measure(Places.Place1, 1234.5);
+            // The telegram goes out on the plain send flag, with the PLC's 3964R framing switched off.
+            Assert.True(Level2Fixture.WaitFor(() => plc.GetSymbol(".Send1").SequenceEqual(new byte[] { 1 })));
+            Assert.Equal(new byte[] { 0 }, plc.GetSymbol(".P3964R1_TxStart"));
+            Assert.Equal(new byte[] { 0 }, plc.GetSymbol(".COM1_VIA_3964R"));
+        }
+        finally
+        {
+            MlgClientManager.Instance.Execute(new MlgOperationArgumentLevel2Stop());
+        }
+    }
+
     private static string Digits(byte[] bits)
     {
         return string.Concat(Enumerable.Range(0, bits.Length / 4).Select(n => Enumerable.Range(0, 4).Sum(j => bits[4 * n + j] != 0 ? 1 << j : 0)));
