@@ -160,7 +160,8 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                 // Channel -1 entries (no channel) are excluded from the minimum and are not
                 // checked; if every check is -1, Min on an empty sequence throws and the general
                 // catch returns an empty list.
-                int MinChannelNumber = checks.FindAll(c => c.FromChannelNumber != -1).Min(c => c.FromChannelNumber);
+                List<LanceCheck> measuredChecks = checks.FindAll(c => c.FromChannelNumber != -1);
+                int MinChannelNumber = measuredChecks.Min(c => c.FromChannelNumber);
 
                 detector.SetProbeDetectorDeActive();
                 // Samples from the initiator are buffered for GetSample while the checks run. The
@@ -169,7 +170,7 @@ namespace Cynerix.MultilabGlobal.Service.Instrument.Component
                 try
                 {
 
-                checks.FindAll(c => c.FromChannelNumber != -1).ForEach(c =>
+                measuredChecks.ForEach(c =>
                     {
                         // The partner channel is the other of the pair: even 4 pairs with 5, odd 5
                         // pairs with 4.
