@@ -71,6 +71,13 @@ namespace Cynerix.iM2.Hardware.Anybus.Communication
                 try
                 {
                     State = StateFactory.Create<T>(this, additionalConstructorParameter);
+                    // Dispose releases only the state that is current when it runs, so a state
+                    // made after it began is released here instead of waiting on a closed port.
+                    if (IsDisposed)
+                    {
+                        State.Dispose();
+                        return;
+                    }
                     State.DoWork();
                 }
                 catch (Exception e)
