@@ -163,10 +163,13 @@ namespace Cynerix.iM2.Wireless.Driver.Tests
             int lost = 0, asleep = 0;
             module.ConnectionLost += (o, e) => Interlocked.Increment(ref lost);
             module.GoingToSleep += (o, e) => Interlocked.Increment(ref asleep);
-            Task.Run(() => { while (probe.Requests.Count(r => r.StartsWith("32")) < 5) Thread.Sleep(1); probe.GoToSleep(); });
+            int blocks = 0;
+            // The module goes to sleep as its fifth block comes in.
+            _f.Box.Trace = line => { if (line.StartsWith("12345C <- 32") && ++blocks == 5) probe.GoToSleep(); };
 
             var watch = Stopwatch.StartNew();
             Assert.Throws<WirelessDriverException>(() => module.ProgramFirmware(path));
+            _f.Box.Trace = null;
             // The update stops at its next request instead of running out its retries, and ends as going to sleep only.
             Assert.InRange(watch.Elapsed.TotalSeconds, 0, 10);
             Thread.Sleep(500);
